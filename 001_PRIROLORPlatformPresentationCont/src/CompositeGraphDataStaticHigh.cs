@@ -1,0 +1,24 @@
+using PRIROLOR.Platform.Commands.Settings;
+using PRIROLOR.Platform.Graphs.Data;
+using PRIROLOR.Platform.Graphs.Data.Transformation;
+using PRIROLOR.Platform.WpfTools;
+
+namespace PRIROLOR.Platform.Presentation.Contour
+{
+	public class CompositeGraphDataStaticHigh : CompositeGraphData {
+
+		public CompositeGraphDataStaticHigh() {
+			this.VerticalAxisLabel = "High values";
+			this.HorizontalAxisLabel = "Time";
+			this.Update();
+		}
+
+		public override void Update() {
+			base.Update();
+			// Random data with high values, regenerated on every Update.
+			this.Data = GraphDataCollection.Create(DemoDataFactory.CreateHighRandom());
+		}
+
+	}
+
+}

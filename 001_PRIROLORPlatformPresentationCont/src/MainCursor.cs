@@ -1,0 +1,47 @@
+using PRIROLOR.Foundation.ComponentModel.Core;
+using PRIROLOR.Platform.Instrumentation;
+using PRIROLOR.Platform.Presentation.Core;
+using PRIROLOR.Platform.Presentation.Waveform;
+
+namespace PRIROLOR.Platform.Presentation.Contour
+{
+	/// <summary>
+	/// A MainCursor is a standard VerticalCursor named "Main" by default.
+	/// </summary>
+	internal class MainCursor : VerticalCursor
+	{
+		#region Constructors
+
+		/// <summary>
+		/// Creates a new MainCursor.
+		/// </summary>
+		public MainCursor(string name)
+			: base(name)
+		{
+		}
+
+		/// <summary>
+		/// Creates a new MainCursor.
+		/// </summary>
+		public MainCursor()
+			: this("Main")
+		{
+		}
+
+		#endregion
+
+		#region OnClone method
+
+		/// <summary>
+		/// Create a clone of this object and return it.
+		/// </summary>
+		protected override ICursor OnClone()
+		{
+			// The clone is always named "Main", even when this cursor was created with another
+			// name.
+			return new MainCursor();
+		}
+
+		#endregion
+	}
+}

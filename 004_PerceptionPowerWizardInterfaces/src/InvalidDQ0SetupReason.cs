@@ -1,0 +1,18 @@
+using System;
+
+namespace Perception.PowerWizard.Interfaces
+{
+    /// <summary>
+    /// Values are bit flags, so several reasons can be combined with bitwise OR; the value 2 is not
+    /// assigned.
+    /// </summary>
+    [Flags]
+    public enum InvalidDQ0SetupReason
+    {
+        ReferencePulseNotFound = 1,
+        DigitalSpeedInputNotFound = 4,
+        SelectedUserFormulaNotFound = 8,
+        UserFormulasNotAvailable = 16,
+        NoComputationSelected = 32
+    }
+}

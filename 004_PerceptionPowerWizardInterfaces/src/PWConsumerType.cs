@@ -1,0 +1,11 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    public enum PWConsumerType
+    {
+        /// <summary>
+        /// Data consumers process values; Viewer consumers display them.
+        /// </summary>
+        Data,
+        Viewer
+    }
+}

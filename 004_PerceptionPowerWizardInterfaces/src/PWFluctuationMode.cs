@@ -1,0 +1,14 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    public enum PWFluctuationMode
+    {
+        /// <summary>
+        /// None disables fluctuation calculation.
+        /// </summary>
+        None,
+
+        Interval,
+
+        Samples
+    }
+}

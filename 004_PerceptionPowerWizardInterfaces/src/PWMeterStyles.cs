@@ -1,0 +1,16 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    public enum PWMeterStyles
+    {
+        Large = 0,
+        Small = 1,
+
+        /// <summary>
+        /// DragDropAllowed and Colored are single bits above the size values 0 and 1, so a style
+        /// can combine one size with these flags.
+        /// </summary>
+        DragDropAllowed = 1 << 9,
+
+        Colored = 1 << 10
+    }
+}

@@ -1,0 +1,12 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    public enum PWSetpointManagerOutputFileType
+    {
+        /// <summary>
+        /// File format for written setpoints.
+        /// </summary>
+        CSV_Matlab,
+        XML,
+        NSS
+    }
+}

@@ -1,0 +1,11 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    public enum SetpointMapMode
+    {
+        /// <summary>
+        /// Default member, value 0.
+        /// </summary>
+        Standard,
+        Differential
+    }
+}

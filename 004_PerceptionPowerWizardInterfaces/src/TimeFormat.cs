@@ -1,0 +1,12 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    public enum TimeFormat
+    {
+        /// <summary>
+        /// Default member, value 0, so an unset field reads as relative.
+        /// </summary>
+        relative = 0,
+        AbsoluteLocal = 1,
+        UTCAbsolute = 2,
+    }
+}

@@ -1,0 +1,62 @@
+using System.ComponentModel;
+
+using Perception.Sheets.Sensors.Sections;
+
+namespace Perception.Sheets.Sensors.Sections.Linearization
+{
+    partial class CurrentProbeAoutLinearization
+    {
+        /// <summary> 
+        /// Erforderliche Designervariable.
+        /// </summary>
+        private IContainer components = null;
+
+        /// <summary> 
+        /// Alle verwendeten Ressourcen bereinigen.
+        /// </summary>
+        /// <param name="disposing">True, wenn verwaltete Ressourcen gelöscht werden sollen; andernfalls False.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                CurrentProbeAoutSettings = null;
+                if (components != null)
+                {
+                    components.Dispose();
+                }
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Vom Komponenten-Designer generierter Code
+
+        /// <summary> 
+        /// Erforderliche Methode für die Designerunterstützung. 
+        /// Der Inhalt der Methode darf nicht mit dem Code-Editor geändert werden.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CurrentProbeAoutLinearization));
+            this.SuspendLayout();
+            // 
+            // txtMultiplier
+            // 
+            resources.ApplyResources(this.txtMultiplier, "txtMultiplier");
+            // 
+            // txtOffset
+            // 
+            resources.ApplyResources(this.txtOffset, "txtOffset");
+            // 
+            // CurrentProbeAoutLinearization
+            // 
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
+            this.Name = "CurrentProbeAoutLinearization";
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        #endregion
+    }
+}

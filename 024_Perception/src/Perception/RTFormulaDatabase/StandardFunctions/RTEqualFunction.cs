@@ -1,0 +1,165 @@
+using System;
+
+using Perception.FormulaDatabase.Support;
+
+using Perception.ILO.Engine;
+
+using Perception.RTFormulaDatabase.Functions;
+using Perception.RTFormulaDatabase.ParseStackItems;
+using Perception.RTFormulaDatabase.Properties;
+using Perception.RTFormulaDatabase.Support;
+
+namespace Perception.RTFormulaDatabase.StandardFunctions
+{
+    /// <summary>
+    /// Describes the Equal function: two inputs, each a scalar or sample data from a sync, async or
+    /// CAN source, giving a boolean or scalar result.
+    /// </summary>
+    public sealed class RTEqualFunctionInfo : IRTFunctionInfo
+    {
+        #region IRTFunctionInfo Members
+
+        public static string Name
+        {
+            get { return "Equal"; }
+        }
+
+        string IRTFunctionInfo.Name
+        {
+            get { return Name; }
+        }
+
+        public string Description
+        {
+            // The description resource takes the two parameter names as {0} and {1}.
+            get { return String.Format(Resources.IDSDescriptionEqual, ParameterNames[0], ParameterNames[1]); }
+        }
+
+        public RTFunctionInputParameterType[] ParameterTypes
+        {
+            get
+            {
+                // Both positions accept the same kinds, so the argument order does not affect type
+                // checking.
+                return new RTFunctionInputParameterType[]
+                {
+					RTFunctionInputParameterType.Scalar | RTFunctionInputParameterType.SyncSamples | RTFunctionInputParameterType.AsyncSamples | RTFunctionInputParameterType.CANSamples,
+					RTFunctionInputParameterType.Scalar | RTFunctionInputParameterType.SyncSamples | RTFunctionInputParameterType.AsyncSamples | RTFunctionInputParameterType.CANSamples
+                };
+            }
+        }
+
+        public RTFunctionOutputParameterType ResultValueType
+        {
+			get { return RTFunctionOutputParameterType.Scalar | RTFunctionOutputParameterType.SyncBool | RTFunctionOutputParameterType.AsyncBool; }
+        }
+
+        public string[] ParameterNames
+        {
+            get
+            {
+                return new string[]
+                {
+					Resources.IDSParamNameInput1,
+					Resources.IDSParamNameInput2,
+				};
+            }
+        }
+
+        public string[] ParameterDescriptions
+        {
+            get
+            {
+                return new string[]
+                {
+					Resources.IDSParamInput,
+					Resources.IDSParamInput,
+				};
+            }
+        }
+
+        public int MinimumParameterCount
+        {
+            // Equals ParameterNames.Length, so exactly two operands are accepted and null operands
+            // are never skipped.
+            get { return 2; } 
+        }
+
+        public RTFDBChannelBase CreateRTFunction(IRTFormulaDBWrapper mf, RTFormulaChannel channel, int lineNr, string name, RTParseStackItem[] operands, out ErrorInfo errorInfo)
+        {
+            RTFDBChannelBase function = null;
+            errorInfo = null;
+
+			// The expected count here is the literal 2, not MinimumParameterCount; both must be
+			// changed together.
+			if (operands == null)
+			{
+				String errMessage = Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT;
+				string message = string.Format(errMessage, Name, 2, 0);
+				errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.ExpressionError, message);
+			}
+            else if (operands.Length < MinimumParameterCount)
+            {
+                String errMessage = Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT;
+				string message = string.Format(errMessage, Name, MinimumParameterCount, operands.Length);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.ExpressionError, message);
+            }
+            else if (operands.Length > ParameterNames.Length)
+            {
+                String errMessage = Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH;
+                string message = string.Format(errMessage, Name, ParameterNames.Length, operands.Length);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.ExpressionError, message);
+            }
+            else
+            {
+                // Type checks run in argument order and stop at the first failure, which is the
+                // error reported.
+                for (int i = 0; i < operands.Length; i++)
+                {
+                    if ((i + 1 > MinimumParameterCount) && (operands[i] == null))
+                        continue;
+
+                    errorInfo = InputParameterHelper.CheckParameter(operands[i], ParameterTypes[i], ParameterNames[i], Name);
+                    if (errorInfo != null)
+                        break;
+                }
+            }
+
+            // Returns null with errorInfo set when any check failed. Otherwise the caller gets the
+            // new channel.
+            if (errorInfo == null)
+                function = new RTEqualFunction(mf, channel, operands, this);
+
+            return function;
+        }
+
+        public string Category
+        {
+            get { return Resources.IDSCategoryBoolean; }
+        }
+        
+        public string Example
+        {
+            get { return String.Format(Resources.IDSExampleEqual, Name); }
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// The runtime channel for Equal. It only selects CtrlRTFormulaDBOperation.Equal; the
+    /// comparison itself is done by the engine operation.
+    /// </summary>
+    public class RTEqualFunction : RTFunctionBase
+    {
+        internal RTEqualFunction(IRTFormulaDBWrapper mf, RTFormulaChannel channel, RTParseStackItem[] operands, IRTFunctionInfo functionInfo)
+            : base(mf, channel, operands, functionInfo)
+        {
+        }
+
+        protected override CtrlRTFormulaDBOperation Operation
+        {
+			get { return CtrlRTFormulaDBOperation.Equal; }
+        }
+    }
+}

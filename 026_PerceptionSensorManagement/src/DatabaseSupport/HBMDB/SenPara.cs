@@ -1,0 +1,1149 @@
+namespace Perception.SensorManagement.DatabaseSupport.HBMDB
+{
+  using System;
+  using System.Data.Objects.DataClasses;
+  using System.Globalization;
+  using System.Linq;
+  using Perception.ILO.Engine;
+  using Perception.Win32;
+  using PerceptionCommon;
+  
+
+  public partial class SenPara
+  {
+    #region Primitive Properties
+
+    /// <summary>
+    /// Only records whose GenericType is in this list become sensors; ToISensor returns null for
+    /// any other code or for a missing GenericType. Adding a code here also needs a matching case
+    /// in GetPercSensorType, or the sensor is created with the fallback type -1.
+    /// </summary>
+    private bool IsGenericTypeSupported
+    {
+      get
+      {
+        if (!GenericType.HasValue)
+        {
+          return false;
+        }
+
+        switch (GenericType.Value)
+        {
+          case 1:
+          case 2:
+          case 3:
+          case 4:
+          case 5:
+          case 6:
+          case 7:
+          case 8:
+          case 9:
+          case 10:
+          case 11:
+          case 12:
+          case 13:
+          case 14:
+          case 15:
+          case 16:
+          case 30:
+          case 31:
+          case 32:
+          case 100:
+            return true;
+          default:
+            return false;
+        }
+      }
+    }
+    #endregion Primitive Properties
+
+    #region Database Build Interface
+
+    /// <summary>
+    /// Sets the sensor type and generic type from an ISensor.
+    /// </summary>
+    internal void SetSensorAndGenericType(ISensor itfSensor)
+    {
+      switch (itfSensor.SensorType)
+      {
+        case PerceptionCommon.SensorType.Voltage:
+          this.GenericType = 4;
+
+          // Voltage variants are told apart only by the sensor's ToString text matching a SensorID
+          // constant. If none matches, the assert fires, GenericType is already 4 and SensorType
+          // keeps whatever it held before.
+          if (itfSensor.ToString() == SensorID.VOLTAGE_AC)
+          {
+            this.SensorType = 602;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_DC)
+          {
+            this.SensorType = 420;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_SE)
+          {
+            this.SensorType = 600;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_SE_ISO)
+          {
+            this.SensorType = 604;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_SE_ISO_XT)
+          {
+            this.SensorType = 605;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_DIFF)
+          {
+            this.SensorType = 606;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_ACT_DIFF)
+          {
+            this.SensorType = 607;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_CURRENT)
+          {
+            this.SensorType = 608;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_TRANSFORMER)
+          {
+            this.SensorType = 609;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_DIFF_SAFETY_EARTHED)
+          {
+            this.SensorType = 610;
+          }
+          else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_FLOATING_DIFF)
+          {
+            this.SensorType = 611;
+          }
+          else
+          {
+            // Uh-oh
+            percLib32.PERC_ASSERT_FAILURE(string.Format(CultureInfo.InvariantCulture, "Could not retrieve sensor ID"));
+          }
+
+          break;
+
+        // Both bridge kinds share the completion-to-code mapping below; only GenericType (2 or 11)
+        // differs.
+        case PerceptionCommon.SensorType.Bridge:
+        case PerceptionCommon.SensorType.Bridge_InputOnly:
+          if (itfSensor.SensorType == PerceptionCommon.SensorType.Bridge)
+          {
+            this.GenericType = 2;
+          }
+          else if (itfSensor.SensorType == PerceptionCommon.SensorType.Bridge_InputOnly)
+          {
+            this.GenericType = 11;
+          }
+
+          object oCompletion = null;
+          itfSensor.GetSetting(SensorSettingType.CompletionType, out oCompletion);
+          CtrlChannelBridgeCompletionType completion = CtrlChannelBridgeCompletionType.Full;
+          // An unset setting comes back as a null object, and unboxing null throws, so the failure
+          // is asserted and the Full completion default is used. The record then gets code 350.
+          try
+          {
+            completion = (CtrlChannelBridgeCompletionType)oCompletion;
+          }
+          catch (Exception ex)
+          {
+            // Base class
+            percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
+          }
+
+          switch (completion)
+          {
+            // Both quarter-bridge variants store the same code, so which one was used cannot be
+            // recovered from the record.
+            case CtrlChannelBridgeCompletionType.Quarter350:
+            case CtrlChannelBridgeCompletionType.QuarterKyowa:
+              this.SensorType = 352;
+              break;
+
+            case CtrlChannelBridgeCompletionType.Half:
+              this.SensorType = 351;
+              break;
+
+            default:
+              this.SensorType = 350;
+              break;
+          }
+          break;
+
+        case PerceptionCommon.SensorType.Iepe:
+          this.GenericType = 31;
+          this.SensorType = 581;
+          break;
+
+        case PerceptionCommon.SensorType.ThermoCouple:
+          object oThermocoupleType = null;
+          itfSensor.GetSetting(SensorSettingType.ThermoCoupleType, out oThermocoupleType);
+          // TypeB is both the pre-set value and the switch default, so a failed cast and an
+          // unknown thermocouple type both store 454.
+          CtrlThermoCoupleType thermocoupleType = CtrlThermoCoupleType.TemperatureTypeB;
+          try
+          {
+            thermocoupleType = (CtrlThermoCoupleType)oThermocoupleType;
+          }
+          catch (Exception ex)
+          {
+            // Base class
+            percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
+          }
+
+          switch (thermocoupleType)
+          {
+            case CtrlThermoCoupleType.TemperatureTypeE:
+              this.GenericType = 8;
+              this.SensorType = 455;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypeJ:
+              this.GenericType = 8;
+              this.SensorType = 450;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypeK:
+              this.GenericType = 8;
+              this.SensorType = 451;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypeN:
+              this.GenericType = 8;
+              this.SensorType = 457;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypeR:
+              this.GenericType = 8;
+              this.SensorType = 456;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypeS:
+              this.GenericType = 8;
+              this.SensorType = 453;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypeT:
+              this.GenericType = 8;
+              this.SensorType = 452;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypeC:
+              this.GenericType = 8;
+              this.SensorType = 458;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypeB:
+            default:
+              this.GenericType = 8;
+              this.SensorType = 454;
+              break;
+          }
+
+          break;
+
+        case PerceptionCommon.SensorType.Temperature_InputOnly:
+          this.GenericType = 13;
+          this.SensorType = 570;
+          break;
+
+        // Strain reuses the bridge completion setting but with its own codes 353 to 355.
+        // GetBridgeType maps these back to Full, Half and Quarter.
+        case PerceptionCommon.SensorType.Strain:
+          this.GenericType = 1;
+
+          object oStrainCompletion = null;
+          itfSensor.GetSetting(SensorSettingType.CompletionType, out oStrainCompletion);
+          CtrlChannelBridgeCompletionType strainCompletion = CtrlChannelBridgeCompletionType.Full;
+          try
+          {
+            strainCompletion = (CtrlChannelBridgeCompletionType)oStrainCompletion;
+          }
+          catch (Exception ex)
+          {
+            // Base class
+            percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
+          }
+
+          switch (strainCompletion)
+          {
+            case CtrlChannelBridgeCompletionType.Quarter350:
+            case CtrlChannelBridgeCompletionType.QuarterKyowa:
+              this.SensorType = 355;
+              break;
+
+            case CtrlChannelBridgeCompletionType.Half:
+              this.SensorType = 354;
+              break;
+
+            default:
+              this.SensorType = 353;
+              break;
+          }
+          break;
+
+        case PerceptionCommon.SensorType.Current:
+          this.GenericType = 5;
+
+          if (itfSensor.ToString() == SensorID.CURRENT_AC)
+          {
+            this.SensorType = 603;
+          }
+          else if (itfSensor.ToString() == SensorID.CURRENT_DC)
+          {
+            this.SensorType = 421;
+          }
+          else if (itfSensor.ToString() == SensorID.CURRENT_PROBE)
+          {
+            this.SensorType = 601;
+          }
+          else
+          {
+            // Uh-oh
+            percLib32.PERC_ASSERT_FAILURE(string.Format(CultureInfo.InvariantCulture, "Could not retrieve sensor ID for current sensor"));
+          }
+
+          break;
+
+        // StrainStack stores the same SensorType as a full bridge (350). Only GenericType 100
+        // separates the two.
+        case PerceptionCommon.SensorType.StrainStack:
+          this.GenericType = 100;
+          this.SensorType = 350;
+          break;
+
+        case PerceptionCommon.SensorType.Force:
+          this.GenericType = 3;
+          this.SensorType = 380;
+          break;
+
+        // Both RPM kinds store 525. GetPercSensorType later tells them apart only through
+        // PulsesPerRound, so a Namur sensor saved with a PulsesPerRound of zero reads back as
+        // RPM_Voltage.
+        case PerceptionCommon.SensorType.RPM_Voltage:
+        case PerceptionCommon.SensorType.RPM_NamurInputPullup:
+          this.GenericType = 12;
+          this.SensorType = 525;
+          break;
+
+        case PerceptionCommon.SensorType.RPM_6pol:
+          this.GenericType = 12;
+          this.SensorType = 590;
+          break;
+
+        case PerceptionCommon.SensorType.CounterIndex:
+          this.GenericType = 6;
+          this.SensorType = 520;
+          break;
+
+        case PerceptionCommon.SensorType.CounterIndex_6pol:
+          this.GenericType = 6;
+          this.SensorType = 591;
+          break;
+
+        case PerceptionCommon.SensorType.PressureBar:
+          this.GenericType = 14;
+          this.SensorType = 385;
+          break;
+        case PerceptionCommon.SensorType.Probe:
+          this.GenericType = 15;
+          this.SensorType = 527;
+          break;
+        case PerceptionCommon.SensorType.PressureAir_10Bar:
+          this.GenericType = 10;
+          this.SensorType = 612;
+          break;
+        case PerceptionCommon.SensorType.Angle:
+          this.GenericType = 30;
+          this.SensorType = 580;
+          break;
+
+        // Resistance thermometers read the same ThermoCoupleType setting as thermocouples. PT10 is
+        // both the pre-set value and the fallback, giving code 500.
+        case PerceptionCommon.SensorType.Temperature:
+          object oRtdType = null;
+          itfSensor.GetSetting(SensorSettingType.ThermoCoupleType, out oRtdType);
+          CtrlThermoCoupleType rtdType = CtrlThermoCoupleType.TemperatureTypePT10;
+          try
+          {
+            rtdType = (CtrlThermoCoupleType)oRtdType;
+          }
+          catch (Exception ex)
+          {
+            // Base class
+            percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
+          }
+
+          switch (rtdType)
+          {
+            case CtrlThermoCoupleType.TemperatureTypePT100:
+              this.GenericType = 7;
+              this.SensorType = 501;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypePT1000:
+              this.GenericType = 7;
+              this.SensorType = 503;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypePT500:
+              this.GenericType = 7;
+              this.SensorType = 502;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypePT2000:
+              this.GenericType = 7;
+              this.SensorType = 504;
+              break;
+
+            case CtrlThermoCoupleType.TemperatureTypePT10:
+            default:
+              this.GenericType = 7;
+              this.SensorType = 500;
+              break;
+          }
+
+          break;
+
+        // Current_Shunt shares GenericType 5 with Current. GetPercSensorType separates them only
+        // by code 435.
+        case PerceptionCommon.SensorType.Current_Shunt:
+          this.GenericType = 5;
+          this.SensorType = 435;
+          break;
+
+        // Undefined resets both codes to 0. Any other type that is not listed falls to default and
+        // leaves both codes as they were.
+        case PerceptionCommon.SensorType.Undefined:
+          // Uh-oh
+          percLib32.PERC_ASSERT_FAILURE(string.Format(CultureInfo.InvariantCulture, "Could not retrieve sensor type '{0}'", itfSensor.SensorType));
+          this.GenericType = 0;
+          this.SensorType = 0;
+          break;
+        default:
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Maps SensorType back to a temperature type, reversing the codes written for thermocouples
+    /// (450 to 458) and RTDs (500 to 504). A null or unlisted code gives Unknown.
+    /// </summary>
+    internal TemperatureType GetTemperatureType(long? SensorType)
+    {
+      if (!SensorType.HasValue)
+      {
+        return TemperatureType.Unknown;
+      }
+
+      switch (SensorType.Value)
+      {
+        case 454:
+          return TemperatureType.B;
+        case 458:
+          return TemperatureType.C;
+        case 455:
+          return TemperatureType.E;
+        case 450:
+          return TemperatureType.J;
+        case 451:
+          return TemperatureType.K;
+        case 457:
+          return TemperatureType.N;
+        case 456:
+          return TemperatureType.R;
+        case 453:
+          return TemperatureType.S;
+        case 452:
+          return TemperatureType.T;
+        case 500:
+          return TemperatureType.PT10;
+        case 501:
+          return TemperatureType.PT100;
+        case 502:
+          return TemperatureType.PT500;
+        case 503:
+          return TemperatureType.PT1000;
+        case 504:
+          return TemperatureType.PT2000;
+        default:
+          return TemperatureType.Unknown;
+      }
+    }
+
+    /// <summary>
+    /// Groups SensorType codes by bridge completion. Codes 350 to 355 are the ones
+    /// SetSensorAndGenericType writes; the others are only read here. A null or unlisted code gives
+    /// Unknown, and the wiring lookup then yields UNKNOWN as well.
+    /// </summary>
+    internal BridgeType GetBridgeType(long? SensorType)
+    {
+      if (!SensorType.HasValue)
+      {
+        return BridgeType.Unknown;
+      }
+
+      switch (SensorType.Value)
+      {
+        case 352:
+        case 355:
+        case 368:
+        case 369:
+        case 370:
+        case 371:
+        case 372:
+        case 373:
+        case 374:
+        case 375:
+        case 376:
+        case 377:
+          return BridgeType.Quarter;
+
+        case 351:
+        case 354:
+        case 357:
+        case 359:
+        case 361:
+        case 365:
+        case 366:
+        case 367:
+          return BridgeType.Half;
+
+        case 350:
+        case 353:
+        case 356:
+        case 358:
+        case 360:
+        case 362:
+        case 363:
+        case 364:
+          return BridgeType.Full;
+
+        default:
+          return BridgeType.Unknown;
+      }
+    }
+
+    /// <summary>
+    /// Maps the stored GenericType to the live sensor type. A null or unlisted code gives the cast
+    /// value -1, and CreateSensor receives that value unchanged.
+    /// </summary>
+    private PerceptionCommon.SensorType GetPercSensorType()
+    {
+      PerceptionCommon.SensorType retVal = (PerceptionCommon.SensorType)(-1);
+
+      if (GenericType.HasValue)
+      {
+        switch (GenericType.Value)
+        {
+          case 30:
+            retVal = PerceptionCommon.SensorType.Angle;
+            break;
+          case 3:
+            retVal = PerceptionCommon.SensorType.Force;
+            break;
+          case 7:
+            retVal = PerceptionCommon.SensorType.Temperature;
+            break;
+          case 13:
+            retVal = PerceptionCommon.SensorType.Temperature_InputOnly;
+            break;
+          case 8:
+            retVal = PerceptionCommon.SensorType.ThermoCouple;
+            break;
+          case 4:
+            retVal = PerceptionCommon.SensorType.Voltage;
+            break;
+          case 5:
+            switch (this.SensorType)
+            {
+              case 435:
+                retVal = PerceptionCommon.SensorType.Current_Shunt;
+                break;
+              default:
+                retVal = PerceptionCommon.SensorType.Current;
+                break;
+            }
+            break;
+          case 1:
+            retVal = PerceptionCommon.SensorType.Strain;
+            break;
+          case 2:
+          // Codes 2 and 32 both map to Bridge, so a Bridge written back by SetSensorAndGenericType
+          // is stored with code 2.
+          case 32:
+            retVal = PerceptionCommon.SensorType.Bridge;
+            break;
+          case 100:
+            retVal = PerceptionCommon.SensorType.StrainStack;
+            break;
+          case 12:
+            if (this.SensorType == 590)
+            {
+              retVal = PerceptionCommon.SensorType.RPM_6pol;
+            }
+            else if (this.PulsesPerRound.HasValue && this.PulsesPerRound != 0)
+            {
+              retVal = PerceptionCommon.SensorType.RPM_NamurInputPullup;
+            }
+            else
+            {
+              retVal = PerceptionCommon.SensorType.RPM_Voltage;
+            }
+            break;
+          case 9:
+          // Codes 9 and 31 both read as Iepe, and an Iepe sensor is always written back as 31.
+          case 31:
+            retVal = PerceptionCommon.SensorType.Iepe;
+            break;
+          case 6:
+            switch (this.SensorType)
+            {
+              case 591:
+                retVal = PerceptionCommon.SensorType.CounterIndex_6pol;
+                break;
+              default:
+                retVal = PerceptionCommon.SensorType.CounterIndex;
+                break;
+            }
+            break;
+          case 14:
+            retVal = PerceptionCommon.SensorType.PressureBar;
+            break;
+          case 11:
+            retVal = PerceptionCommon.SensorType.Bridge_InputOnly;
+            break;
+          case 15:
+            retVal = PerceptionCommon.SensorType.Probe;
+            break;
+          case 10:
+            retVal = PerceptionCommon.SensorType.PressureAir_10Bar;
+            break;
+          default:
+            break;
+        }
+      }
+
+      return retVal;
+    }
+
+    private string SensorName
+    {
+      get { return this.Description; }
+    }
+
+    private string EngineeringUnits
+    {
+      get { return this.EngUnit; }
+    }
+
+    private string ElectricalUnits
+    {
+      get { return this.ElectrUnit; }
+    }
+
+    private SensorLinearizationType m_eLinearizationType;
+    private Array m_arLinData;
+    private SensorLinConversionType m_eLinConversionType;
+
+    /// <summary>
+    /// Determine parameters for linearization.
+    /// </summary>
+    private bool ParseSensorLinearizationInformation()
+    {
+      // StrainStack records carry no linearization, so ToISensor skips SetLinearizationSettings
+      // for them.
+      if (this.GenericType == 100)
+      {
+        return false;
+      }
+
+      // First, try if the entry straight points to a linearization method
+      if (this.ScaleType.HasValue)
+      {
+        switch (this.ScaleType.Value)
+        {
+          case 0:
+            m_eLinearizationType = SensorLinearizationType.Linear;
+            // Strain sensors (GenericType 1) convert voltage to percent; every other two-point
+            // linear scale applies no conversion.
+            if (this.GenericType == 1)
+            {
+              m_eLinConversionType = SensorLinConversionType.VoltageToPercent;
+            }
+            else
+            {
+              m_eLinConversionType = SensorLinConversionType.None;
+            }
+            if (this.P1X != null && this.P2X != null && this.P1Y != null && this.P2Y != null)
+            {
+              // Order is P1X, P1Y, P2X, P2Y. If any of the four values is null, m_arLinData is not
+              // set here.
+              m_arLinData = new double[] { (double)this.P1X, (double)this.P1Y, (double)this.P2X, (double)this.P2Y };
+            }
+            break;
+          case 1:
+            m_eLinearizationType = SensorLinearizationType.Linear;
+            m_eLinConversionType = SensorLinConversionType.VoltageToVolt;
+            // The P2X minus P1X test prevents a division by zero. Example: Range 10, P1X 4, P2X 20
+            // gives an alpha of 10 / 16 = 0.625, so the coefficients are { -2.5, 0.625 }. Then x =
+            // 4 maps to 0 and x = 20 maps to 10.
+            if (Range != null && P1X != null && P2X != null && ((double)P2X - (double)P1X) != 0)
+            {
+              // Polynomial coefficients for voltage only signals
+              double dAlpha = (double)Range / ((double)P2X - (double)P1X);
+              m_arLinData = new double[] { (-dAlpha) * (double)P1X, dAlpha };
+            }
+            break;
+          case 2:
+            m_eLinearizationType = SensorLinearizationType.Characteristic;
+            m_eLinConversionType = SensorLinConversionType.PhysicalValue;
+            int iCharNumPoints = 0;
+            try
+            {
+              // ScaleData1 is a count followed by values, all separated by '~'. Commas become
+              // points so that decimal-comma input parses with IFP.Point. The count is the number
+              // of values, not pairs. Example: "4~0~0~10~100" gives two pairs, { 0, 0, 10, 100 }.
+              // An odd count drops its last value, and a null string throws and is asserted.
+              string custom = ScaleData1.Replace(',', '.');
+              string[] customData = custom.Split('~');
+              if (customData.Length > 1)
+              {
+                iCharNumPoints = int.Parse(customData[0], CultureInfo.InvariantCulture) / 2;
+                double[] arLinData = new double[iCharNumPoints * 2];
+                // The characteristic holds pairs of values, 
+                // e. g. the raw voltage and the calculated sensor value.
+                for (int i = 0; i < iCharNumPoints; ++i)
+                {
+                  arLinData[i * 2] = double.Parse(customData[i * 2 + 1], IFP.Point);
+                  arLinData[i * 2 + 1] = double.Parse(customData[i * 2 + 2], IFP.Point);
+                }
+                this.m_arLinData = arLinData;
+              }
+            }
+            catch (Exception exc)
+            {
+              percLib32.PERC_ASSERT_FAILURE_EXCEPTION(exc);
+            }
+            break;
+          case 4:
+            m_eLinearizationType = SensorLinearizationType.Interpolation;
+            m_eLinConversionType = SensorLinConversionType.VoltageToAmpere;
+            try
+            {
+              string userKennlinie = this.ScaleData2.Replace(',', '.');
+              string[] arrUserKennlinie = userKennlinie.Split('~');
+              if (arrUserKennlinie.Length > 1)
+              {
+                // Unlike ScaleData1, the leading count in ScaleData2 is the number of single
+                // values, not of pairs. A count larger than the number of tokens throws an index
+                // error, which is asserted.
+                int iNumUserValues = int.Parse(arrUserKennlinie[0], CultureInfo.InvariantCulture);
+                double[] arLinData = new double[iNumUserValues];
+                for (int i = 0; i < iNumUserValues; i++)
+                {
+                  arLinData[i] = double.Parse(arrUserKennlinie[i + 1], IFP.Point);
+                }
+                this.m_arLinData = arLinData;
+              }
+            }
+            catch (Exception exc)
+            {
+              percLib32.PERC_ASSERT_FAILURE_EXCEPTION(exc);
+            }
+            break;
+          case 64:
+            m_eLinearizationType = SensorLinearizationType.Linear;
+            m_eLinConversionType = SensorLinConversionType.VoltageToAmpere;
+            try
+            {
+              double[] arPPA = new double[2];
+              // ScaleData5 holds two '~'-separated values and gets no comma replacement, so
+              // decimal-comma text fails to parse here.
+              string currentTransformer = this.ScaleData5;
+              string[] arrCurrTransInfo = currentTransformer.Split('~');
+              if (arrCurrTransInfo.Length > 1)
+              {
+                arPPA[0] = double.Parse(arrCurrTransInfo[0], IFP.Point);
+                arPPA[1] = double.Parse(arrCurrTransInfo[1], IFP.Point);
+                // For current probe 601 and the voltage probe codes 600 and 604 to 611, the second
+                // value is replaced by Probe_Factor. A NaN factor becomes 1.0. A null Probe_Factor
+                // throws on the cast, so m_arLinData stays unassigned.
+                if (this.GenericType == 5 && this.SensorType == 601 ||
+                    this.GenericType == 4 &&
+                    (
+                      this.SensorType == 600 ||
+                      this.SensorType == 604 ||
+                      this.SensorType == 605 ||
+                      this.SensorType == 606 ||
+                      this.SensorType == 610 ||
+                      this.SensorType == 611 ||
+                      this.SensorType == 607 ||
+                      this.SensorType == 608 ||
+                      this.SensorType == 609
+                     )
+                    )
+                {
+                  double factor = (double)this.Probe_Factor;
+                  if (double.IsNaN(factor))
+                  {
+                    factor = 1.0;
+                  }
+                  arPPA[1] = factor;
+                }
+
+                m_arLinData = arPPA;
+              }
+            }
+            catch (Exception exc)
+            {
+              percLib32.PERC_ASSERT_FAILURE_EXCEPTION(exc);
+            }
+            break;
+          default:
+            // An unknown ScaleType and a missing ScaleType both fall back to the same fixed
+            // two-point scale { 0, 0, 1, 20 }.
+            this.m_eLinearizationType = SensorLinearizationType.Linear;
+            this.m_eLinConversionType = SensorLinConversionType.None;
+            this.m_arLinData = new double[] { 0.0, 0.0, 1.0, 20.0 };
+            break;
+        }
+      }
+      else
+      {
+        this.m_eLinearizationType = SensorLinearizationType.Linear;
+        this.m_eLinConversionType = SensorLinConversionType.None;
+        this.m_arLinData = new double[] { 0.0, 0.0, 1.0, 20.0 };
+      }
+
+      return true;
+    }
+
+    /// <summary>
+    /// Returns the wire count to set on the sensor, or -1 for "do not set". A stored Wiring of -1
+    /// or 0 means "derive it". Wiring.Value throws when Wiring is null for generic types 1, 2, 7,
+    /// 10 and 14; nothing here catches that, so the exception leaves ToISensor.
+    /// </summary>
+    private Int16 GetWiring(long? genericType)
+    {
+      Int16 retVal = -1;
+
+      if (genericType.HasValue)
+      {
+        switch (genericType.Value)
+        {
+          case 1:
+            if (this.Wiring.Value == -1 || this.Wiring == 0)
+            {
+              // Strain tries the explicit per-code wiring table first and only falls back to the
+              // completion-based count when that table gives UNKNOWN (-1).
+              retVal = (Int16)GetWiringFromSensorType(this.SensorType);
+              if (retVal == -1)
+              {
+                retVal = (Int16)GetWiringFromBridgeType(this.GetBridgeType(this.SensorType));
+              }
+            }
+            else
+            {
+              retVal = (Int16)this.Wiring;
+            }
+            break;
+          case 2:
+            if (this.Wiring.Value == -1 || this.Wiring == 0)
+            {
+              retVal = (Int16)GetWiringFromBridgeType(this.GetBridgeType(this.SensorType));
+            }
+            else
+            {
+              retVal = (Int16)this.Wiring;
+            }
+            break;
+          case 7:
+            if (this.Wiring.Value == -1 || this.Wiring == 0)
+            {
+              retVal = (Int16)GetWiringFromSADPara(this.SADPara);
+            }
+            else
+            {
+              retVal = (Int16)this.Wiring;
+            }
+            break;
+          case 10:
+            if (this.Wiring.Value == -1 || this.Wiring == 0)
+            {
+              retVal = (Int16)GetWiringFromSADPara(this.SADPara);
+            }
+            else
+            {
+              retVal = (Int16)this.Wiring;
+            }
+            break;
+          case 14:
+            // For type 14 a stored Wiring of 0 passes neither test, so it returns -1 and no wiring
+            // is set. Only -1 triggers the SADPara lookup.
+            if (this.Wiring.Value != -1 && this.Wiring != 0)
+            {
+              retVal = (Int16)this.Wiring;
+            }
+
+            if (this.Wiring.Value == -1)
+            {
+              // Pt resistance thermometer
+              Int16 nWire = -1;
+              // This differs from GetWiringFromSADPara: code 27 and unknown codes give 6 here, not
+              // 2 or UNKNOWN.
+              switch (this.SADPara)
+              {
+                case 25:
+                  nWire = 3;
+                  break;
+                case 26:
+                  nWire = 4;
+                  break;
+                case 28:
+                  nWire = 5;
+                  break;
+                case 29:
+                  nWire = 6;
+                  break;
+                default:
+                  nWire = 6;
+                  break;
+              }
+              retVal = nWire;
+            }
+
+            break;
+
+          default:
+            retVal = -1;
+            break;
+        }
+      }
+
+      return retVal;
+    }
+
+    /// <summary>
+    /// SADPara codes 25 to 29 give 3, 4, 2, 5 and 6 wires. Null or any other code gives UNKNOWN.
+    /// </summary>
+    private eWirings GetWiringFromSADPara(long? SADPara)
+    {
+      eWirings retVal = eWirings.UNKNOWN;
+      if (SADPara != null)
+      {
+        switch (SADPara)
+        {
+          case 25:
+            retVal = eWirings.WIRE_3;
+            break;
+          case 26:
+            retVal = eWirings.WIRE_4;
+            break;
+          case 27:
+            retVal = eWirings.WIRE_2;
+            break;
+          case 28:
+            retVal = eWirings.WIRE_5;
+            break;
+          case 29:
+            retVal = eWirings.WIRE_6;
+            break;
+        }
+      }
+
+      return retVal;
+    }
+
+    /// <summary>
+    /// Explicit wiring for the bridge codes 368 to 377. Every other code, including those written
+    /// by SetSensorAndGenericType, gives UNKNOWN.
+    /// </summary>
+    private eWirings GetWiringFromSensorType(long? SensorType)
+    {
+      eWirings wiring = eWirings.UNKNOWN;
+
+      if (SensorType != null)
+      {
+        switch (SensorType)
+        {
+          case 368:
+          case 369:
+          case 370:
+            wiring = eWirings.WIRE_4;
+            break;
+          case 371:
+          case 372:
+          case 373:
+          case 374:
+          case 375:
+            wiring = eWirings.WIRE_3;
+            break;
+          case 376:
+          case 377:
+            wiring = eWirings.WIRE_4;
+            break;
+          default:
+            wiring = eWirings.UNKNOWN;
+            break;
+        }
+      }
+
+      return wiring;
+    }
+
+    /// <summary>
+    /// Quarter gives 4 wires, Half gives 5 and Full gives 6.
+    /// </summary>
+    private eWirings GetWiringFromBridgeType(BridgeType bridgeType)
+    {
+      switch (bridgeType)
+      {
+        case BridgeType.Quarter:
+          return eWirings.WIRE_4;
+        case BridgeType.Half:
+          return eWirings.WIRE_5;
+        case BridgeType.Full:
+          return eWirings.WIRE_6;
+        default:
+          return eWirings.UNKNOWN;
+      }
+    }
+
+    /// <summary>
+    /// Builds a live sensor from this record and registers it with SensorManager. Returns null,
+    /// without registering anything, for an unsupported GenericType or when CreateSensor fails. The
+    /// cast to Sensor assumes CreateSensor returns that class.
+    /// </summary>
+    public ISensor ToISensor(ISensorGroup group, ISensorDatabase itfDataBase)
+    {
+      if (!this.IsGenericTypeSupported)
+      {
+        return null;
+      }
+
+      ISensor itfSensor = SensorManager.Instance.CreateSensor(this.GetPercSensorType(), SensorName);
+      if (itfSensor == null)
+      {
+        return null;
+      }
+
+      global::Perception.SensorManagement.Sensor sensorImpl = (Sensor)itfSensor;
+      itfSensor.Group = group;
+      itfSensor.ID = this.TID;
+
+      if (this.PositionIndex.HasValue)
+      {
+        itfSensor.PositionIndex = this.PositionIndex.Value;
+      }
+
+      itfSensor.SerialNumber = this.SNR;
+
+      itfSensor.Description = this.Descriptor;
+
+      itfSensor.Comment = this.Comment;
+      itfSensor.StorageLocation = this.Store;
+      itfSensor.Barcode = this.Barcode;
+      itfSensor.Manufacturer = this.Manufacturer;
+
+      if (this.IsUnique.HasValue)
+      {
+        itfSensor.UniqueSensor = (bool)this.IsUnique;
+      }
+      if (this.NeedsAdaptation.HasValue)
+      {
+        if ((bool)this.NeedsAdaptation)
+        {
+          sensorImpl.SetStatus = sensorImpl.Status | SensorStatusMask.NeedsAdaptation;
+        }
+      }
+
+      itfSensor.Model = this.Type;
+
+      // A result of -1 means the record gives no wiring, so the sensor keeps its own default.
+      Int16 iWiring = this.GetWiring(this.GenericType);
+      if (iWiring != -1)
+      {
+        itfSensor.SetSetting(SensorSettingType.Wiring, iWiring);
+      }
+
+      // DateTime.MinValue stands for "no date" when the column is null.
+      itfSensor.CalibrationDate = this.CalDate.HasValue ? this.CalDate.Value : DateTime.MinValue;
+      itfSensor.CalibrationExpiration = this.CalExpiration.HasValue ? this.CalExpiration.Value : DateTime.MinValue;
+      itfSensor.CalibratorName = this.CalInitials;
+
+      // Set linearization
+      if (this.ParseSensorLinearizationInformation())
+      {
+        itfSensor.SetLinearizationSettings(this.m_eLinearizationType, this.m_arLinData, this.m_eLinConversionType);
+      }
+
+      // When RangeMin is null the range is symmetric. Example: a Range of 10 gives -10 to 10. A
+      // null Range gives 0 to 0 unless RangeMin is set.
+      double maxRange = 0.0;
+      if (this.Range != null)
+      {
+        maxRange = (double)this.Range;
+      }
+      double minRange = -maxRange;
+      if (this.RangeMin != null)
+      {
+        minRange = (double)this.RangeMin;
+      }
+
+      itfSensor.SetSetting(SensorSettingType.MaximumRange, maxRange);
+      itfSensor.SetSetting(SensorSettingType.MinimumRange, minRange);
+      if (this.RMSRange.HasValue)
+      {
+        itfSensor.RMSRange = (bool)this.RMSRange;
+      }
+
+      // Electrical unit still has to be set as setting
+      itfSensor.SetSetting(SensorSettingType.ElectricalUnit, this.ElectricalUnits);
+
+      if (!string.IsNullOrEmpty(this.ChannelName))
+      {
+        itfSensor.SetSetting(SensorSettingType.ChannelNameAlias, this.ChannelName);
+      }
+
+      sensorImpl.SensorImageRaw = this.SensorImage;
+
+      // The stored number is used directly as the modified-flag mask.
+      if (this.perc_Modified != null)
+      {
+        sensorImpl.Modified = (Sensor.SensorModifiedMask)this.perc_Modified;
+      }
+
+      sensorImpl.SetSensorSpecificSettings(this);
+
+      // Engineering units
+      itfSensor.SetSetting(SensorSettingType.EngineeringUnit, this.EngineeringUnits);
+
+      // Remote groups make the sensor unchangeable. With no group, the database's ReadOnly flag
+      // decides, so itfDataBase must not be null when group is null.
+      if (group != null)
+      {
+        if ((group.Status & PerceptionCommon.SensorGroupStatusMask.IsRemote) == PerceptionCommon.SensorGroupStatusMask.IsRemote)
+        {
+          sensorImpl.SetStatus = sensorImpl.Status | SensorStatusMask.CannotBeModified;
+        }
+      }
+      else
+      {
+        if (itfDataBase.ReadOnly)
+        {
+          sensorImpl.SetStatus = sensorImpl.Status | SensorStatusMask.CannotBeModified;
+        }
+      }
+
+      itfSensor.SensorDatabase = itfDataBase;
+
+      // Register the sensor with the sensor manager.
+      SensorManager.Instance.AddSensor(itfSensor);
+
+      return itfSensor;
+    }
+    #endregion Database Build Interface
+  }
+}

@@ -1,0 +1,5 @@
+using ValvaTia;
+internal class VersionNumber
+{
+  public const string MajorMinorPrefix = "8.94.";
+}

@@ -1,0 +1,49 @@
+namespace Perception.PowerWizard
+{
+	partial class CircleControl
+	{
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.IContainer components = null;
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+		protected override void Dispose( bool disposing )
+		{
+			if ( disposing && ( components != null ) )
+			{
+				components.Dispose();
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Component Designer generated code
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			this.timer1 = new System.Windows.Forms.Timer( this.components );
+			this.SuspendLayout();
+			// 
+			// CircleControl
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF( 6F, 13F );
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.Name = "CircleControl";
+			this.Size = new System.Drawing.Size( 280, 278 );
+			this.Paint += new System.Windows.Forms.PaintEventHandler( this.CircleControl_Paint );
+			this.ResumeLayout( false );
+		}
+
+		#endregion
+
+		private System.Windows.Forms.Timer timer1;
+	}
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace Perception.UserKeys.Scripting
+{
+    /// <summary>
+    /// Key action that moves the cursor to the next marker, searching to the right of the current
+    /// cursor position.
+    /// </summary>
+    public class GoToNextMarkerScriptAction : CursorKeyBaseScriptAction
+    {
+        #region constructor
+
+        public GoToNextMarkerScriptAction()
+            : base()
+        { }
+
+        public GoToNextMarkerScriptAction(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        { }
+        #endregion
+
+        #region base overrides
+
+        /// <summary>
+        /// The owner window is ignored, because this action never shows a dialog.
+        /// </summary>
+        internal override NavigationKeyActionInfo GetNavigationKeyActionInfo(IWin32Window ownerWindow)
+        {
+            return new NavigationKeyActionInfo()
+            {
+                NavigationAction = navigationSearchAction.Marker,
+                NavigationKey = navigationKey.SearchRight,
+            };
+        }
+
+        /// <summary>
+        /// This action has no settings of its own, so nothing is added here.
+        /// </summary>
+        internal override void GetObjectData(SerializationInfo info, StreamingContext context)
+        { }
+
+        internal override Image Image
+        {
+            get { return Properties.Resources.curs_ctrl_marker_fwd_icon_32x32; }
+        }
+
+        internal override String Text
+        {
+            get { return Properties.Resources.IDS_ACTION_NEXT_MARKER; }
+        }
+
+        internal override String HelpText
+        {
+            get { return Properties.Resources.IDS_ACTION_NEXT_MARKER_HELP; }
+        }
+        #endregion
+    }
+}
