@@ -1,0 +1,38 @@
+using System;
+using System.Diagnostics;
+
+namespace Perception.Core.Diagnostics
+{
+    /// <summary>
+    /// The program's diagnostics log: assertions, warnings and exceptions go to the trace listeners.
+    /// </summary>
+    public static class DiagnosticsLogger
+    {
+        public static void Assert(bool condition, string message)
+        {
+            if (!condition)
+                Trace.TraceError("Assert: " + message);
+        }
+
+        public static void AssertWarning(bool condition, string message)
+        {
+            if (!condition)
+                Trace.TraceWarning("Assert: " + message);
+        }
+
+        public static void LogInfo(string message)
+        {
+            Trace.TraceInformation(message);
+        }
+
+        public static void LogWarning(string message)
+        {
+            Trace.TraceWarning(message);
+        }
+
+        public static void ReportException(Exception ex)
+        {
+            Trace.TraceError(ex == null ? "Exception" : ex.ToString());
+        }
+    }
+}

@@ -1,0 +1,129 @@
+// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): the acquisition
+// system, its configuration and mainframes. No hardware is reached; the system holds the mainframes
+// that its start setting or a test asks for.
+using System;
+using System.Collections.Generic;
+
+namespace Perception.ILO.Engine
+{
+    public enum CtrlIntegratedSystemType
+    {
+        None = 0,
+        ctrlIntegratedSystemTypeNone = 0,
+        Gen3i = 1,
+        ctrlIntegratedSystemTypeGEN3i = 1,
+        Gen7i = 2,
+        ctrlIntegratedSystemTypeGEN7i = 2,
+        Emb500 = 3,
+        CtrlIntegratedSystemNode = 4,
+    }
+
+    public interface CtrlAcquisitionSystem
+    {
+        CtrlIntegratedSystemType IntegratedSystemType { get; }
+        CfgConfiguration Configuration { get; }
+    }
+
+    public interface CtrlMainFrame
+    {
+        string Name { get; }
+        void Disconnect();
+    }
+
+    public interface CfgMainFrame
+    {
+        string Name { get; }
+        bool Connected { get; }
+        void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame);
+    }
+
+    /// <summary>The configured mainframes of the system, by name.</summary>
+    public class CfgConfiguration
+    {
+        private readonly Dictionary<string, CfgMainFrame> _mainFrames = new Dictionary<string, CfgMainFrame>(StringComparer.OrdinalIgnoreCase);
+
+        public CfgMainFrame this[string name]
+        {
+            get
+            {
+                CfgMainFrame mainFrame;
+                if (!_mainFrames.TryGetValue(name, out mainFrame))
+                    throw new KeyNotFoundException("Mainframe not in the configuration: " + name);
+                return mainFrame;
+            }
+        }
+
+        public int Count { get { return _mainFrames.Count; } }
+
+        public CfgMainFrame Add(string name)
+        {
+            var mainFrame = new StandInMainFrame(name);
+            _mainFrames[name] = mainFrame;
+            return mainFrame;
+        }
+    }
+
+    /// <summary>
+    /// Creates the acquisition system. The integrated system type comes from the start setting
+    /// PERCEPTION_INTEGRATED_SYSTEM (None, GEN3i, GEN7i, Emb500, ...); an integrated mainframe is
+    /// configured under that name.
+    /// </summary>
+    public static class CtrlAcquisitionSystemFactory
+    {
+        public const string IntegratedSystemSetting = "PERCEPTION_INTEGRATED_SYSTEM";
+        private static StandInAcquisitionSystem _system;
+
+        public static CtrlAcquisitionSystem Create()
+        {
+            if (_system == null)
+                _system = new StandInAcquisitionSystem(Environment.GetEnvironmentVariable(IntegratedSystemSetting));
+            return _system;
+        }
+
+        /// <summary>Drops the system, so that the next Create reads the start setting again.</summary>
+        public static void Reset()
+        {
+            _system = null;
+        }
+    }
+
+    internal class StandInAcquisitionSystem : CtrlAcquisitionSystem
+    {
+        private readonly CfgConfiguration _configuration = new CfgConfiguration();
+        private readonly CtrlIntegratedSystemType _type;
+
+        public StandInAcquisitionSystem(string integratedSystem)
+        {
+            CtrlIntegratedSystemType type;
+            if (!string.IsNullOrEmpty(integratedSystem) && Enum.TryParse(integratedSystem, true, out type))
+                _type = type;
+            if (_type != CtrlIntegratedSystemType.None)
+                _configuration.Add(integratedSystem);
+        }
+
+        public CtrlIntegratedSystemType IntegratedSystemType { get { return _type; } }
+        public CfgConfiguration Configuration { get { return _configuration; } }
+    }
+
+    internal class StandInMainFrame : CfgMainFrame, CtrlMainFrame
+    {
+        public StandInMainFrame(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+        public bool Connected { get; private set; }
+
+        public void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame)
+        {
+            Connected = true;
+            mainFrame = this;
+        }
+
+        public void Disconnect()
+        {
+            Connected = false;
+        }
+    }
+}
