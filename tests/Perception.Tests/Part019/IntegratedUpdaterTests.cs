@@ -6,7 +6,6 @@ using Xunit;
 
 namespace Perception.Tests.Part019
 {
-    [Collection("Engine")]
     public class IntegratedUpdaterTests
     {
         private static void RunUpdater(string integratedSystem)
