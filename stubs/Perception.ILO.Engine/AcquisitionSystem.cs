@@ -18,10 +18,15 @@ namespace Perception.ILO.Engine
         CtrlIntegratedSystemNode = 4,
     }
 
-    public interface CtrlAcquisitionSystem
+    public interface CtrlAcquisitionSystem : IDisposable
     {
         CtrlIntegratedSystemType IntegratedSystemType { get; }
         CfgConfiguration Configuration { get; }
+        CtrlGroups Groups { get; }
+        CtrlMainFrames MainFrames { get; }
+        Interfaces.IAcquisitionSetup AcquisitionSetup { get; }
+        CtrlAcquisitionSystemUserMode UserMode { get; set; }
+        double PCDiskSpeed { get; set; }
     }
 
     public interface CtrlMainFrame
@@ -103,6 +108,15 @@ namespace Perception.ILO.Engine
 
         public CtrlIntegratedSystemType IntegratedSystemType { get { return _type; } }
         public CfgConfiguration Configuration { get { return _configuration; } }
+        public CtrlGroups Groups { get; } = new CtrlGroups();
+        public CtrlMainFrames MainFrames { get; } = new CtrlMainFrames();
+        public Interfaces.IAcquisitionSetup AcquisitionSetup { get; } = new AcquisitionSetup();
+        public CtrlAcquisitionSystemUserMode UserMode { get; set; }
+        public double PCDiskSpeed { get; set; }
+
+        public void Dispose()
+        {
+        }
     }
 
     internal class StandInMainFrame : CfgMainFrame, CtrlMainFrame

@@ -1,0 +1,19 @@
+// Stand-in for DevExpress.XtraBars.ItemClickEventArgs (DevExpress.XtraBars library).
+using System;
+
+namespace DevExpress.XtraBars
+{
+    public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
+
+    public class ItemClickEventArgs : EventArgs
+    {
+        public ItemClickEventArgs(BarItem item, BarItemLink link)
+        {
+            Item = item;
+            Link = link;
+        }
+
+        public BarItem Item { get; private set; }
+        public BarItemLink Link { get; private set; }
+    }
+}

@@ -1,0 +1,68 @@
+// Stand-in for the engine's list of open recordings (COM type library Perception.ILO.Engine): recordings opened by
+// path under a reference name ("Active" is the one shown); opening and closing are reported.
+using System;
+using System.Collections.Generic;
+using RecordingInterface;
+
+namespace Perception.ILO.Engine
+{
+    public class RmOpenRecording
+    {
+        internal RmOpenRecording(IRecording recording, string referenceName)
+        {
+            RecordingInterface = recording;
+            ReferenceName = referenceName;
+        }
+
+        public object RecordingInterface { get; private set; }
+        public string ReferenceName { get; private set; }
+    }
+
+    public class RmOpenRecordings
+    {
+        private readonly List<RmOpenRecording> _open = new List<RmOpenRecording>();
+
+        public event RmRecordingEventHandler RecordingOpened;
+        public event RmRecordingEventHandler RecordingClosed;
+
+        public IRecording ActiveRecording
+        {
+            get
+            {
+                RmOpenRecording active = _open.Find(r => r.ReferenceName == "Active");
+                return active == null ? null : (IRecording)active.RecordingInterface;
+            }
+        }
+
+        public IRecording OpenRecording(string path, string referenceName)
+        {
+            CloseReference(referenceName);
+            var recording = new RmRecording(path, null);
+            _open.Add(new RmOpenRecording(recording, referenceName));
+            RecordingOpened?.Invoke(this, path, referenceName);
+            return recording;
+        }
+
+        public RmOpenRecording GetItemByPath(string path)
+        {
+            return _open.Find(r => string.Equals(((IRecording)r.RecordingInterface).Filename, path, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public void CloseRecording(string path, string referenceName)
+        {
+            RmOpenRecording item = _open.Find(r => r.ReferenceName == referenceName
+                && string.Equals(((IRecording)r.RecordingInterface).Filename, path, StringComparison.OrdinalIgnoreCase));
+            if (item == null)
+                return;
+            _open.Remove(item);
+            RecordingClosed?.Invoke(this, path, referenceName);
+        }
+
+        private void CloseReference(string referenceName)
+        {
+            RmOpenRecording item = _open.Find(r => r.ReferenceName == referenceName);
+            if (item != null)
+                CloseRecording(((IRecording)item.RecordingInterface).Filename, referenceName);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the engine's PerceptionCommon.RPC_CallbackResult (COM type library PerceptionCommon): the result
+// a remote-procedure callback hands back.
+namespace PerceptionCommon
+{
+    public enum RPC_CallbackResult
+    {
+        Succeeded = 0,
+        Failed = 1,
+        NotSupported = 2,
+        InvalidArgument = 3,
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the engine's RecordingInterface.IRecordingProgress and nicRecordingProgressStatus (COM type
+// library RecordingInterface): the progress of a running recording job.
+namespace RecordingInterface
+{
+    public enum nicRecordingProgressStatus
+    {
+        nicRecordingProgressBusy = 0,
+        nicRecordingProgressSuccess = 1,
+        nicRecordingProgressCanceled = 2,
+        nicRecordingProgressError = 3,
+    }
+
+    public interface IRecordingProgress
+    {
+        int Completion { get; }
+        nicRecordingProgressStatus Status { get; }
+    }
+}
