@@ -1,0 +1,14 @@
+using System;
+
+namespace Perception.Interfaces
+{
+    /// <summary>Receives the diagnostics reports of native code.</summary>
+    public interface IDiagnosticsCallback
+    {
+        void Assert(string message);
+        void AssertWarning(string message);
+        void LogInfo(string message);
+        void LogWarning(string message);
+        void ReportException(Exception ex);
+    }
+}

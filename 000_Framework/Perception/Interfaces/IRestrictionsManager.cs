@@ -1,0 +1,8 @@
+namespace Perception.Interfaces
+{
+    /// <summary>The menu and control restrictions of the definer mode.</summary>
+    public interface IRestrictionsManager
+    {
+        bool IsRestricted(string name);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Perception.Interfaces
+{
+    /// <summary>A preferences page that shows a help text beside its editor.</summary>
+    public interface ISettingsControlHelp
+    {
+        string HelpText { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Perception.Interfaces
+{
+    /// <summary>The program's main user mode.</summary>
+    public enum UserMode
+    {
+        Normal = 0,
+        Onboard = 1,
+    }
+
+    public delegate void UserModeChangeDelegate(UserMode oldMode, UserMode newMode);
+}
