@@ -19,6 +19,7 @@ namespace Perception.SetpointData
         private readonly double _time = Double.NaN;
         private bool isValid = true;
         private bool isChecked = true;
+        private SetpointStatus _status = SetpointStatus.Automatic;
 
         #endregion
 
@@ -26,6 +27,28 @@ namespace Perception.SetpointData
         public Setpoint(double time)
         {
             _time = time;
+        }
+
+        /// <summary>
+        /// Copies the time, the values with their axis types, the flags and the status.
+        /// </summary>
+        public Setpoint(ISetpoint setpoint) : this(setpoint.Time)
+        {
+            foreach (ISetpointSingleValue value in setpoint.Values)
+            {
+                AddValue(value);
+            }
+            foreach (SetpointValueType valueType in Enum.GetValues(typeof(SetpointValueType)))
+            {
+                ISetpointSingleValue value = setpoint[valueType];
+                if (value != null)
+                {
+                    AddValue(value, valueType);
+                }
+            }
+            isValid = setpoint.IsValid;
+            isChecked = setpoint.IsChecked;
+            _status = setpoint.Status;
         }
 
         #endregion
@@ -108,7 +131,24 @@ namespace Perception.SetpointData
             }
         }
 
+        SetpointStatus ISetpoint.Status => Status;
+
         #endregion
+
+        protected SetpointStatus Status
+        {
+            get => _status;
+            set
+            {
+                if (_status == value)
+                {
+                    return;
+                }
+
+                _status = value;
+                NotifyPropertyChanged(nameof(ISetpoint.Status));
+            }
+        }
 
         #region Public Methods
 

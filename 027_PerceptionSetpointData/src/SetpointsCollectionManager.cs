@@ -482,12 +482,12 @@ namespace Perception.SetpointData
                 referenceName = MakeUnique(referenceName, new List<ISetpointsCollection>(_setpointsCollection));
             }
 
-            bool error;
-            ISetpointsCollection setpointsCollection = new SetpointsCollection(fileName, referenceName, out error);
+            bool loaded;
+            ISetpointsCollection setpointsCollection = new SetpointsCollection(fileName, referenceName, out loaded);
 
             // When the set reports a load error it is not added or hooked, and null is returned.
             // Callers must allow for null.
-            if (!error)
+            if (loaded)
             {
                 // The set is added before it is hooked, so the add raises one Setpoints change.
                 // Later changes to its setpoints then raise the same notification.

@@ -17,6 +17,10 @@ namespace Perception.SetpointData
 
 		private List<ISetpoints> _setpointsToSave = new List<ISetpoints>();
 
+		internal WritableSetpointsCollection(string fileName, string referenceName) : base(fileName, referenceName, out bool _)
+		{
+		}
+
 		IWritableSetpoints IWritableSetpointsCollection.CreateSetpoints(string name, ISetpointsValueNamesProvider valueNamesProvider)
 		{
 			// Throws if the name does not resolve to a WritableSetpoints instance.

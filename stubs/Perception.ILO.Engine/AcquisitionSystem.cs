@@ -3,6 +3,7 @@
 // that its start setting or a test asks for.
 using System;
 using System.Collections.Generic;
+using Perception.ILO.Engine.Interfaces;
 
 namespace Perception.ILO.Engine
 {
@@ -22,6 +23,8 @@ namespace Perception.ILO.Engine
     {
         CtrlIntegratedSystemType IntegratedSystemType { get; }
         CfgConfiguration Configuration { get; }
+        IAcquisitionSystem AcquisitionSystem { get; }
+        IAcquisitionSetup AcquisitionSetup { get; }
     }
 
     public interface CtrlMainFrame
@@ -103,6 +106,8 @@ namespace Perception.ILO.Engine
 
         public CtrlIntegratedSystemType IntegratedSystemType { get { return _type; } }
         public CfgConfiguration Configuration { get { return _configuration; } }
+        public IAcquisitionSystem AcquisitionSystem { get { return EngineAcquisitionSystem.Instance; } }
+        public IAcquisitionSetup AcquisitionSetup { get { return EngineAcquisitionSystem.Instance.AcquisitionSetup; } }
     }
 
     internal class StandInMainFrame : CfgMainFrame, CtrlMainFrame

@@ -21,5 +21,6 @@ namespace Perception.SetpointData.Interfaces
         ISetpointSingleValue this[SetpointValueType setpointValueType] { get; }
         bool IsValid { get; set; }
         bool IsChecked { get; set; }
+        SetpointStatus Status { get; }
     }
 }

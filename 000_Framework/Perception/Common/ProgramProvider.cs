@@ -1,0 +1,10 @@
+namespace Perception.Common
+{
+    /// <summary>
+    /// Hands the running program to the parts; the program registers itself here at its start.
+    /// </summary>
+    public static class ProgramProvider
+    {
+        public static IProgram Program { get; set; }
+    }
+}

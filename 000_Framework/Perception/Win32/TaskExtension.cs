@@ -1,0 +1,18 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Perception.Win32
+{
+    public static class TaskExtension
+    {
+        /// <summary>
+        /// Runs the action as a task on a pool thread, which is in the multithreaded apartment
+        /// whatever apartment the caller is in.
+        /// </summary>
+        public static Task StartNewInMta(this TaskFactory factory, Action action)
+        {
+            return factory.StartNew(action, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Default);
+        }
+    }
+}

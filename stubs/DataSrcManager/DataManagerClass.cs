@@ -1,0 +1,85 @@
+// Stand-in for the engine's COM type library DataSrcManager: DataManagerClass, the creatable data
+// manager. Every instance works on the one pool of the process, as the engine's data manager does.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using RecordingInterface;
+
+namespace DataSrcManager
+{
+    public class DataManagerClass : DataManager, PoolEntries
+    {
+        private static readonly Dictionary<string, Entry> s_pool = new Dictionary<string, Entry>(StringComparer.OrdinalIgnoreCase);
+
+        public PoolEntries PoolEntries { get { return this; } }
+
+        PoolEntry PoolEntries.this[string name]
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(name))
+                    return null;
+                lock (s_pool)
+                {
+                    Entry entry;
+                    if (!s_pool.TryGetValue(name, out entry))
+                    {
+                        entry = new Entry(name);
+                        s_pool[name] = entry;
+                    }
+                    return entry;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Pool names are dotted paths of letters, digits, blanks, '_' and '-'; any other character
+        /// becomes '_', and blanks around each part are dropped.
+        /// </summary>
+        public void MakeValidName(ref string name, DataManagerValidateName validate)
+        {
+            if (name == null)
+                return;
+            string[] parts = name.Split('.');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                var part = new StringBuilder();
+                foreach (char ch in parts[i].Trim())
+                    part.Append(char.IsLetterOrDigit(ch) || ch == ' ' || ch == '_' || ch == '-' ? ch : '_');
+                parts[i] = part.ToString();
+            }
+            name = string.Join(".", parts);
+        }
+
+        private class Entry : PoolEntry
+        {
+            public Entry(string name)
+            {
+                Name = name;
+            }
+
+            public string Name { get; private set; }
+            public PoolEntryType EntryType { get; set; }
+            public IDataSrc DataSource { get; set; }
+
+            public void RemoveDataSource(object dataSource)
+            {
+                if (!ReferenceEquals(DataSource, dataSource))
+                    return;
+                DataSource = null;
+                EntryType = PoolEntryType.PoolEntryNone;
+            }
+
+            public void Rename(string newName, out PoolEntry renamedEntry)
+            {
+                lock (s_pool)
+                {
+                    s_pool.Remove(Name);
+                    Name = newName;
+                    s_pool[newName] = this;
+                }
+                renamedEntry = this;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the engine's COM type library DataSrcManager: how much of a pool name MakeValidName
+// checks.
+namespace DataSrcManager
+{
+    public enum DataManagerValidateName
+    {
+        NameComplete = 0,
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the engine's COM type library DataSrcManager: PoolEntry, one named place in the
+// data pool that can hold a data source.
+using RecordingInterface;
+
+namespace DataSrcManager
+{
+    public interface PoolEntry
+    {
+        string Name { get; }
+        PoolEntryType EntryType { get; set; }
+        IDataSrc DataSource { get; set; }
+        void RemoveDataSource(object dataSource);
+        void Rename(string newName, out PoolEntry renamedEntry);
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the engine's COM type library DataSrcManager: what a pool entry holds.
+namespace DataSrcManager
+{
+    public enum PoolEntryType
+    {
+        PoolEntryNone = 0,
+        DataSource = 1,
+    }
+}

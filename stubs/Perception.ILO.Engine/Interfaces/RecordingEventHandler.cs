@@ -1,0 +1,6 @@
+// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): the handler of the
+// recording manager's opened/closed events.
+namespace Perception.ILO.Engine.Interfaces
+{
+    public delegate void RecordingEventHandler(string fileName, string referenceName);
+}

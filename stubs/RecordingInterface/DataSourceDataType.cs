@@ -1,0 +1,13 @@
+// Stand-in for the engine's COM type library RecordingInterface: the kind of data a source holds
+// (flags).
+using System;
+
+namespace RecordingInterface
+{
+    [Flags]
+    public enum DataSourceDataType
+    {
+        eStateData = 0x1,
+        eCommOnly = 0x2,
+    }
+}

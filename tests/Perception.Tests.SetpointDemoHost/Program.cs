@@ -1,0 +1,32 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Perception.SetpointData;
+using Perception.SetpointData.Interfaces;
+
+namespace Perception.Tests.SetpointDemoHost
+{
+    /// <summary>
+    /// Initialises the setpoint manager as the program does at its start and prints each set:
+    /// "collection|set|data source", then one line per setpoint "time|name=value unit|...".
+    /// </summary>
+    internal static class Program
+    {
+        private static int Main()
+        {
+            ISetpointsCollectionManager manager = SetpointsCollectionManager.Instance;
+            manager.Init();
+            foreach (ISetpointsCollection collection in manager.SetpointsCollections)
+            {
+                foreach (ISetpoints set in collection.Setpoints)
+                {
+                    Console.WriteLine("{0}|{1}|{2}", collection.ReferenceName, set.Name, set.DataSourceName);
+                    foreach (ISetpoint setpoint in set.Setpoints)
+                        Console.WriteLine(string.Join("|", new[] { setpoint.Time.ToString("R", CultureInfo.InvariantCulture) }
+                            .Concat(setpoint.Values.Select(v => v.Name + "=" + v.Value.ToString("R", CultureInfo.InvariantCulture) + " " + v.Unit))));
+                }
+            }
+            return 0;
+        }
+    }
+}

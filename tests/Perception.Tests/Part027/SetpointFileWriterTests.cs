@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Perception.SetpointData;
+using Perception.SetpointData.Interfaces;
+using Xunit;
+
+namespace Perception.Tests.Part027
+{
+    public class SetpointFileWriterTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "Part027_" + Guid.NewGuid().ToString("N"));
+
+        public SetpointFileWriterTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        private static Setpoint Setpoint(double time, params object[] values)
+        {
+            var setpoint = new Setpoint(time);
+            for (int i = 0; i < values.Length; i += 3)
+                setpoint.AddValue((string)values[i], Convert.ToDouble(values[i + 1]), (string)values[i + 2]);
+            return setpoint;
+        }
+
+        private static string[] Lines(string fileName)
+        {
+            return File.Exists(fileName) ? File.ReadAllLines(fileName) : new string[0];
+        }
+
+        [Fact]
+        public void CsvWriterStreamsBatchesUnderTheFirstSetpointsColumns()
+        {
+            string fileName = Path.Combine(_folder, "stream.csv");
+            ISetpointProcessor writer = new SetpointCSVFileWriter(fileName, "Run", null);
+
+            writer.AddSetpoints(new[] { Setpoint(0.5, "Torque", 1, "Nm", "Speed", 100, "RPM") });
+            SetpointTestProgram.WaitFor(() => Lines(fileName).Length == 2);
+            writer.AddSetpoint(Setpoint(1.5, "Speed", 200, "RPM", "Power", 5, "kW"));
+            SetpointTestProgram.WaitFor(() => Lines(fileName).Length == 3);
+
+            Assert.Equal(new[] { "IDS_SETPOINT_TRIGGERTIME,Torque (Nm),Speed (RPM)", "0.5,1,100", "1.5,NaN,200" }, Lines(fileName));
+            ISetpointsCollection collection = SetpointsCollectionManager.Instance.Open(fileName, "Stream", false);
+            try
+            {
+                Assert.Equal(new[] { 0.5, 1.5 }, collection.Setpoints.Single().Setpoints.Select(s => s.Time));
+                Assert.True(double.IsNaN(collection.Setpoints.Single().Setpoints[1]["Torque"].Value));
+            }
+            finally
+            {
+                collection.Close();
+            }
+        }
+
+        [Fact]
+        public void XmlWriterAppendsEachBatchToTheFile()
+        {
+            string fileName = Path.Combine(_folder, "sub", "stream.xml");
+            // The spreadsheet refresh is asked for; without the spreadsheet program only the file is written.
+            ISetpointProcessor writer = new SetpointXMLFileWriter(fileName, "Run", new DateTime(2026, 5, 6, 7, 8, 9, DateTimeKind.Utc));
+            Func<int> entries = () =>
+            {
+                try
+                {
+                    var document = new XmlDocument();
+                    document.Load(fileName);
+                    return document.GetElementsByTagName("Date_and_Time").Count;
+                }
+                catch (Exception)
+                {
+                    return 0;
+                }
+            };
+
+            writer.AddSetpoint(Setpoint(1, "Speed", 100, "RPM"));
+            SetpointTestProgram.WaitFor(() => entries() == 1);
+            writer.AddSetpoints(new[] { Setpoint(2, "Speed", 200, "RPM"), Setpoint(3, "Speed", 300, "RPM") });
+            SetpointTestProgram.WaitFor(() => entries() == 3);
+
+            ISetpointsCollection collection = SetpointsCollectionManager.Instance.Open(fileName, "XmlStream", false);
+            try
+            {
+                ISetpoints set = collection.Setpoints.Single();
+                Assert.Equal("Run", set.Name);
+                Assert.Equal(new DateTime(2026, 5, 6, 7, 8, 9, DateTimeKind.Utc), set.StartTimeUtc);
+                Assert.Equal(new[] { 100.0, 200.0, 300.0 }, set.Setpoints.Select(s => s["Speed"].Value));
+            }
+            finally
+            {
+                collection.Close();
+            }
+        }
+    }
+}
