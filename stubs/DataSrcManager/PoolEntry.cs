@@ -1,16 +1,15 @@
-// Stand-in for the engine's DataSrcManager.PoolEntry (COM type library DataSrcManager): a data source registered
-// in the pool under its full name.
+// Stand-in for the engine's COM type library DataSrcManager: PoolEntry, one named place in the
+// data pool that can hold a data source.
+using RecordingInterface;
+
 namespace DataSrcManager
 {
-    public class PoolEntry
+    public interface PoolEntry
     {
-        public PoolEntry(string name, IDataSrc dataSource)
-        {
-            Name = name;
-            DataSource = dataSource;
-        }
-
-        public string Name { get; private set; }
-        public IDataSrc DataSource { get; private set; }
+        string Name { get; }
+        PoolEntryType EntryType { get; set; }
+        IDataSrc DataSource { get; set; }
+        void RemoveDataSource(object dataSource);
+        void Rename(string newName, out PoolEntry renamedEntry);
     }
 }

@@ -3,6 +3,7 @@
 // that its start setting or a test asks for.
 using System;
 using System.Collections.Generic;
+using Perception.ILO.Engine.Interfaces;
 
 namespace Perception.ILO.Engine
 {
@@ -22,9 +23,10 @@ namespace Perception.ILO.Engine
     {
         CtrlIntegratedSystemType IntegratedSystemType { get; }
         CfgConfiguration Configuration { get; }
+        IAcquisitionSystem AcquisitionSystem { get; }
+        IAcquisitionSetup AcquisitionSetup { get; }
         CtrlGroups Groups { get; }
         CtrlMainFrames MainFrames { get; }
-        Interfaces.IAcquisitionSetup AcquisitionSetup { get; }
         CtrlAcquisitionSystemUserMode UserMode { get; set; }
         double PCDiskSpeed { get; set; }
     }
@@ -108,9 +110,10 @@ namespace Perception.ILO.Engine
 
         public CtrlIntegratedSystemType IntegratedSystemType { get { return _type; } }
         public CfgConfiguration Configuration { get { return _configuration; } }
+        public IAcquisitionSystem AcquisitionSystem { get { return EngineAcquisitionSystem.Instance; } }
+        public IAcquisitionSetup AcquisitionSetup { get { return EngineAcquisitionSystem.Instance.AcquisitionSetup; } }
         public CtrlGroups Groups { get; } = new CtrlGroups();
         public CtrlMainFrames MainFrames { get; } = new CtrlMainFrames();
-        public Interfaces.IAcquisitionSetup AcquisitionSetup { get; } = new AcquisitionSetup();
         public CtrlAcquisitionSystemUserMode UserMode { get; set; }
         public double PCDiskSpeed { get; set; }
 

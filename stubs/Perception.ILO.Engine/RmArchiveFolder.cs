@@ -12,7 +12,7 @@ namespace Perception.ILO.Engine
         ftNetwork = 2,
     }
 
-    public class RmArchiveFolder
+    public class RmArchiveFolder : Interfaces.IRecordingFolder
     {
         public RmArchiveFolder(string name, string path, RmArchiveFolderType folderType)
         {

@@ -21,6 +21,22 @@ namespace Perception.ILO.Engine
     public class RmOpenRecordings
     {
         private readonly List<RmOpenRecording> _open = new List<RmOpenRecording>();
+        private readonly EngineRecordingManager _manager;
+
+        internal RmOpenRecordings(EngineRecordingManager manager)
+        {
+            _manager = manager;
+        }
+
+        /// <summary>The open recordings, file name -> reference name.</summary>
+        internal IReadOnlyDictionary<string, string> ByFileName()
+        {
+            var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            lock (_open)
+                foreach (RmOpenRecording item in _open)
+                    result[((IRecording)item.RecordingInterface).Filename] = item.ReferenceName;
+            return result;
+        }
 
         public event RmRecordingEventHandler RecordingOpened;
         public event RmRecordingEventHandler RecordingClosed;
@@ -38,7 +54,9 @@ namespace Perception.ILO.Engine
         {
             CloseReference(referenceName);
             var recording = new RmRecording(path, null);
-            _open.Add(new RmOpenRecording(recording, referenceName));
+            lock (_open)
+                _open.Add(new RmOpenRecording(recording, referenceName));
+            _manager.OnOpened(path, referenceName);
             RecordingOpened?.Invoke(this, path, referenceName);
             return recording;
         }
@@ -50,11 +68,13 @@ namespace Perception.ILO.Engine
 
         public void CloseRecording(string path, string referenceName)
         {
-            RmOpenRecording item = _open.Find(r => r.ReferenceName == referenceName
+            RmOpenRecording item = _open.Find(r => (referenceName == null || r.ReferenceName == referenceName)
                 && string.Equals(((IRecording)r.RecordingInterface).Filename, path, StringComparison.OrdinalIgnoreCase));
             if (item == null)
                 return;
-            _open.Remove(item);
+            lock (_open)
+                _open.Remove(item);
+            _manager.OnClosed(path, referenceName);
             RecordingClosed?.Invoke(this, path, referenceName);
         }
 

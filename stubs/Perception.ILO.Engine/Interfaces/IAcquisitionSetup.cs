@@ -1,22 +1,13 @@
-// Stand-in for the engine's acquisition setup interfaces (COM type library Perception.ILO.Engine.Interfaces):
-// the setup of the acquisition, its trigger and recording parts; each tells of its changes.
+// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): IAcquisitionSetup,
+// the settings of the next acquisition; it tells of its changes.
 using System.ComponentModel;
 
 namespace Perception.ILO.Engine.Interfaces
 {
     public interface IAcquisitionSetup : INotifyPropertyChanged
     {
-        int DataStorageMode { get; set; }
-        IAcquisitionTriggerSetup TriggerSetup { get; }
         IAcquisitionRecordingSetup RecordingSetup { get; }
-    }
-
-    public interface IAcquisitionTriggerSetup : INotifyPropertyChanged
-    {
-    }
-
-    public interface IAcquisitionRecordingSetup : INotifyPropertyChanged
-    {
-        string DiskLocation { get; set; }
+        IAcquisitionTriggerSetup TriggerSetup { get; }
+        int DataStorageMode { get; set; }
     }
 }
