@@ -62,6 +62,17 @@ namespace Perception.ILO.Engine
 
         public int Count { get { return _mainFrames.Count; } }
 
+        /// <summary>Days the mainframes' wake-on-LAN addresses are kept.</summary>
+        public int Retention { get; set; } = 15;
+
+        /// <summary>The kept wake-on-LAN addresses, by mainframe name.</summary>
+        public IDictionary<string, string> WakeOnLanAddresses { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        public void ClearWOL()
+        {
+            WakeOnLanAddresses.Clear();
+        }
+
         public CfgMainFrame Add(string name)
         {
             var mainFrame = new StandInMainFrame(name);

@@ -4,5 +4,7 @@ namespace Perception.Interfaces
     public interface IRestrictionsManager
     {
         bool IsRestricted(string name);
+        RestrictionsPassword RestrictionsPassword { get; }
+        bool SaveRestrictionsPassword();
     }
 }

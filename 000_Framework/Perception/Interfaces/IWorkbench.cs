@@ -12,6 +12,19 @@ namespace Perception.Interfaces
         /// <summary>The main window of the workbench.</summary>
         IWorkbook PrimaryWorkbook { get; }
 
+        /// <summary>The workbench file shown, empty for a new workbench.</summary>
+        string CurrentVwb { get; set; }
+
+        /// <summary>The workbench the program starts with.</summary>
+        string DefaultVwb { get; }
+
+        /// <summary>Saves the workbench as the one the program starts with.</summary>
+        void SaveAsDefault();
+
+        void ToggleTabVisibility(ISheet sheet, bool visible);
+
+        void DuplicateSheet(ISheet sheet, IWorkbook workbook);
+
         /// <summary>Gives every stream of the data type stored in the file.</summary>
         bool LoadData(string fileName, string dataType, out List<Stream> streams);
 

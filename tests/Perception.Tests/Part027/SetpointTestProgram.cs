@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using Perception;
 using Perception.Common;
 using Perception.Interfaces;
 
@@ -20,6 +21,22 @@ namespace Perception.Tests.Part027
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
 
         public IWorkbook PrimaryWorkbook { get { return null; } }
+
+        public string CurrentVwb { get; set; }
+
+        public string DefaultVwb { get { return null; } }
+
+        public void SaveAsDefault()
+        {
+        }
+
+        public void ToggleTabVisibility(ISheet sheet, bool visible)
+        {
+        }
+
+        public void DuplicateSheet(ISheet sheet, IWorkbook workbook)
+        {
+        }
 
         public bool LoadData(string fileName, string dataType, out List<Stream> streams)
         {

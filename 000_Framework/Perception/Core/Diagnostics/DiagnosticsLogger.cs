@@ -20,6 +20,22 @@ namespace Perception.Core.Diagnostics
                 Trace.TraceWarning("Assert: " + message);
         }
 
+        private static readonly System.Collections.Generic.List<IDiagnosticsCallback> s_callbacks = new System.Collections.Generic.List<IDiagnosticsCallback>();
+
+        /// <summary>Adds a receiver of the reports (e.g. the program's error callback).</summary>
+        public static void Register(IDiagnosticsCallback callback)
+        {
+            lock (s_callbacks)
+                if (!s_callbacks.Contains(callback))
+                    s_callbacks.Add(callback);
+        }
+
+        public static void Unregister(IDiagnosticsCallback callback)
+        {
+            lock (s_callbacks)
+                s_callbacks.Remove(callback);
+        }
+
         public static void LogInfo(string message)
         {
             Trace.TraceInformation(message);

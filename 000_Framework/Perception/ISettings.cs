@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Configuration;
 
-namespace Perception.Interfaces
+namespace Perception
 {
     /// <summary>A settings store with its preferences pages, by page name.</summary>
     public interface ISettings

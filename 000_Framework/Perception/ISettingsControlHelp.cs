@@ -1,4 +1,4 @@
-namespace Perception.Interfaces
+namespace Perception
 {
     /// <summary>A preferences page that shows a help text beside its editor.</summary>
     public interface ISettingsControlHelp

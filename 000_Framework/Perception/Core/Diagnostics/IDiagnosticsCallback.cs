@@ -1,6 +1,6 @@
 using System;
 
-namespace Perception.Interfaces
+namespace Perception.Core.Diagnostics
 {
     /// <summary>Receives the diagnostics reports of native code.</summary>
     public interface IDiagnosticsCallback

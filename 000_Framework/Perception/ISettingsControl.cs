@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Perception.Interfaces
+namespace Perception
 {
     /// <summary>
     /// A page of the preferences: makes its editor control, writes the edited values to the settings (Apply)

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+
+namespace Perception.Common
+{
+    /// <summary>
+    /// Keeps what blocks the program's start/stop of work (e.g. a workbench being saved, an export running),
+    /// each block by its owner with a reason, and the clients that are told when the program may start.
+    /// </summary>
+    public class StartManager
+    {
+        private static readonly StartManager s_instance = new StartManager();
+        private readonly Dictionary<object, string> _blocks = new Dictionary<object, string>();
+        private readonly List<IStartClient> _clients = new List<IStartClient>();
+
+        public static StartManager Instance { get { return s_instance; } }
+
+        public bool IsBlocked
+        {
+            get { lock (_blocks) return _blocks.Count > 0; }
+        }
+
+        /// <summary>The reasons of the blocks now in place.</summary>
+        public IList<string> BlockReasons
+        {
+            get { lock (_blocks) return new List<string>(_blocks.Values); }
+        }
+
+        public void Block(object owner, string reason)
+        {
+            lock (_blocks)
+                _blocks[owner] = reason;
+        }
+
+        public void Unblock(object owner)
+        {
+            lock (_blocks)
+                _blocks.Remove(owner);
+        }
+
+        public void RegisterClient(IStartClient client)
+        {
+            lock (_clients)
+                if (client != null && !_clients.Contains(client))
+                    _clients.Add(client);
+        }
+
+        public void UnregisterClient(IStartClient client)
+        {
+            lock (_clients)
+                _clients.Remove(client);
+        }
+
+        /// <summary>Asks every client whether the program may start; a blocked program may not.</summary>
+        public bool CanStart()
+        {
+            if (IsBlocked)
+                return false;
+            List<IStartClient> clients;
+            lock (_clients)
+                clients = new List<IStartClient>(_clients);
+            foreach (IStartClient client in clients)
+                if (!client.CanStart())
+                    return false;
+            return true;
+        }
+    }
+}

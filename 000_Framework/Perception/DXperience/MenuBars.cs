@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+
+namespace Perception.DXperience
+{
+    /// <summary>
+    /// The main menu of a workbook. It is built from the workbook's own command handlers: every method
+    /// Menu_&lt;Menu&gt;_&lt;Item&gt;(BarItem) becomes an item of the menu &lt;Menu&gt; whose click calls it. Handlers that share
+    /// their second name part (e.g. Menu_File_Workbook_New, ..._Delete) go into a sub menu.
+    /// </summary>
+    public class MenuBars
+    {
+        /// <summary>The menus in the order they are shown; others follow in the order of their handlers.</summary>
+        private static readonly string[] s_menuOrder = { "File", "Edit", "Control", "Logfile", "Automation", "Merge", "Word", "Script", "Sheets", "Definer", "Window", "Help" };
+
+        /// <summary>Handlers that switch something on and off: shown as check items.</summary>
+        private static readonly string[] s_checkItems = { "Menu_Window_AutomationProgress", "Menu_Logfile_Enable", "Menu_File_Definer_Mode" };
+
+        private readonly DXperience _owner;
+        private readonly Dictionary<string, BarItem> _items = new Dictionary<string, BarItem>();
+        private readonly Dictionary<string, BarSubItem> _menus = new Dictionary<string, BarSubItem>();
+        private bool _built;
+
+        internal MenuBars(DXperience owner)
+        {
+            _owner = owner;
+        }
+
+        /// <summary>The command items by handler name (e.g. "Menu_File_Open").</summary>
+        public IDictionary<string, BarItem> Items { get { return _items; } }
+
+        /// <summary>The top menus by name (e.g. "File").</summary>
+        public IDictionary<string, BarSubItem> Menus { get { return _menus; } }
+
+        /// <summary>Builds the main menu from the form's handlers (once).</summary>
+        public void SetupWorkbook()
+        {
+            if (_built || _owner.BarManager == null || _owner.Form == null)
+                return;
+            Bar mainMenu = _owner.BarManager.MainMenu;
+            if (mainMenu == null)
+                return;
+            _built = true;
+
+            var handlers = new List<MethodInfo>();
+            foreach (MethodInfo method in _owner.Form.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                ParameterInfo[] parameters = method.GetParameters();
+                if (method.Name.StartsWith("Menu_", StringComparison.Ordinal) && parameters.Length == 1 && parameters[0].ParameterType == typeof(BarItem))
+                    handlers.Add(method);
+            }
+
+            var menuNames = new List<string>(s_menuOrder);
+            foreach (MethodInfo handler in handlers)
+            {
+                string menu = handler.Name.Split('_')[1];
+                if (!menuNames.Contains(menu))
+                    menuNames.Add(menu);
+            }
+
+            foreach (string menuName in menuNames)
+            {
+                List<MethodInfo> menuHandlers = handlers.FindAll(h => h.Name.Split('_')[1] == menuName);
+                if (menuHandlers.Count == 0)
+                    continue;
+                var menu = new BarSubItem(_owner.BarManager, menuName) { Name = "Menu_" + menuName };
+                _menus[menuName] = menu;
+                var subMenus = new Dictionary<string, BarSubItem>();
+                foreach (MethodInfo handler in menuHandlers)
+                {
+                    string[] parts = handler.Name.Split('_');
+                    BarItem item = CreateItem(handler);
+                    string group = parts.Length > 3 ? parts[2] : null;
+                    bool shared = group != null
+                        && !menuHandlers.Exists(h => h.Name.Split('_').Length == 3 && h.Name.Split('_')[2] == group)
+                        && menuHandlers.FindAll(h => h.Name.Split('_').Length > 3 && h.Name.Split('_')[2] == group).Count > 1;
+                    if (shared)
+                    {
+                        BarSubItem sub;
+                        if (!subMenus.TryGetValue(group, out sub))
+                        {
+                            sub = new BarSubItem(_owner.BarManager, group) { Name = "Menu_" + menuName + "_" + group };
+                            subMenus[group] = sub;
+                            menu.AddItem(sub);
+                        }
+                        item.Caption = string.Join(" ", parts, 3, parts.Length - 3);
+                        sub.AddItem(item);
+                    }
+                    else
+                    {
+                        item.Caption = string.Join(" ", parts, 2, parts.Length - 2);
+                        menu.AddItem(item);
+                    }
+                }
+                mainMenu.AddItem(menu);
+            }
+        }
+
+        private BarItem CreateItem(MethodInfo handler)
+        {
+            BarItem item = Array.IndexOf(s_checkItems, handler.Name) >= 0 ? (BarItem)new BarCheckItem() : new BarButtonItem();
+            item.Name = handler.Name;
+            _owner.BarManager.Items.Add(item);
+            item.ItemClick += (sender, e) => Invoke(handler, e.Item);
+            _items[handler.Name] = item;
+            return item;
+        }
+
+        private void Invoke(MethodInfo handler, BarItem item)
+        {
+            try
+            {
+                handler.Invoke(_owner.Form, new object[] { item });
+            }
+            catch (TargetInvocationException ex)
+            {
+                Win32.percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex.InnerException);
+            }
+        }
+
+        /// <summary>Runs the command of a handler as a click on its item would.</summary>
+        public bool PerformCommand(string handlerName)
+        {
+            BarItem item;
+            if (!_items.TryGetValue(handlerName, out item))
+                return false;
+            item.PerformClick();
+            return true;
+        }
+
+        /// <summary>Enables the edit commands that the active sheet offers.</summary>
+        public void UpdateMenu(MenuType menuType)
+        {
+            if (menuType != MenuType.Edit)
+                return;
+            bool userSheet = UIControl.CanExecuteCommonOption(_owner, CommonOption.CopyOption);
+            foreach (KeyValuePair<string, BarItem> pair in _items)
+                if (pair.Key.StartsWith("Menu_Edit_", StringComparison.Ordinal))
+                    pair.Value.Enabled = userSheet;
+        }
+
+        public void UpdateToolBar(ToolBarType toolBarType)
+        {
+        }
+
+        public void UpdateDynamicToolBar()
+        {
+        }
+
+        /// <summary>Takes the sheet's own menu entries in; the common edit commands follow the sheet.</summary>
+        public void CopyMenus(ISheet sheet)
+        {
+            UpdateMenu(MenuType.Edit);
+        }
+
+        /// <summary>Hides the commands the restrictions manager restricts.</summary>
+        public void UpdateMenusAndToolbarRestrictions()
+        {
+            Interfaces.IRestrictionsManager restrictions = PerceptionObjectManager.Instance.RestrictionsObjectManager;
+            foreach (KeyValuePair<string, BarItem> pair in _items)
+                pair.Value.Visibility = restrictions != null && restrictions.IsRestricted(pair.Key)
+                    ? BarItemVisibility.Never
+                    : BarItemVisibility.Always;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using DevExpress.XtraEditors;
+
+namespace Perception.DXperience
+{
+    /// <summary>The base of the program's forms.</summary>
+    public class PerceptionForm : XtraForm
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace Perception.Settings.eDrive.Controls
+{
+    /// <summary>The editor of the eDrive page eDriveOptionalAnalysisSettings. The eDrive settings it would edit belong to the eDrive setup
+    /// sheet, which keeps them itself; the page has nothing of its own to write.</summary>
+    internal class eDriveOptionalAnalysisSettingsControl : Perception.Settings.Controls.SettingsPanel
+    {
+        public eDriveOptionalAnalysisSettingsControl()
+        {
+            AddLabel("eDriveOptionalAnalysisSettings");
+        }
+
+        internal bool Apply()
+        {
+            return true;
+        }
+
+        internal void Default()
+        {
+        }
+    }
+}
