@@ -32,6 +32,11 @@ namespace Perception.Win32
             Trace.TraceError(message);
         }
 
+        public static void PERC_ASSERT(bool condition, string message)
+        {
+            PERC_ASSERT(condition, message, PercSeverity.ALERT);
+        }
+
         public static void PERC_ASSERT(bool condition, string message, PercSeverity severity)
         {
             if (condition)

@@ -18,6 +18,19 @@ namespace Perception.Core.Property
             remove { _propertyChanged -= value; }
         }
 
+        /// <summary>Whether views bind to this object's properties (view models say so).</summary>
+        protected virtual bool IsDataBindingUsed
+        {
+            get { return false; }
+        }
+
+        /// <summary>Subscribes the handler to the object's property changes.</summary>
+        public static void HookPropertyChanged(INotifyPropertyChanged source, PropertyChangedEventHandler handler)
+        {
+            if (source != null && handler != null)
+                source.PropertyChanged += handler;
+        }
+
         protected void NotifyPropertyChanged(string propertyName)
         {
             _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
