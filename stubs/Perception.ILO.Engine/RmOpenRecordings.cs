@@ -16,6 +16,11 @@ namespace Perception.ILO.Engine
 
         public object RecordingInterface { get; private set; }
         public string ReferenceName { get; private set; }
+
+        public string FullPath
+        {
+            get { return ((IRecording)RecordingInterface).FullPath; }
+        }
     }
 
     public class RmOpenRecordings
@@ -41,24 +46,32 @@ namespace Perception.ILO.Engine
         public event RmRecordingEventHandler RecordingOpened;
         public event RmRecordingEventHandler RecordingClosed;
 
-        public IRecording ActiveRecording
+        /// <summary>The recording open under the reference name "Active", or null.</summary>
+        public RmOpenRecording ActiveRecording
         {
             get
             {
-                RmOpenRecording active = _open.Find(r => r.ReferenceName == "Active");
-                return active == null ? null : (IRecording)active.RecordingInterface;
+                lock (_open)
+                    return _open.Find(r => r.ReferenceName == "Active");
             }
+        }
+
+        public void OpenRecording(string path, string referenceName, out RmOpenRecording opened)
+        {
+            CloseReference(referenceName);
+            var recording = new RmRecording(path, null);
+            opened = new RmOpenRecording(recording, referenceName);
+            lock (_open)
+                _open.Add(opened);
+            _manager.OnOpened(path, referenceName);
+            RecordingOpened?.Invoke(this, path, referenceName);
         }
 
         public IRecording OpenRecording(string path, string referenceName)
         {
-            CloseReference(referenceName);
-            var recording = new RmRecording(path, null);
-            lock (_open)
-                _open.Add(new RmOpenRecording(recording, referenceName));
-            _manager.OnOpened(path, referenceName);
-            RecordingOpened?.Invoke(this, path, referenceName);
-            return recording;
+            RmOpenRecording opened;
+            OpenRecording(path, referenceName, out opened);
+            return (IRecording)opened.RecordingInterface;
         }
 
         public RmOpenRecording GetItemByPath(string path)

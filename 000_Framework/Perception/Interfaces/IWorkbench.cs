@@ -25,6 +25,9 @@ namespace Perception.Interfaces
 
         void DuplicateSheet(ISheet sheet, IWorkbook workbook);
 
+        /// <summary>Saves the workbench into the file, which stays the file it was.</summary>
+        void SaveInto(string fileName);
+
         /// <summary>Gives every stream of the data type stored in the file.</summary>
         bool LoadData(string fileName, string dataType, out List<Stream> streams);
 

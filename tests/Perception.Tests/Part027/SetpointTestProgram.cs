@@ -38,6 +38,10 @@ namespace Perception.Tests.Part027
         {
         }
 
+        public void SaveInto(string fileName)
+        {
+        }
+
         public bool LoadData(string fileName, string dataType, out List<Stream> streams)
         {
             streams = new List<Stream>();

@@ -1,4 +1,4 @@
-namespace Perception.Common
+namespace Perception
 {
     /// <summary>Two values kept together; both can be changed.</summary>
     public class GenericPair<T1, T2>

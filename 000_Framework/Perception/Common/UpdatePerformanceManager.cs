@@ -1,0 +1,36 @@
+namespace Perception.Common
+{
+    /// <summary>
+    /// Tells the windows that a long action starts or ends, so they defer their updates meanwhile.
+    /// </summary>
+    public static class UpdatePerformanceManager
+    {
+        public enum Action
+        {
+            None = 0,
+            BatchTdmImport = 1,
+            OpenRecording = 2,
+            Revert = 3,
+        }
+
+        public delegate void DeferUpdatesHandler(Action action);
+
+        public static event DeferUpdatesHandler BeginDeferUpdates;
+        public static event DeferUpdatesHandler EndDeferUpdates;
+
+        /// <summary>The action running now, None between actions.</summary>
+        public static Action CurrentAction { get; private set; }
+
+        public static void FireBeginDeferUpdatesEvent(Action action)
+        {
+            CurrentAction = action;
+            BeginDeferUpdates?.Invoke(action);
+        }
+
+        public static void FireEndDeferUpdatesEvent(Action action)
+        {
+            CurrentAction = Action.None;
+            EndDeferUpdates?.Invoke(action);
+        }
+    }
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Perception.Common;
+using Perception.Interfaces;
+
+namespace Perception
+{
+    /// <summary>
+    /// Creates and keeps the sheets of the workbench. Sheet classes are found by their [SheetInfoRetriever] or
+    /// [SheetInformationProvider] attribute in the assemblies beside the program.
+    /// </summary>
+    public class SheetManager : ISheetManager, IDisposable
+    {
+        private static SheetManager s_instance;
+        private readonly List<ISheet> _sheets = new List<ISheet>();
+        private List<Type> _sheetTypes;
+
+        public static SheetManager Instance
+        {
+            get { return s_instance ?? (s_instance = new SheetManager()); }
+        }
+
+        /// <summary>The folder searched for sheet assemblies: the program's folder unless set.</summary>
+        public static string SheetFolder { get; set; }
+
+        public event EventHandler<GenericEventArgs<ISheet>> ItemAdded;
+        public event EventHandler<GenericEventArgs<ISheet>> ItemRemoved;
+        public event EventHandler Cleared;
+
+        public int Count
+        {
+            get { lock (_sheets) return _sheets.Count; }
+        }
+
+        public IList<ISheet> Sheets
+        {
+            get { lock (_sheets) return _sheets.ToArray(); }
+        }
+
+        /// <summary>The sheet classes of the assemblies beside the program.</summary>
+        public IList<Type> SheetTypes
+        {
+            get
+            {
+                if (_sheetTypes == null)
+                    _sheetTypes = FindSheetTypes(SheetFolder ?? Path.GetDirectoryName(Application.ExecutablePath));
+                return _sheetTypes;
+            }
+        }
+
+        /// <summary>The sheet classes of the assemblies (*.dll, *.exe) in the folder.</summary>
+        public static List<Type> FindSheetTypes(string folder)
+        {
+            var types = new List<Type>();
+            if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
+                return types;
+            var files = new List<string>(Directory.GetFiles(folder, "*.dll"));
+            files.AddRange(Directory.GetFiles(folder, "*.exe"));
+            foreach (string file in files)
+            {
+                Type[] assemblyTypes;
+                try
+                {
+                    assemblyTypes = Assembly.LoadFrom(file).GetTypes();
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
+                catch (FileLoadException)
+                {
+                    continue;
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    assemblyTypes = ex.Types;
+                }
+                foreach (Type type in assemblyTypes)
+                {
+                    if (type == null || type.IsAbstract || !typeof(ISheet).IsAssignableFrom(type))
+                        continue;
+                    if (Attribute.IsDefined(type, typeof(SheetInfoRetrieverAttribute)) || Attribute.IsDefined(type, typeof(SheetInformationProviderAttribute)))
+                        types.Add(type);
+                }
+            }
+            return types;
+        }
+
+        /// <summary>The information provider of a sheet class, or null.</summary>
+        public static ISheetInformationProvider GetInformationProvider(Type sheetType)
+        {
+            var attribute = (SheetInformationProviderAttribute)Attribute.GetCustomAttribute(sheetType, typeof(SheetInformationProviderAttribute));
+            return attribute == null ? null : Activator.CreateInstance(attribute.ProviderType) as ISheetInformationProvider;
+        }
+
+        /// <summary>Creates a sheet of the class, named by its information provider unless a name is given.</summary>
+        public ISheet Create(Type sheetType, string userName = null)
+        {
+            var sheet = (ISheet)Activator.CreateInstance(sheetType);
+            if (!string.IsNullOrEmpty(userName))
+                sheet.UserName = userName;
+            else
+            {
+                ISheetInformationProvider provider = GetInformationProvider(sheetType);
+                if (provider != null && string.IsNullOrEmpty(sheet.UserName))
+                    sheet.UserName = provider.Name;
+            }
+            Add(sheet);
+            return sheet;
+        }
+
+        public void Add(ISheet sheet)
+        {
+            lock (_sheets)
+            {
+                if (sheet == null || _sheets.Contains(sheet))
+                    return;
+                _sheets.Add(sheet);
+            }
+            ItemAdded?.Invoke(this, new GenericEventArgs<ISheet>(sheet));
+        }
+
+        public void Remove(ISheet sheet)
+        {
+            bool removed;
+            lock (_sheets)
+                removed = _sheets.Remove(sheet);
+            if (removed)
+                ItemRemoved?.Invoke(this, new GenericEventArgs<ISheet>(sheet));
+        }
+
+        /// <summary>Removes the sheet and disposes it.</summary>
+        public void Destroy(ISheet sheet)
+        {
+            if (sheet == null)
+                return;
+            Remove(sheet);
+            var disposable = sheet as IDisposable;
+            if (disposable != null)
+                disposable.Dispose();
+        }
+
+        /// <summary>The sheet of the active window of the workbench's main window.</summary>
+        public ISheet GetActiveSheet()
+        {
+#pragma warning disable CS0618
+            IProgram program = ProgramProvider.Program;
+#pragma warning restore CS0618
+            Form workbook = program == null || program.Workbench == null ? null : program.Workbench.PrimaryWorkbook as Form;
+            return workbook == null ? null : Misc.GetContainedSheet(workbook.ActiveMdiChild);
+        }
+
+        public List<T> GetAllOfType<T>()
+        {
+            var result = new List<T>();
+            lock (_sheets)
+                foreach (ISheet sheet in _sheets)
+                    if (sheet is T)
+                        result.Add((T)sheet);
+            return result;
+        }
+
+        /// <summary>Whether the sheet belongs to a CSI product, which needs the CSI licence option.</summary>
+        public bool IsCSISheet(ISheet sheet)
+        {
+            return sheet is ICSISheet;
+        }
+
+        /// <summary>Adds the preferences of the sheets that have their own.</summary>
+        public static void AddPreferences(List<ISettings> settings)
+        {
+            foreach (ISheet sheet in Instance.Sheets)
+            {
+                var sheetSettings = sheet as ISettings;
+                if (sheetSettings != null && !settings.Contains(sheetSettings))
+                    settings.Add(sheetSettings);
+            }
+        }
+
+        /// <summary>Destroys every sheet.</summary>
+        public void Clear()
+        {
+            foreach (ISheet sheet in Sheets)
+                Destroy(sheet);
+            Cleared?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Dispose()
+        {
+            Clear();
+        }
+    }
+}
