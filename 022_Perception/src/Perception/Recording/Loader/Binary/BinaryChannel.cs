@@ -4,10 +4,6 @@ using System.Linq;
 using Perception.Recording.Loader.Base;
 using Perception.Core.Diagnostics;
 using SELDAVIK_CatmanBinaryFileReader;
-using Perception.Recording.Loader.Channel;
-using Perception.Core.Defs;
-using Perception.Recording.Loader.Recording;
-using Perception.Interops.Serialize;
 
 
 namespace Perception.Recording.Loader.Binary

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using SELDAVIK_CatmanBinaryFileReader;
-using Perception.CoreInterfaces;
 using Perception.Recording;
 using Perception.Recording.Loader.Base;
 using RecordingInterface;

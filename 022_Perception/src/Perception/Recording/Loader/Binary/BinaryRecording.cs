@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using SELDAVIK_CatmanBinaryFileReader;
-using Perception.CoreInterfaces;
 using Perception.Recording.Loader.Base;
 
 namespace Perception.Recording.Loader.Binary

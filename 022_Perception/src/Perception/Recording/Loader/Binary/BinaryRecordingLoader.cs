@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 using Perception.Recording.Loader.Base;
-using Perception.Recording.Loader.Recording;
 using Perception.Core.Diagnostics;
 using RecordingInterface;
 using SELDAVIK_CatmanBinaryFileReader;

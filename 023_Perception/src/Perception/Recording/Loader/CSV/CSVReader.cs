@@ -271,6 +271,9 @@ namespace Perception.Recording.Loader.CSV
                         YUnits = YUnits + cSeparator.ToString() + "V";
                     }
                 }
+                // As in the header case, the first unit belongs to the X axis.
+                XUnits = "s";
+                YUnits = YUnits.Substring(YUnits.IndexOf(cSeparator) + 1);
             }
             else
             {
