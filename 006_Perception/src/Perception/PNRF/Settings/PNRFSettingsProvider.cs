@@ -1,6 +1,6 @@
 using Perception.NSS.Helper;
 using Perception.NSS;
-using Perception.PNRF.Merge.PNRFMerge;
+using static Perception.PNRF.Merge.PNRFMerge;
 using System.Collections.Generic;
 using System.IO;
 

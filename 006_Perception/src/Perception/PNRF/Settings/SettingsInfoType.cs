@@ -1,0 +1,11 @@
+namespace Perception.PNRF.Settings
+{
+    /// <summary>
+    /// Kind of settings stored in a recording.
+    /// </summary>
+    public enum SettingsInfoType
+    {
+        Engine,
+        MainframeBlob
+    }
+}
