@@ -1,24 +1,27 @@
-// Stand-in for the NSS structured-storage library (Perception.NSS): INSSStream, a named stream of
-// bytes with a small property block. Reads start at the read position; writes append.
+// Stand-in for the NSS library's stream interface (Perception.NSS.INSSStream); every stream is also a COM IStream.
+using System.Runtime.InteropServices.ComTypes;
+
 namespace Perception.NSS
 {
-    public interface INSSStream
+    public interface INSSStream : IStream
     {
-        void GetInfo(out string FileBase, out nssFlags Flags, out long Size, out long TimeStamp);
+        long Length { get; }
 
-        /// <summary>Reads up to Count bytes into Buffer; Read tells how many were read.</summary>
-        void Read(byte[] Buffer, int Count, out int Read);
+        void GetInfo(out string fileBase, out nssFlags flags, out long size, out long time);
 
-        /// <summary>Reads an Int32; at the end of the stream Value stays as it was.</summary>
-        void Read(ref int Value);
+        /// <summary>Reads up to count bytes into buffer; read tells how many were read.</summary>
+        void Read(byte[] buffer, int count, out int read);
 
-        /// <summary>Appends Count bytes of Buffer; Written tells how many were written.</summary>
-        void Write(byte[] Buffer, int Count, ref int Written);
+        /// <summary>Reads an Int32; at the end of the stream value stays as it was.</summary>
+        void Read(ref int value);
 
-        void Seek(long Offset, nssSeekFlags Origin, out long Position);
+        void Write(byte[] buffer, int count, ref int written);
 
-        void GetProperties(out int Size, byte[] Properties);
+        void Seek(long offset, nssSeekFlags origin, out long position);
 
-        void SetProperties(int Size, byte[] Properties);
+        /// <summary>The stream's property block (up to the buffer's length).</summary>
+        void GetProperties(out int size, byte[] properties);
+
+        void SetProperties(int size, byte[] properties);
     }
 }

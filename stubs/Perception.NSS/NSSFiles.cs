@@ -1,5 +1,5 @@
-// Stand-in for the NSS structured-storage library (Perception.NSS): NSSFiles, which opens or
-// creates a storage file and hands its root storage (null when it cannot).
+// Stand-in for the NSS library's file entry point (Perception.NSS.NSSFiles): opens or creates the root storage
+// of an NSS file. The whole tree lives in memory; flushing the root writes it back to its file.
 using System;
 using System.IO;
 
@@ -7,20 +7,24 @@ namespace Perception.NSS
 {
     public class NSSFiles
     {
-        public void OpenStorage(string FileName, nssFlags Flags, out INSSStorage Storage)
+        public void OpenStorage(string fileName, nssFlags flags, out INSSStorage storage)
         {
-            Storage = null;
-            NSSNode root = NSSNode.Load(FileName);
-            if (root != null)
-                Storage = new NSSStorage(root);
+            storage = null;
+            if (!File.Exists(fileName))
+            {
+                if ((flags & nssFlags.OPENEXIST) != 0 || (flags & nssFlags.CREATE) == 0)
+                    return;
+                storage = new NssStorage(fileName);
+                return;
+            }
+            storage = NssFileFormat.Read(fileName);
         }
 
-        /// <summary>Creates a new, empty storage file, replacing one of that name.</summary>
-        public void CreateStorage(string FileName, nssFlags Flags, out INSSStorage Storage)
+        public void CreateStorage(string fileName, nssFlags flags, out INSSStorage storage)
         {
-            NSSNode root = new NSSNode(Path.GetFileName(FileName), true, Flags) { FileName = FileName };
-            root.Save();
-            Storage = new NSSStorage(root);
+            var root = new NssStorage(fileName);
+            root.Flush();
+            storage = root;
         }
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for the NSS structured-storage library (Perception.NSS): nssFlags, the open/create modes
-// of storages and streams.
+// Stand-in for the NSS library's open/create flags (Perception.NSS.nssFlags).
 using System;
 
 namespace Perception.NSS
@@ -7,10 +6,16 @@ namespace Perception.NSS
     [Flags]
     public enum nssFlags
     {
-        NONE = 0,
         READ = 0x1,
         WRITE = 0x2,
-        CREATE = 0x4,
-        OPENEXIST = 0x8,
+        UPDATE = 0x4,
+        CREATE = 0x8,
+        OPENEXIST = 0x10,
+        ATOMIC = 0x20,
+        COMPRESS = 0x40,
+        ECC = 0x80,
+        NOTRAILERCREATE = 0x100,
+        STORAGE = 0x1000,
+        STREAM = 0x2000,
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the NSS structured-storage library (Perception.NSS.Helper): NSSStorageHelper, a
 // storage wrapper that hands null for a storage or stream that is not there.
 using System.Collections.Generic;
+using System.IO;
 
 namespace Perception.NSS.Helper
 {
@@ -22,7 +23,14 @@ namespace Perception.NSS.Helper
         public static NSSStorageHelper Open(string FileName)
         {
             INSSStorage storage;
-            new NSSFiles().OpenStorage(FileName, nssFlags.READ | nssFlags.OPENEXIST, out storage);
+            try
+            {
+                new NSSFiles().OpenStorage(FileName, nssFlags.READ | nssFlags.OPENEXIST, out storage);
+            }
+            catch (IOException)
+            {
+                return null;
+            }
             return storage == null ? null : new NSSStorageHelper(storage);
         }
 
@@ -41,6 +49,7 @@ namespace Perception.NSS.Helper
             return storage == null ? null : new NSSStorageHelper(storage);
         }
 
+        /// <summary>A new, empty storage of that name.</summary>
         public NSSStorageHelper CreateStorage(string Name)
         {
             INSSStorage storage;
@@ -55,10 +64,14 @@ namespace Perception.NSS.Helper
             return stream;
         }
 
+        /// <summary>The named stream, created when missing, standing at its end so that writes
+        /// append.</summary>
         public INSSStream CreateStream(string Name, nssFlags Flags)
         {
-            INSSStream stream;
-            m_Storage.CreateStream(Name, Flags | nssFlags.CREATE, out stream);
+            INSSStream stream = OpenStream(Name);
+            if (stream == null)
+                m_Storage.CreateStream(Name, Flags | nssFlags.CREATE, out stream);
+            stream.Seek(0, nssSeekFlags.NSS_SEEK_END, out long position);
             return stream;
         }
 
