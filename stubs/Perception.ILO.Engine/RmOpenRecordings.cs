@@ -19,7 +19,7 @@ namespace Perception.ILO.Engine
 
         public string FullPath
         {
-            get { return ((IRecording)RecordingInterface).FullPath; }
+            get { return ((IRecording)RecordingInterface).Filename; }
         }
     }
 

@@ -19,19 +19,26 @@ namespace Perception.ILO.Engine
         public string Filename { get { return FullPath; } }
         public string FullPath { get; private set; }
 
+        public string Title { get { return Path.GetFileNameWithoutExtension(FullPath); } }
+        public string Comment { get; set; }
+
+        /// <summary>The recording's time: the file's last write time (UTC).</summary>
         public DateTime GetUTCTime()
         {
             return File.Exists(FullPath) ? File.GetLastWriteTimeUtc(FullPath) : DateTime.MinValue;
         }
 
+        public void GetUTCTime(out int Year, out int YearDay, out double TimeOfDay)
+        {
+            DateTime time = GetUTCTime();
+            Year = time.Year;
+            YearDay = time.DayOfYear;
+            TimeOfDay = time.TimeOfDay.TotalSeconds;
+        }
+
         public RmArchiveFolder GetArchiveFolder()
         {
             return _folder;
-        }
-
-        string RecordingInterface.IRecording.GetArchiveFolder()
-        {
-            return _folder == null ? null : _folder.Path;
         }
 
         public void Delete()
