@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace DevExpress.Utils
 {
-    public class SuperToolTip
+    public class SuperToolTip : IDisposable
     {
         private readonly List<string> _items = new List<string>();
 
@@ -19,6 +19,11 @@ namespace DevExpress.Utils
         public void Add(string text)
         {
             _items.Add(text);
+        }
+
+        public void Dispose()
+        {
+            _items.Clear();
         }
 
         public override string ToString()

@@ -68,6 +68,12 @@ namespace Perception.ILO.Engine
         /// <summary>The kept wake-on-LAN addresses, by mainframe name.</summary>
         public IDictionary<string, string> WakeOnLanAddresses { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>Every configured mainframe.</summary>
+        public IEnumerable<CfgMainFrame> All
+        {
+            get { return new List<CfgMainFrame>(_mainFrames.Values); }
+        }
+
         public void ClearWOL()
         {
             WakeOnLanAddresses.Clear();

@@ -25,7 +25,7 @@ namespace Perception.Core.Property
         }
 
         /// <summary>Subscribes the handler to the object's property changes.</summary>
-        public static void HookPropertyChanged(INotifyPropertyChanged source, PropertyChangedEventHandler handler)
+        public static void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
         {
             if (source != null && handler != null)
                 source.PropertyChanged += handler;

@@ -1,0 +1,22 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Perception.Dialogs.Threads;
+
+namespace Perception.Dialogs
+{
+    /// <summary>A wait dialog with an image, a message and a running progress bar; it closes when disposed.</summary>
+    public class ProgressWaitDialog : Form
+    {
+        public ProgressWaitDialog(IWin32Window owner, ProgressInfo progressInfo, bool marquee, Image image)
+        {
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterScreen;
+            ControlBox = false;
+            ClientSize = new Size(360, 90);
+            if (image != null)
+                Controls.Add(new PictureBox { Image = new Bitmap(image), Location = new Point(12, 12), Size = new Size(32, 32) });
+            Controls.Add(new Label { Text = progressInfo == null ? string.Empty : progressInfo.Message, Location = new Point(56, 12), Size = new Size(290, 32) });
+            Controls.Add(new ProgressBar { Style = marquee ? ProgressBarStyle.Marquee : ProgressBarStyle.Continuous, Location = new Point(12, 56), Size = new Size(336, 18) });
+        }
+    }
+}

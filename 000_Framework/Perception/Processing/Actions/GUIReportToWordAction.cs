@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+using Perception.Common;
+
+namespace Perception.Processing.Actions
+{
+    /// <summary>Writes a report into Microsoft Word; Word is not reachable here, which the dialog says.</summary>
+    public class GUIReportToWordAction
+    {
+        private static readonly GUIReportToWordAction s_instance = new GUIReportToWordAction();
+
+        public static GUIReportToWordAction Instance { get { return s_instance; } }
+
+        public DialogResult ExecuteDialog(IWin32Window owner)
+        {
+            return PerceptionMessageBox.Show(owner, "Microsoft Word is not available.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+    }
+}
