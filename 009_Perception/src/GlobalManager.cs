@@ -13,26 +13,21 @@ using RecordingInterface;
 
 using Perception.Interfaces;
 using Perception.Win32;
-using Perception.Serialization;
 using Perception.RPC_Callback;
 
 using PerceptionCommon;
 
 using DataSrcManager;
 using Perception.RTFormulaDatabase;
-using Perception.RPCInterfaces;
 using Perception.ILO.Engine;
 using Perception.SetpointData.Interfaces;
 using Perception.Common;
 using Perception.Core.Extensions;
-using Perception.Sheets.Manager;
 using Perception.Remoting;
 using Perception.NSS.Connection;
 using Perception.AutoMerge;
-using Perception.LocalService.LocalServiceCore.Common;
 
 
-using Perception.AcquisitionDefinition;
 
 namespace Perception
 {

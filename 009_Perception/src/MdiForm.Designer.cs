@@ -10,7 +10,6 @@ using Perception.Controls.Generic;
 using Perception.Core.ExtensionMethods;
 using Perception.Dialogs;
 using Perception.DXperience;
-using Perception.Sheets;
 
 namespace Perception
 {

@@ -10,7 +10,6 @@ using Perception.Common;
 using Perception.Win32;
 using Perception.Dialogs;
 using Perception.Dialogs.Threads;
-using Perception.Sheets;
 
 namespace Perception
 {

@@ -13,9 +13,7 @@ namespace Perception
     using ManagedExport.ExportFramework.Models.Settings;
     using ManagedExport.ExportFramework.ViewModel;
     using ManagedExport.ExportFramework.Views;
-    using Perception.Acquisition;
     using Perception.Common;
-    using Perception.Common.EventArgs;
     using Perception.Components;
     using Perception.Controls;
     using Perception.Controls.Dialogs;
@@ -38,16 +36,13 @@ namespace Perception
     using Perception.Interfaces;
     using Perception.Interfaces.Help;
     using Perception.Managers;
-    using Perception.NavigatorTrees.Helpers;
     using Perception.PluginManager;
     using Perception.Processing;
     using Perception.Processing.Actions;
     using Perception.Properties;
     using Perception.Restrictions;
-    using Perception.Sheets;
     using Perception.UserKeys;
     using Perception.Win32;
-    using Perception.XmlTools.Enumerations;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

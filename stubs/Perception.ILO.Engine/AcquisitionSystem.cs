@@ -29,6 +29,7 @@ namespace Perception.ILO.Engine
         CtrlMainFrames MainFrames { get; }
         CtrlAcquisitionSystemUserMode UserMode { get; set; }
         double PCDiskSpeed { get; set; }
+        void ManualTriggerArm();
     }
 
     public interface CtrlMainFrame
@@ -111,7 +112,7 @@ namespace Perception.ILO.Engine
         }
     }
 
-    internal class StandInAcquisitionSystem : CtrlAcquisitionSystem
+    internal class StandInAcquisitionSystem : CtrlAcquisitionSystem, IPersistStreamInit
     {
         private readonly CfgConfiguration _configuration = new CfgConfiguration();
         private readonly CtrlIntegratedSystemType _type;
@@ -133,6 +134,23 @@ namespace Perception.ILO.Engine
         public CtrlMainFrames MainFrames { get; } = new CtrlMainFrames();
         public CtrlAcquisitionSystemUserMode UserMode { get; set; }
         public double PCDiskSpeed { get; set; }
+
+        /// <summary>Arms the trigger of a running acquisition.</summary>
+        public void ManualTriggerArm()
+        {
+            Groups.GroupAll.Trigger();
+        }
+
+        /// <summary>Writes the system's settings: its type and configured mainframes, one per line.</summary>
+        public void Save(System.Runtime.InteropServices.ComTypes.IStream stream, bool clearDirty)
+        {
+            var text = new System.Text.StringBuilder();
+            text.AppendLine(_type.ToString());
+            foreach (CfgMainFrame mainFrame in _configuration.All)
+                text.AppendLine(mainFrame.Name);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text.ToString());
+            stream.Write(bytes, bytes.Length, IntPtr.Zero);
+        }
 
         public void Dispose()
         {

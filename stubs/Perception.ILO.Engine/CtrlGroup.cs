@@ -43,6 +43,11 @@ namespace Perception.ILO.Engine
             FireState();
         }
 
+        public void ManualTrigger()
+        {
+            Trigger();
+        }
+
         public void Trigger()
         {
             if (Running)

@@ -21,7 +21,38 @@ namespace Perception.ILO.Engine
 
         public event RmCopyJobHandler CopyFinished;
 
+        private readonly List<RmCopyJob> _queued = new List<RmCopyJob>();
+
         public IList<RmCopyJob> Finished { get { return _finished; } }
+
+        /// <summary>Queues a copy of a recording from an archive folder into the destination folder.</summary>
+        public RmCopyJob AddCopyJob(string fileName, RmArchiveFolder archiveFolder, string destination, bool shareResults, bool background, string recordingName)
+        {
+            var job = new RmCopyJob
+            {
+                SourceName = fileName,
+                SourceLocation = archiveFolder == null ? null : archiveFolder.Path,
+                DestinationLocation = destination,
+                Background = background,
+                RecordingName = recordingName,
+            };
+            lock (_queued)
+                _queued.Add(job);
+            return job;
+        }
+
+        /// <summary>Runs the queued copies.</summary>
+        public void StartCopy()
+        {
+            List<RmCopyJob> jobs;
+            lock (_queued)
+            {
+                jobs = new List<RmCopyJob>(_queued);
+                _queued.Clear();
+            }
+            foreach (RmCopyJob job in jobs)
+                Start(job);
+        }
 
         /// <summary>Copies SourceLocation\SourceName to DestinationLocation\RecordingName, then reports the job.</summary>
         public void Start(RmCopyJob job)
@@ -29,7 +60,7 @@ namespace Perception.ILO.Engine
             try
             {
                 Directory.CreateDirectory(job.DestinationLocation);
-                File.Copy(Path.Combine(job.SourceLocation, job.SourceName), Path.Combine(job.DestinationLocation, job.RecordingName), true);
+                File.Copy(Path.Combine(job.SourceLocation, job.SourceName), Path.Combine(job.DestinationLocation, job.SourceName), true);
                 job.Succeeded = true;
             }
             catch (IOException)

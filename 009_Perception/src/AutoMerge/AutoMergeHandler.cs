@@ -16,12 +16,10 @@ using Perception.Core.Extensions;
 using Perception.Dialogs;
 using Perception.Interfaces;
 using Perception.ILO.Engine;
-using Perception.NavigatorTrees.Helpers;
 using Perception.RPC_Callback;
 using Perception.Properties;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
-using Perception.SetpointData.NSSFile;
 using PerceptionCommon;
 using RecordingInterface;
 

@@ -1,6 +1,6 @@
-// Stand-in for the engine's RecordingInterface.IRecordingProgress and nicRecordingProgressStatus (COM type
-// library RecordingInterface): the progress of a running recording job.
-namespace RecordingInterface
+// Stand-in for the engine's LegacyRecording.IRecordingProgress and nicRecordingProgressStatus (COM type
+// library LegacyRecording): the progress of a running recording job.
+namespace LegacyRecording
 {
     public enum nicRecordingProgressStatus
     {

@@ -1,0 +1,4 @@
+namespace Perception.Controls
+{
+    public delegate void DialogItemEventHandler<T>(object sender, T item);
+}

@@ -1,0 +1,9 @@
+namespace Perception.ManagedExport.ExportFramework.Interfaces
+{
+    /// <summary>Keeps the export settings between exports.</summary>
+    public interface IExportSerializationCallback
+    {
+        string LoadSettings();
+        void SaveSettings(string settings);
+    }
+}
