@@ -3,13 +3,13 @@ namespace Perception
     /// <summary>Two values kept together; both can be changed.</summary>
     public class GenericPair<T1, T2>
     {
-        public GenericPair(T1 first, T2 second)
+        public GenericPair(T1 key, T2 value)
         {
-            First = first;
-            Second = second;
+            Key = key;
+            Value = value;
         }
 
-        public T1 First { get; set; }
-        public T2 Second { get; set; }
+        public T1 Key { get; set; }
+        public T2 Value { get; set; }
     }
 }

@@ -11,6 +11,7 @@ namespace Perception
         UIState UIState { get; set; }
         object ActiveDisplay { get; }
         void PostLoad();
+        void DeleteActiveItem();
 
         event EventHandler UserNameChanged;
         event EventHandler ToolItemsUpdated;

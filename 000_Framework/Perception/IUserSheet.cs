@@ -1,14 +1,7 @@
 namespace Perception
 {
-    /// <summary>A sheet the user edits: clipboard, file copy and print commands.</summary>
+    /// <summary>A sheet the user makes and edits (as against the program's own sheets).</summary>
     public interface IUserSheet : ISheet
     {
-        void Print(PrintOption option);
-        void Cut();
-        void Copy();
-        void Paste();
-        void CopyToFile();
-        void PasteFromFile();
-        void DeleteActiveItem();
     }
 }

@@ -92,7 +92,7 @@ namespace Perception
             m_SettingsControls = new Dictionary<string, ISettingsControl>(12);
 
             // Application Settings
-            m_SettingsControls.Add(Perception.Properties.Resources.IDS_SETTINGS_APP_GENERAL, new Perception.Settings.General());
+            m_SettingsControls.Add(Perception.Properties.Resources.IDS_SETTINGS_APP_GENERAL, new Perception.Settings.Display.General());
             // Add throws on a duplicate key, so every resource string used as a key here must be
             // distinct.
             m_SettingsControls.Add(Perception.Properties.Resources.IDS_SETTINGS_APP_STARTUP, new Perception.Settings.StartUp());

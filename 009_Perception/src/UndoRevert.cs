@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Perception.Common;
+using Perception.Core.FileSystem;
 using Perception.Win32;
 using Perception.Dialogs;
 using Perception.Dialogs.Threads;

@@ -6,5 +6,7 @@ namespace Perception.ILO.Engine
     {
         CDLDefault = 0,
         Online = 1,
+        ltMainFrameServer = 2,
+        ltMainFrameClient = 3,
     }
 }

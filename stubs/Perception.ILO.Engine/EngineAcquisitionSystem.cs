@@ -33,6 +33,19 @@ namespace Perception.ILO.Engine
         IAcquisitionTriggerSetup IAcquisitionSetup.TriggerSetup { get { return this; } }
 
         private int _dataStorageMode;
+        private bool _triggerArmEnabled;
+
+        public bool TriggerArmEnabled
+        {
+            get { return _triggerArmEnabled; }
+            set
+            {
+                if (_triggerArmEnabled == value)
+                    return;
+                _triggerArmEnabled = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TriggerArmEnabled)));
+            }
+        }
 
         public int DataStorageMode
         {

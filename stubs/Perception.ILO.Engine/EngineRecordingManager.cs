@@ -46,7 +46,7 @@ namespace Perception.ILO.Engine
         public RmCopyJobs CopyJobs { get; } = new RmCopyJobs();
         public RmFileLoaders FileLoaders { get; } = new RmFileLoaders();
         public RMRecordingOptionFlags CreateRecordingOptions { get; set; }
-        public bool ContinuousRollover { get; set; }
+        public int ContinuousRollover { get; set; }
 
         /// <summary>The folder new recordings go to.</summary>
         public string CurrentFolderPath

@@ -14,7 +14,7 @@ namespace Perception.ILO.Engine
         RmCopyJobs CopyJobs { get; }
         RmFileLoaders FileLoaders { get; }
         RMRecordingOptionFlags CreateRecordingOptions { get; set; }
-        bool ContinuousRollover { get; set; }
+        int ContinuousRollover { get; set; }
         string RemoteStorageLocation { get; set; }
         string GetSplitRecordingBaseName(string fileName);
 

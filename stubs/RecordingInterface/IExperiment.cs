@@ -6,5 +6,8 @@ namespace RecordingInterface
     {
         bool CanSave { get; }
         void GetStorages(out object root, out object system);
+
+        /// <summary>Loads an experiment file (a recording with its workbench).</summary>
+        void Load(string fileName, bool asActive, bool loadWorkbench, bool silent);
     }
 }

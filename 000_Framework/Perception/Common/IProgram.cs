@@ -11,5 +11,8 @@ namespace Perception.Common
 
         /// <summary>The mode the program was started in.</summary>
         ApplicationMode ApplicationMode { get; }
+
+        /// <summary>The experiment: the active recording with the workbench stored in it.</summary>
+        RecordingInterface.IExperiment Experiment { get; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace Perception.Common
@@ -71,6 +72,42 @@ namespace Perception.Common
         public static DialogResult Show(IWin32Window owner, string text, string caption, PerceptionMessageBoxButtons buttons, PerceptionMessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
             return MessageBox.Show(owner, text, caption, ToButtons(buttons), ToIcon(icon), defaultButton);
+        }
+
+        /// <summary>
+        /// A message box that answers by itself with its default button after the given seconds.
+        /// </summary>
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, PerceptionMessageBoxIcon icon, MessageBoxDefaultButton defaultButton, int timeoutSeconds)
+        {
+            DialogResult[] results = ResultsOf(buttons);
+            int index = defaultButton == MessageBoxDefaultButton.Button3 ? 2 : defaultButton == MessageBoxDefaultButton.Button2 ? 1 : 0;
+            DialogResult defaultResult = results[Math.Min(index, results.Length - 1)];
+            using (var form = new Form { Text = caption, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, ClientSize = new System.Drawing.Size(380, 130), MinimizeBox = false, MaximizeBox = false })
+            using (var timer = new Timer { Interval = Math.Max(1, timeoutSeconds) * 1000 })
+            {
+                form.Controls.Add(new Label { Text = text, Location = new System.Drawing.Point(12, 12), Size = new System.Drawing.Size(356, 70) });
+                var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
+                for (int i = results.Length - 1; i >= 0; i--)
+                    bar.Controls.Add(new Button { Text = results[i].ToString(), DialogResult = results[i] });
+                form.Controls.Add(bar);
+                timer.Tick += (s, e) => { timer.Stop(); form.DialogResult = defaultResult; form.Close(); };
+                timer.Start();
+                DialogResult result = form.ShowDialog(owner);
+                return result == DialogResult.None ? defaultResult : result;
+            }
+        }
+
+        private static DialogResult[] ResultsOf(MessageBoxButtons buttons)
+        {
+            switch (buttons)
+            {
+                case MessageBoxButtons.OKCancel: return new[] { DialogResult.OK, DialogResult.Cancel };
+                case MessageBoxButtons.YesNo: return new[] { DialogResult.Yes, DialogResult.No };
+                case MessageBoxButtons.YesNoCancel: return new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel };
+                case MessageBoxButtons.RetryCancel: return new[] { DialogResult.Retry, DialogResult.Cancel };
+                case MessageBoxButtons.AbortRetryIgnore: return new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore };
+                default: return new[] { DialogResult.OK };
+            }
         }
 
         private static MessageBoxButtons ToButtons(PerceptionMessageBoxButtons buttons)

@@ -6,5 +6,11 @@ namespace Perception.Common
     public static class ProgramProvider
     {
         public static IProgram Program { get; set; }
+
+        /// <summary>Gives the calling thread the program's UI culture.</summary>
+        public static void UpdateThreadCulture()
+        {
+            System.Threading.Thread.CurrentThread.CurrentUICulture = ProgramCulture.UICulture;
+        }
     }
 }

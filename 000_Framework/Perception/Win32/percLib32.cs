@@ -93,6 +93,25 @@ namespace Perception.Win32
             get { lock (s_metaData) return new System.Collections.Generic.Dictionary<string, string>(s_metaData); }
         }
 
+        private static readonly System.Collections.Generic.Dictionary<string, int> s_engineeringFormat = new System.Collections.Generic.Dictionary<string, int>();
+
+        /// <summary>Tells the native number formatting whether a unit may be shown in engineering format (flag 0: not).</summary>
+        public static void nicConvertDisallowEngineeringFormatW(string units, int engineeringAllowedFlag)
+        {
+            lock (s_engineeringFormat)
+                s_engineeringFormat[units ?? string.Empty] = engineeringAllowedFlag;
+        }
+
+        /// <summary>Whether values of the unit may be shown in engineering format.</summary>
+        public static bool IsEngineeringFormatAllowed(string units)
+        {
+            lock (s_engineeringFormat)
+            {
+                int flag;
+                return !s_engineeringFormat.TryGetValue(units ?? string.Empty, out flag) || flag != 0;
+            }
+        }
+
         private static readonly System.Collections.Generic.Dictionary<string, string> s_metaData = new System.Collections.Generic.Dictionary<string, string>();
     }
 }

@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Perception.Common;
-using Perception.Common.ExtensionMethods;
 using Perception.Controls;
 using Perception.Core.Diagnostics;
 using Perception.Core.Extensions;
@@ -239,7 +238,7 @@ namespace Perception.AutoMerge
             if (newVal == false)
             {
                 bool enabled = CanAutoMerge();
-                bool immedClose = Settings.Default.TryGetSetting<bool>("AutoMergeImmediately", false);
+                bool immedClose = Properties.Settings.Default.TryGetSetting<bool>("AutoMergeImmediately", false);
                 if (enabled)
                 {
                     IRecording activeRecording = RecordingHelper.GetActiveRecording();
@@ -306,7 +305,7 @@ namespace Perception.AutoMerge
 
             // The destination is read once per recording start. The temp folder and the merged
             // file name both build on it.
-            _autoMergeDestinationFolder = Settings.Default.TryGetSetting<bool>("UseCurrentPerceptionStorage", false) ? Settings.Default.TryGetSetting<string>("CurrentPerceptionStorage", "") : Settings.Default.TryGetSetting<string>("UserSelectedStorage", "");
+            _autoMergeDestinationFolder = Properties.Settings.Default.TryGetSetting<bool>("UseCurrentPerceptionStorage", false) ? Properties.Settings.Default.TryGetSetting<string>("CurrentPerceptionStorage", "") : Properties.Settings.Default.TryGetSetting<string>("UserSelectedStorage", "");
         }
 
         private void OpenRecordings_RecordingOpened(object sender, string Name, string ReferenceName)
@@ -550,7 +549,7 @@ namespace Perception.AutoMerge
         /// </summary>
         private bool CanAutoMerge()
         {
-            bool enabled = Settings.Default.TryGetSetting<bool>("AutoMergeStorageEnabled", false);
+            bool enabled = Properties.Settings.Default.TryGetSetting<bool>("AutoMergeStorageEnabled", false);
 
             bool storeBasic = false;
             CtrlDiskLocation diskLocation = m_AcqSystem.AcquisitionSetup.RecordingSetup.DiskLocation;
@@ -698,7 +697,7 @@ namespace Perception.AutoMerge
 
                         RecordingsMerger recordingsMerger = new RecordingsMerger
                         {
-                            SingleFile = Settings.Default.TryGetSetting<bool>("SingleFileRecording", true),
+                            SingleFile = Properties.Settings.Default.TryGetSetting<bool>("SingleFileRecording", true),
                             RecordingName = recordingName
                         };
 
@@ -730,7 +729,7 @@ namespace Perception.AutoMerge
                 var caption = string.Format(Resources.IDS_AUTOMERGE_CAPTION, recordingName);
                 PerceptionMessageBox.Show(form, msg, caption, MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
-            else if (Settings.Default.TryGetSetting<bool>("DeleteOriginalMergeFiles", false))
+            else if (Properties.Settings.Default.TryGetSetting<bool>("DeleteOriginalMergeFiles", false))
             {
                 var msg = string.Format(Resources.IDS_AUTOMERGE_DELETE_CONSENT, recordingName, Environment.NewLine);
                 var caption = string.Format(Resources.IDS_AUTOMERGE_CAPTION, recordingName);

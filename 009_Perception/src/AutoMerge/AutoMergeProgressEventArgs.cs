@@ -9,5 +9,7 @@ namespace Perception.AutoMerge
     {
         public string AutoMergeFile { get; set; }
         public PNRF.Merge.IMergeProgress Progress { get; set; }
+        public string RecordingName { get; set; }
+        public bool MergeSucceeded { get; set; }
     }
 }

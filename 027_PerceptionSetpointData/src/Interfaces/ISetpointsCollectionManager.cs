@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Perception.SetpointData.Interfaces
 {
-    public interface ISetpointsCollectionManager
+    public interface ISetpointsCollectionManager : System.IDisposable
     {
         System.Collections.ObjectModel.ReadOnlyObservableCollection<ISetpointsCollection> SetpointsCollections { get; }
 

@@ -59,6 +59,13 @@ namespace DevExpress.XtraBars.Docking
             }
         }
 
+        /// <summary>Removes every panel.</summary>
+        public void Clear()
+        {
+            foreach (DockPanel panel in _panels.ToArray())
+                RemovePanel(panel);
+        }
+
         public void RemovePanel(DockPanel panel)
         {
             _panels.Remove(panel);

@@ -25,6 +25,18 @@ namespace DevExpress.XtraBars
         public string PaintStyleName { get; set; }
         public BarManagerProperties PropertiesBar { get { return _propertiesBar; } }
 
+        public bool IsUpdating { get; private set; }
+
+        public void BeginUpdate()
+        {
+            IsUpdating = true;
+        }
+
+        public void EndUpdate()
+        {
+            IsUpdating = false;
+        }
+
         public void BeginInit()
         {
         }

@@ -6,6 +6,9 @@ namespace DevExpress.XtraBars
 {
     public class BarDockControl : Control
     {
+        /// <summary>The side of the form the control stands for.</summary>
+        public BarDockStyle DockStyle { get; set; }
+
         public BarDockControl()
         {
             Size = new System.Drawing.Size(0, 0);

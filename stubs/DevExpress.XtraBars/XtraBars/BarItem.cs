@@ -32,6 +32,7 @@ namespace DevExpress.XtraBars
         public BarManager Manager { get; set; }
         public int Id { get; set; }
         public string Name { get; set; }
+        public string Description { get; set; }
         public object Tag { get; set; }
         public int ImageIndex { get; set; } = -1;
         public SuperToolTip SuperTip { get; set; }

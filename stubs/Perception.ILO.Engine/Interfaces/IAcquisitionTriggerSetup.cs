@@ -6,5 +6,6 @@ namespace Perception.ILO.Engine.Interfaces
 {
     public interface IAcquisitionTriggerSetup : INotifyPropertyChanged
     {
+        bool TriggerArmEnabled { get; set; }
     }
 }

@@ -20,6 +20,8 @@ namespace Perception.Tests.Part027
 
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
 
+        public RecordingInterface.IExperiment Experiment { get { return null; } }
+
         public IWorkbook PrimaryWorkbook { get { return null; } }
 
         public string CurrentVwb { get; set; }

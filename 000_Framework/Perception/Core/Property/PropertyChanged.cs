@@ -31,6 +31,13 @@ namespace Perception.Core.Property
                 source.PropertyChanged += handler;
         }
 
+        /// <summary>Unsubscribes the handler from the object's property changes.</summary>
+        public static void UnhookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
+        {
+            if (source != null && handler != null)
+                source.PropertyChanged -= handler;
+        }
+
         protected void NotifyPropertyChanged(string propertyName)
         {
             _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

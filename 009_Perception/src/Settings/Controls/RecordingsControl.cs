@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Perception.Controls.Generic.Help;
 using Perception.Interfaces.Help;
 using Perception.Common;
-using Perception.Common.ExtensionMethods;
 
 namespace Perception.Settings.Controls
 {

@@ -1,6 +1,6 @@
 using System.Configuration;
 
-namespace Perception.Common.ExtensionMethods
+namespace Perception
 {
     /// <summary>Reading settings that may not exist in the settings schema.</summary>
     public static class SettingsExtensions

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace Perception.Core.ExtensionMethods
+namespace Perception.Common
 {
     /// <summary>Closing, disposing and queueing work for forms and controls from any thread.</summary>
     public static class FormExtensions

@@ -1,0 +1,18 @@
+using System.ComponentModel;
+using Perception.PNRF.Merge;
+
+namespace Perception.AutoMerge
+{
+    public partial class RecordingsMerger
+    {
+        /// <summary>Tells MergeFinished once the merge has completed (succeeded or not).</summary>
+        private void OnProgressChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var progress = sender as IMergeProgress;
+            if (progress == null || !progress.IsCompleted)
+                return;
+            Core.Property.PropertyChanged.UnhookPropertyChanged(progress, OnProgressChanged);
+            MergeFinished?.Invoke(this, new AutoMergeProgressEventArgs { AutoMergeFile = RecordingName, RecordingName = RecordingName, MergeSucceeded = progress.Succeeded, Progress = progress });
+        }
+    }
+}
