@@ -19,8 +19,9 @@ namespace Perception
         internal static int Main(string[] args)
         {
             new AssemblyHelper();
-            if (AccessGranter.ProcessGrantArgument())
-                return 0;
+            // "/grant:<path>" is a start of its own: it grants the access and ends.
+            if (Array.Exists(args, a => a.StartsWith("/grant", StringComparison.OrdinalIgnoreCase)))
+                return AccessGranter.ProcessGrantArgument() ? 0 : 1;
 
             Parameters.ScanParameterTypes(args);
             if (HandOverToRunningInstance(args))
