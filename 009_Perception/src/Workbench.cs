@@ -115,6 +115,8 @@ namespace Perception
             var workbook = new Workbook();
             workbook.Initialize(GlobalManager.Instance);
             // A workbook read from a file is maximized unless saved otherwise; a new main window starts so too.
+            workbook.StartPosition = FormStartPosition.Manual;
+            workbook.Bounds = Screen.PrimaryScreen.WorkingArea;
             workbook.WindowState = FormWindowState.Maximized;
             m_Workbooks.Insert(0, workbook);
             return workbook;
