@@ -27,10 +27,9 @@ namespace Perception.Settings
         /// </summary>
         public void Default()
         {
-            // The default is read from the entry named "RemotingServerAutoStart", while Apply()
-            // writes RemotingServerRpcAutoStart; if the name is missing, the checkbox keeps its
-            // current value.
-            SettingsProperty property = Perception.Properties.Settings.Default.Properties["RemotingServerAutoStart"];
+            // The default is read from the entry Apply() writes; if the name is missing, the
+            // checkbox keeps its current value.
+            SettingsProperty property = Perception.Properties.Settings.Default.Properties["RemotingServerRpcAutoStart"];
             if (property != null)
                 m_RemotingControl.Setting_RpcServerAutoStart = (bool)Convert.ChangeType(property.DefaultValue, property.PropertyType);
         }

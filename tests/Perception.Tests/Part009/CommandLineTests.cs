@@ -1,0 +1,42 @@
+using System.IO;
+using Perception.Ipc;
+using Xunit;
+
+namespace Perception.Tests.Part009
+{
+    public class CommandLineTests
+    {
+        [Fact]
+        public void ASecondStartHandsItsWorkbenchFileToTheFirst()
+        {
+            string file = Path.Combine(MainProgram.TempFolder(), "handed.pVWB");
+            MainProgram.OnUIThread(() =>
+            {
+                Workbench workbench = GlobalManager.Instance.InternalWorkbench;
+                MainProgram.Workbook.UserName = "handed over";
+                workbench.SaveInto(file);
+                MainProgram.Workbook.UserName = "running";
+
+                using (new IPCHandler(false))
+                {
+                    Assert.True(Program.HandOverToRunningInstance(new[] { file }) || Parameters.UsedStartupParameterTypes != ParameterType.FileName);
+                    Assert.True(MainProgram.PumpUntil(() => workbench.CurrentVwb == file));
+                }
+                Assert.Equal("handed over", ((Workbook)workbench.PrimaryWorkbook).UserName);
+            });
+        }
+
+        [Fact]
+        public void AnExistingFileIsAFileNameAndAnythingElseNoParameter()
+        {
+            string file = Path.Combine(MainProgram.TempFolder(), "some.pVWB");
+            File.WriteAllText(file, string.Empty);
+            ParameterType type;
+            Assert.True(Parameters.TryGetParameterType(file, out type));
+            Assert.Equal(ParameterType.FileName, type);
+            Assert.True(Parameters.TryGetParameterType("no-such-file", out type));
+            Assert.Equal(ParameterType.None, type);
+            Assert.False(Parameters.TryGetParameterType(string.Empty, out type));
+        }
+    }
+}
