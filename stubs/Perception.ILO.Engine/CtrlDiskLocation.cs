@@ -6,5 +6,8 @@ namespace Perception.ILO.Engine
     {
         CDLDefault = 0,
         Online = 1,
+        CTRL_DISK_LOCATION_PC = 2,
+        CTRL_DISK_LOCATION_MF = 3,
+        CTRL_DISK_LOCATION_MF_LOCAL = 4,
     }
 }

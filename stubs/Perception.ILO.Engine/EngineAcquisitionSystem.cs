@@ -1,45 +1,126 @@
 // Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): the acquisition
 // system's state and setup. The process has one; its state is what the acquisition (or a test
-// standing in for it) last set.
+// standing in for it) last set. The setup keeps the values written to it and tells of each change;
+// its capabilities, mainframes and cycle providers are what a test or start setting gives it.
+using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using Perception.ILO.Engine.Interfaces;
 
 namespace Perception.ILO.Engine
 {
-    public class EngineAcquisitionSystem : IAcquisitionSystem, IAcquisitionSetup, IAcquisitionRecordingSetup
+    public class EngineAcquisitionSystem : IAcquisitionSystem, IAcquisitionSetup, IAcquisitionRecordingSetup, IAcquisitionTriggerSetup
     {
         public static readonly EngineAcquisitionSystem Instance = new EngineAcquisitionSystem();
+        private readonly ObservableCollection<IMainframe> _mainframes = new ObservableCollection<IMainframe>();
+        private readonly EngineCapabilities _capabilities = new EngineCapabilities();
         private CtrlAcquisitionState _acquisitionState = CtrlAcquisitionState.Idle;
         private CtrlDiskLocation _diskLocation = CtrlDiskLocation.CDLDefault;
+        private ICycleModeSetup _cycleModeSetup = new EngineCycleModeSetup();
+        private CtrlDataStorageMode _dataStorageMode = CtrlDataStorageMode.Continuous;
+        private CtrlPostTriggerMode _postTriggerMode = CtrlPostTriggerMode.Immediately;
+        private double _preTriggerInSeconds;
+        private double _postTriggerInSeconds = 1;
+        private string _recordingName = "Recording";
+        private uint _sequenceNumber = 1;
+        private string _folder;
+
+        public EngineAcquisitionSystem()
+        {
+            Mainframes = new ReadOnlyObservableCollection<IMainframe>(_mainframes);
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
         public CtrlAcquisitionState AcquisitionState
         {
             get { return _acquisitionState; }
-            set
-            {
-                if (_acquisitionState == value)
-                    return;
-                _acquisitionState = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(AcquisitionState)));
-            }
+            set { if (_acquisitionState != value) { _acquisitionState = value; Raise(); } }
         }
 
         public IAcquisitionSetup AcquisitionSetup { get { return this; } }
 
         IAcquisitionRecordingSetup IAcquisitionSetup.RecordingSetup { get { return this; } }
 
+        IAcquisitionTriggerSetup IAcquisitionSetup.TriggerSetup { get { return this; } }
+
+        /// <summary>The connected mainframes.</summary>
+        public ReadOnlyObservableCollection<IMainframe> Mainframes { get; private set; }
+
+        public void AddMainframe(IMainframe mainframe)
+        {
+            _mainframes.Add(mainframe);
+        }
+
+        public void RemoveMainframe(IMainframe mainframe)
+        {
+            _mainframes.Remove(mainframe);
+        }
+
+        /// <summary>One capability list serves the whole setup: storage, trigger and recording settings.</summary>
+        public EngineCapabilities Capabilities { get { return _capabilities; } }
+
+        ICapabilitiesCollection IAcquisitionSetup.Capabilities { get { return _capabilities; } }
+        ICapabilitiesCollection IAcquisitionRecordingSetup.Capabilities { get { return _capabilities; } }
+        ICapabilitiesCollection IAcquisitionTriggerSetup.Capabilities { get { return _capabilities; } }
+
+        public ICycleModeSetup CycleModeSetup
+        {
+            get { return _cycleModeSetup; }
+            set { if (_cycleModeSetup != value) { _cycleModeSetup = value; Raise(); } }
+        }
+
+        public CtrlDataStorageMode DataStorageMode
+        {
+            get { return _dataStorageMode; }
+            set { if (_dataStorageMode != value) { _dataStorageMode = value; Raise(); } }
+        }
+
+        public CtrlPostTriggerMode PostTriggerMode
+        {
+            get { return _postTriggerMode; }
+            set { if (_postTriggerMode != value) { _postTriggerMode = value; Raise(); } }
+        }
+
+        public double PreTriggerInSeconds
+        {
+            get { return _preTriggerInSeconds; }
+            set { if (_preTriggerInSeconds != value) { _preTriggerInSeconds = value; Raise(); } }
+        }
+
+        public double PostTriggerInSeconds
+        {
+            get { return _postTriggerInSeconds; }
+            set { if (_postTriggerInSeconds != value) { _postTriggerInSeconds = value; Raise(); } }
+        }
+
         public CtrlDiskLocation DiskLocation
         {
             get { return _diskLocation; }
-            set
-            {
-                if (_diskLocation == value)
-                    return;
-                _diskLocation = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DiskLocation)));
-            }
+            set { if (_diskLocation != value) { _diskLocation = value; Raise(); } }
+        }
+
+        public string RecordingName
+        {
+            get { return _recordingName; }
+            set { if (_recordingName != value) { _recordingName = value; Raise(); } }
+        }
+
+        public uint SequenceNumber
+        {
+            get { return _sequenceNumber; }
+            set { if (_sequenceNumber != value) { _sequenceNumber = value; Raise(); } }
+        }
+
+        public string Folder
+        {
+            get { return _folder; }
+            set { if (_folder != value) { _folder = value; Raise(); } }
+        }
+
+        private void Raise([CallerMemberName] string name = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
     }
 }

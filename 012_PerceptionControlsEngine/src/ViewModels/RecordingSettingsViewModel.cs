@@ -14,8 +14,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-using Perception.Adapter;
-using Perception.Adapter.Simulation;
 using Perception.Controls.Engine.Commands;
 using Perception.Controls.Engine.Properties;
 using Perception.Core.Binding;
@@ -23,7 +21,6 @@ using Perception.Core.Extensions;
 using Perception.Core.Property;
 using Perception.ILO.Engine;
 using Perception.ILO.Engine.Interfaces;
-using Perception.ILO.Engine.Interfaces.States;
 
 namespace Perception.Controls.Engine.ViewModels
 {

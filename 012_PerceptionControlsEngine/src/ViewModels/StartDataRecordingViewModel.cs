@@ -22,7 +22,7 @@ namespace Perception.Controls.Engine.ViewModels {
           : base(acquisitionSystem) {
           _setup = setup;
           _errorInfo = _setup as INotifyDataErrorInfo;
-          _capas = _setup?.Capabilties;
+          _capas = _setup?.Capabilities;
           _cycleModeSetup = _setup?.CycleModeSetup;
 
           Perception.Core.Property.PropertyChanged.HookPropertyChanged<ICapabilitiesCollection>(_capas, OnCapabilityChanged);

@@ -1,9 +1,18 @@
 // Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): IAcquisitionSetup,
 // the settings of the next acquisition.
+using System.ComponentModel;
+
 namespace Perception.ILO.Engine.Interfaces
 {
-    public interface IAcquisitionSetup
+    public interface IAcquisitionSetup : INotifyPropertyChanged
     {
         IAcquisitionRecordingSetup RecordingSetup { get; }
+        IAcquisitionTriggerSetup TriggerSetup { get; }
+        ICycleModeSetup CycleModeSetup { get; }
+        ICapabilitiesCollection Capabilities { get; }
+        CtrlDataStorageMode DataStorageMode { get; set; }
+        CtrlPostTriggerMode PostTriggerMode { get; set; }
+        double PreTriggerInSeconds { get; set; }
+        double PostTriggerInSeconds { get; set; }
     }
 }

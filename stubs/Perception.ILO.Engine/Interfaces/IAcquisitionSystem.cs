@@ -1,5 +1,6 @@
 // Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): IAcquisitionSystem,
 // the managed view of the acquisition system that reports its state changes.
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 
 namespace Perception.ILO.Engine.Interfaces
@@ -8,5 +9,6 @@ namespace Perception.ILO.Engine.Interfaces
     {
         CtrlAcquisitionState AcquisitionState { get; }
         IAcquisitionSetup AcquisitionSetup { get; }
+        ReadOnlyObservableCollection<IMainframe> Mainframes { get; }
     }
 }

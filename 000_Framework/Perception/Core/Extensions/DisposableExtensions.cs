@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Perception.Core.Extensions
@@ -14,6 +15,22 @@ namespace Perception.Core.Extensions
                 return;
             foreach (T item in new List<T>(items))
                 (item as IDisposable)?.Dispose();
+        }
+
+        /// <summary>
+        /// Disposes every disposable item of a collection, then the collection itself if it is
+        /// disposable.
+        /// </summary>
+        public static void Dispose(this IEnumerable items)
+        {
+            if (items == null)
+                return;
+            var list = new List<object>();
+            foreach (object item in items)
+                list.Add(item);
+            foreach (object item in list)
+                (item as IDisposable)?.Dispose();
+            (items as IDisposable)?.Dispose();
         }
 
         /// <summary>

@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Threading;
 
 namespace Perception.Core.Property
 {
@@ -11,6 +13,7 @@ namespace Perception.Core.Property
     {
         private PropertyChangedEventHandler _propertyChanged;
         private bool _disposed;
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
 
         event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
         {
@@ -18,9 +21,29 @@ namespace Perception.Core.Property
             remove { _propertyChanged -= value; }
         }
 
-        protected void NotifyPropertyChanged(string propertyName)
+        /// <summary>
+        /// True for objects a view binds to: their changes are told on the thread that created them.
+        /// </summary>
+        protected virtual bool IsDataBindingUsed => false;
+
+        protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
         {
-            _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            var args = new PropertyChangedEventArgs(propertyName);
+            if (IsDataBindingUsed && _context != null && _context != SynchronizationContext.Current)
+                _context.Post(state => _propertyChanged?.Invoke(this, args), null);
+            else
+                _propertyChanged?.Invoke(this, args);
+        }
+
+        /// <summary>Hooks a handler on an observable object once; a null object is ignored.</summary>
+        public static void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
+        {
+            source.HookPropertyChanged(handler);
+        }
+
+        public static void UnhookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
+        {
+            source.UnhookPropertyChanged(handler);
         }
 
         /// <summary>

@@ -1,0 +1,43 @@
+using System;
+using System.Globalization;
+
+namespace Perception.Core.Conversion
+{
+    /// <summary>
+    /// Conversions between floating point values and their display text.
+    /// </summary>
+    public static class FloatingPoint
+    {
+        /// <summary>
+        /// Parses a number written in the current culture (or, failing that, the invariant one); a unit
+        /// after it (as ConvertDoubleToString writes it) is passed over. NaN when it is no number.
+        /// </summary>
+        public static double ConvertStringToDouble(string value)
+        {
+            if (string.IsNullOrWhiteSpace(value))
+                return double.NaN;
+
+            string text = value.Trim();
+            int end = text.Length;
+            while (end > 0 && (char.IsLetter(text[end - 1]) || char.IsWhiteSpace(text[end - 1]) || text[end - 1] == '/' || text[end - 1] == '%'))
+                end--;
+            text = text.Substring(0, end);
+
+            double result;
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
+                return result;
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+                return result;
+            return double.NaN;
+        }
+
+        /// <summary>
+        /// Writes a value with the given number of significant digits, followed by the unit.
+        /// </summary>
+        public static string ConvertDoubleToString(double value, int significantDigits, string unit)
+        {
+            string text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
+            return string.IsNullOrEmpty(unit) ? text : text + " " + unit;
+        }
+    }
+}
