@@ -1,6 +1,7 @@
 // Stand-in for the NSS library's file layout: one file holds the tree of storages and streams.
 // Layout: "NSS1", then per storage its element count and, per element, a kind byte (0 storage, 1 stream),
-// its name and time; a stream adds its flags and its bytes (deflated when the stream was made with COMPRESS).
+// its name and time; a stream adds its flags, its property block (Int32 length, bytes) and its bytes
+// (deflated when the stream was made with COMPRESS).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -41,6 +42,8 @@ namespace Perception.NSS
                 }
                 writer.Write(stream.Time);
                 writer.Write((int)stream.Flags);
+                writer.Write(stream.Properties.Length);
+                writer.Write(stream.Properties);
                 byte[] bytes = stream.ToArray();
                 if ((stream.Flags & nssFlags.COMPRESS) != 0)
                     bytes = Deflate(bytes);
@@ -77,10 +80,11 @@ namespace Perception.NSS
                     continue;
                 }
                 var flags = (nssFlags)reader.ReadInt32();
+                byte[] properties = reader.ReadBytes(reader.ReadInt32());
                 byte[] bytes = reader.ReadBytes(reader.ReadInt32());
                 if ((flags & nssFlags.COMPRESS) != 0)
                     bytes = Inflate(bytes);
-                storage.Elements.Add(new System.Collections.Generic.KeyValuePair<string, object>(name, new NssStream(flags, bytes, time)));
+                storage.Elements.Add(new System.Collections.Generic.KeyValuePair<string, object>(name, new NssStream(flags, bytes, time) { Properties = properties }));
             }
         }
 

@@ -68,6 +68,56 @@ namespace Perception.NSS
                 Marshal.WriteInt64(plibNewPosition, _position);
         }
 
+        internal byte[] Properties { get; set; } = new byte[0];
+
+        public void GetInfo(out string fileBase, out nssFlags flags, out long size, out long time)
+        {
+            fileBase = string.Empty;
+            flags = Flags;
+            size = _data.Length;
+            time = Time;
+        }
+
+        public void Read(byte[] buffer, int count, out int read)
+        {
+            _data.Position = Math.Min(_position, _data.Length);
+            read = _data.Read(buffer, 0, count);
+            _position += read;
+        }
+
+        public void Read(ref int value)
+        {
+            if (_position + sizeof(int) > _data.Length)
+                return;
+            var bytes = new byte[sizeof(int)];
+            Read(bytes, bytes.Length, out int read);
+            value = BitConverter.ToInt32(bytes, 0);
+        }
+
+        public void Write(byte[] buffer, int count, ref int written)
+        {
+            Write(buffer, count, IntPtr.Zero);
+            written = count;
+        }
+
+        public void Seek(long offset, nssSeekFlags origin, out long position)
+        {
+            Seek(offset, (int)origin, IntPtr.Zero);
+            position = _position;
+        }
+
+        public void GetProperties(out int size, byte[] properties)
+        {
+            size = Math.Min(Properties.Length, properties.Length);
+            Array.Copy(Properties, properties, size);
+        }
+
+        public void SetProperties(int size, byte[] properties)
+        {
+            Properties = new byte[size];
+            Array.Copy(properties, Properties, size);
+        }
+
         public void SetSize(long libNewSize)
         {
             _data.SetLength(libNewSize);
