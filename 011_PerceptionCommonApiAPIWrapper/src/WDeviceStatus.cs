@@ -36,7 +36,7 @@ namespace Perception.CommonApi.APIWrapper
             {
                 if (st.StatusType == Hbm.Api.Common.Enums.StatusType.ChannelOverflowStatus)
                 {
-                    return (st as ChannelOverflowStatus).Value;
+                    return (EChannelOverflowValueType)(st as ChannelOverflowStatus).Value;
                 }
             }
             // INVALID means the device reported no status of this type for the channel.
@@ -56,7 +56,7 @@ namespace Perception.CommonApi.APIWrapper
             {
                 if (st.StatusType == Hbm.Api.Common.Enums.StatusType.ChannelConnectedStatus)
                 {
-                    return (st as ChannelConnectedStatus).Value;
+                    return (EChannelConnectedValueType)(st as ChannelConnectedStatus).Value;
                 }
             }
             return (EChannelConnectedValueType.PERC_CHANNEL_CONNECTED_INVALID);
@@ -70,7 +70,7 @@ namespace Perception.CommonApi.APIWrapper
             {
                 if (st.StatusType == Hbm.Api.Common.Enums.StatusType.ConnectorParamBusyStatus)
                 {
-                    return (st as ConnectorParamBusyStatus).Value;
+                    return (EConnectorParamBusyValueType)(st as ConnectorParamBusyStatus).Value;
                 }
             }
             return (EConnectorParamBusyValueType.PERC_CONNECTOR_PARAM_BUSY_INVALID);
@@ -83,7 +83,7 @@ namespace Perception.CommonApi.APIWrapper
             {
                 if (st.StatusType == Hbm.Api.Common.Enums.StatusType.ChannelTedsStatus)
                 {
-                    return (st as ChannelTedsStatus).Value;
+                    return (ETedsValidationValueType)(st as ChannelTedsStatus).Value;
                 }
             }
             return (ETedsValidationValueType.PERC_TEDS_VALIDATION_INVALID);

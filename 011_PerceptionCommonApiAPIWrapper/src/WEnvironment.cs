@@ -22,6 +22,82 @@ namespace Perception.CommonApi.APIWrapper
             _facade = facade;
         }
 
+        /// <summary>
+        /// How long a scan waits for devices to answer, in ms.
+        /// </summary>
+        public int ScanReplyWaitTime { get; set; }
+
+        /// <summary>
+        /// Switches the vendor's trace log on (Trace level) when set.
+        /// </summary>
+        public bool UseTraceLog
+        {
+            get { return m_bUseTraceLog; }
+            set
+            {
+                m_bUseTraceLog = value;
+                if (value)
+                {
+                    Hbm.Api.Logging.LogManager.Start(Hbm.Api.Logging.Enums.LoggingFramework.Log4NetLogger, Hbm.Api.Logging.Enums.LogLevel.Trace, "");
+                }
+            }
+        }
+        private bool m_bUseTraceLog;
+
+        private const int DAQ_BUFFER_TIMEOUT_IN_MS = 1000;
+        private const int DAQ_MAX_CONCURRENT_THREADS = 1;
+
+        public bool changeIpAdress(IDevice device, bool usesDHCP, string ipAdress, string subnetMask)
+        {
+            using (APILockingHelper.Lock)
+            {
+                return _facade.changeIPAdress((device as WDevice).apiDevice, usesDHCP, ipAdress, subnetMask);
+            }
+        }
+
+        public void PrepareDaq()
+        {
+            using (APILockingHelper.Lock)
+            {
+                _facade.PrepareDaq(DAQ_BUFFER_TIMEOUT_IN_MS, DAQ_MAX_CONCURRENT_THREADS);
+            }
+        }
+
+        public double StartDaq()
+        {
+            using (APILockingHelper.Lock)
+            {
+                return _facade.StartDaq(Hbm.Api.Common.Enums.DataAcquisitionMode.Auto);
+            }
+        }
+
+        public void StopDaq()
+        {
+            using (APILockingHelper.Lock)
+            {
+                _facade.StopDaq();
+            }
+        }
+
+        public void FillMeasurementValues()
+        {
+            using (APILockingHelper.Lock)
+            {
+                _facade.FillMeasurementValues();
+            }
+        }
+
+        /// <summary>
+        /// Seconds since 2000-01-01 UTC at which the running measurement started.
+        /// </summary>
+        public double MeasurementStartUTCTime()
+        {
+            using (APILockingHelper.Lock)
+            {
+                return _facade.MeasurementStartUTCTime;
+            }
+        }
+
         public List<IDevice> Scan()
         {
             using (APILockingHelper.Lock)

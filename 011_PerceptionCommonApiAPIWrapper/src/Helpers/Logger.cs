@@ -108,7 +108,7 @@ namespace Perception.CommonApi.APIWrapper.Helpers
         /// arguments as "null". The file is reopened on every call, and the lock keeps lines from
         /// different threads apart.
         /// </summary>
-        public static void LogAPICall(string method, object[] args)
+        public static void LogAPICall(string method, params object[] args)
         {
             if(!m_bLogAllMessageCalls) { return; }
 

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Perception.CommonApi.APIWrapper.Interfaces
+{
+    public interface IConnector
+    {
+        List<IChannel> Channels { get; }
+    }
+}

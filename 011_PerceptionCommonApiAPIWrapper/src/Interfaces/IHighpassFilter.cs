@@ -1,0 +1,6 @@
+namespace Perception.CommonApi.APIWrapper.Interfaces
+{
+    public interface IHighpassFilter : IFilter
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Perception.CommonApi.APIWrapper.Interfaces
+{
+    public interface IPtpTimeSource : ITimeSource
+    {
+        Enums.EDelayMechanism DelayMechanism { get; set; }
+        Enums.ETransportMode TransportMode { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Perception.CommonApi.APIWrapper.Interfaces
+{
+    public interface IPtpTimeSourceQuality
+    {
+        string Quality { get; }
+    }
+}

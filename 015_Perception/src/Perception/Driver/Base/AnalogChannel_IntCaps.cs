@@ -1,0 +1,7 @@
+namespace Perception.Driver.Base
+{
+    public enum AnalogChannel_IntCaps
+    {
+        isChAmpFrequencyLow
+    }
+}

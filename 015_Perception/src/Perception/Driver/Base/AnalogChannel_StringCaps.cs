@@ -1,0 +1,6 @@
+namespace Perception.Driver.Base
+{
+    public enum AnalogChannel_StringCaps
+    {
+    }
+}

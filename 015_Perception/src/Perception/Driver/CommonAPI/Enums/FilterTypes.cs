@@ -1,0 +1,10 @@
+namespace Perception.Driver.CommonAPI.Enums
+{
+    public enum FilterTypes
+    {
+        None,
+        Lowpass,
+        Highpass,
+        NotSupported
+    }
+}

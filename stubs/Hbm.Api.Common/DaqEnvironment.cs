@@ -1,0 +1,86 @@
+// Stand-in for the vendor device API type DaqEnvironment (Hbm.Api.Common): only the members the API wrapper calls; devices, channels and values are what a test or a start setting gives it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Hbm.Api.Common.Entities;
+using Hbm.Api.Common.Entities.ConnectionInfos;
+using Hbm.Api.Common.Entities.Problems;
+using Hbm.Api.Common.Enums;
+
+namespace Hbm.Api.Common
+{
+    /// <summary>
+    /// The vendor's entry point: scans the network and connects devices. The network is the
+    /// list of devices a test or start setting put on it.
+    /// </summary>
+    public class DaqEnvironment
+    {
+        private static readonly DaqEnvironment s_instance = new DaqEnvironment();
+
+        public static DaqEnvironment GetInstance()
+        {
+            return s_instance;
+        }
+
+        public DaqEnvironment()
+        {
+            NetworkDevices = new List<Device>();
+        }
+
+        /// <summary>
+        /// The devices that answer a scan.
+        /// </summary>
+        public List<Device> NetworkDevices { get; private set; }
+
+        public List<Device> Scan()
+        {
+            lock (NetworkDevices)
+            {
+                return NetworkDevices.ToList();
+            }
+        }
+
+        public bool Connect(Device device, out List<Problem> problems)
+        {
+            problems = new List<Problem>(device.ReportedProblems);
+            lock (NetworkDevices)
+            {
+                if (!NetworkDevices.Contains(device))
+                    problems.Add(new Problem("Device " + device.GetUniqueID() + " does not answer"));
+            }
+            device.IsConnected = problems.Count == 0;
+            return device.IsConnected;
+        }
+
+        public void Disconnect(Device device)
+        {
+            device.IsConnected = false;
+        }
+
+        public bool ChangeNetworkSettings(Device device, NetworkSettingsConfiguration configuration, string ipAddress, string subnetMask, out List<Problem> problems)
+        {
+            problems = new List<Problem>(device.ReportedProblems);
+            StreamingConnectionInfo info = device.ConnectionInfo as StreamingConnectionInfo;
+            if (info == null || problems.Count > 0)
+                return false;
+            info.NetworkConfiguration = configuration;
+            if (configuration == NetworkSettingsConfiguration.StaticIp)
+            {
+                info.IpAddress = ipAddress;
+                info.SubnetMask = subnetMask;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Flashes the firmware image; fails when the device reports problems or the image is missing.
+        /// </summary>
+        public bool UpdateFirmware(Device device, string imageFile, bool allowDowngrade, out List<Problem> problems)
+        {
+            problems = new List<Problem>(device.ReportedProblems);
+            if (!System.IO.File.Exists(imageFile))
+                problems.Add(new Problem("Firmware image " + imageFile + " not found"));
+            return problems.Count == 0;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the vendor device API type LinearPhaseFilter (Hbm.Api.Common): only the members the API wrapper calls; devices, channels and values are what a test or a start setting gives it.
+namespace Hbm.Api.Common.Entities.Filters
+{
+    public class LinearPhaseFilter : Filter
+    {
+    }
+}

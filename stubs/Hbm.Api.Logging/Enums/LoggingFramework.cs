@@ -1,0 +1,8 @@
+// Stand-in for the vendor device API type LoggingFramework (Hbm.Api.Logging): only the members the API wrapper calls.
+namespace Hbm.Api.Logging.Enums
+{
+    public enum LoggingFramework
+    {
+        Log4NetLogger
+    }
+}
