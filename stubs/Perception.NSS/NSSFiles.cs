@@ -1,24 +1,30 @@
-// Stand-in for the structured storage COM library (Perception.NSS) type NSSFiles: a storage file is read as a zip archive, a stream as one of its entries.
+// Stand-in for the NSS library's file entry point (Perception.NSS.NSSFiles): opens or creates the root storage
+// of an NSS file. The whole tree lives in memory; flushing the root writes it back to its file.
+using System;
 using System.IO;
-using System.IO.Compression;
 
 namespace Perception.NSS
 {
     public class NSSFiles
     {
-        /// <summary>
-        /// storage is null when the file is missing or no storage file.
-        /// </summary>
-        public void OpenStorage(string FileName, nssFlags Flags, out INSSStorage storage)
+        public void OpenStorage(string fileName, nssFlags flags, out INSSStorage storage)
         {
             storage = null;
-            try
+            if (!File.Exists(fileName))
             {
-                storage = new ZipStorage(new ZipArchive(new MemoryStream(File.ReadAllBytes(FileName))));
+                if ((flags & nssFlags.OPENEXIST) != 0 || (flags & nssFlags.CREATE) == 0)
+                    return;
+                storage = new NssStorage(fileName);
+                return;
             }
-            catch (IOException) { }
-            catch (InvalidDataException) { }
-            catch (System.UnauthorizedAccessException) { }
+            storage = NssFileFormat.Read(fileName);
+        }
+
+        public void CreateStorage(string fileName, nssFlags flags, out INSSStorage storage)
+        {
+            var root = new NssStorage(fileName);
+            root.Flush();
+            storage = root;
         }
     }
 }
