@@ -116,8 +116,10 @@ namespace Perception.Tests.Part010
             }
         }
 
+        // Waits in the test itself: under Mono an async test left the dialog tests run after it without their
+        // modal loops' timer ticks.
         [Fact]
-        public async Task AnUploadWithoutServiceFailsWithAnErrorState()
+        public void AnUploadWithoutServiceFailsWithAnErrorState()
         {
             using (var cloud = new CloudService())
             {
@@ -127,7 +129,7 @@ namespace Perception.Tests.Part010
                 using (var uploader = new ReportUploader(report))
                 {
                     uploader.ProgressChanged += (sender, e) => states.Add(e.State);
-                    Assert.Equal(SELDAVIKReportUploader.UploadResult.NO_CONNECTION, await uploader.PerformUpload());
+                    Assert.Equal(SELDAVIKReportUploader.UploadResult.NO_CONNECTION, uploader.PerformUpload().GetAwaiter().GetResult());
                 }
                 Assert.Equal(new[] { SELDAVIKReportUploader.ProgressState.REQUESTING_SAS, SELDAVIKReportUploader.ProgressState.ERROR }, states.ToArray());
             }
