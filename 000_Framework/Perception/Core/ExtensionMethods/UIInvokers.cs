@@ -5,17 +5,19 @@ using System.Windows.Forms;
 namespace Perception.Core.ExtensionMethods
 {
     /// <summary>
-    /// Runs work on the UI thread. Initialize, called on the UI thread, keeps that thread's synchronization
-    /// context, so calls from worker threads reach the UI even for a control whose handle is not created yet.
+    /// Runs work on the UI thread. Initialize, called on the UI thread, makes a marshaling control there, so calls
+    /// from worker threads reach the UI even for a control whose handle is not created yet. (Mono's
+    /// WindowsFormsSynchronizationContext marshals to the first thread that made a control, not the current one.)
     /// </summary>
     public static class UIInvokers
     {
-        private static SynchronizationContext uiContext;
+        private static Control uiControl;
         private static int uiThreadId;
 
         public static void Initialize()
         {
-            uiContext = SynchronizationContext.Current as WindowsFormsSynchronizationContext ?? new WindowsFormsSynchronizationContext();
+            uiControl = new Control();
+            uiControl.CreateControl();
             uiThreadId = Thread.CurrentThread.ManagedThreadId;
         }
 
@@ -25,15 +27,15 @@ namespace Perception.Core.ExtensionMethods
             {
                 return;
             }
-            if (uiContext != null && Thread.CurrentThread.ManagedThreadId != uiThreadId)
+            if (uiControl != null && Thread.CurrentThread.ManagedThreadId != uiThreadId)
             {
-                uiContext.Send(state =>
+                uiControl.Invoke(new Action(() =>
                 {
                     if (!control.IsDisposed)
                     {
                         action();
                     }
-                }, null);
+                }));
             }
             else if (control.InvokeRequired)
             {
