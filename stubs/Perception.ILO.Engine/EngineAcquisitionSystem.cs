@@ -6,7 +6,7 @@ using Perception.ILO.Engine.Interfaces;
 
 namespace Perception.ILO.Engine
 {
-    public class EngineAcquisitionSystem : IAcquisitionSystem, IAcquisitionSetup, IAcquisitionRecordingSetup
+    public class EngineAcquisitionSystem : IAcquisitionSystem, IAcquisitionSetup, IAcquisitionRecordingSetup, IAcquisitionTriggerSetup
     {
         public static readonly EngineAcquisitionSystem Instance = new EngineAcquisitionSystem();
         private CtrlAcquisitionState _acquisitionState = CtrlAcquisitionState.Idle;
@@ -29,6 +29,35 @@ namespace Perception.ILO.Engine
         public IAcquisitionSetup AcquisitionSetup { get { return this; } }
 
         IAcquisitionRecordingSetup IAcquisitionSetup.RecordingSetup { get { return this; } }
+
+        IAcquisitionTriggerSetup IAcquisitionSetup.TriggerSetup { get { return this; } }
+
+        private int _dataStorageMode;
+        private bool _triggerArmEnabled;
+
+        public bool TriggerArmEnabled
+        {
+            get { return _triggerArmEnabled; }
+            set
+            {
+                if (_triggerArmEnabled == value)
+                    return;
+                _triggerArmEnabled = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TriggerArmEnabled)));
+            }
+        }
+
+        public int DataStorageMode
+        {
+            get { return _dataStorageMode; }
+            set
+            {
+                if (_dataStorageMode == value)
+                    return;
+                _dataStorageMode = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DataStorageMode)));
+            }
+        }
 
         public CtrlDiskLocation DiskLocation
         {
