@@ -1,9 +1,13 @@
 // Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): IAcquisitionSetup,
-// the settings of the next acquisition.
+// the settings of the next acquisition; it tells of its changes.
+using System.ComponentModel;
+
 namespace Perception.ILO.Engine.Interfaces
 {
-    public interface IAcquisitionSetup
+    public interface IAcquisitionSetup : INotifyPropertyChanged
     {
         IAcquisitionRecordingSetup RecordingSetup { get; }
+        IAcquisitionTriggerSetup TriggerSetup { get; }
+        int DataStorageMode { get; set; }
     }
 }

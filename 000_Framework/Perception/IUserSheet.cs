@@ -1,0 +1,7 @@
+namespace Perception
+{
+    /// <summary>A sheet the user makes and edits (as against the program's own sheets).</summary>
+    public interface IUserSheet : ISheet
+    {
+    }
+}
