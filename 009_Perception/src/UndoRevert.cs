@@ -7,10 +7,10 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Perception.Common;
+using Perception.Core.FileSystem;
 using Perception.Win32;
 using Perception.Dialogs;
 using Perception.Dialogs.Threads;
-using Perception.Sheets;
 
 namespace Perception
 {

@@ -7,7 +7,7 @@ using RecordingInterface;
 
 namespace DataSrcManager
 {
-    public class DataManagerClass : DataManager, PoolEntries
+    public class DataManagerClass : DataManager, IDataManager, PoolEntries
     {
         private static readonly Dictionary<string, Entry> s_pool = new Dictionary<string, Entry>(StringComparer.OrdinalIgnoreCase);
 

@@ -6,8 +6,10 @@ namespace Perception.ILO.Engine
     {
         CDLDefault = 0,
         Online = 1,
-        CTRL_DISK_LOCATION_PC = 2,
-        CTRL_DISK_LOCATION_MF = 3,
-        CTRL_DISK_LOCATION_MF_LOCAL = 4,
+        ltMainFrameServer = 2,
+        ltMainFrameClient = 3,
+        CTRL_DISK_LOCATION_PC = 4,
+        CTRL_DISK_LOCATION_MF = 5,
+        CTRL_DISK_LOCATION_MF_LOCAL = 6,
     }
 }

@@ -24,6 +24,7 @@ namespace Perception.ILO.Engine
         private string _recordingName = "Recording";
         private uint _sequenceNumber = 1;
         private string _folder;
+        private bool _triggerArmEnabled;
 
         public EngineAcquisitionSystem()
         {
@@ -92,6 +93,12 @@ namespace Perception.ILO.Engine
         {
             get { return _postTriggerInSeconds; }
             set { if (_postTriggerInSeconds != value) { _postTriggerInSeconds = value; Raise(); } }
+        }
+
+        public bool TriggerArmEnabled
+        {
+            get { return _triggerArmEnabled; }
+            set { if (_triggerArmEnabled != value) { _triggerArmEnabled = value; Raise(); } }
         }
 
         public CtrlDiskLocation DiskLocation

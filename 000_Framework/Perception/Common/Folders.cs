@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 
 namespace Perception.Common
 {
@@ -8,6 +9,25 @@ namespace Perception.Common
     /// </summary>
     public static class Folders
     {
+        /// <summary>The program's folder for all users (recovery files, ...); made when first asked for.</summary>
+        public static string CommonApplicationData
+        {
+            get
+            {
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Application.ProductName);
+                try
+                {
+                    Directory.CreateDirectory(folder);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Application.ProductName);
+                    Directory.CreateDirectory(folder);
+                }
+                return folder;
+            }
+        }
+
         /// <summary>
         /// Where diagnostic logs go; created on first use.
         /// </summary>
