@@ -2868,7 +2868,7 @@ namespace Perception
         {
             try
             {
-                System.Diagnostics.Process.Start(Core.FileSystem.Folders.Diagnostics);
+                System.Diagnostics.Process.Start(Common.Folders.Diagnostics);
             }
             catch (Exception exc)
             {

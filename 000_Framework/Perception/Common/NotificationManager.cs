@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows.Forms;
 
 namespace Perception.Common
 {
-    /// <summary>The program's notifications (messages for the status bar) and who is told of them.</summary>
+    /// <summary>
+    /// The program's notifications (messages for the status bar) and who is told of them. A notification for
+    /// the user is logged, and shown when the program has a window open.
+    /// </summary>
     public class NotificationManager
     {
         private static readonly NotificationManager s_instance = new NotificationManager();
@@ -22,6 +27,14 @@ namespace Perception.Common
         public event EventHandler<NotificationEventArgs> NotificationAddedEvent;
         public event EventHandler CountChangedEvent;
         public event EventHandler ClosedEvent;
+
+        public static DialogResult NotifyUser(NotificationType type, NotifyType notifyType, string caption, string message, string details)
+        {
+            Trace.TraceWarning(caption + ": " + message);
+            if (Application.OpenForms.Count == 0)
+                return DialogResult.None;
+            return MessageBox.Show(Application.OpenForms[0], message, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
 
         public void AddNotification(string text)
         {

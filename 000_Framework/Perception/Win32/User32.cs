@@ -1,10 +1,24 @@
+using System;
 using System.Windows.Forms;
 
 namespace Perception.Win32
 {
-    /// <summary>The user interface's key state, as the Windows call gives it (0x8000 while the key is down).</summary>
+    /// <summary>
+    /// Windows user-interface functions the program uses, written in managed code so they behave
+    /// alike on every platform.
+    /// </summary>
     public static class User32
     {
+        /// <summary>
+        /// The handle of the program's active window, or IntPtr.Zero when none is active.
+        /// </summary>
+        public static IntPtr GetActiveWindow()
+        {
+            Form active = Form.ActiveForm;
+            return active == null ? IntPtr.Zero : active.Handle;
+        }
+
+        /// <summary>The key state, as the Windows call gives it (0x8000 while the key is down).</summary>
         public static short GetKeyState(VK key)
         {
             Keys modifier = key == VK.VK_SHIFT ? Keys.Shift : key == VK.VK_CONTROL ? Keys.Control : key == VK.VK_MENU ? Keys.Alt : Keys.None;

@@ -8,18 +8,39 @@ namespace Perception.Win32
     /// </summary>
     public static class percLib32
     {
-        public enum PercSeverity
-        {
-            Information = 0,
-            ALERT = 1,
-            SEV_FATAL = 2,
-        }
-
+        /// <summary>
+        /// Where a log line goes and how it is ranked; values combine.
+        /// </summary>
+        [Flags]
         public enum PercLogCategory
         {
-            plcInformation = 0,
-            plcWarning = 1,
-            plcError = 2,
+            plcInformation = 0x01,
+            StatusUpdates = 0x02,
+            TEST = 0x04,
+            PERCLOG_LEV1 = 0x08,
+            plcWarning = 0x10,
+            PERC_LOG_CATEGORY_WARNING = plcWarning,
+            Error = 0x20,
+            ERROR = Error,
+            plcError = Error,
+            CONSOLE = 0x40,
+            LOGFILE = 0x80
+        }
+
+        /// <summary>
+        /// How serious a failed assertion is.
+        /// </summary>
+        public enum PercSeverity
+        {
+            Information,
+            PERC_SEV_NORM,
+            SEVERITY_CALLER_ERROR,
+            SEVERITY_ERROR,
+            ASSERT_FAILURE,
+            ALERT,
+            stop,
+            SEV_FATAL,
+            PERC_ASSERT_FATAL
         }
 
         public static void PERC_ASSERT_FAILURE_EXCEPTION(Exception ex)
@@ -34,23 +55,33 @@ namespace Perception.Win32
 
         public static void PERC_ASSERT(bool condition, string message)
         {
-            PERC_ASSERT(condition, message, PercSeverity.ALERT);
+            PERC_ASSERT(condition, message, PercSeverity.ASSERT_FAILURE);
         }
 
         public static void PERC_ASSERT(bool condition, string message, PercSeverity severity)
         {
             if (condition)
                 return;
-            if (severity == PercSeverity.Information)
-                Trace.TraceInformation(message);
+            string line = "Assert (" + severity + "): " + message;
+            if (severity <= PercSeverity.PERC_SEV_NORM)
+                Trace.TraceInformation(line);
             else
-                Trace.TraceError(message);
+                Trace.TraceError(line);
         }
 
-        public static void PERC_ASSERT_ERROR(bool condition, string message, int callStackDepth)
+        public static void PERC_ASSERT_ERROR(bool condition, string message)
         {
             if (!condition)
-                Trace.TraceError(message);
+                Trace.TraceError("Assert: " + message);
+        }
+
+        /// <summary>
+        /// skipFrames: how many calls up the stack the reported caller sits.
+        /// </summary>
+        public static void PERC_ASSERT_ERROR(bool condition, string message, int skipFrames)
+        {
+            if (!condition)
+                Trace.TraceError("Assert: " + message + " [" + new StackFrame(skipFrames).GetMethod() + "]");
         }
 
         public static void PERC_ASSERT_WARNING(bool condition, string message)
@@ -62,22 +93,27 @@ namespace Perception.Win32
         public static void PERC_ASSERT_INFO(bool condition, string message)
         {
             if (!condition)
-                Trace.TraceInformation(message);
+                Trace.TraceInformation("Assert: " + message);
         }
 
         public static void PERC_LOG(string message)
         {
-            Trace.TraceInformation(message);
+            PERC_LOG(message, PercLogCategory.plcInformation);
         }
 
         public static void PERC_LOG(string message, PercLogCategory category)
         {
-            if (category == PercLogCategory.plcWarning)
-                Trace.TraceWarning(message);
-            else if (category == PercLogCategory.plcError)
+            if ((category & (PercLogCategory.Error)) != 0)
                 Trace.TraceError(message);
+            else if ((category & PercLogCategory.plcWarning) != 0)
+                Trace.TraceWarning(message);
             else
                 Trace.TraceInformation(message);
+        }
+
+        public static void PERC_LOG(string title, string message, PercLogCategory category)
+        {
+            PERC_LOG(title + ": " + message, category);
         }
 
         /// <summary>Adds a key/value to the metadata sent with diagnostics reports.</summary>

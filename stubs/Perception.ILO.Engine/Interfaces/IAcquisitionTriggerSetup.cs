@@ -6,6 +6,7 @@ namespace Perception.ILO.Engine.Interfaces
 {
     public interface IAcquisitionTriggerSetup : INotifyPropertyChanged
     {
+        ICapabilitiesCollection Capabilities { get; }
         bool TriggerArmEnabled { get; set; }
     }
 }

@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-namespace Perception.Core.FileSystem
+namespace Perception.Common
 {
-    /// <summary>The program's folders.</summary>
+    /// <summary>
+    /// The program's data folders.
+    /// </summary>
     public static class Folders
     {
         /// <summary>The program's folder for all users (recovery files, ...); made when first asked for.</summary>
@@ -26,12 +28,14 @@ namespace Perception.Core.FileSystem
             }
         }
 
-        /// <summary>Where diagnostics (logs, dumps) are written; made when first asked for.</summary>
+        /// <summary>
+        /// Where diagnostic logs go; created on first use.
+        /// </summary>
         public static string Diagnostics
         {
             get
             {
-                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Application.ProductName, "Diagnostics");
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Perception", "Diagnostics");
                 Directory.CreateDirectory(folder);
                 return folder;
             }
