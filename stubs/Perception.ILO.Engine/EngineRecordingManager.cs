@@ -51,7 +51,7 @@ namespace Perception.ILO.Engine
         /// <summary>The folder new recordings go to.</summary>
         public string CurrentFolderPath
         {
-            get { return _currentFolder.Path ?? Environment.CurrentDirectory; }
+            get { return _currentFolder.Path; }
             set { _currentFolder.Path = value; }
         }
 

@@ -21,8 +21,16 @@ namespace Perception.ILO.Engine
             FolderType = folderType;
         }
 
+        private string _path;
+
         public string Name { get; private set; }
-        public string Path { get; set; }
+
+        /// <summary>The folder; a local folder without one set is the working folder.</summary>
+        public string Path
+        {
+            get { return _path ?? (FolderType == RmArchiveFolderType.ftLocal ? System.Environment.CurrentDirectory : null); }
+            set { _path = value; }
+        }
         public RmArchiveFolderType FolderType { get; private set; }
 
         public event RmRecordingAddedHandler RecordingAdded;

@@ -43,7 +43,6 @@ namespace Perception.Common
                     byte[] bytes = Encoding.UTF8.GetBytes(command + "\n");
                     client.Write(bytes, 0, bytes.Length);
                     client.Flush();
-                    client.WaitForPipeDrain();
                     return true;
                 }
             }

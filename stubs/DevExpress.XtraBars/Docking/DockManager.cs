@@ -88,7 +88,7 @@ namespace DevExpress.XtraBars.Docking
 
         public void SaveLayoutToStream(Stream stream)
         {
-            using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { Encoding = new UTF8Encoding(false), CloseOutput = false }))
+            using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { Encoding = new UTF8Encoding(true), CloseOutput = false }))
             {
                 writer.WriteStartElement("Panels");
                 foreach (DockPanel panel in _panels)

@@ -103,7 +103,7 @@ namespace DevExpress.XtraBars
         /// <summary>Writes the bars (name, dock side and place, visibility) as XML.</summary>
         public void SaveLayoutToStream(Stream stream)
         {
-            using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { Encoding = new UTF8Encoding(false), CloseOutput = false }))
+            using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { Encoding = new UTF8Encoding(true), CloseOutput = false }))
             {
                 writer.WriteStartElement("Bars");
                 foreach (Bar bar in _bars)

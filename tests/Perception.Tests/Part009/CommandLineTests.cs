@@ -19,7 +19,8 @@ namespace Perception.Tests.Part009
 
                 using (new IPCHandler(false))
                 {
-                    Assert.True(Program.HandOverToRunningInstance(new[] { file }) || Parameters.UsedStartupParameterTypes != ParameterType.FileName);
+                    Parameters.ScanParameterTypes(new[] { file });
+                    Assert.True(Program.HandOverToRunningInstance(new[] { file }));
                     Assert.True(MainProgram.PumpUntil(() => workbench.CurrentVwb == file));
                 }
                 Assert.Equal("handed over", ((Workbook)workbench.PrimaryWorkbook).UserName);

@@ -29,11 +29,30 @@ namespace Perception.Tests.Part009
             }
         }
 
-        /// <summary>Runs the action on a single-threaded apartment thread, as the program's UI runs.</summary>
+        private static Control s_uiControl;
+
+        /// <summary>
+        /// Runs the action on the tests' one UI thread (a single-threaded apartment with a message loop, as the
+        /// program's UI runs): the main window and the sheets live there from test to test.
+        /// </summary>
         public static void OnUIThread(Action action)
         {
+            if (s_uiControl == null)
+            {
+                var ready = new ManualResetEvent(false);
+                var thread = new Thread(() =>
+                {
+                    s_uiControl = new Control();
+                    s_uiControl.CreateControl();
+                    ready.Set();
+                    Application.Run();
+                }) { IsBackground = true, Name = "Test UI" };
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                ready.WaitOne();
+            }
             Exception error = null;
-            var thread = new Thread(() =>
+            s_uiControl.Invoke(new Action(() =>
             {
                 try
                 {
@@ -43,10 +62,7 @@ namespace Perception.Tests.Part009
                 {
                     error = ex;
                 }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            }));
             if (error != null)
                 throw new Exception("UI thread failed", error);
         }
