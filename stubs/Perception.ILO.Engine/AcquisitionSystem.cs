@@ -22,12 +22,26 @@ namespace Perception.ILO.Engine
     {
         CtrlIntegratedSystemType IntegratedSystemType { get; }
         CfgConfiguration Configuration { get; }
+        CtrlGroups Groups { get; }
     }
 
     public interface CtrlMainFrame
     {
         string Name { get; }
         void Disconnect();
+
+        /// <summary>The mainframe's real-time formula database.</summary>
+        IRTFormulaDBWrapper RTFormulaDB { get; }
+        RTFSources RTFSources { get; }
+        /// <summary>Name of the recorder under which the formula results are published.</summary>
+        string FormulaRecorderName { get; }
+        CtrlNonAcqModule EtherCATCard { get; }
+        CtrlNonAcqModule CANOutAdapter { get; }
+        CtrlFieldBusConfigurationMode FieldBusConfigurationMode { get; }
+        event CtrlFieldBusSettingsChangedEventHandler FieldBusSettingsChanged;
+        void GetFieldBusSettings(CtrlFieldBusSettingItem item, out CtrlFieldBusConfigurationMode configMode, out double minimumLatency, out bool overrideLatency, out double userDefinedLatency, out bool overrideNaN, out double userDefinedNaN);
+        void SetFieldBusSettings(CtrlFieldBusSettingItem item, CtrlFieldBusConfigurationMode configMode, double minimumLatency, bool overrideLatency, double userDefinedLatency, bool overrideNaN, double userDefinedNaN);
+        bool GetFeatureEnabled(CtrlMainFrameFeature feature);
     }
 
     public interface CfgMainFrame
@@ -90,6 +104,7 @@ namespace Perception.ILO.Engine
     internal class StandInAcquisitionSystem : CtrlAcquisitionSystem
     {
         private readonly CfgConfiguration _configuration = new CfgConfiguration();
+        private readonly CtrlGroups _groups = new CtrlGroups();
         private readonly CtrlIntegratedSystemType _type;
 
         public StandInAcquisitionSystem(string integratedSystem)
@@ -103,6 +118,7 @@ namespace Perception.ILO.Engine
 
         public CtrlIntegratedSystemType IntegratedSystemType { get { return _type; } }
         public CfgConfiguration Configuration { get { return _configuration; } }
+        public CtrlGroups Groups { get { return _groups; } }
     }
 
     internal class StandInMainFrame : CfgMainFrame, CtrlMainFrame
@@ -124,6 +140,40 @@ namespace Perception.ILO.Engine
         public void Disconnect()
         {
             Connected = false;
+        }
+
+        private RTFormulaDBWrapper _rtFormulaDB;
+        private CtrlFieldBusConfigurationMode _fieldBusMode;
+
+        public IRTFormulaDBWrapper RTFormulaDB
+        {
+            get { return _rtFormulaDB ?? (_rtFormulaDB = new RTFormulaDBWrapper(Name)); }
+        }
+
+        public RTFSources RTFSources { get { return RTFormulaDB.RTFSources; } }
+        public string FormulaRecorderName { get { return "Formulas"; } }
+        /// <summary>The stand-in mainframe has neither an EtherCAT card nor a CAN-out adapter.</summary>
+        public CtrlNonAcqModule EtherCATCard { get { return null; } }
+        public CtrlNonAcqModule CANOutAdapter { get { return null; } }
+        public CtrlFieldBusConfigurationMode FieldBusConfigurationMode { get { return _fieldBusMode; } }
+        public event CtrlFieldBusSettingsChangedEventHandler FieldBusSettingsChanged;
+
+        public void GetFieldBusSettings(CtrlFieldBusSettingItem item, out CtrlFieldBusConfigurationMode configMode, out double minimumLatency, out bool overrideLatency, out double userDefinedLatency, out bool overrideNaN, out double userDefinedNaN)
+        {
+            configMode = _fieldBusMode;
+            minimumLatency = userDefinedLatency = userDefinedNaN = 0;
+            overrideLatency = overrideNaN = false;
+        }
+
+        public void SetFieldBusSettings(CtrlFieldBusSettingItem item, CtrlFieldBusConfigurationMode configMode, double minimumLatency, bool overrideLatency, double userDefinedLatency, bool overrideNaN, double userDefinedNaN)
+        {
+            _fieldBusMode = configMode;
+            FieldBusSettingsChanged?.Invoke(this, item, configMode, minimumLatency, overrideLatency, userDefinedLatency, overrideNaN, userDefinedNaN);
+        }
+
+        public bool GetFeatureEnabled(CtrlMainFrameFeature feature)
+        {
+            return false;
         }
     }
 }

@@ -1,0 +1,12 @@
+// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): a mainframe module that
+// does not acquire (EtherCAT card, CAN-out adapter).
+namespace Perception.ILO.Engine
+{
+    public delegate void CtrlCANOutSettingsChangedEventHandler(object sender, CtrlCANOutSettingItem mask, CtrlCANBusMode canMode, double updateRate, CtrlCANBusEndianMode endianness, int automaticIndexStart, bool enabled, int ctrlMsgId, int eventMsgId);
+
+    public interface CtrlNonAcqModule
+    {
+        bool Enabled { get; }
+        event CtrlCANOutSettingsChangedEventHandler CANOutSettingsChanged;
+    }
+}

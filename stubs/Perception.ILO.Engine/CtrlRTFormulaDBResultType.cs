@@ -1,0 +1,13 @@
+// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): kind of values a deployed node gives.
+
+namespace Perception.ILO.Engine
+{
+    public enum CtrlRTFormulaDBResultType
+    {
+        eCtrlRTFormulaDBResultType_Undefined = 0,
+        SyncSamples = 1,
+        SyncAmBoolean = 2,
+        Table = 3,
+        FixedElementTable = 4
+    }
+}
