@@ -1,0 +1,20 @@
+namespace Perception.Interfaces
+{
+    /// <summary>An object that reports problems (shown in the program's problem list).</summary>
+    public interface IProblemProvider
+    {
+        event ProblemDelegate ProblemAdded;
+        event ProblemDelegate ProblemRemoved;
+        event ProblemDelegate AggregateProblemAdded;
+        event ProblemDelegate AggregateProblemRemoved;
+        event ProblemProviderNameDelegate ProviderNameChanged;
+
+        int ProblemCount { get; }
+        int AggregateProblemCount { get; }
+        string Name { get; }
+        ProblemProviderType ProviderType { get; }
+        IProblemProvider Parent { get; }
+        IProblem Problem(int Index);
+        IProblem AggregateProblem(int Index);
+    }
+}

@@ -1,0 +1,4 @@
+namespace Perception.Interfaces
+{
+    public delegate void ProblemDelegate(IProblemProvider provider, IProblem problem);
+}

@@ -1,0 +1,4 @@
+namespace Perception.Interfaces
+{
+    public delegate void ProblemProviderNameDelegate(IProblemProvider provider, string newName);
+}
