@@ -48,6 +48,8 @@ namespace Perception.ILO.Engine
     {
         string Name { get; }
         bool Connected { get; }
+        /// <summary>The connected mainframe, or null while not connected.</summary>
+        CtrlMainFrame MainFrame { get; }
         void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame);
     }
 
@@ -68,6 +70,9 @@ namespace Perception.ILO.Engine
         }
 
         public int Count { get { return _mainFrames.Count; } }
+
+        /// <summary>The configured mainframes.</summary>
+        public IEnumerable<CfgMainFrame> MainFrames { get { return new List<CfgMainFrame>(_mainFrames.Values); } }
 
         public CfgMainFrame Add(string name)
         {
@@ -130,6 +135,7 @@ namespace Perception.ILO.Engine
 
         public string Name { get; private set; }
         public bool Connected { get; private set; }
+        public CtrlMainFrame MainFrame { get { return Connected ? this : null; } }
 
         public void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame)
         {

@@ -7,6 +7,10 @@ namespace Perception.ILO.Engine
     public interface CtrlNonAcqModule
     {
         bool Enabled { get; }
+        /// <summary>CAN-out adapter: whether formulas may publish to it, its bus mode and its first automatic message id.</summary>
+        bool CANOutAllowed { get; }
+        CtrlCANBusMode CANOutCANMode { get; }
+        int CANOutAutomaticIndexStart { get; }
         event CtrlCANOutSettingsChangedEventHandler CANOutSettingsChanged;
     }
 }

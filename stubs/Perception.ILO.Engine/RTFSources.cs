@@ -87,7 +87,7 @@ namespace Perception.ILO.Engine
             public string Name { get; private set; }
             public IRTFSourceManaged Source { get; private set; }
             public event EntryRenamedDelegate EntryRenamed;
-            public event SourceChangedDelegate SourceChanged;
+            public event SourceEntryChangedDelegate SourceChanged;
 
             public void SetSource(Source source)
             {

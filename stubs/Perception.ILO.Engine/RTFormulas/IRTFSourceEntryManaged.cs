@@ -6,6 +6,6 @@ namespace Perception.Interfaces.RTFormulas
         string Name { get; }
         IRTFSourceManaged Source { get; }
         event EntryRenamedDelegate EntryRenamed;
-        event SourceChangedDelegate SourceChanged;
+        event SourceEntryChangedDelegate SourceChanged;
     }
 }

@@ -1,6 +1,5 @@
 using Perception.Common;
 using Perception.ILO.Engine;
-using Perception.ILO.Interops.Engine;
 using Perception.Interfaces;
 using Perception.Interfaces.RTFormulas;
 using Perception.RTFormulaDatabase.Properties;

@@ -1,11 +1,10 @@
-using Lantevio.FormulaDatabase.Functions;
-using Lantevio.FormulaDatabase.Support;
-using Lantevio.ILO.Engine;
-using Lantevio.ILO.Model;
-using Lantevio.RTFormulaDatabase.Functions;
-using Lantevio.RTFormulaDatabase.ParseStackItems;
+using Perception.FormulaDatabase.Functions;
+using Perception.FormulaDatabase.Support;
+using Perception.ILO.Engine;
+using Perception.RTFormulaDatabase.Functions;
+using Perception.RTFormulaDatabase.ParseStackItems;
 
-namespace Lantevio.RTFormulaDatabase.StandardFunctions
+namespace Perception.RTFormulaDatabase.StandardFunctions
 {
     /// <SUMMARY>
     /// Function for the space vector transformation

@@ -1,12 +1,11 @@
 using System;
-using Lantevio.FormulaDatabase.Functions;
-using Lantevio.FormulaDatabase.Support;
-using Lantevio.ILO.Engine;
-using Lantevio.ILO.Model;
-using Lantevio.RTFormulaDatabase.Functions;
-using Lantevio.RTFormulaDatabase.ParseStackItems;
+using Perception.FormulaDatabase.Functions;
+using Perception.FormulaDatabase.Support;
+using Perception.ILO.Engine;
+using Perception.RTFormulaDatabase.Functions;
+using Perception.RTFormulaDatabase.ParseStackItems;
 
-namespace Lantevio.RTFormulaDatabase.StandardFunctions
+namespace Perception.RTFormulaDatabase.StandardFunctions
 {
     /// <SUMMARY>
     /// Function info class for the inverse space vector transformation function

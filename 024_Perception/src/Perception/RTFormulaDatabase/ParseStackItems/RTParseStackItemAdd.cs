@@ -1,9 +1,6 @@
 using Perception.Core.FormulaParser;
 using Perception.Interfaces.RTFormulas;
-using Perception.Interfaces.Editor;
-using Perception.ILO.FormulaDb;
 using Perception.ILO.Engine;
-using Perception.Interfaces.Win32;
 using System.Windows.Forms;
 
 using Perception.Interfaces;

@@ -14,6 +14,8 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
     /// </summary>
     internal class RTParseStackItemNumerical : RTParseStackItem
     {
+        private TokenNumericalValue m_Token;
+
         public RTParseStackItemNumerical(IRTFormulaDBWrapper mf, IRTFSourcesManaged sources, RTFormulaChannel channel, Token NumToken) 
             : base(mf, sources, channel, null)
         {

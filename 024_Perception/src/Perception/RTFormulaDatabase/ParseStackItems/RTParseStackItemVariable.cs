@@ -208,7 +208,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
                 // Exceptions from subscribing are reported through the assertion helper instead of
                 // being thrown out of the constructor.
                 sourceEntry.EntryRenamed += new EntryRenamedDelegate(SourceEntry_EntryRenamed);
-                sourceEntry.SourceChanged += new SourceChangedDelegate(SourceEntry_SourceChanged);
+                sourceEntry.SourceChanged += new SourceEntryChangedDelegate(SourceEntry_SourceChanged);
             }
             catch (System.Exception e)
             {
@@ -245,7 +245,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
                 // Removing a freshly created delegate still detaches the handler, because delegate
                 // equality compares target and method.
                 sourceEntry.EntryRenamed -= new EntryRenamedDelegate(SourceEntry_EntryRenamed);
-                sourceEntry.SourceChanged -= new SourceChangedDelegate(SourceEntry_SourceChanged);
+                sourceEntry.SourceChanged -= new SourceEntryChangedDelegate(SourceEntry_SourceChanged);
             }
             catch (System.Exception e)
             {

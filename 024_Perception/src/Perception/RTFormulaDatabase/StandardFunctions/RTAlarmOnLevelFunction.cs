@@ -7,7 +7,6 @@ using Perception.ILO.Engine;
 using Perception.RTFormulaDatabase.Functions;
 using Perception.RTFormulaDatabase.ParseStackItems;
 using Perception.RTFormulaDatabase.Properties;
-using Perception.RTFormulaDatabase.Support;
 
 namespace Perception.RTFormulaDatabase.StandardFunctions
 {

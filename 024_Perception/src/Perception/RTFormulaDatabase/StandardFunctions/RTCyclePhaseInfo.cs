@@ -3,7 +3,6 @@ using Perception.ILO.Engine;
 using Perception.RTFormulaDatabase.ParseStackItems;
 using Perception.RTFormulaDatabase.Functions;
 using Perception.FormulaDatabase.Support;
-using Perception.RTFormulaDatabase.Support;
 using Perception.RTFormulaDatabase.Properties;
 
 namespace Perception.RTFormulaDatabase.StandardFunctions

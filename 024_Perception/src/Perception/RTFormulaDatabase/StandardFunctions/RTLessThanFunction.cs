@@ -1,17 +1,12 @@
 using System;
 
 using Perception.Common;
-using Perception.FormulaDatabase.Interface;
 using Perception.RTFormulaDatabase.ParseStackItems;
 
-using Perception.Common.Error;
-using Perception.Common.KeyValue;
 using Perception.RTFormulaDatabase.Functions;
 
 using Perception.FormulaDatabase.Support;
-using Perception.ILO.Communication;
 using Perception.ILO.Engine;
-using Perception.FormulaDatabase.Interface.Functions;
 using Perception.RTFormulaDatabase.Properties;
 
 namespace Perception.RTFormulaDatabase.StandardFunctions

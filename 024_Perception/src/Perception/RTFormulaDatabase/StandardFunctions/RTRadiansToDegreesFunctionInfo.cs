@@ -1,9 +1,7 @@
 using Perception.ILO.Engine;
-using Perception.RTFormulaDatabase.Extensions;
 using Perception.RTFormulaDatabase.Functions;
 using Perception.RTFormulaDatabase.ParseStackItems;
 using Perception.FormulaDatabase.Support;
-using Perception.RTFormulaDatabase.Helper;
 
 namespace Perception.RTFormulaDatabase.StandardFunctions
 {

@@ -5,7 +5,6 @@ using Perception.RTFormulaDatabase.ParseStackItems;
 using Perception.FormulaDatabase.Support;
 using Perception.ILO.Engine;
 using Perception.Core;
-using Perception.EngineCommon;
 
 using Resources = Perception.RTFormulaDatabase.Properties.Resources;
 

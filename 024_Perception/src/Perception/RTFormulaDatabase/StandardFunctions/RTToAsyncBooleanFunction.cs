@@ -5,16 +5,11 @@ using Perception.Win32;
 using Core = Perception.Core;
 
 using Perception.Common;
-using Convert = Perception.Common.Convert;
-using Modes = Perception.Common.Modes;
 
 using Perception.ILO.Engine;
-using Perception.AnalysisServices;
 using Perception.RTFormulaDatabase.Functions;
 using Perception.RTFormulaDatabase.ParseStackItems;
 
-using Perception.EngineCommon;
-using Perception.RTFormulaDatabase.DBContainers;
 
 using Resources = Perception.RTFormulaDatabase.Properties.Resources;
 namespace Perception.RTFormulaDatabase.StandardFunctions

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Perception.FormulaDatabase.Engine;
 
 namespace Perception.RTFormulaDatabase.Synchronizer
 {

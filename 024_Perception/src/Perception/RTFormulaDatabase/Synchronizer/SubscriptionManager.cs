@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Perception.Win32;
 using Perception;
 using RecordingInterface;
-using Perception.MarkerDatabase;
 
 namespace Perception.RTFormulaDatabase.Synchronizer
 {

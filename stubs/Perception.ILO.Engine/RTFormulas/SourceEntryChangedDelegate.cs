@@ -1,5 +1,5 @@
 // Stand-in for the acquisition engine's COM type library: raised when a source entry points at another source.
 namespace Perception.Interfaces.RTFormulas
 {
-    public delegate void SourceChangedDelegate(object sender);
+    public delegate void SourceEntryChangedDelegate(object sender);
 }
