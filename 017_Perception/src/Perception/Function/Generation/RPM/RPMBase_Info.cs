@@ -1,5 +1,5 @@
 using Perception.FormulaDatabase.Functions;
-using static DataSrcManager;
+using DataSrcManager;
 
 namespace Perception.Function.Generation.RPM
 {

@@ -1,0 +1,28 @@
+using RecordingInterface;
+
+namespace Perception.FormulaDatabase.FunctionSupport
+{
+    /// <summary>A stretch of a generated waveform: from m_dStartTime to m_dEndTime at m_iSamplingFreq samples per second.</summary>
+    public abstract class GenerationDataSegmentBase : IDataSegment
+    {
+        protected double m_dStartTime;
+        protected double m_dEndTime;
+        protected double m_iSamplingFreq;
+
+        protected GenerationDataSegmentBase(double aStartTime, double aEndTime, double aSamplingFreq)
+        {
+            m_dStartTime = aStartTime;
+            m_dEndTime = aEndTime;
+            m_iSamplingFreq = aSamplingFreq;
+        }
+
+        public abstract void DisplayRange(out double displayFrom, out double displayTo);
+
+        protected abstract void Waveform(int FirstSample, int ResultCount, out object Data);
+
+        void IDataSegment.Waveform(int FirstSample, int ResultCount, out object Data)
+        {
+            Waveform(FirstSample, ResultCount, out Data);
+        }
+    }
+}
