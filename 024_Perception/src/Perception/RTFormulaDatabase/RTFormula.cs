@@ -126,7 +126,7 @@ namespace Perception.RTFormulaDatabase
             {
                 if (m_LineNumber == value)
                     return;
-                bool inMainframe = !IsEmpty() && MainFrame != null;
+                bool inMainframe = HasTextLine && !IsEmpty() && MainFrame != null;
                 if (inMainframe)
                     MainFrame.ClearText(m_LineNumber);
                 m_LineNumber = value;
@@ -302,6 +302,12 @@ namespace Perception.RTFormulaDatabase
             return !string.IsNullOrEmpty(m_Name) && !string.IsNullOrEmpty(m_Expression);
         }
 
+        /// <summary>Whether the line's text is kept in the mainframe's formula sheet.</summary>
+        internal virtual bool HasTextLine
+        {
+            get { return true; }
+        }
+
         public virtual Capabilities GetCapabilities(RTFormulaCapabilities capability)
         {
             return new Capabilities(CtrlSettingUsage.Writeable);
@@ -363,10 +369,13 @@ namespace Perception.RTFormulaDatabase
                 m_Channel.SetExpression(m_Expression, false);
             }
 
-            if (IsEmpty())
-                mainFrame.ClearText(m_LineNumber);
-            else
-                mainFrame.SetText(m_LineNumber, RTFormulaParser.GetStorageText(this));
+            if (HasTextLine)
+            {
+                if (IsEmpty())
+                    mainFrame.ClearText(m_LineNumber);
+                else
+                    mainFrame.SetText(m_LineNumber, RTFormulaParser.GetStorageText(this));
+            }
 
             if (IsEnabled() && m_Channel.CanDeployToMainframe())
                 m_Channel.DeployToMainframe();

@@ -10,6 +10,11 @@ namespace Perception.RTFormulaDatabase
         {
         }
 
+        internal override bool HasTextLine
+        {
+            get { return false; }
+        }
+
         public override Capabilities GetCapabilities(RTFormulaCapabilities capability)
         {
             return new Capabilities(CtrlSettingUsage.Locked);
