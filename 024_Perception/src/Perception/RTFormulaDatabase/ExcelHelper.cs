@@ -53,9 +53,9 @@ namespace Perception.RTFormulaDatabase
 
             string cellText;
             string line = string.Empty;
-            for (int row = firstRow; row <= rowCount; row++)
+            for (int row = firstRow; row < lastRow; row++)
             {
-                for (int col = firstCol; col < colCount; col++)
+                for (int col = firstCol; col < lastCol; col++)
                 {
                     cellText = sheet.readStr(row, col);
                     // Only the prefix added on save is removed; an original leading equals sign
