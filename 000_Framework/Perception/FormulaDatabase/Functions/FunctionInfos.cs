@@ -23,7 +23,8 @@ namespace Perception.FormulaDatabase.Functions
 
         private FunctionInfos()
         {
-            string folder = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Functions");
+            // CodeBase is where the assembly was loaded from, also when it runs from a shadow copy.
+            string folder = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "Functions");
             PluginManager<IFunctionInfo> pluginManager = new PluginManager<IFunctionInfo>(folder);
             pluginManager.SearchPattern = "*.dll";
             pluginManager.AssemblyCheckNeeded = data => IsLicensed(data as ICustomAttributeProvider);
