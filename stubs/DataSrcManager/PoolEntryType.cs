@@ -1,13 +1,12 @@
-// Stand-in for the engine's COM type library DataSrcManager: the kinds of entries of the data source pool.
-using System;
-
+// Stand-in for the engine's COM type library DataSrcManager: what a pool entry holds.
 namespace DataSrcManager
 {
-    [Flags]
     public enum PoolEntryType
     {
-        Value = 0x1,
-        Curve = 0x2,
-        Real = 0x4,
+        PoolEntryNone = 0,
+        DataSource = 1,
+        Value = 2,
+        Curve = 4,
+        Real = 8,
     }
 }
