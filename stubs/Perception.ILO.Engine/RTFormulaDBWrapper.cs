@@ -128,7 +128,10 @@ namespace Perception.ILO.Engine
             lock (_lock)
             {
                 _deployed.Clear();
-                var known = new HashSet<int>(_nodes.Values.SelectMany(n => n).Select(n => n.NodeId));
+                var all = _nodes.Values.SelectMany(n => n).ToList();
+                var known = new HashSet<int>(all.Select(n => n.NodeId));
+                // An alias of a node no formula defines cannot be resolved, and neither can an input read through it.
+                var unresolved = new HashSet<int>(all.Where(n => n.Kind == RTFDBNodeKind.Alias && !known.Contains(n.AliasedNodeId)).Select(n => n.NodeId));
                 foreach (var formula in _nodes)
                 {
                     _deployed[formula.Key] = new List<RTFDBNode>(formula.Value);
@@ -138,7 +141,9 @@ namespace Perception.ILO.Engine
                         List<int> operands = node.Kind == RTFDBNodeKind.Alias ? new List<int> { node.AliasedNodeId } : node.Operands;
                         for (int i = 0; i < operands.Count; i++)
                         {
-                            if (!known.Contains(operands[i]))
+                            if (operands[i] == -1 && node.Kind == RTFDBNodeKind.Function)
+                                continue; // an optional argument left out
+                            if (!known.Contains(operands[i]) || unresolved.Contains(operands[i]))
                             {
                                 status = (CtrlRTFormulaDBResult)(InvalidOperandStatus + i);
                                 overall = CtrlRTFormulaDBResult.ERROR;
@@ -158,13 +163,13 @@ namespace Perception.ILO.Engine
             return overall;
         }
 
+        /// <summary>Removes every node; the text lines stay.</summary>
         public CtrlRTFormulaDBResult ClearAll()
         {
             lock (_lock)
             {
                 _nodes.Clear();
                 _deployed.Clear();
-                _text.Clear();
             }
             return CtrlRTFormulaDBResult.CtrlRTFormulaDBResult_Ok;
         }

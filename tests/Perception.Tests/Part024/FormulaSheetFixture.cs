@@ -12,7 +12,8 @@ namespace Perception.Tests.Part024
     /// </summary>
     public sealed class FormulaSheetFixture : IDisposable
     {
-        public FormulaSheetFixture()
+        /// <param name="prepare">Runs on the connected mainframe before its sheet is made.</param>
+        public FormulaSheetFixture(Action<CtrlMainFrame> prepare = null)
         {
             Environment.SetEnvironmentVariable(CtrlAcquisitionSystemFactory.IntegratedSystemSetting, null);
             CtrlAcquisitionSystemFactory.Reset();
@@ -21,6 +22,7 @@ namespace Perception.Tests.Part024
             cfg.Connect(null, null, null, out mainFrame);
             MainFrame = mainFrame;
             MainFrame.RTFSources.AddRecorderChannel("Ch1", 1, 2);
+            prepare?.Invoke(MainFrame);
             Formulas = RTFormulasManager.Instance.GetRTFormulasFromMainframe(MainFrame);
         }
 

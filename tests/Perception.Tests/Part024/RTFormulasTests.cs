@@ -111,5 +111,45 @@ namespace Perception.Tests.Part024
                 Assert.True(first.IsDisposed);
             }
         }
+
+        [Fact]
+        public void InitializeReadsTheLinesTheMainframeKeeps()
+        {
+            using (var fixture = new FormulaSheetFixture(mf => mf.RTFormulaDB.SetText(3, "Q\tCh1 / 2\tV")))
+            {
+                RTFormula formula = fixture.Formulas[3];
+                Assert.Equal(new[] { "Q", "Ch1 / 2", "V" }, new[] { formula.Name, formula.Expression, formula.Units });
+                Assert.Equal(CtrlRTFormulaDBOperation.Divide, fixture.DeployedNodes.Single(n => n.NodeId == formula.ChannelID).Operation);
+            }
+        }
+
+        [Fact]
+        public void ChangesInsideAnUpdateAreDeployedTogetherAtItsEnd()
+        {
+            using (var fixture = new FormulaSheetFixture())
+            {
+                fixture.Formulas.StartFormulaUpdate();
+                RTFormula first = fixture.SetLine(1, "A", "Ch1 + 1");
+                RTFormula second = fixture.SetLine(2, "B", "Ch1 - 1");
+                Assert.Empty(fixture.DeployedNodes);
+
+                fixture.Formulas.EndFormulaUpdate(true);
+                var nodes = fixture.DeployedNodes;
+                Assert.Equal(CtrlRTFormulaDBOperation.Add, nodes.Single(n => n.NodeId == first.ChannelID).Operation);
+                Assert.Equal(CtrlRTFormulaDBOperation.Subtract, nodes.Single(n => n.NodeId == second.ChannelID).Operation);
+            }
+        }
+
+        [Fact]
+        public void AnOperandTheMainframeDoesNotKnowGivesADeploymentErrorNamingIt()
+        {
+            using (var fixture = new FormulaSheetFixture(mf => mf.RTFSources.AddFunction("Gone", 4711)))
+            {
+                RTFormula formula = fixture.SetLine(1, "A", "Gone * 2");
+
+                Assert.Contains(formula.ErrorInfos.GetErrors(), e => e.ErrorType == ErrorType.Deployment && e.ErrorStatus == ErrorStatus.FatalError && e.ErrorMessage == "Invalid operand 'Gone'");
+                Assert.Equal(CtrlRTFormulaDBResult.ERROR, fixture.Formulas.DeploymentStatus);
+            }
+        }
     }
 }
