@@ -1,14 +1,12 @@
-// Stand-in for the engine's COM type library PerceptionCommon: the result of a remote-control callback.
+// Stand-in for the engine's PerceptionCommon.RPC_CallbackResult (COM type library PerceptionCommon): the result
+// a remote-procedure callback hands back.
 namespace PerceptionCommon
 {
     public enum RPC_CallbackResult
     {
-        Success = 0,
-        Ok = 0,
-        Error = 1,
-        Failed = 2,
-        NotSupported = 3,
-        NotImplemented = 4,
-        ArgumentError = 5,
+        Succeeded = 0,
+        Failed = 1,
+        NotSupported = 2,
+        InvalidArgument = 3,
     }
 }

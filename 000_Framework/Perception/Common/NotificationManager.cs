@@ -1,20 +1,20 @@
-using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 
 namespace Perception.Common
 {
-    /// <summary>Tells the user of an event: always in the trace log, and in a message box where asked.</summary>
+    /// <summary>
+    /// Tells the user about something that went wrong. Every notification is logged, and shown
+    /// when the program has a window open.
+    /// </summary>
     public static class NotificationManager
     {
-        public static void NotifyUser(NotificationType notificationType, NotifyType notifyType, string category, string detail, string message)
+        public static DialogResult NotifyUser(NotificationType type, NotifyType notifyType, string caption, string message, string details)
         {
-            Trace.WriteLine(string.Format("{0} [{1}] {2}: {3}", notifyType, category, message, detail));
-            if (notificationType == NotificationType.MESSAGE_BOX && Environment.UserInteractive)
-            {
-                MessageBoxIcon icon = notifyType == NotifyType.ERROR ? MessageBoxIcon.Error : notifyType == NotifyType.WARNING ? MessageBoxIcon.Warning : MessageBoxIcon.Information;
-                MessageBox.Show(message, category, MessageBoxButtons.OK, icon);
-            }
+            Trace.TraceWarning(caption + ": " + message);
+            if (Application.OpenForms.Count == 0)
+                return DialogResult.None;
+            return MessageBox.Show(Application.OpenForms[0], message, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 }

@@ -1,9 +1,11 @@
 namespace Perception.Common
 {
-    /// <summary>How a notification reaches the user.</summary>
+    /// <summary>
+    /// How a notification may be handled; suppressable ones can be switched off by the user.
+    /// </summary>
     public enum NotificationType
     {
-        LOG = 0,
-        MESSAGE_BOX = 1,
+        eSuppressable,
+        MESSAGE_BOX
     }
 }

@@ -1,10 +1,11 @@
 namespace Perception.Common
 {
-    /// <summary>Severity of a notification.</summary>
+    /// <summary>
+    /// The kind of message a notification shows.
+    /// </summary>
     public enum NotifyType
     {
-        INFORMATION = 0,
-        WARNING = 1,
-        ERROR = 2,
+        eWarning,
+        WARNING
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Perception.ILO.Engine;
 using Perception.Interfaces;
-using Perception.RPC_Callback;
 
 namespace Perception.RTFormulaDatabase
 {
