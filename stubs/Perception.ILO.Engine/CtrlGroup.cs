@@ -2,9 +2,6 @@
 // its acquisition state. The stand-in acquires nothing, so it is idle and stores nothing.
 namespace Perception.ILO.Engine
 {
-    public delegate void CtrlGroupAcquisitionStateChangedEventHandler(object sender, int running, int oneShot, int stopping, int paused, int idle);
-    public delegate void CtrlGroupStorageActiveChangedEventHandler(object sender, bool newValue);
-
     public class CtrlGroup
     {
         public bool AcquisitionIdle { get { return true; } }

@@ -2,8 +2,6 @@
 // does not acquire (EtherCAT card, CAN-out adapter).
 namespace Perception.ILO.Engine
 {
-    public delegate void CtrlCANOutSettingsChangedEventHandler(object sender, CtrlCANOutSettingItem mask, CtrlCANBusMode canMode, double updateRate, CtrlCANBusEndianMode endianness, int automaticIndexStart, bool enabled, int ctrlMsgId, int eventMsgId);
-
     public interface CtrlNonAcqModule
     {
         bool Enabled { get; }

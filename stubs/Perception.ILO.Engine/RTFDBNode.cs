@@ -4,14 +4,6 @@ using System.Collections.Generic;
 
 namespace Perception.ILO.Engine
 {
-    public enum RTFDBNodeKind
-    {
-        Function,
-        Scalar,
-        PhysicalInput,
-        Alias,
-    }
-
     public class RTFDBNode
     {
         public int FormulaId { get; internal set; }

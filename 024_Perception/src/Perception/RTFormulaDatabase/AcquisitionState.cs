@@ -6,13 +6,4 @@ namespace Perception.RTFormulaDatabase
         NotIdle = 0,
         Idle = 1,
     }
-
-    public delegate void AcquisitionStateChangedDelegate(AcquisitionState newState);
-
-    /// <summary>Tells a formula sheet when it may deploy.</summary>
-    public interface IAcquisitionState
-    {
-        AcquisitionState CurrentState { get; }
-        event AcquisitionStateChangedDelegate AcquisitionStateChanged;
-    }
 }

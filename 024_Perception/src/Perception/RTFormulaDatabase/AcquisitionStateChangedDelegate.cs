@@ -1,0 +1,4 @@
+namespace Perception.RTFormulaDatabase
+{
+    public delegate void AcquisitionStateChangedDelegate(AcquisitionState newState);
+}
