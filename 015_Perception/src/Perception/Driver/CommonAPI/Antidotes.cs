@@ -51,7 +51,7 @@ namespace Perception.Driver.CommonAPI
     {
       var nssFiles = new NSSFiles();
       INSSStorage storage;
-      nssFiles.OpenStorage(m_strFileName, nssFlags.nssRead, out storage);
+      nssFiles.OpenStorage(m_strFileName, nssFlags.READ, out storage);
       if (storage == null)
       {
         return false;
@@ -59,7 +59,7 @@ namespace Perception.Driver.CommonAPI
 
       INSSStream stream;
       // Open document file
-      storage.OpenStream(element, nssFlags.nssRead, out stream);
+      storage.OpenStream(element, nssFlags.READ, out stream);
       if(stream == null)
       {
         return false;
