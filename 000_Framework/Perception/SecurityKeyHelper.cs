@@ -1,20 +1,23 @@
 namespace Perception
 {
     /// <summary>
-    /// Answers which licensed options the security key allows. No key can be had here: every option is
-    /// refused, so the program runs as its unlicensed mode allows.
+    /// Answers whether the security key grants an option. No key can be read here, so no option is granted:
+    /// the program runs as its unlicensed mode allows.
     /// </summary>
     public class SecurityKeyHelper
     {
-        private static readonly SecurityKeyHelper g_Instance = new SecurityKeyHelper();
+        private static readonly SecurityKeyHelper s_instance = new SecurityKeyHelper();
 
-        private SecurityKeyHelper()
+        public static SecurityKeyHelper Instance { get { return s_instance; } }
+
+        public bool OptionAllowed(PerceptionOptions option)
         {
+            return false;
         }
 
-        public static SecurityKeyHelper Instance
+        public bool OptionAllowed(IndicationSystem.PerceptionOption option)
         {
-            get { return g_Instance; }
+            return false;
         }
 
         public bool OptionAllowed(int option)

@@ -1,11 +1,10 @@
-// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): the recorder groups of the system.
+// Stand-in for the engine's group list (COM type library Perception.ILO.Engine): holds the group of all recorders.
 namespace Perception.ILO.Engine
 {
     public class CtrlGroups
     {
-        private readonly CtrlGroup _all = new CtrlGroup();
+        private readonly CtrlGroup _groupAll = new CtrlGroup();
 
-        /// <summary>The group of all recorders.</summary>
-        public CtrlGroup GroupAll { get { return _all; } }
+        public CtrlGroup GroupAll { get { return _groupAll; } }
     }
 }

@@ -8,5 +8,11 @@ namespace Perception.Common
     public interface IProgram
     {
         IWorkbench Workbench { get; }
+
+        /// <summary>The mode the program was started in.</summary>
+        ApplicationMode ApplicationMode { get; }
+
+        /// <summary>The experiment: the active recording with the workbench stored in it.</summary>
+        RecordingInterface.IExperiment Experiment { get; }
     }
 }

@@ -2,102 +2,114 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
-using System.Linq;
 using System.Reflection;
-using Perception.PluginManager.Delegates;
 
 namespace Perception.PluginManager
 {
     /// <summary>
-    /// Loads plug-in assemblies (those in a folder matching SearchPattern, and single files) and creates
-    /// the plug-in types they hold: every public class implementing T with a parameterless constructor.
-    /// An assembly is refused when AssemblyCheckNeeded answers false, or when PublicKeyCheckNeeded asks for
-    /// a public key check and the assembly is not signed.
+    /// Finds plug-ins of type T: the public classes implementing T in the assemblies of a folder (those
+    /// matching SearchPattern, *.dll unless set) and in assembly files loaded one by one.
+    /// Plug-ins that need a key check are refused when the check says so; an assembly is refused when
+    /// AssemblyCheckNeeded answers false.
     /// </summary>
     public class PluginManager<T> where T : class
     {
-        private readonly string m_Folder;
-        private readonly List<Assembly> m_Assemblies = new List<Assembly>();
+        private readonly string _folder;
+        private readonly List<Type> _types = new List<Type>();
 
         public PluginManager(string folder)
         {
-            m_Folder = folder;
+            _folder = folder;
             SearchPattern = "*.dll";
         }
 
-        /// <summary>Plug-ins load into a separate AppDomain when true; this manager loads them into the current one.</summary>
+        /// <summary>Whether plug-ins load into an AppDomain of their own; they load into the program's here.</summary>
         public bool UseAppDomain { get; set; }
-        public string SearchPattern { get; set; }
-        public BoolDelegate PublicKeyCheckNeeded { get; set; }
-        public BoolDelegate AssemblyCheckNeeded { get; set; }
 
-        /// <summary>Loads the assemblies of the folder that match SearchPattern.</summary>
+        /// <summary>The file pattern of the folder's plug-in assemblies.</summary>
+        public string SearchPattern { get; set; }
+
+        /// <summary>Asked with the plug-in's type; true means the plug-in needs a public key (a signed assembly).</summary>
+        public Delegates.BoolDelegate PublicKeyCheckNeeded { get; set; }
+
+        /// <summary>Asked with a plug-in assembly; false means the assembly is refused.</summary>
+        public Delegates.BoolDelegate AssemblyCheckNeeded { get; set; }
+
+        public IList<Type> PluginTypes { get { return _types; } }
+
+        /// <summary>Loads the folder's assemblies and collects the plug-in classes.</summary>
         public void Start()
         {
-            if (string.IsNullOrEmpty(m_Folder) || !Directory.Exists(m_Folder))
+            _types.Clear();
+            if (!Directory.Exists(_folder))
                 return;
-            foreach (string file in Directory.GetFiles(m_Folder, SearchPattern))
+            foreach (string file in Directory.GetFiles(_folder, SearchPattern))
                 LoadAssembly(file);
         }
 
-        /// <summary>Loads one assembly file; false when it cannot be loaded or is refused.</summary>
-        public bool LoadAssembly(string fileName)
+        /// <summary>Loads one assembly file and collects its plug-in classes; false when it cannot be loaded or is refused.</summary>
+        public bool LoadAssembly(string file)
         {
             Assembly assembly;
+            Type[] types;
             try
             {
-                assembly = Assembly.LoadFrom(fileName);
+                assembly = Assembly.LoadFrom(file);
+                types = assembly.GetTypes();
             }
-            catch (Exception)
+            catch (BadImageFormatException)
             {
                 return false;
             }
-            if (PublicKeyCheckNeeded != null && PublicKeyCheckNeeded(assembly))
+            catch (FileLoadException)
             {
-                byte[] key = assembly.GetName().GetPublicKey();
-                if (key == null || key.Length == 0)
-                    return false;
-            }
-            if (AssemblyCheckNeeded != null && !AssemblyCheckNeeded(assembly))
                 return false;
-            lock (m_Assemblies)
+            }
+            catch (FileNotFoundException)
             {
-                if (!m_Assemblies.Contains(assembly))
-                    m_Assemblies.Add(assembly);
+                return false;
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                assembly = null;
+                types = ex.Types;
+            }
+            if (assembly != null && AssemblyCheckNeeded != null && !AssemblyCheckNeeded(assembly))
+                return false;
+            foreach (Type type in types)
+            {
+                if (type == null || !type.IsPublic || type.IsAbstract || !typeof(T).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+                    continue;
+                if (PublicKeyCheckNeeded != null && PublicKeyCheckNeeded(type) && !HasPublicKey(type.Assembly))
+                    continue;
+                if (!_types.Contains(type))
+                    _types.Add(type);
             }
             return true;
         }
 
-        /// <summary>Creates one instance of every plug-in type of the loaded assemblies that the filter accepts.</summary>
+        private static bool HasPublicKey(Assembly assembly)
+        {
+            byte[] key = assembly.GetName().GetPublicKey();
+            return key != null && key.Length > 0;
+        }
+
+        /// <summary>One instance of every plug-in class found.</summary>
+        public ReadOnlyCollection<T> CreateAll()
+        {
+            return CreateAll(null);
+        }
+
+        /// <summary>One instance of every plug-in class found that the filter accepts.</summary>
         public ReadOnlyCollection<T> CreateAll(Func<Type, bool> filter)
         {
-            List<T> created = new List<T>();
-            Assembly[] assemblies;
-            lock (m_Assemblies)
-                assemblies = m_Assemblies.ToArray();
-            foreach (Assembly assembly in assemblies)
+            var plugins = new List<T>();
+            foreach (Type type in _types)
             {
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException ex)
-                {
-                    types = ex.Types.Where(t => t != null).ToArray();
-                }
-                foreach (Type type in types)
-                {
-                    if (!type.IsClass || type.IsAbstract || !type.IsPublic || !typeof(T).IsAssignableFrom(type))
-                        continue;
-                    if (type.GetConstructor(Type.EmptyTypes) == null)
-                        continue;
-                    if (filter != null && !filter(type))
-                        continue;
-                    created.Add((T)Activator.CreateInstance(type));
-                }
+                if (filter == null || filter(type))
+                    plugins.Add((T)Activator.CreateInstance(type));
             }
-            return new ReadOnlyCollection<T>(created);
+            return new ReadOnlyCollection<T>(plugins);
         }
     }
 }

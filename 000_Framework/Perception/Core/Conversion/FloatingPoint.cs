@@ -9,31 +9,34 @@ namespace Perception.Core.Conversion
     public static class FloatingPoint
     {
         /// <summary>
-        /// Parses a number written in the current culture (or, failing that, the invariant one); NaN when it is no number.
+        /// Parses a number written in the current culture (or, failing that, the invariant one); a unit
+        /// after it (as ConvertDoubleToString writes it) is passed over. NaN when it is no number.
         /// </summary>
         public static double ConvertStringToDouble(string value)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return double.NaN;
 
+            string text = value.Trim();
+            int end = text.Length;
+            while (end > 0 && (char.IsLetter(text[end - 1]) || char.IsWhiteSpace(text[end - 1]) || text[end - 1] == '/' || text[end - 1] == '%'))
+                end--;
+            text = text.Substring(0, end);
+
             double result;
-            if (double.TryParse(value.Trim(), NumberStyles.Float, CultureInfo.CurrentCulture, out result))
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
                 return result;
-            if (double.TryParse(value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 return result;
             return double.NaN;
         }
 
         /// <summary>
-        /// Writes a value with the given number of significant digits, trailing zeros removed, followed by the unit.
+        /// Writes a value with the given number of significant digits, followed by the unit.
         /// </summary>
-        public static string ConvertDoubleToStringTrimmed(double value, int significantDigits, string unit)
+        public static string ConvertDoubleToString(double value, int significantDigits, string unit)
         {
-            string text;
-            if (double.IsNaN(value) || double.IsInfinity(value))
-                text = value.ToString(CultureInfo.CurrentCulture);
-            else
-                text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
+            string text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
             return string.IsNullOrEmpty(unit) ? text : text + " " + unit;
         }
 

@@ -84,7 +84,7 @@ namespace Perception.RTFormulaDatabase
             CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
             if (system != null && system.Configuration != null)
             {
-                foreach (CfgMainFrame cfg in system.Configuration.MainFrames)
+                foreach (CfgMainFrame cfg in system.Configuration.All)
                 {
                     if (cfg.Connected && cfg.MainFrame != null)
                         connected.Add(cfg.MainFrame);
