@@ -177,6 +177,8 @@ namespace Perception.ILO.Engine
         public StandInMainFrame(string name)
         {
             Name = name;
+            EtherCATCard = StandInNonAcqModule.FromSetting("EtherCAT");
+            CANOutAdapter = StandInNonAcqModule.FromSetting("CANOut");
         }
 
         public string Name { get; private set; }
@@ -204,9 +206,9 @@ namespace Perception.ILO.Engine
 
         public RTFSources RTFSources { get { return RTFormulaDB.RTFSources; } }
         public string FormulaRecorderName { get { return "Formulas"; } }
-        /// <summary>The stand-in mainframe has neither an EtherCAT card nor a CAN-out adapter.</summary>
-        public CtrlNonAcqModule EtherCATCard { get { return null; } }
-        public CtrlNonAcqModule CANOutAdapter { get { return null; } }
+        /// <summary>The EtherCAT card and CAN-out adapter the start setting PERCEPTION_MAINFRAME_MODULES gives, else none.</summary>
+        public CtrlNonAcqModule EtherCATCard { get; private set; }
+        public CtrlNonAcqModule CANOutAdapter { get; private set; }
         public CtrlFieldBusConfigurationMode FieldBusConfigurationMode { get { return _fieldBusMode; } }
         public event CtrlFieldBusSettingsChangedEventHandler FieldBusSettingsChanged;
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Perception.FormulaDatabase.Support;
 using Perception.ILO.Engine;
@@ -150,6 +151,39 @@ namespace Perception.Tests.Part024
                 Assert.Contains(formula.ErrorInfos.GetErrors(), e => e.ErrorType == ErrorType.Deployment && e.ErrorStatus == ErrorStatus.FatalError && e.ErrorMessage == "Invalid operand 'Gone'");
                 Assert.Equal(CtrlRTFormulaDBResult.ERROR, fixture.Formulas.DeploymentStatus);
             }
+        }
+    
+        [Fact]
+        public void PublishedFormulasGetTheLowestFreeEtherCATIndexAndCANSlot()
+        {
+            Environment.SetEnvironmentVariable("PERCEPTION_MAINFRAME_MODULES", "EtherCAT,CANOut");
+            try
+            {
+                using (var fixture = new FormulaSheetFixture())
+                {
+                    RTFormula first = Publish(fixture.SetLine(1, "A", "Ch1"));
+                    RTFormula second = Publish(fixture.SetLine(2, "B", "Ch1 * 2"));
+                    Assert.Equal(new int?[] { 1, 2 }, new[] { first.EtherCATOneBasedObjectID, second.EtherCATOneBasedObjectID });
+                    Assert.Equal(new int?[] { 0x100, 0, 0x100, 32 }, new[] { first.CANMessageID, first.CANMessageStartBit, second.CANMessageID, second.CANMessageStartBit });
+
+                    fixture.Formulas.Delete(1);
+                    RTFormula third = Publish(fixture.SetLine(3, "C", "Ch1 + 1"));
+                    Assert.Equal(2, second.EtherCATOneBasedObjectID);
+                    Assert.Equal(1, third.EtherCATOneBasedObjectID);
+                    Assert.Equal(new int?[] { 0x100, 0 }, new[] { third.CANMessageID, third.CANMessageStartBit });
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PERCEPTION_MAINFRAME_MODULES", null);
+            }
+        }
+
+        private static RTFormula Publish(RTFormula formula)
+        {
+            formula.PublishToEtherCAT = true;
+            formula.PublishToCAN = true;
+            return formula;
         }
     }
 }
