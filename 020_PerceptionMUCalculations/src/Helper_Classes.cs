@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Perception.MU.Interfaces;
-using Perception.PowerWizard.Interfaces;
 using Perception.Core.Conversion;
 using Perception.Core.Property;
 

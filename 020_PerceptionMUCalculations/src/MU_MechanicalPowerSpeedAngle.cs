@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PWiz = Perception.PowerWizard.Interfaces;
 
 namespace Perception.MU.Calculations
 {

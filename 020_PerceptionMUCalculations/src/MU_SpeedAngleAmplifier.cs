@@ -1,6 +1,5 @@
 using Perception.Core.Conversion;
 using System;
-using Pw = Perception.PowerWizard.Interfaces;
 using Perception.MU.Interfaces;
 
 

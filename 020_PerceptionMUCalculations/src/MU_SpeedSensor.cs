@@ -1,5 +1,4 @@
 using System;
-using Pw = Perception.PowerWizard.Interfaces;
 
 namespace Perception.MU.Calculations
 {

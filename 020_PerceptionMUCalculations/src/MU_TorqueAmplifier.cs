@@ -1,7 +1,6 @@
 using System;
 using Perception.MU.Interfaces;
 using Perception.Core.Conversion;
-using Perception.PowerWizard.Interfaces;
 
 
 namespace Perception.MU.Calculations

@@ -1,0 +1,13 @@
+namespace Perception.Core.Conversion
+{
+    /// <summary>
+    /// Temperature unit conversions.
+    /// </summary>
+    public static class Temperature
+    {
+        public static double ConvertCelsiusToKelvin(double celsius)
+        {
+            return celsius + 273.15;
+        }
+    }
+}

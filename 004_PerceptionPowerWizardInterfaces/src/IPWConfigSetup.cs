@@ -1,0 +1,9 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    /// <summary>
+    /// The channel configuration a measurement method uses.
+    /// </summary>
+    public interface IPWConfigSetup
+    {
+    }
+}

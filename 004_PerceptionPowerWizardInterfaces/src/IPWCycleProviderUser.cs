@@ -1,0 +1,9 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    /// <summary>
+    /// Uses the cycle provider of a measurement point.
+    /// </summary>
+    public interface IPWCycleProviderUser
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    /// <summary>
+    /// How cycles are detected in a power setup.
+    /// </summary>
+    public interface IPWCycleSetup
+    {
+    }
+}

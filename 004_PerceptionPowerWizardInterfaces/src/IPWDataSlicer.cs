@@ -1,0 +1,9 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    /// <summary>
+    /// Slices the acquired data into the intervals that are averaged.
+    /// </summary>
+    public interface IPWDataSlicer
+    {
+    }
+}

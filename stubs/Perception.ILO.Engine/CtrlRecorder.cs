@@ -1,0 +1,7 @@
+// Stands in for the engine type library's CtrlRecorder: a recorder (acquisition card) of a mainframe.
+namespace Perception.ILO.Engine
+{
+    public interface CtrlRecorder : Interfaces.ICtrlChannelGroup
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the engine type library's ICtrlChannelGroup: a group of channels (a recorder).
+namespace Perception.ILO.Engine.Interfaces
+{
+    public interface ICtrlChannelGroup
+    {
+    }
+}
