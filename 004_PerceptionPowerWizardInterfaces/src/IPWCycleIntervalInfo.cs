@@ -1,0 +1,9 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    /// <summary>
+    /// Describes the fixed-interval cycle provider.
+    /// </summary>
+    public interface IPWCycleIntervalInfo : IPWCycleProviderInfo
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    /// <summary>
+    /// Takes its cycles from another measurement point's cycle provider.
+    /// </summary>
+    public interface IPWCycleProviderLink : IPWCycleProvider
+    {
+        IPWMeasurementPoint Link { get; }
+    }
+}

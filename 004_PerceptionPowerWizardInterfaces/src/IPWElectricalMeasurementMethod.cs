@@ -1,0 +1,9 @@
+namespace Perception.PowerWizard.Interfaces
+{
+    /// <summary>
+    /// A measurement method of electrical power.
+    /// </summary>
+    public interface IPWElectricalMeasurementMethod
+    {
+    }
+}
