@@ -2,12 +2,12 @@ namespace Perception.PowerWizard.Interfaces
 {
     public enum PWEfficiencyDirections
     {
-        InputToOutput,
-        OutputToInput,
-        BothDirections,
+        Input_Output,
+        Output_Input,
+        Both,
         /// <summary>
         /// Direction decided by the efficiency mode formula.
         /// </summary>
-        EfficiencyMode
+        Mode
     }
 }

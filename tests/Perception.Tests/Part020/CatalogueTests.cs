@@ -33,6 +33,26 @@ namespace Perception.Tests.Part020
         }
 
         [Fact]
+        public void DataSheetNumbersTakeCommaOrDotAndDropTheirUnit()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "Type;BurdenResistor\r\nName;\"HBR 0.5\"\r\nResistance;0,5\r\nContinuousPower;12.5 V;\r\n// Resistance;9\r\n");
+                var resistor = new BurdenResistor("R0");
+                Assert.True(resistor.ReadFromFile("BurdenResistor", file, out string msg), msg);
+                Assert.Equal("HBR 0.5", resistor.Name);
+                Assert.Equal(0.5, resistor.Resistance);
+                Assert.Equal(12.5, resistor.ContinuousPower);
+                Assert.True(double.IsNaN(resistor.PulsePower));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void DataSheetOfAnotherKindIsRejected()
         {
             string file = Path.GetTempFileName();

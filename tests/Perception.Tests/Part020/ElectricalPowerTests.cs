@@ -62,6 +62,21 @@ namespace Perception.Tests.Part020
         }
 
         [Fact]
+        public void TransducerErrorFollowsTheFrequencyBandAndThePhaseAngle()
+        {
+            BELROFENSensor ct = BELROFENSensors.Instance.GetBELROFENSensorByName("CTS200ID");
+            var mu = new MU_ElectricalPhasePower(RecorderType.GN610, 100, 200, 0.2, 1, ct, 6, null, 60, 50000, 60,
+                230, 500, 11500, 100000, 303.15, 293.15);
+
+            Assert.True(mu.Calculate(11500, out string msg), msg);
+
+            // 60 Hz falls in the band up to 1 kHz: 0.02 % amplitude and 0.05° phase error; at 60°
+            // the phase error changes active power by tan(60°) times the angle error.
+            double expected = 0.0002 + Math.Tan(Math.PI / 3) * 0.05 * Math.PI / 180;
+            Assert.Equal(expected, mu.Relative_Systematic_Error, 15);
+        }
+
+        [Fact]
         public void UnsupportedRecorderFailsTheWholeMultiPhasePower()
         {
             var phases = new List<Phase>

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Lantevio.Core;
-using Lantevio.PowerWizard.Interfaces;
+using Perception.Core;
+using Perception.PowerWizard.Interfaces;
 
-namespace Lantevio.PowerWizard.Data
+namespace Perception.PowerWizard.Data
 {
     /// <summary>
     /// Builds the list for the asynchronous view from the source's asynchronous providers, grouped

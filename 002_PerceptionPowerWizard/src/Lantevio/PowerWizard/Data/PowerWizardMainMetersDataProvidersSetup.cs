@@ -1,7 +1,7 @@
-using Lantevio.Core;
-using Lantevio.PowerWizard.Interfaces;
+using Perception.Core;
+using Perception.PowerWizard.Interfaces;
 
-namespace Lantevio.PowerWizard.Data
+namespace Perception.PowerWizard.Data
 {
     /// <summary>
     /// The main-meter view always starts with no selected providers; the source is stored but not

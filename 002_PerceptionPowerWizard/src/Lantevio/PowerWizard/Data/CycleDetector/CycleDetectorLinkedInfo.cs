@@ -1,8 +1,8 @@
 using System;
-using Lantevio.PowerWizard.Interfaces; 
-using Lantevio.PowerWizard.Data.Properties;
+using Perception.PowerWizard.Interfaces; 
+using Perception.PowerWizard.Data.Properties;
 
-namespace Lantevio.PowerWizard.Data.CycleDetector
+namespace Perception.PowerWizard.Data.CycleDetector
 {
     class CycleDetectorLinkedInfo : IPWCycleProviderLinkInfo
     {

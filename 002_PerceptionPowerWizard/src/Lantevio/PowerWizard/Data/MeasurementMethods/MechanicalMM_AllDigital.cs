@@ -4,15 +4,15 @@ using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using Lantevio.Core.Extensions;
-using Lantevio.PowerWizard.Data.ConfigSetups;
-using Lantevio.PowerWizard.Data.Formula;
-using Lantevio.PowerWizard.Data.MeasurementMethods.ConnectionDiagram;
-using Lantevio.PowerWizard.Data.Properties;
-using Lantevio.PowerWizard.Interfaces;
-using Lantevio.PowerWizard.Shared;
+using Perception.Core.Extensions;
+using Perception.PowerWizard.Data.ConfigSetups;
+using Perception.PowerWizard.Data.Formula;
+using Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram;
+using Perception.PowerWizard.Data.Properties;
+using Perception.PowerWizard.Interfaces;
+using Perception.PowerWizard.Shared;
 
-namespace Lantevio.PowerWizard.Data.MeasurementMethods
+namespace Perception.PowerWizard.Data.MeasurementMethods
 {
     #region MECHANICAL MM AllDigital
 

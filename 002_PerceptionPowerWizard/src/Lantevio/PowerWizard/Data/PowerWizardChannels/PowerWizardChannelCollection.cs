@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Lantevio.Core;
-using Lantevio.PowerWizard.Interfaces;
-using Lantevio.PowerWizard.Data;
+using Perception.Core;
+using Perception.PowerWizard.Interfaces;
+using Perception.PowerWizard.Data;
 
-namespace Lantevio.PowerWizard.Data.PowerWizardChannels
+namespace Perception.PowerWizard.Data.PowerWizardChannels
 {
     /// <summary>
     /// This collection contains all the channels known by the PowerWizard.
