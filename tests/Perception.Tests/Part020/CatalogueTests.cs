@@ -65,7 +65,8 @@ namespace Perception.Tests.Part020
                 File.WriteAllText(file, "// no name\r\nType;Recorder\r\nModel;GN610\r\n");
                 var recorder = new Recorder("GN0");
                 Assert.False(recorder.ReadFromFile(file, out msg));
-                Assert.Equal(RecorderType.GN310, recorder.RecorderType);
+                Assert.Equal(RecorderType.None, recorder.RecorderType);
+                Assert.Equal("A", recorder.CurrentRange.Unit);
             }
             finally
             {

@@ -1,15 +1,20 @@
 namespace Perception.MU.Interfaces
 {
     /// <summary>
-    /// The acquisition hardware a measurement uncertainty is calculated for.
+    /// The acquisition hardware a measurement uncertainty is calculated for; None when no recorder
+    /// is assigned, unknown when it is of no recognised type.
     /// </summary>
     public enum RecorderType
     {
+        None,
         GN310,
         GN610,
+        GN800,
+        ERM,
         RemoteProbe,
         PWII,
         PWIII,
         Recorder,
+        unknown,
     }
 }
