@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Perception.MU.Interfaces;
 
 namespace Perception.MU.Calculations
 {
@@ -8,7 +9,7 @@ namespace Perception.MU.Calculations
     /// depend on the sensor's measuring range are lists in the order of NominalTorques; the one
     /// for a nominal torque is picked by position. Percent values are given as in the data sheet.
     /// </summary>
-    public class TorqueSensor : BaseSensor
+    public class TorqueSensor : BaseSensor, ITorqueSensor
     {
         private List<double> _nominalTorques = new List<double>();
         private List<double> _linearityHysteresis = new List<double>();
@@ -17,6 +18,9 @@ namespace Perception.MU.Calculations
         private List<double> _parasiticLoad = new List<double>();
         private List<double> _diameters = new List<double>();
         private List<double> _pulsesPerRevolution = new List<double>();
+        private List<double> _longitudinalLimitForces = new List<double>();
+        private List<double> _lateralLimitForces = new List<double>();
+        private List<double> _bendingLimitForces = new List<double>();
 
         public TorqueSensor(string name) : base(name)
         {
@@ -56,6 +60,19 @@ namespace Perception.MU.Calculations
         public double PositionToleranceIncrements { get; private set; }
 
         public double ToleranceSlotWidth { get; private set; }
+
+        /// <summary>
+        /// Load limits (N, Nm) at <see cref="NominalTorque"/>; NaN if the data sheet has none.
+        /// </summary>
+        public double LongitudinalLimitForce => ValueAt(_longitudinalLimitForces, NominalTorque);
+        public double LateralLimitForce => ValueAt(_lateralLimitForces, NominalTorque);
+        public double BendingLimitForce => ValueAt(_bendingLimitForces, NominalTorque);
+
+        private double ValueAt(List<double> values, double torque_Nom)
+        {
+            int index = IndexOf(torque_Nom);
+            return index >= 0 && index < values.Count ? values[index] : double.NaN;
+        }
 
         private int IndexOf(double torque_Nom)
         {
@@ -109,8 +126,7 @@ namespace Perception.MU.Calculations
         /// </summary>
         public double GetDiameter(double torque_Nom)
         {
-            int index = IndexOf(torque_Nom);
-            return index >= 0 && index < _diameters.Count ? _diameters[index] : double.NaN;
+            return ValueAt(_diameters, torque_Nom);
         }
 
         /// <summary>
@@ -148,6 +164,9 @@ namespace Perception.MU.Calculations
             _parasiticLoad = MUHelper.GetDoubleValues("ParasiticLoad", data) ?? new List<double>();
             _diameters = MUHelper.GetDoubleValues("Diameters", data) ?? new List<double>();
             _pulsesPerRevolution = MUHelper.GetDoubleValues("PulsesPerRevolution", data) ?? new List<double>();
+            _longitudinalLimitForces = MUHelper.GetDoubleValues("LongitudinalLimitForces", data) ?? new List<double>();
+            _lateralLimitForces = MUHelper.GetDoubleValues("LateralLimitForces", data) ?? new List<double>();
+            _bendingLimitForces = MUHelper.GetDoubleValues("BendingLimitForces", data) ?? new List<double>();
             RelSDofRepeatabilityFOut = MUHelper.GetDoubleValue("Repeatability", data) / MUHelper.PERCENTAGE;
             SensitivityTolerance = MUHelper.GetDoubleValue("SensitivityTolerance", data) / MUHelper.PERCENTAGE;
             SpeedOption = MUHelper.GetBooleanValue("SpeedOption", data);

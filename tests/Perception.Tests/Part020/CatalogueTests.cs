@@ -30,6 +30,8 @@ namespace Perception.Tests.Part020
             Assert.Equal(TorqueSensorType.T12, flange.TorqueSensorType);
             Assert.Equal(new[] { 1024.0 }, flange.GetPulsesPerRevolution(500));
             Assert.Empty(flange.GetPulsesPerRevolution(300));
+            flange.NominalTorque = 500;
+            Assert.Equal(2000, ((ITorqueSensor)flange).LateralLimitForce);
         }
 
         [Fact]
