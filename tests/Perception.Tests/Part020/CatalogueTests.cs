@@ -7,6 +7,11 @@ namespace Perception.Tests.Part020
 {
     public class CatalogueTests
     {
+        public CatalogueTests()
+        {
+            MUSetupBesideAssembly.Ensure();
+        }
+
         [Fact]
         public void CataloguesReadTheirDataSheetsBesideTheAssembly()
         {

@@ -9,6 +9,11 @@ namespace Perception.Tests.Part020
 {
     public class EfficiencyTests
     {
+        public EfficiencyTests()
+        {
+            MUSetupBesideAssembly.Ensure();
+        }
+
         private static IMeasurement_Uncertainty PhasePower(double voltage, double current)
         {
             var mu = new MU_ElectricalPhasePower(RecorderType.GN610, current, 20, 20, 1, null, 0, null, 50, 50000, 0,

@@ -8,6 +8,11 @@ namespace Perception.Tests.Part020
 {
     public class ElectricalPowerTests
     {
+        public ElectricalPowerTests()
+        {
+            MUSetupBesideAssembly.Ensure();
+        }
+
         private static readonly double Rect = 1 / Math.Sqrt(3);
 
         private static Phase DirectPhase(RecorderType recorder, double voltage, double voltageRange, double current, double currentRange)

@@ -7,6 +7,11 @@ namespace Perception.Tests.Part020
 {
     public class MechanicalPowerTests
     {
+        public MechanicalPowerTests()
+        {
+            MUSetupBesideAssembly.Ensure();
+        }
+
         private static readonly double Rect = 1 / Math.Sqrt(3);
 
         // Torque amplifier (frequency input 60 kHz ± 30 kHz at nominal torque), as MU_TorqueAmplifier defines it.
