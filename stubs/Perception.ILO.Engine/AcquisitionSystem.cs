@@ -19,12 +19,17 @@ namespace Perception.ILO.Engine
         CtrlIntegratedSystemNode = 4,
     }
 
-    public interface CtrlAcquisitionSystem
+    public interface CtrlAcquisitionSystem : IDisposable
     {
         CtrlIntegratedSystemType IntegratedSystemType { get; }
         CfgConfiguration Configuration { get; }
         IAcquisitionSystem AcquisitionSystem { get; }
         IAcquisitionSetup AcquisitionSetup { get; }
+        CtrlGroups Groups { get; }
+        CtrlMainFrames MainFrames { get; }
+        CtrlAcquisitionSystemUserMode UserMode { get; set; }
+        double PCDiskSpeed { get; set; }
+        void ManualTriggerArm();
     }
 
     public interface CtrlMainFrame
@@ -58,6 +63,23 @@ namespace Perception.ILO.Engine
 
         public int Count { get { return _mainFrames.Count; } }
 
+        /// <summary>Days the mainframes' wake-on-LAN addresses are kept.</summary>
+        public int Retention { get; set; } = 15;
+
+        /// <summary>The kept wake-on-LAN addresses, by mainframe name.</summary>
+        public IDictionary<string, string> WakeOnLanAddresses { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Every configured mainframe.</summary>
+        public IEnumerable<CfgMainFrame> All
+        {
+            get { return new List<CfgMainFrame>(_mainFrames.Values); }
+        }
+
+        public void ClearWOL()
+        {
+            WakeOnLanAddresses.Clear();
+        }
+
         public CfgMainFrame Add(string name)
         {
             var mainFrame = new StandInMainFrame(name);
@@ -90,7 +112,7 @@ namespace Perception.ILO.Engine
         }
     }
 
-    internal class StandInAcquisitionSystem : CtrlAcquisitionSystem
+    internal class StandInAcquisitionSystem : CtrlAcquisitionSystem, IPersistStreamInit
     {
         private readonly CfgConfiguration _configuration = new CfgConfiguration();
         private readonly CtrlIntegratedSystemType _type;
@@ -108,6 +130,31 @@ namespace Perception.ILO.Engine
         public CfgConfiguration Configuration { get { return _configuration; } }
         public IAcquisitionSystem AcquisitionSystem { get { return EngineAcquisitionSystem.Instance; } }
         public IAcquisitionSetup AcquisitionSetup { get { return EngineAcquisitionSystem.Instance.AcquisitionSetup; } }
+        public CtrlGroups Groups { get; } = new CtrlGroups();
+        public CtrlMainFrames MainFrames { get; } = new CtrlMainFrames();
+        public CtrlAcquisitionSystemUserMode UserMode { get; set; }
+        public double PCDiskSpeed { get; set; }
+
+        /// <summary>Arms the trigger of a running acquisition.</summary>
+        public void ManualTriggerArm()
+        {
+            Groups.GroupAll.Trigger();
+        }
+
+        /// <summary>Writes the system's settings: its type and configured mainframes, one per line.</summary>
+        public void Save(System.Runtime.InteropServices.ComTypes.IStream stream, bool clearDirty)
+        {
+            var text = new System.Text.StringBuilder();
+            text.AppendLine(_type.ToString());
+            foreach (CfgMainFrame mainFrame in _configuration.All)
+                text.AppendLine(mainFrame.Name);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text.ToString());
+            stream.Write(bytes, bytes.Length, IntPtr.Zero);
+        }
+
+        public void Dispose()
+        {
+        }
     }
 
     internal class StandInMainFrame : CfgMainFrame, CtrlMainFrame

@@ -22,6 +22,7 @@ namespace Perception.Win32
             PERC_LOG_CATEGORY_WARNING = plcWarning,
             Error = 0x20,
             ERROR = Error,
+            plcError = Error,
             CONSOLE = 0x40,
             LOGFILE = 0x80
         }
@@ -83,6 +84,12 @@ namespace Perception.Win32
                 Trace.TraceError("Assert: " + message + " [" + new StackFrame(skipFrames).GetMethod() + "]");
         }
 
+        public static void PERC_ASSERT_WARNING(bool condition, string message)
+        {
+            if (!condition)
+                Trace.TraceWarning(message);
+        }
+
         public static void PERC_ASSERT_INFO(bool condition, string message)
         {
             if (!condition)
@@ -108,5 +115,39 @@ namespace Perception.Win32
         {
             PERC_LOG(title + ": " + message, category);
         }
+
+        /// <summary>Adds a key/value to the metadata sent with diagnostics reports.</summary>
+        public static void DiagnosticsAddMetaData(string key, string value)
+        {
+            lock (s_metaData)
+                s_metaData[key] = value;
+        }
+
+        /// <summary>The metadata added for diagnostics reports.</summary>
+        public static System.Collections.Generic.IDictionary<string, string> DiagnosticsMetaData
+        {
+            get { lock (s_metaData) return new System.Collections.Generic.Dictionary<string, string>(s_metaData); }
+        }
+
+        private static readonly System.Collections.Generic.Dictionary<string, int> s_engineeringFormat = new System.Collections.Generic.Dictionary<string, int>();
+
+        /// <summary>Tells the native number formatting whether a unit may be shown in engineering format (flag 0: not).</summary>
+        public static void nicConvertDisallowEngineeringFormatW(string units, int engineeringAllowedFlag)
+        {
+            lock (s_engineeringFormat)
+                s_engineeringFormat[units ?? string.Empty] = engineeringAllowedFlag;
+        }
+
+        /// <summary>Whether values of the unit may be shown in engineering format.</summary>
+        public static bool IsEngineeringFormatAllowed(string units)
+        {
+            lock (s_engineeringFormat)
+            {
+                int flag;
+                return !s_engineeringFormat.TryGetValue(units ?? string.Empty, out flag) || flag != 0;
+            }
+        }
+
+        private static readonly System.Collections.Generic.Dictionary<string, string> s_metaData = new System.Collections.Generic.Dictionary<string, string>();
     }
 }
