@@ -8,5 +8,8 @@ namespace Perception.ILO.Engine
         Online = 1,
         ltMainFrameServer = 2,
         ltMainFrameClient = 3,
+        CTRL_DISK_LOCATION_PC = 4,
+        CTRL_DISK_LOCATION_MF = 5,
+        CTRL_DISK_LOCATION_MF_LOCAL = 6,
     }
 }

@@ -5,6 +5,8 @@ namespace Perception.ILO.Engine
     public class CtrlGroup
     {
         public bool Running { get; private set; }
+        /// <summary>True while the group does not acquire.</summary>
+        public bool AcquisitionIdle { get { return !Running; } }
         public bool Paused { get; private set; }
         public bool StorageActive { get; private set; }
 

@@ -5,6 +5,7 @@ namespace Perception.Common
     /// </summary>
     public enum NotifyType
     {
-        eWarning
+        eWarning,
+        WARNING
     }
 }

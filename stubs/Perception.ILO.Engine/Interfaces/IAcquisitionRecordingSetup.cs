@@ -7,5 +7,9 @@ namespace Perception.ILO.Engine.Interfaces
     public interface IAcquisitionRecordingSetup : INotifyPropertyChanged
     {
         CtrlDiskLocation DiskLocation { get; set; }
+        string RecordingName { get; set; }
+        uint SequenceNumber { get; set; }
+        string Folder { get; set; }
+        ICapabilitiesCollection Capabilities { get; }
     }
 }

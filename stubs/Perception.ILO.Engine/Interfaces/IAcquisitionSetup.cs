@@ -8,6 +8,11 @@ namespace Perception.ILO.Engine.Interfaces
     {
         IAcquisitionRecordingSetup RecordingSetup { get; }
         IAcquisitionTriggerSetup TriggerSetup { get; }
-        int DataStorageMode { get; set; }
+        ICycleModeSetup CycleModeSetup { get; }
+        ICapabilitiesCollection Capabilities { get; }
+        CtrlDataStorageMode DataStorageMode { get; set; }
+        CtrlPostTriggerMode PostTriggerMode { get; set; }
+        double PreTriggerInSeconds { get; set; }
+        double PostTriggerInSeconds { get; set; }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Threading;
 
 namespace Perception.Core.Property
 {
@@ -11,6 +13,7 @@ namespace Perception.Core.Property
     {
         private PropertyChangedEventHandler _propertyChanged;
         private bool _disposed;
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
 
         event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
         {
@@ -18,29 +21,29 @@ namespace Perception.Core.Property
             remove { _propertyChanged -= value; }
         }
 
-        /// <summary>Whether views bind to this object's properties (view models say so).</summary>
-        protected virtual bool IsDataBindingUsed
+        /// <summary>
+        /// True for objects a view binds to: their changes are told on the thread that created them.
+        /// </summary>
+        protected virtual bool IsDataBindingUsed => false;
+
+        protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
         {
-            get { return false; }
+            var args = new PropertyChangedEventArgs(propertyName);
+            if (IsDataBindingUsed && _context != null && _context != SynchronizationContext.Current)
+                _context.Post(state => _propertyChanged?.Invoke(this, args), null);
+            else
+                _propertyChanged?.Invoke(this, args);
         }
 
-        /// <summary>Subscribes the handler to the object's property changes.</summary>
+        /// <summary>Hooks a handler on an observable object once; a null object is ignored.</summary>
         public static void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
         {
-            if (source != null && handler != null)
-                source.PropertyChanged += handler;
+            source.HookPropertyChanged(handler);
         }
 
-        /// <summary>Unsubscribes the handler from the object's property changes.</summary>
         public static void UnhookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
         {
-            if (source != null && handler != null)
-                source.PropertyChanged -= handler;
-        }
-
-        protected void NotifyPropertyChanged(string propertyName)
-        {
-            _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            source.UnhookPropertyChanged(handler);
         }
 
         /// <summary>
