@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PerceptionCommon;
 using System.Windows.Forms;
-using Engine;
+using Perception.ILO.Engine;
 
 
 namespace Perception.SensorManagement

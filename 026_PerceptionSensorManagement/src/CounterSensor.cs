@@ -205,7 +205,7 @@ namespace Perception.SensorManagement
             {
                 // Only reset changes require a channel that supports index-based counting; the new
                 // value is passed through so the requirement can follow it.
-                SetRequiredChannelCapabilities((long)Engine.ChanEngineeringMode.eDevEngineeringMode_Counter_IndexForCounting, newVal);
+                SetRequiredChannelCapabilities((int)Engine.ChanEngineeringMode.eDevEngineeringMode_Counter_IndexForCounting, newVal);
             }
         }
 

@@ -61,7 +61,7 @@ namespace Perception.SensorManagement
             // the requirement for an Offset change.
             if(SensorSettingType == PerceptionCommon.SensorSettingType.Offset)
             {
-                SetRequiredChannelCapabilities((long)Engine.ChanEngineeringMode.eDevEngineeringMode_CLSwitchable, newVal);
+                SetRequiredChannelCapabilities((int)Engine.ChanEngineeringMode.eDevEngineeringMode_CLSwitchable, newVal);
             }
             base.CheckRequiredChannelCapabilities(SensorSettingType, newVal);
         }

@@ -369,7 +369,7 @@ namespace Perception.SensorManagement
             {
                 //the default value that might be included in TEDS is useless for this kind of sensor
                 SetSetting(SensorSettingType.MinValue, null);
-                SetRequiredChannelCapabilities((long)Engine.AmpReadOutConversionFormat.eDevConversionFormat_Freuqency, null);
+                SetRequiredChannelCapabilities((int)Engine.AmpReadOutConversionFormat.eDevConversionFormat_Freuqency, null);
             }
         }
 
@@ -388,7 +388,7 @@ namespace Perception.SensorManagement
             // empty list of values.
             if (value == null)
             {
-                SetRequiredChannelCapabilitiesList((long)Engine.AmpReadOutConversionFormat.eDevConversionFormat_Freuqency, new List<double>());
+                SetRequiredChannelCapabilitiesList((int)Engine.AmpReadOutConversionFormat.eDevConversionFormat_Freuqency, new List<double>());
             }
         }
 

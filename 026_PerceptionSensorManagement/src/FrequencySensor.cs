@@ -5,7 +5,7 @@ using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.Win32;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
-using PerceptionCommon = Perception.Common; 
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -18,7 +18,7 @@ namespace Perception.SensorManagement
 		/// internal constructor that subclasses chain to.
 		/// </summary>
 		public FrequencySensor()
-			: this(Common.SensorType.FREQUENCY)
+			: this(PerceptionCommon.SensorType.FREQUENCY)
 		{
 			SetStatus = PerceptionCommon.SensorStatusMask.ACTIVATED;
 		}
@@ -199,7 +199,7 @@ namespace Perception.SensorManagement
         {
             // this cast is safe because the timer counter mode is always a CtrlTimerCounterMode
             object tc = null;
-            GetSetting(Common.SensorSettingType.TIMERCOUNTER_TYPE, out tc);
+            GetSetting(PerceptionCommon.SensorSettingType.TIMERCOUNTER_TYPE, out tc);
 
             CtrlTimerCounterMode tcMode = CtrlTimerCounterMode.IMP_UNIDIRECTIONAL;
             try

@@ -3,7 +3,7 @@ using Perception.Win32;
 using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -15,7 +15,7 @@ namespace Perception.SensorManagement
 		/// Default current excitation is 4 mA, and the voltage excitation value is cleared.
 		/// </summary>
 		public IEPESensor()
-            : base(Common.SensorType.IEPE_SENSOR, new PerceptionCommon.AmplifierType[] { PerceptionCommon.AmplifierType.IEPE })
+            : base(PerceptionCommon.SensorType.IEPE_SENSOR, new PerceptionCommon.AmplifierType[] { PerceptionCommon.AmplifierType.IEPE })
 		{
 			SetStatus = PerceptionCommon.SensorStatusMask.ACTIVATED;
 			// set defaults

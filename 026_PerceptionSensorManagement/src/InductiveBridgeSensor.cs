@@ -7,7 +7,7 @@ using Perception.Win32;
 using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 namespace Perception.SensorManagement
 {
 	[ComVisible(true)]
@@ -26,7 +26,7 @@ namespace Perception.SensorManagement
 
 		#region Ctors
 		public InductiveBridgeSensor()
-            : base(Common.SensorType.INDUCTIVE_BRIDGE, new PerceptionCommon.AmplifierType[] { PerceptionCommon.AmplifierType.INDUCTIVE })
+            : base(PerceptionCommon.SensorType.INDUCTIVE_BRIDGE, new PerceptionCommon.AmplifierType[] { PerceptionCommon.AmplifierType.INDUCTIVE })
 		{
 			// set defaults
 			SetSetting(SensorSettingType.SIGNALCONDITIONER_MODE, CtrlChannelSignalConditionerMode.BRIDGE_SUPPLY);
@@ -55,10 +55,10 @@ namespace Perception.SensorManagement
 
 		#endregion
 
-        internal override void CheckRequiredChannelCapabilities(Common.SensorSettingType SensorSettingType, object newVal)
+        internal override void CheckRequiredChannelCapabilities(PerceptionCommon.SensorSettingType SensorSettingType, object newVal)
         {
             // set additional capabilities
-            if (SensorSettingType == Common.SensorSettingType.EXCITATION_VALUE)
+            if (SensorSettingType == PerceptionCommon.SensorSettingType.EXCITATION_VALUE)
             {
                 // Capability 903 is also tied to the excitation value; the base check runs
                 // afterwards for every setting.
@@ -269,7 +269,7 @@ namespace Perception.SensorManagement
 			base.SetSensorSpecificLinearization(tedsSensor);
 
 			// units must be mV/V/..  instead V/..
-			Common.SensorLinearizationType linType;
+			PerceptionCommon.SensorLinearizationType linType;
 			SensorLinConversionType linConvType;
 			System.Array arr = null;
 			GetLinearizationSettings(out linType, out arr, out linConvType);
@@ -318,33 +318,33 @@ namespace Perception.SensorManagement
 		{
 			switch (SensorType)
 			{
-				case (int)Common.SensorType.Perc3B_3_G1_1_V33_MICRO_TO_TEN_MILLI:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G1_1_V33_MICRO_TO_TEN_MILLI:
 					return 1000.0;
-				case (int)Common.SensorType.Perc3B_3_G1_1_V33_MICRO_TO_MILLI:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G1_1_V33_MICRO_TO_MILLI:
 					return 1000.0;
-				case (int)Common.SensorType.Perc3B_3_G1_1_V33:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G1_1_V33:
 					return 700.0;
-				case (int)Common.SensorType.Perc3B_3_G1_1_V:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G1_1_V:
 					return 350.0;
-				case (int)Common.SensorType.Perc3B_3_K1_1_MILLI_TO_KSI:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_K1_1_MILLI_TO_KSI:
 					return 120.0;
-				case (int)Common.SensorType.Perc3B_3_G2_2_V33:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G2_2_V33:
 					return 700.0;
-				case (int)Common.SensorType.Perc3B_3_G2_2_V:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G2_2_V:
 					return 350.0;
-				case (int)Common.SensorType.Perc3B_3_K2_2_KILO:	
+				case (int)PerceptionCommon.SensorType.Perc3B_3_K2_2_KILO:	
 					return 120.0;
-				case (int)Common.SensorType.Perc3B_3_G3_3_V33:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G3_3_V33:
 					return 700.0;
-				case (int)Common.SensorType.Perc3B_3_G3_3_V:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G3_3_V:
 					return 350.0;
-				case (int)Common.SensorType.Perc3B_3_K3_3:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_K3_3:
 					return 120.0;
-				case (int)Common.SensorType.Perc3B_3_G4_4_V33:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G4_4_V33:
 					return 700.0;
-				case (int)Common.SensorType.Perc3B_3_G4_4_V:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_G4_4_V:
 					return 350.0;
-				case (int)Common.SensorType.Perc3B_3_K4_4:
+				case (int)PerceptionCommon.SensorType.Perc3B_3_K4_4:
 					return 120.0;
 			}
 
@@ -360,7 +360,7 @@ namespace Perception.SensorManagement
         {
             // this cast is safe because the bridge completion type is always a CtrlChannelBridgeCompletionType
             object bridgeCompletionType=null;
-            GetSetting(Common.SensorSettingType.BRIDGE_COMPLETION_TYPE,out bridgeCompletionType);
+            GetSetting(PerceptionCommon.SensorSettingType.BRIDGE_COMPLETION_TYPE,out bridgeCompletionType);
 
             CtrlChannelBridgeCompletionType bcType = CtrlChannelBridgeCompletionType.FULL_BRIDGE;
             try

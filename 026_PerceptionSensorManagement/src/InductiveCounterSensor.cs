@@ -3,7 +3,7 @@ using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.Win32;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -14,7 +14,7 @@ namespace Perception.SensorManagement
         /// Counts in inductive timer-counter mode; the mode is not read from any source here.
         /// </summary>
         public InductiveCounterSensor()
-            : base(Common.SensorType.INDUCTIVE_COUNTER)
+            : base(PerceptionCommon.SensorType.INDUCTIVE_COUNTER)
         {
             SetStatus = PerceptionCommon.SensorStatusMask.ACTIVATED;
             SetSetting(PerceptionCommon.SensorSettingType.TIMERCOUNTER_TYPE, CtrlTimerCounterMode.INDUCTIVE);

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 using Perception.Win32;
 using Perception.Common;
 using Perception.ILO.Engine;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -13,7 +13,7 @@ namespace Perception.SensorManagement
         /// Reuses the frequency setup and its kHz units under the inductive frequency type.
         /// </summary>
         public InductiveFrequencySensor()
-            : base(Common.SensorType.INDUCTIVE_FREQUENCY)
+            : base(PerceptionCommon.SensorType.INDUCTIVE_FREQUENCY)
         {
             SetStatus = PerceptionCommon.SensorStatusMask.ACTIVATED;
             // Fixes the unidirectional mode; the sensor offers no other selectable mode.

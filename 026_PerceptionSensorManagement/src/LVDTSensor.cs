@@ -5,7 +5,7 @@ using Perception.Win32;
 using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -14,7 +14,7 @@ namespace Perception.SensorManagement
 	{
 		#region Ctors
 		public LVDTSensor()
-            : base(Common.SensorType.LVDT , new PerceptionCommon.AmplifierType[]{PerceptionCommon.AmplifierType.DIFF})
+            : base(PerceptionCommon.SensorType.LVDT , new PerceptionCommon.AmplifierType[]{PerceptionCommon.AmplifierType.DIFF})
 		{
 			// set defaults
 			SetSetting(SensorSettingType.SIGNALCONDITIONER_MODE, CtrlChannelSignalConditionerMode.VOLTAGE);
@@ -106,19 +106,19 @@ namespace Perception.SensorManagement
             return SensorID.LVDT;
         }
 
-        internal override void CheckRequiredChannelCapabilities(Common.SensorSettingType SensorSettingType, object newVal)
+        internal override void CheckRequiredChannelCapabilities(PerceptionCommon.SensorSettingType SensorSettingType, object newVal)
         {
             // The base check runs first, and then the signal conditioner mode is derived again.
             base.CheckRequiredChannelCapabilities(SensorSettingType, newVal);
-            if (SensorSettingType == Common.SensorSettingType.EXCITATION_VALUE || SensorSettingType == Common.SensorSettingType.CONSTANT_CURRENT)
+            if (SensorSettingType == PerceptionCommon.SensorSettingType.EXCITATION_VALUE || SensorSettingType == PerceptionCommon.SensorSettingType.CONSTANT_CURRENT)
             {
                 object o = newVal;
                 bool AC = false;
 
                 // For the setting being changed the new value is used; the other one is read from
                 // the current settings.
-                if (SensorSettingType != Common.SensorSettingType.EXCITATION_VALUE)
-                    GetSetting(Common.SensorSettingType.EXCITATION_VALUE, out o);
+                if (SensorSettingType != PerceptionCommon.SensorSettingType.EXCITATION_VALUE)
+                    GetSetting(PerceptionCommon.SensorSettingType.EXCITATION_VALUE, out o);
                 if (o is double)
                 {
                     double dVal = (double)o;
@@ -126,8 +126,8 @@ namespace Perception.SensorManagement
                 }
 
                 o = newVal;
-                if (SensorSettingType != Common.SensorSettingType.CONSTANT_CURRENT)
-                    GetSetting(Common.SensorSettingType.CONSTANT_CURRENT, out o);
+                if (SensorSettingType != PerceptionCommon.SensorSettingType.CONSTANT_CURRENT)
+                    GetSetting(PerceptionCommon.SensorSettingType.CONSTANT_CURRENT, out o);
                 if (o is double)
                 {
                     double dVal = (double)o;
@@ -137,9 +137,9 @@ namespace Perception.SensorManagement
                 // When either the excitation value or the constant current is a positive double,
                 // the RTO differential mode is used; otherwise plain voltage mode.
                 if (AC)
-                    SetSetting(Common.SensorSettingType.SIGNALCONDITIONER_MODE, CtrlChannelSignalConditionerMode.DIFFERENTIAL_VOLTAGE_RTO);
+                    SetSetting(PerceptionCommon.SensorSettingType.SIGNALCONDITIONER_MODE, CtrlChannelSignalConditionerMode.DIFFERENTIAL_VOLTAGE_RTO);
                 else
-                    SetSetting(Common.SensorSettingType.SIGNALCONDITIONER_MODE, CtrlChannelSignalConditionerMode.VOLTAGE);
+                    SetSetting(PerceptionCommon.SensorSettingType.SIGNALCONDITIONER_MODE, CtrlChannelSignalConditionerMode.VOLTAGE);
             }
         }
 		#endregion

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 using Perception.Common;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -13,7 +13,7 @@ namespace Perception.SensorManagement
         /// settings.
         /// </summary>
         public PWMSensor()
-            : base(Common.SensorType.PWM, new PerceptionCommon.AmplifierType[] { PerceptionCommon.AmplifierType.DIFF })
+            : base(PerceptionCommon.SensorType.PWM, new PerceptionCommon.AmplifierType[] { PerceptionCommon.AmplifierType.DIFF })
         {
         }
         #endregion

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -14,7 +14,7 @@ namespace Perception.SensorManagement
         /// Uses the IEPE amplifier type and sets no defaults of its own.
         /// </summary>
         public PotentiometerSensor()
-            : base(Common.SensorType.POTENTIOMETER_SENSOR, new PerceptionCommon.AmplifierType[]{PerceptionCommon.AmplifierType.IEPE})
+            : base(PerceptionCommon.SensorType.POTENTIOMETER_SENSOR, new PerceptionCommon.AmplifierType[]{PerceptionCommon.AmplifierType.IEPE})
         {
         }
         #endregion

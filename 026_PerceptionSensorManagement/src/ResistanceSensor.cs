@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -11,7 +11,7 @@ namespace Perception.SensorManagement
 	{
         #region Ctors
         public ResistanceSensor()
-            : base(Common.SensorType.RESISTANCE, new PerceptionCommon.AmplifierType[]{ PerceptionCommon.AmplifierType.QUARTER_BRIDGE})
+            : base(PerceptionCommon.SensorType.RESISTANCE, new PerceptionCommon.AmplifierType[]{ PerceptionCommon.AmplifierType.QUARTER_BRIDGE})
         {
 			SetStatus = PerceptionCommon.SensorStatusMask.ACTIVATED;
 			SetSetting(SensorSettingType.SIGNALCONDITIONER_MODE, CtrlChannelSignalConditionerMode.SET_SWITCH);
@@ -46,17 +46,17 @@ namespace Perception.SensorManagement
                 SetSetting(SensorSettingType.RESISTANCE_VALUE, dbRow.Resistance.Value);
         }
 
-        internal override void CheckRequiredChannelCapabilities(Common.SensorSettingType SensorSettingType, object newVal)
+        internal override void CheckRequiredChannelCapabilities(PerceptionCommon.SensorSettingType SensorSettingType, object newVal)
         {
             // set additional capabilities
             switch (SensorSettingType)
             {
-                case Common.SensorSettingType.RESISTANCE_VALUE:
+                case PerceptionCommon.SensorSettingType.RESISTANCE_VALUE:
                     // Capability 1008 follows the resistance value and 2705 the connection type;
                     // the base check still runs for every setting.
                     SetRequiredChannelCapabilities(1008, newVal);
                     break;
-                case Common.SensorSettingType.RESISTANCE_CONNECTION_TYPE:
+                case PerceptionCommon.SensorSettingType.RESISTANCE_CONNECTION_TYPE:
                     SetRequiredChannelCapabilities(2705, newVal);
                     break;
             }

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using Perception.Common;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 
 namespace Perception.SensorManagement
 {
@@ -14,7 +14,7 @@ namespace Perception.SensorManagement
         /// settings.
         /// </summary>
         public ResistiveSensor()
-            : base(Common.SensorType.RESISTIVE, new PerceptionCommon.AmplifierType[]{ PerceptionCommon.AmplifierType.DIFF})
+            : base(PerceptionCommon.SensorType.RESISTIVE, new PerceptionCommon.AmplifierType[]{ PerceptionCommon.AmplifierType.DIFF})
 		{ 
 		}
         #endregion

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 using System.Linq;
 using System.IO;
 using Perception.Win32;

@@ -1,4 +1,3 @@
-using Perception.SDK;
 using System;
 using System.Data.Common;
 using System.Data.Entity.Infrastructure;

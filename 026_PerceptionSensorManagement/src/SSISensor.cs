@@ -1,3 +1,4 @@
+using PerceptionCommon;
 using Perception.ILO;
 using Perception.Common;
 using Perception.ILO.Engine;

@@ -1,9 +1,8 @@
-using Perception.Addons.FlexLogModelInterfaces;
 using Perception.Common;
 using Perception.Core.Numerics;
 using Perception.Core.TechnicalUnits;
 using Perception.ILO.Engine;
-using Perception.Interops.System.Windows.Forms;
+using Engine = Perception.ILO.Engine;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
 using Perception.SensorManagement.Properties;
 using Perception.Win32;

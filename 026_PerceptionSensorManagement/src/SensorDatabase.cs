@@ -30,7 +30,7 @@ namespace Perception.SensorManagement
 
     private SensorDatabase()
     {
-      m_groups = new SensorGroupsCollection(this, bEvent: true);
+      m_groups = new SensorGroupsCollection(this, useUniqueNames: true);
       m_sensors.SensorRenamed += m_Sensors_SensorRenamed;
       m_sensors.SensorRemoved += m_Sensors_SensorRemoved;
     }
@@ -41,7 +41,7 @@ namespace Perception.SensorManagement
       Path = path;
       DisplayName = displayName;
       SensorIDName = sensorIDName;
-      m_groups = new SensorGroupsCollection(this, bEvent: true);
+      m_groups = new SensorGroupsCollection(this, useUniqueNames: true);
       m_sensors.SensorRenamed += m_Sensors_SensorRenamed;
       m_sensors.SensorRemoved += m_Sensors_SensorRemoved;
     }

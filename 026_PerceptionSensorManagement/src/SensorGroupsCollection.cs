@@ -50,7 +50,7 @@ namespace Perception.SensorManagement
         /// <summary>
         /// Create a new sensor group and add it to the collection
         /// </summary>
-        public PerceptionCommon.ISensorGroup CreateGroup(string GroupName, int GroupIndex)
+        public PerceptionCommon.ISensorGroup CreateGroup(string GroupName, int GroupIndex = -1)
         {
             PerceptionCommon.ISensorGroup retGroup = null;
 

@@ -8,10 +8,6 @@ using Perception.Win32;
 using Perception.Common;
 using System.Threading.Tasks;
 using Perception.SensorManagement.Properties;
-using Perception.Constants;
-using Perception.ILO.Constants;
-using static Perception.ILO.Constants.SystemMessageIds;
-using Perception.Globals;
 using PerceptionCommon;
 
 
@@ -787,7 +783,7 @@ namespace Perception.SensorManagement
 
             // A sensor already in use passes only when overruleUniqueCheck is set. Status must
             // include every bit of Supported.
-            if ((sensor.CanBeUsed || overruleUniqueCheck) && (sensor.Status & SensorStatus.Supported) == SensorStatus.Supported)
+            if ((sensor.CanBeUsed || overruleUniqueCheck) && (sensor.Status & SensorStatusMask.Supported) == SensorStatusMask.Supported)
             {
                 List<Object> sensorCaps = new List<object>();
                 foreach (ChannelCapabilitiesChecker li in sensor.requiredChannelCapabilities)
@@ -1014,7 +1010,7 @@ namespace Perception.SensorManagement
                 {
                     unsupportedReason |= SensorNotSupportedByTargetReason.IsUniqueAndAlreadyUsed;
                 }
-                if ((sensor.Status & SensorStatus.Supported) != SensorStatus.Supported)
+                if ((sensor.Status & SensorStatusMask.Supported) != SensorStatusMask.Supported)
                 {
                     unsupportedReason |= SensorNotSupportedByTargetReason.NotSupported;
                 }
@@ -1054,7 +1050,7 @@ namespace Perception.SensorManagement
 
             if (sensor != null)
             {
-                if ((sensor.Status & SensorStatus.SupportedObsolete) == SensorStatus.SupportedObsolete)
+                if ((sensor.Status & SensorStatusMask.SupportedObsolete) == SensorStatusMask.SupportedObsolete)
                 {
                     message += String.Format(Resources.IDS_SENSOR_NEEDS_ADAPTATION_TEXT, sensor.Name, Environment.NewLine);
                 }

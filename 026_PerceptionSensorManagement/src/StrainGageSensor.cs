@@ -1,4 +1,5 @@
 using System;
+using PerceptionCommon;
 using System.Collections.Generic;
 using System.Linq;
 using Perception.Common;

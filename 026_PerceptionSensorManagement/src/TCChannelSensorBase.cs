@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Perception.Win32;
-using PerceptionCommon = Perception.Common;
+using PerceptionCommon;
 using Perception.ILO.Engine;
 using ILOLib = Perception.ILO;
 using Perception.Common;

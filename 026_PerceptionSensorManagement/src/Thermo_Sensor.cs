@@ -1,3 +1,4 @@
+using PerceptionCommon;
 using System.Linq;
 using Perception.ILO;
 using Perception.Common;

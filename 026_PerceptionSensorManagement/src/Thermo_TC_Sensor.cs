@@ -1,5 +1,4 @@
-using Engine;
-using Perception.Core.Utility;
+using Engine = Perception.ILO.Engine;
 using Perception.ILO.Engine;
 using Perception.SensorManagement.DatabaseSupport.HBMDB;
 using Perception.SensorManagement.Properties;

@@ -9,6 +9,11 @@ namespace Perception.SensorManagement
     [ComVisible(true)]
     public class UserDefinedSensor : Sensor
     {
+        public UserDefinedSensor()
+            : base(PerceptionCommon.SensorType.USER_DEFINED, new PerceptionCommon.AmplifierType[0])
+        {
+        }
+
         protected override string DefaultNamePrefix
         {
             get { return Resources.IDS_NAME_PREFIX_USER; }

@@ -487,23 +487,23 @@ namespace Perception.SensorManagement
             this.SetVoltageSensorSubType(type, false);
         }
 
-        internal override void SetSensorSpecificSettings(Perception.Engine.ITedsSensor tedsSensor)
+        internal override void SetSensorSpecificSettings(Perception.ILO.Engine.ITedsSensor tedsSensor)
         {
             base.SetSensorSpecificSettings(tedsSensor);
 
             #region Tedsprotocol
 
             // Without a transducer template nothing beyond the base settings is applied.
-            Perception.Engine.ITedsTemplate template = this.m_TedsSupport.GetTransducerTemplate(tedsSensor);
+            Perception.ILO.Engine.ITedsTemplate template = this.m_TedsSupport.GetTransducerTemplate(tedsSensor);
             if (template == null)
             {
                 return;
             }
 
-            Perception.Engine.ITedsProperty prop;
-            Dictionary<Perception.Engine.Teds_PropertyType, Perception.Engine.ITedsProperty> dictProps = CTedsSupport.GetVTedsProperties(template.Properties);
+            Perception.ILO.Engine.ITedsProperty prop;
+            Dictionary<Perception.ILO.Engine.Teds_PropertyType, Perception.ILO.Engine.ITedsProperty> dictProps = CTedsSupport.GetVTedsProperties(template.Properties);
 
-            dictProps.TryGetValue(Perception.Engine.Teds_PropertyType.InputCoupling, out prop);
+            dictProps.TryGetValue(Perception.ILO.Engine.Teds_PropertyType.InputCoupling, out prop);
             if (!this.IsNull(prop))
             {
                 // A TEDS coupling value of 1 means AC and anything else means DC. The public
@@ -525,7 +525,7 @@ namespace Perception.SensorManagement
                 }
             }
 
-            dictProps.TryGetValue(Perception.Engine.Teds_PropertyType.MinPhysicalValue, out prop);
+            dictProps.TryGetValue(Perception.ILO.Engine.Teds_PropertyType.MinPhysicalValue, out prop);
             if (!this.IsNull(prop))
             {
                 this.SetSetting(SensorSettingType.SensorMinValueElectrical, prop.Value);
@@ -533,7 +533,7 @@ namespace Perception.SensorManagement
 
             // Element 1 of the template properties is read as the physical-unit code. The
             // template's property order is relied on.
-            this.SetSetting(SensorSettingType.Unit, this.GetPhysicalUnit((PhyscialUnits)Convert.ToInt32(((Perception.Engine.ITedsProperties)template.Properties)[1].Value)));
+            this.SetSetting(SensorSettingType.Unit, this.GetPhysicalUnit((PhyscialUnits)Convert.ToInt32(((Perception.ILO.Engine.ITedsProperties)template.Properties)[1].Value)));
 
             #endregion Tedsprotocol
         }
@@ -542,7 +542,7 @@ namespace Perception.SensorManagement
         /// Builds a two-point factory calibration that maps the electrical range to the TEDS
         /// physical values at its minimum and maximum.
         /// </summary>
-        internal override void SetSensorSpecificLinearization(Perception.Engine.ITedsSensor tedsSensor)
+        internal override void SetSensorSpecificLinearization(Perception.ILO.Engine.ITedsSensor tedsSensor)
         {
             base.SetSensorSpecificLinearization(tedsSensor);
 
@@ -553,13 +553,13 @@ namespace Perception.SensorManagement
                 return;
             }
 
-            Perception.Engine.ITedsTemplate template = this.m_TedsSupport.GetTransducerTemplate(tedsSensor);
+            Perception.ILO.Engine.ITedsTemplate template = this.m_TedsSupport.GetTransducerTemplate(tedsSensor);
             if (template == null)
             {
                 return;
             }
-            Perception.Engine.ITedsProperty prop;
-            Dictionary<Perception.Engine.Teds_PropertyType, Perception.Engine.ITedsProperty> dictProps = CTedsSupport.GetVTedsProperties(template.Properties);
+            Perception.ILO.Engine.ITedsProperty prop;
+            Dictionary<Perception.ILO.Engine.Teds_PropertyType, Perception.ILO.Engine.ITedsProperty> dictProps = CTedsSupport.GetVTedsProperties(template.Properties);
 
             bool bDontChange = false;
             double min = 0.0;
@@ -570,12 +570,12 @@ namespace Perception.SensorManagement
 
             // Element 4 selects the electrical range: 0 gives 0 to 10, 1 gives -10 to 10, and any
             // other value leaves the linearization unchanged.
-            if (Convert.ToInt32(((Perception.Engine.ITedsProperties)template.Properties)[4].Value).Equals(0)) //SE
+            if (Convert.ToInt32(((Perception.ILO.Engine.ITedsProperties)template.Properties)[4].Value).Equals(0)) //SE
             {
                 min = 0;
                 max = 10;
             }
-            else if (Convert.ToInt32(((Perception.Engine.ITedsProperties)template.Properties)[4].Value).Equals(1)) //Differential
+            else if (Convert.ToInt32(((Perception.ILO.Engine.ITedsProperties)template.Properties)[4].Value).Equals(1)) //Differential
             {
                 min = -10;
                 max = 10;
@@ -585,7 +585,7 @@ namespace Perception.SensorManagement
                 return;
             }
 
-            dictProps.TryGetValue(Perception.Engine.Teds_PropertyType.LinMapPhysicalAtElectricalMinimum, out prop);
+            dictProps.TryGetValue(Perception.ILO.Engine.Teds_PropertyType.LinMapPhysicalAtElectricalMinimum, out prop);
             // If either mapping value is missing, the whole calibration is skipped instead of
             // using a 0 default.
             if (prop == null)
@@ -599,7 +599,7 @@ namespace Perception.SensorManagement
                 calMin = Convert.ToDouble(prop.Value);
             }
 
-            dictProps.TryGetValue(Perception.Engine.Teds_PropertyType.LinMapPhysicalAtElectricalMaximum, out prop);
+            dictProps.TryGetValue(Perception.ILO.Engine.Teds_PropertyType.LinMapPhysicalAtElectricalMaximum, out prop);
             if (prop == null)
             {
                 //Missing value
@@ -625,7 +625,7 @@ namespace Perception.SensorManagement
         /// Uses the same element-4 rule as SetSensorSpecificLinearization. Outputs are 0 when there
         /// is no sensor or template, and the base result is used for an unknown mode.
         /// </summary>
-        internal override void GetSpecificTEDSTemplateValues(Perception.Engine.ITedsSensor tedsSensor, out double dMinElectrical, out double dMaxElectrical)
+        internal override void GetSpecificTEDSTemplateValues(Perception.ILO.Engine.ITedsSensor tedsSensor, out double dMinElectrical, out double dMaxElectrical)
         {
             dMinElectrical = 0.0;
             dMaxElectrical = 0.0;
@@ -637,19 +637,19 @@ namespace Perception.SensorManagement
                 return;
             }
 
-            Perception.Engine.ITedsTemplate template = this.m_TedsSupport.GetTransducerTemplate(tedsSensor);
+            Perception.ILO.Engine.ITedsTemplate template = this.m_TedsSupport.GetTransducerTemplate(tedsSensor);
             if (template == null)
             {
                 return;
             }
-            Dictionary<Perception.Engine.Teds_PropertyType, Perception.Engine.ITedsProperty> dictProps = CTedsSupport.GetVTedsProperties(template.Properties);
+            Dictionary<Perception.ILO.Engine.Teds_PropertyType, Perception.ILO.Engine.ITedsProperty> dictProps = CTedsSupport.GetVTedsProperties(template.Properties);
 
-            if (Convert.ToInt32(((Perception.Engine.ITedsProperties)template.Properties)[4].Value).Equals(0))//SE
+            if (Convert.ToInt32(((Perception.ILO.Engine.ITedsProperties)template.Properties)[4].Value).Equals(0))//SE
             {
                 dMinElectrical = 0;
                 dMaxElectrical = 10;
             }
-            else if (Convert.ToInt32(((Perception.Engine.ITedsProperties)template.Properties)[4].Value).Equals(1))//Differential
+            else if (Convert.ToInt32(((Perception.ILO.Engine.ITedsProperties)template.Properties)[4].Value).Equals(1))//Differential
             {
                 dMinElectrical = -10;
                 dMaxElectrical = 10;

@@ -8,9 +8,110 @@ namespace Perception.Win32
     /// </summary>
     public static class percLib32
     {
+        /// <summary>
+        /// Where a log line goes and how it is ranked; values combine.
+        /// </summary>
+        [Flags]
+        public enum PercLogCategory
+        {
+            plcInformation = 0x01,
+            StatusUpdates = 0x02,
+            TEST = 0x04,
+            PERCLOG_LEV1 = 0x08,
+            plcWarning = 0x10,
+            PERC_LOG_CATEGORY_WARNING = plcWarning,
+            Error = 0x20,
+            ERROR = Error,
+            CONSOLE = 0x40,
+            LOGFILE = 0x80
+        }
+
+        /// <summary>
+        /// How serious a failed assertion is.
+        /// </summary>
+        public enum PercSeverity
+        {
+            Information,
+            PERC_SEV_NORM,
+            SEVERITY_CALLER_ERROR,
+            SEVERITY_ERROR,
+            ASSERT_FAILURE,
+            ALERT,
+            stop,
+            SEV_FATAL,
+            PERC_ASSERT_FATAL
+        }
+
         public static void PERC_ASSERT_FAILURE_EXCEPTION(Exception ex)
         {
             Trace.TraceError(ex == null ? "Exception" : ex.ToString());
+        }
+
+        public static void PERC_ASSERT_FAILURE_MSG(string message)
+        {
+            Trace.TraceError(message);
+        }
+
+        public static void PERC_ASSERT_FAILURE(string message)
+        {
+            Trace.TraceError(message);
+        }
+
+        public static void PERC_ASSERT(bool condition, string message)
+        {
+            PERC_ASSERT(condition, message, PercSeverity.ASSERT_FAILURE);
+        }
+
+        public static void PERC_ASSERT(bool condition, string message, PercSeverity severity)
+        {
+            if (condition)
+                return;
+            string line = "Assert (" + severity + "): " + message;
+            if (severity <= PercSeverity.PERC_SEV_NORM)
+                Trace.TraceInformation(line);
+            else
+                Trace.TraceError(line);
+        }
+
+        public static void PERC_ASSERT_ERROR(bool condition, string message)
+        {
+            if (!condition)
+                Trace.TraceError("Assert: " + message);
+        }
+
+        /// <summary>
+        /// skipFrames: how many calls up the stack the reported caller sits.
+        /// </summary>
+        public static void PERC_ASSERT_ERROR(bool condition, string message, int skipFrames)
+        {
+            if (!condition)
+                Trace.TraceError("Assert: " + message + " [" + new StackFrame(skipFrames).GetMethod() + "]");
+        }
+
+        public static void PERC_ASSERT_INFO(bool condition, string message)
+        {
+            if (!condition)
+                Trace.TraceInformation("Assert: " + message);
+        }
+
+        public static void PERC_LOG(string message)
+        {
+            PERC_LOG(message, PercLogCategory.plcInformation);
+        }
+
+        public static void PERC_LOG(string message, PercLogCategory category)
+        {
+            if ((category & (PercLogCategory.Error)) != 0)
+                Trace.TraceError(message);
+            else if ((category & PercLogCategory.plcWarning) != 0)
+                Trace.TraceWarning(message);
+            else
+                Trace.TraceInformation(message);
+        }
+
+        public static void PERC_LOG(string title, string message, PercLogCategory category)
+        {
+            PERC_LOG(title + ": " + message, category);
         }
     }
 }

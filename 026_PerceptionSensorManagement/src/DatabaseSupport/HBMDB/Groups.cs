@@ -10,7 +10,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
     //------------------------------------------------------------------------------
 
     using System;
-    using System.Data.Objects.DataClasses;
+    using System.Data.Entity.Core.Objects.DataClasses;
     using System.Runtime.Serialization;
 
     [Serializable]

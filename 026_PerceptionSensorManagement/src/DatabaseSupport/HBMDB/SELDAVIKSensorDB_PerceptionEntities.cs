@@ -1,8 +1,10 @@
+[assembly: global::System.Data.Entity.Core.Objects.DataClasses.EdmSchemaAttribute()]
+
 namespace Perception.SensorManagement.DatabaseSupport.HBMDB
 {
-    using System.Data.EntityClient;
-    using System.Data.Objects;
-    using System.Data.Objects.DataClasses;
+    using System.Data.Entity.Core.EntityClient;
+    using System.Data.Entity.Core.Objects;
+    using System.Data.Entity.Core.Objects.DataClasses;
     
     /// <summary>
     /// There are no comments for SELDAVIKSensorDB_PerceptionEntities in the schema.

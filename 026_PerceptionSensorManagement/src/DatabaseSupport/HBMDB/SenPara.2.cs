@@ -1,7 +1,7 @@
 namespace Perception.SensorManagement.DatabaseSupport.HBMDB
 {
   using System;
-  using System.Data.Objects.DataClasses;
+  using System.Data.Entity.Core.Objects.DataClasses;
   using System.Runtime.Serialization;
     [EdmEntityTypeAttribute(NamespaceName="SELDAVIKSensorDB_PerceptionModel", Name="SenPara")]
     [Serializable()]

@@ -1,7 +1,7 @@
 namespace Perception.SensorManagement.DatabaseSupport.HBMDB
 {
   using System;
-  using System.Data.Objects.DataClasses;
+  using System.Data.Entity.Core.Objects.DataClasses;
   using System.Globalization;
   using System.Linq;
   using Perception.ILO.Engine;
@@ -1124,7 +1124,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
       // decides, so itfDataBase must not be null when group is null.
       if (group != null)
       {
-        if ((group.Status & PerceptionCommon.SensorGroupStatusMask.IsRemote) == PerceptionCommon.SensorGroupStatusMask.IsRemote)
+        if ((group.Status & PerceptionCommon.GroupStatusMask.IsRemote) == PerceptionCommon.GroupStatusMask.IsRemote)
         {
           sensorImpl.SetStatus = sensorImpl.Status | SensorStatusMask.CannotBeModified;
         }

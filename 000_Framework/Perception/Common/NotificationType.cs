@@ -1,0 +1,13 @@
+namespace Perception.Common
+{
+    /// <summary>
+    /// How a notification may be handled; suppressable ones can be switched off by the user.
+    /// </summary>
+    public enum NotificationType
+    {
+        eSuppressable,
+        Error,
+        ERROR = Error,
+        INFORMATION
+    }
+}

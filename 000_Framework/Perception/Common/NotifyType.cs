@@ -1,0 +1,14 @@
+namespace Perception.Common
+{
+    /// <summary>
+    /// The kind of message a notification shows.
+    /// </summary>
+    public enum NotifyType
+    {
+        eWarning,
+        MESSAGE,
+        MessageBox,
+        NotOKorCancel,
+        Notification
+    }
+}

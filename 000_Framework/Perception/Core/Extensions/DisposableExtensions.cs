@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+
+namespace Perception.Core.Extensions
+{
+    public static class DisposableExtensions
+    {
+        /// <summary>
+        /// Disposes every item that is disposable, over a copy of the list; the items stay in it.
+        /// </summary>
+        public static void Dispose<T>(this IEnumerable<T> items)
+        {
+            if (items == null)
+                return;
+            foreach (T item in new List<T>(items))
+                (item as IDisposable)?.Dispose();
+        }
+
+        /// <summary>
+        /// Disposes an object whose class implements IDisposable explicitly.
+        /// </summary>
+        public static void Dispose(this IDisposable disposable)
+        {
+            disposable?.Dispose();
+        }
+
+        /// <summary>
+        /// Disposes an object whose class implements IDisposable explicitly and is also a list: the object itself.
+        /// </summary>
+        public static void Dispose<T>(this T disposable) where T : class, IDisposable
+        {
+            disposable?.Dispose();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for the engine's COM type library PerceptionCommon: the enumeration SensorLinearizationType with the members the program uses.
+namespace PerceptionCommon
+{
+    public enum SensorLinearizationType
+    {
+        Characteristic = 1,
+        FactoryCalibration = 2,
+        Interpolation = 3,
+        LinType_None = 4,
+        Linear = 5,
+        LinearizationNone = 6,
+        LinearizationTwoPoint = 7,
+        MultiLinearSegment = 8,
+        NO_LIN = 9,
+        NoScaling = 10,
+        Parabola = 11,
+        Polynomial = 12,
+        SLT_None = 13,
+        SLT_Polynomial = 14,
+        SLT_Tabular = 15,
+        SensLinearizationTypePolynomial = 16,
+        SensorLinearizationTypeInterpolationLinear = 17,
+        SensorLinearizationTypePolynomialWithTransferPointsLinear = 18,
+        Standard = 19,
+        TwoPointLinear = 20,
+        eLIN_TYPE_INVALID = 21,
+        eLIN_TYPE_POLYNOMIAL = 22,
+        eSensorLinearizationType_None = 23,
+        eSensorLinearizationType_User = 24,
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the engine's COM type library PerceptionCommon: the interface _ISensorsEvents with the members the program uses.
+namespace PerceptionCommon
+{
+    public interface _ISensorsEvents
+    {
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Perception.SensorManagement;
+using PerceptionCommon;
+using Xunit;
+
+namespace Perception.Tests.Part026
+{
+    public class SensorDatabaseTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "SensorDbTests_" + Guid.NewGuid().ToString("N"));
+
+        public SensorDatabaseTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            foreach (ISensorDatabase database in SensorManager.Instance.DatabaseCollections.ToList())
+                SensorManager.Instance.Close(database.Path);
+            Directory.Delete(_folder, true);
+        }
+
+        internal static ISensorDatabase OpenAndWait(string path, bool readOnly)
+        {
+            Assert.True(SensorManager.Instance.Open(path, readOnly));
+            for (int i = 0; i < 600 && SensorManager.Instance.LoadingDB; i++)
+                Thread.Sleep(50);
+            return SensorManager.Instance.DatabaseCollections.FirstOrDefault(d => d.Path == path);
+        }
+
+        [Fact]
+        public void SensorSavedToUserDatabaseIsFoundAfterReopening()
+        {
+            string path = Path.Combine(_folder, "UserSensors.sdf");
+            ISensorDatabase database = OpenAndWait(path, false);
+            Assert.NotNull(database);
+            Assert.True(File.Exists(path));
+
+            ISensorGroup group = database.Groups.CreateGroup("Bench 1");
+            ISensor sensor = SensorManager.Instance.CreateSensor(SensorType.VOLTAGE, "Pressure P1");
+            sensor.Group = group;
+            sensor.SerialNumber = "SN-4711";
+            sensor.SetSetting(SensorSettingType.EngineeringUnit, "bar");
+            SensorManager.Instance.Close(path);
+            Assert.Empty(SensorManager.Instance.DatabaseCollections);
+
+            database = OpenAndWait(path, false);
+            ISensor found = SensorManager.Instance.GetSensorByUniqueName(sensor.UniqueName);
+            Assert.NotNull(found);
+            Assert.NotSame(sensor, found);
+            Assert.Equal("SN-4711", found.SerialNumber);
+            Assert.Equal("Bench 1", found.Group.Name);
+            found.GetSetting(SensorSettingType.EngineeringUnit, out object unit);
+            Assert.Equal("bar", unit);
+        }
+    }
+}
