@@ -46,9 +46,11 @@ namespace Perception.SensorManagement
                     SqlCEHelper.UpdateSchema(location);
 
                 m_Database = new SELDAVIKSensorDatabase(location, readOnly);
+                List<Groups> groupRows = m_Database.GroupList.Where(g => g.perc_NotActive != true).OrderBy(g => g.PositionIndex ?? 0).ToList();
+                List<SenPara> sensorRows = m_Database.SensorList.Where(s => s.perc_NotActive != true).OrderBy(s => s.PositionIndex ?? 0).ToList();
                 m_SensorDatabase = SensorManager.Instance.CreateDatabaseCollection(readOnly, location);
                 m_SensorDatabase.DatabaseContainer = this;
-                LoadGroupsAndSensors();
+                LoadGroupsAndSensors(groupRows, sensorRows);
                 SensorManager.Instance.StoredDatabaseCollectionComplete(m_SensorDatabase);
                 loaded = true;
             }
@@ -88,10 +90,10 @@ namespace Perception.SensorManagement
         /// <summary>
         /// Builds the active groups (parents before their children) and then the active sensors of the file.
         /// </summary>
-        private void LoadGroupsAndSensors()
+        private void LoadGroupsAndSensors(List<Groups> groupRows, List<SenPara> sensorRows)
         {
             var groups = new Dictionary<long, ISensorGroup>();
-            List<Groups> pending = m_Database.GroupList.Where(g => g.perc_NotActive != true).OrderBy(g => g.PositionIndex ?? 0).ToList();
+            var pending = new List<Groups>(groupRows);
             bool progress = true;
             while (pending.Count > 0 && progress)
             {
@@ -114,7 +116,7 @@ namespace Perception.SensorManagement
                 }
             }
 
-            foreach (SenPara row in m_Database.SensorList.Where(s => s.perc_NotActive != true).OrderBy(s => s.PositionIndex ?? 0))
+            foreach (SenPara row in sensorRows)
             {
                 ISensorGroup group = null;
                 if (row.GroupIndex.HasValue)

@@ -57,5 +57,43 @@ namespace Perception.Tests.Part026
             found.GetSetting(SensorSettingType.EngineeringUnit, out object unit);
             Assert.Equal("bar", unit);
         }
+    
+        [Fact]
+        public void RemovedSensorIsNotLoadedAgain()
+        {
+            string path = Path.Combine(_folder, "UserSensors.sdf");
+            ISensorDatabase database = OpenAndWait(path, false);
+            ISensorGroup group = database.Groups.CreateGroup("Bench");
+            ISensor kept = SensorManager.Instance.CreateSensor(SensorType.BRIDGE, "Kept");
+            kept.Group = group;
+            ISensor removed = SensorManager.Instance.CreateSensor(SensorType.BRIDGE, "Removed");
+            removed.Group = group;
+
+            SensorManager.Instance.RemoveSensor(removed);
+            SensorManager.Instance.Close(path);
+
+            database = OpenAndWait(path, false);
+            Assert.Equal(new[] { "Kept" }, database.Sensors.Cast<ISensor>().Select(s => s.Name).ToArray());
+        }
+
+        [Fact]
+        public void MissingFileOpenedReadOnlyIsNeitherCreatedNorListed()
+        {
+            string path = Path.Combine(_folder, "Vendor.sdf");
+            bool errorReported = false;
+            SensorManager.ErrorOccurredDelegate onError = () => errorReported = true;
+            SensorManager.Instance.ErrorOccurred += onError;
+            try
+            {
+                Assert.Null(OpenAndWait(path, true));
+            }
+            finally
+            {
+                SensorManager.Instance.ErrorOccurred -= onError;
+            }
+            Assert.True(errorReported);
+            Assert.False(File.Exists(path));
+            Assert.Null(SensorManager.Instance.GetWritableDatabase());
+        }
     }
 }
