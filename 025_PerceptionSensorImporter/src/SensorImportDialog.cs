@@ -767,7 +767,7 @@ namespace Perception.SensorImporter
 
                     if (!string.IsNullOrEmpty(cStr11))
                     {
-                        itfSensor.UserDefinedID = cStr11;
+                        itfSensor.ID = cStr11;
                     }
 
                     if (!string.IsNullOrEmpty(cStr12))
@@ -777,7 +777,7 @@ namespace Perception.SensorImporter
 
                     if (!string.IsNullOrEmpty(cStr13))
                     {
-                        itfSensor.TypeName = cStr13;
+                        itfSensor.Model = cStr13;
                     }
 
                     // if we don't have the excitation setting then use the default setting

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using Perception.Common;
-using Perception.Interfaces;
 using Perception.Win32;
 using Perception.SensorImporter.Properties;
 using Perception.XmlTools;

@@ -8,9 +8,6 @@ using System.Xml;
 using Perception.PluginManager;
 using Perception.PluginManager.Delegates;
 using Perception.Common;
-using Perception.Common.Controls;
-using Perception.Common.Controls.ProgressDialog;
-using Perception.Common.Controls.ImageListView;
 
 using Perception.Win32;
 using static Perception.Win32.percLib32;

@@ -160,7 +160,7 @@ namespace Perception.SensorImporter
                 // Voltage probe variants all share the Voltage sensor type and differ only in the
                 // VoltageSensorType subtype.
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_VoltageProbe_SingleEnded;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Probe_PAS_SE;
                 cName = Properties.Resources.SENTYPE_VoltageProbe_SingleEnded;
                 return true;
             }
@@ -168,7 +168,7 @@ namespace Perception.SensorImporter
             {
 
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_VoltageProbe_SingleEnded_Isolated;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Probe_PAS_SE_ISO;
                 cName = Properties.Resources.SENTYPE_VoltageProbe_SingleEnded_Isolated;
                 return true;
             }
@@ -176,7 +176,7 @@ namespace Perception.SensorImporter
             {
 
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_VoltageProbe_SingleEnded_IsolatedGHS_XT;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Probe_PAS_SE_ISO_XT;
                 cName = Properties.Resources.SENTYPE_VoltageProbe_SingleEnded_IsolatedGHS_XT;
                 return true;
             }
@@ -184,7 +184,7 @@ namespace Perception.SensorImporter
             {
 
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_VoltageProbe_Passive_Differential;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Probe_PAS_DIFF;
                 cName = Properties.Resources.SENTYPE_VoltageProbe_Passive_Differential;
                 return true;
             }
@@ -193,7 +193,7 @@ namespace Perception.SensorImporter
             {
 
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_VoltageProbe_Passive_Differential_SafetyEarthed;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Probe_PAS_DIFF_SAFETY_EARTHED;
                 cName = Properties.Resources.SENTYPE_VoltageProbe_Passive_Differential_SafetyEarthed;
                 return true;
             }
@@ -201,7 +201,7 @@ namespace Perception.SensorImporter
             {
 
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_VoltageProbe_Passive_Floating_Differential;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Probe_PAS_FLOATING_DIFF;
                 cName = Properties.Resources.SENTYPE_VoltageProbe_Passive_Floating_Differential;
                 return true;
             }
@@ -209,7 +209,7 @@ namespace Perception.SensorImporter
             {
 
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_VoltageProbe_Active_Differential;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Probe_ACT_DIFF;
                 cName = Properties.Resources.SENTYPE_VoltageProbe_Active_Differential;
                 return true;
             }
@@ -217,7 +217,7 @@ namespace Perception.SensorImporter
             {
 
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_Voltage_Transformer;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Transformer;
                 cName = Properties.Resources.SENTYPE_Voltage_Transformer;
                 return true;
             }
@@ -227,14 +227,14 @@ namespace Perception.SensorImporter
                 // This key keeps the Voltage sensor type with a voltage subtype. It differs from
                 // CurrentProbeA, which resolves to the Current type.
                 sensorType = SensorTypeImporter.STI_Voltage;
-                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.VT_CurrentProbe;
+                objSubType = SensorManagement.VoltageSensor.VoltageSensorType.Probe_Current;
                 cName = Properties.Resources.SENTYPE_CurrentProbe;
                 return true;
             }
             else if (cSensorTypeName.Equals("SENTYPE_CurrentProbeA", StringComparison.InvariantCultureIgnoreCase))
             {
                 sensorType = SensorTypeImporter.STI_Current;
-                objSubType = SensorManagement.CurrentSensor.CurrentSensorType.CT_CurrentProbe_SingleEndedA;
+                objSubType = SensorManagement.CurrentSensor.CurrentSensorType.Probe;
                 cName = Properties.Resources.SENTYPE_CurrentProbeA;
                 return true;
             }

@@ -1,7 +1,4 @@
 using Perception.Common;
-using Perception.Common.UserControls;
-using Perception.Common.UserControls.CustomDialog_UserControls;
-using Perception.PluginManager.PluginInterfaces;
 using Perception.SensorImporter.Properties;
 using Perception.SensorManagement;
 using Perception.XmlTools;

@@ -34,15 +34,15 @@ namespace Perception.SensorImporter
         public static void FillDestinationThermoCoupleTypes(ExComboBox cmbDestinationComboBox)
         {
             cmbDestinationComboBox.ClearItems();
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_B), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_B);
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_C), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_C);
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_E ), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_E);
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_J), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_J);
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_K), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_K);
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_N), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_N);
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_R), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_R);
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_S), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_S);
-            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_T), (int)Sensor.TEMPERATURE_TYPE.TEMPTC_TYPE_T);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_B), (int)Perception.ILO.Engine.CtrlThermoCoupleType.B);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_C), (int)Perception.ILO.Engine.CtrlThermoCoupleType.C);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_E ), (int)Perception.ILO.Engine.CtrlThermoCoupleType.E);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_J), (int)Perception.ILO.Engine.CtrlThermoCoupleType.J);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_K), (int)Perception.ILO.Engine.CtrlThermoCoupleType.K);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_N), (int)Perception.ILO.Engine.CtrlThermoCoupleType.N);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_R), (int)Perception.ILO.Engine.CtrlThermoCoupleType.R);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_S), (int)Perception.ILO.Engine.CtrlThermoCoupleType.S);
+            cmbDestinationComboBox.AddItem(string.Format("{0}", Properties.Resources.THERMO_TYPE_T), (int)Perception.ILO.Engine.CtrlThermoCoupleType.T);
         }
     }
 }

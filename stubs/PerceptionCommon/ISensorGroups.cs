@@ -3,6 +3,8 @@ namespace PerceptionCommon
 {
     public interface ISensorGroups
     {
+        int Count { get; }
+        ISensorGroup this[object NameOrIndex] { get; }
         ISensorGroup CreateGroup(string GroupName, int GroupIndex = -1);
     }
 }

@@ -9,5 +9,6 @@ namespace Perception.Common
         Error = 3,
         Question = 4,
         ExclamationYellow = 5,
+        Hand = 6,
     }
 }

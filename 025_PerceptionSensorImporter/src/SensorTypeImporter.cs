@@ -1,0 +1,40 @@
+namespace Perception.SensorImporter
+{
+    /// <summary>The sensor kinds an imported sensor list can name.</summary>
+    public enum SensorTypeImporter
+    {
+        STI_BasicSensor,
+        STI_CAN_Signal,
+        STI_CounterBiDirectional,
+        STI_CounterQuadrature,
+        STI_CounterUniDirectional,
+        STI_Current,
+        STI_FrequencyBiDirectional,
+        STI_FrequencyQuadrature,
+        STI_FrequencyUniDirectional,
+        STI_FullBridge,
+        STI_HalfBridge,
+        STI_InductiveBridge,
+        STI_InductiveCounter,
+        STI_InductiveFrequency,
+        STI_LVDT,
+        STI_PWM,
+        STI_Piezo_Charge,
+        STI_Piezo_IEPE,
+        STI_Piezo_Resistive,
+        STI_Potentiometer,
+        STI_QuarterBridge,
+        STI_RPMBiDirectional,
+        STI_RPMQuadrature,
+        STI_RPMUniDirectional,
+        STI_Resistance,
+        STI_SSI,
+        STI_StrainGageFullBridge,
+        STI_StrainGageHalfBridge,
+        STI_StrainGageQuarterBridge,
+        STI_Temp_PT,
+        STI_Temp_TC,
+        STI_UserDefined,
+        STI_Voltage,
+    }
+}
