@@ -27,6 +27,12 @@ namespace Perception.SensorManagement
         private readonly object m_lock = new object();
         private bool m_bSaving;
 
+        static SELDAVIKSensorDatabaseSupport()
+        {
+            // The entity model's provider is registered before the first database is opened.
+            System.Data.Entity.DbConfiguration.SetConfiguration(new SELDAVIKSensorDBConfiguration());
+        }
+
         public SensorLocationType SensorLocationType
         {
             get { return SensorLocationType.Local; }
