@@ -3,11 +3,11 @@ namespace PerceptionCommon
 {
     public enum SensorLinearizationType
     {
-        Characteristic = 1,
+        Characteristic = MultiLinearSegment,
         FactoryCalibration = 2,
         Interpolation = 3,
         LinType_None = 4,
-        Linear = 5,
+        Linear = Standard,
         LinearizationNone = 6,
         LinearizationTwoPoint = 7,
         MultiLinearSegment = 8,

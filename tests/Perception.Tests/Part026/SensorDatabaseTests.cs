@@ -95,5 +95,23 @@ namespace Perception.Tests.Part026
             Assert.False(File.Exists(path));
             Assert.Null(SensorManager.Instance.GetWritableDatabase());
         }
+    
+        [Fact]
+        public void TwoPointScalingIsStoredAndReadBack()
+        {
+            string path = Path.Combine(_folder, "UserSensors.sdf");
+            ISensorDatabase database = OpenAndWait(path, false);
+            ISensor sensor = SensorManager.Instance.CreateSensor(SensorType.VOLTAGE, "Flow");
+            sensor.Group = database.Groups.CreateGroup("Bench");
+            sensor.SetLinearizationSettings(SensorLinearizationType.Standard, new[] { 0.0, 0.0, 10.0, 250.0 }, SensorLinConversionType.TwoPointLinear);
+            SensorManager.Instance.Close(path);
+
+            OpenAndWait(path, false);
+            ISensor found = SensorManager.Instance.GetSensorByUniqueName(sensor.UniqueName);
+            found.GetLinearizationSettings(out SensorLinearizationType type, out Array points, out SensorLinConversionType conversion);
+            Assert.Equal(SensorLinearizationType.Standard, type);
+            Assert.Equal(SensorLinConversionType.TwoPointLinear, conversion);
+            Assert.Equal(new object[] { 0.0, 0.0, 10.0, 250.0 }, points.Cast<object>().ToArray());
+        }
     }
 }
