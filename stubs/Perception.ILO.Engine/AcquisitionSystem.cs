@@ -19,24 +19,44 @@ namespace Perception.ILO.Engine
         CtrlIntegratedSystemNode = 4,
     }
 
-    public interface CtrlAcquisitionSystem
+    public interface CtrlAcquisitionSystem : IDisposable
     {
         CtrlIntegratedSystemType IntegratedSystemType { get; }
         CfgConfiguration Configuration { get; }
         IAcquisitionSystem AcquisitionSystem { get; }
         IAcquisitionSetup AcquisitionSetup { get; }
+        CtrlGroups Groups { get; }
+        CtrlMainFrames MainFrames { get; }
+        CtrlAcquisitionSystemUserMode UserMode { get; set; }
+        double PCDiskSpeed { get; set; }
+        void ManualTriggerArm();
     }
 
     public interface CtrlMainFrame
     {
         string Name { get; }
         void Disconnect();
+
+        /// <summary>The mainframe's real-time formula database.</summary>
+        IRTFormulaDBWrapper RTFormulaDB { get; }
+        RTFSources RTFSources { get; }
+        /// <summary>Name of the recorder under which the formula results are published.</summary>
+        string FormulaRecorderName { get; }
+        CtrlNonAcqModule EtherCATCard { get; }
+        CtrlNonAcqModule CANOutAdapter { get; }
+        CtrlFieldBusConfigurationMode FieldBusConfigurationMode { get; }
+        event CtrlFieldBusSettingsChangedEventHandler FieldBusSettingsChanged;
+        void GetFieldBusSettings(CtrlFieldBusSettingItem item, out CtrlFieldBusConfigurationMode configMode, out double minimumLatency, out bool overrideLatency, out double userDefinedLatency, out bool overrideNaN, out double userDefinedNaN);
+        void SetFieldBusSettings(CtrlFieldBusSettingItem item, CtrlFieldBusConfigurationMode configMode, double minimumLatency, bool overrideLatency, double userDefinedLatency, bool overrideNaN, double userDefinedNaN);
+        bool GetFeatureEnabled(CtrlMainFrameFeature feature);
     }
 
     public interface CfgMainFrame
     {
         string Name { get; }
         bool Connected { get; }
+        /// <summary>The connected mainframe, or null while not connected.</summary>
+        CtrlMainFrame MainFrame { get; }
         void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame);
     }
 
@@ -57,6 +77,23 @@ namespace Perception.ILO.Engine
         }
 
         public int Count { get { return _mainFrames.Count; } }
+
+        /// <summary>Days the mainframes' wake-on-LAN addresses are kept.</summary>
+        public int Retention { get; set; } = 15;
+
+        /// <summary>The kept wake-on-LAN addresses, by mainframe name.</summary>
+        public IDictionary<string, string> WakeOnLanAddresses { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Every configured mainframe.</summary>
+        public IEnumerable<CfgMainFrame> All
+        {
+            get { return new List<CfgMainFrame>(_mainFrames.Values); }
+        }
+
+        public void ClearWOL()
+        {
+            WakeOnLanAddresses.Clear();
+        }
 
         public CfgMainFrame Add(string name)
         {
@@ -90,7 +127,7 @@ namespace Perception.ILO.Engine
         }
     }
 
-    internal class StandInAcquisitionSystem : CtrlAcquisitionSystem
+    internal class StandInAcquisitionSystem : CtrlAcquisitionSystem, IPersistStreamInit
     {
         private readonly CfgConfiguration _configuration = new CfgConfiguration();
         private readonly CtrlIntegratedSystemType _type;
@@ -108,6 +145,31 @@ namespace Perception.ILO.Engine
         public CfgConfiguration Configuration { get { return _configuration; } }
         public IAcquisitionSystem AcquisitionSystem { get { return EngineAcquisitionSystem.Instance; } }
         public IAcquisitionSetup AcquisitionSetup { get { return EngineAcquisitionSystem.Instance.AcquisitionSetup; } }
+        public CtrlGroups Groups { get; } = new CtrlGroups();
+        public CtrlMainFrames MainFrames { get; } = new CtrlMainFrames();
+        public CtrlAcquisitionSystemUserMode UserMode { get; set; }
+        public double PCDiskSpeed { get; set; }
+
+        /// <summary>Arms the trigger of a running acquisition.</summary>
+        public void ManualTriggerArm()
+        {
+            Groups.GroupAll.Trigger();
+        }
+
+        /// <summary>Writes the system's settings: its type and configured mainframes, one per line.</summary>
+        public void Save(System.Runtime.InteropServices.ComTypes.IStream stream, bool clearDirty)
+        {
+            var text = new System.Text.StringBuilder();
+            text.AppendLine(_type.ToString());
+            foreach (CfgMainFrame mainFrame in _configuration.All)
+                text.AppendLine(mainFrame.Name);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text.ToString());
+            stream.Write(bytes, bytes.Length, IntPtr.Zero);
+        }
+
+        public void Dispose()
+        {
+        }
     }
 
     internal class StandInMainFrame : CfgMainFrame, CtrlMainFrame
@@ -115,10 +177,13 @@ namespace Perception.ILO.Engine
         public StandInMainFrame(string name)
         {
             Name = name;
+            EtherCATCard = StandInNonAcqModule.FromSetting("EtherCAT");
+            CANOutAdapter = StandInNonAcqModule.FromSetting("CANOut");
         }
 
         public string Name { get; private set; }
         public bool Connected { get; private set; }
+        public CtrlMainFrame MainFrame { get { return Connected ? this : null; } }
 
         public void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame)
         {
@@ -129,6 +194,40 @@ namespace Perception.ILO.Engine
         public void Disconnect()
         {
             Connected = false;
+        }
+
+        private RTFormulaDBWrapper _rtFormulaDB;
+        private CtrlFieldBusConfigurationMode _fieldBusMode;
+
+        public IRTFormulaDBWrapper RTFormulaDB
+        {
+            get { return _rtFormulaDB ?? (_rtFormulaDB = new RTFormulaDBWrapper(Name)); }
+        }
+
+        public RTFSources RTFSources { get { return RTFormulaDB.RTFSources; } }
+        public string FormulaRecorderName { get { return "Formulas"; } }
+        /// <summary>The EtherCAT card and CAN-out adapter the start setting PERCEPTION_MAINFRAME_MODULES gives, else none.</summary>
+        public CtrlNonAcqModule EtherCATCard { get; private set; }
+        public CtrlNonAcqModule CANOutAdapter { get; private set; }
+        public CtrlFieldBusConfigurationMode FieldBusConfigurationMode { get { return _fieldBusMode; } }
+        public event CtrlFieldBusSettingsChangedEventHandler FieldBusSettingsChanged;
+
+        public void GetFieldBusSettings(CtrlFieldBusSettingItem item, out CtrlFieldBusConfigurationMode configMode, out double minimumLatency, out bool overrideLatency, out double userDefinedLatency, out bool overrideNaN, out double userDefinedNaN)
+        {
+            configMode = _fieldBusMode;
+            minimumLatency = userDefinedLatency = userDefinedNaN = 0;
+            overrideLatency = overrideNaN = false;
+        }
+
+        public void SetFieldBusSettings(CtrlFieldBusSettingItem item, CtrlFieldBusConfigurationMode configMode, double minimumLatency, bool overrideLatency, double userDefinedLatency, bool overrideNaN, double userDefinedNaN)
+        {
+            _fieldBusMode = configMode;
+            FieldBusSettingsChanged?.Invoke(this, item, configMode, minimumLatency, overrideLatency, userDefinedLatency, overrideNaN, userDefinedNaN);
+        }
+
+        public bool GetFeatureEnabled(CtrlMainFrameFeature feature)
+        {
+            return false;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 
 namespace Perception.Common
 {
@@ -8,12 +9,23 @@ namespace Perception.Common
     /// </summary>
     public static class Folders
     {
-        /// <summary>
-        /// The data folder shared by all users (the vendor sensor database lies there).
-        /// </summary>
+        /// <summary>The program's folder for all users (recovery files, ...); made when first asked for.</summary>
         public static string CommonApplicationData
         {
-            get { return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData); }
+            get
+            {
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Application.ProductName);
+                try
+                {
+                    Directory.CreateDirectory(folder);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Application.ProductName);
+                    Directory.CreateDirectory(folder);
+                }
+                return folder;
+            }
         }
 
         /// <summary>

@@ -2,18 +2,18 @@ using System.Drawing;
 
 namespace Perception.Common
 {
-    /// <summary>
-    /// Image conversions for the program's dialogs.
-    /// </summary>
+    /// <summary>Image conversions.</summary>
     public static class ImageHelper
     {
-        /// <summary>The icon drawn as an image of that size.</summary>
+        /// <summary>The icon drawn as a new image of the given size; the caller disposes it.</summary>
         public static Image GetResizedImageFromIcon(Icon icon, int width, int height)
         {
-            var bitmap = new Bitmap(width, height);
-            using (Graphics graphics = Graphics.FromImage(bitmap))
+            var image = new Bitmap(width, height);
+            if (icon == null)
+                return image;
+            using (var graphics = Graphics.FromImage(image))
                 graphics.DrawIcon(icon, new Rectangle(0, 0, width, height));
-            return bitmap;
+            return image;
         }
     }
 }

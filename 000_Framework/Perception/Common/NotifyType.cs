@@ -6,6 +6,7 @@ namespace Perception.Common
     public enum NotifyType
     {
         eWarning,
+        WARNING,
         MESSAGE,
         MessageBox,
         NotOKorCancel,

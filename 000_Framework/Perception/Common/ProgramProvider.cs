@@ -1,6 +1,3 @@
-using System.Globalization;
-using System.Threading;
-
 namespace Perception.Common
 {
     /// <summary>
@@ -8,14 +5,12 @@ namespace Perception.Common
     /// </summary>
     public static class ProgramProvider
     {
-        private static readonly CultureInfo s_uiCulture = Thread.CurrentThread.CurrentUICulture;
-
         public static IProgram Program { get; set; }
 
         /// <summary>Gives the calling thread the program's UI culture.</summary>
         public static void UpdateThreadCulture()
         {
-            Thread.CurrentThread.CurrentUICulture = s_uiCulture;
+            System.Threading.Thread.CurrentThread.CurrentUICulture = ProgramCulture.UICulture;
         }
     }
 }

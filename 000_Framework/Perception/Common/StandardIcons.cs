@@ -2,14 +2,10 @@ using System.Drawing;
 
 namespace Perception.Common
 {
-    /// <summary>
-    /// The system's standard icons.
-    /// </summary>
+    /// <summary>The program's standard icons.</summary>
     public static class StandardIcons
     {
-        public static Icon VistaInformation
-        {
-            get { return SystemIcons.Information; }
-        }
+        public static Icon Perception { get { return SystemIcons.Application; } }
+        public static Icon VistaInformation { get { return SystemIcons.Information; } }
     }
 }

@@ -1,11 +1,9 @@
-using System.Windows.Forms;
+using DevExpress.XtraEditors;
 
 namespace Perception.DXperience
 {
-    /// <summary>
-    /// The base of the program's dialogs.
-    /// </summary>
-    public class PerceptionForm : Form
+    /// <summary>The base of the program's forms.</summary>
+    public class PerceptionForm : XtraForm
     {
     }
 }

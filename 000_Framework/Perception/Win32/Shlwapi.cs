@@ -2,19 +2,14 @@ using System;
 
 namespace Perception.Win32
 {
-    /// <summary>
-    /// The shell's string functions.
-    /// </summary>
+    /// <summary>The shell's string helpers, done in managed code.</summary>
     public static class Shlwapi
     {
-        /// <summary>
-        /// Compares two texts as the shell sorts file names: case-insensitively, runs of digits by their value
-        /// ("a2" before "a10"). Negative, zero or positive like String.Compare.
-        /// </summary>
+        /// <summary>Compares as Explorer sorts file names: digit runs by their value, the rest case-insensitively.</summary>
         public static int StrCmpLogicalW(string x, string y)
         {
-            x = x ?? string.Empty;
-            y = y ?? string.Empty;
+            if (x == null || y == null)
+                return string.CompareOrdinal(x, y);
             int i = 0, j = 0;
             while (i < x.Length && j < y.Length)
             {
@@ -23,22 +18,22 @@ namespace Perception.Win32
                     int si = i, sj = j;
                     while (i < x.Length && char.IsDigit(x[i])) i++;
                     while (j < y.Length && char.IsDigit(y[j])) j++;
-                    string nx = x.Substring(si, i - si).TrimStart('0');
-                    string ny = y.Substring(sj, j - sj).TrimStart('0');
-                    if (nx.Length != ny.Length)
-                        return nx.Length < ny.Length ? -1 : 1;
-                    int digits = string.CompareOrdinal(nx, ny);
-                    if (digits != 0)
-                        return Math.Sign(digits);
+                    string a = x.Substring(si, i - si).TrimStart('0');
+                    string b = y.Substring(sj, j - sj).TrimStart('0');
+                    if (a.Length != b.Length)
+                        return a.Length < b.Length ? -1 : 1;
+                    int c = string.CompareOrdinal(a, b);
+                    if (c != 0)
+                        return c < 0 ? -1 : 1;
                     continue;
                 }
-                int c = string.Compare(x[i].ToString(), y[j].ToString(), StringComparison.CurrentCultureIgnoreCase);
-                if (c != 0)
-                    return Math.Sign(c);
+                int d = string.Compare(x[i].ToString(), y[j].ToString(), StringComparison.OrdinalIgnoreCase);
+                if (d != 0)
+                    return d < 0 ? -1 : 1;
                 i++;
                 j++;
             }
-            return Math.Sign((x.Length - i) - (y.Length - j));
+            return (x.Length - i).CompareTo(y.Length - j);
         }
     }
 }

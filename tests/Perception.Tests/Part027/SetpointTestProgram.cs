@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using Perception;
 using Perception.Common;
 using Perception.Interfaces;
 
@@ -16,6 +17,32 @@ namespace Perception.Tests.Part027
         private readonly Dictionary<string, List<KeyValuePair<string, byte[]>>> _files = new Dictionary<string, List<KeyValuePair<string, byte[]>>>(StringComparer.OrdinalIgnoreCase);
 
         public IWorkbench Workbench { get { return this; } }
+
+        public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
+
+        public RecordingInterface.IExperiment Experiment { get { return null; } }
+
+        public IWorkbook PrimaryWorkbook { get { return null; } }
+
+        public string CurrentVwb { get; set; }
+
+        public string DefaultVwb { get { return null; } }
+
+        public void SaveAsDefault()
+        {
+        }
+
+        public void ToggleTabVisibility(ISheet sheet, bool visible)
+        {
+        }
+
+        public void DuplicateSheet(ISheet sheet, IWorkbook workbook)
+        {
+        }
+
+        public void SaveInto(string fileName)
+        {
+        }
 
         public bool LoadData(string fileName, string dataType, out List<Stream> streams)
         {

@@ -9,32 +9,52 @@ namespace Perception.Core.Conversion
     public static class FloatingPoint
     {
         /// <summary>
-        /// Parses a number written in the current culture (or, failing that, the invariant one); NaN when it is no number.
+        /// Parses a number written in the current culture (or, failing that, the invariant one); a unit
+        /// after it (as ConvertDoubleToString writes it) is passed over. NaN when it is no number.
         /// </summary>
         public static double ConvertStringToDouble(string value)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return double.NaN;
 
+            string text = value.Trim();
+            int end = text.Length;
+            while (end > 0 && (char.IsLetter(text[end - 1]) || char.IsWhiteSpace(text[end - 1]) || text[end - 1] == '/' || text[end - 1] == '%'))
+                end--;
+            text = text.Substring(0, end);
+
             double result;
-            if (double.TryParse(value.Trim(), NumberStyles.Float, CultureInfo.CurrentCulture, out result))
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
                 return result;
-            if (double.TryParse(value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 return result;
             return double.NaN;
         }
 
         /// <summary>
-        /// Writes a value with the given number of significant digits, trailing zeros removed, followed by the unit.
+        /// Writes a value with the given number of significant digits, followed by the unit.
         /// </summary>
-        public static string ConvertDoubleToStringTrimmed(double value, int significantDigits, string unit)
+        public static string ConvertDoubleToString(double value, int significantDigits, string unit)
         {
-            string text;
-            if (double.IsNaN(value) || double.IsInfinity(value))
-                text = value.ToString(CultureInfo.CurrentCulture);
-            else
-                text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
+            string text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
             return string.IsNullOrEmpty(unit) ? text : text + " " + unit;
+        }
+
+        /// <summary>
+        /// The value with at most the given number of decimals, trailing zeros (and a bare decimal
+        /// separator) removed; e.g. 12.50 with 2 decimals gives "12.5". The unit is not written.
+        /// </summary>
+        public static string ConvertDoubleToStringDecAccTrimmed(double value, int decimals, string unit)
+        {
+            string text = value.ToString("F" + decimals, CultureInfo.CurrentCulture);
+            string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            if (decimals > 0 && text.Contains(separator))
+            {
+                text = text.TrimEnd('0');
+                if (text.EndsWith(separator))
+                    text = text.Substring(0, text.Length - separator.Length);
+            }
+            return text;
         }
     }
 }

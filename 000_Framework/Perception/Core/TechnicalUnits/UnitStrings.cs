@@ -1,35 +1,48 @@
-using System.Collections.Generic;
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 
 namespace Perception.Core.TechnicalUnits
 {
-    /// <summary>
-    /// The units the program has met, by their written form.
-    /// </summary>
-    public class UnitStrings
+    /// <summary>The program's technical units; adding one is reported.</summary>
+    public class UnitStrings : INotifyCollectionChanged
     {
         private static readonly UnitStrings s_instance = new UnitStrings();
-        private readonly Dictionary<string, UnitString> _units = new Dictionary<string, UnitString>();
+        private readonly ObservableCollection<UnitString> _units = new ObservableCollection<UnitString>();
 
-        public static UnitStrings Instance
+        private UnitStrings()
         {
-            get { return s_instance; }
+            _units.CollectionChanged += (s, e) => CollectionChanged?.Invoke(this, e);
         }
 
-        public UnitString this[string unit]
+        public static UnitStrings Instance { get { return s_instance; } }
+
+        public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+        public IList Collection { get { return _units; } }
+
+        public void Add(UnitString unit)
+        {
+            _units.Add(unit);
+        }
+
+        /// <summary>The unit of that written form; it is added when the program has not met it yet.</summary>
+        public UnitString this[string units]
         {
             get
             {
-                if (unit == null)
+                if (units == null)
                     return null;
                 lock (_units)
                 {
-                    UnitString unitString;
-                    if (!_units.TryGetValue(unit, out unitString))
+                    foreach (UnitString unit in _units)
                     {
-                        unitString = new UnitString(unit);
-                        _units.Add(unit, unitString);
+                        if (unit.Units == units)
+                            return unit;
                     }
-                    return unitString;
+                    var added = new UnitString(units);
+                    _units.Add(added);
+                    return added;
                 }
             }
         }
