@@ -29,6 +29,18 @@ namespace Perception.Common
         }
 
         /// <summary>
+        /// The documents folder shared by all users; the shared data folder where the system has none.
+        /// </summary>
+        public static string CommonDocuments
+        {
+            get
+            {
+                string folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
+                return string.IsNullOrEmpty(folder) ? CommonApplicationData : folder;
+            }
+        }
+
+        /// <summary>
         /// Where diagnostic logs go; created on first use.
         /// </summary>
         public static string Diagnostics

@@ -53,6 +53,11 @@ namespace Perception.Win32
             Trace.TraceError(message);
         }
 
+        public static void PERC_ASSERT_FAILURE(string message)
+        {
+            Trace.TraceError(message);
+        }
+
         public static void PERC_ASSERT(bool condition, string message)
         {
             PERC_ASSERT(condition, message, PercSeverity.ASSERT_FAILURE);

@@ -9,5 +9,10 @@ namespace Perception.Core.Conversion
         {
             return celsius + 273.15;
         }
+
+        public static double ConvertCelsiusToFahrenheit(double celsius)
+        {
+            return celsius * 9.0 / 5.0 + 32.0;
+        }
     }
 }
