@@ -36,12 +36,27 @@ namespace Perception.ILO.Engine
     {
         string Name { get; }
         void Disconnect();
+
+        /// <summary>The mainframe's real-time formula database.</summary>
+        IRTFormulaDBWrapper RTFormulaDB { get; }
+        RTFSources RTFSources { get; }
+        /// <summary>Name of the recorder under which the formula results are published.</summary>
+        string FormulaRecorderName { get; }
+        CtrlNonAcqModule EtherCATCard { get; }
+        CtrlNonAcqModule CANOutAdapter { get; }
+        CtrlFieldBusConfigurationMode FieldBusConfigurationMode { get; }
+        event CtrlFieldBusSettingsChangedEventHandler FieldBusSettingsChanged;
+        void GetFieldBusSettings(CtrlFieldBusSettingItem item, out CtrlFieldBusConfigurationMode configMode, out double minimumLatency, out bool overrideLatency, out double userDefinedLatency, out bool overrideNaN, out double userDefinedNaN);
+        void SetFieldBusSettings(CtrlFieldBusSettingItem item, CtrlFieldBusConfigurationMode configMode, double minimumLatency, bool overrideLatency, double userDefinedLatency, bool overrideNaN, double userDefinedNaN);
+        bool GetFeatureEnabled(CtrlMainFrameFeature feature);
     }
 
     public interface CfgMainFrame
     {
         string Name { get; }
         bool Connected { get; }
+        /// <summary>The connected mainframe, or null while not connected.</summary>
+        CtrlMainFrame MainFrame { get; }
         void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame);
     }
 
@@ -162,10 +177,13 @@ namespace Perception.ILO.Engine
         public StandInMainFrame(string name)
         {
             Name = name;
+            EtherCATCard = StandInNonAcqModule.FromSetting("EtherCAT");
+            CANOutAdapter = StandInNonAcqModule.FromSetting("CANOut");
         }
 
         public string Name { get; private set; }
         public bool Connected { get; private set; }
+        public CtrlMainFrame MainFrame { get { return Connected ? this : null; } }
 
         public void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame)
         {
@@ -176,6 +194,40 @@ namespace Perception.ILO.Engine
         public void Disconnect()
         {
             Connected = false;
+        }
+
+        private RTFormulaDBWrapper _rtFormulaDB;
+        private CtrlFieldBusConfigurationMode _fieldBusMode;
+
+        public IRTFormulaDBWrapper RTFormulaDB
+        {
+            get { return _rtFormulaDB ?? (_rtFormulaDB = new RTFormulaDBWrapper(Name)); }
+        }
+
+        public RTFSources RTFSources { get { return RTFormulaDB.RTFSources; } }
+        public string FormulaRecorderName { get { return "Formulas"; } }
+        /// <summary>The EtherCAT card and CAN-out adapter the start setting PERCEPTION_MAINFRAME_MODULES gives, else none.</summary>
+        public CtrlNonAcqModule EtherCATCard { get; private set; }
+        public CtrlNonAcqModule CANOutAdapter { get; private set; }
+        public CtrlFieldBusConfigurationMode FieldBusConfigurationMode { get { return _fieldBusMode; } }
+        public event CtrlFieldBusSettingsChangedEventHandler FieldBusSettingsChanged;
+
+        public void GetFieldBusSettings(CtrlFieldBusSettingItem item, out CtrlFieldBusConfigurationMode configMode, out double minimumLatency, out bool overrideLatency, out double userDefinedLatency, out bool overrideNaN, out double userDefinedNaN)
+        {
+            configMode = _fieldBusMode;
+            minimumLatency = userDefinedLatency = userDefinedNaN = 0;
+            overrideLatency = overrideNaN = false;
+        }
+
+        public void SetFieldBusSettings(CtrlFieldBusSettingItem item, CtrlFieldBusConfigurationMode configMode, double minimumLatency, bool overrideLatency, double userDefinedLatency, bool overrideNaN, double userDefinedNaN)
+        {
+            _fieldBusMode = configMode;
+            FieldBusSettingsChanged?.Invoke(this, item, configMode, minimumLatency, overrideLatency, userDefinedLatency, overrideNaN, userDefinedNaN);
+        }
+
+        public bool GetFeatureEnabled(CtrlMainFrameFeature feature)
+        {
+            return false;
         }
     }
 }
