@@ -9,60 +9,50 @@ namespace Perception.Tests.Part009
     /// <summary>The running program as its Main makes it: the kernel, the provider and one main window.</summary>
     internal static class MainProgram
     {
-        private static Workbook s_workbook;
-
-        /// <summary>The main window (made once, on the UI thread of the test).</summary>
+        /// <summary>The main window of the test running now.</summary>
         public static Workbook Workbook
         {
-            get
+            get { return GlobalManager.Instance.InternalWorkbench.PrimaryWorkbook as Workbook; }
+        }
+
+        /// <summary>
+        /// Runs the action on a single-threaded apartment thread, as the program's UI runs, with a main window of
+        /// its own (handle made, not shown). The thread's windows are gone again when it ends.
+        /// </summary>
+        public static void OnUIThread(Action action)
+        {
+            Exception error = null;
+            var thread = new Thread(() =>
             {
-                if (s_workbook == null || s_workbook.IsDisposed)
+                Workbench workbench = GlobalManager.Instance.InternalWorkbench;
+                try
                 {
 #pragma warning disable CS0618
                     ProgramProvider.Program = GlobalManager.Instance;
 #pragma warning restore CS0618
-                    s_workbook = GlobalManager.Instance.InternalWorkbench.PrimaryWorkbook as Workbook
-                        ?? GlobalManager.Instance.InternalWorkbench.CreatePrimaryWorkbook();
-                    s_workbook.Show();
-                }
-                return s_workbook;
-            }
-        }
-
-        private static Control s_uiControl;
-
-        /// <summary>
-        /// Runs the action on the tests' one UI thread (a single-threaded apartment with a message loop, as the
-        /// program's UI runs): the main window and the sheets live there from test to test.
-        /// </summary>
-        public static void OnUIThread(Action action)
-        {
-            if (s_uiControl == null)
-            {
-                var ready = new ManualResetEvent(false);
-                var thread = new Thread(() =>
-                {
-                    s_uiControl = new Control();
-                    s_uiControl.CreateControl();
-                    ready.Set();
-                    Application.Run();
-                }) { IsBackground = true, Name = "Test UI" };
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
-                ready.WaitOne();
-            }
-            Exception error = null;
-            s_uiControl.Invoke(new Action(() =>
-            {
-                try
-                {
+                    Workbook workbook = workbench.CreatePrimaryWorkbook();
+                    workbook.CreateControl();
+                    IntPtr handle = workbook.Handle;
                     action();
                 }
                 catch (Exception ex)
                 {
                     error = ex;
                 }
-            }));
+                finally
+                {
+                    foreach (Workbook workbook in workbench)
+                        workbench.Remove(workbook);
+                    // Every window this thread made (an opened workbench replaces the main window) goes with it.
+                    foreach (Form form in new System.Collections.Generic.List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))
+                        if (!form.InvokeRequired)
+                            form.Dispose();
+                    Application.DoEvents();
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
             if (error != null)
                 throw new Exception("UI thread failed", error);
         }
