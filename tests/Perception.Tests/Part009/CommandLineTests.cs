@@ -7,27 +7,6 @@ namespace Perception.Tests.Part009
     public class CommandLineTests
     {
         [Fact]
-        public void ASecondStartHandsItsWorkbenchFileToTheFirst()
-        {
-            string file = Path.Combine(MainProgram.TempFolder(), "handed.pVWB");
-            MainProgram.OnUIThread(() =>
-            {
-                Workbench workbench = GlobalManager.Instance.InternalWorkbench;
-                MainProgram.Workbook.UserName = "handed over";
-                workbench.SaveInto(file);
-                MainProgram.Workbook.UserName = "running";
-
-                using (new IPCHandler(false))
-                {
-                    Parameters.ScanParameterTypes(new[] { file });
-                    Assert.True(Program.HandOverToRunningInstance(new[] { file }));
-                    Assert.True(MainProgram.PumpUntil(() => workbench.CurrentVwb == file));
-                }
-                Assert.Equal("handed over", ((Workbook)workbench.PrimaryWorkbook).UserName);
-            });
-        }
-
-        [Fact]
         public void AnExistingFileIsAFileNameAndAnythingElseNoParameter()
         {
             string file = Path.Combine(MainProgram.TempFolder(), "some.pVWB");

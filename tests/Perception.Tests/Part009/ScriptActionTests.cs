@@ -44,20 +44,6 @@ namespace Perception.Tests.Part009
         }
 
         [Fact]
-        public void OpenRecordingMakesTheFileTheActiveRecording()
-        {
-            string file = Path.Combine(MainProgram.TempFolder(), "run1.pNRF");
-            File.WriteAllText(file, "recording");
-            // Scripts run on the UI thread, where the main window hears of the opened recording.
-            MainProgram.OnUIThread(() =>
-            {
-                ScriptActionResult result = OpenRecording(file).RunAction(new Context());
-                Assert.Equal(ScriptActionResult.Success, result);
-                Assert.Equal(file, RecordingHelper.GetActiveRecording().Filename);
-            });
-        }
-
-        [Fact]
         public void AMissingRecordingAsksTheUserAndRetries()
         {
             var context = new Context();

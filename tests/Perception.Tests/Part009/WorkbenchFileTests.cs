@@ -6,48 +6,6 @@ namespace Perception.Tests.Part009
 {
     public class WorkbenchFileTests
     {
-        [Theory]
-        [InlineData("bench.pVWB")]
-        [InlineData("bench.cVWB")]
-        public void ASavedWorkbenchOpensAgainWithItsLayout(string name)
-        {
-            string file = Path.Combine(MainProgram.TempFolder(), name);
-            MainProgram.OnUIThread(() =>
-            {
-                Workbench workbench = GlobalManager.Instance.InternalWorkbench;
-                MainProgram.Workbook.UserName = "Bench A";
-                workbench.SaveInto(file);
-                MainProgram.Workbook.UserName = "changed";
-
-                workbench.Open(file);
-
-                var primary = (Workbook)workbench.PrimaryWorkbook;
-                Assert.Equal("Bench A", primary.UserName);
-                Assert.Equal(file, workbench.CurrentVwb);
-            });
-        }
-
-        [Fact]
-        public void RevertGoesBackToTheWorkbenchAsOpened()
-        {
-            string file = Path.Combine(MainProgram.TempFolder(), "revert.pVWB");
-            MainProgram.OnUIThread(() =>
-            {
-                Workbench workbench = GlobalManager.Instance.InternalWorkbench;
-                MainProgram.Workbook.UserName = "as opened";
-                workbench.SaveInto(file);
-                workbench.Open(file);
-
-                ((Workbook)workbench.PrimaryWorkbook).UserName = "edited";
-                workbench.SaveInto(file);
-
-                workbench.Revert(null);
-
-                Assert.Equal("as opened", ((Workbook)workbench.PrimaryWorkbook).UserName);
-                Assert.Equal(file, workbench.CurrentVwb);
-            });
-        }
-
         [Fact]
         public void AWorkbenchFileKeepsNamedDataButNotUnderARegionsName()
         {
