@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace Perception
 {
@@ -9,9 +10,17 @@ namespace Perception
         string UserName { get; set; }
         Icon Icon { get; }
         UIState UIState { get; set; }
-        object ActiveDisplay { get; }
         void PostLoad();
         void DeleteActiveItem();
+
+        /// <summary>Hands the program to the sheet when the program shows it.</summary>
+        InitializeState Initialize(Common.IProgram iProgram);
+
+        /// <summary>The sheet's own menu entries, or null.</summary>
+        ToolStripItem[] GetDynamicMenu();
+
+        /// <summary>The sheet's own toolbar items, or null.</summary>
+        ToolStripItem[] GetDynamicToolBar();
 
         event EventHandler UserNameChanged;
         event EventHandler ToolItemsUpdated;

@@ -7,5 +7,8 @@ namespace Perception
         Active = 1,
         Inactive = 2,
         Dispose = 3,
+        Navigation = 4,
+        Normal = 5,
+        Rest = 6,
     }
 }

@@ -8,6 +8,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 
 using Perception.Common;
+using Perception.Core.Serialization;
 using Perception.Interfaces;
 using Perception.NSS;
 using Perception.Win32;
@@ -144,6 +145,7 @@ namespace Perception
             if (workbook == null || !(sheet is UserControl))
                 return false;
             var form = new MdiForm();
+            sheet.Initialize(GlobalManager.Instance);
             form.InitializeForm(sheet);
             form.MdiParent = workbook;
             form.Show();
@@ -173,7 +175,7 @@ namespace Perception
         /// <summary>Shows a copy of the sheet (made through its serialization) in the workbook.</summary>
         public void DuplicateSheet(ISheet sheet, IWorkbook workbook)
         {
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { SurrogateSelector = new SerializableSurrogateSelector() };
             using (var stream = new MemoryStream())
             {
                 formatter.Serialize(stream, sheet);
@@ -310,7 +312,7 @@ namespace Perception
         {
             using (var stream = new MemoryStream())
             {
-                new BinaryFormatter().Serialize(stream, GetLayout());
+                new BinaryFormatter { SurrogateSelector = new SerializableSurrogateSelector() }.Serialize(stream, GetLayout());
                 nss.Save(WorkbenchRegion, stream);
             }
         }
@@ -325,7 +327,7 @@ namespace Perception
                 if (nss == null || !nss.Open(WorkbenchRegion, out stream))
                     throw new InvalidDataException(string.Format(Properties.Resources.IDS_MSG_INVALIDNSSFILE, fileName));
                 using (stream)
-                    layout = (List<List<KeyValuePair<string, object>>>)new BinaryFormatter().Deserialize(stream);
+                    layout = (List<List<KeyValuePair<string, object>>>)new BinaryFormatter { SurrogateSelector = new SerializableSurrogateSelector() }.Deserialize(stream);
             }
             SetLayout(layout);
         }

@@ -1,4 +1,5 @@
-// Stand-in for the recording writer COM type library (PNRFRecordingWriter) type RWChannelType: the values the drivers use.
+// Stand-in for the recording writer COM type library (PNRFRecordingWriter) type RWChannelType: the values the drivers
+// and the system channels use.
 namespace PNRFRecordingWriter
 {
     /// <summary>
@@ -7,6 +8,7 @@ namespace PNRFRecordingWriter
     public enum RWChannelType
     {
         ChannelType_Analog,
-        ChannelType_Message
+        ChannelType_Message,
+        rwChannelType_NORMALIZED
     }
 }

@@ -23,6 +23,8 @@ namespace Perception.DXperience
         private readonly Dictionary<string, BarItem> _items = new Dictionary<string, BarItem>();
         private readonly Dictionary<string, BarSubItem> _menus = new Dictionary<string, BarSubItem>();
         private bool _built;
+        private ToolStripMenuItem _sheetMenu;
+        private ToolStrip _sheetToolBar;
 
         internal MenuBars(DXperience owner)
         {
@@ -146,14 +148,118 @@ namespace Perception.DXperience
         {
         }
 
+        /// <summary>Shows the toolbar items of the active sheet again (the sheet changed them).</summary>
         public void UpdateDynamicToolBar()
         {
+            Form active = _owner.Form == null ? null : _owner.Form.ActiveMdiChild;
+            ShowSheetItems(SheetToolBar, Misc.GetContainedSheet(active), false);
         }
 
-        /// <summary>Takes the sheet's own menu entries in; the common edit commands follow the sheet.</summary>
+        /// <summary>Takes the sheet's own menu entries and toolbar items in; the common edit commands follow the sheet.</summary>
         public void CopyMenus(ISheet sheet)
         {
+            ShowSheetItems(SheetMenu == null ? null : SheetMenu.DropDownItems, sheet, true);
+            ShowSheetItems(SheetToolBar, sheet, false);
             UpdateMenu(MenuType.Edit);
+        }
+
+        /// <summary>The main menu's entry holding the active sheet's own menu (GetDynamicMenu), hidden when it has none.</summary>
+        public ToolStripMenuItem SheetMenu
+        {
+            get
+            {
+                if (_sheetMenu == null && _owner.BarManager != null && _owner.BarManager.MainMenu != null && _owner.BarManager.MainMenu.Strip != null)
+                {
+                    _sheetMenu = new ToolStripMenuItem("Sheet") { Name = "Menu_Sheet", Visible = false };
+                    _owner.BarManager.MainMenu.Strip.Items.Add(_sheetMenu);
+                }
+                return _sheetMenu;
+            }
+        }
+
+        /// <summary>The tool strip holding the active sheet's toolbar items (GetDynamicToolBar), hidden when it has none.</summary>
+        public ToolStrip SheetToolBar
+        {
+            get
+            {
+                if (_sheetToolBar == null && _owner.Form != null)
+                {
+                    _sheetToolBar = new ToolStrip { Name = "SheetToolBar", Dock = DockStyle.Top, Visible = false };
+                    _owner.Form.Controls.Add(_sheetToolBar);
+                }
+                return _sheetToolBar;
+            }
+        }
+
+        private void ShowSheetItems(ToolStrip strip, ISheet sheet, bool menu)
+        {
+            if (strip != null)
+                ShowSheetItems(strip.Items, sheet, menu);
+        }
+
+        /// <summary>
+        /// Fills the collection with copies of the sheet's menu or toolbar items; a copy's click clicks the sheet's own
+        /// item, so the items stay with the sheet.
+        /// </summary>
+        private void ShowSheetItems(ToolStripItemCollection items, ISheet sheet, bool menu)
+        {
+            if (items == null)
+                return;
+            items.Clear();
+            ToolStripItem[] sheetItems = null;
+            if (sheet != null)
+                sheetItems = menu ? sheet.GetDynamicMenu() : sheet.GetDynamicToolBar();
+            if (sheetItems != null)
+                foreach (ToolStripItem item in sheetItems)
+                    if (item != null)
+                        items.Add(MirrorItem(item, menu));
+            if (menu && _sheetMenu != null)
+                _sheetMenu.Visible = items.Count > 0;
+            else if (!menu && _sheetToolBar != null)
+                _sheetToolBar.Visible = items.Count > 0;
+        }
+
+        private static ToolStripItem MirrorItem(ToolStripItem item, bool menu)
+        {
+            if (item is ToolStripSeparator)
+                return new ToolStripSeparator();
+            var source = item as ToolStripMenuItem;
+            var dropDown = item as ToolStripDropDownItem;
+            ToolStripItem copy;
+            if (menu || dropDown != null)
+            {
+                var menuCopy = new ToolStripMenuItem();
+                if (source != null)
+                    menuCopy.Checked = source.Checked;
+                if (dropDown != null)
+                    foreach (ToolStripItem child in dropDown.DropDownItems)
+                        menuCopy.DropDownItems.Add(MirrorItem(child, true));
+                copy = menuCopy;
+            }
+            else
+            {
+                var button = item as ToolStripButton;
+                copy = new ToolStripButton { Checked = button != null && button.Checked };
+            }
+            copy.Text = item.Text;
+            copy.Name = item.Name;
+            copy.Image = item.Image;
+            copy.ToolTipText = item.ToolTipText;
+            copy.Tag = item.Tag;
+            copy.Enabled = item.Enabled;
+            copy.DisplayStyle = item.DisplayStyle;
+            if (dropDown == null || dropDown.DropDownItems.Count == 0)
+                copy.Click += (sender, e) =>
+                {
+                    item.PerformClick();
+                    var menuCopy = copy as ToolStripMenuItem;
+                    var buttonCopy = copy as ToolStripButton;
+                    if (menuCopy != null && source != null)
+                        menuCopy.Checked = source.Checked;
+                    else if (buttonCopy != null && item is ToolStripButton)
+                        buttonCopy.Checked = ((ToolStripButton)item).Checked;
+                };
+            return copy;
         }
 
         /// <summary>Hides the commands the restrictions manager restricts.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 
 namespace Perception.Win32
@@ -45,6 +46,52 @@ namespace Perception.Win32
             returnedString.Clear();
             returnedString.Append(value);
             return value.Length;
+        }
+            /// <summary>The memory status of the machine (the fields the program reads).</summary>
+        public struct MEMORYSTATUSEX
+        {
+            public uint dwLength;
+            public uint dwMemoryLoad;
+            public ulong ullTotalPhys;
+            public ulong ullAvailPhys;
+            public ulong ullTotalPageFile;
+            public ulong ullAvailPageFile;
+            public ulong ullTotalVirtual;
+            public ulong ullAvailVirtual;
+            public ulong ullAvailExtendedVirtual;
+        }
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool GlobalMemoryStatusEx(ref MEMORYSTATUSEX buffer);
+
+        /// <summary>
+        /// Reads the memory status: from Windows, or elsewhere from /proc/meminfo (MemTotal, MemAvailable).
+        /// Returns false when neither can be read (the fields stay 0).
+        /// </summary>
+        public static bool GetMemoryStatus(out MEMORYSTATUSEX status)
+        {
+            status = new MEMORYSTATUSEX();
+            status.dwLength = (uint)Marshal.SizeOf(typeof(MEMORYSTATUSEX));
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return GlobalMemoryStatusEx(ref status);
+            const string memInfo = "/proc/meminfo";
+            if (!File.Exists(memInfo))
+                return false;
+            foreach (string line in File.ReadAllLines(memInfo))
+            {
+                string[] fields = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                ulong kiloBytes;
+                if (fields.Length < 2 || !ulong.TryParse(fields[1], out kiloBytes))
+                    continue;
+                if (fields[0] == "MemTotal")
+                    status.ullTotalPhys = kiloBytes * 1024;
+                else if (fields[0] == "MemAvailable")
+                    status.ullAvailPhys = kiloBytes * 1024;
+            }
+            if (status.ullTotalPhys > 0)
+                status.dwMemoryLoad = (uint)(100 - status.ullAvailPhys * 100 / status.ullTotalPhys);
+            return true;
         }
     }
 }

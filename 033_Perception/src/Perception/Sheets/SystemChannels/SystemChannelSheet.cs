@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using System.Drawing;
 using System.Drawing.Design;
 using Perception;
+using Perception.Common;
 using Perception.SystemChannels;
 
 using Perception.Sheets.SystemChannels.Properties;
