@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using Perception;
 using Perception.Interfaces;
+using Perception.Common;
 using Perception.Win32;
 
 using Perception.ILO.Engine;

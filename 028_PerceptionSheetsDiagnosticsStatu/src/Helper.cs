@@ -1,4 +1,4 @@
-using Engine;
+using Perception.ILO.Engine;
 using Perception.Win32;
 using System;
 
@@ -13,7 +13,7 @@ namespace Perception.Sheets.Diagnostics.Status
 		/// Walks every recorder and channel of the group and returns the first channel whose built
 		/// pool name equals cDataSource exactly; returns null if none match or the group is null.
 		/// </summary>
-		public static Engine.CtrlChannel getCtrlChannelFromGroup(Engine.CtrlGroup aGroup, string cDataSource)
+		public static CtrlChannel getCtrlChannelFromGroup(CtrlGroup aGroup, string cDataSource)
 		{
 			if (aGroup == null)
 			{
@@ -32,7 +32,7 @@ namespace Perception.Sheets.Diagnostics.Status
 					{
 						for (int oChnIndex = 1; oChnIndex <= oRecorder.Channels.Count; oChnIndex++)
 						{
-							Engine.CtrlChannel oChn = oRecorder.Channels[oChnIndex];
+							CtrlChannel oChn = oRecorder.Channels[oChnIndex];
 							if (oChn != null)
 							{
 								// The name is built as "Active.<group>.<recorder>.<channel>" and
@@ -56,7 +56,7 @@ namespace Perception.Sheets.Diagnostics.Status
 		/// <summary>
 		/// Same match as the group search but over one recorder's channels.
 		/// </summary>
-		public static Engine.CtrlChannel getCtrlChannelFromRecorder(Engine.CtrlRecorder aRecorder, string cDataSource)
+		public static CtrlChannel getCtrlChannelFromRecorder(CtrlRecorder aRecorder, string cDataSource)
 		{
 			if (aRecorder == null)
 			{
@@ -66,7 +66,7 @@ namespace Perception.Sheets.Diagnostics.Status
 			string oPoolName = "";
 			for (int oChnIndex = 1; oChnIndex <= aRecorder.Channels.Count; oChnIndex++)
 			{
-				Engine.CtrlChannel oChn = aRecorder.Channels[oChnIndex];
+				CtrlChannel oChn = aRecorder.Channels[oChnIndex];
 				oPoolName = "Active." + aRecorder.Group.Name + "." + aRecorder.Name + "." + oChn.Name;
 				oPoolName = Helper.MakeValidname(oPoolName);
 
@@ -83,7 +83,7 @@ namespace Perception.Sheets.Diagnostics.Status
 		/// Returns an empty string when the channel or its recorder is null, otherwise the same
 		/// validated "Active." name the lookups compare against.
 		/// </summary>
-		public static string GetPoolNameString(Engine.CtrlChannel aChannel)
+		public static string GetPoolNameString(CtrlChannel aChannel)
 		{
 			if (aChannel == null)
 			{

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using Perception.Core.Interface;
 using Perception.Core.Conversion;
 using Perception.Common.Helpers;
 

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using DataSrcManager;
 using RecordingInterface;
-using Perception.Common.ExtensionMethods;
+using Perception.Core.ExtensionMethods;
 using static Perception.Win32.percLib32;
 
 namespace Perception.Sheets.Diagnostics.Status

@@ -5,7 +5,8 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Perception;
-using Perception.Common.ExtensionMethods;
+using Perception.Common;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.Sheets.Diagnostics.Status
 {
@@ -17,7 +18,7 @@ namespace Perception.Sheets.Diagnostics.Status
 
 		#region Global Variables
 		private string m_strUserName = Properties.Resources.IDS_USERNAME;
-		private Perception.IProgram m_iProgram = null;
+		private Perception.Common.IProgram m_iProgram = null;
 		private UIState m_UIState = UIState.Normal;
 		private InitializeState m_InitializeState = InitializeState.Off;
 
@@ -136,7 +137,7 @@ namespace Perception.Sheets.Diagnostics.Status
 		public void AutoConfig()
 		{ }
 
-		public InitializeState Initialize( Perception.IProgram iProgram )
+		public InitializeState Initialize( Perception.Common.IProgram iProgram )
 		{
 			m_iProgram = iProgram;
 

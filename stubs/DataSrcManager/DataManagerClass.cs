@@ -32,6 +32,25 @@ namespace DataSrcManager
             }
         }
 
+        public bool EntryExists(string name)
+        {
+            lock (s_pool)
+                return !string.IsNullOrEmpty(name) && s_pool.ContainsKey(name);
+        }
+
+        public void GetNames(string pattern, PoolEntryType entryType, out Array names)
+        {
+            var regex = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(pattern ?? string.Empty).Replace(@"\*", ".*").Replace(@"\?", ".") + "$",
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            var found = new List<string>();
+            lock (s_pool)
+                foreach (Entry entry in s_pool.Values)
+                    if ((entry.EntryType & entryType) != 0 && regex.IsMatch(entry.Name))
+                        found.Add(entry.Name);
+            found.Sort(StringComparer.OrdinalIgnoreCase);
+            names = found.ToArray();
+        }
+
         /// <summary>
         /// Pool names are dotted paths of letters, digits, blanks, '_' and '-'; any other character
         /// becomes '_', and blanks around each part are dropped.
@@ -58,9 +77,36 @@ namespace DataSrcManager
                 Name = name;
             }
 
+            private IDataSrc _dataSource;
+
             public string Name { get; private set; }
             public PoolEntryType EntryType { get; set; }
-            public IDataSrc DataSource { get; set; }
+
+            public event PoolEntryEventHandler DataChanged;
+            public event PoolEntryEventHandler DataSourceChanged;
+
+            public IDataSrc DataSource
+            {
+                get { return _dataSource; }
+                set
+                {
+                    if (ReferenceEquals(_dataSource, value))
+                        return;
+                    var oldSource = _dataSource as PoolValueSource;
+                    if (oldSource != null)
+                        oldSource.ValueChanged -= OnDataChanged;
+                    _dataSource = value;
+                    var newSource = value as PoolValueSource;
+                    if (newSource != null)
+                        newSource.ValueChanged += OnDataChanged;
+                    DataSourceChanged?.Invoke();
+                }
+            }
+
+            private void OnDataChanged(object sender, EventArgs e)
+            {
+                DataChanged?.Invoke();
+            }
 
             public void RemoveDataSource(object dataSource)
             {

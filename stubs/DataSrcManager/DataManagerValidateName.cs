@@ -5,5 +5,6 @@ namespace DataSrcManager
     public enum DataManagerValidateName
     {
         NameComplete = 0,
+        Normal = 1,
     }
 }

@@ -6,5 +6,11 @@ namespace DataSrcManager
     {
         /// <summary>The entry of that name; the pool makes an empty one for a new name.</summary>
         PoolEntry this[string name] { get; }
+
+        /// <summary>Whether an entry of that name is in the pool.</summary>
+        bool EntryExists(string name);
+
+        /// <summary>The names that match the pattern ('*' any characters, '?' one) and whose entry type shares a flag with the given one.</summary>
+        void GetNames(string pattern, PoolEntryType entryType, out System.Array names);
     }
 }

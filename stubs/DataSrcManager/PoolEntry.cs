@@ -11,5 +11,11 @@ namespace DataSrcManager
         IDataSrc DataSource { get; set; }
         void RemoveDataSource(object dataSource);
         void Rename(string newName, out PoolEntry renamedEntry);
+
+        /// <summary>Raised when the data of the entry's source changed.</summary>
+        event PoolEntryEventHandler DataChanged;
+
+        /// <summary>Raised when the entry got another (or no) data source.</summary>
+        event PoolEntryEventHandler DataSourceChanged;
     }
 }

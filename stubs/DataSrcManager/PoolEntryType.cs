@@ -1,9 +1,13 @@
-// Stand-in for the engine's COM type library DataSrcManager: what a pool entry holds.
+// Stand-in for the engine's COM type library DataSrcManager: what a pool entry holds, and how it is fed (measured
+// each cycle, or now and then).
 namespace DataSrcManager
 {
+    [System.Flags]
     public enum PoolEntryType
     {
         PoolEntryNone = 0,
         DataSource = 1,
+        PoolEntryMeasured = 2,
+        PoolEntry_NonCyclic = 4,
     }
 }

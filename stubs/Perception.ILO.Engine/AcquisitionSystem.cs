@@ -35,6 +35,8 @@ namespace Perception.ILO.Engine
     public interface CtrlMainFrame
     {
         string Name { get; }
+        string PhysicalName { get; }
+        CtrlRecorders Recorders { get; }
         void Disconnect();
     }
 
@@ -162,9 +164,12 @@ namespace Perception.ILO.Engine
         public StandInMainFrame(string name)
         {
             Name = name;
+            Recorders = new CtrlRecorders(this);
         }
 
         public string Name { get; private set; }
+        public string PhysicalName { get { return Name; } }
+        public CtrlRecorders Recorders { get; private set; }
         public bool Connected { get; private set; }
 
         public void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame)

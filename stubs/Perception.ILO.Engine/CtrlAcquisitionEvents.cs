@@ -4,7 +4,6 @@ namespace Perception.ILO.Engine
     public delegate void CtrlAcquisitionStateChangedHandler(object sender, int Running, int OneShot, int Stopping, int Paused, int Idle);
     public delegate void CtrlStorageActiveChangedHandler(object sender, bool newVal);
     public delegate void CtrlTriggerStateChangedHandler(object sender, int Idle, int Blocked, int WasBlocked, int WaitingForTrigger, int Triggered, int WaitingForArm, int Armed, int TriggerCount, bool AllTriggerCountsEqual);
-    public delegate void CtrlMainFrameConnectionHandler(object sender, CtrlMainFrame MainFrame);
     public delegate void RmRecordingEventHandler(object sender, string Name, string ReferenceName);
     public delegate void RmRecordingStartedHandler(object sender, object Recording, object RootStorage, object SystemStorage);
     public delegate void RmLocationChangedHandler(object sender, string OldLocation, string NewLocation);

@@ -4,6 +4,17 @@ namespace Perception.ILO.Engine
 {
     public class CtrlGroup
     {
+        public CtrlGroup()
+        {
+            Name = "All";
+            Recorders = new CtrlRecorders(this);
+        }
+
+        public string Name { get; set; }
+
+        /// <summary>The recorders of the group (indexed from 1).</summary>
+        public CtrlRecorders Recorders { get; private set; }
+
         public bool Running { get; private set; }
         public bool Paused { get; private set; }
         public bool StorageActive { get; private set; }

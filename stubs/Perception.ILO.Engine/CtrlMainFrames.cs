@@ -10,8 +10,11 @@ namespace Perception.ILO.Engine
 
         public int Count { get { return _mainFrames.Count; } }
 
-        public event CtrlMainFrameConnectionHandler MainFrameConnected;
-        public event CtrlMainFrameConnectionHandler MainFrameDisconnected;
+        public delegate void MainFrameConnectedDelegate(object sender, CtrlMainFrame MainFrame);
+        public delegate void MainFrameDisconnectedDelegate(object sender, CtrlMainFrame MainFrame);
+
+        public event MainFrameConnectedDelegate MainFrameConnected;
+        public event MainFrameDisconnectedDelegate MainFrameDisconnected;
 
         public void Add(CtrlMainFrame mainFrame)
         {

@@ -9,5 +9,6 @@ namespace RecordingInterface
     {
         eStateData = 0x1,
         eCommOnly = 0x2,
+        DST_DOUBLE = 0x4,
     }
 }

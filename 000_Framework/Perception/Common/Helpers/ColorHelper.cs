@@ -1,0 +1,21 @@
+using System.Drawing;
+using DevExpress.XtraNavBar;
+
+namespace Perception.Common.Helpers
+{
+    /// <summary>The program's colours, and the look of its controls in them.</summary>
+    public static class ColorHelper
+    {
+        public static readonly Color SELDAVIK_DARK_BLUE = Color.FromArgb(0, 51, 102);
+        public static readonly Color SELDAVIK_NAVY_BLUE = Color.FromArgb(0, 32, 96);
+        public static readonly Color SELDAVIK_MACHINE_BLUE = Color.FromArgb(70, 110, 160);
+        public static readonly Color SELDAVIK_LIGHT_BLUE = Color.FromArgb(214, 228, 242);
+
+        /// <summary>Gives a side bar the program's colours.</summary>
+        public static void SetupNavBarControl(NavBarControl navBar)
+        {
+            navBar.BackColor = SELDAVIK_LIGHT_BLUE;
+            navBar.ForeColor = SELDAVIK_DARK_BLUE;
+        }
+    }
+}

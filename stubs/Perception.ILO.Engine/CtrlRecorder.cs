@@ -1,0 +1,23 @@
+// Stand-in for the engine's recorder (COM type library Perception.ILO.Engine): a recorder (module) of a mainframe
+// with its channels, as a test or start setting gives the mainframe.
+namespace Perception.ILO.Engine
+{
+    public class CtrlRecorder
+    {
+        public CtrlRecorder(CtrlMainFrame mainFrame, string name)
+        {
+            MainFrame = mainFrame;
+            Name = name;
+            PhysicalName = name;
+            Channels = new CtrlChannels(this);
+        }
+
+        public string Name { get; set; }
+        public string PhysicalName { get; private set; }
+        public CtrlMainFrame MainFrame { get; private set; }
+        public CtrlChannels Channels { get; private set; }
+
+        /// <summary>The group the recorder was added to, or null.</summary>
+        public CtrlGroup Group { get; internal set; }
+    }
+}
