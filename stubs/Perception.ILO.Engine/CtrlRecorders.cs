@@ -42,6 +42,12 @@ namespace Perception.ILO.Engine
                 _recorders.Add(recorder);
         }
 
+        public void Remove(CtrlRecorder recorder)
+        {
+            if (_recorders.Remove(recorder) && _group != null && recorder.Group == _group)
+                recorder.Group = null;
+        }
+
         public IEnumerator GetEnumerator()
         {
             return _recorders.GetEnumerator();

@@ -9,6 +9,9 @@ namespace Perception.Common
     {
         IWorkbench Workbench { get; }
 
+        /// <summary>The user mode (a client of a remote system, or on board).</summary>
+        UserMode UserMode { get; }
+
         /// <summary>The mode the program was started in.</summary>
         ApplicationMode ApplicationMode { get; }
 

@@ -228,13 +228,13 @@ namespace Perception.DXperience
             ToolStripItem copy;
             if (menu || dropDown != null)
             {
-                var menuCopy = new ToolStripMenuItem();
-                if (source != null)
-                    menuCopy.Checked = source.Checked;
+                ToolStripDropDownItem dropDownCopy = menu ? new ToolStripMenuItem() : (ToolStripDropDownItem)new ToolStripDropDownButton();
+                if (source != null && dropDownCopy is ToolStripMenuItem)
+                    ((ToolStripMenuItem)dropDownCopy).Checked = source.Checked;
                 if (dropDown != null)
                     foreach (ToolStripItem child in dropDown.DropDownItems)
-                        menuCopy.DropDownItems.Add(MirrorItem(child, true));
-                copy = menuCopy;
+                        dropDownCopy.DropDownItems.Add(MirrorItem(child, true));
+                copy = dropDownCopy;
             }
             else
             {

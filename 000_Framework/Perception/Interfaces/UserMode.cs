@@ -5,6 +5,7 @@ namespace Perception.Interfaces
     {
         Normal = 0,
         Onboard = 1,
+        Client = 2,
     }
 
     public delegate void UserModeChangeDelegate(UserMode oldMode, UserMode newMode);

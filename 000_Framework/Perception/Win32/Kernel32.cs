@@ -47,7 +47,8 @@ namespace Perception.Win32
             returnedString.Append(value);
             return value.Length;
         }
-            /// <summary>The memory status of the machine (the fields the program reads).</summary>
+
+        /// <summary>The memory status of the machine (the fields the program reads).</summary>
         public struct MEMORYSTATUSEX
         {
             public uint dwLength;

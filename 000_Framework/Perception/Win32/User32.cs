@@ -24,5 +24,19 @@ namespace Perception.Win32
             Keys modifier = key == VK.VK_SHIFT ? Keys.Shift : key == VK.VK_CONTROL ? Keys.Control : key == VK.VK_MENU ? Keys.Alt : Keys.None;
             return (short)((Control.ModifierKeys & modifier) != 0 && modifier != Keys.None ? 0x8000 : 0);
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "DestroyIcon")]
+        private static extern bool NativeDestroyIcon(IntPtr hIcon);
+
+        /// <summary>
+        /// Frees an icon handle made by Bitmap.GetHicon. On Windows the system frees it; elsewhere the runtime's
+        /// drawing library owns the handle and frees it with the icon.
+        /// </summary>
+        public static bool DestroyIcon(IntPtr hIcon)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return NativeDestroyIcon(hIcon);
+            return true;
+        }
     }
 }

@@ -20,6 +20,8 @@ namespace Perception.Tests.Part027
 
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
 
+        public UserMode UserMode { get { return UserMode.Normal; } }
+
         public RecordingInterface.IExperiment Experiment { get { return null; } }
 
         public IWorkbook PrimaryWorkbook { get { return null; } }

@@ -1,11 +1,6 @@
 using DevExpress.Utils;
 using Perception.Common;
-using Perception.Common.Enums;
-using Perception.Sheets.ProbeStatus.InstrumentDataTypes;
 using Perception.Sheets.Settings;
-using Perception.SheetToolkit;
-using Perception.SheetToolkit.InventoryTask;
-using Perception.Settings.Controller;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -3,20 +3,16 @@ using System.Globalization;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
-using DevExpress.Data;
 
 using Perception;
 using Perception.Common;
-using Perception.Common.EventArgs;
+using Perception.Interfaces;
 using Perception.Sheets.Settings;
-using Perception.Sheets.Settings.Enumerations;
 using Perception.Sheets.ProbeStatus.Status_Control;
 using Perception.Sheets.ProbeStatus.Properties;
 using Perception.Win32;
-using Perception.Components.GridControl;
 using Perception.ILO;
 using Perception.ILO.Engine;
-using Perception.XmlTools.Enumerations;
 
 
 

@@ -1,0 +1,19 @@
+using Perception.Common;
+using Perception.Interfaces;
+
+namespace Perception.Tests.Sheets
+{
+    /// <summary>The program as a sheet sees it in Initialize: its user mode.</summary>
+    internal class TestProgram : IProgram
+    {
+        public TestProgram(UserMode userMode)
+        {
+            UserMode = userMode;
+        }
+
+        public IWorkbench Workbench { get { return null; } }
+        public UserMode UserMode { get; private set; }
+        public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
+        public RecordingInterface.IExperiment Experiment { get { return null; } }
+    }
+}
