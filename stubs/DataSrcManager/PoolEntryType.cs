@@ -7,7 +7,10 @@ namespace DataSrcManager
     {
         PoolEntryNone = 0,
         DataSource = 1,
-        PoolEntryMeasured = 2,
-        PoolEntry_NonCyclic = 4,
+        Value = 2,
+        Curve = 4,
+        Real = 8,
+        PoolEntryMeasured = 0x10,
+        PoolEntry_NonCyclic = 0x20,
     }
 }

@@ -1,8 +1,8 @@
-// Stand-in for the engine's recorder (COM type library Perception.ILO.Engine): a recorder (module) of a mainframe
-// with its channels, as a test or start setting gives the mainframe.
+// Stand-in for the engine's recorder (COM type library Perception.ILO.Engine): a recorder (acquisition card, module)
+// of a mainframe, a group of channels, with its channels as a test or start setting gives the mainframe.
 namespace Perception.ILO.Engine
 {
-    public class CtrlRecorder
+    public class CtrlRecorder : Interfaces.ICtrlChannelGroup
     {
         public CtrlRecorder(CtrlMainFrame mainFrame, string name)
         {

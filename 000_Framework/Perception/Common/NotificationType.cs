@@ -5,6 +5,10 @@ namespace Perception.Common
     /// </summary>
     public enum NotificationType
     {
-        eSuppressable
+        eSuppressable,
+        MESSAGE_BOX,
+        Error,
+        ERROR = Error,
+        INFORMATION
     }
 }

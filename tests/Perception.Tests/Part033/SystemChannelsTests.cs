@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
-using Engine;
+using Perception.ILO.Engine;
 using Perception.Sheets.SystemChannels;
 using Perception.SystemChannels;
 using Perception.Tests.Sheets;

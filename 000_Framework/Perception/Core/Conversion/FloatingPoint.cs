@@ -42,5 +42,35 @@ namespace Perception.Core.Conversion
             string text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
             return string.IsNullOrEmpty(unit) ? text : text + " " + unit;
         }
+
+        /// <summary>
+        /// The value with at most the given number of decimals, trailing zeros (and a bare decimal
+        /// separator) removed; e.g. 12.50 with 2 decimals gives "12.5". The unit is not written.
+        /// </summary>
+        public static string ConvertDoubleToStringDecAccTrimmed(double value, int decimals, string unit)
+        {
+            string text = value.ToString("F" + decimals, CultureInfo.CurrentCulture);
+            string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            if (decimals > 0 && text.Contains(separator))
+            {
+                text = text.TrimEnd('0');
+                if (text.EndsWith(separator))
+                    text = text.Substring(0, text.Length - separator.Length);
+            }
+            return text;
+        }
+
+        /// <summary>
+        /// Writes a value with the given number of significant digits, trailing zeros removed, followed by the unit.
+        /// </summary>
+        public static string ConvertDoubleToStringTrimmed(double value, int significantDigits, string unit)
+        {
+            string text;
+            if (double.IsNaN(value) || double.IsInfinity(value))
+                text = value.ToString(CultureInfo.CurrentCulture);
+            else
+                text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
+            return string.IsNullOrEmpty(unit) ? text : text + " " + unit;
+        }
     }
 }
