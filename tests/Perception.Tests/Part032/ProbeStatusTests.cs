@@ -97,6 +97,36 @@ namespace Perception.Tests.Part032
         }
 
         [Fact]
+        public void TheMainWindowShowsTheSheetsMenuAndToolbarAndTheirClicksReachTheSheet()
+        {
+            SheetControl sheet = Open(UserMode.Normal);
+            using (var window = new Form())
+            {
+                var bars = new Perception.DXperience.BarManagerPlus { Form = window };
+                bars.MainMenu = new DevExpress.XtraBars.Bar(bars, "Main menu");
+                bars.BeginInit();
+                bars.EndInit();
+                var dx = new Perception.DXperience.DXperience(window);
+                dx.SetDXperience(bars, null, null);
+
+                dx.MenuBars.CopyMenus(sheet);
+                Assert.True(dx.MenuBars.SheetMenu.Available);
+                ToolStripMenuItem units = dx.MenuBars.SheetMenu.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Name == "temperatureUnitsToolStripMenuItem");
+                ToolStripMenuItem fahrenheit = units.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Name == "fahrenheitToolStripMenuItem");
+                fahrenheit.PerformClick();
+                Assert.True(fahrenheit.Checked);
+                Assert.Equal(77.0.ToString("0.0"), Row(sheet).Cells["Temperature"].Value);
+                Assert.Equal(new[] { "showHeaderToolStripButton", "showSettingsToolStripButton" },
+                    dx.MenuBars.SheetToolBar.Items.Cast<ToolStripItem>().Select(i => i.Name));
+
+                // A sheet without its own items leaves nothing behind.
+                dx.MenuBars.CopyMenus(null);
+                Assert.False(dx.MenuBars.SheetMenu.Available);
+                Assert.Empty(dx.MenuBars.SheetToolBar.Items);
+            }
+        }
+
+        [Fact]
         public void SettingsModeShowsTheLinkColumnsAndHeaderModeFollowsMenuAndToolbar()
         {
             SheetControl sheet = Open(UserMode.Normal);
