@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
 using Perception.Common;
 using Perception.Interfaces;
 
@@ -17,6 +19,22 @@ namespace Perception
         }
 
         public event EventHandler<GenericEventArgs<object>> ItemRemoved;
+        public event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged;
+
+        private IDisplay _activeDisplay;
+
+        /// <summary>The display the user worked in last; setting another one tells the listeners.</summary>
+        public IDisplay ActiveDisplay
+        {
+            get { return _activeDisplay; }
+            set
+            {
+                if (ReferenceEquals(_activeDisplay, value))
+                    return;
+                _activeDisplay = value;
+                ActiveDisplayChanged?.Invoke(this, new GenericEventArgs<IDisplay>(value));
+            }
+        }
 
         public int Count
         {
@@ -35,6 +53,12 @@ namespace Perception
             }
         }
 
+        public ReadOnlyCollection<T> GetAllOfType<T>()
+        {
+            lock (_components)
+                return new ReadOnlyCollection<T>(_components.Values.OfType<T>().ToList());
+        }
+
         public void Add(string name, object component)
         {
             lock (_components)
@@ -50,6 +74,8 @@ namespace Perception
                     return;
                 _components.Remove(name);
             }
+            if (ReferenceEquals(component, _activeDisplay))
+                ActiveDisplay = null;
             ItemRemoved?.Invoke(this, new GenericEventArgs<object>(component));
         }
 

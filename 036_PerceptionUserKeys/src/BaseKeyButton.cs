@@ -9,12 +9,9 @@ using System.Collections.ObjectModel;
 using Perception.Common;
 using Perception.Components;
 using Perception.Interfaces;
-using Perception.Interops;
-using Perception.Control;
 using TimeView;
 using RecordingInterface;
 using Perception.Controls;
-using Perception.TypeEditor;
 
 
 namespace Perception.UserKeys
@@ -306,7 +303,7 @@ namespace Perception.UserKeys
                         // On a conversion failure retVal holds whatever the out parameter
                         // received, not the input.
                         cpDisplay.TimeDisplay.ConvertRelativeTraceTimeToDisplayTime( cpDisplay.TimeDisplay.ActiveTrace, dTime,
-                            out retVal );
+                            ref retVal );
                     }
                 }
             }

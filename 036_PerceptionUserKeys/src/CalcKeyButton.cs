@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Xml;
 using Perception.Components;
 using Perception.Interfaces;
-using Perception.Interops.Mathematics;
 
 using Perception.Common;
 

@@ -42,7 +42,7 @@ namespace Perception.UserKeys
                 {
                     key.Text = "Max";
                     key.Calculations[(int)CalcType.Max] = true;
-                    key.Calculations[(int)CalcType.Max_X] = true;
+                    key.Calculations[(int)CalcType.MaxPos] = true;
                     // The fixed names end with a dot, unlike the "root.index" form that
                     // GetDefaultDatasourceName builds.
                     key.DatasourceName = Perception.UserKeys.Properties.Resources.TXT_DS_ROOT_CALC_KEY + ".Max.";
@@ -51,7 +51,7 @@ namespace Perception.UserKeys
                 {
                     key.Text = "Min";
                     key.Calculations[(int)CalcType.Min] = true;
-                    key.Calculations[(int)CalcType.Min_X] = true;
+                    key.Calculations[(int)CalcType.MinPos] = true;
                     key.DatasourceName = Perception.UserKeys.Properties.Resources.TXT_DS_ROOT_CALC_KEY + ".Min.";
                 }
                 else if (nNum == 2)
@@ -75,7 +75,7 @@ namespace Perception.UserKeys
                 else if (nNum == 8)
                 {
                     key.Text = "P2P";
-                    key.Calculations[(int)CalcType.P2P] = true;
+                    key.Calculations[(int)CalcType.PeakPeak] = true;
                     key.DatasourceName = Perception.UserKeys.Properties.Resources.TXT_DS_ROOT_CALC_KEY + ".P2P.";
                 }
                 else if (nNum == 4)
@@ -101,7 +101,7 @@ namespace Perception.UserKeys
                     key.Text = "Rise Time";
                     key.Calculations[(int)CalcType.RiseTime] = true;
                     // Rise Time also turns on Start.
-                    key.Calculations[(int)CalcType.Start] = true;
+                    key.Calculations[(int)CalcType.RiseTimePosition] = true;
                     key.DatasourceName = Perception.UserKeys.Properties.Resources.TXT_DS_ROOT_CALC_KEY + ".RiseTime.";
                 }
             }

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Win32;
 using Perception.Components;
-using Perception.UserVariables;
 using Perception.WavCalc;
 using Perception.Common;
 

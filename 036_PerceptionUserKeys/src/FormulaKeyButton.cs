@@ -122,8 +122,8 @@ namespace Perception.UserKeys
 
                 RecordingInterface.IDataSrc waveFormToProcess = DisplayHelper.GetActiveDataSource();
 
-                RecordingInterface.CustomKeyActionManager customKeyActionManager = RecordingInterface.CustomKeyActionManager.Instance;
-                RecordingInterface.ICustomKeyAction customKeyAction = customKeyActionManager.CreateCustomKeyActionByName(m_strCustomKeyAction);
+                CustomKeyActionManager customKeyActionManager = CustomKeyActionManager.Instance;
+                ICustomKeyAction customKeyAction = customKeyActionManager.CreateCustomKeyActionByName(m_strCustomKeyAction);
                 if (customKeyAction != null)
                 {
 					// A configuration that fails to parse or load is ignored, and the action then

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
+using Perception.Interfaces;
 using Perception.FormulaDatabase;
 
 namespace Perception.UserKeys

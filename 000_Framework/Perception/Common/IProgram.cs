@@ -8,6 +8,7 @@ namespace Perception.Common
     public interface IProgram
     {
         IWorkbench Workbench { get; }
+        IComponentManager ComponentManager { get; }
 
         /// <summary>The mode the program was started in.</summary>
         ApplicationMode ApplicationMode { get; }

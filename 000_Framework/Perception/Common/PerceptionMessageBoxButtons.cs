@@ -9,5 +9,6 @@ namespace Perception.Common
         YesNoCancel = 3,
         RetryCancel = 4,
         ContinueCancel = 5,
+        CancelAbortRetryIgnore = 6,
     }
 }

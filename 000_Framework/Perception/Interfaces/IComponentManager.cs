@@ -1,8 +1,15 @@
+using System;
+using System.Collections.ObjectModel;
+using Perception.Common;
+
 namespace Perception.Interfaces
 {
     /// <summary>Keeps the named components (displays, ...) of the workbench.</summary>
     public interface IComponentManager
     {
         int Count { get; }
+        IDisplay ActiveDisplay { get; }
+        ReadOnlyCollection<T> GetAllOfType<T>();
+        event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged;
     }
 }

@@ -10,7 +10,7 @@ namespace Perception.PluginManager
     /// Finds plug-ins of type T: the public classes implementing T in the assemblies (*.dll) of a folder.
     /// Plug-ins that need a key check are refused when the check says so.
     /// </summary>
-    public class PluginManager<T> where T : class
+    public class PluginManager<T> : IDisposable where T : class
     {
         private readonly string _folder;
         private readonly List<Type> _types = new List<Type>();
@@ -68,6 +68,28 @@ namespace Perception.PluginManager
         {
             byte[] key = assembly.GetName().GetPublicKey();
             return key != null && key.Length > 0;
+        }
+
+        /// <summary>The full names of the plug-in classes found.</summary>
+        public IEnumerable<string> Types
+        {
+            get
+            {
+                foreach (Type type in _types)
+                    yield return type.FullName;
+            }
+        }
+
+        /// <summary>A new instance of the plug-in class of that full name; null when none was found.</summary>
+        public T Create(string typeName)
+        {
+            Type type = _types.Find(t => t.FullName == typeName);
+            return type == null ? null : (T)Activator.CreateInstance(type);
+        }
+
+        public void Dispose()
+        {
+            _types.Clear();
         }
 
         /// <summary>One instance of every plug-in class found.</summary>

@@ -40,7 +40,9 @@ namespace Perception.Win32
             ALERT,
             stop,
             SEV_FATAL,
-            PERC_ASSERT_FATAL
+            PERC_ASSERT_FATAL,
+            eMsgWarn,
+            eBadCoding
         }
 
         public static void PERC_ASSERT_FAILURE_EXCEPTION(Exception ex)

@@ -17,6 +17,7 @@ namespace Perception.Tests.Part027
         private readonly Dictionary<string, List<KeyValuePair<string, byte[]>>> _files = new Dictionary<string, List<KeyValuePair<string, byte[]>>>(StringComparer.OrdinalIgnoreCase);
 
         public IWorkbench Workbench { get { return this; } }
+        public IComponentManager ComponentManager { get { return Perception.ComponentManager.Instance; } }
 
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
 

@@ -3,17 +3,32 @@ using System.Windows.Forms;
 
 namespace Perception.UserKeys
 {
-    /// <summary>The program's user key groups and script manager. (Interim piece of part 036 for the main program.)</summary>
+    /// <summary>The program's user key groups, its script manager and the pool values its keys set.</summary>
     public class UserKeyManager
     {
         private static readonly UserKeyManager s_instance = new UserKeyManager();
         private readonly List<IUserKeyGroup> _groups = new List<IUserKeyGroup>();
         private readonly ScriptManager _scriptManager = new ScriptManager();
+        private readonly PoolValuesManager _poolValuesManager = new PoolValuesManager();
 
         public static UserKeyManager Instance { get { return s_instance; } }
 
         public ScriptManager ScriptManager { get { return _scriptManager; } }
+        public PoolValuesManager PoolValuesManager { get { return _poolValuesManager; } }
         public IList<IUserKeyGroup> UserKeyGroups { get { return _groups; } }
+
+        /// <summary>Scripts (macros) run only with an enterprise package on the security key, as the main program decides.</summary>
+        public bool MacrosAllowed
+        {
+            get
+            {
+                return SecurityKeyHelper.Instance.OptionAllowed(PerceptionOptions.PackageEnterprise)
+                    || SecurityKeyHelper.Instance.OptionAllowed(PerceptionOptions.PackageViewerEnterprise);
+            }
+        }
+
+        /// <summary>Whether the keys give times relative to the trigger (the keys' context menu switches it).</summary>
+        public bool UseRelativeTimeToTrigger { get; set; }
 
         public IUserKeyGroup CreateNewUserKeyGroup(string name, string resourceId, ScriptManager scriptManager)
         {

@@ -1,0 +1,15 @@
+using System.Collections.ObjectModel;
+
+namespace Perception.Interfaces
+{
+    /// <summary>A script (macro): a named list of script actions played back in order.</summary>
+    public interface IScript
+    {
+        void Add(IScriptAction action);
+        void Insert(int index, IScriptAction action);
+        void Remove(IScriptAction action);
+        ReadOnlyCollection<IScriptAction> Statements { get; }
+        string Name { get; set; }
+        bool IsLastAction(IScriptAction action);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Perception.UserKeys
+{
+    /// <summary>What a key hands its key action when it is pressed.</summary>
+    public interface IBaseKeyActionInfo
+    {
+    }
+}

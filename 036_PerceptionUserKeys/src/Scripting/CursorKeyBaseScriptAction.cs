@@ -1,0 +1,81 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Perception.Components;
+using Perception.Interfaces;
+
+namespace Perception.UserKeys.Scripting
+{
+    /// <summary>
+    /// A script action that moves the active cursor of the active display: each kind says what it searches for
+    /// (NavigationKeyActionInfo); this base runs it on the display and serializes the kind's own settings.
+    /// </summary>
+    [Serializable]
+    public abstract class CursorKeyBaseScriptAction : IScriptAction, IScriptActionInfo, ISerializable
+    {
+        protected CursorKeyBaseScriptAction()
+        {
+        }
+
+        protected CursorKeyBaseScriptAction(SerializationInfo info, StreamingContext context)
+        {
+        }
+
+        internal abstract NavigationKeyActionInfo GetNavigationKeyActionInfo(IWin32Window ownerWindow);
+        internal abstract void GetObjectData(SerializationInfo info, StreamingContext context);
+        internal abstract Image Image { get; }
+        internal abstract string Text { get; }
+        internal abstract string HelpText { get; }
+
+        void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            GetObjectData(info, context);
+        }
+
+        Image IScriptActionInfo.Image { get { return Image; } }
+        string IScriptActionInfo.Text { get { return Text; } }
+        string IScriptActionInfo.HelpText { get { return HelpText; } }
+        string IScriptActionInfo.Category { get { return Properties.Resources.IDS_ACTION_CURSOR_CATEGORY; } }
+
+        /// <summary>Without an active display, or when the display finds nothing, the user is told and the result is Error.</summary>
+        public ScriptActionResult RunAction(IScriptContext context)
+        {
+            Display display = DisplayHelper.GetActiveDisplay();
+            if (display == null)
+                return Notify(context, Properties.Resources.IDS_ACTION_GOTO_TRIGGER_NO_DISPLAY);
+
+            NavigationKeyActionInfo info = GetNavigationKeyActionInfo(context == null ? null : context.OwnerWindow);
+            if (info == null)
+                return ScriptActionResult.Error;
+
+            double level = 0.0, position = 0.0;
+            if (info.NavigationAction == navigationSearchAction.FindLevelCrossing && !GetNumber(info.LevelCrossingLevel, out level))
+                return Notify(context, Properties.Resources.IDS_ACTION_GOTO_TRIGGER_NO_NUMBER);
+            if (info.NavigationKey == navigationKey.GotoXPosition && !GetNumber(info.Xposition, out position))
+                return Notify(context, Properties.Resources.IDS_ACTION_GOTO_TRIGGER_NO_NUMBER);
+
+            bool moved = display.TimeDisplay.NavigateCursor((int)info.NavigationAction, (int)info.NavigationKey,
+                level, (int)info.LevelCrossingType, position, info.CenterDisplayOnCursor);
+            return moved ? ScriptActionResult.Success : ScriptActionResult.Error;
+        }
+
+        /// <summary>A number, or the name of a pool variable holding one.</summary>
+        private static bool GetNumber(string text, out double value)
+        {
+            value = double.NaN;
+            string error;
+            object obj = Helper.GetObjValue(text, out error);
+            if (!(obj is double))
+                return false;
+            value = (double)obj;
+            return !double.IsNaN(value);
+        }
+
+        private ScriptActionResult Notify(IScriptContext context, string message)
+        {
+            return context == null ? ScriptActionResult.Error : context.NotifyUser(this, message, ScriptActionResult.Error);
+        }
+    }
+}

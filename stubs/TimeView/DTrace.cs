@@ -1,0 +1,41 @@
+// Stand-in for the display engine's COM type library TimeView: DTrace, one trace of a display. Its
+// name is the data pool name of the data source it shows.
+namespace TimeView
+{
+    public class DTrace : IDTrace, ITraceProp
+    {
+        public DTrace(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; set; }
+
+        /// <summary>The data source the trace draws.</summary>
+        public RecordingInterface.IDataSrc DataSrc { get; set; }
+
+        public ITraceProp TraceProp { get { return this; } }
+
+        /// <summary>Time of the trace's trigger on the display's time axis (all-traces review shows traces relative to it).</summary>
+        public double TriggerTime { get; set; }
+
+        /// <summary>The points the trace shows: equally spaced samples from StartTime.</summary>
+        public double[] Samples { get; set; }
+        public double StartTime { get; set; }
+        public double SampleInterval { get; set; } = 1.0;
+
+        public double TimeOf(int index)
+        {
+            return StartTime + index * SampleInterval;
+        }
+
+        /// <summary>The shown sample nearest to the time.</summary>
+        public double ValueAt(double time)
+        {
+            if (Samples == null || Samples.Length == 0)
+                return double.NaN;
+            int index = (int)System.Math.Round((time - StartTime) / SampleInterval);
+            return Samples[System.Math.Max(0, System.Math.Min(Samples.Length - 1, index))];
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the display engine's COM type library TimeView: ReviewModeType, how a display shows
+// the acquired sweeps.
+namespace TimeView
+{
+    public enum ReviewModeType
+    {
+        SingleTraceMode = 0,
+        AllAcquiredTracesMode = 1,
+        ReviewModeRelative = AllAcquiredTracesMode,
+    }
+}
