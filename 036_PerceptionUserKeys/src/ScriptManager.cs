@@ -89,8 +89,8 @@ namespace Perception.UserKeys
 
         public DialogResult ExecuteDialog(IWin32Window owner)
         {
-            // The script manager form (Scripts/ScriptManagerForm) is not in the build yet: its controls are missing.
-            return DialogResult.None;
+            using (var form = new ScriptManagerForm(null))
+                return form.ShowDialog(owner);
         }
 
         /// <summary>A script is recursive when it reaches itself through its nested scripts; callStack is the way.</summary>

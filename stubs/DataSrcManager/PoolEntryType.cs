@@ -5,5 +5,7 @@ namespace DataSrcManager
     {
         PoolEntryNone = 0,
         DataSource = 1,
+        Value = 2,
+        Curve = 4,
     }
 }

@@ -18,6 +18,24 @@ namespace Perception.Win32
             return active == null ? IntPtr.Zero : active.Handle;
         }
 
+        /// <summary>Sets the visual theme of a control's window (e.g. "Explorer" for tree views); where there is no theme API the control keeps its look.</summary>
+        public static void SetWindowTheme(Control control, string subAppName)
+        {
+            try
+            {
+                NativeSetWindowTheme(control.Handle, subAppName, null);
+            }
+            catch (DllNotFoundException)
+            {
+            }
+            catch (EntryPointNotFoundException)
+            {
+            }
+        }
+
+        [System.Runtime.InteropServices.DllImport("uxtheme.dll", EntryPoint = "SetWindowTheme", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        private static extern int NativeSetWindowTheme(IntPtr hWnd, string pszSubAppName, string pszSubIdList);
+
         /// <summary>The key state, as the Windows call gives it (0x8000 while the key is down).</summary>
         public static short GetKeyState(VK key)
         {

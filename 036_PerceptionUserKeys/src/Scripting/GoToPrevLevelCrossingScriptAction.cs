@@ -1,4 +1,5 @@
 using System;
+using Perception.Interfaces;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.Serialization;

@@ -2,7 +2,6 @@ using System;
 using Perception.Interfaces;
 using Perception.Common;
 using System.Collections.Generic;
-using Perception.UserVariables;
 using Perception.Win32;
 
 namespace Perception.UserKeys.Usercontrols

@@ -8,6 +8,9 @@ namespace Perception.Core.Conversion
     /// </summary>
     public static class FloatingPoint
     {
+        /// <summary>The text shown in place of a value that is not there.</summary>
+        public const string InvalidValue = "----";
+
         /// <summary>
         /// Parses a number written in the current culture (or, failing that, the invariant one); a unit
         /// after it (as ConvertDoubleToString writes it) is passed over. NaN when it is no number.
