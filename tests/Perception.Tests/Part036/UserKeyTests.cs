@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using DataSrcManager;
 using Perception.UserKeys;
 using Xunit;
@@ -54,6 +56,73 @@ namespace Perception.Tests.Part036
             Assert.Equal(2.0, (double)Pool("Calc.X1"));
             Assert.Equal(6.0, (double)Pool("Calc.X2"));
             Assert.Null(Pool("Calc.Sigma"));
+        }
+
+        [Fact]
+        public void DisplayCursorKeyAndFormulaKeySetTheirPoolVariables()
+        {
+            new SampleSource("Ramp", 0.0, 1.0, new double[] { 0, 1, 2, 3 }).ShowOnActiveDisplay("KeyDisplay", 1.0, 2.5);
+            using (var cursorKeys = new DisplayCursorKeyContainer())
+            using (var formulaKeys = new FormulaKeyContainer())
+            {
+                var cursorKey = (DisplayCursorKeyButton)cursorKeys.Buttons[0];
+                cursorKey.DatasourceName = "Keys.Cursor2X";
+                cursorKey.CursorKeyType = DisplayCursorKeyType.X_Pos_Cursor2;
+                Assert.True(cursorKey.Execute());
+
+                var formulaKey = (FormulaKeyButton)formulaKeys.Buttons[0];
+                formulaKey.KeyType = FormulaKeyType.Formula;
+                formulaKey.Formula = "Keys.Cursor2X";
+                formulaKey.DatasourceName = "Keys.Copy";
+                formulaKey.Execute();
+            }
+
+            Assert.Equal(2.5, (double)Pool("Keys.Cursor2X"));
+            Assert.Equal("s", PoolUnit("Keys.Cursor2X"));
+            Assert.Equal(2.5, (double)Pool("Keys.Copy"));
+        }
+
+        [Fact]
+        public void KeyLayoutSavedToACksFileLoadsBackTheSame()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "keys_" + Guid.NewGuid().ToString("N") + ".CKS");
+            try
+            {
+                string saved;
+                using (var form = new CalcKeysPropertiesForm())
+                {
+                    var container = (CalculatorKeyContainer)form.KeyContainer;
+                    container.BackToDefaults();
+                    container.NumberOfButtons = 5;
+                    var key = (CalcKeyButton)container.Buttons[2];
+                    key.Text = "Spread";
+                    key.DatasourceName = "Spread.";
+                    key.Calculations[(int)CalcType.Sigma] = true;
+                    saved = container.SaveToXMLString();
+                    Assert.True((bool)Invoke(form, "SaveToFile", file, false), "save");
+                }
+                Assert.Contains("BASEKEYCONTAINER", File.ReadAllText(file));
+
+                using (var form = new CalcKeysPropertiesForm())
+                {
+                    Assert.True((bool)Invoke(form, "LoadKeyContainerFromFile", file, false), "load");
+                    Assert.Equal(saved, form.KeyContainer.SaveToXMLString());
+                    string[] names = form.KeyContainer.GetDatasourcePoolNames();
+                    Assert.Equal(5, names.Length);
+                    Assert.Equal("Spread.", names[2]);
+                    Assert.True(((CalcKeyButton)form.KeyContainer.Buttons[2]).Calculations[(int)CalcType.Sigma]);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        private static object Invoke(object target, string method, params object[] args)
+        {
+            return target.GetType().BaseType.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic,
+                null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
         }
     }
 }
