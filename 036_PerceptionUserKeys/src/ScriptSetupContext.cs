@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Perception.Interfaces;
 using Perception.UserKeys.Scripts;
 
@@ -24,18 +24,28 @@ namespace Perception.UserKeys
         public ScriptManager ScriptManagerOriginal { get; private set; }
         public ScriptManager ScriptManagerCloned { get; private set; }
 
-        /// <summary>A deep copy of an action through its serialization.</summary>
+        /// <summary>
+        /// A copy of an action through its own serialization (GetObjectData and the serialization constructor); the
+        /// statements of a script are copied too, nested scripts stay shared. An action that is not serializable is
+        /// itself.
+        /// </summary>
         public static IScriptAction Clone(IScriptAction action)
         {
-            if (action == null)
-                return null;
-            var formatter = new BinaryFormatter();
-            using (var stream = new MemoryStream())
+            var serializable = action as ISerializable;
+            if (serializable == null)
+                return action;
+            var context = new StreamingContext(StreamingContextStates.Clone);
+            var info = new SerializationInfo(action.GetType(), new FormatterConverter());
+            serializable.GetObjectData(info, context);
+            var copy = new SerializationInfo(action.GetType(), new FormatterConverter());
+            foreach (SerializationEntry entry in info)
             {
-                formatter.Serialize(stream, action);
-                stream.Position = 0;
-                return (IScriptAction)formatter.Deserialize(stream);
+                var statements = entry.Value as List<IScriptAction>;
+                copy.AddValue(entry.Name, statements == null ? entry.Value : statements.Select(a => a is IScript ? a : Clone(a)).ToList(), entry.ObjectType);
             }
+            ConstructorInfo constructor = action.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                null, new[] { typeof(SerializationInfo), typeof(StreamingContext) }, null);
+            return constructor == null ? action : (IScriptAction)constructor.Invoke(new object[] { copy, context });
         }
 
         public void CreateWorkingCopy()

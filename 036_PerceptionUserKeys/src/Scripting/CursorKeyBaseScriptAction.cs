@@ -12,7 +12,6 @@ namespace Perception.UserKeys.Scripting
     /// A script action that moves the active cursor of the active display: each kind says what it searches for
     /// (NavigationKeyActionInfo); this base runs it on the display and serializes the kind's own settings.
     /// </summary>
-    [Serializable]
     public abstract class CursorKeyBaseScriptAction : IScriptAction, IScriptActionInfo, ISerializable
     {
         protected CursorKeyBaseScriptAction()

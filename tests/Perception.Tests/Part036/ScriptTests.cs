@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Interfaces;
@@ -99,6 +100,73 @@ namespace Perception.Tests.Part036
             // An unconfigured position run without an owner window is no number.
             Assert.Equal(ScriptActionResult.Error, new GotoSpecifiedPositionScriptAction().RunAction(_context));
             Assert.Equal(Perception.UserKeys.Properties.Resources.IDS_ACTION_GOTO_TRIGGER_NO_NUMBER, _context.Messages[1]);
+        }
+
+        [Fact]
+        public void TheScriptManagerDialogWorksOnACopyThatApplyWritesBackAndCancelDrops()
+        {
+            var manager = new ScriptManager();
+            var first = new Script("First");
+            ((IScript)first).Add(new GoToNextLocalMaxScriptAction());
+            manager.AddScript(first);
+            var user = new Script("User");
+            ((IScript)user).Add(first);
+            manager.AddScript(user);
+
+            var context = new ScriptSetupContext(manager);
+            context.CreateWorkingCopy();
+            var copy = (IScript)context.ScriptManagerCloned.AvailableActions.OfType<Script>().Single(s => s.IsSame(first));
+            Assert.NotSame(first, copy);
+            copy.Name = "Renamed";
+            copy.Add(new GoToPrevTriggerScriptAction());
+            var added = new Script("Added");
+            context.AddScript(added);
+            Assert.Equal("First", ((IScript)first).Name);
+            Assert.Single(((IScript)first).Statements);
+
+            context.ApplyWorkingCopy();
+            Assert.Equal("Renamed", ((IScript)first).Name);
+            Assert.Equal(new[] { typeof(GoToNextLocalMaxScriptAction), typeof(GoToPrevTriggerScriptAction) },
+                ((IScript)first).Statements.Select(a => a.GetType()));
+            Assert.Contains(added, manager.AvailableActions);
+
+            List<IScriptUserName> users;
+            Assert.True(context.ScriptManagerCloned.ScriptInUse(first, out users));
+            Assert.Equal(new[] { "User" }, users.Select(u => u.ItemName));
+
+            context.RemoveScript(context.ScriptManagerCloned.AvailableActions.OfType<Script>().Single(s => s.IsSame(added)));
+            context.CancelWorkingCopy();
+            Assert.Contains(added, manager.AvailableActions);
+        }
+
+        [Fact]
+        public void TheScriptManagerDialogListsTheProgramsScripts()
+        {
+            var script = new Script("Listed");
+            UserKeyManager.Instance.ScriptManager.AddScript(script);
+            try
+            {
+                using (var form = new ScriptManagerForm(script))
+                {
+                    TreeView tree = AllControls(form).OfType<TreeView>().Single();
+                    Assert.Contains("Listed", tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal("Listed", tree.SelectedNode.Text);
+                }
+            }
+            finally
+            {
+                UserKeyManager.Instance.ScriptManager.RemoveScript(script);
+            }
+        }
+
+        private static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
         }
     }
 }
