@@ -1,3 +1,4 @@
+using Perception.XmlTools;
 using System.Drawing;
 using System.ComponentModel;
 using System.Xml;

@@ -1,3 +1,4 @@
+using Perception.XmlTools;
 using System;
 using System.Drawing;
 using System.ComponentModel;

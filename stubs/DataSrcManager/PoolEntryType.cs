@@ -7,5 +7,6 @@ namespace DataSrcManager
         DataSource = 1,
         Value = 2,
         Curve = 4,
+        Real = 8,
     }
 }

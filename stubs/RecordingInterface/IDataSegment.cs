@@ -1,12 +1,15 @@
-// Stand-in for the engine's COM type library RecordingInterface: IDataSegment, one stretch of equally
-// spaced samples that IDataSrc.Data returns.
+// Stand-in for the engine's COM type library RecordingInterface: one continuous stretch of samples of a data source.
 namespace RecordingInterface
 {
     public interface IDataSegment
     {
+        /// <summary>Limits the display of the segment's values starts with.</summary>
+        void DisplayRange(out double displayFrom, out double displayTo);
+        /// <summary>ResultCount samples from the 1-based FirstSample on (a double[] for numeric data).</summary>
+        void Waveform(int FirstSample, int ResultCount, out object Data);
+        /// <summary>Time of the segment's first sample.</summary>
         double StartTime { get; }
+        /// <summary>Time between two samples.</summary>
         double SampleInterval { get; }
-        int NumberOfSamples { get; }
-        void Waveform(DataSourceSelect Select, int FirstSample, int NumberOfSamples, int ReductionFactor, out object Data);
     }
 }

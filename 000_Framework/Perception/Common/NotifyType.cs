@@ -5,6 +5,11 @@ namespace Perception.Common
     /// </summary>
     public enum NotifyType
     {
-        eWarning
+        eWarning,
+        WARNING,
+        MESSAGE,
+        MessageBox,
+        NotOKorCancel,
+        Notification
     }
 }

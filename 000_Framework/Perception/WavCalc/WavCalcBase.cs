@@ -46,10 +46,10 @@ namespace Perception.WavCalc
             var values = new List<double>();
             foreach (IDataSegment segment in segments)
             {
-                if (segment == null || segment.NumberOfSamples <= 0)
+                if (segment == null || !(segment.SampleInterval > 0.0) || segment.StartTime > _to)
                     continue;
                 object samples;
-                segment.Waveform(DataSourceSelect.dsPreview, 0, segment.NumberOfSamples, 1, out samples);
+                segment.Waveform(1, (int)Math.Floor((_to - segment.StartTime) / segment.SampleInterval) + 1, out samples);
                 var array = samples as Array;
                 if (array == null)
                     continue;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using DataSrcManager;
 using Perception.Components;
 using RecordingInterface;
@@ -39,18 +40,19 @@ namespace Perception.Tests.Part036
         public string YUnit { get { return "V"; } }
         public double StartTime { get; private set; }
         public double SampleInterval { get; private set; }
-        public int NumberOfSamples { get { return _samples.Length; } }
         public int Count { get { return 1; } }
 
         public void Data(double StartTime, double EndTime, out object Data) { Data = this; }
-        public void Waveform(DataSourceSelect Select, int FirstSample, int NumberOfSamples, int ReductionFactor, out object Data)
+        public void DisplayRange(out double displayFrom, out double displayTo) { displayFrom = StartTime; displayTo = StartTime + (_samples.Length - 1) * SampleInterval; }
+
+        /// <summary>At most ResultCount samples from the 1-based FirstSample on.</summary>
+        public void Waveform(int FirstSample, int ResultCount, out object Data)
         {
-            var part = new double[NumberOfSamples];
-            Array.Copy(_samples, FirstSample, part, 0, NumberOfSamples);
-            Data = part;
+            Data = _samples.Skip(FirstSample - 1).Take(ResultCount).ToArray();
         }
 
-        public IEnumerator GetEnumerator() { return new List<IDataSegment> { this }.GetEnumerator(); }
+        public IEnumerator<IDataSegment> GetEnumerator() { return new List<IDataSegment> { this }.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
         public DataSourceDataType DataType { get { return default(DataSourceDataType); } }
         public void GetUTCTime(out int Year, out int YearDay, out double Time, out bool Valid) { Year = YearDay = 0; Time = 0; Valid = false; }
         public object GetValueAtTime(double Time) { return double.NaN; }
