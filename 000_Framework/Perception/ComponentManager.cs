@@ -59,6 +59,31 @@ namespace Perception
                 return new ReadOnlyCollection<T>(_components.Values.OfType<T>().ToList());
         }
 
+        /// <summary>Adds a display or sheet component under its user name.</summary>
+        public void Add(object component)
+        {
+            string name = UserNameOf(component);
+            if (!string.IsNullOrEmpty(name))
+                Add(name, component);
+        }
+
+        /// <summary>Removes the component if it is the one held under its user name.</summary>
+        public void Remove(object component)
+        {
+            string name = UserNameOf(component);
+            if (!string.IsNullOrEmpty(name) && ReferenceEquals(this[name], component))
+                Remove(name);
+        }
+
+        private static string UserNameOf(object component)
+        {
+            var display = component as IDisplay;
+            if (display != null)
+                return display.UserName;
+            var sheetComponent = component as Components.ISheetComponent;
+            return sheetComponent == null ? null : sheetComponent.UserName;
+        }
+
         public void Add(string name, object component)
         {
             lock (_components)

@@ -1,7 +1,6 @@
 using Perception.Common.Helpers;
 using Perception.Controls.Extended_Controls;
 using Perception.IEC62271;
-using Perception.Sheets;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -65,7 +64,7 @@ namespace Perception.Sheets.TALNOREN.Formulas
             this.userKeyContainer2.SetParent(mainMenu);
         }
 
-        internal void Initialize(Perception.IProgram iProgram)
+        internal void Initialize(Perception.Common.IProgram iProgram)
         {
             this.userKeyContainer1.Initialize(iProgram);
             this.userKeyContainer2.Initialize(iProgram);

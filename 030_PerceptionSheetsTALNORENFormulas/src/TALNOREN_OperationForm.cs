@@ -1,9 +1,11 @@
+using Perception.Common;
 using Perception.Components;
+using Perception.IEC62271;
+using Perception.Interfaces;
 using Perception.Components.Helpers;
 using Perception.Core.ExtensionMethods;
 using Perception.Controls;
 using Perception.CSI.Support;
-using Perception.ILO;
 using Perception.UserKeys;
 using Perception.XmlTools;
 using System;
@@ -418,6 +420,8 @@ namespace Perception.Sheets.TALNOREN.Formulas
             SetSplitContainer();
         }
         #endregion
+
+        internal PerceptionDisplay Display { get { return TALNOREN_Display; } }
 
         internal void SetActiveDisplay()
         {

@@ -1,4 +1,5 @@
 using Perception.Components;
+using Perception.IEC62271;
 using Perception.Components.Helpers;
 using Perception.Interfaces;
 using System;

@@ -24,6 +24,9 @@ namespace AxTimeDisplayLib
 
         public List<DTrace> Traces { get { return _traces; } }
 
+        /// <summary>The panes from top to bottom, each with its traces.</summary>
+        public List<DPane> Panes { get; } = new List<DPane>();
+
         public DTrace ActiveTrace
         {
             get { return _activeTrace; }

@@ -16,6 +16,11 @@ namespace TimeView
 
         public ITraceProp TraceProp { get { return this; } }
 
+        public bool ShowZeroLine { get; set; }
+
+        /// <summary>The pane the trace is drawn in.</summary>
+        public DPane Pane { get; set; }
+
         /// <summary>Time of the trace's trigger on the display's time axis (all-traces review shows traces relative to it).</summary>
         public double TriggerTime { get; set; }
 

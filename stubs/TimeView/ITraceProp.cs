@@ -4,5 +4,6 @@ namespace TimeView
     public interface ITraceProp
     {
         RecordingInterface.IDataSrc DataSrc { get; }
+        bool ShowZeroLine { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace TimeView
         SingleTraceMode = 0,
         AllAcquiredTracesMode = 1,
         ReviewModeRelative = AllAcquiredTracesMode,
+        IRigByTest = 2,
     }
 }

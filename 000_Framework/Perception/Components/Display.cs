@@ -6,7 +6,7 @@ using Perception.Interfaces;
 namespace Perception.Components
 {
     /// <summary>A display component: the engine's time display under the user's name for it.</summary>
-    public class Display : UserControl, IDisplay
+    public class Display : UserControl, IDisplay, ISheetComponent, IComponentAcquisitionState
     {
         private readonly AxTimeDisplay _timeDisplay = new AxTimeDisplay { Dock = DockStyle.Fill };
 
@@ -23,5 +23,21 @@ namespace Perception.Components
         public string UserName { get; set; }
 
         public AxTimeDisplay TimeDisplay { get { return _timeDisplay; } }
+
+        /// <summary>How the display follows the acquisition.</summary>
+        public TimeView.AcquisitionView AcquisitionView { get; set; }
+
+        /// <summary>Whether an acquisition is running (shown live) as last told.</summary>
+        public bool Acquiring { get; private set; }
+
+        public ToolStripItem[] GetDynamicToolBar()
+        {
+            return new ToolStripItem[0];
+        }
+
+        public void SetAcquisitionState(int Running, int OneShot, int Stopping, int Paused, int Idle)
+        {
+            Acquiring = Running != 0 || OneShot != 0;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using DataSrcManager;
 using RecordingInterface;
+using TimeView;
 
 namespace Perception.Components
 {
@@ -9,6 +10,39 @@ namespace Perception.Components
         public static Display GetActiveDisplay()
         {
             return ComponentManager.Instance.ActiveDisplay as Display;
+        }
+
+        /// <summary>Removes every pane and trace of the display.</summary>
+        public static void ClearDisplay(Display display)
+        {
+            display.TimeDisplay.Panes.Clear();
+            display.TimeDisplay.Traces.Clear();
+            display.TimeDisplay.ActiveTrace = null;
+        }
+
+        /// <summary>Adds a pane of the relative size below the others.</summary>
+        public static DPane AddPane(Display display, int size)
+        {
+            var pane = new DPane { Size = size };
+            display.TimeDisplay.Panes.Add(pane);
+            return pane;
+        }
+
+        /// <summary>
+        /// Shows the pool entry of that name as a trace in pane paneNumber (1-based; a new pane of the size when the
+        /// display has fewer). Null for no name. The first trace of a display becomes its active trace.
+        /// </summary>
+        public static DTrace AddTrace(Display display, int paneNumber, int size, string dataSourceName)
+        {
+            if (display == null || string.IsNullOrEmpty(dataSourceName) || paneNumber < 1)
+                return null;
+            while (display.TimeDisplay.Panes.Count < paneNumber)
+                AddPane(display, size);
+            DTrace trace = display.TimeDisplay.Panes[paneNumber - 1].AddTrace(dataSourceName);
+            display.TimeDisplay.Traces.Add(trace);
+            if (display.TimeDisplay.ActiveTrace == null)
+                display.TimeDisplay.ActiveTrace = trace;
+            return trace;
         }
 
         public static Display GetDisplayByUserName(string userName)

@@ -10,6 +10,9 @@ namespace Perception.Interfaces
         int Count { get; }
         IDisplay ActiveDisplay { get; }
         ReadOnlyCollection<T> GetAllOfType<T>();
+        /// <summary>Adds or removes a component under its user name.</summary>
+        void Add(object component);
+        void Remove(object component);
         event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged;
     }
 }

@@ -1,0 +1,74 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Perception.Common;
+using Perception.IEC62271;
+using Perception.Sheets.TALNOREN.Formulas.Properties;
+
+namespace Perception.Sheets.TALNOREN.Formulas
+{
+    /// <summary>The TALNOREN formulas sheet: the operation form (display, user keys, result table) for the test setup.</summary>
+    [SheetInformationProvider(typeof(SheetControlInfoProvider))]
+    [SheetInfoRetriever(typeof(SheetControlInfoRetriever))]
+    public class TALNOREN_SheetControl : UserControl, ISheet
+    {
+        internal TALNORENSetup talnoRenSetup = new TALNORENSetup();
+        private readonly TALNOREN_OperationForm _operationForm;
+        private string _userName = Resources.IDS_USERNAME;
+
+        public TALNOREN_SheetControl()
+        {
+            _operationForm = new TALNOREN_OperationForm { Dock = DockStyle.Fill, ParentTALNORENSheetControl = this };
+            Controls.Add(_operationForm);
+            if (ProgramProvider.Program != null)
+            {
+                _operationForm.Initialize(ProgramProvider.Program);
+                _operationForm.Register();
+            }
+            _operationForm.ConfigureUI(talnoRenSetup);
+        }
+
+        internal TALNOREN_OperationForm OperationForm { get { return _operationForm; } }
+
+        public event EventHandler UserNameChanged;
+        public event EventHandler ToolItemsUpdated;
+        public event EventHandler RebuildDynamicMenuRequested;
+
+        public string UserName
+        {
+            get { return _userName; }
+            set
+            {
+                _userName = value;
+                UserNameChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public new Icon Icon { get { return Resources.SheetIcon; } }
+
+        public UIState UIState { get; set; }
+
+        public object ActiveDisplay { get { return _operationForm.Display.pDisplay; } }
+
+        public void PostLoad()
+        {
+            _operationForm.SetActiveDisplay();
+        }
+
+        public void DeleteActiveItem()
+        {
+        }
+
+        internal void OnRebuildDynamicMenuRequested(EventArgs e)
+        {
+            RebuildDynamicMenuRequested?.Invoke(this, e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _operationForm.UnRegister();
+            base.Dispose(disposing);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the display engine's COM type library TimeView: AcquisitionView, what a display shows
+// during an acquisition.
+namespace TimeView
+{
+    public enum AcquisitionView
+    {
+        Normal = 0,
+        IRigByTest = 1,
+    }
+}
