@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Perception.Interfaces;
+using Perception.UserKeys.Scripting;
 
 namespace Perception.UserKeys
 {
@@ -10,6 +12,22 @@ namespace Perception.UserKeys
         private readonly List<IUserKeyGroup> _groups = new List<IUserKeyGroup>();
         private readonly ScriptManager _scriptManager = new ScriptManager();
         private readonly PoolValuesManager _poolValuesManager = new PoolValuesManager();
+
+        /// <summary>The script manager offers the cursor-navigation actions of this assembly.</summary>
+        private UserKeyManager()
+        {
+            var actions = new IScriptAction[]
+            {
+                new GoToNextLocalMaxScriptAction(), new GoToPrevLocalMaxScriptAction(),
+                new GoToNextLocalMinScriptAction(), new GoToPrevLocalMinScriptAction(),
+                new GoToNextMarkerScriptAction(), new GoToPrevMarkerScriptAction(),
+                new GoToNextTriggerScriptAction(), new GoToPrevTriggerScriptAction(),
+                new GoToNextVoiceMarkScriptAction(), new GoToPrevVoiceMarkScriptAction(),
+                new GoToPrevLevelCrossingScriptAction(), new GotoSpecifiedPositionScriptAction(),
+            };
+            foreach (IScriptAction action in actions)
+                _scriptManager.RegisterAction(action);
+        }
 
         public static UserKeyManager Instance { get { return s_instance; } }
 

@@ -151,6 +151,11 @@ namespace Perception.Tests.Part036
                     TreeView tree = AllControls(form).OfType<TreeView>().Single();
                     Assert.Contains("Listed", tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                     Assert.Equal("Listed", tree.SelectedNode.Text);
+
+                    // The action search offers the program's cursor-navigation actions.
+                    var actions = AllControls(form).OfType<Perception.UserKeys.Usercontrols.ScriptActionSetupControl>().Single();
+                    string text = Perception.UserKeys.Properties.Resources.IDS_ACTION_NEXT_LOCAL_MAX;
+                    Assert.Equal(new[] { text }, actions.GetObjects(text).Select(o => o.ToString()));
                 }
             }
             finally
