@@ -83,6 +83,27 @@ namespace Perception.Tests.Part036
         }
 
         [Fact]
+        public void KeysWithoutTheirSourceSetNaN()
+        {
+            using (var cursorKeys = new DisplayCursorKeyContainer())
+            using (var formulaKeys = new FormulaKeyContainer())
+            {
+                var cursorKey = (DisplayCursorKeyButton)cursorKeys.Buttons[0];
+                cursorKey.DatasourceName = "Keys.NoDisplay";
+                cursorKey.Execute();
+
+                var formulaKey = (FormulaKeyButton)formulaKeys.Buttons[0];
+                formulaKey.Formula = "Keys.NotInThePool";
+                formulaKey.DatasourceName = "Keys.Unknown";
+                formulaKey.Execute();
+            }
+
+            Assert.True(double.IsNaN((double)Pool("Keys.NoDisplay")));
+            Assert.True(double.IsNaN((double)Pool("Keys.Unknown")));
+            Assert.Contains("Keys.NotInThePool", PoolUnit("Keys.Unknown"));
+        }
+
+        [Fact]
         public void KeyLayoutSavedToACksFileLoadsBackTheSame()
         {
             string file = Path.Combine(Path.GetTempPath(), "keys_" + Guid.NewGuid().ToString("N") + ".CKS");
