@@ -13,5 +13,8 @@ namespace Perception
         RAILPROTECTHAND = 0x10000,
         RAILPROTECTEYE = 0x20000,
         RAILPROTECTFOOT = 0x80000,
+        Energy = 1,
+        FE = 2,
+        Metals = 4,
     }
 }

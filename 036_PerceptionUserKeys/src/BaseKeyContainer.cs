@@ -1,3 +1,4 @@
+using Perception.XmlTools;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

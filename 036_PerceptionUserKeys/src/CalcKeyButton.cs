@@ -1,10 +1,10 @@
+using Perception.XmlTools;
 using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Xml;
 using Perception.Components;
 using Perception.Interfaces;
-using Perception.Interops.Mathematics;
 
 using Perception.Common;
 

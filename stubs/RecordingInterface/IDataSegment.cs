@@ -7,5 +7,9 @@ namespace RecordingInterface
         void DisplayRange(out double displayFrom, out double displayTo);
         /// <summary>ResultCount samples from the 1-based FirstSample on (a double[] for numeric data).</summary>
         void Waveform(int FirstSample, int ResultCount, out object Data);
+        /// <summary>Time of the segment's first sample.</summary>
+        double StartTime { get; }
+        /// <summary>Time between two samples.</summary>
+        double SampleInterval { get; }
     }
 }

@@ -8,6 +8,7 @@ namespace Perception.Common
     public interface IProgram
     {
         IWorkbench Workbench { get; }
+        IComponentManager ComponentManager { get; }
 
         /// <summary>The user mode (a client of a remote system, or on board).</summary>
         UserMode UserMode { get; }

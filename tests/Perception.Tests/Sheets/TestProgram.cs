@@ -15,5 +15,6 @@ namespace Perception.Tests.Sheets
         public UserMode UserMode { get; private set; }
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
         public RecordingInterface.IExperiment Experiment { get { return null; } }
+        public IComponentManager ComponentManager { get { return Perception.ComponentManager.Instance; } }
     }
 }

@@ -18,6 +18,10 @@ namespace Perception.FormulaDatabase.FunctionSupport
 
         public abstract void DisplayRange(out double displayFrom, out double displayTo);
 
+        public double StartTime { get { return m_dStartTime; } }
+
+        public double SampleInterval { get { return 1.0 / m_iSamplingFreq; } }
+
         protected abstract void Waveform(int FirstSample, int ResultCount, out object Data);
 
         void IDataSegment.Waveform(int FirstSample, int ResultCount, out object Data)
