@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Perception;
 using Perception.Interfaces;
 using Perception.Sheets.MU.Properties;
-using Perception.SheetsCollection;
 using Bitmap = System.Drawing.Bitmap;
 
 namespace Perception.Sheets.MU

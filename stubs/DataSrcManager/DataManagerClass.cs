@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using RecordingInterface;
 
 namespace DataSrcManager
@@ -30,6 +31,17 @@ namespace DataSrcManager
                     return entry;
                 }
             }
+        }
+
+        void PoolEntries.GetNames(string pattern, PoolEntryType entryType, out Array names)
+        {
+            var regex = new Regex("^" + Regex.Escape(pattern ?? "*").Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase);
+            var found = new List<string>();
+            lock (s_pool)
+                foreach (Entry entry in s_pool.Values)
+                    if ((entry.EntryType & entryType) != 0 && regex.IsMatch(entry.Name))
+                        found.Add(entry.Name);
+            names = found.ToArray();
         }
 
         /// <summary>
@@ -61,12 +73,15 @@ namespace DataSrcManager
             public string Name { get; private set; }
             public PoolEntryType EntryType { get; set; }
             public IDataSrc DataSource { get; set; }
+            public object Value { get; set; }
+            public string Unit { get; set; }
 
             public void RemoveDataSource(object dataSource)
             {
                 if (!ReferenceEquals(DataSource, dataSource))
                     return;
                 DataSource = null;
+                Value = null;
                 EntryType = PoolEntryType.PoolEntryNone;
             }
 

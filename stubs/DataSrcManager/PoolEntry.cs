@@ -9,6 +9,9 @@ namespace DataSrcManager
         string Name { get; }
         PoolEntryType EntryType { get; set; }
         IDataSrc DataSource { get; set; }
+        /// <summary>The value of a value entry (a number or a text).</summary>
+        object Value { get; set; }
+        string Unit { get; set; }
         void RemoveDataSource(object dataSource);
         void Rename(string newName, out PoolEntry renamedEntry);
     }

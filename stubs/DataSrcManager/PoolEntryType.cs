@@ -8,5 +8,6 @@ namespace DataSrcManager
         Value = 2,
         Curve = 4,
         Real = 8,
+        AllEntries = 15,
     }
 }

@@ -16,5 +16,7 @@ namespace Perception.MU.Interfaces
         PWIII,
         Recorder,
         unknown,
+        Type_SL220M,
+        Type_SL1000M,
     }
 }
