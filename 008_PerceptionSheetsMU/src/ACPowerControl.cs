@@ -1016,7 +1016,7 @@ namespace Perception.Sheets.MU
                 int matchingIndex = -1;
                 preferedRange = rangeCurrent.UpdateRange(muCurrentRangeSelection.Selection, preferedRange, ref matchingIndex);
 
-                if ( SelectedRecorderModel == RecorderType.Type_SL220M )
+                if ( SelectedRecorderModel == RecorderType.GN310 || SelectedRecorderModel == RecorderType.GN610 )
                 {
                     if ( recorder.CurrentShuntFactors != null && matchingIndex > 0 && matchingIndex < recorder.CurrentShuntFactors.Count )
                     {

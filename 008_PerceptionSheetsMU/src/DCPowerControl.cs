@@ -1141,7 +1141,7 @@ namespace Perception.Sheets.MU
 
         int index = -1;
         this._I_DC_RangeRecorder = this.rangeCurrent.UpdateRange(this.muCurrentRangeSelection.Selection, temp, ref index);
-        if (this.SelectedRecorderModel == RecorderType.GEN)
+        if ((this.SelectedRecorderModel == RecorderType.GN310) || (this.SelectedRecorderModel == RecorderType.GN610))
           {
           // Index 0 is the placeholder entry, so the shunt factors are offset by one: range index
           // 3 reads CurrentShuntFactors[2]. No list, or an index outside it, leaves the primary

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Perception.MU.Calculations;
+using Perception.MU.Interfaces;
 using Perception.Sheets.MU.Properties;
 
 namespace Perception.Sheets.MU

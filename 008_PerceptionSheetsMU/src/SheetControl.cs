@@ -89,9 +89,6 @@ namespace Perception.Sheets.MU
         /// </summary>
         private void SheetDisposed(object sender, EventArgs e)
         {
-            if (this.IsDisposed)
-                return;
-
             if (_disposed)
                 return;
             try { this.UnRegister(); }

@@ -21,6 +21,11 @@ namespace Perception.MU.Calculations
         private List<double> _longitudinalLimitForces = new List<double>();
         private List<double> _lateralLimitForces = new List<double>();
         private List<double> _bendingLimitForces = new List<double>();
+        private List<double> _frequency = new List<double>();
+        private List<string> _options = new List<string>();
+        private List<double> _speed1 = new List<double>();
+        private List<double> _speed2 = new List<double>();
+        private List<double> _speed3 = new List<double>();
 
         public TorqueSensor(string name) : base(name)
         {
@@ -67,6 +72,45 @@ namespace Perception.MU.Calculations
         public double LongitudinalLimitForce => ValueAt(_longitudinalLimitForces, NominalTorque);
         public double LateralLimitForce => ValueAt(_lateralLimitForces, NominalTorque);
         public double BendingLimitForce => ValueAt(_bendingLimitForces, NominalTorque);
+
+        /// <summary>
+        /// The nominal torques as the MU sheet lists them, e.g. "100Nm".
+        /// </summary>
+        public IReadOnlyList<string> NominalTorquesList => _nominalTorques.ConvertAll(t => t.ToString(System.Globalization.CultureInfo.CurrentCulture) + "Nm");
+
+        /// <summary>
+        /// Position of a nominal torque text of NominalTorquesList (-1 if none); the lists below are read at it.
+        /// </summary>
+        public int GetSelectedNominalTorqueIndex(string nominalTorque)
+        {
+            return ((List<string>)NominalTorquesList).IndexOf(nominalTorque);
+        }
+
+        public IReadOnlyList<double> LongitudinalLimitForceList => _longitudinalLimitForces;
+        public IReadOnlyList<double> LateralLimitForceList => _lateralLimitForces;
+        public IReadOnlyList<double> BendingLimitForceList => _bendingLimitForces;
+
+        /// <summary>
+        /// Speed pickup increments (pulses per revolution) per nominal torque.
+        /// </summary>
+        public IReadOnlyList<double> NominalTorqueIncrements => _pulsesPerRevolution;
+
+        /// <summary>
+        /// Frequencies (Hz) of the torque output the sensor offers, e.g. 60000.
+        /// </summary>
+        public IReadOnlyList<double> Frequency => _frequency;
+
+        /// <summary>
+        /// The speed options of the sensor; the first, second and third give Speed1, Speed2 and Speed3.
+        /// </summary>
+        public IReadOnlyList<string> Options => _options;
+
+        /// <summary>
+        /// Nominal speeds (1000 RPM) per nominal torque for each speed option.
+        /// </summary>
+        public IReadOnlyList<double> Speed1 => _speed1;
+        public IReadOnlyList<double> Speed2 => _speed2;
+        public IReadOnlyList<double> Speed3 => _speed3;
 
         private double ValueAt(List<double> values, double torque_Nom)
         {
@@ -167,6 +211,11 @@ namespace Perception.MU.Calculations
             _longitudinalLimitForces = MUHelper.GetDoubleValues("LongitudinalLimitForces", data) ?? new List<double>();
             _lateralLimitForces = MUHelper.GetDoubleValues("LateralLimitForces", data) ?? new List<double>();
             _bendingLimitForces = MUHelper.GetDoubleValues("BendingLimitForces", data) ?? new List<double>();
+            _frequency = MUHelper.GetDoubleValues("Frequency", data) ?? new List<double>();
+            _options = MUHelper.GetStringValues("Options", data) ?? new List<string>();
+            _speed1 = MUHelper.GetDoubleValues("Speed1", data) ?? new List<double>();
+            _speed2 = MUHelper.GetDoubleValues("Speed2", data) ?? new List<double>();
+            _speed3 = MUHelper.GetDoubleValues("Speed3", data) ?? new List<double>();
             RelSDofRepeatabilityFOut = MUHelper.GetDoubleValue("Repeatability", data) / MUHelper.PERCENTAGE;
             SensitivityTolerance = MUHelper.GetDoubleValue("SensitivityTolerance", data) / MUHelper.PERCENTAGE;
             SpeedOption = MUHelper.GetBooleanValue("SpeedOption", data);

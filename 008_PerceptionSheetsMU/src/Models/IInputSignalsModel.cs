@@ -6,7 +6,7 @@ namespace Perception.Sheets.MU.Models
     /// Implementers must raise PropertyChanged when any of these values change so bound views
     /// refresh.
     /// </summary>
-    public interface IInputSignalsModel : INotifyPropertyChanged
+    public interface IInputSignalsModel : INotifyPropertyChanged, System.IDisposable
     {
         double VoltageRMS { get; set; }
         double CurrentRMS { get; set; }

@@ -16,7 +16,11 @@ namespace Perception.MU.Interfaces
         PWIII,
         Recorder,
         unknown,
-        Type_SL220M,
         Type_SL1000M,
+        Type_Scope,
+        BDA,
+        EXD,
+        RT2,
+        undefined,
     }
 }

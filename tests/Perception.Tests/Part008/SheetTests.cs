@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DataSrcManager;
+using Perception.MU.Calculations;
+using Perception.MU.Interfaces;
+using Perception.Sheets.MU;
+using Perception.Tests.Part020;
+using Xunit;
+using MUHelper = Perception.Sheets.MU.MUHelper;
+
+namespace Perception.Tests.Part008
+{
+    /// <summary>
+    /// The MU sheet as the program reaches it: found by the sheet manager through its attributes,
+    /// created and shown, then driven through its caller API (IMU) with test-data files.
+    /// </summary>
+    public class SheetTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "mu008_" + Guid.NewGuid().ToString("N"));
+        private readonly Form _host = new Form();
+        private readonly SheetControl _sheet;
+
+        public SheetTests()
+        {
+            MUSetupBesideAssembly.Ensure();
+            Directory.CreateDirectory(_folder);
+            Type sheetType = SheetManager.FindSheetTypes(Path.GetDirectoryName(typeof(SheetControl).Assembly.Location)).Single(t => t == typeof(SheetControl));
+            _sheet = (SheetControl)SheetManager.Instance.Create(sheetType);
+            _host.Controls.Add(_sheet);
+            _host.Show();
+            Application.DoEvents();
+        }
+
+        public void Dispose()
+        {
+            SheetManager.Instance.Destroy(_sheet);
+            _host.Dispose();
+            Directory.Delete(_folder, true);
+        }
+
+        private string TestData(string name, string inputType, string text)
+        {
+            string file = Path.Combine(_folder, name);
+            File.WriteAllText(file, "Type;" + inputType + "\n" + text);
+            string dataset = MUHelper.GetAllText(inputType, file, out string msg);
+            Assert.Equal(string.Empty, msg);
+            return dataset;
+        }
+
+        private static object Pool(string name)
+        {
+            return new DataManagerClass().PoolEntries[name].Value;
+        }
+
+        [Fact]
+        public void SheetManagerListsAndOpensTheMUSheet()
+        {
+            Assert.Equal("Basic", _sheet.UserName);
+            Assert.Contains(_sheet, SheetManager.Instance.Sheets);
+            Assert.NotNull(_sheet.GetDynamicMenu());
+        }
+
+        [Fact]
+        public void DCPageComputesTheFormulaOf020AndPublishesIt()
+        {
+            IMU mu = _sheet;
+            string dataset = TestData("dc.txt", "DC", "Recorder;GN310\nAmbient Units;Celsius\nAmbient Low;20\nAmbient High;30\nVoltageRangeSelection;Manually\nVoltageRange;500\nCurrent Method = Inverse;Probe\nCurrentRangeSelection;Automatically\nU_in;400\nI_in;5\nfc;500000\n");
+
+            bool loaded = mu.LoadTestData(PageSelect.DC, dataset);
+            Assert.True(loaded);
+            Assert.True(mu.DoCalculations(PageSelect.DC));
+            Assert.True(mu.GetPowerResults(PageSelect.DC, out double P, out double PRange, out double u, out double w));
+
+            Recorder recorder = Recorders.Instance.GetRecorderByName("GN310");
+            var phase = new Phase(RecorderType.GN310, 5, 5, 5, 1, null, 12, null, 0, 500000, 0, 400, 500, 303.15, 293.15, 2000, 2500);
+            var expected = new MU_ElectricalMultiPhasePower(new System.Collections.Generic.List<Phase> { phase });
+            Assert.True(expected.Calculate(2000, out string msg), msg);
+            Assert.Equal(2000, P, 9);
+            Assert.Equal(2500, PRange, 9);
+            Assert.Equal(expected.Absolute_Measurement_Uncertainty, u, 9);
+            Assert.Equal(expected.Relative_Measurement_Uncertainty, w, 12);
+            Assert.Equal(2000.0, (double)Pool("MU.DC.P"), 9);
+            Assert.Equal(100 * w, (double)Pool("MU.DC.w"), 9);
+
+            // Closing the sheet takes its values out of the pool.
+            SheetManager.Instance.Destroy(_sheet);
+            Assert.Null(Pool("MU.DC.P"));
+        }
+
+        [Fact]
+        public void CallerAPIRefusesIncompleteTestDataAndMissingResults()
+        {
+            IMU mu = _sheet;
+            // U_in is required: the load stops with false.
+            Assert.False(mu.LoadTestData(PageSelect.DC, TestData("dc.txt", "DC", "Recorder;GN310\nI_in;5\n")));
+            // No power for "All", no efficiency before two pages have results.
+            Assert.False(mu.GetPowerResults(PageSelect.All, out double P, out _, out _, out _));
+            Assert.True(double.IsNaN(P));
+            Assert.False(mu.GetEfficiencyResults(EfficiencyType.DC_Mechanical, out double p1, out _, out double efficiency, out _, out _));
+            Assert.True(double.IsNaN(efficiency));
+        }
+    }
+}
