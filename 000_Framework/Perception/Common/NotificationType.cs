@@ -6,6 +6,9 @@ namespace Perception.Common
     public enum NotificationType
     {
         eSuppressable,
-        MESSAGE_BOX
+        MESSAGE_BOX,
+        Error,
+        ERROR = Error,
+        INFORMATION
     }
 }

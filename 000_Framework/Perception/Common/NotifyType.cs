@@ -6,6 +6,10 @@ namespace Perception.Common
     public enum NotifyType
     {
         eWarning,
-        WARNING
+        WARNING,
+        MESSAGE,
+        MessageBox,
+        NotOKorCancel,
+        Notification
     }
 }

@@ -40,5 +40,13 @@ namespace Perception.Core.Extensions
         {
             disposable?.Dispose();
         }
+
+        /// <summary>
+        /// Disposes an object whose class implements IDisposable explicitly and is also a list: the object itself.
+        /// </summary>
+        public static void Dispose<T>(this T disposable) where T : class, IDisposable
+        {
+            disposable?.Dispose();
+        }
     }
 }
