@@ -124,6 +124,14 @@ namespace Perception.Sheets.MU
             set { _markMissingInformation = value; UpdateColors(); }
         }
 
+        /// <summary>The text of the value's box.</summary>
+        [Browsable(false)]
+        public override string Text
+        {
+            get { return txtValue.Text; }
+            set { txtValue.Text = value; }
+        }
+
         /// <summary>The value; NaN while the box is empty or holds no number.</summary>
         public double DoubleValue
         {

@@ -121,6 +121,14 @@ namespace Perception.Sheets.MU
             set { cbxSelection.SelectedIndex = value == null ? -1 : IndexOf(value.ToString()); }
         }
 
+        /// <summary>The text of the chosen item.</summary>
+        [Browsable(false)]
+        public override string Text
+        {
+            get { return cbxSelection.SelectedIndex < 0 ? string.Empty : cbxSelection.GetItemText(cbxSelection.SelectedItem); }
+            set { SelectedIndex = IndexOf(value); }
+        }
+
         [Browsable(false)]
         public object SelectedValue
         {
