@@ -68,12 +68,10 @@ namespace Perception.Tests.Part008
             IMU mu = _sheet;
             string dataset = TestData("dc.txt", "DC", "Recorder;GN310\nAmbient Units;Celsius\nAmbient Low;20\nAmbient High;30\nVoltageRangeSelection;Manually\nVoltageRange;500\nCurrent Method = Inverse;Probe\nCurrentRangeSelection;Automatically\nU_in;400\nI_in;5\nfc;500000\n");
 
-            bool loaded = mu.LoadTestData(PageSelect.DC, dataset);
-            Assert.True(loaded);
+            Assert.True(mu.LoadTestData(PageSelect.DC, dataset));
             Assert.True(mu.DoCalculations(PageSelect.DC));
             Assert.True(mu.GetPowerResults(PageSelect.DC, out double P, out double PRange, out double u, out double w));
 
-            Recorder recorder = Recorders.Instance.GetRecorderByName("GN310");
             var phase = new Phase(RecorderType.GN310, 5, 5, 5, 1, null, 12, null, 0, 500000, 0, 400, 500, 303.15, 293.15, 2000, 2500);
             var expected = new MU_ElectricalMultiPhasePower(new System.Collections.Generic.List<Phase> { phase });
             Assert.True(expected.Calculate(2000, out string msg), msg);
@@ -98,7 +96,7 @@ namespace Perception.Tests.Part008
             // No power for "All", no efficiency before two pages have results.
             Assert.False(mu.GetPowerResults(PageSelect.All, out double P, out _, out _, out _));
             Assert.True(double.IsNaN(P));
-            Assert.False(mu.GetEfficiencyResults(EfficiencyType.DC_Mechanical, out double p1, out _, out double efficiency, out _, out _));
+            Assert.False(mu.GetEfficiencyResults(EfficiencyType.DC_Mechanical, out _, out _, out double efficiency, out _, out _));
             Assert.True(double.IsNaN(efficiency));
         }
     }
