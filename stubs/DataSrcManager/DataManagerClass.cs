@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using RecordingInterface;
 
 namespace DataSrcManager
@@ -107,12 +108,15 @@ namespace DataSrcManager
             {
                 DataChanged?.Invoke();
             }
+            public object Value { get; set; }
+            public string Unit { get; set; }
 
             public void RemoveDataSource(object dataSource)
             {
                 if (!ReferenceEquals(DataSource, dataSource))
                     return;
                 DataSource = null;
+                Value = null;
                 EntryType = PoolEntryType.PoolEntryNone;
             }
 

@@ -12,5 +12,6 @@ namespace DataSrcManager
         Real = 8,
         PoolEntryMeasured = 0x10,
         PoolEntry_NonCyclic = 0x20,
+        AllEntries = 0x3F,
     }
 }

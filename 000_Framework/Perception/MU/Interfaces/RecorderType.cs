@@ -16,5 +16,11 @@ namespace Perception.MU.Interfaces
         PWIII,
         Recorder,
         unknown,
+        Type_SL1000M,
+        Type_Scope,
+        BDA,
+        EXD,
+        RT2,
+        undefined,
     }
 }
