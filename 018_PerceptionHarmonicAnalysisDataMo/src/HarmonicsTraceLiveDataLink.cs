@@ -1,7 +1,6 @@
 namespace Perception.HarmonicAnalysis.Data.Model
 {
     using Perception.DataSrc.Core.Interfaces;
-    using Perception.HarmonicAnalysis.Data.Extensions;
     using Perception.HarmonicAnalysis.Data.Interfaces;
 
     /// <summary>

@@ -1,0 +1,26 @@
+using System;
+using RecordingInterface;
+
+namespace Perception.DataSrc.Core.Interfaces
+{
+    /// <summary>
+    /// An entry of the data pool as the displays see it: its data source, and live subscriptions to it.
+    /// </summary>
+    public interface IPoolEntryEx
+    {
+        /// <summary>
+        /// The data source the entry holds now.
+        /// </summary>
+        IDataSrc DataSource { get; }
+
+        /// <summary>
+        /// Raised when the entry gets another data source.
+        /// </summary>
+        event EventHandler DataSourceChanged;
+
+        /// <summary>
+        /// Subscribes to the entry's min/max values.
+        /// </summary>
+        IPoolEntryMinMaxSubscription SubscribeMinMax(int numberOfResults, double interval, MonitorTriggerMode triggerMode, double triggerLevel, int history);
+    }
+}
