@@ -174,22 +174,22 @@ namespace PRIROLOR.Platform.Presentation.Contour
             return null;
         }
 
-        public static AxisLimits CreateFromDataAxis(IDataAxis dataAxis, AxisLimitOrigin origin)
+        public static AxisLimits CreateFromDataAxis(IDataAxis dataAxis, AxisLimitOrigin origin = AxisLimitOrigin.Initial)
         {
             if (dataAxis is TimeDataAxis)
             {
                 var timeAxis = dataAxis as TimeDataAxis;
-                return new TimeAxisLimits(timeAxis.AbsoluteStart, timeAxis.Minimum, timeAxis.Step, timeAxis.Length, origin);
+                return new TimeAxisLimits(timeAxis.AbsoluteStart, timeAxis.Minimum, timeAxis.Step, timeAxis.Length, origin, null);
             }
             if (dataAxis is LinearDataAxis)
             {
                 var linearAxis = dataAxis as LinearDataAxis;
-                return new LinearAxisLimits(linearAxis.Minimum, linearAxis.Step, linearAxis.Length, origin);
+                return new LinearAxisLimits(linearAxis.Minimum, linearAxis.Step, linearAxis.Length, origin, null);
             }
             if (dataAxis is OctaveDataAxis)
             {
                 var octaveAxis = dataAxis as OctaveDataAxis;
-                return new OctaveAxisLimits(octaveAxis.NumberOfOctaveFractions, octaveAxis.FirstBand, octaveAxis.Length, origin);
+                return new OctaveAxisLimits(octaveAxis.NumberOfOctaveFractions, octaveAxis.FirstBand, octaveAxis.Length, origin, null);
             }
             // Table axes become plain linear limits built from minimum and maximum only, and are
             // not passed the origin.

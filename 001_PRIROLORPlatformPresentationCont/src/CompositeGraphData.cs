@@ -1419,6 +1419,16 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		}
 
 
+		private readonly IPropertyMap internalPropertyMap = PRIROLOR.Platform.Presentation.Contour.InternalPropertyMap.Create();
+
+		/// <summary>
+		/// Values the graph keeps with the data (e.g. the main cursor position).
+		/// </summary>
+		internal IPropertyMap InternalPropertyMap
+		{
+			get { return internalPropertyMap; }
+		}
+
 		protected virtual IPropertyMap CreateTransformationInfo()
 		{
 			return PRIROLOR.Platform.Presentation.Contour.InternalPropertyMap.Create();

@@ -1,7 +1,3 @@
-using PRIROLOR.Platform.Commands.Settings;
-using PRIROLOR.Platform.Graphs.Data;
-using PRIROLOR.Platform.Graphs.Data.Transformation;
-using PRIROLOR.Platform.WpfTools;
 
 namespace PRIROLOR.Platform.Presentation.Contour
 {

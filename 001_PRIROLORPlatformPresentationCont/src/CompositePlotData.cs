@@ -5,10 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Lorvinia.Drabera.Common;
-using Lorvinia.Drabera.Utilities;
 
-using PRIROLOR.Platform.Presentation.Core;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System;
 using System.Timers;
 using System.Windows.Media;
 
-using Lorvinia.Drabera.Common;
 
 #endregion
 

@@ -1,7 +1,6 @@
 #region Using Directives
 
 
-using Lorvinia.Drabera.Common;
 
 #endregion
 namespace PRIROLOR.Platform.Presentation.Contour

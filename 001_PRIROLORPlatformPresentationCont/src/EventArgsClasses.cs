@@ -977,7 +977,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     {
         private double newOpacity = 1;
         private double oldOpacity = 1;
-        private ImageLayer imageLayer = null;
+        private ImageLayer imageLayer = default(ImageLayer);
 
         /// <summary>
         /// Constructs a ImageLayerOpacityChangedEventArgs.

@@ -636,5 +636,13 @@ namespace PRIROLOR.Platform.Presentation.Contour
             range = new RangeSingle(dataAxis.GetCenterValue(startIndex), dataAxis.GetCenterValue(stopIndex));
             return !range.IsEmpty;
         }
+    
+        /// <summary>
+        /// The opposite direction.
+        /// </summary>
+        public static HorizontalAxisDir Reverse(this HorizontalAxisDir dir)
+        {
+            return dir == HorizontalAxisDir.LeftToRight ? HorizontalAxisDir.RightToLeft : HorizontalAxisDir.LeftToRight;
+        }
     }
 }

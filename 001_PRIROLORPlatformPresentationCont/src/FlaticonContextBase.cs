@@ -50,9 +50,11 @@ namespace PRIROLOR.Platform.Presentation.Contour
     public enum AxisScroll
     {
         Disabled,				// No scroll-axis interaction is allowed.
+        None = Disabled,
         AxisLimits,     // Only parameter axis can scroll. User is not allowed to execute a scroll that affects the depth axis.
         Union,          // Scroll ranges in both directions overlaps
         ZoomPan,        // User defined ranges overlaps
+        All = Union,
         Default = AxisLimits
     }
 
@@ -154,25 +156,22 @@ namespace PRIROLOR.Platform.Presentation.Contour
         Left,
         Right,
         Up,
-        Down
+        Down,
+        Backward = Left,
+        Forward = Right
     }
 
     public enum DataAlignment
     {
         SingleValue,
         MinMaxPair,
-        Complex
+        Complex,
+        RealXRealY,
+        Simple = SingleValue
     }
 
     public delegate void DispatcherOperationAbortedEventHandler(object sender, DispatcherOperationAbortedEventArgs e);
 
-    public enum FloatingPointFormat
-    {
-        EngineeringFormatWithSIPrefixes,
-        EngineeringFormatWithExponents,
-        ScientificNotation,
-        ScientificNotationTrimExponents
-    }
 
     /// <summary>
     /// Count equals Reserved, which is 6, the number of layers before it, and can serve as an array
@@ -259,12 +258,17 @@ namespace PRIROLOR.Platform.Presentation.Contour
         Line,
         Step,
         Bar,
+        LineCurve,
+        InvertedBar,
+        StepBeamOverRibbon,
+        StepBracketOverRibbon,
         Default = Curve
     }
 
     public enum GripperAlignment
     {
         Floating,
+        Free = Floating,
         FixedVertical,
         FixedHorizontal,
         Fixed,

@@ -1,14 +1,12 @@
 using System.Windows;
 using System.Windows.Media.Imaging;
-using PRIROLOR.Foundation.ComponentModel.Core;
-using PRIROLOR.Platform.Mathematics;
 
 namespace PRIROLOR.Platform.Presentation.Contour
 {
 	/// <summary>
 	/// A GraphCursor is a CursorBase that also implements IGraphCursor.
 	/// </summary>
-	internal abstract class GraphCursor : CursorBase, IGraphCursor
+	internal abstract class GraphCursor : CursorBase, IGraphCursor, IReadoutProvider2<IGraphDataCollection>
 	{
 		#region Constructors
 
@@ -46,6 +44,11 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		}
 
 		private bool isVisible = true;
+
+		protected bool IsVisible
+		{
+			get { return isVisible; }
+		}
 
 		bool IGraphCursor.IsVisible
 		{

@@ -65,7 +65,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		/// Pixel coordinates are mapped back to 0..1, with y flipped. For example, X 50 of width
 		/// 101 gives 0.5. FixedVertical moves only x and FixedHorizontal moves only y.
 		/// </summary>
-		public bool SetCenter(PixelPoint point, PixelSize size, IGripper buddy) {
+		public bool SetCenter(PixelPoint point, PixelSize size, IGripper buddy = null) {
 
 			double oldX = x;
 			double oldY = y;

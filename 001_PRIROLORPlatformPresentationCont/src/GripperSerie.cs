@@ -1,4 +1,3 @@
-using PRIROLOR.Platform.MicroVision;
 using System;
 using System.Collections.Generic;
 using System.Windows;

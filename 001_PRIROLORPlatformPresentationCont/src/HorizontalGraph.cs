@@ -1,4 +1,3 @@
-using PRIROLOR.Platform.Alignment.Cursors;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,12 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using PRIROLOR.Foundation.Collections;
-using PRIROLOR.Foundation.ComponentModel.Core;
-using PRIROLOR.Platform.Instrumentation;
-using PRIROLOR.Platform.Mathematics;
-using PRIROLOR.Platform.Presentation.Core;
-using PRIROLOR.Platform.Presentation.Waveform;
 namespace PRIROLOR.Platform.Presentation.Contour
 {
 	/// <summary>

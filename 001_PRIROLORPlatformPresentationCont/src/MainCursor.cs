@@ -1,7 +1,3 @@
-using PRIROLOR.Foundation.ComponentModel.Core;
-using PRIROLOR.Platform.Instrumentation;
-using PRIROLOR.Platform.Presentation.Core;
-using PRIROLOR.Platform.Presentation.Waveform;
 
 namespace PRIROLOR.Platform.Presentation.Contour
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media;
-using PRIROLOR.Platform.Controls.WPF;
 
 namespace PRIROLOR.Platform.Presentation.Contour
 {
@@ -295,7 +294,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             frequencyValue = float.NaN;
             if (graphData?.PropertyMap == null || graphData?.Axis == null || axisMapping == null || index < 0)
                 return false;
-            var xUnitText = axisMapping.GetUnitText(AxisOrientation.Horizontal, mapMain: false);
+            var xUnitText = axisMapping.GetUnitText(AxisOrientation.Horizontal, secondary: false);
             if (string.IsNullOrEmpty(xUnitText))
                 return false;
             if (!xUnitText.ToLower().Contains("rpm") )
@@ -443,7 +442,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 }
                 else
                 {
-                    extra.AxisMapping.ValidateUnit(yUnit, AxisOrientation.Level, forSecondaryGraphData: false, out yUnit);
+                    extra.AxisMapping.ValidateUnit(yUnit, AxisOrientation.Level, secondary: false, out yUnit);
                 }
             }
 
@@ -472,7 +471,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 itemYmax.Value = stringYmax;
 
 
-                group.Items.Touch(itemYmin, itemYmax);
+                group.Items.Touch(new[] { itemYmin, itemYmax });
             }
             else
             {
@@ -665,7 +664,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
                         }
                         else
                         {
-                            extra.AxisMapping.ValidateUnit(levelUnit, AxisOrientation.Level, forSecondaryGraphData: true, out levelUnit);
+                            extra.AxisMapping.ValidateUnit(levelUnit, AxisOrientation.Level, secondary: true, out levelUnit);
                         }
                     }
 
@@ -821,7 +820,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             string sourceUnits = sourceAxisMapping.GetUnitText(AxisOrientation.Horizontal, false);
 
             // get destination axis
-            string axisUnitText = axisMapping.GetUnitText(AxisOrientation.Horizontal, mapMain: false);
+            string axisUnitText = axisMapping.GetUnitText(AxisOrientation.Horizontal, secondary: false);
 
             var ownerInternal = owner as ICursorContainerInternal;
             if (ownerInternal != null)
@@ -841,7 +840,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
 
 
-            return SetIndexEx(index, owner, notifyChange, force: true);
+            return SetIndexEx(index, owner, notifyChange, synchronizing: true);
         }
 
         private bool SynchronizeFromSource3D(ICursor sourceCursor, IAxisMapping sourceAxisMapping, ICursorContainer owner,
@@ -882,7 +881,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 // A free crosshair reads its vertical value from the mapping. A fixed crosshair
                 // takes the stored value and unit instead.
                 sourceValueY = sourceAxisMapping.GetValueAt(source.Point.Y, AxisOrientation.Vertical);
-                sourceUnitsY = sourceAxisMapping.GetUnitText(AxisOrientation.Vertical, mapMain: false);
+                sourceUnitsY = sourceAxisMapping.GetUnitText(AxisOrientation.Vertical, secondary: false);
             }
             
 
@@ -907,7 +906,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
                     index = newIndex;
             }
 
-            return SetIndexEx(index, owner, notifyChange, force: true);
+            return SetIndexEx(index, owner, notifyChange, synchronizing: true);
         }
 
         protected override Key GetToggleKey()

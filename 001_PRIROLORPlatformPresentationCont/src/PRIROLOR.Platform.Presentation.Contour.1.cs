@@ -60,11 +60,11 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
     public interface IAxisMapping
     {
-        Boolean NormalizeValues( Single[] source, AxisOrientation orientation, String unit, Boolean secondary, Boolean tickValues );
-        Boolean InverseNormalizedValues( Single[] source, AxisOrientation orientation, String unit, Boolean secondary );
+        Boolean NormalizeValues( Single[] source, AxisOrientation orientation, String unit = null, Boolean secondary = false, Boolean tickValues = false );
+        Boolean InverseNormalizedValues( Single[] source, AxisOrientation orientation, String unit = null, Boolean secondary = false );
         Single GetValueAt( Int32 index, AxisOrientation orientation );
         Int32 GetIndexOf( Single value, AxisOrientation orientation );
-        String GetUnitText( AxisOrientation orientation, Boolean secondary );
+        String GetUnitText( AxisOrientation orientation, Boolean secondary = false );
         String GetFormattedTick( Single value, AxisOrientation orientation );
         Boolean Validate( Single value, String unit, AxisOrientation orientation, Boolean secondary, out Single validatedValue );
         Boolean ValidateUnit( String unit, AxisOrientation orientation, Boolean secondary, out String validatedUnit );
@@ -221,7 +221,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
         Int32 Width { get; }
 
         Boolean TryGetCenter( out Int32 index );
-        Boolean SetIndex( Int32 index1, Int32 index2, ICursorContainer owner, Boolean notifyChange );
+        Boolean SetIndex( Int32 index1, Int32 index2, ICursorContainer owner, Boolean notifyChange = true );
     }
 
     internal interface IFixedCrossHairCursor : ICrossHairCursor, IPointCursor, IPlotCursor, ICursor, ICloneable
@@ -384,7 +384,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     public interface ILevelGraphCursor : IGraphCursor, ICursor, ICloneable
     {
         Double Level { get; }
-        Boolean SetLevel( Double value, ICursorContainer owner, Boolean notifyChange );
+        Boolean SetLevel( Double value, ICursorContainer owner, Boolean notifyChange = true );
     }
 
     public interface IMainGraphCursor : ISingleIndexCursor, IGraphCursor, ICursor, ICloneable
@@ -482,7 +482,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
         void ValidateMinMax();
 
-        void SetVerticalRange( Int32 horizontalIndex, Single[] arr, Boolean allowNotify );
+        void SetVerticalRange( Int32 horizontalIndex, Single[] arr, Boolean allowNotify = true );
 
         Single[] GetVerticalRange( Int32 horizontalIndex );
 
@@ -507,7 +507,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     public interface IPointCursor : IPlotCursor, ICursor, ICloneable
     {
         PixelPoint Point { get; }
-        Boolean SetPoint( PixelPoint point, ICursorContainer owner, Boolean notifyChange );
+        Boolean SetPoint( PixelPoint point, ICursorContainer owner, Boolean notifyChange = true );
     }
 
     public interface IPropertyMap : ICloneable, IEnumerable<KeyValuePair<String, Object>>, IDisposable
@@ -593,7 +593,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     public interface IReadoutProvider<T>
     {
         String Name { get; }
-        void FormatReadout( IReadoutData readoutData, IReadoutProviderData<T> extra, Boolean dataChanged );
+        void FormatReadout( IReadoutData readoutData, IReadoutProviderData<T> extra, Boolean dataChanged = false );
         void ProviderAdded( IReadoutData readoutData );
         void ProviderRemoved( IReadoutData readoutData );
         String FilterItems { get; set; }
@@ -637,7 +637,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     {
         Int32 Index { get; }
 
-        Boolean SetIndex( Int32 index, ICursorContainer owner, Boolean notifyChange );
+        Boolean SetIndex( Int32 index, ICursorContainer owner, Boolean notifyChange = true );
     }
 
     public interface ISnappingSupport
@@ -661,7 +661,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     {
         Int32 Index { get; }
 
-        Boolean SetIndex( Int32 index, ICursorContainer owner, Boolean notifyChange );
+        Boolean SetIndex( Int32 index, ICursorContainer owner, Boolean notifyChange = true );
     }
 
     public interface IVerticalDeltaCursor : IPlotCursor, ICursor, ICloneable
@@ -670,7 +670,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
         Int32 IndexStop { get; }
 
-        Boolean SetIndex( Int32 indexStart, Int32 indexStop, ICursorContainer owner, Boolean notifyChange );
+        Boolean SetIndex( Int32 indexStart, Int32 indexStop, ICursorContainer owner, Boolean notifyChange = true );
     }
 
     public interface IXmlPersist
@@ -805,12 +805,16 @@ namespace PRIROLOR.Platform.Presentation.Contour
         StretchVertical = 3,
         StretchDynamic = 4,
         StretchFlip = 5,
+        None = Disabled,
+        MouseUp = Rectangle,
     }
 
     public enum ScrollOperation
     {
         Increase,
         Decrease,
+        Grow = Increase,
+        ScrollUp = Increase,
     }
 
     public enum SingleTraceSelection
@@ -844,7 +848,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
     public enum VerticalAxisDir
     { // dir from min to max
         BottomUp = 0,
-        TopDown = 1
+        TopDown = 1,
+        BottomToTop = BottomUp
     }
 
     public enum VerticalAxisTextRotation

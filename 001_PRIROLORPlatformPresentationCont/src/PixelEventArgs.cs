@@ -2,7 +2,6 @@ namespace PRIROLOR.Platform.Presentation.Contour
 {
     using System;
 
-    using PRIROLOR.NumericsCore;
 
     /// <summary>
     /// Pixel event arguments.

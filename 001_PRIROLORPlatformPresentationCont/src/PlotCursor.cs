@@ -1,4 +1,3 @@
-using PRIROLOR.Platform.Presentation;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 
@@ -7,7 +6,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
    /// <summary>
    /// Base class for <see cref="IPlotCursor"/> implementations.
    /// </summary>
-   public abstract class PlotCursor : CursorBase, IPlotCursorEx
+   public abstract class PlotCursor : CursorBase, IPlotCursorEx, IReadoutProvider<IPlotData>
    {
       protected bool
          isAdornerVisible;
@@ -39,6 +38,11 @@ namespace PRIROLOR.Platform.Presentation.Contour
          return OnMove(direction, step, plotData, pixelSize, owner, notifyChange);
       }
 
+      protected bool IsAdornerVisible
+      {
+         get { return isAdornerVisible; }
+      }
+
       bool IPlotCursor.IsAdornerVisible
       {
          get { return isAdornerVisible; }
@@ -59,6 +63,11 @@ namespace PRIROLOR.Platform.Presentation.Contour
             c.OnCursorIsAdornerVisibleChanged(this, notifyChange);
 
          return true;
+      }
+
+      protected bool IsVisible
+      {
+         get { return isVisible; }
       }
 
       bool IPlotCursor.IsVisible

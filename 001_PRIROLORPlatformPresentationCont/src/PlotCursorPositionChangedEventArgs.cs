@@ -2,7 +2,6 @@ namespace PRIROLOR.Platform.Presentation.Contour
 {    
     using System;
  
-    using PRIROLOR.NumericsCore;
 
     /// <summary>
     /// Plot cursor position changed event arguments.

@@ -1,6 +1,5 @@
 namespace PRIROLOR.Platform.Presentation.Contour
 {
-    using PRIROLOR.Platform.Presentation.Measurements;
     using System;
     using System.Linq;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Windows.Input;
-using PRIROLOR.Platform.Presentation;
 
 namespace PRIROLOR.Platform.Presentation.Contour
 {

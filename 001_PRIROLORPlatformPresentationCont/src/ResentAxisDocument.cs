@@ -23,7 +23,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
         /// </summary>
         static ResentAxisDocument()
         {
-            SharedLocation.GetDirectory(create: true);
+            SharedLocation.GetDirectory(createIfNotExist: true);
         }
 
         private static string ShortFileName
@@ -38,7 +38,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
         public static bool GetFileName(out string fileName)
         {
             fileName = null;
-            string directory = SharedLocation.GetDirectory(create: false);
+            string directory = SharedLocation.GetDirectory(createIfNotExist: false);
             if (string.IsNullOrEmpty(directory))
             {
                 return false;

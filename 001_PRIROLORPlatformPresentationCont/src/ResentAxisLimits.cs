@@ -189,12 +189,12 @@ namespace PRIROLOR.Platform.Presentation.Contour
             key2 = null;
 
             // Add horizontal.
-            var value1 = data != null ? data.PropertyMap.GetValueOrNull(GraphMetaDataAttribute.GraphMetaDataStringUnitHorizontal3D.ToString()) : null;
+            var value1 = data != null ? data.PropertyMap.GetValueOrNull<string>(GraphMetaDataAttribute.GraphMetaDataStringUnitHorizontal3D.ToString()) : null;
             if (!string.IsNullOrEmpty(value1))
                 key1 += "." + value1;
 
             // Add vertical.
-            var value2 = data != null ? data.PropertyMap.GetValueOrNull(GraphMetaDataAttribute.GraphMetaDataStringUnitVertical3D.ToString()) : null;
+            var value2 = data != null ? data.PropertyMap.GetValueOrNull<string>(GraphMetaDataAttribute.GraphMetaDataStringUnitVertical3D.ToString()) : null;
             if (!string.IsNullOrEmpty(value2))
                 key1 += "." + value2;
 

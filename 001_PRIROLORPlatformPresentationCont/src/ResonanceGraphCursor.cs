@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Windows.Input;
-using PRIROLOR.Platform.Presentation;
 
 namespace PRIROLOR.Platform.Presentation.Contour
 {

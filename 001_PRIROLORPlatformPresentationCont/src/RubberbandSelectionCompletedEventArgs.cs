@@ -3,7 +3,6 @@ namespace PRIROLOR.Platform.Presentation.Contour
     using System;
     using System.Windows;
 
-    using PRIROLOR.NumericsCore;
 
     /// <summary>
     /// Rubberband selection completed event arguments.

@@ -92,7 +92,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
       /// <returns>
       /// A value indicating whether the function obtains valid index.
       /// </returns>
-      public bool SetIndex(int index, ICursorContainer owner, bool notifyChange)
+      public bool SetIndex(int index, ICursorContainer owner = null, bool notifyChange = true)
       {
          return SetIndexEx(index, owner, notifyChange, false);
       }

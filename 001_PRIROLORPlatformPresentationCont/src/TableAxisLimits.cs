@@ -34,7 +34,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
         public TableAxisLimits(float[] values, AxisLimitOrigin origin, object userObject, string postFix = null)
             : base(origin, userObject, postFix)
         {
-            this.internalAxis = new TableDataAxis(values, null);
+            this.internalAxis = new TableDataAxis(values, (string)null);
         }
 
 

@@ -232,7 +232,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             }
 
             // One device pixel in WPF units, so tick lines stay one pixel thick at any DPI.
-            Size tickSize = Screen.GetWPFSize(pixelWidth:1, pixelHeight: 1, v: this);
+            Size tickSize = Screen.GetWPFSize(pixelWidth:1, pixelHeight: 1, visual: this);
 
             var leftEdge = rect.Right - tickSize.Width;
             var rightEdge = rect.Right - 1;
@@ -349,7 +349,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             if (AxisLimits == null)
                 return new HorizontalFormattedTick[0];
 
-            float[] ticks = AxisLimits.GetTickmarks(mayRound: true);
+            float[] ticks = AxisLimits.GetTickmarks(majorOnly: true);
             if(ticks==null)
             {
                 return new HorizontalFormattedTick[0];

@@ -7,7 +7,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     public static class VisualFinder
     {
         // Method for finding first visual parent of the specified DependencyObject type.
-        public static T FindFirstVisualParentOfType<T>(DependencyObject child)
+        public static T FindFirstVisualParentOfType<T>(this DependencyObject child)
             where T: DependencyObject
         {
             // The element itself counts as a match, so a T passed in is returned unchanged.
@@ -32,7 +32,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
         }
 
         // Method for finding first visual child of the specified DependencyObject type.
-        public static T FindFirstVisualChildOfType<T>(DependencyObject parent)
+        public static T FindFirstVisualChildOfType<T>(this DependencyObject parent)
             where T: DependencyObject
         {
             if (parent == null)

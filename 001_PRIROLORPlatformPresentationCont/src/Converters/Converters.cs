@@ -8,11 +8,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 
-using Lorvinia.Drabera.Common;
 
 #endregion
 
-namespace PRIROLOR.Platform.Presentation.Contour.Converters
+namespace PRIROLOR.Platform.Presentation.Contour
 {
   [ValueConversion(typeof(IGraphDataCollection), typeof(bool))]
   public class AnyGraphDataConverter : IValueConverter

@@ -4,10 +4,9 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-    using Lorvinia.Drabera.Common;
 
 #endregion
-namespace PRIROLOR.Platform.Presentation.Contour.Converters
+namespace PRIROLOR.Platform.Presentation.Contour
 {
   /// <summary>
   /// Turns one part of an axis limit into text and back; Convert keeps a copy of the last limits to
@@ -208,11 +207,4 @@ namespace PRIROLOR.Platform.Presentation.Contour.Converters
     }
   }
 
-  public enum LimitsConverterValue
-  {
-    Unknown,
-    Max,
-    Min,
-    Range
-  }
 }

@@ -1,0 +1,4 @@
+namespace PRIROLOR.Platform.Presentation.Contour
+{
+    public interface IGraphStyleContainer { }
+}

@@ -1,0 +1,11 @@
+namespace PRIROLOR.Platform.Presentation.Contour
+{
+    using System;
+
+    /// <summary>
+    /// The vertical cursor that marks the play position.
+    /// </summary>
+    public interface IPlayCursor : IVerticalCursor, IPlotCursor, ICursor, ICloneable
+    {
+    }
+}
