@@ -1,0 +1,12 @@
+namespace Perception.FFT.Averaging_Classes
+{
+    /// <summary>
+    /// Shows the average once the frame count is reached and keeps averaging past it.
+    /// </summary>
+    public class FullAverageExponentialTrackingBehaviour : ITrackingBehaviour
+    {
+        public bool IsResultReady(int count, int maxFrameCount) => count >= maxFrameCount;
+
+        public bool ContinuesPastFrameCount => true;
+    }
+}

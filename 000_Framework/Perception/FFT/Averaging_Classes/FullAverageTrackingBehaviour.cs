@@ -1,0 +1,12 @@
+namespace Perception.FFT.Averaging_Classes
+{
+    /// <summary>
+    /// Shows the average only once the frame count is reached.
+    /// </summary>
+    public class FullAverageTrackingBehaviour : ITrackingBehaviour
+    {
+        public bool IsResultReady(int count, int maxFrameCount) => count >= maxFrameCount;
+
+        public bool ContinuesPastFrameCount => false;
+    }
+}
