@@ -26,6 +26,19 @@ namespace Perception.Core.Property
         /// <summary>
         /// Overrides call this base last; it drops the PropertyChanged subscribers.
         /// </summary>
+        /// <summary>
+        /// Follows the property changes of another object (once, however often it is called).
+        /// </summary>
+        protected void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : class
+        {
+            (source as INotifyPropertyChanged).HookPropertyChanged(handler);
+        }
+
+        protected void UnhookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : class
+        {
+            (source as INotifyPropertyChanged).UnhookPropertyChanged(handler);
+        }
+
         protected virtual void DisposeInternal(bool disposing)
         {
             if (disposing)

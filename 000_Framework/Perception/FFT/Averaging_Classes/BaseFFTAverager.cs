@@ -16,7 +16,7 @@ namespace Perception.FFT.Averaging_Classes
 
         public SpectrumType SpectrumType { get; }
 
-        public ITrackingBehaviour TrackingBehaviour { get; set; }
+        public IAveragingTrackingBehaviour TrackingBehaviour { get; set; }
 
         public int MaxFrameCount
         {

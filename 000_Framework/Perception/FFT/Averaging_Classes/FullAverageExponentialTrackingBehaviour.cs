@@ -3,7 +3,7 @@ namespace Perception.FFT.Averaging_Classes
     /// <summary>
     /// Shows the average once the frame count is reached and keeps averaging past it.
     /// </summary>
-    public class FullAverageExponentialTrackingBehaviour : ITrackingBehaviour
+    public class FullAverageExponentialTrackingBehaviour : IAveragingTrackingBehaviour
     {
         public bool IsResultReady(int count, int maxFrameCount) => count >= maxFrameCount;
 

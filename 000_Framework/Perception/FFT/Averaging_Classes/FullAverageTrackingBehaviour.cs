@@ -3,7 +3,7 @@ namespace Perception.FFT.Averaging_Classes
     /// <summary>
     /// Shows the average only once the frame count is reached.
     /// </summary>
-    public class FullAverageTrackingBehaviour : ITrackingBehaviour
+    public class FullAverageTrackingBehaviour : IAveragingTrackingBehaviour
     {
         public bool IsResultReady(int count, int maxFrameCount) => count >= maxFrameCount;
 

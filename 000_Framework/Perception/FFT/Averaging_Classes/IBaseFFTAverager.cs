@@ -7,7 +7,7 @@ namespace Perception.FFT.Averaging_Classes
     {
         SpectrumType SpectrumType { get; }
 
-        ITrackingBehaviour TrackingBehaviour { get; set; }
+        IAveragingTrackingBehaviour TrackingBehaviour { get; set; }
 
         /// <summary>
         /// The number of frames an average spans.

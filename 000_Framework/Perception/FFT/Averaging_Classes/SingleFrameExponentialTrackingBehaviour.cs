@@ -3,7 +3,7 @@ namespace Perception.FFT.Averaging_Classes
     /// <summary>
     /// Shows the average after every frame and keeps averaging past the frame count.
     /// </summary>
-    public class SingleFrameExponentialTrackingBehaviour : ITrackingBehaviour
+    public class SingleFrameExponentialTrackingBehaviour : IAveragingTrackingBehaviour
     {
         public bool IsResultReady(int count, int maxFrameCount) => count > 0;
 

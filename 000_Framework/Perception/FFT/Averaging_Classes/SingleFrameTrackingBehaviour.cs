@@ -3,7 +3,7 @@ namespace Perception.FFT.Averaging_Classes
     /// <summary>
     /// Shows the average after every frame; the average is complete at the frame count.
     /// </summary>
-    public class SingleFrameTrackingBehaviour : ITrackingBehaviour
+    public class SingleFrameTrackingBehaviour : IAveragingTrackingBehaviour
     {
         public bool IsResultReady(int count, int maxFrameCount) => count > 0;
 

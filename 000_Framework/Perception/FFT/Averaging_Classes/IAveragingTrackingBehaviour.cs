@@ -4,7 +4,7 @@ namespace Perception.FFT.Averaging_Classes
     /// When an averager shows its result and whether it goes on taking frames once the frame
     /// count is reached.
     /// </summary>
-    public interface ITrackingBehaviour
+    public interface IAveragingTrackingBehaviour
     {
         /// <summary>
         /// True when the average of count frames (of at most maxFrameCount) is to be shown.
