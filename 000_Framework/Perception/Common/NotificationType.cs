@@ -5,6 +5,7 @@ namespace Perception.Common
     /// </summary>
     public enum NotificationType
     {
-        eSuppressable
+        eSuppressable,
+        MESSAGE_BOX
     }
 }
