@@ -96,7 +96,7 @@ namespace Perception.SpectralDisplay.Data
             return new SpectralDisplayDomainModel(_cursors, _spectralSetup, _displaySetup, _displayLayout);
         }
 
-        ISpectralDisplayVisualizationViewModel IDependencyInjectionContainer.CreateViewModel(Interfaces.Components.ISpectralDisplayDomainModel displayModel)
+        ISpectralDisplayVisualizationViewModel IDependencyInjectionContainer.CreateViewModel(Perception.Interfaces.Components.ISpectralDisplayDomainModel displayModel)
         {
             _spectralToolbarViewModel   = new SpectralToolbarViewModel(displayModel.SpectralSetup, Resources.SpectralDisplayIcon16x16Property);
             

@@ -2,7 +2,7 @@
 // manager with its pool of named entries.
 namespace DataSrcManager
 {
-    public interface DataManager
+    public interface DataManager : IDataManager
     {
         PoolEntries PoolEntries { get; }
         void MakeValidName(ref string name, DataManagerValidateName validate);

@@ -36,6 +36,16 @@ namespace DataSrcManager
         /// Pool names are dotted paths of letters, digits, blanks, '_' and '-'; any other character
         /// becomes '_', and blanks around each part are dropped.
         /// </summary>
+        IPoolEntry IPoolEntries.this[string name] { get { return ((PoolEntries)this)[name]; } }
+
+        public bool EntryExists(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return false;
+            lock (s_pool)
+                return s_pool.ContainsKey(name);
+        }
+
         public void MakeValidName(ref string name, DataManagerValidateName validate)
         {
             if (name == null)

@@ -4,7 +4,7 @@ using RecordingInterface;
 
 namespace DataSrcManager
 {
-    public interface PoolEntry
+    public interface PoolEntry : IPoolEntry
     {
         string Name { get; }
         PoolEntryType EntryType { get; set; }

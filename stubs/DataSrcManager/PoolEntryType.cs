@@ -8,5 +8,7 @@ namespace DataSrcManager
         Value = 2,
         Curve = 4,
         Real = 8,
+        PoolEntryFile = 16,
+        PoolEntryFilePair = 32,
     }
 }

@@ -6,6 +6,8 @@ namespace Perception.ILO.Engine
     {
         Continuous = 0,
         FastSlow = 1,
+        /// <summary>Continuous storage at a fast and a decimated slow rate.</summary>
+        DecimatedContinuousStorage = FastSlow,
         Slow = 2,
         Acquisition = 3,
         AcquisitionAutoStore = 4,

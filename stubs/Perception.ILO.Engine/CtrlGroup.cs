@@ -8,6 +8,13 @@ namespace Perception.ILO.Engine
         /// <summary>True while the group does not acquire.</summary>
         public bool AcquisitionIdle { get { return !Running; } }
         public bool Paused { get; private set; }
+
+        /// <summary>The group's slow (decimated) and fast sample rates; equal unless stored at two rates.</summary>
+        public double LowSamplingFrequency { get; set; }
+        public double HighSamplingFrequency { get; set; }
+
+        /// <summary>The recorders of the group.</summary>
+        public System.Collections.Generic.List<CtrlRecorder> Recorders { get; } = new System.Collections.Generic.List<CtrlRecorder>();
         public bool StorageActive { get; private set; }
 
         public event CtrlAcquisitionStateChangedHandler AcquisitionStateChanged;

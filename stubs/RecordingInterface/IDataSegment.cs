@@ -7,5 +7,11 @@ namespace RecordingInterface
         void DisplayRange(out double displayFrom, out double displayTo);
         /// <summary>ResultCount samples from the 1-based FirstSample on (a double[] for numeric data).</summary>
         void Waveform(int FirstSample, int ResultCount, out object Data);
+        /// <summary>The time of the segment's first sample.</summary>
+        double Start { get; }
+        /// <summary>The time between two samples.</summary>
+        double SampleInterval { get; }
+        /// <summary>The number of samples in the segment.</summary>
+        int NumberOfSamples { get; }
     }
 }

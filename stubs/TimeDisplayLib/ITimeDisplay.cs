@@ -5,5 +5,17 @@ namespace TimeDisplayLib
     public interface ITimeDisplay
     {
         string Name { get; }
+
+        /// <summary>The display's layout of pages, panes and traces.</summary>
+        TimeView.DLayout Layout { get; }
+
+        /// <summary>The trace the display's cursors act on.</summary>
+        TimeView.DTrace ActiveTrace { get; }
+
+        /// <summary>A time of the display's time axis as a time relative to the trace's start.</summary>
+        void ConvertDisplayTimeToRelativeTraceTime(TimeView.DTrace trace, double displayTime, out double traceTime);
+
+        /// <summary>A time relative to the trace's start as a time of the display's time axis.</summary>
+        void ConvertRelativeTraceTimeToDisplayTime(TimeView.DTrace trace, double traceTime, out double displayTime);
     }
 }

@@ -14,5 +14,6 @@ namespace Perception.Common
 
         /// <summary>The experiment: the active recording with the workbench stored in it.</summary>
         RecordingInterface.IExperiment Experiment { get; }
+        IComponentManager ComponentManager { get; }
     }
 }

@@ -6,6 +6,7 @@ namespace Perception.Common
     public enum NotificationType
     {
         eSuppressable,
-        MESSAGE_BOX
+        MESSAGE_BOX,
+        Error
     }
 }

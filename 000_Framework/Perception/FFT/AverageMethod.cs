@@ -31,6 +31,9 @@ namespace Perception.FFT
 
         MEAN = 0x100,
         PEAK = 0x200,
-        MIN = 0x400
+        MIN = 0x400,
+
+        /// <summary>The average is frozen: no frames are added.</summary>
+        avFreeze = 0x800
     }
 }

@@ -8,9 +8,9 @@ namespace Perception.FFT
     /// </summary>
     public class FFTFrame : IFFTFrame
     {
-        public FFTFrame(float[] data, double minimumFrequency, double lineSpacing, double startTime, double endTime, SpectrumType spectrumType)
+        public FFTFrame(double[] data, double minimumFrequency, double lineSpacing, double startTime, double endTime, SpectrumType spectrumType)
         {
-            Data = data ?? new float[0];
+            Data = data ?? new double[0];
             MinimumFrequency = minimumFrequency;
             LineSpacing = lineSpacing;
             StartTime = startTime;
@@ -24,10 +24,10 @@ namespace Perception.FFT
         public static FFTFrame Create(float[] samples, double sampleRate, double startTime, FFTWindow window, SpectrumType spectrumType)
         {
             float[] spectrum = FFT.Spectrum(samples, sampleRate, window, spectrumType);
-            return new FFTFrame(spectrum, 0.0, sampleRate / samples.Length, startTime, startTime + samples.Length / sampleRate, spectrumType);
+            return new FFTFrame(System.Array.ConvertAll(spectrum, v => (double)v), 0.0, sampleRate / samples.Length, startTime, startTime + samples.Length / sampleRate, spectrumType);
         }
 
-        public float[] Data { get; }
+        public double[] Data { get; }
 
         public int BinCount => Data.Length;
 
@@ -39,7 +39,7 @@ namespace Perception.FFT
 
         public double EndTime { get; }
 
-        public SpectrumType SpectrumType { get; }
+        public SpectrumType SpectrumType { get; set; }
 
         public SpectralDisplayYAxisStyle YAxisStyle { get; set; }
 

@@ -8,7 +8,7 @@ namespace Perception.FFT
     /// </summary>
     public interface IFFTFrame
     {
-        float[] Data { get; }
+        double[] Data { get; }
 
         int BinCount { get; }
 
@@ -20,7 +20,7 @@ namespace Perception.FFT
 
         double EndTime { get; }
 
-        SpectrumType SpectrumType { get; }
+        SpectrumType SpectrumType { get; set; }
 
         SpectralDisplayYAxisStyle YAxisStyle { get; set; }
 

@@ -4,5 +4,8 @@ namespace Perception.Interfaces
     public interface IComponentManager
     {
         int Count { get; }
+
+        /// <summary>The component of that name, or null.</summary>
+        object this[string name] { get; }
     }
 }

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.Xpf.Helpers.Native;
 using Perception.Common;
 using Perception.Components;
 using Perception.Interfaces;

@@ -5,7 +5,6 @@ using Perception.Components;
 using Perception.Core.Serialization;
 using Perception.Interfaces;
 using Perception.Interfaces.DisplayLink;
-using Perception.SpectralDisplay.Traces;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -433,7 +432,7 @@ namespace Perception.SpectralDisplay.Data.Model
 
             // Handlers are taken off the old layout before it is released and the new one is
             // hooked.
-            Unhook();
+            UnhookAbstract();
 
             if (bSync)
             {
@@ -445,7 +444,7 @@ namespace Perception.SpectralDisplay.Data.Model
             if (newValue != null)
             {
                 m_itfLinkedDisplayLayout = newValue.Layout;
-                Hook();
+                HookAbstract();
             }
 
             SetLinkedDisplayAbstract(newValue);
@@ -784,7 +783,7 @@ namespace Perception.SpectralDisplay.Data.Model
         #region COM and MFC helpers
         private void CleanupCOM()
         {
-            Unhook();
+            UnhookAbstract();
 
             m_itfLinkedDisplayLayout = null;
         }

@@ -353,7 +353,7 @@ namespace Perception.SpectralDisplay.Data.Model
             }
 
             // Hooks even when no link was restored, then lets the subclass finish loading.
-            Hook();
+            HookAbstract();
             PostLoadAbstract();
         }
         #endregion

@@ -1,12 +1,10 @@
 using DevExpress.Mvvm.Native;
-using DevExpress.Mvvm.Xpf.Helpers.Native;
 using Perception.Common;
 using Perception.Common.Helpers;
 using Perception.Components;
 using Perception.Core.Binding;
 using Perception.Core.Extensions;
 using Perception.Core.Serialization;
-using Perception.DataSpace;
 using Perception.EngineCommon;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
@@ -118,7 +116,7 @@ namespace Perception.SpectralDisplay.Data.Model
             // linked layout reference is always dropped.
             if (disposing)
             {
-                Unhook();
+                UnhookAbstract();
 
                 UnhookPropertyChanged(_timeReference, OnTimeReferenceChanged);
 

@@ -6,16 +6,13 @@ using DevExpress.Utils;
 using Perception.Components;
 
 using Perception.Core;
-using Perception.Core.CommandSystem;
 
 namespace Perception.SpectralDisplay.Data.Model
 {
     using System.Runtime.Serialization;
 
     using Perception.Core.Property;
-    using Perception.EventCenter;
     using Perception.Interfaces;
-    using Perception.Interops;
 
     /// <summary>
     /// Caption model for a view of fixed type: the caption is never shown, there is no view list,

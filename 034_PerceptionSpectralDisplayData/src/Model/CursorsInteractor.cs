@@ -4,7 +4,6 @@ using System.Windows.Media;
 using Perception.Components;
 using Perception.Core.Serialization;
 using Perception.Interfaces.Components;
-using Perception.SpectralDisplay.Components;
 using Perception.FFT;
 using Perception.Core.Property;
 using Perception.Interfaces;

@@ -6,15 +6,12 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Threading;
-using SAApiLib;
 
 using TimeDisplayLib;
 using TimeView;
 using RecordingInterface;
-using ActiveXControls;
 
 using Perception.Common;
-using Perception.Common.Utility;
 using Perception.Common.Helpers;
 using Perception.Core;
 using Perception.Core.Conversion;
@@ -34,6 +31,8 @@ using System.Threading.Tasks;
 using System.Threading;
 
 
+using LiveStateType = Perception.Interfaces.LiveState;
+using CtrlAveragingType = Perception.FFT.AverageMethod;
 #pragma warning disable 618   // obsolete items
 
 namespace Perception.SpectralDisplay.Data.Model
@@ -631,7 +630,7 @@ namespace Perception.SpectralDisplay.Data.Model
             // that arrive in a burst during that time produce only one message.
             Thread.Sleep(250);
             string message = string.Format(Resources.IDS_FRAMESIZE_MESSAGE, requestedFrameSize, Environment.NewLine, actualFrameSize);
-            NotificationManager.NotifyUser(NotificationType.Error, false, Resources.IDS_FRAMESIZE_CAPTION, message, message);
+            NotificationManager.NotifyUser(NotificationType.Error, NotifyType.eWarning, Resources.IDS_FRAMESIZE_CAPTION, message, message);
 
             // The guard is released only after the message has been shown. If NotifyUser throws,
             // the guard stays set and no later notification appears.

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Perception.Components;
-using Perception.Components.CursorsDataModel;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
 using Perception.Interfaces.Components;

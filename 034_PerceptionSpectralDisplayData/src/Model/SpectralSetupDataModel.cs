@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Perception.Components.StubsDataModel;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
 using Perception.FFT;

@@ -14,6 +14,7 @@ using TimeDisplayLib;
 using TimeView;
 using DataSrcManager;
 
+using LiveStates = Perception.Interfaces.LiveState;
 namespace Perception.SpectralDisplay.Data.Model
 {
     [Serializable]

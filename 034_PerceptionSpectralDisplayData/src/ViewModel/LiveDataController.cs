@@ -23,7 +23,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel {
         protected override ISpectralDisplayTraceDataViewModel CreateLinkedItem(IWPFBaseTrace item) {
             var liveTraceData = new LiveTraceViewModel(_displayLayout, _displaySetup, SpectralSetup, _linePlot, item as ISpectralDisplayTrace);
             liveTraceData.DataInvalidated += new EventHandler(OnDataInvalidated);
-            DataController.HookPropertyChanged(liveTraceData, OnTraceChanged);
+            HookPropertyChanged(liveTraceData, OnTraceChanged);
             return liveTraceData;
         }
 
@@ -36,7 +36,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel {
             // The frame covers one FrameDuration from startTime, e.g. start 12.0 with duration 0.5
             // requests 12.0 to 12.5.
             _lastRequest = new DataRequest(this, startTime, startTime + _displayLayout.FrameDuration);
-            DataController.HookPropertyChanged<ISpectralDataRequest>(_lastRequest, OnRequestChanged);
+            HookPropertyChanged<ISpectralDataRequest>(_lastRequest, OnRequestChanged);
             return true;
         }
 
@@ -47,7 +47,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel {
                     // Every item is a LiveTraceViewModel because CreateLinkedItem is the only
                     // source of linked items here.
                     var ltd = (LiveTraceViewModel)td;
-                    DataController.UnhookPropertyChanged(ltd, OnTraceChanged);
+                    UnhookPropertyChanged(ltd, OnTraceChanged);
                     ltd.DataInvalidated -= new EventHandler(OnDataInvalidated);
                 }
             }
@@ -60,7 +60,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel {
             // NaN bounds mark a redraw of existing data rather than a live frame; any pending live
             // request is dropped first so it cannot apply stale data afterwards.
             _lastRequest = new DataRequest(this, Double.NaN, Double.NaN);
-            DataController.HookPropertyChanged<ISpectralDataRequest>(_lastRequest, OnRequestChanged);
+            HookPropertyChanged<ISpectralDataRequest>(_lastRequest, OnRequestChanged);
             _lastRequest.DrawAsync();
             
         }
@@ -121,7 +121,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel {
         /// with a cleared _lastRequest.
         /// </summary>
         private void DisposeLastRequest() {
-            DataController.UnhookPropertyChanged(_lastRequest, OnRequestChanged);
+            UnhookPropertyChanged(_lastRequest, OnRequestChanged);
             ((object)_lastRequest).Dispose();
             _lastRequest = null;
         }

@@ -1,25 +1,17 @@
 using DevExpress.Mvvm;
 using Perception.Components;
 using Perception.Core;
-using Perception.Core.Constants;
 using Perception.Core.Diagnostics;
 using Perception.Core.Extensions;
 using Perception.Core.Helpers;
 using Perception.Core.Numerics;
 using Perception.DataSrc.Core;
-using Perception.DataSrc.Core.Data;
-using Perception.DataSrc.Core.Enums;
 using Perception.DataSrc.Core.Interfaces;
-using Perception.DataSrc.Core.ViewModel;
 using Perception.FFT;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
 using Perception.Interfaces.Data;
 using Perception.Interfaces.DisplayLink;
-using Perception.Interfaces.Windows;
-using Perception.ServiceLocation;
-using Perception.Spectral.ComplexTypes;
-using Perception.Spectral.MathExtension;
 using Perception.SpectralDisplay.Data.Model;
 using System;
 using System.Collections.Generic;
@@ -645,7 +637,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 // stays in place.
                 displayScope = dataStartTime + _displayLayout.FrameDuration;
                 var request = new DataRequest(this, dataStartTime, displayScope);
-                request.BackgroundStartAsync();
+                ((ISpectralDataRequest)request).BackgroundStartAsync();
                 return;
             }
 

@@ -14,14 +14,13 @@ using Perception.FFT;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
 using Perception.SpectralDisplay.Data.Properties;
-using DevExpress.Mvvm.POCO;
 using System.Linq;
 using Bitmap = System.Drawing.Bitmap;
 using BitmapSource = System.Windows.Media.Imaging.BitmapSource;
 using Size = System.Drawing.Size;
-using Perception.Interops.Windows.Win32;
 using Perception.Win32;
 
+using LiveFlags = Perception.Interfaces.LiveState;
 namespace Perception.SpectralDisplay.Data.ViewModel
 {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 
-using DevExpress.Mvvm.POCO;
 
 using Perception.Core.Conversion;
 using Perception.Core.Extensions;
@@ -14,8 +13,6 @@ using Perception.Core.Property;
 using Perception.FFT;
 using Perception.Interfaces.Components;
 using Perception.SpectralDisplay.Data.ViewModel.LinePlot;
-using Perception.SpectralDisplay.Data.ViewModel.Spectrogram;
-using Perception.SpectralDisplay.Data.ViewModel.Spectrum;
 
 namespace Perception.SpectralDisplay.Data.ViewModel
 {

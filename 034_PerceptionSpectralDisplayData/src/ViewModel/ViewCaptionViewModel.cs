@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using DevExpress.Mvvm.POCO;
 
 using Perception.Components;
 using Perception.Controls.Generic;
@@ -16,6 +15,7 @@ using Perception.Interfaces.Components;
 using Perception.SpectralDisplay.Data.Properties;
 using Perception.Interfaces;
 
+using SpectralDisplayLiveState = Perception.Interfaces.LiveState;
 namespace Perception.SpectralDisplay.Data.ViewModel
 {
     public class ViewCaptionViewModel : PropertyChanged, IViewCaptionViewModel

@@ -5,18 +5,17 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using ActiveXControls;
 using Perception.Components;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
 using Perception.Interfaces.DisplayLink;
-using Perception.Interfaces.Hardware;
-using Perception.Interfaces.Telemetry;
 using Perception.SpectralDisplay.Data.Model;
 using Perception.SpectralDisplay.Data.ViewModel.LinePlot;
 
+using LiveDisplayState = Perception.Interfaces.LiveState;
+using SpectralDisplayLiveBehavior = Perception.Interfaces.Components.SpectralDisplayLiveBehaviour;
 #endregion
 
 namespace Perception.SpectralDisplay.Data.ViewModel

@@ -43,6 +43,7 @@ namespace Perception.Tests.Part027
         public void SaveInto(string fileName)
         {
         }
+        public IComponentManager ComponentManager { get { return null; } }
 
         public bool LoadData(string fileName, string dataType, out List<Stream> streams)
         {

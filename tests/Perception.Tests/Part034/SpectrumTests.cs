@@ -40,7 +40,7 @@ namespace Perception.Tests.Part034
         [Fact]
         public void ValuesBetweenLinesAreInterpolated()
         {
-            var frame = new FFTFrame(new[] { 0f, 10f, 20f }, 100, 50, 0, 1, SpectrumType.Linear);
+            var frame = new FFTFrame(new[] { 0.0, 10.0, 20.0 }, 100, 50, 0, 1, SpectrumType.Linear);
 
             Assert.True(frame.GetValueAtFrequency(162.5, out double value, false, false));
             Assert.Equal(12.5, value);

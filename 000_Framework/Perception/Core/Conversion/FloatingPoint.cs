@@ -9,6 +9,11 @@ namespace Perception.Core.Conversion
     public static class FloatingPoint
     {
         /// <summary>
+        /// What is shown for a value that is not a number.
+        /// </summary>
+        public const string InvalidValue = "---";
+
+        /// <summary>
         /// Parses a number written in the current culture (or, failing that, the invariant one); a unit
         /// after it (as ConvertDoubleToString writes it) is passed over. NaN when it is no number.
         /// </summary>

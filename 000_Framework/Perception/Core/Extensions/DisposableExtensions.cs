@@ -36,6 +36,14 @@ namespace Perception.Core.Extensions
         /// <summary>
         /// Disposes an object whose class implements IDisposable explicitly.
         /// </summary>
+        /// <summary>
+        /// Disposes the object if it is disposable.
+        /// </summary>
+        public static void Dispose(this object item)
+        {
+            (item as IDisposable)?.Dispose();
+        }
+
         public static void Dispose(this IDisposable disposable)
         {
             disposable?.Dispose();

@@ -35,6 +35,15 @@ namespace Perception.Core.Property
                 _propertyChanged?.Invoke(this, args);
         }
 
+        /// <summary>
+        /// Tells several properties changed.
+        /// </summary>
+        protected void NotifyPropertyChanged(params string[] propertyNames)
+        {
+            foreach (var name in propertyNames)
+                NotifyPropertyChanged(name);
+        }
+
         /// <summary>Hooks a handler on an observable object once; a null object is ignored.</summary>
         public static void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
         {
@@ -49,31 +58,30 @@ namespace Perception.Core.Property
         /// <summary>
         /// Overrides call this base last; it drops the PropertyChanged subscribers.
         /// </summary>
-        /// <summary>
-        /// Follows the property changes of another object (once, however often it is called).
-        /// </summary>
-        protected void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : class
-        {
-            (source as INotifyPropertyChanged).HookPropertyChanged(handler);
-        }
-
-        protected void UnhookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : class
-        {
-            (source as INotifyPropertyChanged).UnhookPropertyChanged(handler);
-        }
-
         protected virtual void DisposeInternal(bool disposing)
         {
             if (disposing)
                 _propertyChanged = null;
         }
 
+        /// <summary>
+        /// True once Dispose has run.
+        /// </summary>
+        protected bool IsDisposed => _disposed;
+
+        /// <summary>
+        /// True while Dispose runs.
+        /// </summary>
+        protected bool IsDisposing { get; private set; }
+
         public void Dispose()
         {
             if (_disposed)
                 return;
-            _disposed = true;
+            IsDisposing = true;
             DisposeInternal(true);
+            IsDisposing = false;
+            _disposed = true;
             GC.SuppressFinalize(this);
         }
     }

@@ -20,6 +20,12 @@ namespace Perception.FormulaDatabase.FunctionSupport
 
         protected abstract void Waveform(int FirstSample, int ResultCount, out object Data);
 
+        double IDataSegment.Start { get { return m_dStartTime; } }
+
+        double IDataSegment.SampleInterval { get { return 1.0 / m_iSamplingFreq; } }
+
+        int IDataSegment.NumberOfSamples { get { return (int)((m_dEndTime - m_dStartTime) * m_iSamplingFreq); } }
+
         void IDataSegment.Waveform(int FirstSample, int ResultCount, out object Data)
         {
             Waveform(FirstSample, ResultCount, out Data);

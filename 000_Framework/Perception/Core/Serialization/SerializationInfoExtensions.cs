@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace Perception.Core.Serialization
+{
+    /// <summary>
+    /// Reads values of serialized objects with a default for missing ones.
+    /// </summary>
+    public static class SerializationInfoExtensions
+    {
+        public static T GetValue<T>(this SerializationInfo info, string name, T defaultValue)
+        {
+            return SerializationHelper.GetValue(info, name, defaultValue);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Perception.Components
+{
+    public enum ZoomWindowType
+    {
+        Zoom,
+        AltZoom
+    }
+}

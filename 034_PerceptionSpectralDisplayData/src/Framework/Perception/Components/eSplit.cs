@@ -1,0 +1,9 @@
+namespace Perception.Components
+{
+    public enum eSplit
+    {
+        None,
+        Horizontal,
+        Vertical
+    }
+}

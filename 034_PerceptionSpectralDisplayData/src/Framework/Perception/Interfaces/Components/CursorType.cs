@@ -1,0 +1,10 @@
+namespace Perception.Interfaces.Components
+{
+    public enum CursorType
+    {
+        NONE,
+        Disabled,
+        Live,
+        Replay
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
+using System.Windows;
+using ICommand = System.Windows.Input.ICommand;
+using System.Windows.Media;
+using Perception.Components;
+using Perception.Core.Binding;
+using Perception.FFT;
+using Perception.FFT.Averaging_Classes;
+using Perception.Interfaces;
+using Perception.Interfaces.Components;
+using Perception.Interfaces.Data;
+using Perception.Interfaces.DisplayLink;
+using TimeView;
+using TimeDisplayLib;
+using Perception.Core.Property;
+using System.Windows.Media.Imaging;
+using Font = System.Drawing.Font;
+using Perception.SpectralDisplay.Data;
+using Perception.SpectralDisplay.Data.Model;
+
+namespace Perception.Interfaces.Components
+{
+    public interface ICursorsViewModelContainer : INotifyPropertyChanged, IDisposable
+    {
+        double Height { get; }
+        Visibility HorizontalCursorsVisible { get; }
+        double MaximumX { get; }
+        double MaximumY { get; }
+        double MinimumX { get; }
+        double MinimumY { get; }
+        ICommand MoveCursorToMousePosition { get; }
+        Visibility VerticalCursorsVisible { get; }
+        double Width { get; }
+    }
+}

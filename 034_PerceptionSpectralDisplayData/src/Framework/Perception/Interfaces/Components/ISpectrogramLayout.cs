@@ -1,0 +1,9 @@
+namespace Perception.Interfaces.Components
+{
+    /// <summary>
+    /// The layout of a spectrogram display: a spectral layout that shows frames over time.
+    /// </summary>
+    public interface ISpectrogramLayout : ISpectralDisplayLayout
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Perception.Interfaces.Data
+{
+    public enum ReplayModeType
+    {
+        Realtime,
+        Step
+    }
+}

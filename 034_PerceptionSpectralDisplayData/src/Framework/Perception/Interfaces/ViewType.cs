@@ -1,0 +1,12 @@
+namespace Perception.Interfaces
+{
+    public enum ViewType
+    {
+        Live,
+        LiveView = Live,
+        Review,
+        ReviewView = Review,
+        Zoom,
+        AltZoom
+    }
+}

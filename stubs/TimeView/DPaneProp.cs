@@ -1,0 +1,12 @@
+// Stand-in for the engine's COM type library TimeView: DPaneProp, the properties of a time display pane.
+namespace TimeView
+{
+    public interface DPaneProp
+    {
+        uint GridColor { get; }
+
+        int GridWidth { get; }
+
+        int GridHeight { get; }
+    }
+}

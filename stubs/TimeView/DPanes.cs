@@ -1,0 +1,10 @@
+// Stand-in for the engine's COM type library TimeView: DPanes, the panes of a time display page.
+namespace TimeView
+{
+    public interface DPanes : System.Collections.IEnumerable
+    {
+        int Count { get; }
+
+        DPane ActivePane { get; }
+    }
+}

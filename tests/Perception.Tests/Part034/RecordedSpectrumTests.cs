@@ -1,0 +1,137 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using DataSrcManager;
+using Perception.FFT;
+using RecordingInterface;
+using Xunit;
+
+namespace Perception.Tests.Part034
+{
+    /// <summary>
+    /// A recording made here: one second of a 1 kHz sine (amplitude 3) sampled at 8192 Hz,
+    /// starting at 10 s, in the data pool under its own name.
+    /// </summary>
+    public class RecordedSpectrumTests : IDisposable
+    {
+        private const double Rate = 8192;
+        private const double Start = 10;
+        private readonly string _entry = "Part034." + Guid.NewGuid().ToString("N");
+        private readonly FFTDataTrace _trace = new FFTDataTrace(null, null);
+
+        public RecordedSpectrumTests()
+        {
+            new DataManagerClass().PoolEntries[_entry].DataSource = new Recording();
+        }
+
+        public void Dispose()
+        {
+            _trace.Dispose();
+            new DataManagerClass().PoolEntries[_entry].DataSource = null;
+        }
+
+        [Fact]
+        public void FramesOfTheRecordingShowTheSine()
+        {
+            Assert.True(_trace.SetPoolEntry(_entry));
+            Assert.Equal(Rate, _trace.SampleRate);
+            Assert.Equal("V", _trace.Units);
+
+            Assert.True(_trace.GetFrame(Start + 0.25, double.NaN, 1024, -1, out IFFTFrame frame));
+
+            int peak = Array.IndexOf(frame.Data, frame.Data.Max());
+            Assert.Equal(1000.0, frame.MinimumFrequency + peak * frame.LineSpacing);
+            Assert.Equal(3.0, frame.Data[peak], 2);
+            Assert.Equal(Start + 0.25, frame.StartTime);
+            Assert.True(_trace.GetCachedFrame(Start + 0.25, 1024, -1, out IFFTFrame cached));
+            Assert.Same(frame, cached);
+        }
+
+        [Fact]
+        public void FrameSteppingMovesThroughTheRecording()
+        {
+            _trace.SetPoolEntry(_entry);
+            double frameTime = 1024 / Rate, start = Start, averageStart = Start;
+
+            // Half overlap: each step is half a frame; the last frame ends at the recording's end.
+            int frames = 1;
+            while (true)
+            {
+                _trace.ReplayNextStartTime(ref start, ref averageStart, frameTime, out double duration, 0.5);
+                if (duration == 0) break;
+                Assert.True(_trace.GetFrame(start, start + duration, 1024, -1, out _));
+                frames++;
+            }
+            Assert.Equal(15, frames);
+            Assert.Equal(Start + 1 - frameTime, start, 9);
+
+            _trace.ReplayPreviousStartTime(Start, ref start, ref averageStart, frameTime, out double back, 0.5);
+            Assert.Equal(Start + 1 - 1.5 * frameTime, start, 9);
+            Assert.Equal(frameTime, back);
+
+            start = Start + 0.001;
+            _trace.ReplayPreviousStartTime(Start, ref start, ref averageStart, frameTime, out _, 0.5);
+            Assert.Equal(Start, start);
+            _trace.ReplayPreviousStartTime(Start, ref start, ref averageStart, frameTime, out double none, 0.5);
+            Assert.Equal(0, none);
+
+            _trace.FrameEnd(Start, ref start, ref averageStart, frameTime, out _, 0.5, _trace.EndTime);
+            Assert.Equal(Start + 1 - frameTime, start, 9);
+        }
+
+        [Fact]
+        public void FramesOutsideTheRecordingAreRefused()
+        {
+            _trace.SetPoolEntry(_entry);
+
+            Assert.False(_trace.GetFrame(Start - 1, double.NaN, 1024, -1, out _));
+            Assert.False(_trace.GetFrame(Start + 1 - 100 / Rate, double.NaN, 1024, -1, out _));
+            Assert.False(_trace.SetPoolEntry("Part034.NoSuchEntry"));
+            Assert.False(_trace.GetFrame(Start, double.NaN, 1024, -1, out _));
+        }
+
+        private class Recording : IDataSrc, IDataSweeps, IDataSweep
+        {
+            public void Data(double startTime, double endTime, out object data)
+            {
+                data = new Segments { new Segment() };
+            }
+
+            public IDataSweeps Sweeps => this;
+            int IDataSweeps.Count => 1;
+            IDataSweep IDataSweeps.this[int sweepId] => this;
+            double IDataSweep.StartTime => Start;
+            double IDataSweep.EndTime => Start + 1;
+
+            public DataSourceDataType DataType => default(DataSourceDataType);
+            public void GetUTCTime(out int year, out int yearDay, out double time, out bool valid) { year = yearDay = 0; time = 0; valid = false; }
+            public object GetValueAtTime(double time) => null;
+            public string Name => "Recording";
+            public IProperties Properties => null;
+            public DataSourceStatus Status => default(DataSourceStatus);
+            public DataSourceTimeInfo TimeInfo => default(DataSourceTimeInfo);
+            public object Value => null;
+            public string XUnit => "s";
+            public string YUnit => "V";
+        }
+
+        private class Segments : List<IDataSegment>, IDataSegments
+        {
+        }
+
+        private class Segment : IDataSegment
+        {
+            public double Start => RecordedSpectrumTests.Start;
+            public double SampleInterval => 1 / Rate;
+            public int NumberOfSamples => (int)Rate;
+
+            public void DisplayRange(out double displayFrom, out double displayTo) { displayFrom = -3; displayTo = 3; }
+
+            public void Waveform(int firstSample, int resultCount, out object data)
+            {
+                data = Enumerable.Range(firstSample - 1, resultCount).Select(i => 3 * Math.Sin(2 * Math.PI * 1000 * i / Rate)).ToArray();
+            }
+        }
+    }
+}
