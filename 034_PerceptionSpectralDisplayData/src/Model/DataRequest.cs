@@ -126,7 +126,7 @@ public class DataRequest : PropertyChanged, ISpectralDataRequest
     /// <summary>
     /// Provides a thread-safe read-only list of request items.
     /// </summary>
-    private System.Collections.ObjectModel.ReadOnlyCollection<ISpectralDisplayTraceDataViewModel>? GetSafeRequests()
+    private System.Collections.ObjectModel.ReadOnlyCollection<Perception.Interfaces.Components.ISpectralDisplayTraceDataViewModel>? GetSafeRequests()
     {
         lock (_lock)
         {
@@ -492,7 +492,7 @@ public class DataRequest : PropertyChanged, ISpectralDataRequest
         Apply(localRequests);
     }
 
-    private void Apply(System.Collections.ObjectModel.ReadOnlyCollection<ISpectralDisplayTraceDataViewModel> localRequests)
+    private void Apply(System.Collections.ObjectModel.ReadOnlyCollection<Perception.Interfaces.Components.ISpectralDisplayTraceDataViewModel> localRequests)
     {
         foreach (var t in localRequests)
         {

@@ -11,7 +11,7 @@ using Perception.SpectralDisplay.Data.Model;
 /// <summary>
 /// Represents a data container for spectral display controls properties.
 /// </summary>
-public class DisplaySetupDataModel : PropertyChanged, ISpectralDisplaySetup, System.Runtime.Serialization.ISerializable
+public class DisplaySetupDataModel : PropertyChanged, Perception.Interfaces.Components.ISpectralDisplaySetup, System.Runtime.Serialization.ISerializable
 {
     #region Private Data
 
@@ -142,13 +142,13 @@ public class DisplaySetupDataModel : PropertyChanged, ISpectralDisplaySetup, Sys
     /// Gets the scale for the X axis.
     /// </summary>
     /// <value>The scale for the X axis.</value>
-    public ISpectralDisplayXAxisSetup XScale => _XScaleDataModel;
+    public Perception.Interfaces.Components.ISpectralDisplayXAxisSetup XScale => _XScaleDataModel;
 
     /// <summary>
     /// Gets the scale for the Y axis.
     /// </summary>
     /// <value>The scale for the Y axis.</value>
-    public ISpectralDisplayYAxisSetup YScale => _YScaleDataModel;
+    public Perception.Interfaces.Components.ISpectralDisplayYAxisSetup YScale => _YScaleDataModel;
 
     /// <summary>
     /// Gets or sets the display type to use for the scale.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Perception.Core.Property;
+using Perception.Components;
 using Perception.Interfaces;
 
 namespace Perception.SpectralDisplay.Data.Model

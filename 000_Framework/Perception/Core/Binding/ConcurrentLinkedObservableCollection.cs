@@ -18,6 +18,8 @@ namespace Perception.Core.Binding
 
         public object SyncRoot { get; } = new object();
 
+        private bool _disposed;
+
         /// <summary>Makes an item for each source item and follows the source from now on.</summary>
         protected void Attach(IEnumerable<TSource> source)
         {
@@ -94,7 +96,22 @@ namespace Perception.Core.Binding
         /// <summary>Stops following the source; the items stay.</summary>
         public void Dispose()
         {
-            Detach();
+            if (_disposed)
+                return;
+            _disposed = true;
+            Dispose(true);
+        }
+
+        /// <summary>Derived collections release their items here and call back.</summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            DisposeInternal(disposing);
+        }
+
+        protected virtual void DisposeInternal(bool disposing)
+        {
+            if (disposing)
+                Detach();
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 
+using Perception.FFT;
+
 namespace Perception.FFT.Averaging_Classes
 {
     /// <summary>

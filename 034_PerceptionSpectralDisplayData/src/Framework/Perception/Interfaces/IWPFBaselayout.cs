@@ -46,5 +46,7 @@ namespace Perception.Interfaces
         double SampleRate { get; }
         int FrameSize { get; set; }
         string LayoutID { get; set; }
+        IWPFBaseTrace ActiveTrace { get; }
+        double StartTime { get; set; }
     }
 }

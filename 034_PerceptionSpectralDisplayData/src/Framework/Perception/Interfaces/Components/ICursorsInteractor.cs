@@ -38,5 +38,7 @@ namespace Perception.Interfaces.Components
         double MinimumX { get; set; }
         double MinimumY { get; set; }
         void SwapCursorValues();
+        bool HorizontalCursorsVisible { get; set; }
+        bool VerticalCursorsVisible { get; set; }
     }
 }

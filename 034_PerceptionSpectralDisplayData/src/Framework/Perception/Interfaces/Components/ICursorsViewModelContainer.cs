@@ -27,7 +27,7 @@ namespace Perception.Interfaces.Components
 {
     public interface ICursorsViewModelContainer : INotifyPropertyChanged, IDisposable
     {
-        double Height { get; }
+        double Height { set; }
         Visibility HorizontalCursorsVisible { get; }
         double MaximumX { get; }
         double MaximumY { get; }
@@ -35,6 +35,6 @@ namespace Perception.Interfaces.Components
         double MinimumY { get; }
         ICommand MoveCursorToMousePosition { get; }
         Visibility VerticalCursorsVisible { get; }
-        double Width { get; }
+        double Width { set; }
     }
 }

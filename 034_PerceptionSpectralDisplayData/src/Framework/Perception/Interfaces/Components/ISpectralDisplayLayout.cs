@@ -52,5 +52,9 @@ namespace Perception.Interfaces.Components
         void InjectDependencies(ISpectralDisplaySpectralSetup spectralSetup, ISpectralDisplaySetup displaySetup, ILicenseProvider licenseProvider);
         ObservableCollection<ZoomRectangle> AltZoomValues { get; }
         ObservableCollection<ZoomRectangle> ZoomValues { get; }
+        GridLength BottomRowHeight { get; set; }
+        GridLength LeftColumnWidth { get; set; }
+        GridLength RightColumnWidth { get; set; }
+        GridLength TopRowHeight { get; set; }
     }
 }

@@ -28,5 +28,10 @@ namespace Perception.Interfaces.Components
     public interface ISpectralDisplayVisualizationViewModel : INotifyPropertyChanged, IDisposable
     {
         ISpectralDisplayLayout DisplayLayout { get; }
+        ILinePlotViewModel LiveViewModel { get; }
+        ILinePlotViewModel ReviewViewModel { get; }
+        IReplayDataLink ReplayLink { get; }
+        ISpectralDisplaySetup DisplaySetup { get; }
+        ISpectralDisplaySpectralSetup SpectralSetup { get; }
     }
 }

@@ -28,5 +28,6 @@ namespace Perception.Interfaces.Components
     public interface ITraceProvider
     {
         ReadOnlyObservableCollection<IWPFBaseTrace> AvailableTraces { get; }
+        IWPFBasePage ActivePage { get; set; }
     }
 }

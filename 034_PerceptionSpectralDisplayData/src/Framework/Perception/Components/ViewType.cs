@@ -1,4 +1,4 @@
-namespace Perception.Interfaces
+namespace Perception.Components
 {
     public enum ViewType
     {

@@ -1,4 +1,4 @@
-namespace Perception.FFT.Averaging_Classes
+namespace Perception.FFT
 {
     /// <summary>
     /// Shows the average once the frame count is reached and keeps averaging past it.

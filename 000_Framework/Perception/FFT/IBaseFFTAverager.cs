@@ -1,4 +1,4 @@
-namespace Perception.FFT.Averaging_Classes
+namespace Perception.FFT
 {
     /// <summary>
     /// Averages spectra frame by frame.

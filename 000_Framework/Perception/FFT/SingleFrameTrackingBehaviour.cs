@@ -1,4 +1,4 @@
-namespace Perception.FFT.Averaging_Classes
+namespace Perception.FFT
 {
     /// <summary>
     /// Shows the average after every frame; the average is complete at the frame count.

@@ -1,4 +1,4 @@
-namespace Perception.FFT.Averaging_Classes
+namespace Perception.FFT
 {
     /// <summary>
     /// Shows the average after every frame and keeps averaging past the frame count.

@@ -23,16 +23,13 @@ using Perception.Core.Property;
 using System.Windows.Media.Imaging;
 using Font = System.Drawing.Font;
 
-namespace Perception.SpectralDisplay.Data
+namespace Perception.Interfaces.Components
 {
-    public interface ISpectralDisplayTraceDataViewModel : INotifyPropertyChanged, IDisposable
+    public interface ISpectralDisplayXAxisSetup : INotifyPropertyChanged, IDisposable
     {
-        bool SpectralDataAvailable { get; }
-        ISpectralDisplayTrace Trace { get; }
-        Task<bool> ConvertSpectralDataToDataPoints();
-        Task<bool> GetDataAsync(double startTime, double endTime);
-        Task<bool> UpdateScale();
-        Task<bool> UpdateSpectrumType();
-        void ApplyData();
+        bool AutoScale { get; set; }
+        double MaximumFrequencyFixed { get; set; }
+        double MinimumFrequencyFixed { get; set; }
+        SpectralDisplayXAxisStyle Style { get; set; }
     }
 }

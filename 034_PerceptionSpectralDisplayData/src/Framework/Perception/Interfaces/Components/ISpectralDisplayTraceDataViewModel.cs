@@ -23,11 +23,16 @@ using Perception.Core.Property;
 using System.Windows.Media.Imaging;
 using Font = System.Drawing.Font;
 
-namespace Perception.SpectralDisplay.Data
+namespace Perception.Interfaces.Components
 {
-    public interface ISpectralDisplaySetup : INotifyPropertyChanged, IDisposable
+    public interface ISpectralDisplayTraceDataViewModel : INotifyPropertyChanged, IDisposable
     {
-        ISpectralDisplayXAxisSetup XScale { get; }
-        ISpectralDisplayYAxisSetup YScale { get; }
+        bool SpectralDataAvailable { get; }
+        ISpectralDisplayTrace Trace { get; }
+        Task<bool> ConvertSpectralDataToDataPoints();
+        Task<bool> GetDataAsync(double startTime, double endTime);
+        Task<bool> UpdateScale();
+        Task<bool> UpdateSpectrumType();
+        void ApplyData();
     }
 }

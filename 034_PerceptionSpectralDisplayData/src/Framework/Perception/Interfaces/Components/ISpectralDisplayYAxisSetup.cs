@@ -23,13 +23,13 @@ using Perception.Core.Property;
 using System.Windows.Media.Imaging;
 using Font = System.Drawing.Font;
 
-namespace Perception.SpectralDisplay.Data.Model
+namespace Perception.Interfaces.Components
 {
-    public interface ISpectralDisplayXAxisSetup : INotifyPropertyChanged, IDisposable
+    public interface ISpectralDisplayYAxisSetup : INotifyPropertyChanged, IDisposable
     {
+        SpectralDisplayYAxisStyle Style { get; set; }
         bool AutoScale { get; set; }
-        double MaximumFrequencyFixed { get; set; }
-        double MinimumFrequencyFixed { get; set; }
-        SpectralDisplayXAxisStyle Style { get; set; }
+        double MaximumValueFixed { get; set; }
+        double MinimumValueFixed { get; set; }
     }
 }

@@ -23,13 +23,11 @@ using Perception.Core.Property;
 using System.Windows.Media.Imaging;
 using Font = System.Drawing.Font;
 
-namespace Perception.SpectralDisplay.Data.Model
+namespace Perception.Interfaces.Components
 {
-    public interface ISpectralDisplayYAxisSetup : INotifyPropertyChanged, IDisposable
+    public interface ISpectralDisplaySetup : INotifyPropertyChanged, IDisposable
     {
-        SpectralDisplayYAxisStyle Style { get; set; }
-        bool AutoScale { get; set; }
-        double MaximumValueFixed { get; set; }
-        double MinimumValueFixed { get; set; }
+        ISpectralDisplayXAxisSetup XScale { get; }
+        ISpectralDisplayYAxisSetup YScale { get; }
     }
 }

@@ -1,4 +1,4 @@
-namespace Perception.FFT.Averaging_Classes
+namespace Perception.FFT
 {
     /// <summary>
     /// When an averager shows its result and whether it goes on taking frames once the frame
