@@ -1,11 +1,9 @@
-// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): CtrlRecorder, a
-// recorder of a group with its channels.
-using System.Collections.Generic;
-
+// Stands in for the engine type library's CtrlRecorder: a recorder (acquisition card) of a mainframe.
 namespace Perception.ILO.Engine
 {
-    public class CtrlRecorder
+    public interface CtrlRecorder : Interfaces.ICtrlChannelGroup
     {
-        public List<CtrlChannel> Channels { get; } = new List<CtrlChannel>();
+        /// <summary>The recorder's channels.</summary>
+        System.Collections.Generic.IList<CtrlChannel> Channels { get; }
     }
 }

@@ -7,6 +7,8 @@ namespace Perception.Common
     {
         eSuppressable,
         MESSAGE_BOX,
-        Error
+        Error,
+        ERROR = Error,
+        INFORMATION
     }
 }

@@ -12,7 +12,7 @@ namespace Perception.PluginManager
     /// Plug-ins that need a key check are refused when the check says so; an assembly is refused when
     /// AssemblyCheckNeeded answers false.
     /// </summary>
-    public class PluginManager<T> where T : class
+    public class PluginManager<T> : IDisposable where T : class
     {
         private readonly string _folder;
         private readonly List<Type> _types = new List<Type>();
@@ -110,6 +110,25 @@ namespace Perception.PluginManager
                     plugins.Add((T)Activator.CreateInstance(type));
             }
             return new ReadOnlyCollection<T>(plugins);
+        }
+    
+        /// <summary>The full names of the plug-in classes found.</summary>
+        public IEnumerable<string> Types
+        {
+            get { return _types.ConvertAll(t => t.FullName); }
+        }
+
+        /// <summary>An instance of the plug-in class of that full name; null when none was found.</summary>
+        public T Create(string typeName)
+        {
+            Type type = _types.Find(t => t.FullName == typeName);
+            return type == null ? null : (T)Activator.CreateInstance(type);
+        }
+
+        /// <summary>Forgets the plug-in classes found.</summary>
+        public void Dispose()
+        {
+            _types.Clear();
         }
     }
 }

@@ -61,5 +61,18 @@ namespace Perception.Core.Conversion
             }
             return text;
         }
+
+        /// <summary>
+        /// Writes a value with the given number of significant digits, trailing zeros removed, followed by the unit.
+        /// </summary>
+        public static string ConvertDoubleToStringTrimmed(double value, int significantDigits, string unit)
+        {
+            string text;
+            if (double.IsNaN(value) || double.IsInfinity(value))
+                text = value.ToString(CultureInfo.CurrentCulture);
+            else
+                text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
+            return string.IsNullOrEmpty(unit) ? text : text + " " + unit;
+        }
     }
 }

@@ -25,5 +25,26 @@ namespace Perception.Core.TechnicalUnits
         {
             _units.Add(unit);
         }
+
+        /// <summary>The unit of that written form; it is added when the program has not met it yet.</summary>
+        public UnitString this[string units]
+        {
+            get
+            {
+                if (units == null)
+                    return null;
+                lock (_units)
+                {
+                    foreach (UnitString unit in _units)
+                    {
+                        if (unit.Units == units)
+                            return unit;
+                    }
+                    var added = new UnitString(units);
+                    _units.Add(added);
+                    return added;
+                }
+            }
+        }
     }
 }
