@@ -4,5 +4,7 @@ namespace Perception
     public enum RestrictionsType
     {
         None = 0,
+        ReadOnly = 1,
+        Read_Only = ReadOnly,
     }
 }

@@ -52,6 +52,8 @@ namespace DataSrcManager
             names = found.ToArray();
         }
 
+        IPoolEntry IPoolEntries.this[string name] { get { return ((PoolEntries)this)[name]; } }
+
         /// <summary>
         /// Pool names are dotted paths of letters, digits, blanks, '_' and '-'; any other character
         /// becomes '_', and blanks around each part are dropped.

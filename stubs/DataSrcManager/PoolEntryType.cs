@@ -12,6 +12,8 @@ namespace DataSrcManager
         Real = 8,
         PoolEntryMeasured = 0x10,
         PoolEntry_NonCyclic = 0x20,
-        AllEntries = 0x3F,
+        PoolEntryFile = 0x40,
+        PoolEntryFilePair = 0x80,
+        AllEntries = 0xFF,
     }
 }

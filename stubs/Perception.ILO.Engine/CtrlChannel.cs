@@ -13,5 +13,6 @@ namespace Perception.ILO.Engine
         public string Name { get; set; }
         public string PhysicalName { get; private set; }
         public CtrlRecorder Recorder { get; private set; }
+        public string DataSourceName { get; set; }
     }
 }

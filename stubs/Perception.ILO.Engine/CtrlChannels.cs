@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Perception.ILO.Engine
 {
-    public class CtrlChannels : IEnumerable
+    public class CtrlChannels : IEnumerable<CtrlChannel>
     {
         private readonly List<CtrlChannel> _channels = new List<CtrlChannel>();
         private readonly CtrlRecorder _recorder;
@@ -26,9 +26,14 @@ namespace Perception.ILO.Engine
             return channel;
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<CtrlChannel> GetEnumerator()
         {
             return _channels.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }

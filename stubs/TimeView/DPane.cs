@@ -1,14 +1,23 @@
 // Stand-in for the display engine's COM type library TimeView: DPane, one pane of a display with the
 // traces drawn in it.
-using System.Collections.Generic;
-
 namespace TimeView
 {
     public class DPane
     {
-        private readonly List<DTrace> _traces = new List<DTrace>();
+        private readonly DTraceList _traces = new DTraceList();
 
-        public List<DTrace> Traces { get { return _traces; } }
+        public DTraceList Traces { get { return _traces; } }
+
+        /// <summary>The page the pane is on.</summary>
+        public DPage Page { get; set; }
+
+        /// <summary>True after Activate: the pane the display works on.</summary>
+        public bool Active { get; private set; }
+
+        public void Activate()
+        {
+            Active = true;
+        }
 
         /// <summary>Share of the display's height, relative to the other panes.</summary>
         public int Size { get; set; } = 1;

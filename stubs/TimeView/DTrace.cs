@@ -16,6 +16,17 @@ namespace TimeView
 
         public ITraceProp TraceProp { get { return this; } }
 
+        public string DataSourceName { get { return Name; } }
+
+        public uint PrimaryColor { get; set; }
+
+        /// <summary>Makes the trace the active one of its pane.</summary>
+        public void Activate()
+        {
+            if (Pane != null)
+                Pane.Traces.ActiveTrace = this;
+        }
+
         public bool ShowZeroLine { get; set; }
 
         /// <summary>The pane the trace is drawn in.</summary>

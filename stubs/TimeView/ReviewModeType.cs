@@ -8,5 +8,8 @@ namespace TimeView
         AllAcquiredTracesMode = 1,
         ReviewModeRelative = AllAcquiredTracesMode,
         IRigByTest = 2,
+        Continuous = 3,
+        SweepInfo = 4,
+        RMT_DatasetLoadingMode = 5,
     }
 }

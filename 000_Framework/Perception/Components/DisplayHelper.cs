@@ -1,5 +1,8 @@
+using System.Globalization;
 using DataSrcManager;
+using Perception.Common;
 using RecordingInterface;
+using TimeDisplayLib;
 using TimeView;
 
 namespace Perception.Components
@@ -7,6 +10,27 @@ namespace Perception.Components
     /// <summary>Finds displays in the component manager and the data source a display's active trace shows.</summary>
     public static class DisplayHelper
     {
+        /// <summary>
+        /// The time display of that name among the program's components, or null.
+        /// </summary>
+        public static ITimeDisplay GetDisplay(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return null;
+            var component = ProgramProvider.Program?.ComponentManager?[name];
+            if (component is IComComponent com)
+                return com.ComInterface as ITimeDisplay;
+            return component as ITimeDisplay;
+        }
+
+        /// <summary>
+        /// The time as seconds with the given number of significant digits.
+        /// </summary>
+        public static string ConvertDisplayTimeToString(ITimeDisplay display, double timeInSeconds, int significantDigits)
+        {
+            return timeInSeconds.ToString("G" + significantDigits, CultureInfo.CurrentCulture) + " s";
+        }
+
         public static Display GetActiveDisplay()
         {
             return ComponentManager.Instance.ActiveDisplay as Display;

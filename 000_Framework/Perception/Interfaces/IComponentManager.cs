@@ -14,5 +14,8 @@ namespace Perception.Interfaces
         void Add(object component);
         void Remove(object component);
         event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged;
+
+        /// <summary>The component of that name, or null.</summary>
+        object this[string name] { get; }
     }
 }

@@ -46,16 +46,16 @@ namespace Perception.WavCalc
             var values = new List<double>();
             foreach (IDataSegment segment in segments)
             {
-                if (segment == null || !(segment.SampleInterval > 0.0) || segment.StartTime > _to)
+                if (segment == null || !(segment.SampleInterval > 0.0) || segment.Start > _to)
                     continue;
                 object samples;
-                segment.Waveform(1, (int)Math.Floor((_to - segment.StartTime) / segment.SampleInterval) + 1, out samples);
+                segment.Waveform(1, (int)Math.Floor((_to - segment.Start) / segment.SampleInterval) + 1, out samples);
                 var array = samples as Array;
                 if (array == null)
                     continue;
                 for (int i = 0; i < array.Length; i++)
                 {
-                    double t = segment.StartTime + i * segment.SampleInterval;
+                    double t = segment.Start + i * segment.SampleInterval;
                     if (t < _from || t > _to)
                         continue;
                     times.Add(t);

@@ -40,6 +40,8 @@ namespace Perception.Tests.Part036
         public string YUnit { get { return "V"; } }
         public double StartTime { get; private set; }
         public double SampleInterval { get; private set; }
+        public double Start { get { return StartTime; } }
+        public int NumberOfSamples { get { return _samples.Length; } }
         public int Count { get { return 1; } }
 
         public void Data(double StartTime, double EndTime, out object Data) { Data = this; }

@@ -8,7 +8,9 @@ namespace Perception.Core.Conversion
     /// </summary>
     public static class FloatingPoint
     {
-        /// <summary>The text shown where there is no valid value.</summary>
+        /// <summary>
+        /// What is shown for a value that is not a number.
+        /// </summary>
         public const string InvalidValue = "---";
 
         /// <summary>

@@ -16,5 +16,13 @@ namespace Perception.Core.Numerics
                 return 0;
             return d1 < d2 ? -1 : 1;
         }
+
+        /// <summary>
+        /// Compares allowing for rounding: values closer than a relative 1e-9 (or an absolute 1e-12) count as equal.
+        /// </summary>
+        public static int Compare(double a, double b)
+        {
+            return Compare(a, b, Math.Max(1e-12, 1e-9 * Math.Max(Math.Abs(a), Math.Abs(b))));
+        }
     }
 }

@@ -35,6 +35,15 @@ namespace Perception.Core.Property
                 _propertyChanged?.Invoke(this, args);
         }
 
+        /// <summary>
+        /// Tells several properties changed.
+        /// </summary>
+        protected void NotifyPropertyChanged(params string[] propertyNames)
+        {
+            foreach (var name in propertyNames)
+                NotifyPropertyChanged(name);
+        }
+
         /// <summary>Hooks a handler on an observable object once; a null object is ignored.</summary>
         public static void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
         {
@@ -55,12 +64,24 @@ namespace Perception.Core.Property
                 _propertyChanged = null;
         }
 
+        /// <summary>
+        /// True once Dispose has run.
+        /// </summary>
+        protected bool IsDisposed => _disposed;
+
+        /// <summary>
+        /// True while Dispose runs.
+        /// </summary>
+        protected bool IsDisposing { get; private set; }
+
         public void Dispose()
         {
             if (_disposed)
                 return;
-            _disposed = true;
+            IsDisposing = true;
             DisposeInternal(true);
+            IsDisposing = false;
+            _disposed = true;
             GC.SuppressFinalize(this);
         }
     }
