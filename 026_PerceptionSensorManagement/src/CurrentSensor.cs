@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Linq;
 using Engine = Perception.ILO.Engine;
@@ -32,7 +32,11 @@ namespace Perception.SensorManagement
             /// </summary>
             AC,
             DC,
-            Probe
+            Probe,
+            // The names the sensor sheet uses for the probe with current output.
+            Probe100MV = Probe,
+            Aout_ChannelBox = Probe,
+            RatioNoTrigger = Probe,
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-namespace Perception.SensorManagement
+﻿namespace Perception.SensorManagement
 {
     using Perception.ILO;
     using Perception.ILO.Engine;
@@ -913,6 +913,27 @@ namespace Perception.SensorManagement
             Transformer = 8,
             Probe_PAS_DIFF_SAFETY_EARTHED = 9,
             Probe_PAS_FLOATING_DIFF = 10,
+            // The names the sensor sheet uses for the same kinds.
+            PAS_SE = Probe_PAS_SE,
+            PAS_SE_ISO = Probe_PAS_SE_ISO,
+            PAS_SE_ISO_XT = Probe_PAS_SE_ISO_XT,
+            PAS_DIFF = Probe_PAS_DIFF,
+            PAS_DIFF_SAFETY_EARTHED = Probe_PAS_DIFF_SAFETY_EARTHED,
+            PAS_FLOATING_DIFF = Probe_PAS_FLOATING_DIFF,
+            ACT_DIFF = Probe_ACT_DIFF,
+            VOLTAGE_DIVIDER = Transformer,
+            Typ_Pas_SE = Probe_PAS_SE,
+            Typ_Pas_SE_Iso = Probe_PAS_SE_ISO,
+            Typ_Pas_Diff = Probe_PAS_DIFF,
+            Typ_Pas_Diff_SAFETY_EARTHED = Probe_PAS_DIFF_SAFETY_EARTHED,
+            Typ_Pas_Floating_Diff = Probe_PAS_FLOATING_DIFF,
+            Typ_Act_Diff = Probe_ACT_DIFF,
+            Typ_Current = Probe_Current,
+            Typ_Passiv = Probe_PAS_SE,
+            Probe10X = Probe_PAS_SE,
+            Probe100MVA = Probe_Current,
+            /// <summary>An active differential probe on a bridge input (strain gage ratio output).</summary>
+            Typ_Act_Diff_Bridge = 11,
         }
     }
 }

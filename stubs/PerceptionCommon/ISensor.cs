@@ -32,5 +32,6 @@ namespace PerceptionCommon
         string StorageLocation { get; set; }
         string UniqueName { get; }
         bool UniqueSensor { get; set; }
+        AmplifierType SupportedAmplifierTypes { get; }
     }
 }

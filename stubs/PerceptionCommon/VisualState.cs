@@ -1,10 +1,10 @@
-// Stand-in for the engine's COM type library PerceptionCommon: the enumeration VisualState with the members the program uses.
+// Stand-in for the engine's COM type library PerceptionCommon: VisualState, the states a sensor or group shows
+// in the sensor tree, tested against its SensorStatus.
 namespace PerceptionCommon
 {
-    [System.Flags]
-    public enum VisualState
+    public static class VisualState
     {
-        AddedToFromSchedule = 0x1,
-        ProtectedInUse = 0x2,
+        public static readonly SensorStatus AddedToFromSchedule = SensorStatus.AddedToFromSchedule;
+        public static readonly SensorStatus ProtectedInUse = SensorStatus.ProtectedInUse;
     }
 }

@@ -14,5 +14,11 @@ namespace Perception.Win32
         {
             return factory.StartNew(action, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Default);
         }
+
+        /// <summary>Runs the action on a pool thread (multithreaded apartment) and waits until it is done.</summary>
+        public static void StartInMtaAndWait(this TaskFactory factory, Action action)
+        {
+            StartNewInMta(factory, action).Wait();
+        }
     }
 }

@@ -2,14 +2,12 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Data.SqlTypes;
-using DevExpress.Data;
 using Perception;
 using Perception.Win32;
 using Perception.Controls;
 using Perception.SensorManagement;
 using Perception.Controls.Extended_Controls;
 using Perception.Common.Helpers;
-using Perception.Common.CommandLineParser;
 
 namespace Perception.Sheets.Sensors.Sections
 {

@@ -250,7 +250,7 @@ namespace Perception.Sheets.Sensors.Sections
                 string strName = string.Empty;
                 string strDescription = string.Empty;
 
-                m_objSensor.GetSupportedSensorModes(ref listSensorModes, ref strName, ref strDescription);
+                m_objSensor.GetSupportedSensorModes(out listSensorModes, out strName, out strDescription);
 
                 this.lblSensorModesDescription.Text = strName + ":";
 
@@ -439,7 +439,7 @@ namespace Perception.Sheets.Sensors.Sections
 
                 // The linearization type, data and conversion type are read last.
                 // SetSensorLinearizationType uses them after the combo box has been filled below.
-                this.m_objSensor.GetLinearizationSettings(ref enuLinearizationType, ref arrayLinearization, ref enuConversionType);
+                this.m_objSensor.GetLinearizationSettings(out enuLinearizationType, out arrayLinearization, out enuConversionType);
             }
             else
             {
@@ -1051,7 +1051,7 @@ namespace Perception.Sheets.Sensors.Sections
             Thermo_Sensor thermo = m_objSensor as Thermo_Sensor;
             if (thermo != null)
             {
-                thermo.GetTemperatureRanges(cmbSensorModes.SelectedItem as SensorMode, cmbUnits.Text, ref dRangeFrom, ref dRangeTo);
+                thermo.GetTemperatureRanges(cmbSensorModes.SelectedItem as SensorMode, cmbUnits.Text, out dRangeFrom, out dRangeTo);
             }
 
             if (thermo != null)

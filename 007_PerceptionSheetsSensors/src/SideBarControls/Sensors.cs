@@ -4,18 +4,17 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using Perception.Sheets.Sensors.Properties;
-using Common = PerceptionCommon;
 using Perception.Controls.NavigatorTrees;
 using Perception.SensorManagement;
 using Perception.Controls.Search;
-using Perception.Controls.WizardsAndPickers.SensorImport;
-using Perception.Controls.WizardsAndPickers.SensorImport.amp;
-using Perception.Controls.WizardsAndPickers;
+using Perception.SensorImporter;
 using System.Collections.Generic;
 using Perception.Common;
 
 namespace Perception.Sheets.Sensors.SideBarControls
 {
+	using Common = PerceptionCommon;
+
 	/// <summary>
 	/// A search result wrapping either one sensor or one group, depending on the constructor used.
 	/// Its text and category come from whichever one is set.

@@ -57,10 +57,16 @@ namespace Perception.Core.Conversion
             return text;
         }
 
+        /// <summary>Writes a value with the given number of significant digits, trailing zeros removed.</summary>
+        public static string ConvertDoubleToStringTrimmed(this double value, int significantDigits)
+        {
+            return ConvertDoubleToStringTrimmed(value, significantDigits, string.Empty);
+        }
+
         /// <summary>
         /// Writes a value with the given number of significant digits, trailing zeros removed, followed by the unit.
         /// </summary>
-        public static string ConvertDoubleToStringTrimmed(double value, int significantDigits, string unit)
+        public static string ConvertDoubleToStringTrimmed(this double value, int significantDigits, string unit)
         {
             string text;
             if (double.IsNaN(value) || double.IsInfinity(value))

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Perception.Common.Helpers;
+using Perception.MathSupport;
 using Perception.Core.Conversion;
 using Perception.Sheets.Sensors.Properties;
 using Perception.Sheets.Sensors.Sections.Linearization;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Perception.ILO.Engine;
-using Perception.ILO.Engine.ILO.Channel;
 
 using PerceptionCommon;
 
@@ -199,7 +198,7 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
                         strElectricalUnits = (string)objResult;
                     }
 
-                    m_objSensor.GetLinearizationSettings(ref linearizationType, ref linearizationData, ref linConversionType);
+                    m_objSensor.GetLinearizationSettings(out linearizationType, out linearizationData, out linConversionType);
                     double dValue = Double.NaN;
                     double dValue2 = Double.NaN;
                     if (objSensor?.SensorType == SensorType.CAN_BUS)
@@ -288,7 +287,7 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
             m_strTechnicalunits = strTechnical;
             pnlGraph.SetUnits(m_strTechnicalunits);
     }
-        internal virtual void SetTechnicalRanges(double dRangeFrom, double dRangeTo, bool? bRMSRange)
+        internal virtual void SetTechnicalRanges(double dRangeFrom, double dRangeTo, bool? bRMSRange = null)
         {
             m_dTechnicalRangeFrom = dRangeFrom;
             m_dTechnicalRangeTo = dRangeTo;

@@ -537,7 +537,7 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
 			{
 				// This passes the scaled coefficients, as stored in the settings, and the larger
 				// absolute converted technical limit, e.g. 5 for limits -5 and 3.
-				PerceptionCommon.BridgeCalculations.Apply(m_objSensor, GetPolynomialArray(true), 
+				BridgeCalculations.Apply(m_objSensor, GetPolynomialArray(true), 
 					Math.Max(Math.Abs(this.ConvertElectrical(m_dTechnicalRangeTo)), Math.Abs(this.ConvertElectrical(m_dTechnicalRangeFrom))), 
 					20,
 					m_Owner.Excitation, m_Owner.MeasureExcitationInVolts);

@@ -6,7 +6,7 @@ using System.Resources;
 
 using Perception.SensorManagement;
 using Perception.Sheets.Sensors.Sections.Transducersettings;
-using PerceptionCommon = Perception.EngineCommon;
+using PerceptionCommon;
 using Perception.Sheets.Sensors.Properties;
 
 namespace Perception.Sheets.Sensors.Sections.Linearization

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Resources;
 
-using PerceptionCommon = Perception.EngineCommon;
+using PerceptionCommon;
 using Perception.Core;
 using Perception.Core.Conversion;
 using Perception.SensorManagement;

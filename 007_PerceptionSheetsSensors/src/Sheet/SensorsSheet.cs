@@ -1,0 +1,133 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Perception.Common;
+using Perception.Controls.NavigatorTrees;
+using Perception.SensorImporter;
+using Perception.SensorManagement;
+using Perception.Sheets.Sensors.Properties;
+using Perception.Sheets.Sensors.Sections;
+using Perception.Sheets.Sensors.SideBarControls;
+
+namespace Perception.Sheets.Sensors
+{
+    /// <summary>
+    /// The Sensors sheet: the sensor tree of the open databases between the side bars (search, new sensor,
+    /// database, measurement channel) and the sections of the selected sensor (general info, transducer).
+    /// </summary>
+    [SheetInfoRetriever(typeof(SensorsSheetInfoRetriever))]
+    [SheetInformationProvider(typeof(SensorsSheetInfoProvider))]
+    public class SensorsSheet : UserControl, ISheet
+    {
+        private string m_strUserName = Resources.IDS_SHEETNAME;
+        internal readonly SensorsTree Tree = new SensorsTree { Dock = DockStyle.Fill };
+        internal readonly Search SearchBar = new Search { Dock = DockStyle.Top };
+        internal readonly SideBarControls.Sensors SensorsBar = new SideBarControls.Sensors { Dock = DockStyle.Top };
+        internal readonly DataBase DataBaseBar = new DataBase { Dock = DockStyle.Top };
+        internal readonly MeasurementChannel ChannelBar = new MeasurementChannel { Dock = DockStyle.Top };
+        internal readonly GeneralInfoUserControl GeneralInfo = new GeneralInfoUserControl { Dock = DockStyle.Top };
+        internal readonly TransducerCharacteristicsUserControl Transducer = new TransducerCharacteristicsUserControl { Dock = DockStyle.Fill };
+        private readonly Button m_btnImport = new Button { Dock = DockStyle.Top, Height = 32, Image = Resources.sensdbtask_importCSV_icon_26x26 };
+
+        public SensorsSheet()
+        {
+            SearchBar.SetSensorsTree(Tree);
+            SensorsBar.SetSensorsTree(Tree);
+            DataBaseBar.SetSensorsTree(Tree);
+            ChannelBar.SetSensorsTree(Tree);
+            Transducer.SetMeasurementChannelSource(ChannelBar);
+            var sideBar = new Panel { Dock = DockStyle.Left, Width = 220, AutoScroll = true };
+            sideBar.Controls.AddRange(new Control[] { ChannelBar, m_btnImport, DataBaseBar, SensorsBar, SearchBar });
+            var sections = new Panel { Dock = DockStyle.Right, Width = 480, AutoScroll = true };
+            sections.Controls.AddRange(new Control[] { Transducer, GeneralInfo });
+            Controls.AddRange(new Control[] { Tree, sections, sideBar });
+            Tree.AfterSelect += Tree_AfterSelect;
+            GeneralInfo.SensorInformationChanged += GeneralInfo_SensorInformationChanged;
+            Transducer.SensorInformationChanged += Transducer_SensorInformationChanged;
+            m_btnImport.Click += btnImport_Click;
+            ShowSensor(null);
+        }
+
+        /// <summary>Shows the sensor of the selected node in the sections (none for a group or database).</summary>
+        private void Tree_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            var node = e.Node as SensorNode;
+            ShowSensor(node == null ? null : node.Sensor as Sensor);
+        }
+
+        private void ShowSensor(Sensor sensor)
+        {
+            GeneralInfo.SetCurrentSensor(sensor);
+            Transducer.SetCurrentSensor(sensor, true);
+        }
+
+        /// <summary>Edits are written to the sensor as they are made; the database stores them.</summary>
+        private void GeneralInfo_SensorInformationChanged()
+        {
+            GeneralInfo.Apply();
+        }
+
+        private void Transducer_SensorInformationChanged()
+        {
+            Transducer.Apply();
+        }
+
+        /// <summary>Shows the sensor import screen in a window of its own.</summary>
+        private void btnImport_Click(object sender, EventArgs e)
+        {
+            using (var form = new Form { Text = m_btnImport.Text, Size = new Size(900, 600), StartPosition = FormStartPosition.CenterParent })
+            {
+                var importForm = new SensorImportForm { Dock = DockStyle.Fill };
+#pragma warning disable CS0618
+                importForm.Initialize(ProgramProvider.Program);
+#pragma warning restore CS0618
+                importForm.OnCloseRequested += (s, args) => form.Close();
+                form.Controls.Add(importForm);
+                form.ShowDialog(this);
+            }
+            Tree.RefreshTree();
+        }
+
+        #region ISheet
+
+        public event EventHandler UserNameChanged;
+        public event EventHandler ToolItemsUpdated;
+        public event EventHandler RebuildDynamicMenuRequested;
+
+        public string UserName
+        {
+            get { return m_strUserName; }
+            set
+            {
+                if (m_strUserName == value)
+                    return;
+                m_strUserName = value;
+                UserNameChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public Icon Icon
+        {
+            get { return Resources.SheetSensors; }
+        }
+
+        public UIState UIState { get; set; }
+
+        public object ActiveDisplay
+        {
+            get { return null; }
+        }
+
+        public void PostLoad()
+        {
+        }
+
+        /// <summary>Deletes the selected sensor.</summary>
+        public void DeleteActiveItem()
+        {
+            (Tree.SelectedNode as SensorNode)?.Delete();
+        }
+
+        #endregion
+    }
+}
