@@ -22,8 +22,8 @@ namespace PerceptionCommon
         public static readonly SensorStatus SENSOR_STATUS_SLAVE = SensorStatusMask.SENSOR_STATUS_SLAVE;
 
         /// <summary>The visual states (VisualState), on bits of their own.</summary>
-        internal static readonly SensorStatus AddedToFromSchedule = new SensorStatus(0x10000);
-        internal static readonly SensorStatus ProtectedInUse = new SensorStatus(0x20000);
+        internal static readonly SensorStatus AddedToFromSchedule = new SensorStatus(0x100000);
+        internal static readonly SensorStatus ProtectedInUse = new SensorStatus(0x200000);
 
         public static implicit operator SensorStatus(SensorStatusMask status)
         {

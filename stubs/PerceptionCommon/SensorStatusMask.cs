@@ -12,7 +12,8 @@ namespace PerceptionCommon
         NeedsAdaptation = 0x20,
         OutOfRange = 0x40,
         ReadOnly = 0x80,
-        Readonly = 0x80,
+        // Set by the current, counter and current-loop sensors on creation; not the ReadOnly bit that IsReadOnly tests.
+        Readonly = 0x10000,
         SENSORSTATUS_SENSOR_OK = 0,
         TemporaryStatus = 0x100,
         Supported = 0,

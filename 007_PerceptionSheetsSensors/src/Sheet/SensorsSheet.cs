@@ -20,6 +20,8 @@ namespace Perception.Sheets.Sensors
     public class SensorsSheet : UserControl, ISheet
     {
         private string m_strUserName = Resources.IDS_SHEETNAME;
+        private bool m_bGeneralInfoChanged;
+        private bool m_bTransducerChanged;
         internal readonly SensorsTree Tree = new SensorsTree { Dock = DockStyle.Fill };
         internal readonly Search SearchBar = new Search { Dock = DockStyle.Top };
         internal readonly SideBarControls.Sensors SensorsBar = new SideBarControls.Sensors { Dock = DockStyle.Top };
@@ -41,11 +43,18 @@ namespace Perception.Sheets.Sensors
             var sections = new Panel { Dock = DockStyle.Right, Width = 480, AutoScroll = true };
             sections.Controls.AddRange(new Control[] { Transducer, GeneralInfo });
             Controls.AddRange(new Control[] { Tree, sections, sideBar });
+            Tree.BeforeSelect += Tree_BeforeSelect;
             Tree.AfterSelect += Tree_AfterSelect;
             GeneralInfo.SensorInformationChanged += GeneralInfo_SensorInformationChanged;
             Transducer.SensorInformationChanged += Transducer_SensorInformationChanged;
             m_btnImport.Click += btnImport_Click;
             ShowSensor(null);
+        }
+
+        /// <summary>Writes the edits of the sensor shown to it before another node is shown.</summary>
+        private void Tree_BeforeSelect(object sender, TreeViewCancelEventArgs e)
+        {
+            ApplyChanges();
         }
 
         /// <summary>Shows the sensor of the selected node in the sections (none for a group or database).</summary>
@@ -59,17 +68,28 @@ namespace Perception.Sheets.Sensors
         {
             GeneralInfo.SetCurrentSensor(sensor);
             Transducer.SetCurrentSensor(sensor, true);
+            // Loading the sensor into the sections raises their change events too.
+            m_bGeneralInfoChanged = m_bTransducerChanged = false;
         }
 
-        /// <summary>Edits are written to the sensor as they are made; the database stores them.</summary>
+        /// <summary>Writes the edits made in the sections to the sensor shown; its database stores them.</summary>
+        internal void ApplyChanges()
+        {
+            if (m_bGeneralInfoChanged)
+                GeneralInfo.Apply();
+            if (m_bTransducerChanged)
+                Transducer.Apply();
+            m_bGeneralInfoChanged = m_bTransducerChanged = false;
+        }
+
         private void GeneralInfo_SensorInformationChanged()
         {
-            GeneralInfo.Apply();
+            m_bGeneralInfoChanged = true;
         }
 
         private void Transducer_SensorInformationChanged()
         {
-            Transducer.Apply();
+            m_bTransducerChanged = true;
         }
 
         /// <summary>Shows the sensor import screen in a window of its own.</summary>

@@ -72,5 +72,107 @@ namespace Perception.Tests.Part007
             Assert.Equal("Sensors", _sheet.UserName);
             Assert.IsType<RootSensorGroupNode>(_sheet.Tree.Nodes[0]);
         }
+
+        [Fact]
+        public void SensorCreatedByTypeInTheSheetIsSavedToTheUserDatabaseAndFoundBySearchAfterReopening()
+        {
+            string path = Path.Combine(_folder, "User.sdf");
+            OpenUserDataBase(path);
+            DataBaseNode().AddNewGroup();
+            Assert.IsType<SensorGroupNode>(_sheet.Tree.SelectedNode);
+
+            Click(_sheet.SensorsBar, "btnBridge_Click");
+            var node = Assert.IsType<SensorNode>(_sheet.Tree.SelectedNode);
+            Assert.IsType<BridgeSensor>(node.Sensor);
+            node.Sensor.Name = "Load cell LC1";
+            node.Sensor.SerialNumber = "SN-1";
+
+            string saved = Path.Combine(_folder, "Saved.sdf");
+            Assert.True(_sheet.Tree.SaveUserDataBase(saved));
+            for (int i = 0; i < 600 && SensorManager.Instance.LoadingDB; i++)
+                Thread.Sleep(50);
+            SensorManager.Instance.Close(saved);
+            OpenUserDataBase(saved);
+
+            List<ISearchControlResultObject> found = _sheet.SearchBar.GetObjects("load CELL");
+            var result = Assert.Single(found);
+            Assert.Equal("Load cell LC1", result.ToString());
+            _sheet.SearchBar.SelectedObject = result;
+            var selected = Assert.IsType<SensorNode>(_sheet.Tree.SelectedNode);
+            Assert.Equal("SN-1", selected.Sensor.SerialNumber);
+            Assert.IsType<BridgeSensor>(selected.Sensor);
+        }
+
+        [Fact]
+        public void ProbeButtonsAddTheirSubtypeToTheGroupOfTheSelectedSensor()
+        {
+            OpenUserDataBase(Path.Combine(_folder, "User.sdf"));
+            DataBaseNode().AddNewGroup();
+            Click(_sheet.SensorsBar, "btnVoltage_Click");
+            var group = (SensorGroupNode)_sheet.Tree.SelectedNode.Parent;
+
+            Click(_sheet.SensorsBar, "btnVoltageProbe_Click");
+            var probe = Assert.IsType<VoltageSensor>(((SensorNode)_sheet.Tree.SelectedNode).Sensor);
+            Assert.Equal(VoltageSensor.VoltageSensorType.Probe10X, probe.VoltageSensorSubType);
+            Click(_sheet.SensorsBar, "btnCurrentProbeAout_Click");
+            var current = Assert.IsType<CurrentSensor>(((SensorNode)_sheet.Tree.SelectedNode).Sensor);
+            Assert.Equal(CurrentSensor.CurrentSensorType.Probe100MV, current.CurrentSensorSubType);
+
+            Assert.Equal(3, group.SensorGroup[0].Sensors.Cast<ISensor>().Count());
+            Assert.All(group.SensorGroup[0].Sensors.Cast<ISensor>(), s => Assert.Same(group.SensorGroup[0], s.Group));
+        }
+
+        [Fact]
+        public void SearchMatchesGroupsOnlyForAQueryAndSkipsRemovedSensors()
+        {
+            OpenUserDataBase(Path.Combine(_folder, "User.sdf"));
+            DataBaseNode().AddNewGroup();
+            Click(_sheet.SensorsBar, "btnVoltage_Click");
+            ISensor kept = ((SensorNode)_sheet.Tree.SelectedNode).Sensor;
+            Click(_sheet.SensorsBar, "btnVoltage_Click");
+            var removed = (SensorNode)_sheet.Tree.SelectedNode;
+            kept.Name = "Grip force";
+            removed.Sensor.Name = "Grip torque";
+            removed.Delete();
+
+            Assert.Equal(new[] { "Grip force" }, _sheet.SearchBar.GetObjects("grip").Select(r => r.ToString()).ToArray());
+            Assert.Contains("Group", _sheet.SearchBar.GetObjects("GROUP").Select(r => r.ToString()));
+            Assert.DoesNotContain(_sheet.SearchBar.GetObjects(string.Empty), r => r.ToString() == "Group");
+        }
+
+        [Fact]
+        public void SensorsBarIsOffForTheRootAndForUsersWithoutWriteRights()
+        {
+            OpenUserDataBase(Path.Combine(_folder, "User.sdf"));
+            _sheet.Tree.SelectedNode = _sheet.Tree.Nodes[0];
+            Assert.False(_sheet.SensorsBar.Enabled);
+            DataBaseNode().AddNewGroup();
+            Assert.True(_sheet.SensorsBar.Enabled);
+
+            _sheet.SensorsBar.Restrictions = RestrictionsType.Restricted_User;
+            Assert.False(_sheet.SensorsBar.Enabled);
+        }
+    
+        [Fact]
+        public void NameEditedInGeneralInfoIsStoredWhenAnotherNodeIsSelected()
+        {
+            string path = Path.Combine(_folder, "User.sdf");
+            OpenUserDataBase(path);
+            DataBaseNode().AddNewGroup();
+            Click(_sheet.SensorsBar, "btnTemperatureTC_Click");
+            var node = (SensorNode)_sheet.Tree.SelectedNode;
+            var tbName = (TextBox)typeof(Perception.Sheets.Sensors.Sections.GeneralInfoUserControl).GetField("tbName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_sheet.GeneralInfo);
+            Assert.Equal(node.Sensor.Name, tbName.Text);
+
+            tbName.Text = "Exhaust TC";
+            tbName.Modified = true;
+            _sheet.Tree.SelectedNode = node.Parent;
+            Assert.Equal("Exhaust TC", node.Sensor.Name);
+
+            SensorManager.Instance.Close(path);
+            OpenUserDataBase(path);
+            Assert.Single(_sheet.SearchBar.GetObjects("exhaust"));
+            Assert.IsType<Thermo_TC_Sensor>(SensorManager.Instance.GetWritableDatabase().Sensors.Cast<ISensor>().Single());
+        }
     }
 }

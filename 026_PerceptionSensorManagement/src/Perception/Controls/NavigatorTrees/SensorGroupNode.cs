@@ -90,6 +90,7 @@ namespace Perception.Controls.NavigatorTrees
         private void AddToGroup(ISensor sensor, ISensorGroup group)
         {
             sensor.Group = group;
+            SensorManager.Instance.AddSensor(sensor);
             SensorsTree tree = TreeView as SensorsTree;
             tree?.RefreshTree();
             tree?.SelectSensor(sensor);
