@@ -80,10 +80,17 @@ namespace Perception
                 }
                 foreach (Type type in assemblyTypes)
                 {
-                    if (type == null || type.IsAbstract || !typeof(ISheet).IsAssignableFrom(type))
-                        continue;
-                    if (Attribute.IsDefined(type, typeof(SheetInfoRetrieverAttribute)) || Attribute.IsDefined(type, typeof(SheetInformationProviderAttribute)))
-                        types.Add(type);
+                    try
+                    {
+                        if (type == null || type.IsAbstract || !typeof(ISheet).IsAssignableFrom(type))
+                            continue;
+                        if (Attribute.IsDefined(type, typeof(SheetInfoRetrieverAttribute)) || Attribute.IsDefined(type, typeof(SheetInformationProviderAttribute)))
+                            types.Add(type);
+                    }
+                    catch (TypeLoadException)
+                    {
+                        // A class whose fields need a library this runtime lacks (e.g. WPF under Mono) is no sheet here.
+                    }
                 }
             }
             return types;
