@@ -174,5 +174,28 @@ namespace Perception.Tests.Part007
             Assert.Single(_sheet.SearchBar.GetObjects("exhaust"));
             Assert.IsType<Thermo_TC_Sensor>(SensorManager.Instance.GetWritableDatabase().Sensors.Cast<ISensor>().Single());
         }
+    
+        [Fact]
+        public void UnitsAndTabularLinearizationSetInTheTransducerSectionAreWrittenToTheSensor()
+        {
+            OpenUserDataBase(Path.Combine(_folder, "User.sdf"));
+            DataBaseNode().AddNewGroup();
+            Click(_sheet.SensorsBar, "btnVoltage_Click");
+            var node = (SensorNode)_sheet.Tree.SelectedNode;
+            Type section = typeof(Perception.Sheets.Sensors.Sections.TransducerCharacteristicsUserControl);
+            var cmbUnits = (ComboBox)section.GetField("cmbUnits", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_sheet.Transducer);
+            var cmbLinearization = (ComboBox)section.GetField("cmbLinearization", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_sheet.Transducer);
+
+            cmbUnits.Text = "bar";
+            cmbLinearization.SelectedItem = cmbLinearization.Items.Cast<Perception.Sheets.Sensors.Sections.SensorLinConversionTypeWrapper>().Single(w => w.Type == SensorLinConversionType.Tabular);
+            Assert.IsType<Perception.Sheets.Sensors.Sections.Linearization.TabularLinearization>(section.GetField("m_ucTabularUsedLinearization", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_sheet.Transducer));
+            _sheet.Tree.SelectedNode = node.Parent;
+
+            node.Sensor.GetSetting(SensorSettingType.GenericTransducer_UnitsString, out object units);
+            Assert.Equal("bar", units);
+            node.Sensor.GetLinearizationSettings(out SensorLinearizationType type, out Array data, out SensorLinConversionType conversion);
+            Assert.Equal(SensorLinConversionType.Tabular, conversion);
+            Assert.Equal(new double[] { 0, 0, 1, 1 }, data.Cast<double>().ToArray());
+        }
     }
 }
