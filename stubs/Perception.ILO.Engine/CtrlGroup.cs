@@ -4,6 +4,17 @@ namespace Perception.ILO.Engine
 {
     public class CtrlGroup
     {
+        public CtrlGroup()
+        {
+            Name = "All";
+            Recorders = new CtrlRecorders(this);
+        }
+
+        public string Name { get; set; }
+
+        /// <summary>The recorders of the group (indexed from 1).</summary>
+        public CtrlRecorders Recorders { get; private set; }
+
         public bool Running { get; private set; }
         /// <summary>True while the group does not acquire.</summary>
         public bool AcquisitionIdle { get { return !Running; } }

@@ -1,7 +1,23 @@
-// Stands in for the engine type library's CtrlRecorder: a recorder (acquisition card) of a mainframe.
+// Stand-in for the engine's recorder (COM type library Perception.ILO.Engine): a recorder (acquisition card, module)
+// of a mainframe, a group of channels, with its channels as a test or start setting gives the mainframe.
 namespace Perception.ILO.Engine
 {
-    public interface CtrlRecorder : Interfaces.ICtrlChannelGroup
+    public class CtrlRecorder : Interfaces.ICtrlChannelGroup
     {
+        public CtrlRecorder(CtrlMainFrame mainFrame, string name)
+        {
+            MainFrame = mainFrame;
+            Name = name;
+            PhysicalName = name;
+            Channels = new CtrlChannels(this);
+        }
+
+        public string Name { get; set; }
+        public string PhysicalName { get; private set; }
+        public CtrlMainFrame MainFrame { get; private set; }
+        public CtrlChannels Channels { get; private set; }
+
+        /// <summary>The group the recorder was added to, or null.</summary>
+        public CtrlGroup Group { get; internal set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Common;
 using Perception.Controls.NavigatorTrees;
@@ -17,9 +18,8 @@ namespace Perception.Sheets.Sensors
     /// </summary>
     [SheetInfoRetriever(typeof(SensorsSheetInfoRetriever))]
     [SheetInformationProvider(typeof(SensorsSheetInfoProvider))]
-    public class SensorsSheet : UserControl, ISheet
+    public class SensorsSheet : SheetBase
     {
-        private string m_strUserName = Resources.IDS_SHEETNAME;
         private bool m_bGeneralInfoChanged;
         private bool m_bTransducerChanged;
         internal readonly SensorsTree Tree = new SensorsTree { Dock = DockStyle.Fill };
@@ -33,6 +33,18 @@ namespace Perception.Sheets.Sensors
 
         public SensorsSheet()
         {
+            Construct();
+        }
+
+        protected SensorsSheet(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            Construct();
+        }
+
+        private void Construct()
+        {
+            if (string.IsNullOrEmpty(UserName))
+                UserName = Resources.IDS_SHEETNAME;
             SearchBar.SetSensorsTree(Tree);
             SensorsBar.SetSensorsTree(Tree);
             DataBaseBar.SetSensorsTree(Tree);
@@ -108,46 +120,20 @@ namespace Perception.Sheets.Sensors
             Tree.RefreshTree();
         }
 
-        #region ISheet
-
-        public event EventHandler UserNameChanged;
-        public event EventHandler ToolItemsUpdated;
-        public event EventHandler RebuildDynamicMenuRequested;
-
-        public string UserName
-        {
-            get { return m_strUserName; }
-            set
-            {
-                if (m_strUserName == value)
-                    return;
-                m_strUserName = value;
-                UserNameChanged?.Invoke(this, EventArgs.Empty);
-            }
-        }
-
-        public Icon Icon
+        public override Icon Icon
         {
             get { return Resources.SheetSensors; }
         }
 
-        public UIState UIState { get; set; }
-
-        public object ActiveDisplay
+        public override bool DeleteActiveItemSupported
         {
-            get { return null; }
-        }
-
-        public void PostLoad()
-        {
+            get { return true; }
         }
 
         /// <summary>Deletes the selected sensor.</summary>
-        public void DeleteActiveItem()
+        public override void DeleteActiveItem()
         {
             (Tree.SelectedNode as SensorNode)?.Delete();
         }
-
-        #endregion
     }
 }

@@ -6,6 +6,7 @@ using PerceptionCommon;
 using Perception;
 using Perception.Common;
 using Perception.Win32;
+using Engine = Perception.ILO.Engine;
 
 namespace Perception.SystemChannels
 {
