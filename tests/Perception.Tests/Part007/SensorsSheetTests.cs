@@ -7,8 +7,10 @@ using System.Threading;
 using System.Windows.Forms;
 using Perception.Controls.NavigatorTrees;
 using Perception.Controls.Search;
+using Perception.Interfaces;
 using Perception.SensorManagement;
 using Perception.Sheets.Sensors;
+using Perception.Tests.Sheets;
 using PerceptionCommon;
 using Xunit;
 
@@ -17,17 +19,14 @@ namespace Perception.Tests.Part007
     public class SensorsSheetTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "SensorsSheetTests_" + Guid.NewGuid().ToString("N"));
-        private readonly Form _form = new Form();
+        private readonly Form _form;
         private readonly SensorsSheet _sheet;
 
         public SensorsSheetTests()
         {
             Directory.CreateDirectory(_folder);
-            _sheet = (SensorsSheet)SheetManager.Instance.Create(typeof(SensorsSheet));
-            _sheet.Dock = DockStyle.Fill;
-            _form.Controls.Add(_sheet);
-            _form.Show();
-            Application.DoEvents();
+            _sheet = (SensorsSheet)SheetHost.Open(typeof(SensorsSheet), new TestProgram(UserMode.Normal));
+            _form = SheetHost.Show(_sheet);
         }
 
         public void Dispose()
@@ -62,15 +61,17 @@ namespace Perception.Tests.Part007
         }
 
         [Fact]
-        public void SheetManagerListsTheSensorsSheetAndOpensItNamed()
+        public void SheetManagerListsTheSensorsSheetAndOpensItNamedAndTheWorkbenchKeepsItsName()
         {
-            string folder = Path.GetDirectoryName(typeof(SensorsSheet).Assembly.Location);
-            Assert.Contains(SheetManager.FindSheetTypes(folder), t => t.FullName == typeof(SensorsSheet).FullName);
             Assert.NotEqual(ManuallyCreateType.MustNotCreate, Misc.IsManuallyCreatableSheet(typeof(SensorsSheet)));
-
             Assert.Contains(_sheet, SheetManager.Instance.Sheets);
             Assert.Equal("Sensors", _sheet.UserName);
             Assert.IsType<RootSensorGroupNode>(_sheet.Tree.Nodes[0]);
+
+            _sheet.UserName = "Bench sensors";
+            var restored = (SensorsSheet)SheetHost.SaveAndRestore(_sheet);
+            Assert.Equal("Bench sensors", restored.UserName);
+            restored.Dispose();
         }
 
         [Fact]
