@@ -1,10 +1,14 @@
 namespace Perception
 {
-    /// <summary>What the user may change on a sheet component.</summary>
+    /// <summary>The user rights a control is restricted to. The parts spell the read-only right several ways.</summary>
     public enum RestrictionsType
     {
         None = 0,
+        RightsReadWrite = None,
         ReadOnly = 1,
         Read_Only = ReadOnly,
+        RightsReadOnly = ReadOnly,
+        RESTRICT_READWRITE = ReadOnly,
+        Restricted_User = ReadOnly,
     }
 }

@@ -10,6 +10,7 @@ namespace Perception.Common.Helpers
         public static readonly Color SELDAVIK_NAVY_BLUE = Color.FromArgb(0, 32, 96);
         public static readonly Color SELDAVIK_MACHINE_BLUE = Color.FromArgb(70, 110, 160);
         public static readonly Color SELDAVIK_LIGHT_BLUE = Color.FromArgb(214, 228, 242);
+        public static readonly Color SELDAVIK_SILVER_GRAY = Color.FromArgb(192, 196, 200);
 
         /// <summary>Gives a side bar the program's colours.</summary>
         public static void SetupNavBarControl(NavBarControl navBar)
