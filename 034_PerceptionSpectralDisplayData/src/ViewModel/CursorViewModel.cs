@@ -26,7 +26,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
     /// </summary>
     public class CursorViewModel : PropertyChanged, ICursorViewModel
     {
-        private readonly System.Windows.Data.IValueConverter _converter;
+        private System.Windows.Data.IValueConverter _converter;
 
         public CursorViewModel(ISpectralDisplayCursor cursor, System.Windows.Data.IValueConverter converter)
         {
@@ -41,6 +41,22 @@ namespace Perception.SpectralDisplay.Data.ViewModel
         /// The cursor's value as text (through the converter).
         /// </summary>
         public string Text => _converter?.Convert(Cursor.Value, typeof(string), null, System.Globalization.CultureInfo.CurrentCulture) as string ?? Cursor.Value.ToString(System.Globalization.CultureInfo.CurrentCulture);
+
+        public System.Windows.Data.IValueConverter Converter
+        {
+            get => _converter;
+            set
+            {
+                _converter = value;
+                NotifyPropertyChanged(nameof(Converter), nameof(Text));
+            }
+        }
+
+        public void SetAtPosition(double position, double size, double minimum, double maximum)
+        {
+            if (!(size > 0)) return;
+            Cursor.Value = minimum + position / size * (maximum - minimum);
+        }
 
         private void OnCursorChanged(object sender, PropertyChangedEventArgs e)
         {

@@ -72,6 +72,19 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             (source as INotifyPropertyChanged).UnhookPropertyChanged(handler);
         }
 
+        /// <summary>
+        /// The same, for callers naming the class (DataController.HookPropertyChanged).
+        /// </summary>
+        protected static void HookPropertyChanged(INotifyPropertyChanged source, PropertyChangedEventHandler handler)
+        {
+            source.HookPropertyChanged(handler);
+        }
+
+        protected static void UnhookPropertyChanged(INotifyPropertyChanged source, PropertyChangedEventHandler handler)
+        {
+            source.UnhookPropertyChanged(handler);
+        }
+
         protected virtual void Redraw(object sender, EventArgs e)
         {
         }

@@ -344,7 +344,7 @@ namespace Perception.Spectrogram.Data.ViewModel
          public void UpdateReviewStartTime(double currentEnd, double newEnd)
          {
             // Calculate the smallest New FFT time
-            int sampleRate = ((IWPFBaselayout)_SpectrogramLayout).SampleRate;
+            int sampleRate = (int)((IWPFBaselayout)_SpectrogramLayout).SampleRate;
             int samplesPerFrame = ((IWPFBaselayout)_SpectrogramLayout).FrameSize;
             double u32StrobePeriod_us = samplesPerFrame * (1.0 / sampleRate);
             double dOverlapping = _SpectrogramLayout.GetOverlap();

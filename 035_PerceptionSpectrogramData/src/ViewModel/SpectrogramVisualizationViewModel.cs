@@ -187,6 +187,13 @@ namespace Perception.Spectrogram.Data.ViewModel
 
         public ISpectrogramViewModel SpectrogramViewModel => _spectrogramViewModel;
 
+        /// <summary>
+        /// Passed on from the toolbars: the view opens the matching settings when these change.
+        /// </summary>
+        public object SpectralSetupMoreNotification => _spectralToolbarViewModel?.SpectralSetupMoreNotification;
+
+        public object SpectrogramSetupMoreNotification => _spectrogramToolbarPropertiesViewModel?.SpectrogramSetupMoreNotification;
+
         public ILinePlotViewModel ReviewViewModel => _visualizationViewModel.ReviewViewModel;
 
         public ISpectralDisplayVisualizationViewModel SpectralPane => _visualizationViewModel;

@@ -83,6 +83,7 @@ namespace Perception.Tests.Part018
         {
             private EventHandler _changed;
             public IDataSrc DataSource { get; } = new FakeSource();
+            public string Name => string.Empty;
             public int Listeners => _changed?.GetInvocationList().Length ?? 0;
             public List<FakeEntry> Subscriptions { get; } = new List<FakeEntry>();
             public string Arguments { get; private set; }

@@ -37,6 +37,14 @@ namespace Perception.Core.Conversion
         }
 
         /// <summary>
+        /// A frequency as text with two decimals (NaN as InvalidValue); the caller writes the unit.
+        /// </summary>
+        public static string ConvertFrequencyToString(double frequency)
+        {
+            return double.IsNaN(frequency) ? InvalidValue : frequency.ToString("F2", CultureInfo.CurrentCulture);
+        }
+
+        /// <summary>
         /// Writes a value with the given number of significant digits, followed by the unit.
         /// </summary>
         public static string ConvertDoubleToString(double value, int significantDigits, string unit)

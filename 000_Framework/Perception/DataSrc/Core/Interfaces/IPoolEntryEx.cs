@@ -9,6 +9,11 @@ namespace Perception.DataSrc.Core.Interfaces
     public interface IPoolEntryEx
     {
         /// <summary>
+        /// The entry's name in the pool.
+        /// </summary>
+        string Name { get; }
+
+        /// <summary>
         /// The data source the entry holds now.
         /// </summary>
         IDataSrc DataSource { get; }

@@ -34,6 +34,11 @@ namespace Perception.FFT
 
         public event Action DataInvalidated;
 
+        /// <summary>
+        /// When the averaged result is shown while frames come in.
+        /// </summary>
+        public IAveragingTrackingBehaviour TrackingBehaviour { get; set; }
+
         public event Action DataSourceValidityChanged;
 
         public string Name { get; private set; } = string.Empty;

@@ -30,6 +30,7 @@ namespace Perception.Interfaces
         ICollection<double> GetSampleRates();
         double SampleRateReview { get; }
         double SignalStartTime { get; }
+        double SignalEndTime { get; }
         string DataSourcePath { get; set; }
         string Name { get; set; }
         string PoolEntry { get; set; }

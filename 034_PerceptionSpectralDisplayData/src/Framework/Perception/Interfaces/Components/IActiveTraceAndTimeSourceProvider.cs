@@ -25,7 +25,7 @@ using Perception.SpectralDisplay.Data.Model;
 
 namespace Perception.Interfaces.Components
 {
-    public interface IActiveTraceAndTimeSourceProvider
+    public interface IActiveTraceAndTimeSourceProvider : INotifyPropertyChanged
     {
         ISpectralDisplayTrace ActiveTrace { get; }
         string TimeToString(double timeInSeconds, int sigDigits);

@@ -27,5 +27,14 @@ namespace Perception.Interfaces.Components
 {
     public interface ICursorViewModel : INotifyPropertyChanged, IDisposable
     {
+        /// <summary>
+        /// Turns the cursor value into the text shown beside it.
+        /// </summary>
+        System.Windows.Data.IValueConverter Converter { get; set; }
+
+        /// <summary>
+        /// Moves the cursor to a position (in pixels) on a plot of the given size showing minimum..maximum.
+        /// </summary>
+        void SetAtPosition(double position, double size, double minimum, double maximum);
     }
 }

@@ -5,5 +5,9 @@ namespace Perception.Interfaces.Components
     /// </summary>
     public interface ISpectrogramLayout : ISpectralDisplayLayout
     {
+        System.Collections.Generic.IList<ISpectrogramFrame> SpectrogramFrames { get; }
+        double SnappedStartTime { get; }
+        double DataStartTime { get; }
+        double DataEndTime { get; }
     }
 }

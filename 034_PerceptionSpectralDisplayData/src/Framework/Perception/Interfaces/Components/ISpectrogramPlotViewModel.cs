@@ -27,5 +27,13 @@ namespace Perception.Interfaces.Components
 {
     public interface ISpectrogramPlotViewModel : INotifyPropertyChanged, IDisposable
     {
+        bool IsActiveTracePresent { get; }
+        bool IsTransposed { get; set; }
+        bool IsZoomed { get; set; }
+
+        /// <summary>
+        /// Asks the plot to mark the frame at the current replay position.
+        /// </summary>
+        void HighlightCurrentFrame();
     }
 }

@@ -25,7 +25,7 @@ using Perception.SpectralDisplay.Data.Model;
 
 namespace Perception.Interfaces.Components
 {
-    public interface ITraceProvider
+    public interface ITraceProvider : INotifyPropertyChanged
     {
         ReadOnlyObservableCollection<IWPFBaseTrace> AvailableTraces { get; }
         IWPFBasePage ActivePage { get; set; }

@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+namespace Perception.Interfaces.Components
+{
+    public interface ICursorsDialogHost : INotifyPropertyChanged
+    {
+            ISpectrogramFrame GetFrameAtTime(float time);
+    }
+}

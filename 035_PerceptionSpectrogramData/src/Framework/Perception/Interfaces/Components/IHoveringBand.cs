@@ -1,0 +1,9 @@
+using System;
+using System.ComponentModel;
+
+namespace Perception.Interfaces.Components
+{
+    public interface IHoveringBand : INotifyPropertyChanged, IDisposable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Perception.Interfaces.Components
+{
+    public interface IRestrictions
+    {
+    }
+}

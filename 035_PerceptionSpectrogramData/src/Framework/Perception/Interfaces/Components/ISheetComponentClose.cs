@@ -1,0 +1,7 @@
+namespace Perception.Interfaces.Components
+{
+    public interface ISheetComponentClose
+    {
+            bool CloseEnabled { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Perception.Interfaces.Components
+{
+    public enum SpectralPaneView
+    {
+        Hidden,
+        Top,
+        Bottom,
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,8 @@
+namespace Perception.Interfaces.Components
+{
+    public enum SpectrogramSetupMode
+    {
+        Time,
+        RPM
+    }
+}

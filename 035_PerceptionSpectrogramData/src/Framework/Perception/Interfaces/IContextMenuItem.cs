@@ -1,0 +1,6 @@
+namespace Perception.Interfaces
+{
+    public interface IContextMenuItem
+    {
+    }
+}
