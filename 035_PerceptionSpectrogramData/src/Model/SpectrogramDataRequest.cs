@@ -73,7 +73,7 @@ namespace Perception.Spectrogram.Data.Model
         {
             if (State != DataRequestState.Completed || _cancellation.IsCancellationRequested) return;
 
-            _trace.TraceModel?.GetFrameCollection(_requestInfo, _cancellation.Token);
+            _trace.GetDataAsync(_requestInfo, _cancellation.Token).Wait();
         }
 
         protected override void DisposeInternal(bool disposing)

@@ -135,8 +135,9 @@ public class ZAxisScaleViewModel : PropertyChanged, IZAxisScaleViewModel
     {
         // Stops are applied first and the setup's stored colour bar second, so the stored bar
         // replaces the one just generated from the stops.
+        var storedColorbar = _zAxisSetup.Colorbar;
         GradientStops = _zAxisSetup.GradientStops?.ToList();
-        Colorbar = _zAxisSetup.Colorbar;
+        Colorbar = storedColorbar;
     }
 
     private void UpdateSpectrogram()

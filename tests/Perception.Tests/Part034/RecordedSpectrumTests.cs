@@ -15,14 +15,14 @@ namespace Perception.Tests.Part034
     /// </summary>
     public class RecordedSpectrumTests : IDisposable
     {
-        private const double Rate = 8192;
-        private const double Start = 10;
+        private const double Rate = SineRecording.Rate;
+        private const double Start = SineRecording.Start;
         private readonly string _entry = "Part034." + Guid.NewGuid().ToString("N");
         private readonly FFTDataTrace _trace = new FFTDataTrace(null, null);
 
         public RecordedSpectrumTests()
         {
-            new DataManagerClass().PoolEntries[_entry].DataSource = new Recording();
+            new DataManagerClass().PoolEntries[_entry].DataSource = new SineRecording();
         }
 
         public void Dispose()
@@ -89,49 +89,6 @@ namespace Perception.Tests.Part034
             Assert.False(_trace.GetFrame(Start + 1 - 100 / Rate, double.NaN, 1024, -1, out _));
             Assert.False(_trace.SetPoolEntry("Part034.NoSuchEntry"));
             Assert.False(_trace.GetFrame(Start, double.NaN, 1024, -1, out _));
-        }
-
-        private class Recording : IDataSrc, IDataSweeps, IDataSweep
-        {
-            public void Data(double startTime, double endTime, out object data)
-            {
-                data = new Segments { new Segment() };
-            }
-
-            public IDataSweeps Sweeps => this;
-            int IDataSweeps.Count => 1;
-            IDataSweep IDataSweeps.this[int sweepId] => this;
-            double IDataSweep.StartTime => Start;
-            double IDataSweep.EndTime => Start + 1;
-
-            public DataSourceDataType DataType => default(DataSourceDataType);
-            public void GetUTCTime(out int year, out int yearDay, out double time, out bool valid) { year = yearDay = 0; time = 0; valid = false; }
-            public object GetValueAtTime(double time) => null;
-            public string Name => "Recording";
-            public IProperties Properties => null;
-            public DataSourceStatus Status => default(DataSourceStatus);
-            public DataSourceTimeInfo TimeInfo => default(DataSourceTimeInfo);
-            public object Value => null;
-            public string XUnit => "s";
-            public string YUnit => "V";
-        }
-
-        private class Segments : List<IDataSegment>, IDataSegments
-        {
-        }
-
-        private class Segment : IDataSegment
-        {
-            public double Start => RecordedSpectrumTests.Start;
-            public double SampleInterval => 1 / Rate;
-            public int NumberOfSamples => (int)Rate;
-
-            public void DisplayRange(out double displayFrom, out double displayTo) { displayFrom = -3; displayTo = 3; }
-
-            public void Waveform(int firstSample, int resultCount, out object data)
-            {
-                data = Enumerable.Range(firstSample - 1, resultCount).Select(i => 3 * Math.Sin(2 * Math.PI * 1000 * i / Rate)).ToArray();
-            }
         }
     }
 }
