@@ -56,8 +56,9 @@ namespace Perception.MATLAB
 
         public static Boolean IsMATLABSupported
         {
-            // True for any non-null result of LoadMatlabDlls, which is evaluated once per process.
-            get { return s_dispatcher != null; }
+            // True for any non-null result of LoadMatlabDlls, which is evaluated once per process,
+            // other than the IntPtr.Zero that /NOMATLAB gives.
+            get { return s_dispatcher != null && !IntPtr.Zero.Equals(s_dispatcher); }
         }
     }
 }
