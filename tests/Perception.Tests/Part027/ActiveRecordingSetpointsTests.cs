@@ -35,7 +35,19 @@ namespace Perception.Tests.Part027
             _manager.Cleanup();
             _recordings.CurrentFolderPath = null;
             ProgramProvider.Program = null;
-            Directory.Delete(_folder, true);
+            // The active set is stored in the background: a store still running may add a file while the folder goes.
+            for (int attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    Directory.Delete(_folder, true);
+                    return;
+                }
+                catch (IOException) when (attempt < 50)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
         }
 
         private static Setpoint Setpoint(double time, double speed)
