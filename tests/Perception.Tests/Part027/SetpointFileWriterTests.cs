@@ -35,6 +35,16 @@ namespace Perception.Tests.Part027
             return File.Exists(fileName) ? File.ReadAllLines(fileName) : new string[0];
         }
 
+        /// <summary>
+        /// A batch added while the writer's task is still finishing its last drain waits for the next batch (the
+        /// writer starts a task only when none runs): the next batch goes in once the running task has ended.
+        /// </summary>
+        private static void WaitForWritingTask(ISetpointProcessor writer)
+        {
+            var task = (System.Threading.Tasks.Task)typeof(SetpointFileWriter).GetField("_updateTask", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(writer);
+            task?.Wait();
+        }
+
         [Fact]
         public void CsvWriterStreamsBatchesUnderTheFirstSetpointsColumns()
         {
@@ -43,6 +53,7 @@ namespace Perception.Tests.Part027
 
             writer.AddSetpoints(new[] { Setpoint(0.5, "Torque", 1, "Nm", "Speed", 100, "RPM") });
             SetpointTestProgram.WaitFor(() => Lines(fileName).Length == 2);
+            WaitForWritingTask(writer);
             writer.AddSetpoint(Setpoint(1.5, "Speed", 200, "RPM", "Power", 5, "kW"));
             SetpointTestProgram.WaitFor(() => Lines(fileName).Length == 3);
 
@@ -81,6 +92,7 @@ namespace Perception.Tests.Part027
 
             writer.AddSetpoint(Setpoint(1, "Speed", 100, "RPM"));
             SetpointTestProgram.WaitFor(() => entries() == 1);
+            WaitForWritingTask(writer);
             writer.AddSetpoints(new[] { Setpoint(2, "Speed", 200, "RPM"), Setpoint(3, "Speed", 300, "RPM") });
             SetpointTestProgram.WaitFor(() => entries() == 3);
 
