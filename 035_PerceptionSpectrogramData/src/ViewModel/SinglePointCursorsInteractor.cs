@@ -77,9 +77,9 @@ namespace Perception.Spectrogram.Data.ViewModel
         public int ActiveVerticalCursorIndex => System.Math.Max(0, _vertical.IndexOf(_lastActiveCursor as ISpectralDisplayCursor));
 
         /// <summary>
-        /// Amplitudes at the corners the cursors span: each frame at its own frequency (actual, other)
-        /// and at the frequency of the other cursor (difference1: actual frame at the other frequency,
-        /// difference2: other frame at the other frequency as read from the other cursor's side).
+        /// Amplitudes at the four corners the cursors span: actual = actual frame at the actual
+        /// frequency, other = other frame at the actual frequency, difference1 = actual frame at the
+        /// other frequency, difference2 = other frame at the other frequency (the second cursor's point).
         /// </summary>
         public void GetZValues(IFFTFrame actualFrame, IFFTFrame otherFrame, double actualFrequency, double otherFrequency, out double actual, out double other, out double difference1, out double difference2)
         {
