@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
 using Perception.Common;
 using Perception.Interfaces;
 
@@ -17,6 +19,22 @@ namespace Perception
         }
 
         public event EventHandler<GenericEventArgs<object>> ItemRemoved;
+        public event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged;
+
+        private IDisplay _activeDisplay;
+
+        /// <summary>The display the user worked in last; setting another one tells the listeners.</summary>
+        public IDisplay ActiveDisplay
+        {
+            get { return _activeDisplay; }
+            set
+            {
+                if (ReferenceEquals(_activeDisplay, value))
+                    return;
+                _activeDisplay = value;
+                ActiveDisplayChanged?.Invoke(this, new GenericEventArgs<IDisplay>(value));
+            }
+        }
 
         public int Count
         {
@@ -35,6 +53,37 @@ namespace Perception
             }
         }
 
+        public ReadOnlyCollection<T> GetAllOfType<T>()
+        {
+            lock (_components)
+                return new ReadOnlyCollection<T>(_components.Values.OfType<T>().ToList());
+        }
+
+        /// <summary>Adds a display or sheet component under its user name.</summary>
+        public void Add(object component)
+        {
+            string name = UserNameOf(component);
+            if (!string.IsNullOrEmpty(name))
+                Add(name, component);
+        }
+
+        /// <summary>Removes the component if it is the one held under its user name.</summary>
+        public void Remove(object component)
+        {
+            string name = UserNameOf(component);
+            if (!string.IsNullOrEmpty(name) && ReferenceEquals(this[name], component))
+                Remove(name);
+        }
+
+        private static string UserNameOf(object component)
+        {
+            var display = component as IDisplay;
+            if (display != null)
+                return display.UserName;
+            var sheetComponent = component as Components.ISheetComponent;
+            return sheetComponent == null ? null : sheetComponent.UserName;
+        }
+
         public void Add(string name, object component)
         {
             lock (_components)
@@ -50,6 +99,8 @@ namespace Perception
                     return;
                 _components.Remove(name);
             }
+            if (ReferenceEquals(component, _activeDisplay))
+                ActiveDisplay = null;
             ItemRemoved?.Invoke(this, new GenericEventArgs<object>(component));
         }
 

@@ -17,6 +17,8 @@ using TextBox = System.Windows.Forms.TextBox;
 
 namespace Perception.Sheets.MU
 {
+    using Settings = Perception.Sheets.MU.Properties.Settings;
+
     public partial class ACPowerControl : UserControl
     {
         #region FIELDS
@@ -1016,7 +1018,7 @@ namespace Perception.Sheets.MU
                 int matchingIndex = -1;
                 preferedRange = rangeCurrent.UpdateRange(muCurrentRangeSelection.Selection, preferedRange, ref matchingIndex);
 
-                if ( SelectedRecorderModel == RecorderType.Type_SL220M )
+                if ( SelectedRecorderModel == RecorderType.GN310 || SelectedRecorderModel == RecorderType.GN610 )
                 {
                     if ( recorder.CurrentShuntFactors != null && matchingIndex > 0 && matchingIndex < recorder.CurrentShuntFactors.Count )
                     {

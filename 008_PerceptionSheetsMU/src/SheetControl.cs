@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Perception;
 using Perception.Interfaces;
 using Perception.Sheets.MU.Properties;
-using Perception.SheetsCollection;
 using Bitmap = System.Drawing.Bitmap;
 
 namespace Perception.Sheets.MU
@@ -90,9 +89,6 @@ namespace Perception.Sheets.MU
         /// </summary>
         private void SheetDisposed(object sender, EventArgs e)
         {
-            if (this.IsDisposed)
-                return;
-
             if (_disposed)
                 return;
             try { this.UnRegister(); }

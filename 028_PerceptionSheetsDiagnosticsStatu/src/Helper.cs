@@ -1,4 +1,5 @@
-using Engine;
+using Perception.ILO.Engine;
+using Engine = Perception.ILO.Engine;
 using Perception.Win32;
 using System;
 

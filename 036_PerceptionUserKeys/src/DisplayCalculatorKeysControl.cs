@@ -1,5 +1,6 @@
 #region
 
+using Perception.XmlTools;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;

@@ -35,6 +35,8 @@ namespace Perception.ILO.Engine
     public interface CtrlMainFrame
     {
         string Name { get; }
+        string PhysicalName { get; }
+        CtrlRecorders Recorders { get; }
         void Disconnect();
 
         /// <summary>The mainframe's real-time formula database.</summary>
@@ -177,11 +179,14 @@ namespace Perception.ILO.Engine
         public StandInMainFrame(string name)
         {
             Name = name;
+            Recorders = new CtrlRecorders(this);
             EtherCATCard = StandInNonAcqModule.FromSetting("EtherCAT");
             CANOutAdapter = StandInNonAcqModule.FromSetting("CANOut");
         }
 
         public string Name { get; private set; }
+        public string PhysicalName { get { return Name; } }
+        public CtrlRecorders Recorders { get; private set; }
         public bool Connected { get; private set; }
         public CtrlMainFrame MainFrame { get { return Connected ? this : null; } }
 

@@ -4,10 +4,26 @@ namespace Perception.ILO.Engine
 {
     public class CtrlGroup
     {
+        public CtrlGroup()
+        {
+            Name = "All";
+            Recorders = new CtrlRecorders(this);
+        }
+
+        public string Name { get; set; }
+
+        /// <summary>The recorders of the group (indexed from 1).</summary>
+        public CtrlRecorders Recorders { get; private set; }
+
         public bool Running { get; private set; }
         /// <summary>True while the group does not acquire.</summary>
         public bool AcquisitionIdle { get { return !Running; } }
         public bool Paused { get; private set; }
+
+        /// <summary>The group's slow (decimated) and fast sample rates; equal unless stored at two rates.</summary>
+        public double LowSamplingFrequency { get; set; }
+        public double HighSamplingFrequency { get; set; }
+
         public bool StorageActive { get; private set; }
 
         public event CtrlAcquisitionStateChangedHandler AcquisitionStateChanged;

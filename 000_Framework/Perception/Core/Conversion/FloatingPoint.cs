@@ -9,6 +9,11 @@ namespace Perception.Core.Conversion
     public static class FloatingPoint
     {
         /// <summary>
+        /// What is shown for a value that is not a number.
+        /// </summary>
+        public const string InvalidValue = "---";
+
+        /// <summary>
         /// Parses a number written in the current culture (or, failing that, the invariant one); a unit
         /// after it (as ConvertDoubleToString writes it) is passed over. NaN when it is no number.
         /// </summary>
@@ -29,6 +34,14 @@ namespace Perception.Core.Conversion
             if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 return result;
             return double.NaN;
+        }
+
+        /// <summary>
+        /// A frequency as text with two decimals (NaN as InvalidValue); the caller writes the unit.
+        /// </summary>
+        public static string ConvertFrequencyToString(double frequency)
+        {
+            return double.IsNaN(frequency) ? InvalidValue : frequency.ToString("F2", CultureInfo.CurrentCulture);
         }
 
         /// <summary>
@@ -57,10 +70,16 @@ namespace Perception.Core.Conversion
             return text;
         }
 
+        /// <summary>Writes a value with the given number of significant digits, trailing zeros removed.</summary>
+        public static string ConvertDoubleToStringTrimmed(this double value, int significantDigits)
+        {
+            return ConvertDoubleToStringTrimmed(value, significantDigits, string.Empty);
+        }
+
         /// <summary>
         /// Writes a value with the given number of significant digits, trailing zeros removed, followed by the unit.
         /// </summary>
-        public static string ConvertDoubleToStringTrimmed(double value, int significantDigits, string unit)
+        public static string ConvertDoubleToStringTrimmed(this double value, int significantDigits, string unit)
         {
             string text;
             if (double.IsNaN(value) || double.IsInfinity(value))

@@ -18,7 +18,17 @@ namespace Perception.FormulaDatabase.FunctionSupport
 
         public abstract void DisplayRange(out double displayFrom, out double displayTo);
 
+        public double StartTime { get { return m_dStartTime; } }
+
+        public double SampleInterval { get { return 1.0 / m_iSamplingFreq; } }
+
         protected abstract void Waveform(int FirstSample, int ResultCount, out object Data);
+
+        double IDataSegment.Start { get { return m_dStartTime; } }
+
+        double IDataSegment.SampleInterval { get { return 1.0 / m_iSamplingFreq; } }
+
+        int IDataSegment.NumberOfSamples { get { return (int)((m_dEndTime - m_dStartTime) * m_iSamplingFreq); } }
 
         void IDataSegment.Waveform(int FirstSample, int ResultCount, out object Data)
         {

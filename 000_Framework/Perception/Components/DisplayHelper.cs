@@ -1,0 +1,92 @@
+using System.Globalization;
+using DataSrcManager;
+using Perception.Common;
+using RecordingInterface;
+using TimeDisplayLib;
+using TimeView;
+
+namespace Perception.Components
+{
+    /// <summary>Finds displays in the component manager and the data source a display's active trace shows.</summary>
+    public static class DisplayHelper
+    {
+        /// <summary>
+        /// The time display of that name among the program's components, or null.
+        /// </summary>
+        public static ITimeDisplay GetDisplay(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return null;
+            var component = ProgramProvider.Program?.ComponentManager?[name];
+            if (component is IComComponent com)
+                return com.ComInterface as ITimeDisplay;
+            return component as ITimeDisplay;
+        }
+
+        /// <summary>
+        /// The time as seconds with the given number of significant digits.
+        /// </summary>
+        public static string ConvertDisplayTimeToString(ITimeDisplay display, double timeInSeconds, int significantDigits)
+        {
+            return timeInSeconds.ToString("G" + significantDigits, CultureInfo.CurrentCulture) + " s";
+        }
+
+        public static Display GetActiveDisplay()
+        {
+            return ComponentManager.Instance.ActiveDisplay as Display;
+        }
+
+        /// <summary>Removes every pane and trace of the display.</summary>
+        public static void ClearDisplay(Display display)
+        {
+            display.TimeDisplay.Panes.Clear();
+            display.TimeDisplay.Traces.Clear();
+            display.TimeDisplay.ActiveTrace = null;
+        }
+
+        /// <summary>Adds a pane of the relative size below the others.</summary>
+        public static DPane AddPane(Display display, int size)
+        {
+            var pane = new DPane { Size = size };
+            display.TimeDisplay.Panes.Add(pane);
+            return pane;
+        }
+
+        /// <summary>
+        /// Shows the pool entry of that name as a trace in pane paneNumber (1-based; a new pane of the size when the
+        /// display has fewer). Null for no name. The first trace of a display becomes its active trace.
+        /// </summary>
+        public static DTrace AddTrace(Display display, int paneNumber, int size, string dataSourceName)
+        {
+            if (display == null || string.IsNullOrEmpty(dataSourceName) || paneNumber < 1)
+                return null;
+            while (display.TimeDisplay.Panes.Count < paneNumber)
+                AddPane(display, size);
+            DTrace trace = display.TimeDisplay.Panes[paneNumber - 1].AddTrace(dataSourceName);
+            display.TimeDisplay.Traces.Add(trace);
+            if (display.TimeDisplay.ActiveTrace == null)
+                display.TimeDisplay.ActiveTrace = trace;
+            return trace;
+        }
+
+        public static Display GetDisplayByUserName(string userName)
+        {
+            return string.IsNullOrEmpty(userName) ? null : ComponentManager.Instance[userName] as Display;
+        }
+
+        /// <summary>The data source of the active display's active trace.</summary>
+        public static IDataSrc GetActiveDataSource()
+        {
+            return GetActiveDataSource(GetActiveDisplay());
+        }
+
+        /// <summary>The data source of the pool entry named as the display's active trace; null without one.</summary>
+        public static IDataSrc GetActiveDataSource(Display display)
+        {
+            if (display == null || display.TimeDisplay.ActiveTrace == null)
+                return null;
+            PoolEntry entry = new DataManagerClass().PoolEntries[display.TimeDisplay.ActiveTrace.Name];
+            return entry == null ? null : entry.DataSource;
+        }
+    }
+}
