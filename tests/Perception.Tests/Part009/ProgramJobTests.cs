@@ -1,0 +1,65 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Perception.Tests.Part009
+{
+    /// <summary>
+    /// The main program's jobs that open windows, each run by Perception.Tests.ProgramHost in a process of its
+    /// own (under Mono, windows of a test's own UI thread make later dialog tests of the same process hang).
+    /// </summary>
+    public class ProgramJobTests
+    {
+        private static void AssertJob(string job)
+        {
+            // This process holds its own display connection first: Xvfb resets when its last client ends, and a
+            // connection tried while it resets fails for the rest of the run.
+            Assert.True(System.Windows.Forms.SystemInformation.DoubleClickTime > 0);
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Perception.Tests.ProgramHost.exe");
+            bool mono = Type.GetType("Mono.Runtime") != null;
+            var start = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + job)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            using (Process process = Process.Start(start))
+            {
+                var output = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(60000))
+                {
+                    process.Kill();
+                    Assert.Fail(job + " did not end");
+                }
+                Assert.Equal("ok", output.Result.Trim());
+                Assert.Equal(0, process.ExitCode);
+            }
+        }
+
+        [Theory]
+        [InlineData("workbench.pVWB")]
+        [InlineData("workbench.cVWB")]
+        public void ASavedWorkbenchOpensAgainWithItsLayout(string job)
+        {
+            AssertJob(job);
+        }
+
+        [Fact]
+        public void AClickOnAMenuItemRunsItsHandler()
+        {
+            AssertJob("menu");
+        }
+
+        [Fact]
+        public void ASecondStartHandsItsWorkbenchFileToTheFirst()
+        {
+            AssertJob("handover");
+        }
+
+        [Fact]
+        public void FilePreferencesShowsItsPagesAndApplyWritesASetting()
+        {
+            AssertJob("preferences");
+        }
+    }
+}
