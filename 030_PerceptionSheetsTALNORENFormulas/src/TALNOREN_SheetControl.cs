@@ -79,8 +79,14 @@ namespace Perception.Sheets.TALNOREN.Formulas
             RebuildDynamicMenuRequested?.Invoke(this, e);
         }
 
+        private bool _disposing;
+
+        /// <summary>The operation form disposes its sheet control while being disposed by it: the second call is let go.</summary>
         protected override void Dispose(bool disposing)
         {
+            if (_disposing)
+                return;
+            _disposing = true;
             if (disposing)
                 _operationForm.UnRegister();
             base.Dispose(disposing);
