@@ -27,7 +27,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
                 var pArrMoved = pArr;
                 for (int i = start; i < length; i++)
                 {
-                    *pArrMoved = pSam[i];
+                    *pArrMoved++ = pSam[i];
                 }
             }
             // The first index and the last index are always the ends of the whole buffer, whatever
@@ -134,12 +134,13 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
                 {
                     // find point with max distance from the segment
                     // see: http://mathworld.wolfram.com/TriangleArea.html
-                    temp = 0.5f * ((lastPoint - i) * (firstPoint - i) + (pX[lastPoint] - pX[i]) * (pX[firstPoint] - pX[i]));
+                    temp = 0.5f * ((lastPoint - i) * (pX[firstPoint] - pX[i]) - (firstPoint - i) * (pX[lastPoint] - pX[i]));
                     dx = temp < 0f ? -temp : temp;
                     dy = firstPoint - lastPoint;
                     distance = pX[firstPoint] - pX[lastPoint];
 
 
+                    segmentLength = (float)Math.Sqrt(dy * dy + distance * distance);
                     lineLength = (float)(dx / segmentLength);
 
                     if (lineLength > maxDistance)
