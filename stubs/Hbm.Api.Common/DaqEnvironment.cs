@@ -15,16 +15,31 @@ namespace Hbm.Api.Common
     /// </summary>
     public class DaqEnvironment
     {
-        private static readonly DaqEnvironment s_instance = new DaqEnvironment();
+        /// <summary>
+        /// Start setting: the devices on the network, "type,name,address,channels" separated by ';'
+        /// (e.g. "MX1609,Left,127.0.0.2,4;MX471,Right,127.0.0.3,2"); the QuantumX family builds them.
+        /// </summary>
+        public const string DevicesSetting = "PERCEPTION_QUANTUMX_DEVICES";
+        private static DaqEnvironment s_instance;
 
         public static DaqEnvironment GetInstance()
         {
-            return s_instance;
+            return s_instance ?? (s_instance = new DaqEnvironment());
+        }
+
+        /// <summary>Drops the environment, so that the next GetInstance reads the start setting again.</summary>
+        public static void Reset()
+        {
+            s_instance = null;
         }
 
         public DaqEnvironment()
         {
             NetworkDevices = new List<Device>();
+            string setting = Environment.GetEnvironmentVariable(DevicesSetting);
+            Type family = string.IsNullOrEmpty(setting) ? null : Type.GetType("Hbm.Api.QuantumX.QuantumXDeviceSetting, Hbm.Api.QuantumX");
+            if (family != null)
+                NetworkDevices.AddRange((IEnumerable<Device>)family.GetMethod("CreateDevices").Invoke(null, new object[] { setting }));
         }
 
         /// <summary>

@@ -133,6 +133,7 @@ namespace Perception.ILO.Engine
     {
         private readonly CfgConfiguration _configuration = new CfgConfiguration();
         private readonly CtrlIntegratedSystemType _type;
+        private readonly StandInDrivers _drivers;
 
         public StandInAcquisitionSystem(string integratedSystem)
         {
@@ -141,6 +142,7 @@ namespace Perception.ILO.Engine
                 _type = type;
             if (_type != CtrlIntegratedSystemType.None)
                 _configuration.Add(integratedSystem);
+            _drivers = new StandInDrivers(_configuration);
         }
 
         public CtrlIntegratedSystemType IntegratedSystemType { get { return _type; } }
@@ -171,6 +173,7 @@ namespace Perception.ILO.Engine
 
         public void Dispose()
         {
+            _drivers.Dispose();
         }
     }
 

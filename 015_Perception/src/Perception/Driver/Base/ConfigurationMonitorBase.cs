@@ -14,7 +14,7 @@ namespace Perception.Driver.Base
     /// A driver's watch over its mainframes: finds them, tells the engine about them through the
     /// events, keeps the connected ones and moves them through the recording states.
     /// </summary>
-    public abstract class ConfigurationMonitorBase : IDisposable
+    public abstract class ConfigurationMonitorBase : IDisposable, IDrvConfigurationMonitor
     {
         private readonly string m_sDriverID;
         private readonly IDriverThreadFactory m_ThreadFactory;

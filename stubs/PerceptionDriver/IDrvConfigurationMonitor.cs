@@ -1,0 +1,12 @@
+// Stand-in for the engine's driver type library interface IDrvConfigurationMonitor (PerceptionDriver COM type library): the members the engine calls.
+namespace PerceptionDriver
+{
+    /// <summary>
+    /// A driver's configuration monitor, the object the engine creates for each driver: it looks for the
+    /// driver's mainframes and reports them through _IDrvConfigurationMonitorEvents.
+    /// </summary>
+    public interface IDrvConfigurationMonitor
+    {
+        void PollForMainframes();
+    }
+}
