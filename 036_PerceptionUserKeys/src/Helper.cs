@@ -4,6 +4,8 @@ using System.Globalization;
 using System.Windows.Forms;
 using DataSrcManager;
 using Perception.Components;
+using Perception.Core.FormulaParser;
+using Perception.FormulaDatabase.Support;
 
 namespace Perception.UserKeys
 {
@@ -44,8 +46,10 @@ namespace Perception.UserKeys
         }
 
         /// <summary>
-        /// The value of a formula text: a number, or the value of the data pool entry it names. Other formulas need
-        /// the formula database (part 024): null and the error text.
+        /// The value of a formula text: a number, the value of the data pool entry it names, or the value of a formula
+        /// over numbers, texts and pool variables (+ - * / and brackets), parsed by the program's formula parser.
+        /// On a success the message holds the unit (of a pool entry); on a failure the result is null and the message
+        /// says why.
         /// </summary>
         public static object GetObjValue(string formula, out string errorMessage)
         {
@@ -57,11 +61,16 @@ namespace Perception.UserKeys
             PoolEntry entry = text.Length == 0 ? null : new DataManagerClass().PoolEntries[text];
             if (entry != null && entry.DataSource != null)
             {
-                object value = entry.DataSource.Value;
                 errorMessage = entry.DataSource.YUnit;
-                return value is IConvertible && !(value is string) ? Convert.ToDouble(value, CultureInfo.InvariantCulture) : value;
+                return FormulaValueFactory.ToValue(entry.DataSource.Value);
             }
-            errorMessage = string.Format("Cannot evaluate '{0}'", text);
+            FormulaParseStack parser = new FormulaParseStack(new FormulaValueFactory());
+            parser.SetFormula(text);
+            ErrorInfos errors = parser.DoParse();
+            FormulaValueFactory.Item result = parser.TopOfStack as FormulaValueFactory.Item;
+            if (result != null && result.Value != null && !errors.ContainsError())
+                return result.Value;
+            errorMessage = string.Format("Cannot evaluate '{0}': {1}", text, errors);
             return null;
         }
 

@@ -60,7 +60,7 @@ namespace Perception.UserKeys.Scripting
             return moved ? ScriptActionResult.Success : ScriptActionResult.Error;
         }
 
-        /// <summary>A number, or the name of a pool variable holding one.</summary>
+        /// <summary>A number, the name of a pool variable holding one, or a formula of them.</summary>
         private static bool GetNumber(string text, out double value)
         {
             value = double.NaN;

@@ -104,6 +104,28 @@ namespace Perception.Tests.Part036
         }
 
         [Fact]
+        public void FormulaKeyComputesItsFormulaOverPoolValues()
+        {
+            new DataManagerClass().PoolEntries["Keys.x"].DataSource = new PoolValueSource("Keys.x", 1.5f);
+            using (var formulaKeys = new FormulaKeyContainer())
+            {
+                var formulaKey = (FormulaKeyButton)formulaKeys.Buttons[0];
+                formulaKey.KeyType = FormulaKeyType.Formula;
+                formulaKey.Formula = "2*(Keys.x+1) - -1/4";
+                formulaKey.DatasourceName = "Keys.Result";
+                formulaKey.Execute();
+
+                formulaKey.Formula = "2*(Keys.x+";
+                formulaKey.DatasourceName = "Keys.Wrong";
+                formulaKey.Execute();
+            }
+
+            Assert.Equal(5.25, (double)Pool("Keys.Result"));
+            Assert.True(double.IsNaN((double)Pool("Keys.Wrong")));
+            Assert.Contains("Unexpected end of formula", PoolUnit("Keys.Wrong"));
+        }
+
+        [Fact]
         public void KeyLayoutSavedToACksFileLoadsBackTheSame()
         {
             string file = Path.Combine(Path.GetTempPath(), "keys_" + Guid.NewGuid().ToString("N") + ".CKS");
