@@ -20,17 +20,20 @@ namespace Hbm.Api.Common
         /// (e.g. "MX1609,Left,127.0.0.2,4;MX471,Right,127.0.0.3,2"); the QuantumX family builds them.
         /// </summary>
         public const string DevicesSetting = "PERCEPTION_QUANTUMX_DEVICES";
+        private static readonly object s_lock = new object();
         private static DaqEnvironment s_instance;
 
         public static DaqEnvironment GetInstance()
         {
-            return s_instance ?? (s_instance = new DaqEnvironment());
+            lock (s_lock)
+                return s_instance ?? (s_instance = new DaqEnvironment());
         }
 
         /// <summary>Drops the environment, so that the next GetInstance reads the start setting again.</summary>
         public static void Reset()
         {
-            s_instance = null;
+            lock (s_lock)
+                s_instance = null;
         }
 
         public DaqEnvironment()
