@@ -1,7 +1,7 @@
 // Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): the real-time formula
 // database of a mainframe. It keeps the text lines and the nodes it is given; a deployment takes the nodes
 // of every formula, checks that each operand names a node, reports a status per node and the end of the
-// deployment to the advised sink, and keeps the deployed nodes so they can be read back.
+// deployment to the advised sink (with the kind of values each node gives), and keeps the deployed nodes so they can be read back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,7 +123,7 @@ namespace Perception.ILO.Engine
 
         public CtrlRTFormulaDBResult DeployNodes()
         {
-            var statuses = new List<KeyValuePair<int, CtrlRTFormulaDBResult>>();
+            var statuses = new List<Tuple<int, CtrlRTFormulaDBResult, CtrlRTFormulaDBResultType>>();
             CtrlRTFormulaDBResult overall = CtrlRTFormulaDBResult.CtrlRTFormulaDBResult_Ok;
             lock (_lock)
             {
@@ -150,17 +150,33 @@ namespace Perception.ILO.Engine
                                 break;
                             }
                         }
-                        statuses.Add(new KeyValuePair<int, CtrlRTFormulaDBResult>(node.NodeId, status));
+                        statuses.Add(Tuple.Create(node.NodeId, status, ResultType(node, all, 0)));
                     }
                 }
             }
             foreach (_ICtrlRTFormulaDBEvents sink in Sinks)
             {
                 foreach (var status in statuses)
-                    sink.RTFDBChannelDeploymentStatusChanged(status.Key, status.Value, 0, -1, 0, 0, CtrlRTFormulaDBResultType.SyncSamples);
+                    sink.RTFDBChannelDeploymentStatusChanged(status.Item1, status.Item2, 0, -1, 0, 0, status.Item3);
                 sink.RTFDBDeploymentFinished(CtrlRTFormulaDBDeploymentReason.CtrlRTFormulaDBDeploymentReason_Formulas, overall);
             }
             return overall;
+        }
+
+        /// <summary>
+        /// A per-cycle calculation gives one time-stamped value per cycle, a table; so does every node computed
+        /// from one. Other nodes give synchronous samples.
+        /// </summary>
+        private static CtrlRTFormulaDBResultType ResultType(RTFDBNode node, List<RTFDBNode> all, int depth)
+        {
+            if (node == null || depth > all.Count)
+                return CtrlRTFormulaDBResultType.SyncSamples;
+            if (node.Kind == RTFDBNodeKind.Function && node.Operation >= CtrlRTFormulaDBOperation.FDB_OT_CYCLE_INTERVAL
+                && node.Operation <= CtrlRTFormulaDBOperation.CTRL_RT_FORMULADB_OP_CYCLE_CALC_HARMONIC_PHASE)
+                return CtrlRTFormulaDBResultType.Table;
+            List<int> operands = node.Kind == RTFDBNodeKind.Alias ? new List<int> { node.AliasedNodeId } : node.Operands;
+            return operands.Any(id => ResultType(all.FirstOrDefault(n => n.NodeId == id), all, depth + 1) == CtrlRTFormulaDBResultType.Table)
+                ? CtrlRTFormulaDBResultType.Table : CtrlRTFormulaDBResultType.SyncSamples;
         }
 
         /// <summary>Removes every node; the text lines stay.</summary>

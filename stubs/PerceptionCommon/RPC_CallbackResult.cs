@@ -5,6 +5,8 @@ namespace PerceptionCommon
     public enum RPC_CallbackResult
     {
         Succeeded = 0,
+        /// <summary>The name the item handlers use for Succeeded.</summary>
+        Success = Succeeded,
         Failed = 1,
         NotSupported = 2,
         InvalidArgument = 3,

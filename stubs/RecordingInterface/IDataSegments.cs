@@ -6,5 +6,8 @@ namespace RecordingInterface
     public interface IDataSegments : IEnumerable<IDataSegment>
     {
         int Count { get; }
+
+        /// <summary>The segment of that number, counted from 1.</summary>
+        IDataSegment this[int index] { get; }
     }
 }

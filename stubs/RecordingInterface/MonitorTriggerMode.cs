@@ -4,6 +4,7 @@ namespace RecordingInterface
 {
     public enum MonitorTriggerMode
     {
-        Auto
+        Auto,
+        TRIGGER_NONE
     }
 }

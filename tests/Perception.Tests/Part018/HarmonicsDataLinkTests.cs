@@ -100,6 +100,7 @@ namespace Perception.Tests.Part018
             }
 
             public void CancelSubscription() => Cancelled = true;
+            public void ModifySubscription(int numberOfResults, MonitorTriggerMode triggerMode, double interval, double triggerLevel, int history) { }
         }
 
         private class FakeSource : IDataSrc

@@ -52,6 +52,11 @@ namespace Perception.Tests.Part034
             {
                 data = Enumerable.Range(firstSample - 1, resultCount).Select(i => 3 * Math.Sin(2 * Math.PI * 1000 * i / Rate)).ToArray();
             }
+
+            public SegmentRelation RelationToPrevious => SegmentRelation.SEG_REL_NONE;
+            public void XRange(out double xFrom, out double xTo, out double xStep, out int numberOfSamples) => throw new NotSupportedException();
+            public void Waveform(DataSourceResultType resultType, int firstSample, int resultCount, int reduction, out object data) => throw new NotSupportedException();
+            public void WaveformWithTimes(DataSourceResultType resultType, int firstSample, int resultCount, int reduction, out object data, out object times) => throw new NotSupportedException();
         }
     }
 }

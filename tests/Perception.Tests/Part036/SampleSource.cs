@@ -53,6 +53,11 @@ namespace Perception.Tests.Part036
             Data = _samples.Skip(FirstSample - 1).Take(ResultCount).ToArray();
         }
 
+        public IDataSegment this[int index] { get { return this; } }
+        public SegmentRelation RelationToPrevious { get { return SegmentRelation.SEG_REL_NONE; } }
+        public void XRange(out double xFrom, out double xTo, out double xStep, out int numberOfSamples) { throw new NotSupportedException(); }
+        public void Waveform(DataSourceResultType ResultType, int FirstSample, int ResultCount, int reduction, out object Data) { throw new NotSupportedException(); }
+        public void WaveformWithTimes(DataSourceResultType ResultType, int FirstSample, int ResultCount, int reduction, out object Data, out object Times) { throw new NotSupportedException(); }
         public IEnumerator<IDataSegment> GetEnumerator() { return new List<IDataSegment> { this }.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
         public DataSourceDataType DataType { get { return default(DataSourceDataType); } }

@@ -67,6 +67,11 @@ namespace Perception.DataSrc.Core
             {
                 Dispose();
             }
+
+            /// <summary>The subscription hands on the entry's data source as it is, whatever the settings.</summary>
+            public void ModifySubscription(int numberOfResults, MonitorTriggerMode triggerMode, double interval, double triggerLevel, int history)
+            {
+            }
         }
     }
 }

@@ -14,6 +14,12 @@ namespace Perception.Datasource.Support
             get { return m_Segments.Count; }
         }
 
+        /// <summary>The segment of that number, counted from 1.</summary>
+        public IDataSegment this[int index]
+        {
+            get { return m_Segments[index - 1]; }
+        }
+
         public void AddSegment(IDataSegment segment)
         {
             m_Segments.Add(segment);

@@ -1,6 +1,6 @@
 using Perception.ILO.APL;
 using Perception.ILO.Engine;
-using Perception.RPC_Callback;
+using Perception.Interfaces;
 using Perception.RTFormulaDatabase.Synchronizer;
 using Perception.Win32;
 using System;

@@ -23,6 +23,7 @@ namespace Perception.RTFormulaDatabase
         private readonly object m_Lock = new object();
         private readonly List<KeyValuePair<CtrlMainFrame, RTFormulas>> m_Formulas = new List<KeyValuePair<CtrlMainFrame, RTFormulas>>();
         private IRPC_CallbackManager m_RPCCallbackManager;
+        private RTFormulaDatabaseRPC m_RTFormulaDatabaseRPC;
 
         public event MainFrameAddedDelegate MainFrameAdded;
 
@@ -47,6 +48,8 @@ namespace Perception.RTFormulaDatabase
         public void SetRPCCallBackManager(IRPC_CallbackManager rpcCallbackManager)
         {
             m_RPCCallbackManager = rpcCallbackManager;
+            m_RTFormulaDatabaseRPC?.Dispose();
+            m_RTFormulaDatabaseRPC = new RTFormulaDatabaseRPC(rpcCallbackManager);
         }
 
         public ReadOnlyCollection<RTFormulas> GetFormulas()
@@ -127,6 +130,8 @@ namespace Perception.RTFormulaDatabase
         public void Dispose()
         {
             m_RPCCallbackManager = null;
+            m_RTFormulaDatabaseRPC?.Dispose();
+            m_RTFormulaDatabaseRPC = null;
             List<RTFormulas> formulas;
             lock (m_Lock)
             {

@@ -1,3 +1,5 @@
+using RecordingInterface;
+
 namespace Perception.DataSrc.Core.Interfaces
 {
     /// <summary>
@@ -9,5 +11,10 @@ namespace Perception.DataSrc.Core.Interfaces
         /// Ends the subscription.
         /// </summary>
         void CancelSubscription();
+
+        /// <summary>
+        /// Changes the subscription's settings while it runs.
+        /// </summary>
+        void ModifySubscription(int numberOfResults, MonitorTriggerMode triggerMode, double interval, double triggerLevel, int history);
     }
 }
