@@ -11,11 +11,11 @@ namespace Perception.Tests.Part024
     public class RTFormulaDatabaseRPCTests
     {
         /// <summary>
-        /// A remote client starts the sync of the table results, reads their names and the values at their latest
-        /// common time as new results come, and stops it.
+        /// A remote client starts the sync of the stored table results, reads their names and their values at the
+        /// latest time all of them have, as new results come, and stops it.
         /// </summary>
         [Fact]
-        public void SyncCarriesTheTableResultsNamesAndValuesUntilStopped()
+        public void SyncCarriesTheTableResultsAtTheirLatestCommonTimeUntilStopped()
         {
             using (var fixture = new FormulaSheetFixture())
             {
@@ -23,33 +23,46 @@ namespace Perception.Tests.Part024
                 Perception.RTFormulaDatabase.RTFormulasManager.Instance.SetRPCCallBackManager(rpc);
                 fixture.SetLine(1, "F", "@CycleFrequency(@CycleEvent(@GreaterThan(Ch1; 0)))");
                 fixture.SetLine(2, "S", "Ch1 * 2");
+                fixture.SetLine(3, "R", "@CycleRMS(Ch1; @CycleEvent(@GreaterThan(Ch1; 0)))");
+                fixture.SetLine(4, "N", "@CycleRMS(Ch1; @CycleEvent(@GreaterThan(Ch1; 0)))").StorageEnabled = false;
                 Assert.Empty(fixture.Formulas[1].ErrorInfos.GetErrors());
                 Assert.Equal(CtrlRTFormulaDBResultType.Table, fixture.Formulas[1].ResultType);
                 Assert.Equal(CtrlRTFormulaDBResultType.SyncSamples, fixture.Formulas[2].ResultType);
+                Assert.Equal(CtrlRTFormulaDBResultType.Table, fixture.Formulas[3].ResultType);
 
-                // The engine's table results of F, as the mainframe hands them to the data pool.
-                var results = new PoolSampleSource("Active.RTFormulas.Formulas.F", "Hz");
-                new DataManagerClass().PoolEntries[results.Name].DataSource = results;
-                results.Add(1.0, 49.9);
-                results.Add(1.1, 50.0);
+                // The engine's table results, as the mainframe hands them to the data pool; R lags behind F.
+                var frequency = AddToPool("Active.RTFormulas.Formulas.F", "Hz", 49.9, 50.0, 50.1);
+                var rms = AddToPool("Active.RTFormulas.Formulas.R", "V", 10, 11);
 
                 object value = null;
                 Assert.Equal(RPC_CallbackResult.Success, rpc.PerformCommand(RPC_CallBackCommand.StartSyncRTFDB, ref value));
                 Assert.Equal(RPC_CallbackResult.Success, rpc.GetItem(RPC_CallBackItem.RTFDB_SyncNames, ref value));
-                Assert.Equal(new[] { "Active.RTFormulas.Formulas.F" }, (string[])value);
-                Assert.Equal(new[] { 1.1, 50.0 }, WaitForValues(rpc, 1.1));
+                Assert.Equal(new[] { "Active.RTFormulas.Formulas.F", "Active.RTFormulas.Formulas.R" }, (string[])value);
+                Assert.Equal(new[] { 1.1, 50.0, 11 }, WaitForValues(rpc, 1.1));
 
-                results.Add(1.2, 50.2);
-                Assert.Equal(new[] { 1.2, 50.2 }, WaitForValues(rpc, 1.2));
+                rms.Add(1.2, 12);
+                Assert.Equal(new[] { 1.2, 50.1, 12 }, WaitForValues(rpc, 1.2));
 
                 Assert.Equal(RPC_CallbackResult.Success, rpc.PerformCommand(RPC_CallBackCommand.StopSyncRTFDB, ref value));
-                results.Add(1.3, 50.4);
+                frequency.Add(1.3, 50.2);
+                rms.Add(1.3, 13);
                 Thread.Sleep(200);
                 value = "unchanged";
                 Assert.Equal(RPC_CallbackResult.Success, rpc.GetItem(RPC_CallBackItem.RTFDB_SyncValues, ref value));
                 Assert.Equal("unchanged", value);
-                new DataManagerClass().PoolEntries[results.Name].RemoveDataSource(results);
+                new DataManagerClass().PoolEntries[frequency.Name].RemoveDataSource(frequency);
+                new DataManagerClass().PoolEntries[rms.Name].RemoveDataSource(rms);
             }
+        }
+
+        /// <summary>A pool source with one result each 0.1 s from 1.0 s on.</summary>
+        private static PoolSampleSource AddToPool(string name, string unit, params double[] values)
+        {
+            var source = new PoolSampleSource(name, unit);
+            for (int i = 0; i < values.Length; i++)
+                source.Add(1.0 + i / 10.0, values[i]);
+            new DataManagerClass().PoolEntries[name].DataSource = source;
+            return source;
         }
 
         private static double[] WaitForValues(RPC_CallbackManager rpc, double time)
