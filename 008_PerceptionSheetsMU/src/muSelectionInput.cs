@@ -206,6 +206,8 @@ namespace Perception.Sheets.MU
         {
             cbxSelection.Items.Clear();
             cbxSelection.Items.AddRange(items);
+            // As a bound list does, the first item is chosen.
+            cbxSelection.SelectedIndex = items.Length > 0 ? 0 : -1;
         }
 
         /// <summary>Empties the list; with addSelect the placeholder is put in and chosen.</summary>

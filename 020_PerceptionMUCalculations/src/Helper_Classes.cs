@@ -71,7 +71,7 @@ namespace Perception.MU.Calculations
         {
             // The amplifier calculation depends on this list. Adding a type here lets it into the
             // torque amplifier calculation.
-            return (recorderType == RecorderType.PWII || recorderType == RecorderType.PWIII || recorderType == RecorderType.Recorder);
+            return (recorderType == RecorderType.PWII || recorderType == RecorderType.PWIII || recorderType == RecorderType.Recorder || recorderType == RecorderType.GN310 || recorderType == RecorderType.GN610);
         }
     }
 

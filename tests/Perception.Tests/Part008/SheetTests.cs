@@ -66,7 +66,7 @@ namespace Perception.Tests.Part008
         public void DCPageComputesTheFormulaOf020AndPublishesIt()
         {
             IMU mu = _sheet;
-            string dataset = TestData("dc.txt", "DC", "Recorder;GN310\nAmbient Units;Celsius\nAmbient Low;20\nAmbient High;30\nVoltageRangeSelection;Manually\nVoltageRange;500\nCurrent Method = Inverse;Probe\nCurrentRangeSelection;Automatically\nU_in;400\nI_in;5\nfc;500000\n");
+            string dataset = TestData("dc.txt", "DC", "Recorder;GN310B\nAmbient Units;Celsius\nAmbient Low;20\nAmbient High;30\nVoltageRangeSelection;Manually\nVoltageRange;500\nCurrent Method = Inverse;Probe\nCurrentRangeSelection;Automatically\nU_in;400\nI_in;5\nfc;500000\n");
 
             Assert.True(mu.LoadTestData(PageSelect.DC, dataset));
             Assert.True(mu.DoCalculations(PageSelect.DC));
@@ -88,11 +88,34 @@ namespace Perception.Tests.Part008
         }
 
         [Fact]
+        public void MechanicalPageComputesTheFormulaOf020WithACatalogueRecorderAndPublishesIt()
+        {
+            IMU mu = _sheet;
+            string dataset = TestData("mech.txt", "Mechanical", "Recorder;GN310B\nTorque Sensor with speed option;Yes\nTorque Sensor;T12HP-u Accurate\nTorque Nominal Value;500Nm\nTorque Working Min Value;0\nTorque Working Max Value;500\nTorque Frequency (kHz);60\nSpeed Increments;1024\nAmbient Units;Celsius\nAmbient Low;20\nAmbient High;30\nFixedParasiticLoad;Yes\nParasiticLoad;10\nSpeed Option;N1\nTorque_in;250\nSpeed_in;3000\nt_meas;0.1\n");
+
+            Assert.True(mu.LoadTestData(PageSelect.Mechanical, dataset));
+            Assert.True(mu.DoCalculations(PageSelect.Mechanical));
+            Assert.True(mu.GetPowerResults(PageSelect.Mechanical, out double P, out double PRange, out double u, out double w));
+
+            TorqueSensor flange = TorqueSensors.Instance.GetTorqueSensorByName("T12HP-u Accurate");
+            double power = 2 * Math.PI / 60 * 250 * 3000;
+            var expected = new MU_MechanicalPower(RecorderType.GN310, flange, 250, 500, 500, 0, 60000, 0.1, 1, flange, 3000, 1024, 0.1, 10, power, 303.15, 293.15);
+            Assert.True(expected.Calculate(power, out string msg), msg);
+            Assert.Equal(power, P, 9);
+            // Nominal speed of option N1 at 500 Nm: 18000 RPM.
+            Assert.Equal(2 * Math.PI / 60 * 500 * 18000, PRange, 6);
+            Assert.Equal(expected.Absolute_Measurement_Uncertainty, u, 9);
+            Assert.Equal(expected.Relative_Measurement_Uncertainty, w, 12);
+            Assert.Equal(power, (double)Pool("MU.Mechanical.P"), 9);
+            Assert.Equal(100 * w, (double)Pool("MU.Mechanical.w"), 9);
+        }
+
+        [Fact]
         public void CallerAPIRefusesIncompleteTestDataAndMissingResults()
         {
             IMU mu = _sheet;
             // U_in is required: the load stops with false.
-            Assert.False(mu.LoadTestData(PageSelect.DC, TestData("dc.txt", "DC", "Recorder;GN310\nI_in;5\n")));
+            Assert.False(mu.LoadTestData(PageSelect.DC, TestData("dc.txt", "DC", "Recorder;GN310B\nI_in;5\n")));
             // No power for "All", no efficiency before two pages have results.
             Assert.False(mu.GetPowerResults(PageSelect.All, out double P, out _, out _, out _));
             Assert.True(double.IsNaN(P));

@@ -19,7 +19,7 @@ namespace Perception.Tests.Part020
             Assert.NotNull(gn610);
             Assert.Equal("V", gn610.CurrentRange.Unit);
             Assert.Equal(7, gn610.VoltageRange.Count);
-            Assert.Equal("A", Recorders.Instance.GetRecorderByName("GN310").CurrentRange.Unit);
+            Assert.Equal("A", Recorders.Instance.GetRecorderByName("GN310B").CurrentRange.Unit);
 
             LEM lem = LEMS.Instance.GetLEMByName("IT600-S");
             Assert.Equal(600 * System.Math.Sqrt(2), lem.RangeMax_DC, 9);

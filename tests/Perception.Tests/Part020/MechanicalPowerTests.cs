@@ -85,8 +85,8 @@ namespace Perception.Tests.Part020
         [Fact]
         public void FailuresNameTheStageAndLeaveNaN()
         {
-            // GN310 is no counter recorder: the torque amplifier refuses it.
-            var wrongRecorder = new MU_MechanicalPower(RecorderType.GN310, null, 100, 500, 500, 0, 60000, 0.1, 1,
+            // A remote probe has no counter: the torque amplifier refuses it.
+            var wrongRecorder = new MU_MechanicalPower(RecorderType.RemoteProbe, null, 100, 500, 500, 0, 60000, 0.1, 1,
                 null, 3000, 1024, 0.1, 10, 1000, 303.15, 293.15);
             Assert.False(wrongRecorder.Calculate(1000, out string msg));
             Assert.StartsWith("IDS_MU_TORQUE_AMPLIFIER - IDS_MU_ERROR_UNSUPPORTED_RECORDER", msg);

@@ -26,13 +26,17 @@ namespace Perception.Core.Conversion
             int end = text.Length;
             while (end > 0 && (char.IsLetter(text[end - 1]) || char.IsWhiteSpace(text[end - 1]) || text[end - 1] == '/' || text[end - 1] == '%'))
                 end--;
+            // A lone unit prefix, left where a caller took off the unit (e.g. "60 k" of "60 kHz"), scales the number.
+            string prefix = text.Substring(end).Trim();
+            int power = prefix.Length == 1 ? "pnµm kMG".IndexOf(prefix[0]) : -1;
+            double scale = power < 0 ? 1 : Math.Pow(1000, power - 4);
             text = text.Substring(0, end);
 
             double result;
             if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
-                return result;
+                return scale * result;
             if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
-                return result;
+                return scale * result;
             return double.NaN;
         }
 
