@@ -57,7 +57,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
     /// from an analog one.
     /// </summary>
     public MechanicalMM_SpeedAnalogTorqueDigital(IPWMeasurementMethodInfo measurementMethodInfo, IPWHardwareManager powerWizardChannelManager, IPWMeasurementPoint parent) :
-      base(measurementMethodInfo, powerWizardChannelManager, parent, new MechanicalConfigurationSetupRequirements(missingFirstRPMAnalog: 0, missingSecondRPMAnalog: 1, missingFirstTorqueAnalog: 1, missingSecondTorqueAnalog: 0, missingFirstRPMDigital: true, missingSecondRPMDigital: false))
+      base(measurementMethodInfo, powerWizardChannelManager, parent, new MechanicalConfigurationSetupRequirements(0, 1, 1, 0, true, false))
     {
     }
     #endregion

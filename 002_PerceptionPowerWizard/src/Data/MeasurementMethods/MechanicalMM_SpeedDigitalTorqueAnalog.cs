@@ -45,7 +45,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		/// analog speed channel, matching a single torque sensor with a pulse encoder.
 		/// </summary>
 		public MechanicalMM_SpeedDigitalTorqueAnalog(IPWMeasurementMethodInfo measurementMethodInfo, IPWHardwareManager powerWizardChannelManager, IPWMeasurementPoint parent)
-            : base(measurementMethodInfo, powerWizardChannelManager, parent, new MechanicalConfigurationSetupRequirements( NR_OF_TIMES_MECHANIC: 1, NR_OF_WITHOUT_POLEPAIRS: 0, NR_OF_POLEPAIRS: 1, NR_OF_ANALOG_SPEED: 0 ))
+            : base(measurementMethodInfo, powerWizardChannelManager, parent, new MechanicalConfigurationSetupRequirements(1, 0, 0, 1, true, true))
         {
         }
 
