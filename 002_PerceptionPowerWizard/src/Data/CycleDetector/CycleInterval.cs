@@ -259,13 +259,13 @@ namespace Perception.PowerWizard.Data.CycleDetector
 				// The formulas are cached so that the Interval setter and
 				// UpdateOperationPropertiesRTFDB can reach them later. The fieldbus alias is
 				// stored as null when fieldbus scalars are off.
-				StoreFormula(ref _cycle_interval_default, cycle_interval_default, helper);
-				StoreFormula(ref _cycle_interval_FBI, cycle_interval_FBI, helper);
-				StoreFormula(ref _cycle_interval, cycle_interval, helper);
-				StoreFormula(ref _cycle_master, cycle_master, helper);
-				StoreFormula(ref _cycle_check, cycle_check, helper);
-				StoreFormula(ref _cycle_freq, cycle_freq, helper);
-				StoreFormula(ref _cycle_freq_avg, cycle_freq_avg, helper);
+				MeasurementMethod.StoreFormula(ref _cycle_interval_default, cycle_interval_default, helper);
+				MeasurementMethod.StoreFormula(ref _cycle_interval_FBI, cycle_interval_FBI, helper);
+				MeasurementMethod.StoreFormula(ref _cycle_interval, cycle_interval, helper);
+				MeasurementMethod.StoreFormula(ref _cycle_master, cycle_master, helper);
+				MeasurementMethod.StoreFormula(ref _cycle_check, cycle_check, helper);
+				MeasurementMethod.StoreFormula(ref _cycle_freq, cycle_freq, helper);
+				MeasurementMethod.StoreFormula(ref _cycle_freq_avg, cycle_freq_avg, helper);
 
 				UpdateOperationProperties(cycle_master, cycle_check, cycle_freq, cycle_interval, cycle_freq_avg);
 				cycle_master.SignalType = PWSignalType.CycleMaster;
