@@ -255,19 +255,38 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         public void SetChannel(IPWChannel channel, int phase)
         {
             int index = phase - 1;
-            IPWChannel[] target = null;
+            PWChannelType? target = null;
             foreach (PWChannelType type in s_channelTypes)
             {
                 IPWChannel[] slots = Slots(type);
                 if (!IsOfType(channel, type) || index < 0 || index >= slots.Length)
                     continue;
-                if (target == null || (target[index] != null && slots[index] == null))
-                    target = slots;
+                if (target == null || (Slots(target.Value)[index] != null && slots[index] == null))
+                    target = type;
             }
-            if (target == null || target[index] == channel)
+            if (target != null)
+            {
+                SetChannel(target.Value, phase, channel);
+            }
+        }
+
+        /// <summary>
+        /// Puts <paramref name="channel"/> (null empties the slot) into the slot of phase
+        /// <paramref name="phase"/> (1-based) of <paramref name="channelType"/>. A channel leaving
+        /// the setup is free for other setups again.
+        /// </summary>
+        internal void SetChannel(PWChannelType channelType, int phase, IPWChannel channel)
+        {
+            IPWChannel[] slots = Slots(channelType);
+            int index = phase - 1;
+            if (index < 0 || index >= slots.Length || slots[index] == channel)
                 return;
-            RemoveChannel(channel);
-            target[index] = channel;
+            if (channel != null)
+                RemoveChannel(channel);
+            IPWChannel old = slots[index];
+            slots[index] = channel;
+            if (old != null && !Channels.Contains(old))
+                old.Setup = null;
             NotifyPropertyChanged(nameof(Channels));
         }
 
