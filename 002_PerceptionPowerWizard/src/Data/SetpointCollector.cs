@@ -3,8 +3,6 @@ using Perception.Controls.AppContext.Interfaces;
 using Perception.Core.Diagnostics;
 using Perception.Core.Property;
 using Perception.FormulaDatabase;
-using Perception.PowerWizard.Config.Hardware.GasBench;
-using Perception.PowerWizard.Config.Hardware.THC;
 using Perception.PowerWizard.Data.DataHandling;
 using Perception.PowerWizard.Data.Properties;
 using Perception.PowerWizard.Interfaces;

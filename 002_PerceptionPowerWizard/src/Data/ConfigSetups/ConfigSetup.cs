@@ -19,7 +19,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
     /// of the electrical or mechanical channels in step.
     /// </summary>
     [Serializable]
-    internal abstract class ConfigSetup : PropertyChanged, IPWConfigSetup, IPWConfigViaKeyValuePairs
+    internal abstract class ConfigSetup : PropertyChanged, IPWConfigSetup, IPWConfigViaKeyValuePairs, ISerializable
     {
         /// <summary>
         /// Indent of the lines of the setup description.
@@ -51,6 +51,11 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             _configSetupInfo = SerializationHelper.GetValue<ConfigSetupInfo>(info, serConfigSetupInfo, null);
             HookConfigSetupInfo(_configSetupInfo);
+        }
+
+        void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            GetObjectData(info, context);
         }
 
         protected virtual void GetObjectData(SerializationInfo info, StreamingContext context)

@@ -7,7 +7,6 @@ using Perception.Common;
 using Perception.Common.ExtensionMethods;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
-using Perception.PowerWizard.Data.ConfigSetups.ChannelInfos;
 using Perception.PowerWizard.Data.Properties;
 using Perception.PowerWizard.Interfaces;
 
@@ -17,7 +16,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
     /// Manages the user-defined parameters for setting up the hardware in preparation for an electrical measurement method.
     /// </summary>
     [Serializable]
-    class ElectricalConfigSetup : ConfigSetup, IPWElectricalConfigSetup
+    class ElectricalConfigSetup : ConfigSetup, IPWElectricalConfigSetup, System.Runtime.Serialization.ISerializable
     {
         #region Fields
 

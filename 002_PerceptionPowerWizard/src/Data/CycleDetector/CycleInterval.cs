@@ -5,7 +5,6 @@ using Perception.Core.Serialization;
 using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Data.MeasurementMethods;
 using Perception.PowerWizard.Data.Properties;
-using Perception.PowerWizard.Data.Serialization;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
 using System;
@@ -22,7 +21,8 @@ namespace Perception.PowerWizard.Data.CycleDetector
 	[Serializable]
 	internal class CycleInterval :
 		CycleProvider,
-		IPWCycleInterval
+		IPWCycleInterval,
+		ISerializable
 	{
 		#region Serialization names
 		/// <summary>

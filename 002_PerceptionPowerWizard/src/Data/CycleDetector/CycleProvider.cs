@@ -13,7 +13,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
     /// found (level crossings, a fixed interval, an event channel, ...).
     /// </summary>
     [Serializable]
-    internal abstract class CycleProvider : PropertyChanged, IPWCycleProvider, IPWConfigViaKeyValuePairs
+    internal abstract class CycleProvider : PropertyChanged, IPWCycleProvider, IPWConfigViaKeyValuePairs, ISerializable
     {
         const string serParent = "CycleProvider.Parent";
         const string serInformationType = "CycleProvider.InformationType";
@@ -44,6 +44,11 @@ namespace Perception.PowerWizard.Data.CycleDetector
             _parent = SerializationHelper.GetValue<IPWCycleProviderManager>(info, serParent, null);
             _informationType = SerializationHelper.GetValue<Type>(info, serInformationType, null);
             _identifier = SerializationHelper.GetValue<string>(info, serIdentifier, null);
+        }
+
+        void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            GetObjectData(info, context);
         }
 
         protected virtual void GetObjectData(SerializationInfo info, StreamingContext context)

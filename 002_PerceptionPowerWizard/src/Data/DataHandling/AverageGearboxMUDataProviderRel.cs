@@ -10,10 +10,6 @@ using Perception.Interfaces;
 using Perception.MU.Calculations;
 using Perception.MU.Interfaces;
 using Perception.PowerWizard.Data.MeasurementMethods;
-using Perception.PowerWizard.Data.Pointsets.ApplicationHandled;
-using Perception.PowerWizard.Data.Pointsets.ApplicationHandled.Base;
-using Perception.PowerWizard.Data.Pointsets.DAQ;
-using Perception.PowerWizard.Data.SPC.Core.AveragingTriggerTaskLib;
 using Perception.PowerWizard.Interfaces;
 using Perception.SetpointData.Interfaces;
 

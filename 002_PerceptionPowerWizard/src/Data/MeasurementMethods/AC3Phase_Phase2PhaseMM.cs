@@ -6,13 +6,10 @@ using Perception.MU.Interfaces;
 using Perception.PowerWizard.Data.ConfigSetups;
 using Perception.PowerWizard.Data.DataHandling;
 using Perception.PowerWizard.Data.Formula;
-using Perception.PowerWizard.Data.MU;
 using Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
 using Perception.Win32;
-using Perception.PowerWizard.Data.Custom;
-using Perception.PowerWizard.Data.Serialization.Legacy;
 
 namespace Perception.PowerWizard.Data.MeasurementMethods
 {

@@ -16,7 +16,6 @@ using Perception.PowerWizard.Data.MeasurementMethods;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram;
-using Perception.PowerWizard.Data.MU;
 
 namespace Perception.PowerWizard.Data.MeasurementMethods
 {

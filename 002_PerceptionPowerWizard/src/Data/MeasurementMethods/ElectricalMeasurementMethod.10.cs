@@ -7,9 +7,7 @@ using Perception.Core.Common;
 using Perception.Core.Common.Extensions;
 using Perception.Core.Serialization;
 using Perception.MU;
-using Perception.PowerWizard.Common;
 using Perception.PowerWizard.Data.Formula;
-using Perception.PowerWizard.Data.OperationParameterValue;
 using Perception.PowerWizard.Interfaces;
 
 namespace Perception.PowerWizard.Data.MeasurementMethods

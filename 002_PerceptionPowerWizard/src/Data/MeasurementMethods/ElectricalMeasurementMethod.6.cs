@@ -5,10 +5,6 @@ using System.Windows.Forms;
 using Perception.Common.Converters;
 using Perception.MU.Interfaces;
 using Perception.PowerWizard.Data.Formula;
-using Perception.PowerWizard.Data.Measurement;
-using Perception.PowerWizard.Data.Persistence;
-using Perception.PowerWizard.Data.TaskManager;
-using Perception.PowerWizard.Data.UI;
 using Perception.PowerWizard.Interfaces;
 
 #endregion

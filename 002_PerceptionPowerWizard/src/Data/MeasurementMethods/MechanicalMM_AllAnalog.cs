@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Interops::Perception.Core.PowerWizard;
 using Interops::Perception.PowerWizard;
 using Perception.Core.Extensions;
 using Perception.PowerWizard.Data.ConfigSetups;

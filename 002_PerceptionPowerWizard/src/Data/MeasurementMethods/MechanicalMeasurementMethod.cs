@@ -17,7 +17,6 @@ using Perception.PowerWizard.Data.DataHandling;
 using Perception.BGHelpers;
 using Perception.Core.Property;
 using Perception.PowerWizard.Data.Formula;
-using Perception.PowerWizard.Data.Configuration;
 using Perception.PowerWizard.Data.Properties;
 using Perception.SensorManagement;
 using Perception.DataSrc.Core;

@@ -9,7 +9,6 @@ using Perception.Controls.Extended_Controls;
 using Perception.Core.ExtensionMethods;
 
 using Perception.PowerWizard.Data.ConfigSetups;
-using Perception.PowerWizard.Data.DiagramHelpers;
 using Perception.PowerWizard.Data.Properties;
 using Perception.PowerWizard.Interfaces;
 

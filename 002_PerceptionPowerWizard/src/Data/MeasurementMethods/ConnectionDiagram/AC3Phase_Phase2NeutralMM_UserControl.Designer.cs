@@ -1,6 +1,5 @@
 namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
 {
-    [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
     internal partial class AC3Phase_Phase2NeutralMM_UserControl
     {
         /// <summary> 
