@@ -12,8 +12,8 @@ namespace Perception.PowerWizard.Interfaces
         ObservableCollection<IPWBlock> Blocks { get; }
         ObservableCollection<IPWEfficiencyBlock> EfficiencyBlocks { get; }
         IReadOnlyList<IPWMeasurementPoint> SortedMeasurementPoints { get; }
-        IPWDataSlicer DataSlicer { get; set; }
-        Dictionary<string, IReadOnlyList<IPWFormulaOperation>> Formulas { get; set; }
+        IPWDataSlicer DataSlicer { get; }
+        Dictionary<string, IReadOnlyList<IPWFormulaOperation>> Formulas { get; }
         Dictionary<string, ObservableDictionary<string, string>> UserDefinedFormulaNames { get; set; }
 
         IPWBlock CreateBlock();

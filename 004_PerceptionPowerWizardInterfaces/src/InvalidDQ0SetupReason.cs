@@ -13,6 +13,11 @@ namespace Perception.PowerWizard.Interfaces
         DigitalSpeedInputNotFound = 4,
         SelectedUserFormulaNotFound = 8,
         UserFormulasNotAvailable = 16,
-        NoComputationSelected = 32
+        NoComputationSelected = 32,
+        NotElectricalMeasurementPoint = DigitalSpeedInputNotFound,
+        NoActiveDigitalSpeedPulse = ReferencePulseNotFound,
+        InvalidSelectedOtherFormula = SelectedUserFormulaNotFound,
+        OtherFormulaNotFound = UserFormulasNotAvailable,
+        NoDQOrZeroComponentChannelSelected = NoComputationSelected,
     }
 }

@@ -8,6 +8,7 @@ namespace Perception.PowerWizard.Interfaces
         CycleDetectSource, // Provides DirectCycleDetectionSource
         CycleEventSource, // Provides CycleEventSource
         UseDigitalSpeedPosition, // Base class for UseDigitalSpeed-related infos
-        UseBackToBack // Used for back-to-back comparison, to be used for efficiency RMS formula insertion
+        UseBackToBack, // Used for back-to-back comparison, to be used for efficiency RMS formula insertion
+        AllChannelsAreRelated = AllTuplesRelated,
     }
 }

@@ -6,6 +6,7 @@ namespace Perception.PowerWizard.Interfaces
         /// Data consumers process values; Viewer consumers display them.
         /// </summary>
         Data,
-        Viewer
+        Viewer,
+        Setpoint = 2,
     }
 }

@@ -45,5 +45,10 @@ namespace Perception.PowerWizard.Interfaces
         /// Single value with no sample arrays.
         /// </summary>
         Scalar,
+        Undefined = Unknown,
+        DataSource = 5,
+        TimeBased = DataSource,
+        RTFDBValue = 6,
+        Setpoint = 7,
     }
 }

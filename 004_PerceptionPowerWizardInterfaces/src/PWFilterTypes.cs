@@ -8,6 +8,14 @@ namespace Perception.PowerWizard.Interfaces
         Unknown,
         Off,
         Bessel,
-        Butterworth
+        Butterworth,
+        Default = Unknown,
+        None = Off,
+        Disabled = Off,
+        NoFilter = Off,
+        Normal = 4,
+        Harmonics = 5,
+        CriticallyDamped = 6,
+        NotchFilter = 7,
     }
 }

@@ -9,6 +9,9 @@ namespace Perception.PowerWizard.Interfaces
 
         Interval,
 
-        Samples
+        Samples,
+        NoFluctuation = None,
+        Time = Interval,
+        Standard = 3,
     }
 }

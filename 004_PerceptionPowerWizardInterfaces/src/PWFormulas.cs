@@ -106,6 +106,32 @@ namespace Perception.PowerWizard.Interfaces
         /// 
         /// new in Power Wizard build 6.24.29.10444
         /// </summary>
-        DegreesToRadians
+        DegreesToRadians,
+        PWCommentOperation = Comment,
+        PWRegionStartOperation = RegionStart,
+        PWRegionEndOperation = RegionEnd,
+        Sum = Add,
+        Multiplication = Multiply,
+        Subtraction = Subtract,
+        SquareRoot = Sqrt,
+        AnalyzeCycleRMS = CycleRMS,
+        AnalyzeCycleMean = CycleMean,
+        AnalyzeCycleRPM = CycleRPM,
+        AnalyzeCycleFundamentalPhase = CycleFundamentalPhase,
+        AnalyzeCycleFundamentalRMS = CycleFundamentalRMS,
+        AnalyzeCycleHarmonicsIEC61000 = CycleHarmonicsIEC61000,
+        CycleCycleHarmonics = CycleHarmonicsIEC61000,
+        AnalyzeCycleMax = CycleMax,
+        AnalyzeCycleMin = CycleMin,
+        StatisticsCycleTCAverage = CycleTCAverage,
+        HardwareFilter = HWFilter,
+        AsyncConvert = AsyncBool,
+        StatisticsTimedMean = TimedMean,
+        StatisticsTimedStdDev = TimedStdDev,
+        StatisticsNumSamplesMean = NumSamplesMean,
+        StatisticsNumSamplesStdDev = NumSamplesStdDev,
+        Efficiency = EfficiencyValue,
+        IFOperation = IF,
+        SetScalarFromFieldbusOrDefault = SetScalarFromFieldbus,
     }
 }

@@ -9,6 +9,7 @@ namespace Perception.PowerWizard.Interfaces
         /// METER is 4 rather than the next sequential value 3, so stored values must be kept as
         /// they are.
         /// </summary>
-        METER = 4
+        METER = 4,
+        Both = SCOPE | METER,
     }
 }

@@ -11,6 +11,9 @@ namespace Perception.PowerWizard.Interfaces
         /// </summary>
         DragDropAllowed = 1 << 9,
 
-        Colored = 1 << 10
+        Colored = 1 << 10,
+        Live_Expanded = 1 << 1,
+        Live_Table = 1 << 2,
+        Live_Full = 1 << 3,
     }
 }

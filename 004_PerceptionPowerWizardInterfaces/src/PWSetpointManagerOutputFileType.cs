@@ -7,6 +7,8 @@ namespace Perception.PowerWizard.Interfaces
         /// </summary>
         CSV_Matlab,
         XML,
-        NSS
+        NSS,
+        CSV = CSV_Matlab,
+        PulseSetcalc = 3,
     }
 }

@@ -11,6 +11,8 @@ namespace Perception.PowerWizard.Interfaces
         High = 0,
         Medium = 1,
         Low = 2,
-        None = 3
+        None = 3,
+        NotRelevant = None,
+        Setpoint = 4,
     }
 }

@@ -8,5 +8,7 @@ namespace Perception.PowerWizard.Interfaces
         relative = 0,
         AbsoluteLocal = 1,
         UTCAbsolute = 2,
+        Instantaneous = 3,
+        NormalizedCyclePct = 4,
     }
 }
