@@ -170,6 +170,15 @@ namespace Perception
             return result;
         }
 
+        public List<Type> GetAllLoadedTypes<T>()
+        {
+            var result = new List<Type>();
+            foreach (Type type in SheetTypes)
+                if (typeof(T).IsAssignableFrom(type))
+                    result.Add(type);
+            return result;
+        }
+
         /// <summary>Whether the sheet belongs to a CSI product, which needs the CSI licence option.</summary>
         public bool IsCSISheet(ISheet sheet)
         {

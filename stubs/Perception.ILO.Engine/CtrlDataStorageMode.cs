@@ -12,5 +12,7 @@ namespace Perception.ILO.Engine
         Acquisition = 3,
         AcquisitionAutoStore = 4,
         AcquisitionManualStore = 5,
+        /// <summary>The recording is held in the mainframe's memory only.</summary>
+        ToRAM = 6,
     }
 }

@@ -11,5 +11,7 @@ namespace Perception.ILO.Engine
         CTRL_DISK_LOCATION_PC = 4,
         CTRL_DISK_LOCATION_MF = 5,
         CTRL_DISK_LOCATION_MF_LOCAL = 6,
+        /// <summary>Stored in memory, up to its size.</summary>
+        MemoryLimitStore = 7,
     }
 }

@@ -37,6 +37,12 @@ namespace Perception.ILO.Engine
             FireState();
         }
 
+        /// <summary>Runs the group's acquisition, as Start does.</summary>
+        public void Run()
+        {
+            Start();
+        }
+
         public void Stop()
         {
             Running = false;

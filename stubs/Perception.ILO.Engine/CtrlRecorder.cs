@@ -17,6 +17,9 @@ namespace Perception.ILO.Engine
         public CtrlMainFrame MainFrame { get; private set; }
         public CtrlChannels Channels { get; private set; }
 
+        /// <summary>The timer/counter channels of the recorder, as a test or start setting gives them.</summary>
+        public System.Collections.Generic.List<CtrlTimerCounterChannel> TimerCounterChannels { get; } = new System.Collections.Generic.List<CtrlTimerCounterChannel>();
+
         /// <summary>The group the recorder was added to, or null.</summary>
         public CtrlGroup Group { get; internal set; }
     }

@@ -4,6 +4,9 @@ namespace Perception.ILO.Engine
 {
     public interface CtrlTimerCounterChannel
     {
+        string Name { get; }
+        bool Enabled { get; }
+        CtrlTimerCounterMode TimerCounterMode { get; }
         double GetElectricalValue();
     }
 }

@@ -19,6 +19,8 @@ namespace Perception.ILO.Engine
         private ICycleModeSetup _cycleModeSetup = new EngineCycleModeSetup();
         private CtrlDataStorageMode _dataStorageMode = CtrlDataStorageMode.Continuous;
         private CtrlPostTriggerMode _postTriggerMode = CtrlPostTriggerMode.Immediately;
+        private CtrlRecordingStopMode _stopFlags = CtrlRecordingStopMode.None;
+        private long _durationInSeconds;
         private double _preTriggerInSeconds;
         private double _postTriggerInSeconds = 1;
         private string _recordingName = "Recording";
@@ -75,6 +77,18 @@ namespace Perception.ILO.Engine
         {
             get { return _dataStorageMode; }
             set { if (_dataStorageMode != value) { _dataStorageMode = value; Raise(); } }
+        }
+
+        public CtrlRecordingStopMode StopFlags
+        {
+            get { return _stopFlags; }
+            set { if (_stopFlags != value) { _stopFlags = value; Raise(); } }
+        }
+
+        public long DurationInSeconds
+        {
+            get { return _durationInSeconds; }
+            set { if (_durationInSeconds != value) { _durationInSeconds = value; Raise(); } }
         }
 
         public CtrlPostTriggerMode PostTriggerMode

@@ -9,6 +9,10 @@ namespace Perception.Common
     {
         IWorkbench Workbench { get; }
         IComponentManager ComponentManager { get; }
+        ISheetManager SheetManager { get; }
+
+        /// <summary>Calls the object before and after each reset of the workbench.</summary>
+        void RegisterResetCallback(IResetCallback resetCallback);
 
         /// <summary>The user mode (a client of a remote system, or on board).</summary>
         UserMode UserMode { get; }

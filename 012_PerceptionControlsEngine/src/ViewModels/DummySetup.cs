@@ -20,5 +20,7 @@ namespace Perception.Controls.Engine.ViewModels
         public CtrlPostTriggerMode PostTriggerMode { get => CtrlPostTriggerMode.Immediately; set { } }
         public double PreTriggerInSeconds { get => 0; set { } }
         public double PostTriggerInSeconds { get => 0; set { } }
+        public CtrlRecordingStopMode StopFlags { get => CtrlRecordingStopMode.None; set { } }
+        public long DurationInSeconds { get => 0; set { } }
     }
 }

@@ -11,6 +11,8 @@ namespace Perception.ILO.Engine.Interfaces
         ICycleModeSetup CycleModeSetup { get; }
         ICapabilitiesCollection Capabilities { get; }
         CtrlDataStorageMode DataStorageMode { get; set; }
+        CtrlRecordingStopMode StopFlags { get; set; }
+        long DurationInSeconds { get; set; }
         CtrlPostTriggerMode PostTriggerMode { get; set; }
         double PreTriggerInSeconds { get; set; }
         double PostTriggerInSeconds { get; set; }

@@ -18,6 +18,8 @@ namespace Perception.Tests.Part027
 
         public IWorkbench Workbench { get { return this; } }
         public IComponentManager ComponentManager { get { return Perception.ComponentManager.Instance; } }
+        public ISheetManager SheetManager { get { return Perception.SheetManager.Instance; } }
+        public void RegisterResetCallback(IResetCallback resetCallback) { }
 
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
 

@@ -16,5 +16,7 @@ namespace Perception.Tests.Sheets
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
         public RecordingInterface.IExperiment Experiment { get { return null; } }
         public IComponentManager ComponentManager { get { return Perception.ComponentManager.Instance; } }
+        public ISheetManager SheetManager { get { return Perception.SheetManager.Instance; } }
+        public void RegisterResetCallback(IResetCallback resetCallback) { }
     }
 }

@@ -1,0 +1,11 @@
+namespace Perception.SetpointData.Interfaces
+{
+    /// <summary>
+    /// Writes the setpoints it is given to a file; FileName is that file, null or empty until the
+    /// first file is opened.
+    /// </summary>
+    public interface ISetpointFileWriter
+    {
+        string FileName { get; }
+    }
+}
