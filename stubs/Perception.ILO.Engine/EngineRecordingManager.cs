@@ -68,6 +68,15 @@ namespace Perception.ILO.Engine
             }
         }
 
+        public string RecordingUserName { get; private set; } = string.Empty;
+        public int StartSequenceNumber { get; private set; } = 1;
+
+        public void SetUserNameAndNumber(string userName, int startNumber)
+        {
+            RecordingUserName = userName ?? string.Empty;
+            StartSequenceNumber = startNumber;
+        }
+
         public void OpenRecording(string fileName, string referenceName)
         {
             _openRecordings.OpenRecording(fileName, referenceName);

@@ -16,6 +16,10 @@ namespace Perception.ILO.Engine
         RMRecordingOptionFlags CreateRecordingOptions { get; set; }
         int ContinuousRollover { get; set; }
         string RemoteStorageLocation { get; set; }
+        /// <summary>The user part of the next recordings' names, and the sequence number the next one gets.</summary>
+        string RecordingUserName { get; }
+        int StartSequenceNumber { get; }
+        void SetUserNameAndNumber(string userName, int startNumber);
         string GetSplitRecordingBaseName(string fileName);
 
         new event RmRecordingEventHandler RecordingClosed;

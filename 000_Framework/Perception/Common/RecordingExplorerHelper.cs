@@ -28,5 +28,11 @@ namespace Perception.Common
                 return dialog.SelectedPath;
             }
         }
+
+        /// <summary>Makes the folder the place new recordings go to; an empty path clears the choice.</summary>
+        public static void SetCurrentArchive(string archivePath)
+        {
+            RecordingSupport.Manager.RemoteStorageLocation = string.IsNullOrEmpty(archivePath) ? null : archivePath;
+        }
     }
 }
