@@ -89,9 +89,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         /// <summary>
         /// The channels this setup is made of.
         /// </summary>
-        public ConfigSetupInfo ConfigSetupInfo { get { return _configSetupInfo; } }
-
-        IPWConfigSetupInfo IPWConfigSetup.ConfigSetupInfo { get { return _configSetupInfo; } }
+        public IPWConfigSetupInfo ConfigSetupInfo { get { return _configSetupInfo; } }
 
         public IPWHardwareProvider HardwareProvider { get { return _hardwareProvider ?? _configSetupInfo?.Provider; } }
 
