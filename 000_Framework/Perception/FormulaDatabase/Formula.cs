@@ -1,9 +1,19 @@
 namespace Perception.FormulaDatabase
 {
-    /// <summary>One formula of the formula database.</summary>
+    /// <summary>One line of the formula database: a named formula expression with its units.</summary>
     public class Formula
     {
-        public string PoolEntryName { get; set; }
-        public string Text { get; set; }
+        public string Name { get; set; } = string.Empty;
+        public string Expression { get; set; } = string.Empty;
+        public string Units { get; set; } = string.Empty;
+
+        /// <summary>The line of the formula in its database, 1-based.</summary>
+        public int LineNumber { get; internal set; }
+
+        /// <summary>The name the formula's result has in the data pool ("Formula." and its name); empty without a name.</summary>
+        public string PoolEntryName
+        {
+            get { return string.IsNullOrEmpty(Name) ? string.Empty : "Formula." + Name; }
+        }
     }
 }

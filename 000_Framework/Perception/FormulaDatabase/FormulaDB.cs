@@ -1,15 +1,13 @@
-using System.Collections.Generic;
-
 namespace Perception.FormulaDatabase
 {
     /// <summary>The program's formula database: the formulas the user defined, each under its data pool name.</summary>
     public class FormulaDB
     {
         private static readonly FormulaDB s_instance = new FormulaDB();
-        private readonly List<Formula> _formulas = new List<Formula>();
+        private readonly Formulas _formulas = new Formulas();
 
         public static FormulaDB Instance { get { return s_instance; } }
 
-        public List<Formula> Formulas { get { return _formulas; } }
+        public Formulas Formulas { get { return _formulas; } }
     }
 }
