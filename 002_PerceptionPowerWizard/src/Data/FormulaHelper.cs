@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using Perception.FormulaDatabase;
+using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.Sheets;
 using Perception.NavigatorTrees.Helpers;

@@ -9,6 +9,7 @@ using System.IO;
 using Perception.PowerWizard.Interfaces;
 using Perception.Core;
 using Perception.Common;
+using Perception.Interfaces;
 using Perception.Core.Property;
 using Perception.SetpointData.Interfaces;
 using Perception.ILO.Engine;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.ComponentModel;
 
 using Perception.PowerWizard.Interfaces;
+using Perception.Interfaces;
 using Perception.ILO;
 using Perception.Core.Extensions;
 using Perception.PowerWizard.Data.Formula;
