@@ -68,7 +68,7 @@ namespace Perception.PowerWizard.Data
             }
         }
 
-        public void RegisterDataNotifiers(IEnumerable<IPWDataNotifier> dataNotifiers)
+        public void RegisterDataNotifiers(IReadOnlyList<IPWDataNotifier> dataNotifiers)
         {
             bool changed = false;
             lock (_lock)
@@ -89,7 +89,7 @@ namespace Perception.PowerWizard.Data
                 NotifyPropertyChanged(nameof(RegisteredDataProviders));
         }
 
-        public void UnregisterDataNotifiers(IEnumerable<IPWDataNotifier> dataNotifiers)
+        public void UnregisterDataNotifiers(IReadOnlyList<IPWDataNotifier> dataNotifiers)
         {
             bool changed = false;
             lock (_lock)
@@ -186,8 +186,6 @@ namespace Perception.PowerWizard.Data
                 _latestEnd[sender] = double.IsNaN(latest) ? endTime : Math.Max(latest, endTime);
                 if (double.IsNaN(_sliceStart))
                     _sliceStart = startTime;
-                else
-                    _sliceStart = Math.Min(_sliceStart, startTime);
                 if (_latestEnd.Values.Any(double.IsNaN))
                     return;
                 sliceEnd = _latestEnd.Values.Min();

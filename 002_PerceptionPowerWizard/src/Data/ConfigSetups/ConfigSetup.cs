@@ -63,22 +63,32 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             info.AddValue(serConfigSetupInfo, _configSetupInfo, typeof(ConfigSetupInfo));
         }
 
+        /// <summary>
+        /// Lets go of the channels before another setup takes them: no more events from them,
+        /// and they are free again.
+        /// </summary>
+        public void Cleanup()
+        {
+            UnhookChannels();
+            if (_configSetupInfo != null)
+            {
+                foreach (IPWChannel channel in _configSetupInfo.Channels)
+                {
+                    if (channel.Setup == this)
+                    {
+                        channel.Setup = null;
+                    }
+                }
+            }
+        }
+
         protected override void DisposeInternal(bool disposing)
         {
             if (disposing)
             {
                 UnhookOptionalFormulas();
                 UnhookConfigSetupInfo(_configSetupInfo);
-                if (_configSetupInfo != null)
-                {
-                    foreach (IPWChannel channel in _configSetupInfo.Channels)
-                    {
-                        if (channel.Setup == this)
-                        {
-                            channel.Setup = null;
-                        }
-                    }
-                }
+                Cleanup();
                 _measurementMethod = null;
             }
             base.DisposeInternal(disposing);

@@ -129,6 +129,11 @@ namespace Perception.PowerWizard.Data.CycleDetector
             return cycleMaster;
         }
 
+        IPWFormulaInput IPWCycleProvider.GetCycleFormulas(IPWFormulaDatabase database, out IPWFormulaInput cycleCheck, out IPWFormulaInput cycleFreq, out IPWFormulaInput cycleCount)
+        {
+            return GetCycleFormulas(database, out cycleCheck, out cycleFreq, out cycleCount);
+        }
+
         /// <summary>
         /// The cycle formulas in <paramref name="database"/>. When no measurement method made them
         /// yet, they are built and deployed in the provider's own region.
