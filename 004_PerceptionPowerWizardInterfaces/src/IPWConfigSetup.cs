@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Perception.PowerWizard.Interfaces
 {
     /// <summary>
@@ -5,5 +7,25 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public interface IPWConfigSetup
     {
+        IPWConfigSetupInfo ConfigSetupInfo { get; }
+
+        IPWMeasurementMethod MeasurementMethod { get; }
+
+        bool Valid { get; }
+
+        IReadOnlyList<IPWChannel> GetChannels(PWChannelType channelType, bool useHardwareChannels = false);
+
+        IReadOnlyList<IPWFormulaInput> GetChannelFormulaInputs(PWChannelType channelType);
+
+        /// <summary>
+        /// The real-time (<paramref name="rtfdb"/> true) or post-processing formula database of
+        /// the setup's hardware.
+        /// </summary>
+        IPWFormulaDatabase GetDatabase(bool rtfdb);
+
+        /// <summary>
+        /// Releases the channels and hooks when the setup is replaced.
+        /// </summary>
+        void Cleanup();
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Perception.PowerWizard.Interfaces
 {
     /// <summary>
@@ -5,5 +7,17 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public interface IPWConfigSetupInfo
     {
+        IPWConfigurationSetupRequirements Requirements { get; }
+
+        IReadOnlyList<IPWChannel> Channels { get; }
+
+        IReadOnlyList<IPWChannel> GetChannels(PWChannelType channelType, bool useHardwareChannels = false);
+
+        IPWConfigSetup CreateSetup(IPWMeasurementMethod measurementMethod);
+
+        /// <summary>
+        /// Takes the channels named in <paramref name="channelConfig"/> back from the hardware.
+        /// </summary>
+        void ReAttachChannels(Dictionary<string, IPWChannelFormulaInput> channelConfig);
     }
 }

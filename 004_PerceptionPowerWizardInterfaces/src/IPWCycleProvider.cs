@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Perception.PowerWizard.Interfaces
 {
     /// <summary>
@@ -5,5 +7,17 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public interface IPWCycleProvider
     {
+        IPWCycleProviderInfo Information { get; }
+
+        /// <summary>
+        /// Builds the cycle formulas in the database; returns the cycle master.
+        /// </summary>
+        IPWFormulaInput GenerateFormulas(IPWFormulaDatabase database, IPWFormulaInput referenceChannel, out IReadOnlyList<IPWFormulaOperation> operations,
+                                         out IPWFormulaInput cycleCheck, out IPWFormulaInput cycleFreq);
+
+        /// <summary>
+        /// The cycle formulas already built in the database.
+        /// </summary>
+        IPWFormulaInput GetCycleFormulas(IPWFormulaDatabase database, out IPWFormulaInput cycleCheck, out IPWFormulaInput cycleFreq, out IPWFormulaInput cycleCount);
     }
 }

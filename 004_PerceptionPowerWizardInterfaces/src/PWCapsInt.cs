@@ -37,5 +37,6 @@ namespace Perception.PowerWizard.Interfaces
         SupportedChannelType_NA = 10,
         FREQUENCY = 11,
         FREQUENCY_DRIVE = 12,
+        TorqueReadoutTransducersCount = 13,
     }
 }
