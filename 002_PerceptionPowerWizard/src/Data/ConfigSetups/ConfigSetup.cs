@@ -99,7 +99,9 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         /// <summary>
         /// The channels this setup is made of.
         /// </summary>
-        public IPWConfigSetupInfo ConfigSetupInfo { get { return _configSetupInfo; } }
+        public ConfigSetupInfo ConfigSetupInfo { get { return _configSetupInfo; } }
+
+        IPWConfigSetupInfo IPWConfigSetup.ConfigSetupInfo { get { return _configSetupInfo; } }
 
         public IPWHardwareProvider HardwareProvider { get { return _hardwareProvider ?? _configSetupInfo?.Provider; } }
 

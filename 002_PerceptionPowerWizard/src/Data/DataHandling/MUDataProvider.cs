@@ -192,6 +192,8 @@ namespace Perception.PowerWizard.Data.DataHandling
 
         IPWDataProvider IPWMUDataProvider.ValueProvider => _provider;
 
+        protected IPWDataProvider ValueProvider => _provider;
+
         protected void CreateProperties( string id )
         {
             _props = new DataProviderProperties( id );

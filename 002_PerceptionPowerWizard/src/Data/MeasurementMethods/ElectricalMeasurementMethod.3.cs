@@ -246,8 +246,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                     // The reason flags are bit masks, so each reason is tested separately with a
                     // bitwise AND. A problem is reported only when a matching reason bit is set,
                     // even if the invalid flag is true.
-                    if ((_invalidDq0SetupReason & InvalidDq0SetupReason.MechanicalConnectorValidationFailed) > 0 ||
-                        (_invalidDq0SetupReason & InvalidDq0SetupReason.NoMechanicalConnectorForSelectedPhase) > 0)
+                    if ((_invalidDq0SetupReason & InvalidDQ0SetupReason.MechanicalConnectorValidationFailed) > 0 ||
+                        (_invalidDq0SetupReason & InvalidDQ0SetupReason.NoMechanicalConnectorForSelectedPhase) > 0)
                     {
                         ReportProblem(ProblemType.InvalidAngleSetup,
                                       formulaGroupName);
@@ -255,8 +255,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 }
                 if (!_isMechanicalReferenceSignal)
                 {
-                    if ((_invalidDq0SetupReason & InvalidDq0SetupReason.AngleValidationFailed) > 0 ||
-                        (_invalidDq0SetupReason & InvalidDq0SetupReason.NoAngleSelected) > 0)
+                    if ((_invalidDq0SetupReason & InvalidDQ0SetupReason.AngleValidationFailed) > 0 ||
+                        (_invalidDq0SetupReason & InvalidDQ0SetupReason.NoAngleSelected) > 0)
                     {
                         ReportProblem(ProblemType.InvalidAngleSetup,
                                       formulaGroupName);
@@ -264,7 +264,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 }
                 // A missing component selection is reported as a separate problem type, whichever
                 // reference angle is in use.
-                if ((_invalidDq0SetupReason & InvalidDq0SetupReason.NoComponentsSelected) > 0)
+                if ((_invalidDq0SetupReason & InvalidDQ0SetupReason.NoComponentsSelected) > 0)
                 {
                     ReportProblem(ProblemType.InvalidCompoenentsSetup,
                                   formulaGroupName);

@@ -227,25 +227,25 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
             // Signal types are set only after storing and after the operation update. These five
             // are the values shown on the main meters.
-            current_rms      .SignalType = PWSignalType.TrueRmsCurrent;
-            voltage_rms      .SignalType = PWSignalType.TrueRmsVoltage;
-            power_active     .SignalType = PWSignalType.ActivePower;
-            power_apparent   .SignalType = PWSignalType.ApparentPower;
-            power_reactive   .SignalType = PWSignalType.ReactivePower;
+            currents_rms[0]      .SignalType = PWSignalType.TrueRmsCurrent;
+            voltages_rms[0]      .SignalType = PWSignalType.TrueRmsVoltage;
+            powers_active[0]     .SignalType = PWSignalType.ActivePower;
+            powers_apparent[0]   .SignalType = PWSignalType.ApparentPower;
+            powers_reactive[0]   .SignalType = PWSignalType.ReactivePower;
 
             //mainmeters
             var setup = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ElectricalPowerMonophase);
-            setup.AddDataProvider(current_rms as IPWDataProvider);
-            setup.AddDataProvider(voltage_rms as IPWDataProvider);
-            setup.AddDataProvider(power_active as IPWDataProvider);
-            setup.AddDataProvider(power_apparent as IPWDataProvider);
+            setup.AddDataProvider(currents_rms[0] as IPWDataProvider);
+            setup.AddDataProvider(voltages_rms[0] as IPWDataProvider);
+            setup.AddDataProvider(powers_active[0] as IPWDataProvider);
+            setup.AddDataProvider(powers_apparent[0] as IPWDataProvider);
             // The cycle frequency is shown on the meter next to the power values. It is not used
             // in any of the computations here.
             setup.AddDataProvider(cycleFreq as IPWDataProvider);
             // The meter setup is optional. When the list is null, no readouts are registered, but
             // the formulas are still stored.
             mainMeterConfigSetupInfos?.Add(setup);
-            return power_active;
+            return powers_active[0];
         }
 
         #endregion // Protected Functions

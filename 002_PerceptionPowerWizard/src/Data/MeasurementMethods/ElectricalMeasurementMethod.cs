@@ -94,7 +94,7 @@ internal abstract partial class ElectricalMeasurementMethod : MeasurementMethod,
 
     private IPWFormulaInput _currents_fund_sum;
 
-    private List<ValueTuple<IPWMeasurementPoint, IPWDigitalSpeedChannel>> _allMechanicalConnectors;
+    private List<(IPWMeasurementPoint MechConnector, IPWDigitalSpeedChannel SpeedChannel)> _allMechanicalConnectors;
 
     private bool _isMechanicalReferenceSignal = true;
 

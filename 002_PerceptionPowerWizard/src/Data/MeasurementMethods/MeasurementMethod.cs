@@ -196,6 +196,10 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		}
 		protected IPWConfigSetup ConfigSetup { get { return _configSetup; } }
 
+		protected RangeObservableCollection<PWOptionalFormulas> OptionalFormulas { get { return ((IPWMeasurementMethod)this).OptionalFormulas; } }
+
+		protected IReadOnlyList<PWOptionalFormulas> PossibleOptionalFormulas { get { return GetPossibleOptionalFormulas(); } }
+
 		protected virtual Control CreateConnectionDiagram() { return null; }             //should be a control
 
 		#endregion
@@ -2025,7 +2029,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 					SetupChannels(_configSetup);
 					break;
 
-				case nameof(IPWMeasurementPoint.Cycles):
+				case nameof(IPWCycleDetector.Cycles):
 				case nameof(IPWMeasurementPoint.Valid):
 				case nameof(IPWMeasurementPoint.CycleProvider):
 					ValidateMUCycleDetector();
@@ -2044,39 +2048,39 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				case nameof(IPWConfigSetup.Valid):
 					this.NotifyPropertyChanged(nameof(IPWMeasurementMethod.Valid));
 					break;
-				case nameof(IPWConfigSetup.AutoRangeEnabled_Voltage):
-				case nameof(IPWConfigSetup.AutoRangeEnabled_Current):
-				case nameof(IPWConfigSetup.VoltageSpan):
-				case nameof(IPWConfigSetup.CurrentSpan):
-				case nameof(IPWConfigSetup.SpeedSpan):
-				case nameof(IPWConfigSetup.AutoRangeEnabled_Speed):
-				case nameof(IPWConfigSetup.AutoRangeEnabled_Torque):
+				case nameof(IPWElectricalConfigSetup.AutoRangeEnabled_Voltage):
+				case nameof(IPWElectricalConfigSetup.AutoRangeEnabled_Current):
+				case nameof(IPWElectricalConfigSetup.VoltageSpan):
+				case nameof(IPWElectricalConfigSetup.CurrentSpan):
+				case nameof(IPWMechanicalConfigSetup.SpeedSpan):
+				case nameof(IPWMechanicalConfigSetup.AutoRangeEnabled_Speed):
+				case nameof(IPWMechanicalConfigSetup.AutoRangeEnabled_Torque):
 					UpdateOperationPropertiesRTFDB();
 					break;
-				case nameof(IPWConfigSetup.CurrentSensors):
+				case nameof(IPWElectricalConfigSetup.CurrentSensors):
 					UpdateSensors(PWSignalType.SIGNALTYPE_CURRENTS);
 					break;
 
-				case nameof(IPWConfigSetup.VoltageSensors):
+				case nameof(IPWElectricalConfigSetup.VoltageSensors):
 					UpdateSensors(PWSignalType.SIGNALTYPE_VOLTAGES);
 					break;
 
-				case nameof(IPWConfigSetup.TorqueSensors):
+				case nameof(IPWMechanicalConfigSetup.TorqueSensors):
 					UpdateSensors(PWSignalType.SIGNALTYPE_TORQUE);
 					break;
 
-				case nameof(IPWConfigSetup.SpeedSensors):
+				case nameof(IPWMechanicalConfigSetup.SpeedSensors):
 					UpdateSensors(PWSignalType.SIGNALTYPE_SPEED);
 					break;
 
 				// A torque span change updates the operation properties and revalidates the
 				// measurement-uncertainty settings, because both depend on it.
-				case nameof(IPWConfigSetup.TorqueSpan):
+				case nameof(IPWMechanicalConfigSetup.TorqueSpan):
 					UpdateOperationPropertiesRTFDB();
 					this.ValidateMUSettings();
 					break;
 
-                case nameof(IPWConfigSetup.MeasuringTime):
+                case nameof(IPWDigitalTorqueChannel.MeasuringTime):
                     this.ValidateMUSettings();
                     break;
 
