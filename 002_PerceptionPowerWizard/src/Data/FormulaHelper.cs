@@ -40,7 +40,7 @@ namespace Perception.PowerWizard.Data
         public static bool ReplaceFormula(string formulaName, string formula, string units = "")
         {
             FormulaDB formulaDB = FormulaDB.Instance;
-            Formula f = formulaDB.Formulas[formulaName];
+            FormulaDatabase.Formula f = formulaDB.Formulas[formulaName];
             if (f != null)
             {
                 f.Expression = formula;
@@ -52,7 +52,7 @@ namespace Perception.PowerWizard.Data
         public static bool GetFormulaExpression(string formulaName, out string formula)
         {
             FormulaDB formulaDB = FormulaDB.Instance;
-            Formula f = formulaDB.Formulas[formulaName];
+            FormulaDatabase.Formula f = formulaDB.Formulas[formulaName];
             if (f != null)
             {
                 formula = f.Expression;
@@ -188,7 +188,7 @@ namespace Perception.PowerWizard.Data
                     break;
                 }
                 // The +1 converts the 0-based list position to a 1-based line after the offset.
-                Formula formula = formulas[i + nUserIndexOffset+1];
+                FormulaDatabase.Formula formula = formulas[i + nUserIndexOffset+1];
                 if (formula == null)
                 {
                     percLib32.PERC_ASSERT_ERROR(false, "Formula cannot be null");

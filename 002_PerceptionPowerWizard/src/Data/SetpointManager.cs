@@ -82,7 +82,7 @@ namespace Perception.PowerWizard.Data
             }
         }
 
-        private bool Enabled
+        internal bool Enabled
         {
             get { return _enabled; }
             set

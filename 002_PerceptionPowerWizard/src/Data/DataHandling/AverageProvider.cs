@@ -134,7 +134,7 @@ namespace Perception.PowerWizard.Data.DataHandling
                     break;
             }
 
-            NotifyPropertyChanged(e);
+            NotifyPropertyChanged(e.PropertyName);
         }
 
         #endregion

@@ -19,6 +19,13 @@ namespace Perception.PowerWizard.Data.DataHandling
         DataProviderProperties _props = null;
         protected IPWDataProvider _provider = null;
         bool _relative;
+
+        protected MUDataProvider(IPWDataProvider provider, bool relative)
+        {
+            _provider = provider;
+            _relative = relative;
+            CreateProperties(((IPWDataProvider)this).ID);
+        }
         #region IPWDataProvider
 
         DataProviderProperties IPWDataProvider.Properties { get => _props; set => _props = value; }
@@ -348,12 +355,12 @@ namespace Perception.PowerWizard.Data.DataHandling
             get; set;
         }
 
-        private double Relative_Measurement_Uncertainty
+        protected double Relative_Measurement_Uncertainty
         {
             get; set;
         }
 
-        private double Absolute_Measurement_Uncertainty
+        protected double Absolute_Measurement_Uncertainty
         {
             get; set;
         }

@@ -432,7 +432,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		{
 			get
 			{
-				IPWConfigSetupInfo[] allConfigSetups = _powerWizardHardwareManager?.GetPossibleConfigurations(_setupRequirements);
+				IReadOnlyList<IPWConfigSetupInfo> allConfigSetups = _powerWizardHardwareManager?.GetPossibleConfigurations(_setupRequirements);
 				return allConfigSetups;
 			}
 		}

@@ -347,7 +347,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                     local_P_mech_fluctuation_stddev, local_n_fluctuation_stddev, local_M_fluctuation_stddev,
                     local_cycle_detect_inst, local_cycle_UseRTFDB_Inst, local_cycle_master_inst);
 
-                GenericFormulaHelper.SetOperationProperties(local_PolePairs, string.Empty, isLoggingEnabled: true, PowerWizardColors.POLEPAIRS, scaleRange: 1.0);
+                GenericFormulaHelper.SetOperationProperties(local_PolePairs, string.Empty, true, PowerWizardColors.POLEPAIRS, 1.0);
 
                 // Signal types must be set before DeployRegion so that the deployed operations
                 // carry them.
