@@ -112,6 +112,22 @@ namespace Perception.PowerWizard.Interfaces
     public class EmptyDataProvider : IPWDataProvider, IPWDataNotifier, IPWRenameIdProvider
     {
         private DataProviderProperties _props;
+
+        /// <summary>
+        /// Stands for the data provider with ID <paramref name="orgID"/> that is not loaded.
+        /// </summary>
+        public EmptyDataProvider(string orgID) : this(orgID, null)
+        {
+        }
+
+        public EmptyDataProvider(string orgID, string renameID)
+        {
+            OrgID = orgID;
+            Name = orgID;
+            Units = string.Empty;
+            RenameID = renameID;
+            CreateProperties(orgID);
+        }
         #region IPWDataProvider implementation
         /// <summary>
         /// The interface ID is the original ID, and the rename ID is exposed separately through
@@ -271,6 +287,12 @@ namespace Perception.PowerWizard.Interfaces
         /// </summary>
         protected static int s_ProviderID = 1;
         private DataProviderProperties _props;
+
+        protected SpecialDataProvider(string id)
+        {
+            _id = id;
+            _props = new DataProviderProperties(id);
+        }
 
         #region IPWDataProvider implementation
 

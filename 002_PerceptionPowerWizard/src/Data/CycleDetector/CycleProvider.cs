@@ -192,6 +192,22 @@ namespace Perception.PowerWizard.Data.CycleDetector
         {
         }
 
+        /// <summary>
+        /// The span of a channel's measuring range, NaN for a channel without span.
+        /// </summary>
+        protected static double GetSpan(IPWChannel channel)
+        {
+            if (channel is IPWVoltageChannel voltage)
+                return voltage.Span;
+            if (channel is IPWCurrentChannel current)
+                return current.Span;
+            if (channel is IPWAnalogTorqueChannel torque)
+                return torque.Span;
+            if (channel is IPWAnalogSpeedChannel speed)
+                return speed.Span;
+            return double.NaN;
+        }
+
         #endregion
 
         #region Setup description
