@@ -114,6 +114,13 @@ namespace Perception.PowerWizard.Interfaces
         private DataProviderProperties _props;
 
         /// <summary>
+        /// For subclasses that set the ID, name and units themselves.
+        /// </summary>
+        protected EmptyDataProvider()
+        {
+        }
+
+        /// <summary>
         /// Stands for the data provider with ID <paramref name="orgID"/> that is not loaded.
         /// </summary>
         public EmptyDataProvider(string orgID) : this(orgID, null)

@@ -35,6 +35,22 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
 
         protected IPWMeasurementMethod _measurementMethod;
         bool _filling;
+        readonly List<Tuple<Label, ComboBox, PWChannelType, int>> _slots = new List<Tuple<Label, ComboBox, PWChannelType, int>>();
+
+        /// <summary>
+        /// Adds a labelled combo box for the slot of phase <paramref name="phase"/> (1-based) of
+        /// <paramref name="channelType"/>; the diagrams without a drawing of their own list their
+        /// slots this way, one row each.
+        /// </summary>
+        protected void AddSlot(string label, PWChannelType channelType, int phase)
+        {
+            var lbl = new Label { Text = label, AutoSize = true };
+            var combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 160 };
+            Controls.Add(lbl);
+            Controls.Add(combo);
+            _slots.Add(Tuple.Create(lbl, combo, channelType, phase));
+            HookComboBox(combo);
+        }
 
         protected IPWMeasurementMethod MeasurementMethod { get { return _measurementMethod; } }
 
@@ -67,10 +83,21 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         /// </summary>
         protected virtual void SetConfigSetup(IPWConfigSetup configSetup)
         {
+            foreach (var slot in _slots)
+            {
+                FillChannelCombo(configSetup, slot.Item2, slot.Item4 - 1, slot.Item3);
+            }
         }
 
         protected virtual void PositionLabels()
         {
+            int top = 4;
+            foreach (var slot in _slots)
+            {
+                slot.Item1.Location = new System.Drawing.Point(4, top + 4);
+                slot.Item2.Location = new System.Drawing.Point(120, top);
+                top += slot.Item2.Height + 6;
+            }
         }
 
         /// <summary>
@@ -78,7 +105,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         /// </summary>
         protected virtual int GetPhaseFromControl(object callingControl)
         {
-            return 1;
+            return _slots.Find(slot => slot.Item2 == callingControl)?.Item4 ?? 1;
         }
 
         /// <summary>
@@ -86,7 +113,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         /// </summary>
         protected virtual PWChannelType GetTypeFromControl(object control)
         {
-            return PWChannelType.None;
+            return _slots.Find(slot => slot.Item2 == control)?.Item3 ?? PWChannelType.None;
         }
 
         /// <summary>
@@ -185,6 +212,10 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             if (disposing)
             {
                 SetMeasurementMethod(null);
+                foreach (var slot in _slots)
+                {
+                    UnhookComboBox(slot.Item2);
+                }
             }
             base.Dispose(disposing);
         }
