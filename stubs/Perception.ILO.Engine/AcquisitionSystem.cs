@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using Perception.ILO.Engine.Interfaces;
+using Perception.Interfaces;
 
 namespace Perception.ILO.Engine
 {
@@ -19,8 +20,14 @@ namespace Perception.ILO.Engine
         CtrlIntegratedSystemNode = 4,
     }
 
-    public interface CtrlAcquisitionSystem : IDisposable
+    /// <summary>
+    /// The acquisition system; it heads the engine's problem tree, where program parts add their own
+    /// problem providers.
+    /// </summary>
+    public interface CtrlAcquisitionSystem : IDisposable, IProblemProvider
     {
+        void AddChildProblemProvider(IProblemProvider provider);
+        void RemoveChildProblemProvider(IProblemProvider provider);
         CtrlIntegratedSystemType IntegratedSystemType { get; }
         CfgConfiguration Configuration { get; }
         IAcquisitionSystem AcquisitionSystem { get; }
@@ -147,6 +154,8 @@ namespace Perception.ILO.Engine
         public CfgConfiguration Configuration { get { return _configuration; } }
         public IAcquisitionSystem AcquisitionSystem { get { return EngineAcquisitionSystem.Instance; } }
         public IAcquisitionSetup AcquisitionSetup { get { return EngineAcquisitionSystem.Instance.AcquisitionSetup; } }
+        private readonly List<IProblemProvider> _childProblemProviders = new List<IProblemProvider>();
+
         public CtrlGroups Groups { get; } = new CtrlGroups();
         public CtrlMainFrames MainFrames { get; } = new CtrlMainFrames();
         public CtrlAcquisitionSystemUserMode UserMode { get; set; }
@@ -171,6 +180,66 @@ namespace Perception.ILO.Engine
 
         public void Dispose()
         {
+        }
+
+        // The problem tree: the system itself reports nothing; its aggregate problems are those of
+        // the providers added to it, numbered from 1 as the engine's lists are.
+        public event ProblemDelegate ProblemAdded { add { } remove { } }
+        public event ProblemDelegate ProblemRemoved { add { } remove { } }
+        public event ProblemDelegate AggregateProblemAdded { add { } remove { } }
+        public event ProblemDelegate AggregateProblemRemoved { add { } remove { } }
+        public event ProblemProviderNameDelegate ProviderNameChanged { add { } remove { } }
+
+        public string Name { get { return "Acquisition System"; } }
+        public ProblemProviderType ProviderType { get { return ProblemProviderType.Unknown; } }
+        public IProblemProvider Parent { get { return null; } }
+        public int ProblemCount { get { return 0; } }
+
+        public int AggregateProblemCount
+        {
+            get
+            {
+                int count = 0;
+                foreach (IProblemProvider child in ChildProblemProviders())
+                    count += child.AggregateProblemCount;
+                return count;
+            }
+        }
+
+        public IProblem Problem(int Index)
+        {
+            return null;
+        }
+
+        public IProblem AggregateProblem(int Index)
+        {
+            int index = Index - 1;
+            foreach (IProblemProvider child in ChildProblemProviders())
+            {
+                if (index >= 0 && index < child.AggregateProblemCount)
+                    return child.AggregateProblem(index);
+                index -= child.AggregateProblemCount;
+            }
+            return null;
+        }
+
+        public void AddChildProblemProvider(IProblemProvider provider)
+        {
+            lock (_childProblemProviders)
+                if (provider != null && !_childProblemProviders.Contains(provider))
+                    _childProblemProviders.Add(provider);
+        }
+
+        public void RemoveChildProblemProvider(IProblemProvider provider)
+        {
+            lock (_childProblemProviders)
+                _childProblemProviders.Remove(provider);
+        }
+
+        private List<IProblemProvider> ChildProblemProviders()
+        {
+            lock (_childProblemProviders)
+                return new List<IProblemProvider>(_childProblemProviders);
         }
     }
 

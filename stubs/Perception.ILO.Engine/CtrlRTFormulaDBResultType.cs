@@ -8,6 +8,10 @@ namespace Perception.ILO.Engine
         SyncSamples = 1,
         SyncAmBoolean = 2,
         Table = 3,
-        FixedElementTable = 4
+        FixedElementTable = 4,
+        /// <summary>One value per cycle: its mean.</summary>
+        RTFDB_RST_CYCLE_MEAN = 2,
+        RTFDB_RST_MEAN = 11,
+        RTFDB_RST_RMS = 12,
     }
 }

@@ -13,6 +13,9 @@ namespace Perception.ILO.Engine
         }
 
         public string Name { get; set; }
+
+        /// <summary>The recorder's position in its mainframe, from 1; 0 for a recorder of no mainframe list.</summary>
+        public int Index { get; internal set; }
         public string PhysicalName { get; private set; }
         public CtrlMainFrame MainFrame { get; private set; }
         public CtrlChannels Channels { get; private set; }

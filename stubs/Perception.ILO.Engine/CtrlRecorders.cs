@@ -30,6 +30,7 @@ namespace Perception.ILO.Engine
         {
             var recorder = new CtrlRecorder(_mainFrame, name);
             _recorders.Add(recorder);
+            recorder.Index = _recorders.Count;
             return recorder;
         }
 

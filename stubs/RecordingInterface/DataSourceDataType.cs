@@ -10,5 +10,7 @@ namespace RecordingInterface
         eStateData = 0x1,
         eCommOnly = 0x2,
         DST_DOUBLE = 0x4,
+        enumBoolean = 0x8,
+        enumFloat = 0x10,
     }
 }

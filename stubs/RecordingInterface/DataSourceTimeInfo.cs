@@ -5,5 +5,7 @@ namespace RecordingInterface
     public enum DataSourceTimeInfo
     {
         efixedInterval = 0,
+        /// <summary>Samples at increasing times of their own (e.g. one per cycle).</summary>
+        Cyclic_Incremental = 1,
     }
 }

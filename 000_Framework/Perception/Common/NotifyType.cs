@@ -10,6 +10,7 @@ namespace Perception.Common
         MESSAGE,
         MessageBox,
         NotOKorCancel,
-        Notification
+        Notification,
+        Timeout
     }
 }

@@ -11,6 +11,7 @@ namespace Perception.Common
             BatchTdmImport = 1,
             OpenRecording = 2,
             Revert = 3,
+            Start = 4,
         }
 
         public delegate void DeferUpdatesHandler(Action action);

@@ -23,6 +23,12 @@ namespace Perception.Core
         {
         }
 
+        /// <summary>A read-only copy of the items as they are now.</summary>
+        public ReadOnlyCollection<T> ReadOnlyCollection
+        {
+            get { return new ReadOnlyCollection<T>(new List<T>(Items)); }
+        }
+
         public void AddRange(IEnumerable<T> items)
         {
             if (items == null)

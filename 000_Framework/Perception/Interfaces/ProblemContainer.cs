@@ -60,8 +60,8 @@ namespace Perception.Interfaces
             List<IProblem> removed = new List<IProblem>();
             lock (m_Problems)
             {
-                removed.AddRange(m_Problems.FindAll(p => p.Type == type && p.Provider == provider));
-                m_Problems.RemoveAll(p => p.Type == type && p.Provider == provider);
+                removed.AddRange(m_Problems.FindAll(p => p.ID == type && p.Provider == provider));
+                m_Problems.RemoveAll(p => p.ID == type && p.Provider == provider);
             }
             IProblemProviderOwner owner = provider as IProblemProviderOwner;
             if (owner == null)
@@ -84,13 +84,13 @@ namespace Perception.Interfaces
             public Problem(IProblemProvider provider, ProblemType type, string source, object data)
             {
                 Provider = provider;
-                Type = type;
+                ID = type;
                 Source = source;
                 Data = data;
             }
 
             public IProblemProvider Provider { get; private set; }
-            public ProblemType Type { get; private set; }
+            public ProblemType ID { get; private set; }
             public string Source { get; private set; }
             public object Data { get; private set; }
         }

@@ -4,7 +4,7 @@ namespace Perception.SetpointData.Interfaces
     /// Writes the setpoints it is given to a file; FileName is that file, null or empty until the
     /// first file is opened.
     /// </summary>
-    public interface ISetpointFileWriter
+    public interface ISetpointFileWriter : ISetpointProcessor, System.IDisposable
     {
         string FileName { get; }
     }

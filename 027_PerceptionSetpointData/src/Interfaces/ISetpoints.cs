@@ -4,7 +4,7 @@ namespace Perception.SetpointData.Interfaces
     /// The only setpoint set that can take new data. Collections hand these out through
     /// CreateSetpoints.
     /// </summary>
-    public interface IWritableSetpoints : ISetpoints, System.ComponentModel.INotifyPropertyChanged
+    public interface IWritableSetpoints : ISetpoints, System.ComponentModel.INotifyPropertyChanged, System.IDisposable
     {
         /// <summary>
         /// The start time is nullable here, just as StartTimeUtc is on the read side.

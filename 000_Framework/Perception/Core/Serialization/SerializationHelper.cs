@@ -45,5 +45,22 @@ namespace Perception.Core.Serialization
             }
             return defaultValue;
         }
+
+        /// <summary>The value stored under the name; found tells whether one of type T was stored.</summary>
+        public static T TryGetValue<T>(SerializationInfo info, string name, T defaultValue, out bool found)
+        {
+            found = false;
+            if (info == null)
+                return defaultValue;
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == name && entry.Value is T)
+                {
+                    found = true;
+                    return (T)entry.Value;
+                }
+            }
+            return defaultValue;
+        }
     }
 }

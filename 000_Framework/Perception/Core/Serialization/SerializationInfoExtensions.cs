@@ -11,5 +11,11 @@ namespace Perception.Core.Serialization
         {
             return SerializationHelper.GetValue(info, name, defaultValue);
         }
+
+        /// <summary>The value stored under the name; found tells whether one of type T was stored.</summary>
+        public static T TryGetValue<T>(this SerializationInfo info, string name, T defaultValue, out bool found)
+        {
+            return SerializationHelper.TryGetValue(info, name, defaultValue, out found);
+        }
     }
 }

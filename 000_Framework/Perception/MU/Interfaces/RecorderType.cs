@@ -22,5 +22,12 @@ namespace Perception.MU.Interfaces
         EXD,
         RT2,
         undefined,
+        BipolarRecorder,
+        FreqRecorder1_,
+        UserDefined,
+        NONE = None,
+        None_ = None,
+        Recorder1 = Recorder,
+        RecorderUndefined = undefined,
     }
 }

@@ -135,6 +135,17 @@ namespace Perception.RTFormulaDatabase
             }
         }
 
+        public string GetName()
+        {
+            return Name;
+        }
+
+        /// <summary>The recorder the formula's result comes from; 0 until the formula is parsed.</summary>
+        public int RecorderIndex
+        {
+            get { return m_Channel != null ? m_Channel.RecorderIndex : 0; }
+        }
+
         public string Name
         {
             get { return m_Name; }

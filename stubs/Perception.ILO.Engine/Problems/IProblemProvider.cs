@@ -1,3 +1,4 @@
+// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): an object of the engine's problem tree: the acquisition system, its mainframes and the program parts that add themselves to it.
 namespace Perception.Interfaces
 {
     /// <summary>An object that reports problems (shown in the program's problem list).</summary>

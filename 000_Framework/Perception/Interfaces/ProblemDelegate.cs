@@ -1,4 +1,0 @@
-namespace Perception.Interfaces
-{
-    public delegate void ProblemDelegate(IProblemProvider provider, IProblem problem);
-}

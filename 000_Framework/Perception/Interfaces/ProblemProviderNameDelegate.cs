@@ -1,4 +1,0 @@
-namespace Perception.Interfaces
-{
-    public delegate void ProblemProviderNameDelegate(IProblemProvider provider, string newName);
-}
