@@ -24,10 +24,8 @@ namespace Perception.ILO.Engine
     /// The acquisition system; it heads the engine's problem tree, where program parts add their own
     /// problem providers.
     /// </summary>
-    public interface CtrlAcquisitionSystem : IDisposable, IProblemProvider
+    public interface CtrlAcquisitionSystem : IDisposable, IProblemProvider, IProblemProviderOwner
     {
-        void AddChildProblemProvider(IProblemProvider provider);
-        void RemoveChildProblemProvider(IProblemProvider provider);
         CtrlIntegratedSystemType IntegratedSystemType { get; }
         CfgConfiguration Configuration { get; }
         IAcquisitionSystem AcquisitionSystem { get; }
@@ -184,10 +182,10 @@ namespace Perception.ILO.Engine
 
         // The problem tree: the system itself reports nothing; its aggregate problems are those of
         // the providers added to it, numbered from 1 as the engine's lists are.
-        public event ProblemDelegate ProblemAdded { add { } remove { } }
-        public event ProblemDelegate ProblemRemoved { add { } remove { } }
-        public event ProblemDelegate AggregateProblemAdded { add { } remove { } }
-        public event ProblemDelegate AggregateProblemRemoved { add { } remove { } }
+        public event ProblemDelegate ProblemAdded;
+        public event ProblemDelegate ProblemRemoved;
+        public event ProblemDelegate AggregateProblemAdded;
+        public event ProblemDelegate AggregateProblemRemoved;
         public event ProblemProviderNameDelegate ProviderNameChanged { add { } remove { } }
 
         public string Name { get { return "Acquisition System"; } }
@@ -220,6 +218,36 @@ namespace Perception.ILO.Engine
                     return child.AggregateProblem(index);
                 index -= child.AggregateProblemCount;
             }
+            return null;
+        }
+
+        public void FireProblemAdded(IProblemProvider provider, IProblem problem)
+        {
+            ProblemAdded?.Invoke(provider, problem);
+        }
+
+        public void FireProblemRemoved(IProblemProvider provider, IProblem problem)
+        {
+            ProblemRemoved?.Invoke(provider, problem);
+        }
+
+        public void FireAggregateProblemAdded(IProblemProvider provider, IProblem problem)
+        {
+            AggregateProblemAdded?.Invoke(provider, problem);
+        }
+
+        public void FireAggregateProblemRemoved(IProblemProvider provider, IProblem problem)
+        {
+            AggregateProblemRemoved?.Invoke(provider, problem);
+        }
+
+        public void GetChildProblemProviders(List<IProblemProvider> providers)
+        {
+            providers.AddRange(ChildProblemProviders());
+        }
+
+        public IProblemProviderOwner GetProblemProviderParent()
+        {
             return null;
         }
 

@@ -35,6 +35,12 @@ namespace Perception.Core.Property
                 _propertyChanged?.Invoke(this, args);
         }
 
+        /// <summary>Passes on a change told by another object.</summary>
+        protected void NotifyPropertyChanged(PropertyChangedEventArgs e)
+        {
+            NotifyPropertyChanged(e?.PropertyName);
+        }
+
         /// <summary>
         /// Tells several properties changed.
         /// </summary>

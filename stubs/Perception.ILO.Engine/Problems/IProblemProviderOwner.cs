@@ -1,3 +1,4 @@
+// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): a node of the problem tree that holds child providers.
 using System.Collections.Generic;
 
 namespace Perception.Interfaces

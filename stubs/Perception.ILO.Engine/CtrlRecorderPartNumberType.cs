@@ -1,0 +1,12 @@
+// Stand-in for the acquisition engine's COM type library (Perception.ILO.Engine): the part numbers
+// of recorders (acquisition cards), with the members the program uses.
+namespace Perception.ILO.Engine
+{
+    public enum CtrlRecorderPartNumberType
+    {
+        PN_AutoDetect = 0,
+        GN310_FAST,
+        GN610_FAST,
+        GN610_FAST_PLUS,
+    }
+}
