@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using Perception.NavigatorTrees.Helpers;
+using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.Win32;
 

@@ -29,7 +29,7 @@ namespace Perception.PowerWizard.Data
         {
             // A name that is already present keeps its first value; this makes repeated calls for
             // the same trigger harmless.
-            ISetpointSingleValue value = this[name];
+            ISetpointSingleValue value = ((ISetpoint)this)[name];
 
             if (value != null)
             {
@@ -48,7 +48,7 @@ namespace Perception.PowerWizard.Data
         /// </summary>
         internal void AddLastValue(string name, double[] samples, string units)
         {
-            ISetpointSingleValue value = this[name];
+            ISetpointSingleValue value = ((ISetpoint)this)[name];
 
             if (value != null)
             {

@@ -1,4 +1,5 @@
 using Perception.MU.Calculations;
+using Perception.MU.Calculations.Calculators;
 using Perception.MU.Interfaces;
 using Perception.PowerWizard.Data.Properties;
 using Perception.PowerWizard.Interfaces;

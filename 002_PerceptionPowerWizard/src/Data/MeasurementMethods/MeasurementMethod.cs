@@ -579,6 +579,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				_activePowerFDB = null;
 		}
 
+		IReadOnlyList<IPWDataProvider> IPWMeasurementMethod.RegisteredDataProviders => _dataSlicer?.RegisteredDataProviders;
+
 		IPWDataSlicer IPWMeasurementMethod.DataSlicer
 		{
 			get { return _dataSlicer; }
