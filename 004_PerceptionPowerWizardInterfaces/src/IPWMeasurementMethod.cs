@@ -61,6 +61,11 @@ namespace Perception.PowerWizard.Interfaces
         IPWDataSlicer DataSlicer { get; }
 
         /// <summary>
+        /// The data providers registered with the method's data slicer.
+        /// </summary>
+        IReadOnlyList<IPWDataProvider> RegisteredDataProviders { get; }
+
+        /// <summary>
         /// Returns the active power formula input for this method.
         /// </summary>
         IPWFormulaInput GetActivePower(bool rtfdb);

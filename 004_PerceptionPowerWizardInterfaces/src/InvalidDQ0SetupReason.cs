@@ -19,5 +19,10 @@ namespace Perception.PowerWizard.Interfaces
         InvalidSelectedOtherFormula = SelectedUserFormulaNotFound,
         OtherFormulaNotFound = UserFormulasNotAvailable,
         NoDQOrZeroComponentChannelSelected = NoComputationSelected,
+        MechanicalConnectorValidationFailed = ReferencePulseNotFound,
+        NoMechanicalConnectorForSelectedPhase = DigitalSpeedInputNotFound,
+        AngleValidationFailed = SelectedUserFormulaNotFound,
+        NoAngleSelected = UserFormulasNotAvailable,
+        NoComponentsSelected = NoComputationSelected,
     }
 }
