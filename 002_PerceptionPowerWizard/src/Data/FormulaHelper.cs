@@ -6,7 +6,6 @@ using Perception.FormulaDatabase;
 using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.Sheets;
-using Perception.NavigatorTrees.Helpers;
 using Perception.Win32;
 
 namespace Perception.PowerWizard.Data

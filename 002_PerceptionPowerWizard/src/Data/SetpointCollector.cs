@@ -1,5 +1,4 @@
 using Perception.Common;
-using Perception.Controls.AppContext.Interfaces;
 using Perception.Core.Diagnostics;
 using Perception.Core.Property;
 using Perception.FormulaDatabase;

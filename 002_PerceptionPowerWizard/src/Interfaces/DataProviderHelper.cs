@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Perception.DataSrc.Core;
 using Perception.ILO;
-using Perception.Interfaces.EngineRuntimeInterface.MeasurementsStorage;
 using Perception.SetpointData.Interfaces;
 using Perception.MU.Interfaces;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Perception.Core;
 using Perception.DataSrc.Core;
-using Perception.ILO.ILOFormulaManager;
 using Perception.PowerWizard.Interfaces;
 
 namespace Perception.PowerWizard.Interfaces

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Perception.Core.Drawing;
 using Perception.Core.Serialization;
 using Perception.Core.Property;
 

@@ -1,4 +1,3 @@
-using Perception.Core.Logging;
 using Perception.Core.Property;
 using Perception.MU.Calculations;
 using Perception.PowerWizard.Interfaces;

@@ -12,7 +12,6 @@ using Perception.MU.Interfaces;
 using Perception.DataSrc.Core;
 using Perception.PowerWizard.Data.Properties;
 using Perception.PowerWizard.Interfaces;
-using Perception.SetpointData.Core;
 using System.Windows.Forms;
 using Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using Perception.Core;
-using Perception.Core.Common;
-using Perception.Core.Common.Extensions;
 using Perception.Core.Serialization;
 using Perception.MU;
 using Perception.PowerWizard.Data.Formula;

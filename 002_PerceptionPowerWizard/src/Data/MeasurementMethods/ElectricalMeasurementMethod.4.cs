@@ -2,7 +2,6 @@ using Perception.Core.Property;
 using Perception.Interfaces;
 using Perception.MU.Calculations;
 using Perception.MU.Interfaces;
-using Perception.MU.Interfaces.Models;
 using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;

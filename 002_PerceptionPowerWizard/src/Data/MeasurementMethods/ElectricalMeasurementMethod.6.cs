@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Perception.Common.Converters;
 using Perception.MU.Interfaces;
 using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Interfaces;

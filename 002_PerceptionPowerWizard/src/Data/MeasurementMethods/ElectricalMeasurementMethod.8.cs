@@ -4,7 +4,6 @@ using System.Linq;
 using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
-using Perception.RTFormulaDatabase.DiagramSetup;
 
 namespace Perception.PowerWizard.Data.MeasurementMethods
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
-using Perception.Core.SerializationBaseClasses;
 using Perception.FormulaDatabase;
 using Perception.Interfaces;
 using Perception.MU.Interfaces;

@@ -11,7 +11,6 @@ using System.ComponentModel.Composition;
 using System.Runtime.Serialization;
 using Perception.PowerWizard.Data.Properties;
 using Perception.Core.Extensions;
-using Perception.Core.Log;
 
 #endregion
 

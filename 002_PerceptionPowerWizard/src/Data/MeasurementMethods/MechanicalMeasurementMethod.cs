@@ -14,7 +14,6 @@ using Perception.MU.Calculations;
 using Perception.Core.Serialization;
 using Perception.MU;
 using Perception.PowerWizard.Data.DataHandling;
-using Perception.BGHelpers;
 using Perception.Core.Property;
 using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Data.Properties;
