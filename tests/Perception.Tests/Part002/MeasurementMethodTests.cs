@@ -1,0 +1,42 @@
+using System.Linq;
+using System.Windows.Forms;
+using Perception.PowerWizard.Data;
+using Perception.PowerWizard.Data.MeasurementMethods;
+using Perception.PowerWizard.Data.PowerWizardChannels;
+using Perception.PowerWizard.Interfaces;
+using Xunit;
+
+namespace Perception.Tests.Part002
+{
+    public class MeasurementMethodTests
+    {
+        [Fact]
+        public void AMeasurementMethodTakesAPossibleChannelSetupAndShowsItsConnectionDiagram()
+        {
+            IPWHardwareManager hardware = new PowerWizardHardwareManager();
+            var demo = new DemoPowerWizardChannelProvider();
+            demo.GenerateDemoChannels();
+            hardware.RegisterChannelProvider(demo);
+
+            IPWMeasurementMethodInfo info = new DC1PhaseMMInfo();
+            IPWMeasurementMethod method = info.CreateMeasurementMethod(hardware, null);
+
+            var possible = method.PossibleConfigSetups;
+            Assert.NotEmpty(possible);
+            method.CreateConfigSetup(possible[0]);
+
+            IPWConfigSetup setup = method.ConfigSetup;
+            Assert.True(setup.Valid);
+            IPWChannel current = setup.GetChannels(PWChannelType.Current).Single();
+            IPWChannel voltage = setup.GetChannels(PWChannelType.Voltage).Single();
+            Assert.NotSame(current, voltage);
+            Assert.Same(setup, current.Setup);
+            Assert.True(current.InUse);
+
+            using (var diagram = (Control)method.ConnectionDiagram)
+            {
+                Assert.NotNull(diagram);
+            }
+        }
+    }
+}
