@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Perception.PowerWizard.Data;
+using Perception.PowerWizard.Data.DataHandling;
+using Perception.PowerWizard.Interfaces;
+using Xunit;
+
+namespace Perception.Tests.Part002
+{
+    public class AveragingTests
+    {
+        /// <summary>
+        /// A signal sampled every 0.1 s whose value is the number of the second it falls in (1, 2, 3).
+        /// </summary>
+        class StepSignal : IPWDataProvider
+        {
+            readonly double[] _times = Enumerable.Range(0, 30).Select(i => i * 0.1).ToArray();
+
+            public void GetData(double startTime, double endTime, out double[] values, out double[] times, out double[] triggerTimes)
+            {
+                times = _times.Where(t => t >= startTime - 1e-9 && t < endTime - 1e-9).ToArray();
+                values = times.Select(t => Math.Floor(t + 1e-9) + 1).ToArray();
+                triggerTimes = new double[0];
+            }
+
+            public void GetData(double startTime, double endTime, bool average, out double[] values, out double xStep, out double[] triggerTimes)
+            {
+                GetData(startTime, endTime, out values, out double[] times, out triggerTimes);
+                xStep = 0.1;
+            }
+
+            public string Name => "Step";
+            public string ID => "Test.Step";
+            public string GroupName { get; set; } = "Test";
+            public double GetXStep(double startTime, double endTime) => 0.1;
+            public bool Enabled => true;
+            public PWDataType DataType => default(PWDataType);
+            public PWSignalType SignalType => PWSignalType.TrueRmsVoltage;
+            public Color Color => Color.Black;
+            public string Units => "V";
+            public string NumberFormatting { get; set; }
+            public double DisplayFrom => 0;
+            public double DisplayTo => 4;
+            public PWSlicerRelevanceType SlicerRelevance => default(PWSlicerRelevanceType);
+            public DataProviderProperties Properties { get; set; }
+            public event DataAddedEventHandler DataAdded { add { } remove { } }
+            public void StartProviding() { }
+            public void StopProviding() { }
+            public bool ProvidingAllowed => true;
+        }
+
+        [Fact]
+        public void AnIntervalAveragerGivesOneMeanPerInterval()
+        {
+            using (var slicer = new PowerWizardDataSlicer(null))
+            using (var averager = new DataAverager(slicer, new AveragerSettings(PWAveragingMode.Interval, 1.0, 1)))
+            {
+                IPWDataProvider averaged = averager.RegisterConsumer(new StepSignal(), null);
+
+                averaged.GetData(0.0, 3.0, out double[] values, out double[] times, out double[] triggers);
+
+                Assert.Equal(new[] { 1.0, 2.0, 3.0 }, values);
+            }
+        }
+    }
+}
