@@ -9,6 +9,7 @@ using System.IO;
 using Perception.PowerWizard.Interfaces;
 using Perception.Core;
 using Perception.Common;
+using Perception.Interfaces;
 using Perception.Core.Property;
 using Perception.SetpointData.Interfaces;
 using Perception.ILO.Engine;
@@ -81,7 +82,7 @@ namespace Perception.PowerWizard.Data
             }
         }
 
-        private bool Enabled
+        internal bool Enabled
         {
             get { return _enabled; }
             set

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Perception.Core;
 using Perception.DataSrc.Core;
-using Perception.ILO.ILOFormulaManager;
 using Perception.PowerWizard.Interfaces;
 
 namespace Perception.PowerWizard.Interfaces
@@ -112,6 +111,29 @@ namespace Perception.PowerWizard.Interfaces
     public class EmptyDataProvider : IPWDataProvider, IPWDataNotifier, IPWRenameIdProvider
     {
         private DataProviderProperties _props;
+
+        /// <summary>
+        /// For subclasses that set the ID, name and units themselves.
+        /// </summary>
+        protected EmptyDataProvider()
+        {
+        }
+
+        /// <summary>
+        /// Stands for the data provider with ID <paramref name="orgID"/> that is not loaded.
+        /// </summary>
+        public EmptyDataProvider(string orgID) : this(orgID, null)
+        {
+        }
+
+        public EmptyDataProvider(string orgID, string renameID)
+        {
+            OrgID = orgID;
+            Name = orgID;
+            Units = string.Empty;
+            RenameID = renameID;
+            CreateProperties(orgID);
+        }
         #region IPWDataProvider implementation
         /// <summary>
         /// The interface ID is the original ID, and the rename ID is exposed separately through
@@ -271,6 +293,12 @@ namespace Perception.PowerWizard.Interfaces
         /// </summary>
         protected static int s_ProviderID = 1;
         private DataProviderProperties _props;
+
+        protected SpecialDataProvider(string id)
+        {
+            _id = id;
+            _props = new DataProviderProperties(id);
+        }
 
         #region IPWDataProvider implementation
 

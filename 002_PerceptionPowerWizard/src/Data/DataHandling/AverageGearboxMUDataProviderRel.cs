@@ -2,18 +2,10 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Perception.Common.Logging;
-using Perception.Instruments.Core;
-using Perception.Instruments.Core.AnalogInput;
-using Perception.Instruments.Core.Helpers;
 using Perception.Interfaces;
 using Perception.MU.Calculations;
 using Perception.MU.Interfaces;
 using Perception.PowerWizard.Data.MeasurementMethods;
-using Perception.PowerWizard.Data.Pointsets.ApplicationHandled;
-using Perception.PowerWizard.Data.Pointsets.ApplicationHandled.Base;
-using Perception.PowerWizard.Data.Pointsets.DAQ;
-using Perception.PowerWizard.Data.SPC.Core.AveragingTriggerTaskLib;
 using Perception.PowerWizard.Interfaces;
 using Perception.SetpointData.Interfaces;
 

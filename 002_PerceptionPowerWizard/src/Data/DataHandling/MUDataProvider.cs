@@ -1,4 +1,3 @@
-using Perception.Core.Logging;
 using Perception.Core.Property;
 using Perception.MU.Calculations;
 using Perception.PowerWizard.Interfaces;
@@ -19,6 +18,13 @@ namespace Perception.PowerWizard.Data.DataHandling
         DataProviderProperties _props = null;
         protected IPWDataProvider _provider = null;
         bool _relative;
+
+        protected MUDataProvider(IPWDataProvider provider, bool relative)
+        {
+            _provider = provider;
+            _relative = relative;
+            CreateProperties(((IPWDataProvider)this).ID);
+        }
         #region IPWDataProvider
 
         DataProviderProperties IPWDataProvider.Properties { get => _props; set => _props = value; }
@@ -192,6 +198,8 @@ namespace Perception.PowerWizard.Data.DataHandling
 
         IPWDataProvider IPWMUDataProvider.ValueProvider => _provider;
 
+        protected IPWDataProvider ValueProvider => _provider;
+
         protected void CreateProperties( string id )
         {
             _props = new DataProviderProperties( id );
@@ -346,12 +354,12 @@ namespace Perception.PowerWizard.Data.DataHandling
             get; set;
         }
 
-        private double Relative_Measurement_Uncertainty
+        protected double Relative_Measurement_Uncertainty
         {
             get; set;
         }
 
-        private double Absolute_Measurement_Uncertainty
+        protected double Absolute_Measurement_Uncertainty
         {
             get; set;
         }

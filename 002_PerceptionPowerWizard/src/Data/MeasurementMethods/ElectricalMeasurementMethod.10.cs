@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using Perception.Core;
-using Perception.Core.Common;
-using Perception.Core.Common.Extensions;
 using Perception.Core.Serialization;
 using Perception.MU;
-using Perception.PowerWizard.Common;
 using Perception.PowerWizard.Data.Formula;
-using Perception.PowerWizard.Data.OperationParameterValue;
 using Perception.PowerWizard.Interfaces;
 
 namespace Perception.PowerWizard.Data.MeasurementMethods

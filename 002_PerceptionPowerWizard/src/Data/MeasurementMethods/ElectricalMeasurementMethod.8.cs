@@ -4,7 +4,6 @@ using System.Linq;
 using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
-using Perception.RTFormulaDatabase.DiagramSetup;
 
 namespace Perception.PowerWizard.Data.MeasurementMethods
 {
@@ -188,31 +187,42 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             // Arguments passed as null here have no counterpart in the N-phase chain. _store_p is
             // the field, not the local powers_p list.
             UpdateOperationPropertiesPower(ConfigSetup as IPWElectricalConfigSetup,
-                                           currents_rms: currents_rms, 
-                                           _intermediates_current_squares_mulitpled_sum: null,
-                                           currents_squared_summed: avg_I1, 
-                                           currents_rms_mean: currents_rms_mean, 
+                                           currents_rms: currents_rms,
+                                           currents_mean: null,
+                                           current_Sum_Squares: avg_I1,
+                                           currents_sum: null,
                                            voltages_rms: voltages_rms,
-                                           voltages_rms_mean: voltages_rms_mean, 
-                                           _current_squared: null, 
-                                           _powers_instant: powers_p, 
-                                           _powers_instant_mean: null,
-                                           _powers_active: powers_active, 
-                                           _powers_active_sum: avg_P, 
-                                           _powers_active_sum_mean: avg_P_mean, 
-                                           _powers_active_sqrt: avg_S,
-                                           _powers_active_sqrt_mean: avg_S_mean, 
-                                           _powers_reactive_sum: avg_Q, 
-                                           _powers_reactive_sum_mean: avg_Q_mean, 
-                                           _powers_active_mean: powers_active_mean, 
-                                           _powers_active_stddev: powers_active_stddev,
-                                           _powers_active_stddev_sum: avg_P_stddev, 
-                                           _powers_active_stddev_sum_mean: null, 
-                                           _powers_active_fluctuation_mean: powers_active_fluctuation_mean,
-                                           _powers_active_fluctuation_mean_sum: avg_P_Fluctuation_Mean,
-                                           _powers_active_fluctuation_stddev: powers_active_fluctuation_stddev,
-                                           _powers_active_fluctuation_stddev_sum: avg_P_Fluctuation_StdDev,
-                                           _powers_p: _store_p);
+                                           voltages_mean: null,
+                                           voltages_sum: null,
+                                           powers_instant: powers_p,
+                                           powers_instant_sum: null,
+                                           powers_active: powers_active,
+                                           powers_active_sum: avg_P,
+                                           powers_apparent: null,
+                                           powers_apparent_sum: avg_S,
+                                           powers_reactive: null,
+                                           powers_reactive_sum: avg_Q,
+                                           lambdas: null,
+                                           currents_rms_mean: currents_rms_mean,
+                                           currents_mean_mean: null,
+                                           currents_sum_mean: null,
+                                           voltages_rms_mean: voltages_rms_mean,
+                                           voltages_mean_mean: null,
+                                           voltages_sum_mean: null,
+                                           powers_active_mean: powers_active_mean,
+                                           powers_active_sum_mean: avg_P_mean,
+                                           powers_active_stddev: powers_active_stddev,
+                                           powers_active_sum_stddev: avg_P_stddev,
+                                           powers_apparent_mean: null,
+                                           powers_apparent_sum_mean: avg_S_mean,
+                                           powers_reactive_mean: null,
+                                           powers_reactive_sum_mean: avg_Q_mean,
+                                           lambdas_mean: null,
+                                           powers_active_fluctuation_mean: powers_active_fluctuation_mean,
+                                           powers_active_fluctuation_sum_mean: avg_P_Fluctuation_Mean,
+                                           powers_active_fluctuation_stddev: powers_active_fluctuation_stddev,
+                                           powers_active_fluctuation_sum_stddev: avg_P_Fluctuation_StdDev,
+                                           store_p: _store_p);
 
             // set the signal types
             for (int i = 0; i < phaseNumber; i++)
@@ -347,13 +357,13 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             StoreFormula(ref _min_fund_frequency_alias, min_fund_frequency_alias, formulaHelper);
 
             UpdateOperationPropertiesPhiCosPhi(ConfigSetup as IPWElectricalConfigSetup, 
-                                               _min_fund_frequency_alias: min_fund_frequency_alias,
-                                               cos_phi: cos_phi_funds, 
-                                               phi_i: phis,
-                                               phi_u_i: angles_phis, 
-                                               cos_phi_mean: cos_phis_mean, 
-                                               phi_i_mean: phis_mean, 
-                                               phi_u_i_mean: angles_phis_mean);
+                                               min_fund_frequency_alias: min_fund_frequency_alias,
+                                               cos_phi_funds: cos_phi_funds, 
+                                               phi_funds: phis,
+                                               angles_to_u1: angles_phis, 
+                                               cos_phi_funds_mean: cos_phis_mean, 
+                                               phi_funds_mean: phis_mean, 
+                                               angles_to_u1_mean: angles_phis_mean);
         }
 
         private double GetMinFundamentalFrequency()

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
-using Perception.Core.SerializationBaseClasses;
 using Perception.FormulaDatabase;
 using Perception.Interfaces;
 using Perception.MU.Interfaces;
@@ -94,7 +93,7 @@ internal abstract partial class ElectricalMeasurementMethod : MeasurementMethod,
 
     private IPWFormulaInput _currents_fund_sum;
 
-    private List<ValueTuple<IPWMeasurementPoint, IPWDigitalSpeedChannel>> _allMechanicalConnectors;
+    private List<(IPWMeasurementPoint MechConnector, IPWDigitalSpeedChannel SpeedChannel)> _allMechanicalConnectors;
 
     private bool _isMechanicalReferenceSignal = true;
 

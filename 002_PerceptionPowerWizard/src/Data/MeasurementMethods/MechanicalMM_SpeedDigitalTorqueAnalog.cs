@@ -45,7 +45,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		/// analog speed channel, matching a single torque sensor with a pulse encoder.
 		/// </summary>
 		public MechanicalMM_SpeedDigitalTorqueAnalog(IPWMeasurementMethodInfo measurementMethodInfo, IPWHardwareManager powerWizardChannelManager, IPWMeasurementPoint parent)
-            : base(measurementMethodInfo, powerWizardChannelManager, parent, new MechanicalConfigurationSetupRequirements( NR_OF_TIMES_MECHANIC: 1, NR_OF_WITHOUT_POLEPAIRS: 0, NR_OF_POLEPAIRS: 1, NR_OF_ANALOG_SPEED: 0 ))
+            : base(measurementMethodInfo, powerWizardChannelManager, parent, new MechanicalConfigurationSetupRequirements(1, 0, 0, 1, true, true))
         {
         }
 
@@ -347,7 +347,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                     local_P_mech_fluctuation_stddev, local_n_fluctuation_stddev, local_M_fluctuation_stddev,
                     local_cycle_detect_inst, local_cycle_UseRTFDB_Inst, local_cycle_master_inst);
 
-                GenericFormulaHelper.SetOperationProperties(local_PolePairs, string.Empty, isLoggingEnabled: true, PowerWizardColors.POLEPAIRS, scaleRange: 1.0);
+                GenericFormulaHelper.SetOperationProperties(local_PolePairs, string.Empty, true, PowerWizardColors.POLEPAIRS, 1.0);
 
                 // Signal types must be set before DeployRegion so that the deployed operations
                 // carry them.
