@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Perception.Core;
 using Perception.DataSrc.Core;
-using Perception.ILO.ILOFormulaManager;
 using Perception.PowerWizard.Interfaces;
 
 namespace Perception.PowerWizard.Interfaces
@@ -112,6 +111,13 @@ namespace Perception.PowerWizard.Interfaces
     public class EmptyDataProvider : IPWDataProvider, IPWDataNotifier, IPWRenameIdProvider
     {
         private DataProviderProperties _props;
+
+        /// <summary>
+        /// For subclasses that set the ID, name and units themselves.
+        /// </summary>
+        protected EmptyDataProvider()
+        {
+        }
 
         /// <summary>
         /// Stands for the data provider with ID <paramref name="orgID"/> that is not loaded.
