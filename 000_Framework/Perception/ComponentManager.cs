@@ -118,6 +118,11 @@ namespace Perception
             }
         }
 
+        public string CreateUniqueName(string prefix, string postfix)
+        {
+            return SheetManager.CreateUniqueName(prefix, postfix, name => this[name] != null);
+        }
+
         public void Dispose()
         {
             lock (_components)

@@ -61,6 +61,9 @@ namespace Perception
             get { return false; }
         }
 
+        /// <summary>The user rights the sheet works under.</summary>
+        public virtual RestrictionsType Restrictions { get; set; }
+
         public virtual UIState UIState
         {
             get { return m_UIState; }

@@ -160,6 +160,45 @@ namespace Perception
             return workbook == null ? null : Misc.GetContainedSheet(workbook.ActiveMdiChild);
         }
 
+        public ISheet this[string userName]
+        {
+            get
+            {
+                lock (_sheets)
+                    return _sheets.Find(s => string.Equals(s.UserName, userName, StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        public ISheet this[int index]
+        {
+            get { lock (_sheets) return _sheets[index]; }
+        }
+
+        /// <summary>The prefix and postfix joined by a space, numbered from 2 while an open sheet has that name.</summary>
+        public string CreateUniqueName(string prefix, string postfix)
+        {
+            return CreateUniqueName(prefix, postfix, name => this[name] != null);
+        }
+
+        /// <summary>The prefix and postfix joined by a space, numbered from 2 while the name is taken.</summary>
+        internal static string CreateUniqueName(string prefix, string postfix, Func<string, bool> taken)
+        {
+            string name = string.IsNullOrEmpty(postfix) ? prefix : prefix + " " + postfix;
+            string candidate = name;
+            for (int i = 2; taken(candidate); i++)
+                candidate = name + " (" + i + ")";
+            return candidate;
+        }
+
+        public void Show(ISheet sheet)
+        {
+            Form form = (sheet as Control)?.FindForm();
+            if (form == null)
+                return;
+            form.Show();
+            form.Activate();
+        }
+
         public List<T> GetAllOfType<T>()
         {
             var result = new List<T>();

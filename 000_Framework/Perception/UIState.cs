@@ -1,6 +1,6 @@
 namespace Perception
 {
-    /// <summary>The state of a sheet's window: shown active, shown inactive, default, or closed (Dispose).</summary>
+    /// <summary>The state of a sheet's window: shown active, shown inactive, default, closed (Dispose), or open for editing its components (Design).</summary>
     public enum UIState
     {
         Default = 0,
@@ -10,5 +10,6 @@ namespace Perception
         Navigation = 4,
         Normal = 5,
         Rest = 6,
+        Design = 7,
     }
 }

@@ -157,6 +157,18 @@ namespace Perception
             return true;
         }
 
+        /// <summary>Shows a new sheet of the class in the workbook of the given sheet (the main window if none).</summary>
+        public ISheet NewSheet(ISheet besideSheet, Type sheetType)
+        {
+            if (sheetType == null)
+                return null;
+            var workbook = (besideSheet as Control)?.FindForm()?.MdiParent as Workbook ?? PrimaryWorkbook as Workbook;
+            var sheet = (ISheet)Activator.CreateInstance(sheetType);
+            if (!AddSheetToParent(workbook, sheet))
+                SheetManager.Instance.Add(sheet);
+            return sheet;
+        }
+
         /// <summary>Moves the sheet's window into another workbook.</summary>
         public void MoveSheetToParent(IWorkbook workbook, ISheet sheet)
         {

@@ -6,7 +6,7 @@ using Perception.Interfaces;
 namespace Perception.Components
 {
     /// <summary>A display component: the engine's time display under the user's name for it.</summary>
-    public class Display : UserControl, IDisplay, ISheetComponent, IComponentAcquisitionState
+    public class Display : SheetComponent, IDisplay, IComponentAcquisitionState
     {
         private readonly AxTimeDisplay _timeDisplay = new AxTimeDisplay { Dock = DockStyle.Fill };
 
@@ -20,8 +20,6 @@ namespace Perception.Components
 
         public event EventHandler ActiveTraceChanged;
 
-        public string UserName { get; set; }
-
         public AxTimeDisplay TimeDisplay { get { return _timeDisplay; } }
 
         /// <summary>How the display follows the acquisition.</summary>
@@ -29,11 +27,6 @@ namespace Perception.Components
 
         /// <summary>Whether an acquisition is running (shown live) as last told.</summary>
         public bool Acquiring { get; private set; }
-
-        public ToolStripItem[] GetDynamicToolBar()
-        {
-            return new ToolStripItem[0];
-        }
 
         public void SetAcquisitionState(int Running, int OneShot, int Stopping, int Paused, int Idle)
         {

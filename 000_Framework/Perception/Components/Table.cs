@@ -9,7 +9,7 @@ namespace Perception.Components
     /// A table component: a grid of text cells the user fills in (headings, labels, values). Its layout is kept in
     /// XML as ROWS/COLUMNS and one R&lt;row&gt;C&lt;column&gt; element per filled cell.
     /// </summary>
-    public class Table : UserControl, ISheetComponent
+    public class Table : SheetComponent
     {
         private readonly DataGridView _grid = new DataGridView
         {
@@ -24,10 +24,6 @@ namespace Perception.Components
             Controls.Add(_grid);
             SetSize(10, 4);
         }
-
-        public string UserName { get; set; }
-
-        public RestrictionsType Restrictions { get; set; }
 
         /// <summary>Whom the table asks for the restriction IDs of its cells; none by default.</summary>
         public object RestrictionsID_Callback { get; set; }
@@ -49,11 +45,6 @@ namespace Perception.Components
         {
             get { return _grid.Rows[row].Cells[column].Value as string ?? string.Empty; }
             set { _grid.Rows[row].Cells[column].Value = value; }
-        }
-
-        public ToolStripItem[] GetDynamicToolBar()
-        {
-            return new ToolStripItem[0];
         }
 
         public void SaveToXml(XmlDocument xmlDoc, XmlNode xmlNode)

@@ -14,6 +14,13 @@ namespace Perception.Interfaces
         void Add(object component);
         void Remove(object component);
         event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged;
+        event EventHandler<GenericEventArgs<object>> ItemRemoved;
+
+        /// <summary>The name with the lowest number after the prefix that no component has.</summary>
+        string CreateUniqueName(string prefix);
+
+        /// <summary>The prefix and postfix joined by a space, numbered from 2 while a component has that name.</summary>
+        string CreateUniqueName(string prefix, string postfix);
 
         /// <summary>The component of that name, or null.</summary>
         object this[string name] { get; }

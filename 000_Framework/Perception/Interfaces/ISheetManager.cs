@@ -15,5 +15,17 @@ namespace Perception.Interfaces
         List<Type> GetAllLoadedTypes<T>();
 
         ISheet Create(Type sheetType, string userName = null);
+
+        /// <summary>The open sheet of that user name, or null.</summary>
+        ISheet this[string userName] { get; }
+
+        /// <summary>The open sheet at the index.</summary>
+        ISheet this[int index] { get; }
+
+        /// <summary>A sheet name of the prefix and postfix that no open sheet has.</summary>
+        string CreateUniqueName(string prefix, string postfix);
+
+        /// <summary>Shows the sheet's window in front.</summary>
+        void Show(ISheet sheet);
     }
 }

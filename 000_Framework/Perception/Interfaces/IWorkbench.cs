@@ -25,6 +25,9 @@ namespace Perception.Interfaces
 
         void DuplicateSheet(ISheet sheet, IWorkbook workbook);
 
+        /// <summary>Shows a new sheet of the class in the workbook of the given sheet (the main window if none).</summary>
+        ISheet NewSheet(ISheet besideSheet, System.Type sheetType);
+
         /// <summary>Saves the workbench into the file, which stays the file it was.</summary>
         void SaveInto(string fileName);
 

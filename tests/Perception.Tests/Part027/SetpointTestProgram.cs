@@ -41,6 +41,11 @@ namespace Perception.Tests.Part027
         {
         }
 
+        public ISheet NewSheet(ISheet besideSheet, Type sheetType)
+        {
+            return null;
+        }
+
         public void DuplicateSheet(ISheet sheet, IWorkbook workbook)
         {
         }

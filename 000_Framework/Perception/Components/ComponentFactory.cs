@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace Perception.Components
+{
+    /// <summary>
+    /// Finds the component class that serves a component interface (IDisplay, ISetpointMap, IPWMeter, ...) among the
+    /// loaded assemblies and the sheet assemblies beside the program, and creates it. A class in the interface's own
+    /// assembly comes first; a class is created with its user name where it takes one.
+    /// </summary>
+    public static class ComponentFactory
+    {
+        private static readonly Dictionary<Type, Type> s_types = new Dictionary<Type, Type>();
+
+        /// <summary>The component class for the interface, or null.</summary>
+        public static Type GetComponentType(Type componentInterface)
+        {
+            lock (s_types)
+            {
+                Type type;
+                if (s_types.TryGetValue(componentInterface, out type) && type != null)
+                    return type;
+                type = FindComponentType(componentInterface);
+                s_types[componentInterface] = type;
+                return type;
+            }
+        }
+
+        private static Type FindComponentType(Type componentInterface)
+        {
+            // The sheet assemblies beside the program hold the component classes; reading the sheet types loads them.
+            var assemblies = new List<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+            foreach (Type sheetType in SheetManager.Instance.SheetTypes)
+                if (!assemblies.Contains(sheetType.Assembly))
+                    assemblies.Add(sheetType.Assembly);
+            var candidates = new List<Type>();
+            foreach (Assembly assembly in assemblies)
+            {
+                if (assembly.IsDynamic)
+                    continue;
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    types = ex.Types;
+                }
+                foreach (Type type in types)
+                {
+                    if (type == null || type.IsAbstract || type.IsInterface || !typeof(Control).IsAssignableFrom(type))
+                        continue;
+                    if (!componentInterface.IsAssignableFrom(type))
+                        continue;
+                    if (type.GetConstructor(new[] { typeof(string) }) == null && type.GetConstructor(Type.EmptyTypes) == null)
+                        continue;
+                    candidates.Add(type);
+                }
+            }
+            return candidates.FirstOrDefault(t => t.Assembly == componentInterface.Assembly) ?? candidates.FirstOrDefault();
+        }
+
+        /// <summary>A new component serving the interface, or null when no class serves it.</summary>
+        public static Control Create(Type componentInterface, string userName)
+        {
+            Type type = GetComponentType(componentInterface);
+            if (type == null)
+                return null;
+            if (type.GetConstructor(new[] { typeof(string) }) != null)
+                return (Control)Activator.CreateInstance(type, userName);
+            var component = (Control)Activator.CreateInstance(type);
+            var sheetComponent = component as ISheetComponent;
+            if (sheetComponent != null && string.IsNullOrEmpty(sheetComponent.UserName))
+                sheetComponent.UserName = userName;
+            return component;
+        }
+    }
+}
