@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using Perception.Common;
+using Perception.Interfaces.Components;
 
 namespace Perception.Components
 {
@@ -9,7 +9,7 @@ namespace Perception.Components
     /// The base of a sheet's components: a user control known by its user name, restricted to the user's rights,
     /// that asks its sheet to delete it and stores its name with the workbench.
     /// </summary>
-    public class SheetComponent : UserControl, ISheetComponent, ISerializable, IRestrictions
+    public class SheetComponent : UserControl, ISheetComponent, ISheetComponentClose, ISerializable, IRestrictions
     {
         private const string serUserName = "SheetComponent.UserName";
         private string _userName;
