@@ -27,6 +27,14 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             Set(PWCapsInt.DigitalTorqueMaximumChannels, digitalTorqueChannels);
             Set(PWCapsInt.DigitalSpeedMaximumChannels, digitalSpeedChannels);
             Set(PWCapsInt.TorqueReadoutTransducersCount, analogTorqueChannels + digitalTorqueChannels);
+            // Signal kinds the methods and their diagrams ask for: greater than 0 means digital
+            // (pulse or frequency) torque or speed.
+            Set(PWCapsInt.TorqueSignalType, digitalTorqueChannels > 0 ? 1 : 0);
+            Set(PWCapsInt.SpeedSignalType, digitalSpeedChannels > 0 ? 1 : 0);
+            Set(PWCapsInt.SupportedChannelType_MA, digitalTorqueChannels > 0 ? 1 : 0);
+            Set(PWCapsInt.SupportedChannelType_NA, digitalSpeedChannels > 0 ? 1 : 0);
+            Set(PWCapsInt.FREQUENCY, digitalTorqueChannels > 0 ? 1 : 0);
+            Set(PWCapsInt.FREQUENCY_DRIVE, digitalSpeedChannels > 0 ? 1 : 0);
             Set(PWCapsBool.AllChannelsAreRelated, allChannelsAreRelated);
             Set(PWCapsBool.UseDigitalSpeedPosition, useDigitalSpeed);
         }
