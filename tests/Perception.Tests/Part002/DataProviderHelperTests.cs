@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using Perception.Core;
+using Perception.PowerWizard.Interfaces;
+using Xunit;
+
+namespace Perception.Tests.Part002
+{
+    public class DataProviderHelperTests
+    {
+        [Fact]
+        public void ASelectionStoredAsIDsComesBackWithItsPlaceholdersAndRenamedGroups()
+        {
+            var selection = new RangeObservableCollection<IPWDataProvider>(new IPWDataProvider[] { new BlankDataProvider(), new HeaderDataProvider() });
+            List<string> ids = DataProviderHelper.GetDataProviderIDs(selection);
+            ids.Add("Motor1.Power.P");
+
+            List<IPWDataProvider> restored = DataProviderHelper.GetDataProviders(ids);
+
+            Assert.IsType<BlankDataProvider>(restored[0]);
+            Assert.IsType<HeaderDataProvider>(restored[1]);
+            Assert.IsType<EmptyDataProvider>(restored[2]);
+            Assert.Equal(ids, new List<string> { restored[0].ID, restored[1].ID, restored[2].ID });
+
+            restored[2].GroupName = "Motor1.Power";
+            DataProviderHelper.UpdatePowerWizardDataProviderGroup(restored[2], "Motor1", "Drive");
+            Assert.Equal("Drive.Power", restored[2].GroupName);
+        }
+    }
+}
