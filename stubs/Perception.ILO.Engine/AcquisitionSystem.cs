@@ -138,6 +138,7 @@ namespace Perception.ILO.Engine
     {
         private readonly CfgConfiguration _configuration = new CfgConfiguration();
         private readonly CtrlIntegratedSystemType _type;
+        private readonly StandInDrivers _drivers;
 
         public StandInAcquisitionSystem(string integratedSystem)
         {
@@ -146,6 +147,7 @@ namespace Perception.ILO.Engine
                 _type = type;
             if (_type != CtrlIntegratedSystemType.None)
                 _configuration.Add(integratedSystem);
+            _drivers = new StandInDrivers(_configuration);
         }
 
         public CtrlIntegratedSystemType IntegratedSystemType { get { return _type; } }
@@ -178,6 +180,7 @@ namespace Perception.ILO.Engine
 
         public void Dispose()
         {
+            _drivers.Dispose();
         }
 
         // The problem tree: the system itself reports nothing; its aggregate problems are those of
