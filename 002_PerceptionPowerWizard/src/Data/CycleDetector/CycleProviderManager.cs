@@ -56,6 +56,8 @@ namespace Perception.PowerWizard.Data.CycleDetector
                 {
                     _availableProviders = new List<IPWCycleProviderInfo>
                     {
+                        new CycleDetectorConfigSetupCurrentInfo(this),
+                        new CycleDetectorConfigSetupVoltageInfo(this),
                         new CycleIntervalInfo(this),
                         new CycleEventChannelInfo(this),
                         new CycleEventConfigSetupReferencePulseInfo(this),
