@@ -14,7 +14,7 @@ namespace Perception.PowerWizard.Data
     /// of the diagram whose input and output connectors carry the measurement points.
     /// </summary>
     [Serializable]
-    public class Block : PropertyChanged, IPWBlock, ISerializable
+    public class Block : PropertyChanged, IPWBlock, ISerializable, IDeserializationCallback
     {
         const string BLOCK_NAME = "Block";
 
@@ -41,6 +41,8 @@ namespace Perception.PowerWizard.Data
         readonly ObservableCollection<IPWBlockConnector> _outputs;
         byte[] _largeImage;
         byte[] _smallImage;
+        List<IPWBlockConnector> _loadedInputs;
+        List<IPWBlockConnector> _loadedOutputs;
 
         public Block(IPWDiagram diagram, IPWHardwareManager powerWizardHardwareManager)
         {
@@ -58,8 +60,12 @@ namespace Perception.PowerWizard.Data
             _previousName = _name;
             _diagram = SerializationHelper.GetValue<IPWDiagram>(info, serDiagram, null);
             _powerWizardHardwareManager = SerializationHelper.GetValue<IPWHardwareManager>(info, serHardwareManager, null);
-            _inputs = new ObservableCollection<IPWBlockConnector>(SerializationHelper.GetValue(info, serInputs, new List<IPWBlockConnector>()));
-            _outputs = new ObservableCollection<IPWBlockConnector>(SerializationHelper.GetValue(info, serOutputs, new List<IPWBlockConnector>()));
+            // The connectors are complete only once the whole graph is read; they are taken into
+            // the collections in OnDeserialization.
+            _loadedInputs = SerializationHelper.GetValue(info, serInputs, new List<IPWBlockConnector>());
+            _loadedOutputs = SerializationHelper.GetValue(info, serOutputs, new List<IPWBlockConnector>());
+            _inputs = new ObservableCollection<IPWBlockConnector>();
+            _outputs = new ObservableCollection<IPWBlockConnector>();
             _location = SerializationHelper.GetValue(info, serLocation, _location);
             _largeImage = SerializationHelper.GetValue<byte[]>(info, serLargeImage, null);
             _smallImage = SerializationHelper.GetValue<byte[]>(info, serSmallImage, null);
@@ -75,6 +81,20 @@ namespace Perception.PowerWizard.Data
             info.AddValue(serLocation, _location, typeof(Tuple<int, int>));
             info.AddValue(serLargeImage, _largeImage, typeof(byte[]));
             info.AddValue(serSmallImage, _smallImage, typeof(byte[]));
+        }
+
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            foreach (IPWBlockConnector connector in _loadedInputs ?? new List<IPWBlockConnector>())
+            {
+                _inputs.Add(connector);
+            }
+            foreach (IPWBlockConnector connector in _loadedOutputs ?? new List<IPWBlockConnector>())
+            {
+                _outputs.Add(connector);
+            }
+            _loadedInputs = null;
+            _loadedOutputs = null;
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
     /// configurations; the measurement method builds its <see cref="ConfigSetup"/> from one.
     /// </summary>
     [Serializable]
-    internal class ConfigSetupInfo : PropertyChanged, IPWConfigSetupInfo, IPWPreConfigureConfigSetupInfo, ISerializable
+    internal class ConfigSetupInfo : PropertyChanged, IPWConfigSetupInfo, IPWPreConfigureConfigSetupInfo, ISerializable, IDeserializationCallback
     {
         const string serRequirements = "ConfigSetupInfo.Requirements";
         const string serHardwareManager = "ConfigSetupInfo.HardwareManager";
@@ -33,6 +33,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         readonly Dictionary<PWChannelType, IPWChannel[]> _slots = new Dictionary<PWChannelType, IPWChannel[]>();
         readonly Dictionary<PWChannelType, List<IPWChannelID>> _loadedIDs = new Dictionary<PWChannelType, List<IPWChannelID>>();
         Dictionary<string, IPWChannelFormulaInput> _channelConfig;
+        Dictionary<PWChannelType, IPWChannelID[]> _loadedIDArrays;
 
         /// <param name="request">What the measurement method needs</param>
         /// <param name="provider">The hardware provider the channels come from</param>
@@ -50,10 +51,24 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             _requirements = SerializationHelper.GetValue<IPWConfigurationSetupRequirements>(info, serRequirements, null);
             _hardwareManager = SerializationHelper.GetValue<IPWHardwareManager>(info, serHardwareManager, null);
+            // The identifiers are complete only once the whole graph is read (OnDeserialization).
+            _loadedIDArrays = new Dictionary<PWChannelType, IPWChannelID[]>();
             foreach (PWChannelType type in s_channelTypes)
             {
-                _loadedIDs[type] = Deserialize(info, serChannels + (int)type);
+                _loadedIDArrays[type] = SerializationHelper.GetValue<IPWChannelID[]>(info, serChannels + (int)type, null);
             }
+        }
+
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            if (_loadedIDArrays == null)
+                return;
+            foreach (var ids in _loadedIDArrays)
+            {
+                _loadedIDs[ids.Key] = ids.Value != null ? new List<IPWChannelID>(ids.Value) : new List<IPWChannelID>();
+            }
+            _loadedIDArrays = null;
+            AttachChannels();
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)

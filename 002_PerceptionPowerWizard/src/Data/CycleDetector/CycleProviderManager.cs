@@ -13,7 +13,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
     /// Knows the kinds of cycle providers and holds the ones created in a power setup.
     /// </summary>
     [Serializable]
-    internal class CycleProviderManager : PropertyChanged, IPWCycleProviderManager, ISerializable
+    internal class CycleProviderManager : PropertyChanged, IPWCycleProviderManager, ISerializable, IDeserializationCallback
     {
         const string serCycleProviders = "CycleProviderManager.CycleProviders";
         const string serParent = "CycleProviderManager.Parent";
@@ -21,6 +21,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
         IPWSetup _parent;
         List<IPWCycleProviderInfo> _availableProviders;
         readonly ObservableCollection<IPWCycleProvider> _existingCycleProviders = new ObservableCollection<IPWCycleProvider>();
+        IPWCycleProvider[] _loadedProviders;
 
         public CycleProviderManager(IPWSetup parent)
         {
@@ -30,14 +31,17 @@ namespace Perception.PowerWizard.Data.CycleDetector
         protected CycleProviderManager(SerializationInfo info, StreamingContext context)
         {
             _parent = SerializationHelper.GetValue<IPWSetup>(info, serParent, null);
-            IPWCycleProvider[] providers = SerializationHelper.GetValue<IPWCycleProvider[]>(info, serCycleProviders, null);
-            if (providers != null)
+            // The providers are complete only once the whole graph is read (OnDeserialization).
+            _loadedProviders = SerializationHelper.GetValue<IPWCycleProvider[]>(info, serCycleProviders, null);
+        }
+
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            foreach (IPWCycleProvider provider in _loadedProviders ?? new IPWCycleProvider[0])
             {
-                foreach (IPWCycleProvider provider in providers)
-                {
-                    _existingCycleProviders.Add(provider);
-                }
+                _existingCycleProviders.Add(provider);
             }
+            _loadedProviders = null;
         }
 
         void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

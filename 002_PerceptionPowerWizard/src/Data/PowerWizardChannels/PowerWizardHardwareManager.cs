@@ -21,6 +21,7 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
    /// them, and builds candidate config setups from unused channels. Only one provider per concrete
    /// type can be registered.
    /// </summary>
+   [Serializable]
    internal class PowerWizardHardwareManager : PropertyChanged, IPWHardwareManager, ISerializable, IPWAdditionalDataProvider, IPWDisposing
    {
       const string serAcquisitionSampleRateFast = "AcquisitionSampleRate";
