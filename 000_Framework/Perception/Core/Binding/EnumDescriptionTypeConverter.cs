@@ -16,15 +16,21 @@ namespace Perception.Core.Binding
         {
         }
 
-        /// <summary>The display text of the value.</summary>
+        /// <summary>
+        /// The display text of the value: the description of the member of that value that has one
+        /// (of several names of one value, the one described), else its name.
+        /// </summary>
         public string Convert(T value)
         {
-            string name = Enum.GetName(typeof(T), value);
-            if (name == null)
-                return value.ToString();
-            FieldInfo field = typeof(T).GetField(name);
-            var description = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
-            return description == null || string.IsNullOrEmpty(description.Description) ? name : description.Description;
+            foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (!value.Equals(field.GetValue(null)))
+                    continue;
+                var description = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+                if (description != null && !string.IsNullOrEmpty(description.Description))
+                    return description.Description;
+            }
+            return Enum.GetName(typeof(T), value) ?? value.ToString();
         }
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
