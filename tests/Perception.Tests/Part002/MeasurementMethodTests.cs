@@ -38,5 +38,26 @@ namespace Perception.Tests.Part002
                 Assert.NotNull(diagram);
             }
         }
+
+        [Fact]
+        public void AThreePhaseSetupIsOfferedOnlyWithThreeDistinctCurrentAndVoltageChannels()
+        {
+            IPWHardwareManager hardware = new PowerWizardHardwareManager();
+            var demo = new DemoPowerWizardChannelProvider();
+            demo.GenerateDemoChannels();
+            hardware.RegisterChannelProvider(demo);
+
+            IPWMeasurementMethod method = ((IPWMeasurementMethodInfo)new AC3Phase_Phase2NeutralMMInfo()).CreateMeasurementMethod(hardware, null);
+
+            Assert.NotEmpty(method.PossibleConfigSetups);
+            foreach (IPWConfigSetupInfo possible in method.PossibleConfigSetups)
+            {
+                var currents = possible.GetChannels(PWChannelType.Current);
+                var voltages = possible.GetChannels(PWChannelType.Voltage);
+                Assert.Equal(3, currents.Count);
+                Assert.Equal(3, voltages.Count);
+                Assert.Equal(6, currents.Concat(voltages).Distinct().Count());
+            }
+        }
     }
 }
