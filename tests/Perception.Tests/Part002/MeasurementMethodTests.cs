@@ -10,13 +10,19 @@ namespace Perception.Tests.Part002
 {
     public class MeasurementMethodTests
     {
-        [Fact]
-        public void AMeasurementMethodTakesAPossibleChannelSetupAndShowsItsConnectionDiagram()
+        static IPWHardwareManager DemoHardwareManager()
         {
             IPWHardwareManager hardware = new PowerWizardHardwareManager();
             var demo = new DemoPowerWizardChannelProvider();
             demo.GenerateDemoChannels();
             hardware.RegisterChannelProvider(demo);
+            return hardware;
+        }
+
+        [Fact]
+        public void AMeasurementMethodTakesAPossibleChannelSetupAndShowsItsConnectionDiagram()
+        {
+            IPWHardwareManager hardware = DemoHardwareManager();
 
             IPWMeasurementMethodInfo info = new DC1PhaseMMInfo();
             IPWMeasurementMethod method = info.CreateMeasurementMethod(hardware, null);
@@ -42,10 +48,7 @@ namespace Perception.Tests.Part002
         [Fact]
         public void AThreePhaseSetupIsOfferedOnlyWithThreeDistinctCurrentAndVoltageChannels()
         {
-            IPWHardwareManager hardware = new PowerWizardHardwareManager();
-            var demo = new DemoPowerWizardChannelProvider();
-            demo.GenerateDemoChannels();
-            hardware.RegisterChannelProvider(demo);
+            IPWHardwareManager hardware = DemoHardwareManager();
 
             IPWMeasurementMethod method = ((IPWMeasurementMethodInfo)new AC3Phase_Phase2NeutralMMInfo()).CreateMeasurementMethod(hardware, null);
 
