@@ -10,13 +10,19 @@ namespace Perception.Tests.Part002
 {
     public class MeasurementMethodTests
     {
-        [Fact]
-        public void AMeasurementMethodTakesAPossibleChannelSetupAndShowsItsConnectionDiagram()
+        static IPWHardwareManager DemoHardwareManager()
         {
             IPWHardwareManager hardware = new PowerWizardHardwareManager();
             var demo = new DemoPowerWizardChannelProvider();
             demo.GenerateDemoChannels();
             hardware.RegisterChannelProvider(demo);
+            return hardware;
+        }
+
+        [Fact]
+        public void AMeasurementMethodTakesAPossibleChannelSetupAndShowsItsConnectionDiagram()
+        {
+            IPWHardwareManager hardware = DemoHardwareManager();
 
             IPWMeasurementMethodInfo info = new DC1PhaseMMInfo();
             IPWMeasurementMethod method = info.CreateMeasurementMethod(hardware, null);
@@ -36,6 +42,24 @@ namespace Perception.Tests.Part002
             using (var diagram = (Control)method.ConnectionDiagram)
             {
                 Assert.NotNull(diagram);
+            }
+        }
+
+        [Fact]
+        public void AThreePhaseSetupIsOfferedOnlyWithThreeDistinctCurrentAndVoltageChannels()
+        {
+            IPWHardwareManager hardware = DemoHardwareManager();
+
+            IPWMeasurementMethod method = ((IPWMeasurementMethodInfo)new AC3Phase_Phase2NeutralMMInfo()).CreateMeasurementMethod(hardware, null);
+
+            Assert.NotEmpty(method.PossibleConfigSetups);
+            foreach (IPWConfigSetupInfo possible in method.PossibleConfigSetups)
+            {
+                var currents = possible.GetChannels(PWChannelType.Current);
+                var voltages = possible.GetChannels(PWChannelType.Voltage);
+                Assert.Equal(3, currents.Count);
+                Assert.Equal(3, voltages.Count);
+                Assert.Equal(6, currents.Concat(voltages).Distinct().Count());
             }
         }
     }

@@ -1,0 +1,39 @@
+using System.Linq;
+using Perception.PowerWizard.Data;
+using Perception.PowerWizard.Data.MeasurementMethods;
+using Perception.PowerWizard.Interfaces;
+using Xunit;
+
+namespace Perception.Tests.Part002
+{
+    public class FormulaGenerationTests
+    {
+        [Fact]
+        public void TheSetupGeneratesThePowerFormulaOfAMeasurementPointOnItsCycleProvider()
+        {
+            using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.NewGenSymCXT))
+            {
+                IPWSetup setup = powerWizardSetup;
+                IPWHardwareManager hardware = setup.PowerWizardHardwareManager;
+                hardware.RegisterChannelProvider(new DemoHardware());
+                IPWCycleProviderManager cycles = setup.CycleDetectorManager;
+
+                IPWBlock block = setup.Diagram.CreateBlock();
+                setup.Diagram.Blocks.Add(block);
+                block.Inputs.Add(new BlockConnector(block, "in"));
+                IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
+                point.CreateMeasurementMethod(new DC1PhaseMMInfo(), hardware);
+                point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+                point.CycleProvider = cycles.CreateCycleProvider(cycles.AvailableProviders.OfType<IPWCycleIntervalInfo>().Single());
+
+                setup.GenerateFormulas(false, false, null);
+
+                Assert.True(point.Valid, string.Join("; ", point.InvalidReasons));
+                IPWFormulaInput activePower = point.MeasurementMethod.GetActivePower(false);
+                Assert.NotNull(activePower);
+                Assert.Contains("CycleInterval", activePower.PostProcessingExpression);
+                Assert.StartsWith(point.Identifier + ".", ((IPWFormulaOperation)activePower).Name);
+            }
+        }
+    }
+}
