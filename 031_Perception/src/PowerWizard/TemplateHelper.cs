@@ -1172,7 +1172,7 @@ namespace Perception.PowerWizard
             return null;
         }
 
-        private static eDriveMode ConvertTemplateToMode(PWTemplateType templateType)
+        internal static eDriveMode ConvertTemplateToMode(PWTemplateType templateType)
         {
             switch (templateType)
             {
