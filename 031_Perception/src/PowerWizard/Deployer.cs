@@ -126,7 +126,7 @@ namespace Perception.PowerWizard
             }
         }
 
-        private void FireDeployRequested(bool createResultSheets = true)
+        internal void FireDeployRequested(bool createResultSheets = true)
         {
             // While BeginDeferDeploy is active, the request is only recorded; EndDeferDeploy
             // replays it once the counter drops to zero.
