@@ -52,7 +52,7 @@ namespace Perception.PowerWizard
         }
 
         /// <summary>
-        /// The selected block, connector or efficiency block (null for none).
+        /// The selected block, measurement point (connector) or efficiency block (null for none).
         /// </summary>
         internal object ActiveObject
         {
@@ -102,8 +102,8 @@ namespace Perception.PowerWizard
             {
                 case IPWBlock block:
                     return block.Name;
-                case IPWBlockConnector connector:
-                    return string.Format("{0} - {1}", connector.Block?.Name, connector.Name);
+                case IPWMeasurementPoint measurementPoint:
+                    return measurementPoint.Identifier;
                 case IPWEfficiencyBlock efficiencyBlock:
                     return efficiencyBlock.Name;
                 default:
@@ -212,7 +212,7 @@ namespace Perception.PowerWizard
                 {
                     Rectangle c = GetConnectorRectangle(block, connector);
                     g.FillEllipse(connector.Valid ? Brushes.ForestGreen : Brushes.OrangeRed, c);
-                    if (connector == _activeObject)
+                    if (connector.MeasurementPoint == _activeObject)
                     {
                         g.DrawEllipse(Pens.DodgerBlue, Rectangle.Inflate(c, 2, 2));
                     }
@@ -259,7 +259,8 @@ namespace Perception.PowerWizard
         }
 
         /// <summary>
-        /// The item drawn at a point of the control (connectors before blocks).
+        /// The item drawn at a point of the control: a connector's measurement point, a block or an
+        /// efficiency block.
         /// </summary>
         internal object HitTest(Point location)
         {
@@ -269,7 +270,7 @@ namespace Perception.PowerWizard
                 IPWBlockConnector connector = block.InAndOutputs.FirstOrDefault(c => Rectangle.Inflate(GetConnectorRectangle(block, c), 2, 2).Contains(p));
                 if (connector != null)
                 {
-                    return connector;
+                    return connector.MeasurementPoint;
                 }
                 if (GetBlockRectangle(block.Location).Contains(p))
                 {

@@ -4,7 +4,7 @@ using Perception.PowerWizard.Interfaces;
 namespace Perception.PowerWizard
 {
     /// <summary>
-    /// Task panel naming the item selected on the diagram (block, connector or efficiency block).
+    /// Task panel naming the item selected on the diagram (block, measurement point or efficiency block).
     /// </summary>
     internal class ActiveItemControl : UserControl
     {
