@@ -7,7 +7,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.ToolTip toolTip;
-        private Controls.DoubleBufferedTableLayoutPanel tlpReferencePulse;
+        private Perception.Controls.DoubleBufferedTableLayoutPanel tlpReferencePulse;
         private System.Windows.Forms.Label lblReferencePulseAngleOffset;
         internal System.Windows.Forms.CheckBox cbUseReferencePulse;
         internal System.Windows.Forms.CheckBox cbInvertReferencePulse;

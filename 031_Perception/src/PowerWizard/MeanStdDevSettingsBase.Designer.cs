@@ -15,7 +15,7 @@ namespace Perception.PowerWizard
         private System.Windows.Forms.ComboBox cmbFluctuationInterval;
         private System.Windows.Forms.ToolTip toolTip;
         private System.Windows.Forms.Integration.ElementHost elementHost1;
-        private Controls.Generic.Help.HelpButtonWPF helpButtonWPF1;
+        private Perception.Controls.Generic.Help.HelpButtonWPF helpButtonWPF1;
 
         /// <summary> 
         /// Clean up any resources being used.

@@ -1,7 +1,6 @@
 using Perception.Core.ExtensionMethods;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Data.DataHandling;
-using Perception.PowerWizard.Data.Setpoints;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using System;
@@ -62,7 +61,7 @@ namespace Perception.PowerWizard
                 toolTip.SetToolTip(this.lblFluctuationCycleEvents, Resources.IDS_TOOLTIP_FLUCTUATION_NUMSAMPLES);
                 toolTip.SetToolTip(this.nudFluctuationCycleEvents, Resources.IDS_TOOLTIP_FLUCTUATION_NUMSAMPLES);
 
-                (this.elementHost1.Child as Controls.Generic.Help.HelpButtonWPF).HelpTopicType = Interfaces.Help.ContextHelpTopicType.PowerWizard_Settings;
+                (this.elementHost1.Child as Perception.Controls.Generic.Help.HelpButtonWPF).HelpTopicType = Perception.Interfaces.Help.ContextHelpTopicType.PowerWizard_Settings;
             });
         }
 

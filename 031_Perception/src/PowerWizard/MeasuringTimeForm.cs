@@ -29,11 +29,11 @@ namespace Perception.PowerWizard
         private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Button btnOk;
         private System.Windows.Forms.ToolTip toolTip;
-        private Controls.Extended_Controls.BorderedLabel lblDescription;
+        private Perception.Controls.Extended_Controls.BorderedLabel lblDescription;
         private System.Windows.Forms.ComboBox cmbMeasuringTime;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Integration.ElementHost btnHelp;
-        private Controls.Generic.Help.HelpButtonWPF helpButtonWPF1;
+        private Perception.Controls.Generic.Help.HelpButtonWPF helpButtonWPF1;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="MeasuringTimeForm"/> class.

@@ -11,10 +11,8 @@ using Perception.Controls.Search;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
 using Perception.PowerWizard.Data;
-using Perception.PowerWizard.Extensions;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
-using Perception.PowerWizard.Validation.Specifications;
 
 namespace Perception.PowerWizard
 {

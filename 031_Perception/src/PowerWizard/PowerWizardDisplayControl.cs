@@ -25,7 +25,6 @@ using Perception.PowerWizard.Data.DataHandling;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Serialization;
-using Perception.Sheets.PowerWizard.Controls.SetPoint;
 using Perception.Win32;
 using Tools = Perception.Controls.Serialization.Tools;
 

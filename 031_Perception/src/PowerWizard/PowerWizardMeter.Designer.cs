@@ -50,6 +50,6 @@ namespace Perception.PowerWizard
 
         #endregion
 
-        private Controls.DigitalMeter.DigitalMeter digitalMeter;
+        private Perception.Controls.DigitalMeter.DigitalMeter digitalMeter;
     }
 }

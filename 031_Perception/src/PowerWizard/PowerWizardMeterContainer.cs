@@ -408,10 +408,10 @@ namespace Perception.PowerWizard
 			}
 		}
 
-		private Perception.Components.IDisplay GetTimeDisplay(string displayName)
+		private Perception.Interfaces.IDisplay GetTimeDisplay(string displayName)
 		{
 			if (ProgramProvider.Program != null)
-				return ProgramProvider.Program.ComponentManager[displayName] as Perception.Components.IDisplay;
+				return ProgramProvider.Program.ComponentManager[displayName] as Perception.Interfaces.IDisplay;
 			return null;
 		}
 		private void OnDisplayPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -669,7 +669,7 @@ namespace Perception.PowerWizard
 
 		private bool _handlingSetLayout = false;
 		private bool _showAll = false;
-		private Perception.Components.IDisplay _linkedDisplay = null;
+		private Perception.Interfaces.IDisplay _linkedDisplay = null;
 		private CDCursors _verticalCursors = null;
 		private bool _started = false;
 		private bool _updatingLayout = false;

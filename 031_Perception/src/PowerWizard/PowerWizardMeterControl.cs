@@ -26,10 +26,9 @@ using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Serialization;
 using Perception.Sheets;
-using Perception.Sheets.PowerWizard.Controls.SetPoint;
 using Perception.SpectralDisplay.Data.Base;
 using static Perception.Common.UpdatePerformanceManager;
-using static Perception.PowerWizard.DataProviderSetupControl;
+using static Perception.PowerWizard.DataProviderDropDownSetupControl;
 
 namespace Perception.PowerWizard
 {

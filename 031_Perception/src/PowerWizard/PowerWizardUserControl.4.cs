@@ -244,7 +244,7 @@ namespace Perception.PowerWizard
 
             try
             {
-                Components.Display displayControl = userSheet.AddComponent<Components.IDisplay>() as Components.Display;
+                Components.Display displayControl = userSheet.AddComponent<Perception.Interfaces.IDisplay>() as Components.Display;
                 if (displayControl != null)
                 {
                     // The display and meter each get their own copy of the setup, so later edits

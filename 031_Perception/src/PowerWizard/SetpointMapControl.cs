@@ -28,7 +28,6 @@ using Perception.PowerWizard.Properties;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
 using Perception.Serialization;
-using Perception.Sheets.PowerWizard.Controls.SetPoint;
 using Perception.Win32;
 using System.Drawing;
 using System.Windows.Forms.Integration;

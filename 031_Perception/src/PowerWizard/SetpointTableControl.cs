@@ -8,7 +8,6 @@ using Perception.Common;
 using System.Collections.Generic;
 using Perception.SetpointData;
 using System.ComponentModel;
-using Perception.Sheets.PowerWizard.Controls.SetPoint;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
