@@ -39,6 +39,20 @@ namespace AxTimeDisplayLib
 
         public ReviewModeType ReviewType { get; set; }
 
+        /// <summary>The layout (pages, panes, traces) the display shows, as its engine built it.</summary>
+        public DLayout CtlLayout { get; set; }
+
+        /// <summary>The active page of the layout.</summary>
+        public DPage ActivePage
+        {
+            get { return CtlLayout?.ActivePage; }
+        }
+
+        public bool ShowCursorValues { get; set; } = true;
+
+        /// <summary>The shown time span.</summary>
+        public TimeController TimeController { get; } = new TimeController();
+
         /// <summary>Trigger, marker and voice mark times shown on the display.</summary>
         public List<double> Triggers { get { return _triggers; } }
         public List<double> Markers { get { return _markers; } }

@@ -17,5 +17,29 @@ namespace TimeDisplayLib
 
         /// <summary>A time relative to the trace's start as a time of the display's time axis.</summary>
         void ConvertRelativeTraceTimeToDisplayTime(TimeView.DTrace trace, double traceTime, out double displayTime);
+
+        /// <summary>Whether one view is shown at a time.</summary>
+        bool SingleView { get; set; }
+
+        bool ShowCursorValues { get; set; }
+
+        bool ShowPageSelect { get; set; }
+
+        bool ShowReplayControls { get; set; }
+
+        bool ShowTimeScaleIndicator { get; set; }
+
+        TimeView.ReviewModeType ReviewType { get; set; }
+
+        /// <summary>Whether the display shows live data (RealTime) or stands still.</summary>
+        TimeView.AcquisitionState AcquisitionState { get; set; }
+
+        /// <summary>Whether the display draws at all.</summary>
+        bool DrawingVisible { get; set; }
+
+        /// <summary>Shows the view of that mode.</summary>
+        void SwitchViews(TimeView.DisplayModeType mode);
+
+        void GetView(TimeView.DisplayModeType mode, out TimeView.IDView view);
     }
 }

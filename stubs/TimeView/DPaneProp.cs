@@ -8,5 +8,7 @@ namespace TimeView
         int GridWidth { get; }
 
         int GridHeight { get; }
+
+        bool GridShow { get; set; }
     }
 }

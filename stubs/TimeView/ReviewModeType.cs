@@ -11,5 +11,7 @@ namespace TimeView
         Continuous = 3,
         SweepInfo = 4,
         RMT_DatasetLoadingMode = 5,
+        None = 6,
+        Freeze = 7,
     }
 }
