@@ -1,5 +1,6 @@
 #region Using directives
 
+using System;
 using System.ComponentModel;
 using Perception.Core.Property;
 using Perception.PowerWizard.Data;

@@ -1,6 +1,9 @@
 #region Using directives
 
+using System;
+using System.ComponentModel;
 using System.Windows;
+using System.Windows.Forms;
 using Perception.Common;
 using Perception.Controls.Generic.Help;
 using Perception.Core.ExtensionMethods;
