@@ -29,8 +29,6 @@ using Perception.Sheets.PowerWizard;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
 using Perception.Win32;
-using Diagram = Perception.PowerWizard.Data.DataSource.Diagram;
-using PWSetup = Perception.PowerWizard.Data.Setup;
 
 namespace Perception.PowerWizard
 {
