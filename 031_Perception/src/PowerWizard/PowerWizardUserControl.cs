@@ -41,7 +41,6 @@ using Zalrotor.UserVariables.Data;
 using Perception.Common;
 using Perception.Common.ExtensionMethods;
 using Perception.Common.Helpers;
-using PerceptionSteupPages = Perception.SheetsUI.UIData.SetupData.PerceptionSteupPages;
 using Perception.HarmonicAnalysis.Data;
 using MessageBox = Perception.Common.PerceptionMessageBox;
 using Perception.SheetsUI.UI.SensorManagement;

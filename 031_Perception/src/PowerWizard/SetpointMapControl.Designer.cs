@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace Perception.PowerWizard
 {
     using System.Windows.Forms;
-    using Controls;
+    using Perception.Controls;
     using Components;
     using Perception.PowerWizard.Properties;
     using System.Windows.Forms.Integration;
