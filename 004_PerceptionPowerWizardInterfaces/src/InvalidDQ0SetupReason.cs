@@ -24,5 +24,11 @@ namespace Perception.PowerWizard.Interfaces
         AngleValidationFailed = SelectedUserFormulaNotFound,
         NoAngleSelected = UserFormulasNotAvailable,
         NoComponentsSelected = NoComputationSelected,
+        // The setup page's names of the same problems
+        MissingTiming = ReferencePulseNotFound,
+        NoDigitalSpeed = DigitalSpeedInputNotFound,
+        NoUserSelection = SelectedUserFormulaNotFound,
+        NoUserAngle = UserFormulasNotAvailable,
+        NothingComputed = NoComputationSelected,
     }
 }

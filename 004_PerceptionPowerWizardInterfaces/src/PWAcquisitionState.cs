@@ -28,5 +28,8 @@ namespace Perception.PowerWizard.Interfaces
         AcquisitionStateRidingHigh = 14,
         AcquisitionStateCollectedData = 15,
         AcquisitionStateGeneratingData = 16,
+        Running = Record,
+        DCS_Up = 17,
+        TriggerArmed = 18,
     }
 }

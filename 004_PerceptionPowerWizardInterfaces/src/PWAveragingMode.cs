@@ -82,5 +82,14 @@ namespace Perception.PowerWizard.Interfaces
         MeanPowerAverageSpecified = Cycles,
         AveragingOnCycleTorqueMeasurementMethodSignalBase = Cycles,
         BEFORE_MULTICHANNEL = Cycles,
+        // The setup editor's names (031)
+        RTFDB = RTFDBInterval,
+        RTFDBCycles = RTFDBSamples,
+        Instant = None,
+        Timed = Interval,
+        ByCycleEdge = Cycles,
+        TimedStable = 5,
+        CyclicStable = 6,
+        AllStable = 7,
     }
 }

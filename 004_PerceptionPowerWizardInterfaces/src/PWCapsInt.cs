@@ -38,5 +38,8 @@ namespace Perception.PowerWizard.Interfaces
         FREQUENCY = 11,
         FREQUENCY_DRIVE = 12,
         TorqueReadoutTransducersCount = 13,
+        PWVoltageChannelCount = VoltageChannelCount,
+        HasDriveTrainType = 14,
+        SpeedCapablility = 15,
     }
 }

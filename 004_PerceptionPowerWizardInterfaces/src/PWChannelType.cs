@@ -51,5 +51,20 @@ namespace Perception.PowerWizard.Interfaces
         RPM = 12,
         FrequencyDrive = 13,
         TachometerInterfaceDrive = 14,
+        // The setup editor's names (031): the same channels, and the amplifier kinds a zero balance acts on
+        AnalogTorqueVoltage = AnalogTorque,
+        DigitalSpeedFrequency = DigitalSpeed,
+        DigitalTorqueFrequency = DigitalTorque,
+        CurrentOnly = Current,
+        VoltageOnly = Voltage,
+        PWVoltageChannel = Voltage,
+        TorqueFl = TorqueSensor,
+        SpeedFl = SpeedSensor,
+        Bridge = 15,
+        Dc = 16,
+        Pressure = 17,
+        Temperature = 18,
+        Thermocouple = 19,
+        DrivetrainTorque = 20,
     }
 }

@@ -8,5 +8,8 @@ namespace Perception.PowerWizard.Interfaces
         Data,
         Viewer,
         Setpoint = 2,
+        AdHocConsumer = 3,
+        DisplayControl = 4,
+        SpectralDisplay = 5,
     }
 }

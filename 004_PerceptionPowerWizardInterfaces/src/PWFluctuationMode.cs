@@ -13,5 +13,9 @@ namespace Perception.PowerWizard.Interfaces
         NoFluctuation = None,
         Time = Interval,
         Standard = 3,
+        // The setup editor's names (031)
+        Off = None,
+        Cycles = Samples,
+        Custom = 4,
     }
 }

@@ -92,5 +92,18 @@ namespace Perception.PowerWizard.Interfaces
         GroupFluctuation = 47,
         VoltageFluctuation = 48,
         VoltageFactor = 49,
+        // The setup editor's names (031)
+        MU = MeasurementUncertainty,
+        HarmonicPowerAndRMS = HarmonicsPowerAndRMS,
+        dqtransforms = DQ0,
+        Dq0ZeroTransformation = DQ0,
+        AlphaBetaTransformation = SpaceVectors,
+        PhaseAngles = AnglesToFirstVoltage,
+        Phasors = 50,
+        HarmonicRMS = 51,
+        BEARING_ORBIT = 52,
+        General_BasicMotor_BrushlessDCMotor_BrushedDCMotor_Simple = 53,
+        LowPassfilters_100Hz_Electrical_Channels = 54,
+        LowPassfilters_100Hz_Mechanical_Channels = 55,
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Interfaces.Components;
@@ -9,7 +11,7 @@ namespace Perception.Components
     /// The base of a sheet's components: a user control known by its user name, restricted to the user's rights,
     /// that asks its sheet to delete it and stores its name with the workbench.
     /// </summary>
-    public class SheetComponent : UserControl, ISheetComponent, ISheetComponentClose, ISerializable, IRestrictions
+    public class SheetComponent : UserControl, ISheetComponent, ISheetComponentClose, ISerializable, IRestrictions, INotifyPropertyChanged
     {
         private const string serUserName = "SheetComponent.UserName";
         private string _userName;
@@ -26,6 +28,7 @@ namespace Perception.Components
             _userName = Tools.GetValue(info, serUserName, (string)null);
         }
 
+        public event PropertyChangedEventHandler PropertyChanged;
         public event EventHandler UserNameChanged;
         public event EventHandler ToolItemsUpdated;
         public event EventHandler RebuildDynamicMenuRequested;
@@ -89,6 +92,11 @@ namespace Perception.Components
         protected virtual void OnDisposed(object sender, EventArgs e)
         {
             Disposed -= OnDisposed;
+        }
+
+        protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
         protected void FireDeleteRequested()

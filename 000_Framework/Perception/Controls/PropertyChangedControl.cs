@@ -7,7 +7,17 @@ namespace Perception.Controls
     /// <summary>A user control that tells its property changes (INotifyPropertyChanged) by name.</summary>
     public class PropertyChangedControl : UserControl, INotifyPropertyChanged
     {
+        public PropertyChangedControl()
+        {
+            Disposed += OnDisposed;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
+
+        protected virtual void OnDisposed(object sender, System.EventArgs e)
+        {
+            Disposed -= OnDisposed;
+        }
 
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
         {
