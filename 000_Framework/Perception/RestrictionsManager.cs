@@ -17,6 +17,17 @@ namespace Perception
                 return _restricted.Contains(name);
         }
 
+        public bool ContainsRestrictions
+        {
+            get { lock (_restricted) return _restricted.Count > 0; }
+        }
+
+        /// <summary>A control is restricted under its ID as under its name (the ID's digits).</summary>
+        public RestrictionsType GetRestriction(int restrictionID)
+        {
+            return IsRestricted(restrictionID.ToString(System.Globalization.CultureInfo.InvariantCulture)) ? RestrictionsType.ReadOnly : RestrictionsType.None;
+        }
+
         public void SetRestricted(string name, bool restricted)
         {
             lock (_restricted)

@@ -10,5 +10,9 @@ namespace Perception
         RightsReadOnly = ReadOnly,
         RESTRICT_READWRITE = ReadOnly,
         Restricted_User = ReadOnly,
+        Enabled = None,
+        ConfigureDopenabled = 2,
+        NoRight = 3,
+        Basic = 4,
     }
 }

@@ -199,6 +199,11 @@ namespace Perception
             form.Activate();
         }
 
+        public void Hide(ISheet sheet)
+        {
+            (sheet as Control)?.FindForm()?.Hide();
+        }
+
         public List<T> GetAllOfType<T>()
         {
             var result = new List<T>();

@@ -11,5 +11,7 @@ namespace Perception
         Normal = 5,
         Rest = 6,
         Design = 7,
+        Configure = 8,
+        ShowInvisible = 9,
     }
 }

@@ -19,5 +19,12 @@ namespace Perception.PowerWizard.Interfaces
         /// Takes the channels named in <paramref name="channelConfig"/> back from the hardware.
         /// </summary>
         void ReAttachChannels(Dictionary<string, IPWChannelFormulaInput> channelConfig);
+
+        /// <summary>Assigns the channel to the phase (or side).</summary>
+        void SetChannel(IPWChannel channel, int phase);
+
+        /// <summary>Takes every channel off the setup.</summary>
+        void RemoveChannels();
     }
+
 }

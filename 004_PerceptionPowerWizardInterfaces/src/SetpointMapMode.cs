@@ -6,6 +6,8 @@ namespace Perception.PowerWizard.Interfaces
         /// Default member, value 0.
         /// </summary>
         Standard,
-        Differential
+        Differential,
+        StandardMap = Standard,
+        DiffMap = Differential,
     }
 }

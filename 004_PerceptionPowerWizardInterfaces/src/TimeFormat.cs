@@ -10,5 +10,11 @@ namespace Perception.PowerWizard.Interfaces
         UTCAbsolute = 2,
         Instantaneous = 3,
         NormalizedCyclePct = 4,
+        // The setup editor's names (031)
+        Relative = relative,
+        AbsoluteUTC = UTCAbsolute,
+        SecondsSinceTestStart = 5,
+        TestStartLocalTime = 6,
+        TestStartUtc = 7,
     }
 }

@@ -6,5 +6,7 @@ namespace DataSrcManager
     {
         NameComplete = 0,
         Normal = 1,
+        DM_VALIDATE_UNIQUE = 2,
+        DataMan_Valid_PartialName = 3,
     }
 }

@@ -14,5 +14,8 @@ namespace Perception.ILO.Engine
         AcquisitionManualStore = 5,
         /// <summary>The recording is held in the mainframe's memory only.</summary>
         ToRAM = 6,
+        CDSMTriggered = 7,
+        DualPostProcessed = 8,
+        DualRPM = 9,
     }
 }

@@ -8,5 +8,8 @@ namespace Perception.ILO.Engine
         GN310_FAST,
         GN610_FAST,
         GN610_FAST_PLUS,
+        EC200_C600,
+        EC201_C600,
+        EC210_C204,
     }
 }

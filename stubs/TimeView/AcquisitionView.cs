@@ -6,5 +6,8 @@ namespace TimeView
     {
         Normal = 0,
         IRigByTest = 1,
+        Single = 2,
+        View_2Dx = 3,
+        Wfm_and_XY = 4,
     }
 }

@@ -22,5 +22,13 @@ namespace Perception.Common
 
         /// <summary>The experiment: the active recording with the workbench stored in it.</summary>
         RecordingInterface.IExperiment Experiment { get; }
+
+        /// <summary>Whether the program runs in the definer mode (restrictions are edited, not applied).</summary>
+        bool DefinerMode { get; }
+
+        IRestrictionsManager RestrictionsManager { get; }
+
+        /// <summary>Where automation (remote procedure call) handlers register.</summary>
+        IRPC_CallbackManager RPC_CallbackManager { get; }
     }
 }

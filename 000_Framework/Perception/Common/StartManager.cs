@@ -14,6 +14,17 @@ namespace Perception.Common
 
         public static StartManager Instance { get { return s_instance; } }
 
+        /// <summary>What the start is waiting for now (e.g. the client being asked), empty when nothing.</summary>
+        public string StatusDescription { get; private set; } = string.Empty;
+
+        public event System.Action<string> StatusDescriptionChanged;
+
+        private void SetStatusDescription(string description)
+        {
+            StatusDescription = description ?? string.Empty;
+            StatusDescriptionChanged?.Invoke(StatusDescription);
+        }
+
         public bool IsBlocked
         {
             get { lock (_blocks) return _blocks.Count > 0; }
@@ -51,17 +62,28 @@ namespace Perception.Common
         }
 
         /// <summary>Asks every client whether the program may start; a blocked program may not.</summary>
-        public bool CanStart()
+        public bool CanStart(System.Windows.Forms.IWin32Window owner = null)
         {
             if (IsBlocked)
                 return false;
             List<IStartClient> clients;
             lock (_clients)
                 clients = new List<IStartClient>(_clients);
-            foreach (IStartClient client in clients)
-                if (!client.CanStart())
-                    return false;
-            return true;
+            try
+            {
+                foreach (IStartClient client in clients)
+                {
+                    SetStatusDescription(client.StatusDescription);
+                    string details;
+                    if (client.PreStart(owner, out details) != StartCondition.Proceed)
+                        return false;
+                }
+                return true;
+            }
+            finally
+            {
+                SetStatusDescription(string.Empty);
+            }
         }
     }
 }

@@ -12,6 +12,13 @@ namespace Perception.Common
             OpenRecording = 2,
             Revert = 3,
             Start = 4,
+            ControlUpdate = 5,
+            LayoutAndFormulaDatabaseUpdates = 6,
+            PowerWizardLoad = 7,
+            PowerWizardBindDiagram = 8,
+            AttachHarmonic = 9,
+            BatchMultipleProposalsForRulers = 10,
+            TimeSessionUI = 11,
         }
 
         public delegate void DeferUpdatesHandler(Action action);

@@ -12,9 +12,15 @@ namespace Perception.Controls
             _program = program;
         }
 
-        public bool CanStart()
+        public StartCondition PreStart(System.Windows.Forms.IWin32Window WindowHandle, out string StartConditionDetails)
         {
-            return _program != null;
+            StartConditionDetails = string.Empty;
+            return _program != null ? StartCondition.Proceed : StartCondition.RejectedByUser;
+        }
+
+        public string StatusDescription
+        {
+            get { return "Checking the problems"; }
         }
     }
 }

@@ -27,5 +27,13 @@ namespace Perception.Interfaces
 
         /// <summary>Shows the sheet's window in front.</summary>
         void Show(ISheet sheet);
+
+        /// <summary>Hides the sheet's window; the sheet stays open.</summary>
+        void Hide(ISheet sheet);
+
+        void Remove(ISheet sheet);
+
+        /// <summary>The sheet of the active window, or null.</summary>
+        ISheet GetActiveSheet();
     }
 }

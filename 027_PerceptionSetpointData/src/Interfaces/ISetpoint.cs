@@ -1,6 +1,6 @@
 namespace Perception.SetpointData.Interfaces
 {
-    public enum SetpointValueType { Unknown, X, Y, Z }
+    public enum SetpointValueType { Unknown, X, Y, Z, XValue = X, YValue = Y, ZValue = Z }
 
     public interface ISetpointSingleValue
     {

@@ -17,6 +17,13 @@ namespace Perception.Interfaces
         NO_CYCLE_PROVIDER = 0x02000904,
         INCOMPATIBLE_CYCLE_PROVIDER = 0x02000905,
         WRONG_CYCLE_VALUE = 0x02000906,
+        // The setup editor's measurement uncertainty problems (031)
+        Error_RecoderNotSet = 0x02000907,
+        Error_SensorNotSet = 0x02000908,
+        Error_SpeedSensorNotSet = 0x02000909,
+        Error_InvalidWorkingRange = 0x0200090A,
+        Error_WorkingRangeOutOfBoundaries_Nominal = 0x0200090B,
+        Error_WorkingRangeOutOfBoundaries_Span = 0x0200090C,
 
         // Measurement uncertainty settings: the uncertainty cannot be computed, the measurement still runs.
         NO_RECORDER_DEFINED = 0x01000910,
@@ -43,5 +50,9 @@ namespace Perception.Interfaces
         RTFDBMUVoltageSenorNotAvailable = 0x01000925,
         RTFDBMUVoltageSensorDisabled = 0x01000926,
         RTFDBMUVoltageSensorFailure = 0x01000927,
+        Warning_UnsupportedRecorder = 0x01000928,
+        Warning_UnsupportedSensor = 0x01000929,
+        Warning_UnsupportedSpeedSensor = 0x0100092A,
+        Warning_InvalidIrregularStress = 0x0100092B,
     }
 }

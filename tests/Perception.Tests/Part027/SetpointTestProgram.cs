@@ -20,6 +20,9 @@ namespace Perception.Tests.Part027
         public IComponentManager ComponentManager { get { return Perception.ComponentManager.Instance; } }
         public ISheetManager SheetManager { get { return Perception.SheetManager.Instance; } }
         public void RegisterResetCallback(IResetCallback resetCallback) { }
+        public bool DefinerMode { get { return false; } }
+        public IRestrictionsManager RestrictionsManager { get { return null; } }
+        public IRPC_CallbackManager RPC_CallbackManager { get { return null; } }
 
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
 

@@ -1,9 +1,14 @@
 namespace Perception.Core.TechnicalUnits
 {
-    /// <summary>Whether a unit may take engineering prefixes (m, k, ...).</summary>
+    /// <summary>Which engineering prefixes a unit may take: the base unit, milli, and the exponents (k, M, ...).</summary>
+    [System.Flags]
     public enum AllowEngineeringUnits
     {
-        No,
-        Yes,
+        No = 0,
+        None = No,
+        Base = 1,
+        Milli = 2,
+        Exponent = 4,
+        Yes = Base | Milli | Exponent,
     }
 }

@@ -29,5 +29,17 @@ namespace Perception.Interfaces.Help
         ePowerTorqueTransducerMeasuringTime,
         RECORDINGPREFERENCES,
         RECORDINGAUTOMERGE,
+        // The setup editor's topics (031)
+        PowerWizard,
+        PowerWizardOptions,
+        PowerWizard_Settings,
+        PowerWizard_Setup_Page,
+        SetpointCollectionManager = SetpointCollectionEditor,
+        kTopicId_DQ0Settings = DQ0TransformSettings,
+        SETTINGS_ELECTRICAL_MU = MeasurementUncertaintySettingsElectricalPower,
+        OffsetAngleCorrectionUserCalibration = OffsetAngleEvaluationRoutine,
+        AvailableMeasurementMethods_UserDefinedColorMap,
+        Various_Public_Definitions,
+        BuiltIn,
     }
 }

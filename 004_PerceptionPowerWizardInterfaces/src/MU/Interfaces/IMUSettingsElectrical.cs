@@ -17,5 +17,13 @@ namespace Perception.MU.Interfaces
         PWFilterTypes VoltageFilterType { get; }
         IReadOnlyList<IBaseSensor> BurdenResistors { get; }
         IReadOnlyList<double> CurrentChannelAmplifierSpans { get; }
+
+        /// <summary>Whether the phase's voltage and current channels sit together as the uncertainty computation needs.</summary>
+        bool ValidatePhaseCompanionChannelsForMU(int Phase, out Perception.Interfaces.ProblemType? Reason);
+
+        bool ValidatePhaseSideMURecorder(Perception.PowerWizard.Interfaces.PWSignalType SignalType, int PhaseSide, out Perception.Interfaces.ProblemType? Reason);
+
+        bool ValidatePhaseSideMUSensor(Perception.PowerWizard.Interfaces.PWSignalType SignalType, int PhaseSide, out Perception.Interfaces.ProblemType? Reason);
     }
+
 }

@@ -19,5 +19,17 @@ namespace Perception.MU.Interfaces
         IReadOnlyList<double> SpeedPrecision { get; }
         IReadOnlyList<int> FrequencyPrescaling { get; }
         double AcquisitionSampleRateFast { get; }
+
+        /// <summary>Whether the recorder of the side's channel of that signal kind serves the uncertainty computation.</summary>
+        bool ValidatePhaseSideMURecorder(Perception.PowerWizard.Interfaces.PWSignalType SignalType, int PhaseSide, out Perception.Interfaces.ProblemType? Reason);
+
+        bool ValidatePhaseSideMUSensor(Perception.PowerWizard.Interfaces.PWSignalType SignalType, int PhaseSide, out Perception.Interfaces.ProblemType? Reason);
+
+        bool ValidateSideMUWorkingRange(int Side, out Perception.Interfaces.ProblemType? Reason);
+
+        bool ValidateSideMUParasiticLoad(int Side, out Perception.Interfaces.ProblemType? Reason);
+
+        bool ValidateSideMUMeasuringTime(int Side, out Perception.Interfaces.ProblemType? Reason, out double MinMeasuringTime);
     }
+
 }
