@@ -70,6 +70,28 @@ namespace Perception.PowerWizard
         }
 
         /// <summary>
+        /// Selects <paramref name="activeObject"/> (the diagram itself selects nothing); the
+        /// container, when given, is scrolled into view.
+        /// </summary>
+        internal void SetActiveObjects(object activeObject, BlockContainer blockContainer)
+        {
+            ActiveObject = activeObject is IPWDiagram ? null : activeObject;
+            if (blockContainer != null)
+            {
+                Rectangle bounds = blockContainer.Bounds;
+                AutoScrollPosition = new Point((int)(bounds.Left * _zoom), (int)(bounds.Top * _zoom));
+            }
+        }
+
+        /// <summary>
+        /// Where <paramref name="block"/> is drawn; null for a block not on the diagram.
+        /// </summary>
+        internal BlockContainer GetBlockContainerForBlock(IPWBlock block)
+        {
+            return block?.Location != null && Blocks.Contains(block) ? new BlockContainer(block, GetBlockRectangle(block.Location)) : null;
+        }
+
+        /// <summary>
         /// Scale of the drawing (1 = 100 %).
         /// </summary>
         internal double Zoom
@@ -205,7 +227,8 @@ namespace Perception.PowerWizard
                         g.DrawImage(image, rect);
                     }
                 }
-                g.DrawRectangle(block == _activeObject ? Pens.DodgerBlue : Pens.Gray, rect);
+                bool active = block == _activeObject;
+                BlockContainer.DrawRoundedRect(rect, active ? Color.DodgerBlue : Color.Gray, Color.Transparent, BlockContainer.GetBorderStyle(active), g, BlockContainer.GetBorderWidth(active), true);
                 DrawName(g, block.Name, rect);
 
                 foreach (IPWBlockConnector connector in block.InAndOutputs)

@@ -1,0 +1,8 @@
+namespace Perception.PowerWizard
+{
+    /// <summary>The restriction IDs of the setpoint table component's menu items (their Tag).</summary>
+    public enum SetpointTableRestrictionsID
+    {
+        Delete = 1,
+    }
+}
