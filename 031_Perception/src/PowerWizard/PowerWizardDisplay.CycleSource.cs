@@ -6,8 +6,8 @@ internal partial class PowerWizardDisplay
 {
     /// <summary>
     /// Lets the grid of every pane of the layout follow the signal cycles (the cycles of each
-    /// pane's active trace), as the layout's own pane settings do (SetColors), and shows the
-    /// result in <paramref name="view"/> when one is given.
+    /// pane's active trace), as the layout's own pane settings do (SetColors). The view shows the
+    /// layout's pages as they are set here.
     /// </summary>
     internal static void SetDisplayCycleSource(DLayout layout, IDView view)
     {
@@ -30,6 +30,5 @@ internal partial class PowerWizardDisplay
             }
         }
 
-        view?.Refresh();
     }
 }
