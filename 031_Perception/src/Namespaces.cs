@@ -18,14 +18,12 @@ namespace Perception.Controls.Options.Generic { }
 namespace Perception.Core.PerceptionService { }
 namespace Perception.Core.Types { }
 namespace Perception.Dialogues { }
-namespace Perception.FormulaDB { }
 namespace Perception.ILO.Engine.Common.Variable { }
 namespace Perception.Iconis { }
 namespace Perception.NssRegionNS { }
 namespace Perception.Phasor.Data { }
 namespace Perception.PhasorData.Model { }
 namespace Perception.PhasorData.ViewModel { }
-namespace Perception.Setpoint.Formula { }
 namespace Perception.Sheets.DataSource { }
 namespace Perception.SheetsUI.Interfaces { }
 namespace Perception.SheetsUI.UI.SensorManagement { }

@@ -17,7 +17,6 @@ using Perception.Controls.Extended_Controls.Header;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
 using Perception.DataSrc.Core;
-using Perception.FormulaDB;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
 using Perception.PowerWizard.Data;

@@ -20,7 +20,6 @@ using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.RTFormulaDatabase;
 using Perception.Serialization;
-using Perception.Setpoint.Formula;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
 using Perception.Sheets;
