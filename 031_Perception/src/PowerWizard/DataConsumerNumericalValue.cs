@@ -89,7 +89,7 @@ namespace Perception.PowerWizard
                     double _ = 0;
                     // The second GetData overload is tried only when the first returned no
                     // samples.
-                    dataProvider.GetData(start, end, false, ref y, ref _, ref time);
+                    dataProvider.GetData(start, end, false, out y, out _, out time);
                 }
 
                 if ((y != null) && (y.Length >= 1))

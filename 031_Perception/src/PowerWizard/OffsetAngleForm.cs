@@ -247,7 +247,7 @@ namespace Perception.PowerWizard
             }
             _oldArchive = OffsetAngleRecordingHelper.GetCurrentArchive();
 
-            OffsetAngleRecordingHelper.GetNextRecordingName(ref _nextRecName, ref _nextNumber);
+            OffsetAngleRecordingHelper.GetNextRecordingName(out _nextRecName, out _nextNumber);
             OffsetAngleRecordingHelper.SetTempArchive();
             OffsetAngleRecordingHelper.ClearTempArchive();
             OffsetAngleRecordingHelper.CloseActiveRecording();
