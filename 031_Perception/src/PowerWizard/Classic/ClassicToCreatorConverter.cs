@@ -169,12 +169,13 @@ namespace Perception.PowerWizard
         }
 
         /// <summary>
-        /// The measurement points of the blocks' connectors, inputs before outputs.
+        /// The measured points of the blocks' connectors (those given a measurement method),
+        /// inputs before outputs. Cycle detection and efficiencies are set up on these only.
         /// </summary>
         internal static List<IPWMeasurementPoint> GetMeasurementPointsFromBlocks(List<IPWBlock> blocks)
         {
             return blocks.Where(b => b != null).SelectMany(b => b.InAndOutputs)
-                .Select(c => c?.MeasurementPoint).Where(mp => mp != null).ToList();
+                .Select(c => c?.MeasurementPoint).Where(mp => mp?.MeasurementMethod != null).ToList();
         }
 
         /// <summary>
