@@ -68,7 +68,7 @@ namespace Perception.PowerWizard
 
       private Deployer _deployer = Deployer.Instance;
 
-      private List<Sheets.ISheet> _createdHarmonicsSheets = new List<Sheets.ISheet>();
+      private List<ISheet> _createdHarmonicsSheets = new List<ISheet>();
 
       private List<string> _loadedHarmonicsSheets = new List<string>();
 
