@@ -5,5 +5,6 @@ namespace TimeView
     {
         ZoomIn = 0,
         ZoomOut = 1,
+        Auto = 2,
     }
 }

@@ -8,5 +8,10 @@ namespace TimeView
         DPanes Panes { get; }
 
         void Activate();
+
+        /// <summary>Takes the page out of its layout.</summary>
+        void Delete();
+
+        DPageProp PageProp { get; }
     }
 }

@@ -14,5 +14,13 @@ namespace TimeView
         XAnnoModeType XAnnoMode { get; }
 
         double YAnnoWidth { get; }
+
+        YAnnoCursorModeType YAnnoCursorMode { get; set; }
+
+        /// <summary>The colour (OLE) of the lines between panes.</summary>
+        uint PaneSeparatorColor { get; set; }
+
+        /// <summary>Whether events (markers, triggers) are shown.</summary>
+        bool EventShow { get; set; }
     }
 }

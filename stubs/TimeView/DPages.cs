@@ -15,5 +15,7 @@ namespace TimeView
 
         /// <summary>The index (from 1) of the page, 0 when it is not in the layout.</summary>
         int Index(DPage page);
+
+        DPage AddPage();
     }
 }

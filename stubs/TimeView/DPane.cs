@@ -4,7 +4,12 @@ namespace TimeView
 {
     public class DPane
     {
-        private readonly DTraceList _traces = new DTraceList();
+        private readonly DTraceList _traces;
+
+        public DPane()
+        {
+            _traces = new DTraceList { Pane = this };
+        }
 
         public DTraceList Traces { get { return _traces; } }
 

@@ -10,5 +10,7 @@ namespace TimeView
         int GridHeight { get; }
 
         bool GridShow { get; set; }
+
+        GridModeType GridMode { get; set; }
     }
 }

@@ -6,5 +6,10 @@ namespace TimeView
         int Count { get; }
 
         DPane ActivePane { get; }
+
+        /// <summary>The index (from 1) of the active pane.</summary>
+        int ActivePaneIndex { get; set; }
+
+        DPane AddPane();
     }
 }

@@ -2,7 +2,7 @@
 // name is the data pool name of the data source it shows.
 namespace TimeView
 {
-    public class DTrace : IDTrace, ITraceProp
+    public class DTrace : IDTrace, DTraceProp
     {
         public DTrace(string name)
         {
@@ -14,7 +14,9 @@ namespace TimeView
         /// <summary>The data source the trace draws.</summary>
         public RecordingInterface.IDataSrc DataSrc { get; set; }
 
-        public ITraceProp TraceProp { get { return this; } }
+        public DTraceProp TraceProp { get { return this; } }
+
+        ITraceProp IDTrace.TraceProp { get { return this; } }
 
         public string DataSourceName { get { return Name; } }
 
@@ -28,6 +30,9 @@ namespace TimeView
         }
 
         public bool ShowZeroLine { get; set; }
+        public bool FixedScale { get; set; }
+        public TraceScaleType ScaleType { get; set; }
+        public DTrace ScaleTrace { get; set; }
 
         /// <summary>The pane the trace is drawn in.</summary>
         public DPane Pane { get; set; }

@@ -6,5 +6,11 @@ namespace TimeView
         int Count { get; }
 
         DTrace ActiveTrace { get; }
+
+        /// <summary>The index (from 1) of the active trace.</summary>
+        int ActiveTraceIndex { get; set; }
+
+        /// <summary>Adds a trace drawing the data source of that name.</summary>
+        void AddDataSource(out DTrace trace, string dataSourceName);
     }
 }

@@ -13,5 +13,6 @@ namespace TimeView
         RMT_DatasetLoadingMode = 5,
         None = 6,
         Freeze = 7,
+        Overlay = 8,
     }
 }

@@ -14,7 +14,7 @@ namespace Perception.Components
     public class SheetComponent : UserControl, ISheetComponent, ISheetComponentClose, ISerializable, IRestrictions, INotifyPropertyChanged
     {
         private const string serUserName = "SheetComponent.UserName";
-        private string _userName;
+        protected string m_strUserName;
         private RestrictionsType _restrictions;
         protected EventHandler _deleteRequested;
 
@@ -25,7 +25,7 @@ namespace Perception.Components
 
         protected SheetComponent(SerializationInfo info, StreamingContext context) : this()
         {
-            _userName = Tools.GetValue(info, serUserName, (string)null);
+            m_strUserName = Tools.GetValue(info, serUserName, (string)null);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -41,12 +41,12 @@ namespace Perception.Components
 
         public string UserName
         {
-            get { return _userName; }
+            get { return m_strUserName; }
             set
             {
-                if (_userName == value)
+                if (m_strUserName == value)
                     return;
-                _userName = value;
+                m_strUserName = value;
                 SetUserNameInternal(value);
                 UserNameChanged?.Invoke(this, EventArgs.Empty);
             }
@@ -62,6 +62,12 @@ namespace Perception.Components
                 SetReadOnly();
             }
         }
+
+        /// <summary>Whether the component's properties may be opened (menu item, header button).</summary>
+        public bool PropertiesEnabled { get; set; } = true;
+
+        /// <summary>Whether the component shows its context menu.</summary>
+        public bool ShowContextMenu { get; set; } = true;
 
         /// <summary>Whether the user may close (delete) the component.</summary>
         public bool CloseEnabled { get; set; } = true;
@@ -102,6 +108,13 @@ namespace Perception.Components
         protected void FireDeleteRequested()
         {
             _deleteRequested?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>The user entered the component: it becomes the active one and its sheet shows its tool bar.</summary>
+        protected void FireEntered()
+        {
+            IsActive = true;
+            FireToolItemsUpdated();
         }
 
         protected void FireToolItemsUpdated()
@@ -149,7 +162,7 @@ namespace Perception.Components
 
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue(serUserName, _userName);
+            info.AddValue(serUserName, m_strUserName);
         }
     }
 }

@@ -30,6 +30,16 @@ namespace Perception.Components
         /// <summary>Whom the table asks for the restriction IDs of its cells; none by default.</summary>
         public object RestrictionsID_Callback { get; set; }
 
+        /// <summary>Whether the table shows its user name above the grid.</summary>
+        public bool ShowControlName { get; set; } = true;
+
+        /// <summary>Whether the user may not edit the cells.</summary>
+        public bool TableLocked
+        {
+            get { return dataGridView.ReadOnly; }
+            set { dataGridView.ReadOnly = value; }
+        }
+
         private readonly List<string> _titleRow = new List<string>();
         private string _cornerText = string.Empty;
         private UserTableModel _userTable;

@@ -56,5 +56,32 @@ namespace Perception.Win32
                 return NativeDestroyIcon(hIcon);
             return true;
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "AnimateWindow")]
+        private static extern bool NativeAnimateWindow(IntPtr hWnd, int dwTime, Enumerations.AW dwFlags);
+
+        /// <summary>Shows or hides the window with an animation; elsewhere than on Windows it is shown or hidden at once.</summary>
+        public static bool AnimateWindow(IntPtr hWnd, int dwTime, Enumerations.AW dwFlags)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return NativeAnimateWindow(hWnd, dwTime, dwFlags);
+            Control control = Control.FromHandle(hWnd);
+            if (control == null)
+                return false;
+            control.Visible = (dwFlags & Enumerations.AW.HIDE) == 0;
+            return true;
+        }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "SendMessage")]
+        private static extern IntPtr NativeSendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        /// <summary>Sends the window message; elsewhere than on Windows no native window takes it.</summary>
+        public static IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return NativeSendMessage(hWnd, msg, wParam, lParam);
+            return IntPtr.Zero;
+        }
     }
+
 }

@@ -17,7 +17,7 @@ namespace Perception.Core.Conversion
         /// Parses a number written in the current culture (or, failing that, the invariant one); a unit
         /// after it (as ConvertDoubleToString writes it) is passed over. NaN when it is no number.
         /// </summary>
-        public static double ConvertStringToDouble(string value)
+        public static double ConvertStringToDouble(this string value)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return double.NaN;
@@ -49,11 +49,11 @@ namespace Perception.Core.Conversion
         }
 
         /// <summary>
-        /// Writes a value with the given number of significant digits, followed by the unit.
+        /// Writes a value with the given number of significant digits (4 unless given), followed by the unit.
         /// </summary>
-        public static string ConvertDoubleToString(double value, int significantDigits, string unit)
+        public static string ConvertDoubleToString(this double value, int numDigits = 4, string unit = null)
         {
-            string text = value.ToString("G" + Math.Max(1, significantDigits), CultureInfo.CurrentCulture);
+            string text = value.ToString("G" + Math.Max(1, numDigits), CultureInfo.CurrentCulture);
             return string.IsNullOrEmpty(unit) ? text : text + " " + unit;
         }
 
