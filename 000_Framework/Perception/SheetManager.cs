@@ -160,6 +160,38 @@ namespace Perception
             return workbook == null ? null : Misc.GetContainedSheet(workbook.ActiveMdiChild);
         }
 
+        /// <summary>Shows the window of the sheet in the workbench's main window and activates it.</summary>
+        public void Show(ISheet sheet)
+        {
+            Form window = GetSheetWindow(sheet);
+            if (window == null)
+                return;
+            window.Show();
+            window.Activate();
+        }
+
+        /// <summary>Hides the window of the sheet; the sheet stays loaded.</summary>
+        public void Hide(ISheet sheet)
+        {
+            Form window = GetSheetWindow(sheet);
+            if (window != null)
+                window.Hide();
+        }
+
+        private static Form GetSheetWindow(ISheet sheet)
+        {
+#pragma warning disable CS0618
+            IProgram program = ProgramProvider.Program;
+#pragma warning restore CS0618
+            Form workbook = program == null || program.Workbench == null ? null : program.Workbench.PrimaryWorkbook as Form;
+            if (workbook == null || sheet == null)
+                return null;
+            foreach (Form child in workbook.MdiChildren)
+                if (Misc.GetContainedSheet(child) == sheet)
+                    return child;
+            return null;
+        }
+
         public List<T> GetAllOfType<T>()
         {
             var result = new List<T>();

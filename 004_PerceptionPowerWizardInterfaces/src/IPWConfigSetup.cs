@@ -11,6 +11,8 @@ namespace Perception.PowerWizard.Interfaces
 
         IPWMeasurementMethod MeasurementMethod { get; }
 
+        IReadOnlyList<PWOptionalFormulas> OptionalFormulas { get; }
+
         bool Valid { get; }
 
         IReadOnlyList<IPWChannel> GetChannels(PWChannelType channelType, bool useHardwareChannels = false);

@@ -2,7 +2,7 @@ using System.Drawing;
 
 namespace Perception.PowerWizard.Interfaces
 {
-    public interface IPWEventBitChannel : IPWChannel
+    public interface IPWEventBitChannel : IPWChannel, IPWFormulaInput
     {
         /// <summary>
         /// Sets enabled state, name and colour in one call.

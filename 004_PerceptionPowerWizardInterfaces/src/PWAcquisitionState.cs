@@ -12,6 +12,7 @@ namespace Perception.PowerWizard.Interfaces
         AcquisitionStateNone = Idle,
         idle = Idle,
         Initial = Idle,
+        Stop = Idle,
         Recording = Record,
         Logging = Record,
         Connected = 4,

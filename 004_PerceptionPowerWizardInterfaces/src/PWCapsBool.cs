@@ -10,5 +10,14 @@ namespace Perception.PowerWizard.Interfaces
         UseDigitalSpeedPosition, // Base class for UseDigitalSpeed-related infos
         UseBackToBack, // Used for back-to-back comparison, to be used for efficiency RMS formula insertion
         AllChannelsAreRelated = AllTuplesRelated,
+        CalculatedChannel = 8,
+        EventChannel = 9,
+        PWCB_ChannelProtectSpikes = 10,
+        PWCB_ChannelZeroMultimpleTimes = 11,
+        PWCB_ChannelZeroable = 12,
+        PWCD_ChannelSpanVariable = 13,
+        SupportsDigitalSignalSynchronization = 14,
+        s_CapSupportsPostProcessing = 15,
+        s_UseReferencePulseSupported = 16,
     }
 }

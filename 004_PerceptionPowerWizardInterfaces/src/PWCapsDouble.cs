@@ -13,6 +13,12 @@ namespace Perception.PowerWizard.Interfaces
 
         TorqueSpan,
 
-        SamplRate
+        SamplRate,
+        PWCD_AnalogFilterHighPass = 5,
+        PWCD_AnalogFilterLowPass = 6,
+        PWCD_ChannelSpanLowerLimit = 7,
+        PWCD_ChannelSpanUpperLimit = 8,
+        PWCD_DigitalFilterHighPass = 9,
+        PWCD_DigitalFilterLowPass = 10,
     }
 }

@@ -50,5 +50,13 @@ namespace Perception.PowerWizard.Interfaces
         TimeBased = DataSource,
         RTFDBValue = 6,
         Setpoint = 7,
+        PlotTime = 8,
+        Continuous = 12,
+        Generic = 13,
+        None = 14,
+        NotUsed = 15,
+        Recorded = 16,
+        pwdataDouble = 17,
+        pwdataNotAvailable = 18,
     }
 }

@@ -17,5 +17,10 @@ namespace Perception.PowerWizard.Interfaces
         Harmonics = 5,
         CriticallyDamped = 6,
         NotchFilter = 7,
+        PWFT_AntiAlias = 13,
+        PWFT_Bessel = Bessel,
+        PWFT_Custom = 15,
+        PWFT_NotSet = Unknown,
+        s_Unfiltered = Off,
     }
 }

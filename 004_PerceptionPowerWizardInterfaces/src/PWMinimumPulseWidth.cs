@@ -11,6 +11,13 @@ namespace Perception.PowerWizard.Interfaces
         MinimumPulseWidth_1us,
         MinimumPulseWidth_2us,
         MinimumPulseWidth_5us,
-        MinimumPulseWidth_10us
+        MinimumPulseWidth_10us,
+        s_Off_0_Ms = 7,
+        s_Pulse_128_Msec = 8,
+        s_Pulse_32_Msec = 9,
+        s_Pulse_512_Microsec = 10,
+        s_Pulse_64_Msec = 11,
+        s_Pulse_8_Microsec = 12,
+        s_Pulse_8_Msec = 13,
     }
 }

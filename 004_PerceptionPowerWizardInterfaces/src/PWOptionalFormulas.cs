@@ -92,5 +92,7 @@ namespace Perception.PowerWizard.Interfaces
         GroupFluctuation = 47,
         VoltageFluctuation = 48,
         VoltageFactor = 49,
+        Ext_LowerSampleRate = 77,
+        PWOF_CustomFilter = 78,
     }
 }

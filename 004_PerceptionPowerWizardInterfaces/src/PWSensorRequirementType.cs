@@ -11,6 +11,8 @@ namespace Perception.PowerWizard.Interfaces
         /// All is 4095, the lowest twelve bits set, so it includes both Standard (1) and Unique
         /// (2).
         /// </summary>
-        All = 4095
+        All = 4095,
+        SensorsAndHardware = 4096,
+        SensorsOnly = 4097,
     }
 }

@@ -208,5 +208,11 @@ namespace Perception.PowerWizard.Interfaces
         Electric = 0x10000000,
         Frequency = 0x20000000,
         ILO = 0x40000000,
+        GHS = 99,
+        NotUsed = 100,
+        ReceivedData = 101,
+        Sensor = 102,
+        pwsigPaintingOnly = 103,
+        pwsigTemperature = Temperature,
     }
 }

@@ -14,5 +14,9 @@ namespace Perception.PowerWizard.Interfaces
         None = 3,
         NotRelevant = None,
         Setpoint = 4,
+        Irrelevant = 7,
+        Neutral = 8,
+        Relevant = 9,
+        pwrNotSupported = 10,
     }
 }

@@ -913,6 +913,11 @@
             Transformer = 8,
             Probe_PAS_DIFF_SAFETY_EARTHED = 9,
             Probe_PAS_FLOATING_DIFF = 10,
+            VoltageGenerator = 11,
+            Resistor = 12,
+            Potentiometer = 13,
+            Thermocouple = 14,
+            ThermocoupleSimulator = 15,
             // The names the sensor sheet uses for the same kinds.
             PAS_SE = Probe_PAS_SE,
             PAS_SE_ISO = Probe_PAS_SE_ISO,

@@ -52,6 +52,52 @@ namespace DataSrcManager
             names = found.ToArray();
         }
 
+        private static PoolEntriesChangedEventHandler s_entriesAdded;
+        private static PoolEntriesChangedEventHandler s_entriesRemoved;
+
+        public event PoolEntriesChangedEventHandler EntriesAdded
+        {
+            add { lock (s_pool) s_entriesAdded += value; }
+            remove { lock (s_pool) s_entriesAdded -= value; }
+        }
+
+        public event PoolEntriesChangedEventHandler EntriesRemoved
+        {
+            add { lock (s_pool) s_entriesRemoved += value; }
+            remove { lock (s_pool) s_entriesRemoved -= value; }
+        }
+
+        public void Add(string name, PoolEntryType entryType)
+        {
+            if (string.IsNullOrEmpty(name))
+                return;
+            PoolEntriesChangedEventHandler handler;
+            lock (s_pool)
+            {
+                Entry entry;
+                if (!s_pool.TryGetValue(name, out entry))
+                {
+                    entry = new Entry(name);
+                    s_pool[name] = entry;
+                }
+                entry.EntryType = entryType;
+                handler = s_entriesAdded;
+            }
+            handler?.Invoke(new string[] { name });
+        }
+
+        public void Remove(string name)
+        {
+            PoolEntriesChangedEventHandler handler;
+            lock (s_pool)
+            {
+                if (string.IsNullOrEmpty(name) || !s_pool.Remove(name))
+                    return;
+                handler = s_entriesRemoved;
+            }
+            handler?.Invoke(new string[] { name });
+        }
+
         IPoolEntry IPoolEntries.this[string name] { get { return ((PoolEntries)this)[name]; } }
 
         /// <summary>

@@ -6,5 +6,6 @@ namespace DataSrcManager
     {
         NameComplete = 0,
         Normal = 1,
+        cDataManagerValidateNameAny = 3,
     }
 }

@@ -5,5 +5,6 @@ namespace DataSrcManager
     public interface IDataManager
     {
         PoolEntries PoolEntries { get; }
+        void MakeValidName(ref string name, DataManagerValidateName validate);
     }
 }

@@ -12,5 +12,17 @@ namespace DataSrcManager
 
         /// <summary>The names that match the pattern ('*' any characters, '?' one) and whose entry type shares a flag with the given one.</summary>
         void GetNames(string pattern, PoolEntryType entryType, out System.Array names);
+
+        /// <summary>Puts an entry of that name and type in the pool (as a data source does that publishes its data) and tells of it.</summary>
+        void Add(string name, PoolEntryType entryType);
+
+        /// <summary>Takes the entry of that name from the pool and tells of it.</summary>
+        void Remove(string name);
+
+        /// <summary>Entries were added to the pool; their names are given.</summary>
+        event PoolEntriesChangedEventHandler EntriesAdded;
+
+        /// <summary>Entries were removed from the pool; their names are given.</summary>
+        event PoolEntriesChangedEventHandler EntriesRemoved;
     }
 }

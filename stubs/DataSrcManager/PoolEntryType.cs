@@ -15,5 +15,6 @@ namespace DataSrcManager
         PoolEntryFile = 0x40,
         PoolEntryFilePair = 0x80,
         AllEntries = 0xFF,
+        deptSignal = 256,
     }
 }

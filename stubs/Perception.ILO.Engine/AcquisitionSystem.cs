@@ -56,7 +56,15 @@ namespace Perception.ILO.Engine
         void GetFieldBusSettings(CtrlFieldBusSettingItem item, out CtrlFieldBusConfigurationMode configMode, out double minimumLatency, out bool overrideLatency, out double userDefinedLatency, out bool overrideNaN, out double userDefinedNaN);
         void SetFieldBusSettings(CtrlFieldBusSettingItem item, CtrlFieldBusConfigurationMode configMode, double minimumLatency, bool overrideLatency, double userDefinedLatency, bool overrideNaN, double userDefinedNaN);
         bool GetFeatureEnabled(CtrlMainFrameFeature feature);
+
+        /// <summary>The acquisition system the mainframe belongs to.</summary>
+        IAcquisitionSystem AcquisitionSystem { get; }
+
+        /// <summary>Raised when the recorder name of the formula results changes.</summary>
+        event FormulaRecorderNameChangedHandler FormulaRecorderNameChanged;
     }
+
+    public delegate void FormulaRecorderNameChangedHandler(object sender, string newName);
 
     public interface CfgMainFrame
     {
@@ -311,6 +319,8 @@ namespace Perception.ILO.Engine
 
         public RTFSources RTFSources { get { return RTFormulaDB.RTFSources; } }
         public string FormulaRecorderName { get { return "Formulas"; } }
+        public IAcquisitionSystem AcquisitionSystem { get { return EngineAcquisitionSystem.Instance; } }
+        public event FormulaRecorderNameChangedHandler FormulaRecorderNameChanged { add { } remove { } }
         /// <summary>The EtherCAT card and CAN-out adapter the start setting PERCEPTION_MAINFRAME_MODULES gives, else none.</summary>
         public CtrlNonAcqModule EtherCATCard { get; private set; }
         public CtrlNonAcqModule CANOutAdapter { get; private set; }

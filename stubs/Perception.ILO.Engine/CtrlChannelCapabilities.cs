@@ -22,5 +22,12 @@ namespace Perception.ILO.Engine
         CtrlChannelCapabilitySignalCoupling = 17,
         CtrlChannelCapabilitySignalInput = 18,
         CtrlChannelCapabilityWHBridgeExciteVoltage_V = 19,
+        CCC_InputRangeInvert = 20,
+        CCC_InputRangeSpan = 21,
+        CCC_ScFilterSettingFrequency = 22,
+        CCC_ScFilterSettingTypes = 23,
+        CCC_SensorSettingName = 24,
+        CHCAP_AMPLIFIER_TYPE = 25,
+        CHCAP_ANALOG_INPUT_POLARITY = 26,
     }
 }

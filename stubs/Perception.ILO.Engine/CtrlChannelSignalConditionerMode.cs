@@ -16,5 +16,8 @@ namespace Perception.ILO.Engine
         SET_SWITCH = 11,
         VOLTAGE = 12,
         VoltageSource = 13,
+        CSCM_Normal = 14,
+        chsigSGBridge120 = 15,
+        chsigTemperature_RT40Cb = 16,
     }
 }

@@ -12,5 +12,8 @@ namespace Perception.ILO.Engine
         UNIVERSAL = 4,
         eDevSignalCoupling_AC = 0,
         eDevSignalCoupling_DC = 2,
+        SignalCoupling_Frequency_SensorSignal = 10,
+        SignalCoupling_Frequency_SingleEdgeSensorSignal = 11,
+        SignalCoupling_Frequency_SongleSensorSignal = 12,
     }
 }

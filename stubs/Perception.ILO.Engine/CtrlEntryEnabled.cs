@@ -4,5 +4,8 @@ namespace Perception.ILO.Engine
     public enum CtrlEntryEnabled
     {
         Disabled = 1,
+        CEE_Disabled = Disabled,
+        ctrlEntryDisabled = Disabled,
+        eentNotEnabled = Disabled,
     }
 }

@@ -4,10 +4,63 @@ namespace Perception.ILO.Engine
 {
     public class CtrlGroup
     {
+        public delegate void CapabilitiesChangedDelegate(object sender, CtrlGroupCapabilities Item, Capabilities args);
+        public delegate void RecorderChangedDelegate(object sender, CtrlRecorder Recorder);
+        public delegate void TimebaseSettingsChangedDelegate(object sender, CtrlRecorderTimebaseSettingItem Mask, double HighFrequency, double LowFrequency, double ContinuousSamplingFrequency);
+
+        private static readonly CapabilitiesUpdaters<CtrlGroupCapabilities> s_updaters = new CapabilitiesUpdaters<CtrlGroupCapabilities>();
+        private readonly System.Collections.Generic.Dictionary<CtrlGroupCapabilities, Capabilities> _capabilities = new System.Collections.Generic.Dictionary<CtrlGroupCapabilities, Capabilities>();
+        private double _highSamplingFrequency;
+
         public CtrlGroup()
+            : this("All")
         {
-            Name = "All";
+        }
+
+        public CtrlGroup(string name)
+        {
+            Name = name;
             Recorders = new CtrlRecorders(this);
+        }
+
+        public event CapabilitiesChangedDelegate CapabilitiesChanged;
+        public event RecorderChangedDelegate RecorderAdded;
+        public event RecorderChangedDelegate RecorderRemoved;
+        public event TimebaseSettingsChangedDelegate TimebaseSettingsChanged;
+
+        /// <summary>The highest sample rate the group's recorders compute real-time formulas at (a test sets it).</summary>
+        public double MaxRTFDBSampleRate { get; set; }
+
+        public static void RegisterCapabilitiesUpdater(ICapabilitiesUpdater<CtrlGroupCapabilities> updater)
+        {
+            s_updaters.Register(updater);
+        }
+
+        public static void UnregisterCapabilitiesUpdater(ICapabilitiesUpdater<CtrlGroupCapabilities> updater)
+        {
+            s_updaters.Unregister(updater);
+        }
+
+        /// <summary>Gives the group the capabilities of a setting (a test stands in for the hardware) and tells of it.</summary>
+        public void SetCapabilities(CtrlGroupCapabilities item, Capabilities capabilities)
+        {
+            _capabilities[item] = capabilities;
+            CapabilitiesChanged?.Invoke(this, item, capabilities);
+        }
+
+        public void GetCapabilities(CtrlGroupCapabilities item, out Capabilities capabilities)
+        {
+            capabilities = s_updaters.Get(_capabilities, item, this);
+        }
+
+        internal void OnRecorderAdded(CtrlRecorder recorder)
+        {
+            RecorderAdded?.Invoke(this, recorder);
+        }
+
+        internal void OnRecorderRemoved(CtrlRecorder recorder)
+        {
+            RecorderRemoved?.Invoke(this, recorder);
         }
 
         public string Name { get; set; }
@@ -22,7 +75,17 @@ namespace Perception.ILO.Engine
 
         /// <summary>The group's slow (decimated) and fast sample rates; equal unless stored at two rates.</summary>
         public double LowSamplingFrequency { get; set; }
-        public double HighSamplingFrequency { get; set; }
+        public double HighSamplingFrequency
+        {
+            get { return _highSamplingFrequency; }
+            set
+            {
+                if (_highSamplingFrequency == value)
+                    return;
+                _highSamplingFrequency = value;
+                TimebaseSettingsChanged?.Invoke(this, CtrlRecorderTimebaseSettingItem.ctfHigh, value, LowSamplingFrequency, value);
+            }
+        }
 
         public bool StorageActive { get; private set; }
 

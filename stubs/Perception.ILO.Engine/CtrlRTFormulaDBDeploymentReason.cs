@@ -5,6 +5,7 @@ namespace Perception.ILO.Engine
     public enum CtrlRTFormulaDBDeploymentReason
     {
         CtrlRTFormulaDBDeploymentReason_Formulas = 0,
-        CtrlRTFormulaDBDeploymentReason_System = 1
+        CtrlRTFormulaDBDeploymentReason_System = 1,
+        dbrAddFormula = 3,
     }
 }

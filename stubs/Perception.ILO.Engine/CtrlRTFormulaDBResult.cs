@@ -14,6 +14,7 @@ namespace Perception.ILO.Engine
         CtrlRTFormulaDBResult_NotDeployed = 3,
         CtrlRTFormulaDBResult_UnknownFormula = 4,
         CtrlRTFormulaDBResult_UnknownNode = 5,
-        CtrlRTFormulaDBResult_InvalidOperand = 44
+        CtrlRTFormulaDBResult_InvalidOperand = 44,
+        dbrSuccess = 45,
     }
 }

@@ -13,5 +13,6 @@ namespace Perception.ILO.Engine
         RTFDB_RST_CYCLE_MEAN = 2,
         RTFDB_RST_MEAN = 11,
         RTFDB_RST_RMS = 12,
+        Text = 13,
     }
 }

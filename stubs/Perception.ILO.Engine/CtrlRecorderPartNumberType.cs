@@ -8,5 +8,7 @@ namespace Perception.ILO.Engine
         GN310_FAST,
         GN610_FAST,
         GN610_FAST_PLUS,
+        PN_EOL4500 = 100,
+        PN_M003 = 101,
     }
 }

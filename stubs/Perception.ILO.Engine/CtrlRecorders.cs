@@ -38,15 +38,23 @@ namespace Perception.ILO.Engine
         public void Add(CtrlRecorder recorder)
         {
             if (_group != null)
-                recorder.Group = _group;
+                recorder.SetGroupField(_group);
             if (!_recorders.Contains(recorder))
+            {
                 _recorders.Add(recorder);
+                if (_group != null)
+                    _group.OnRecorderAdded(recorder);
+            }
         }
 
         public void Remove(CtrlRecorder recorder)
         {
-            if (_recorders.Remove(recorder) && _group != null && recorder.Group == _group)
-                recorder.Group = null;
+            if (_recorders.Remove(recorder) && _group != null)
+            {
+                if (recorder.Group == _group)
+                    recorder.SetGroupField(null);
+                _group.OnRecorderRemoved(recorder);
+            }
         }
 
         public IEnumerator GetEnumerator()

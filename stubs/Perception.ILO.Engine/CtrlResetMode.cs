@@ -9,5 +9,6 @@ namespace Perception.ILO.Engine
         RM_NoReset = 3,
         eDevMode_Reset_Index = 4,
         eDevMode_Reset_Pressed = 5,
+        CtrlResetToZero = 7,
     }
 }

@@ -7,5 +7,15 @@ namespace Perception.ILO.Engine
         OptionalLocked = 1,
         Locked = 2,
         NotAvailable = 3,
+        AccessDenied = Locked,
+        Available = Writeable,
+        CSU_ReadWrite = Writeable,
+        CSU_WriteOnly = Writeable,
+        CtrlSettingUsageRead = Locked,
+        CtrlSettingUsageReadWrite = Writeable,
+        CtrlUserDefined = OptionalLocked,
+        Enabled = Writeable,
+        NotEnabled = NotAvailable,
+        ReadOnly = Locked,
     }
 }

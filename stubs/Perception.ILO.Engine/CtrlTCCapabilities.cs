@@ -7,5 +7,12 @@ namespace Perception.ILO.Engine
         CONTROLTC_CAP_THERMO_TYPE = 2,
         CONTROLTC_CAP_TIMERCOUNTER_FREQUENCY = 3,
         CONTROLTC_CAP_TIMERCOUNTER_TIMEOUT = 4,
+        ApplyNormalParametersCapabilities = 5,
+        MeasuringTimeCapabilities = 6,
+        SensorSettingsCapabilities = 7,
+        SpanCapabilities = 8,
+        TC_CapInputSignalInversion = 9,
+        TC_CapSensorName = 10,
+        TC_CapSpanValueEnable = 11,
     }
 }

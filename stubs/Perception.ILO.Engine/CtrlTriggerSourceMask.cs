@@ -8,5 +8,6 @@ namespace Perception.ILO.Engine
     {
         None = 0,
         CAN1inACK = 0x1,
+        TriggerSourceExtern = 4,
     }
 }

@@ -27,6 +27,11 @@ namespace Perception.ILO.Engine
         private uint _sequenceNumber = 1;
         private string _folder;
         private bool _triggerArmEnabled;
+        private bool _isLoading;
+        private CtrlRecordingStartMode _startFlags;
+        private ExternalInput _externalStart = new ExternalInput(CtrlDirection.DIR_INPUT, 0, CtrlExternalInputBehavior.ExtInputRising);
+        private ExternalInput _externalTriggerIn = new ExternalInput(CtrlDirection.DIR_INPUT, 0, CtrlExternalInputBehavior.ExtInputRising);
+        private CtrlTriggerSourceMask _triggerSourceMask;
 
         public EngineAcquisitionSystem()
         {
@@ -107,6 +112,37 @@ namespace Perception.ILO.Engine
         {
             get { return _postTriggerInSeconds; }
             set { if (_postTriggerInSeconds != value) { _postTriggerInSeconds = value; Raise(); } }
+        }
+
+        /// <summary>True while a setup is being loaded.</summary>
+        public bool IsLoading
+        {
+            get { return _isLoading; }
+            set { if (_isLoading != value) { _isLoading = value; Raise(); } }
+        }
+
+        public CtrlRecordingStartMode StartFlags
+        {
+            get { return _startFlags; }
+            set { if (_startFlags != value) { _startFlags = value; Raise(); } }
+        }
+
+        public ExternalInput ExternalStart
+        {
+            get { return _externalStart; }
+            set { if (!Equals(_externalStart, value)) { _externalStart = value; Raise(); } }
+        }
+
+        public ExternalInput ExternalTriggerIn
+        {
+            get { return _externalTriggerIn; }
+            set { if (!Equals(_externalTriggerIn, value)) { _externalTriggerIn = value; Raise(); } }
+        }
+
+        public CtrlTriggerSourceMask TriggerSourceMask
+        {
+            get { return _triggerSourceMask; }
+            set { if (_triggerSourceMask != value) { _triggerSourceMask = value; Raise(); } }
         }
 
         public bool TriggerArmEnabled

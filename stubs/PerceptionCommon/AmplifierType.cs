@@ -1,6 +1,7 @@
 // Stand-in for the engine's COM type library PerceptionCommon: the enumeration AmplifierType with the members the program uses.
 namespace PerceptionCommon
 {
+    [System.Flags]
     public enum AmplifierType
     {
         AMP_NOT_APPLICABLE = 1,
@@ -21,5 +22,8 @@ namespace PerceptionCommon
         Strain = 16,
         TC = 17,
         ThermoCouple = 18,
+        AmplifierType_PT100 = 0x400,
+        AmplifierType_S = 0x200,
+        AmplifierType_V = 0x100,
     }
 }

@@ -54,5 +54,9 @@ namespace PerceptionCommon
         slctPolynomial = 47,
         slctStandard = 48,
         slctUndefined = 49,
+        Sensor_Lin_Conv_Piecewise = 52,
+        Sensor_Lin_Conv_SimpleLinear = 53,
+        Sensor_Lin_Conv_ZeroSens_to_AbsStep = 54,
+        Sensor_Lin_Conv_uLinear = 55,
     }
 }

@@ -27,5 +27,7 @@ namespace PerceptionCommon
         eLIN_TYPE_POLYNOMIAL = 22,
         eSensorLinearizationType_None = 23,
         eSensorLinearizationType_User = 24,
+        Sensor_Lin_Type_Linear = 25,
+        Sensor_Lin_Type_ZeroSens = 26,
     }
 }

@@ -20,6 +20,7 @@ namespace PerceptionCommon
         public static readonly SensorStatus HAS_SUB_GROUPS = SensorStatusMask.HAS_SUB_GROUPS;
         public static readonly SensorStatus SENSOR_STATUS_CCQM = SensorStatusMask.SENSOR_STATUS_CCQM;
         public static readonly SensorStatus SENSOR_STATUS_SLAVE = SensorStatusMask.SENSOR_STATUS_SLAVE;
+        public static readonly SensorStatus ssInError = SensorStatusMask.Failed;
 
         /// <summary>The visual states (VisualState), on bits of their own.</summary>
         internal static readonly SensorStatus AddedToFromSchedule = new SensorStatus(0x100000);

@@ -8,6 +8,7 @@ namespace Perception.Common
         public enum Action
         {
             None = 0,
+            NotUpdating = None,
             BatchTdmImport = 1,
             OpenRecording = 2,
             Revert = 3,

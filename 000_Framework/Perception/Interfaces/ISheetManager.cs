@@ -15,5 +15,11 @@ namespace Perception.Interfaces
         List<Type> GetAllLoadedTypes<T>();
 
         ISheet Create(Type sheetType, string userName = null);
+
+        ISheet GetActiveSheet();
+
+        void Show(ISheet sheet);
+
+        void Hide(ISheet sheet);
     }
 }

@@ -14,6 +14,15 @@ namespace Perception.PowerWizard.Interfaces
     {
         DataProviderProperties _props;
 
+        public ActiveRecordingDataSourceDataProvider(string dataSourceName, string groupName)
+        {
+            Name = dataSourceName;
+            DataSourceName = dataSourceName;
+            ID = BuildID(dataSourceName);
+            GroupName = groupName;
+            CreateProperties(ID);
+        }
+
         private PoolEntryEx _poolEntry = null;
 
         private string BuildID(string dataSourceName)

@@ -1,3 +1,4 @@
+using Perception.Core;
 using Perception.Core.Property;
 using Perception.PowerWizard.GHS.AcquisitionSystem;
 using Perception.PowerWizard.Interfaces;

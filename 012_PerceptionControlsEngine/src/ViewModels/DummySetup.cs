@@ -22,5 +22,8 @@ namespace Perception.Controls.Engine.ViewModels
         public double PostTriggerInSeconds { get => 0; set { } }
         public CtrlRecordingStopMode StopFlags { get => CtrlRecordingStopMode.None; set { } }
         public long DurationInSeconds { get => 0; set { } }
+        public CtrlRecordingStartMode StartFlags { get => default(CtrlRecordingStartMode); set { } }
+        public ExternalInput ExternalStart { get => null; set { } }
+        public ExternalInput ExternalTriggerIn { get => null; set { } }
     }
 }

@@ -16,5 +16,8 @@ namespace Perception.ILO.Engine.Interfaces
         CtrlPostTriggerMode PostTriggerMode { get; set; }
         double PreTriggerInSeconds { get; set; }
         double PostTriggerInSeconds { get; set; }
+        CtrlRecordingStartMode StartFlags { get; set; }
+        ExternalInput ExternalStart { get; set; }
+        ExternalInput ExternalTriggerIn { get; set; }
     }
 }

@@ -9,6 +9,7 @@ namespace Perception.ILO.Engine.Interfaces
     {
         CtrlAcquisitionState AcquisitionState { get; }
         IAcquisitionSetup AcquisitionSetup { get; }
+        bool IsLoading { get; }
         ReadOnlyObservableCollection<IMainframe> Mainframes { get; }
     }
 }

@@ -8,5 +8,6 @@ namespace Perception.ILO.Engine.Interfaces
     {
         ICapabilitiesCollection Capabilities { get; }
         bool TriggerArmEnabled { get; set; }
+        CtrlTriggerSourceMask TriggerSourceMask { get; set; }
     }
 }

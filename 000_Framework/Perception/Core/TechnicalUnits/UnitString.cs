@@ -51,6 +51,9 @@ namespace Perception.Core.TechnicalUnits
         /// <summary>How many base units one of this unit is.</summary>
         public double Factor { get; private set; }
 
+        /// <summary>The factor of the unit's prefix (as Factor).</summary>
+        public double Multiplier { get { return Factor; } }
+
         public double DerivedToBase(double value)
         {
             return value * Factor;

@@ -9,6 +9,7 @@ using Perception.ILO.Interops.Engine;
 using Perception.PowerWizard.Interfaces;
 using Perception.RTFormulaDatabase.Synchronizer;
 using ILO = Perception.ILO;
+using DataAddedEventHandler = Perception.PowerWizard.Interfaces.DataAddedEventHandler;
 
 namespace Perception.PowerWizard.GHS.AcquisitionSystem
 {
@@ -569,7 +570,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             DataSrcManager.IDataManager dataManager;
             if (_poolEntries == null)
             {
-                dataManager = new DataSrcManager.DataManager();
+                dataManager = new DataSrcManager.DataManagerClass();
                 if (dataManager != null)
                 {
                     _poolEntries = dataManager.PoolEntries;

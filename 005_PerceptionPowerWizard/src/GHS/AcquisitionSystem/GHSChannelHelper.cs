@@ -60,7 +60,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                                     // The application setting is read again for each item. A
                                     // missing setting or a value that is not a bool leaves
                                     // sensorsOnly false.
-                                    sensorsOnly = (bool)provider.ApplicationSettings.Settings["UserSensorDBSensorsOnly"];
+                                    sensorsOnly = (bool)((ISettings)provider).Settings["UserSensorDBSensorsOnly"];
                                 }
                                 catch
                                 {
@@ -238,7 +238,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                         object acVoltageSensor = null;
                         // The AC unit is read with the secret flag OR'd in. It is accepted only if
                         // the unit text ends in "v", ignoring case.
-                        voltageSensor.GetSetting((SensorSettingType)(SensorSettingType.ssPIDCFunctionGeneratorRealVoltageACEnum | SensorSettingType.SensorSettingSecret), ref acVoltageSensor);
+                        voltageSensor.GetSetting((SensorSettingType)(SensorSettingType.ssPIDCFunctionGeneratorRealVoltageACEnum | SensorSettingType.SensorSettingSecret), out acVoltageSensor);
                         string sensorUnits = string.Empty;
                         if (acVoltageSensor is string)
                         {
@@ -249,7 +249,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 case PWChannelType.Torque:
                     {
                         object torqueSensor = null;
-                        voltageSensor.GetSetting(SensorSettingType.ssPIDCFunctionGeneratorRealVoltageUnit, ref torqueSensor);
+                        voltageSensor.GetSetting(SensorSettingType.ssPIDCFunctionGeneratorRealVoltageUnit, out torqueSensor);
                         string sensorUnits = string.Empty;
                         if (torqueSensor is string)
                         {
@@ -304,7 +304,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 return result;
 
             object setting = null;
-            frequencySensor.GetSetting(SensorSettingType.ssInteger1, ref setting);
+            frequencySensor.GetSetting(SensorSettingType.ssInteger1, out setting);
             try
             {
                 result = (CtrlTimerCounterMode)setting;

@@ -1169,7 +1169,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                         object ptr0 = 0;
                         // The original input maximum is kept as the output maximum of the copy.
                         // The input range is then overwritten with the fixed 0..360 angle range.
-                        obj.GetSetting(SensorSettingType.Sensor_Input_Maximum, ref ptr0);
+                        obj.GetSetting(SensorSettingType.Sensor_Input_Maximum, out ptr0);
                         if (ptr0 is double)
                         {
                             obj.SetSetting(SensorSettingType.Sensor_Output_MaximumOriginal, ptr0);
@@ -1242,7 +1242,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             }
 
             object outTCMode = null;
-            objSensor.GetSetting(SensorSettingType.Sensor_CtrTC_Mode, ref outTCMode);
+            objSensor.GetSetting(SensorSettingType.Sensor_CtrTC_Mode, out outTCMode);
             try
             {
                 // A missing or wrong-typed setting is logged, and the default X1 direct mode is
@@ -1264,13 +1264,13 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             object outValue = null;
             // A missing or non-numeric minimum or maximum returns NaN, which is then written into
             // the copy as its pulses per rotation.
-            objSensor.GetSetting(SensorSettingType.Sensor_Input_Minimum, ref outValue);
+            objSensor.GetSetting(SensorSettingType.Sensor_Input_Minimum, out outValue);
             double minimum = outValue is double ? (double)outValue : double.NaN;
             if (double.IsNaN(minimum))
                 return double.NaN;
 
             outValue = null;
-            objSensor.GetSetting(SensorSettingType.Sensor_Input_Maximum, ref outValue);
+            objSensor.GetSetting(SensorSettingType.Sensor_Input_Maximum, out outValue);
             double maximum = outValue is double ? (double)outValue : double.NaN;
 
             if (double.IsNaN(maximum))
@@ -1280,7 +1280,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             SensorLinearizationType linearizationtype = default;
             SensorLinConversionType linconversiontype = default;
             System.Array linearizationdata = null;
-            objSensor.GetLinearizationSettings(ref linearizationtype, ref linearizationdata, ref linconversiontype);
+            objSensor.GetLinearizationSettings(out linearizationtype, out linearizationdata, out linconversiontype);
             
             double zero = 0;
             double sens = 0;
@@ -1291,11 +1291,11 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 
 
             outValue = null;
-            objSensor.GetSetting(SensorSettingType.Sensor_Output_UnitString_Base, ref outValue);
+            objSensor.GetSetting(SensorSettingType.Sensor_Output_UnitString_Base, out outValue);
             string baseUnits = outValue is string ? (string)outValue : string.Empty;
 
             outValue = null;
-            objSensor.GetSetting(SensorSettingType.Sensor_Output_UnitString_Derived, ref outValue);
+            objSensor.GetSetting(SensorSettingType.Sensor_Output_UnitString_Derived, out outValue);
             string derivedUnits = outValue is string ? (string)outValue : string.Empty;
 
             //convert to Rps
@@ -1484,10 +1484,10 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                     if (s.GetSensorByUniqueName(_sensorName) is Sensor objSensor)
                     {
                         object outPulsesPerRotation = null;
-                        objSensor.GetSetting(SensorSettingType.Sensor_Input_Minimum, ref outPulsesPerRotation);
+                        objSensor.GetSetting(SensorSettingType.Sensor_Input_Minimum, out outPulsesPerRotation);
 
                         object outRPMMax = null;
-                        objSensor.GetSetting(SensorSettingType.Sensor_Input_Maximum, ref outRPMMax);
+                        objSensor.GetSetting(SensorSettingType.Sensor_Input_Maximum, out outRPMMax);
                         if (outPulsesPerRotation is double && outRPMMax is double)
                         {
                             double dPulsesPerRotation = (double)outPulsesPerRotation;

@@ -1200,9 +1200,9 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 				if (sensor != null)
 				{
 					object lower = null;
-					sensor.GetSetting(SensorSettingType.INPUTRANGE_LOWERVALUE, ref lower);
+					sensor.GetSetting(SensorSettingType.INPUTRANGE_LOWERVALUE, out lower);
 					object upper = null;
-					sensor.GetSetting(SensorSettingType.INPUTRANGE, ref upper);
+					sensor.GetSetting(SensorSettingType.INPUTRANGE, out upper);
 
 					if (lower is double && upper is double)
 					{

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Perception;
 using Perception.Common;
+using Perception.Core.Serialization;
 using Perception.ILO.Engine;
 using Perception.ILO.ValueObjects;
 using Perception.PowerWizard.Interfaces;

@@ -12,6 +12,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
     using Perception.RTFormulaDatabase.Synchronizer;
 
     using RecordingInterface;
+    using DataAddedEventHandler = Perception.PowerWizard.Interfaces.DataAddedEventHandler;
 
     internal class GHSNativeCANChannel : PropertyChanged, IPWChannel, IGHSItem, IPWDataProvider, IPWDataNotifier, ISourceNamesProvider
     {

@@ -345,11 +345,11 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 
                 // Moves the formula collection handler from the old setup to the new one. Without
                 // the unsubscribe, a setup that was left would keep calling into this channel.
-                System.Collections.Specialized.INotifyCollectionChanged optionalFormulas = this._setup?.OptionalFormulas;
+                System.Collections.Specialized.INotifyCollectionChanged optionalFormulas = this._setup?.OptionalFormulas as System.Collections.Specialized.INotifyCollectionChanged;
                 if (optionalFormulas != null)
                     optionalFormulas.CollectionChanged -= OnOptionalFormulasCollectionChanged;
                 this._setup = value;
-                optionalFormulas = this._setup?.OptionalFormulas;
+                optionalFormulas = this._setup?.OptionalFormulas as System.Collections.Specialized.INotifyCollectionChanged;
                 if (optionalFormulas != null)
                     optionalFormulas.CollectionChanged += OnOptionalFormulasCollectionChanged;
 
@@ -1398,9 +1398,9 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                     if (sensor != null)
                     {
                         object osetvalue11 = null;
-                        sensor.GetSetting(SensorSettingType.SST_VoltageUpper, ref osetvalue11);
+                        sensor.GetSetting(SensorSettingType.SST_VoltageUpper, out osetvalue11);
                         object oMaxSetValue11 = null;
-                        sensor.GetSetting(SensorSettingType.SST_VoltageLower, ref oMaxSetValue11);
+                        sensor.GetSetting(SensorSettingType.SST_VoltageLower, out oMaxSetValue11);
 
                         if (osetvalue11 is double && oMaxSetValue11 is double)
                         {

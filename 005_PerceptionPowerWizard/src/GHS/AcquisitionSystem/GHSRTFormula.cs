@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Drawing;
 using RecordingInterface;
 using Perception.Common;
+using DataAddedEventHandler = Perception.PowerWizard.Interfaces.DataAddedEventHandler;
 
 namespace Perception.PowerWizard.GHS.AcquisitionSystem
 {

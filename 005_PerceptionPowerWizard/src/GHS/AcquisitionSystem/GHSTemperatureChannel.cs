@@ -12,6 +12,7 @@ using Perception.PowerWizard.Interfaces;
 using Perception.RTFormulaDatabase;
 using Perception.RTFormulaDatabase.Synchronizer;
 using RecordingInterface;
+using DataAddedEventHandler = Perception.PowerWizard.Interfaces.DataAddedEventHandler;
 
 namespace Perception.PowerWizard.GHS.AcquisitionSystem
 {
@@ -97,12 +98,12 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             }
             if ((mask & CtrlChannelSettingItem.chselExcitationMode) != 0)
             {
-                base.NotifyPropertyChanged(nameof(IPWChannel.SignalType));
+                base.NotifyPropertyChanged(nameof(IPWFormulaInput.SignalType));
             }
 
             if ((mask & CtrlChannelSettingItem.chselSignalConditionerMode) != 0)
             {
-                base.NotifyPropertyChanged(nameof(IPWChannel.SignalType));
+                base.NotifyPropertyChanged(nameof(IPWFormulaInput.SignalType));
             }
         }
         #endregion
@@ -260,7 +261,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             xStep = double.NaN;
             triggerTimes = null;
             var segment = this._subscription?.Data(
-                 new Synchronizer.Section(startTime, endTime, null));
+                 new Perception.RTFormulaDatabase.Synchronizer.Section(startTime, endTime, null));
             if (segment != null && segment.Valid)
             {
                 values = segment.CopySamples();
@@ -284,7 +285,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             // there is no subscription.
             triggerTimes = Array.Empty<double>();
             var segment = this._subscription?.DataWithTimes(
-                 new Synchronizer.Section(startTime, endTime, triggerTimes));
+                 new Perception.RTFormulaDatabase.Synchronizer.Section(startTime, endTime, triggerTimes));
             if (segment != null)
             {
                 values = segment.CopySamples();
@@ -311,7 +312,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
           // asked for. StartProviding resets the cache when it creates a new subscription.
           if (this._cachedXStep.HasValue) return this._cachedXStep.Value;
           var xStep = double.NaN;
-          var segment = this._subscription?.Segment(new Synchronizer.Section(startTime, endTime, null));
+          var segment = this._subscription?.Segment(new Perception.RTFormulaDatabase.Synchronizer.Section(startTime, endTime, null));
           if (segment != null)
           {
             // Doubled to match the step that GetData returns.
@@ -386,7 +387,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
         #endregion
         #region SubscriptionFactory and Subscription Event Handlers
 
-        private void OnSubscription_DataAdded(object sender, Synchronizer.Section section)
+        private void OnSubscription_DataAdded(object sender, Perception.RTFormulaDatabase.Synchronizer.Section section)
         {
           NotifyDataAdded(section.Start, section.End);
         }

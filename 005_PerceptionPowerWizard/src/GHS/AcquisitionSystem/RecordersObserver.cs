@@ -44,7 +44,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                     // Subscribed before the list is filled, but the recorder constructor has
                     // already run, so a channel that is in use during construction does not
                     // trigger registration.
-                    ro.PropertyChanged += OnPropertyChanged;
+                    HookPropertyChanged(ro, OnPropertyChanged);
                     _recorders.Add(ro);
                 }
             }
@@ -53,7 +53,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             if (_mainframe != null)
             {
                 _formulas = new GHSRTFormulasObserver(mainFrame, provider);
-                _formulas.PropertyChanged += OnGHSRTFormulasObserverPropertyChanged;
+                HookPropertyChanged(_formulas, OnGHSRTFormulasObserverPropertyChanged);
             }
         }
         #endregion
@@ -220,11 +220,11 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             List<RecorderObserver> dummy = new List<RecorderObserver>(_recorders);
             foreach (RecorderObserver recorder in dummy)
             {
-                recorder.PropertyChanged -= OnPropertyChanged;
+                UnhookPropertyChanged(recorder, OnPropertyChanged);
             }
             if (_formulas != null)
             {
-                _formulas.PropertyChanged -= OnGHSRTFormulasObserverPropertyChanged;
+                UnhookPropertyChanged(_formulas, OnGHSRTFormulasObserverPropertyChanged);
             }
         }
         #endregion

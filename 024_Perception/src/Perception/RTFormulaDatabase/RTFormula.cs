@@ -40,6 +40,8 @@ namespace Perception.RTFormulaDatabase
         private Color m_PrimaryColor = Color.Empty;
         private double m_RangeMultiplier = 1.0;
         private double m_RangeOffset = 0.0;
+        private double m_LowerValue = -10.0;
+        private double m_UpperValue = 10.0;
         private string m_NumberFormatting = string.Empty;
         private bool m_PublishToEtherCAT;
         private int? m_EtherCATOneBasedObjectID;
@@ -162,6 +164,20 @@ namespace Perception.RTFormulaDatabase
         {
             get { return m_Units; }
             set { SetProperty(ref m_Units, value ?? string.Empty, "Units"); }
+        }
+
+        /// <summary>The lower end of the range the formula's results are shown in.</summary>
+        public double LowerValue
+        {
+            get { return m_LowerValue; }
+            set { SetProperty(ref m_LowerValue, value, "LowerValue"); }
+        }
+
+        /// <summary>The upper end of the range the formula's results are shown in.</summary>
+        public double UpperValue
+        {
+            get { return m_UpperValue; }
+            set { SetProperty(ref m_UpperValue, value, "UpperValue"); }
         }
 
         public bool StorageEnabled

@@ -110,6 +110,11 @@ namespace Perception.RTFormulaDatabase.Synchronizer
             AddData(start, xstep, displayFrom, displayTo, data, triggers);
         }
 
+        public double[] CopySamples()
+        {
+            return CopySamples(0);
+        }
+
         public double[] CopySamples(int offset)
         {
             return CopySamples(offset, m_Count - offset);
