@@ -9,6 +9,8 @@ namespace Perception.ILO.Engine
         public Capabilities(CtrlSettingUsage settingUsage)
         {
             SettingUsage = settingUsage;
+            LowerBound = 0.0;
+            UpperBound = 0.0;
         }
 
         /// <summary>A setting chosen from a list of values; every value is enabled unless enabled says otherwise.</summary>
