@@ -24,7 +24,10 @@ namespace Perception.Tests.Part005
         public void Dispose()
         {
             foreach (CtrlMainFrame mainFrame in _mainFrames)
+            {
                 CtrlAcquisitionSystemFactory.Create().MainFrames.Remove(mainFrame);
+                mainFrame.Disconnect();
+            }
         }
     }
 }

@@ -53,5 +53,39 @@ namespace Perception.Tests.Part005
                 }
             }
         }
+    
+        [Fact]
+        public void OnlyRecordersThePowerWizardMayUseGiveChannels()
+        {
+            using (var engine = new GHSEngineFixture())
+            {
+                CtrlMainFrame mainFrame = engine.AddMainframe("GHS-5006");
+                AddRecorder(mainFrame, "M003", CtrlRecorderPartNumberType.PN_M003);
+                AddRecorder(mainFrame, "EOL", CtrlRecorderPartNumberType.PN_EOL4500);
+                AddRecorder(mainFrame, "M004", (CtrlRecorderPartNumberType)300);
+                AddRecorder(mainFrame, "Adv", CtrlRecorderPartNumberType.GN310_FAST).Options.Add(CtrlRecorderOption.Advanced_Option);
+                AddRecorder(mainFrame, "MX", CtrlRecorderPartNumberType.PN_AutoDetect).RecorderType = "MX1609";
+                AddRecorder(mainFrame, "MXB", CtrlRecorderPartNumberType.PN_AutoDetect).RecorderType = "MX1609B";
+                AddRecorder(mainFrame, "CAN", CtrlRecorderPartNumberType.GN310_FAST).RecorderType = "CAN-Bus";
+                AddRecorder(mainFrame, "GN610", CtrlRecorderPartNumberType.GN610_FAST);
+
+                using (var provider = new GHSPowerWizardHardwareProvider())
+                {
+                    IPWHardwareProvider hardware = provider;
+                    hardware.Intialize();
+
+                    var names = hardware.Channels.Select(c => c.Name).OrderBy(n => n).ToList();
+                    Assert.Equal(new[] { "Adv.1", "CAN.1", "EOL.1", "M003.1", "M004.1", "MX.1" }, names);
+                }
+            }
+        }
+
+        private static CtrlRecorder AddRecorder(CtrlMainFrame mainFrame, string name, CtrlRecorderPartNumberType partNumber)
+        {
+            CtrlRecorder recorder = mainFrame.Recorders.Add(name);
+            recorder.RecorderPartNumberEnum = partNumber;
+            recorder.Channels.Add(name + ".1");
+            return recorder;
+        }
     }
 }

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Linq;
+using Perception.FormulaDatabase;
+using Perception.ILO.Engine;
+using Perception.PowerWizard.Data.Formula;
+using Perception.PowerWizard.GHS;
+using Perception.PowerWizard.Interfaces;
+using Perception.RTFormulaDatabase;
+using Xunit;
+
+namespace Perception.Tests.Part005
+{
+    public class GHSFormulaTests
+    {
+        private static IPWFormulaOperation Named(IPWFormulaFactory factory, string name, PWFormulas type, params IPWFormulaInput[] inputs)
+        {
+            IPWFormulaOperation operation = factory.CreateOperation(type, inputs);
+            operation.Name = name;
+            return operation;
+        }
+
+        [Fact]
+        public void PostProcessingFormulasWriteFormulaDatabaseText()
+        {
+            using (var provider = new GHSPowerWizardHardwareProvider())
+            {
+                IPWFormulaDatabase database = ((IPWHardwareProvider)provider).PostProcessingFormulaDatabase;
+                IPWFormulaFactory factory = database.FormulaFactory;
+                Assert.False(factory.IsRTFDB);
+
+                IPWFormulaOperation u = Named(factory, "GHS U1", PWFormulas.Alias, new FormulaStringInput("Recorder_A.U1"));
+                IPWFormulaOperation i = Named(factory, "GHS I1", PWFormulas.Alias, new FormulaStringInput("Recorder_A.I1"));
+                IPWFormulaOperation p = Named(factory, "GHS P1/ph", PWFormulas.Power1Phase, (IPWFormulaInput)u, (IPWFormulaInput)i);
+                IPWFormulaOperation detector = Named(factory, "GHS CD", PWFormulas.CycleDetector, (IPWFormulaInput)u, new FormulaStringInput("Formula.GHS_CD_count"),
+                    new FormulaStringInput("10"), new FormulaStringInput("2"), new FormulaStringInput("1"), null, null, new FormulaStringInput("0"));
+                IPWFormulaOperation rms = Named(factory, "GHS U1 rms", PWFormulas.CycleRMS, (IPWFormulaInput)u, (IPWFormulaInput)detector);
+                IPWFormulaInput unnamed = (IPWFormulaInput)factory.CreateOperation(PWFormulas.Multiply, (IPWFormulaInput)p, (IPWFormulaInput)factory.CreateOperation(PWFormulas.PI));
+
+                Assert.Equal("Formula.GHS U1 * Formula.GHS I1", ((IPWFormulaInput)p).PostProcessingExpression);
+                Assert.Equal("@CycleDetect ( Formula.GHS U1 ; 10 ; 2 ; 1 )", ((IPWFormulaInput)detector).PostProcessingExpression);
+                Assert.Equal("@CycleRMS ( Formula.GHS U1 ; Formula.GHS_CD_count ; Formula.GHS CD )", ((IPWFormulaInput)rms).PostProcessingExpression);
+                Assert.Equal("Formula.GHS P1_ph * ( System.Constants.Pi )", unnamed.PostProcessingExpression);
+                Assert.False(factory.OperationSupported(PWFormulas.TimedMean));
+                Assert.Null(factory.CreateOperation(PWFormulas.TimedMean));
+
+                // The named operations of a region become formula lines; deploying the region again replaces them.
+                Formulas formulas = FormulaDB.Instance.Formulas;
+                for (int n = 0; n < 2; n++)
+                {
+                    database.BeginDefer();
+                    database.DeployRegion("GHS Power", new List<IPWFormulaOperation> { u, i, p }, null);
+                    Assert.True(database.EndDefer());
+                }
+
+                Assert.Single(formulas.Where(f => f.Name == "GHS P1_ph"));
+                Assert.Equal("Formula.GHS U1 * Formula.GHS I1", formulas["GHS P1_ph"].Expression);
+                Assert.Equal(formulas["GHS U1"].LineNumber + 2, formulas["GHS P1_ph"].LineNumber);
+
+                database.BeginDefer();
+                database.AddRegionToRemove("GHS Power");
+                database.EndDefer();
+                Assert.Null(formulas["GHS U1"]);
+            }
+        }
+
+        [Fact]
+        public void RealTimeFormulasWriteRealTimeFormulaTextToTheMainframes()
+        {
+            using (var engine = new GHSEngineFixture())
+            using (var provider = new GHSPowerWizardHardwareProvider())
+            {
+                CtrlMainFrame mainFrame = engine.AddMainframe("GHS-5007");
+                IPWFormulaDatabase database = ((IPWHardwareProvider)provider).RealTimeFormulaDatabase;
+                IPWFormulaFactory factory = database.FormulaFactory;
+                Assert.True(factory.IsRTFDB);
+
+                IPWFormulaOperation loss = Named(factory, "Loss", PWFormulas.Subtract, new FormulaStringInput("P_in"), new FormulaStringInput("P_out"), new FormulaStringInput("P_aux"));
+                IPWFormulaOperation mean = Named(factory, "Loss mean", PWFormulas.TimedMean, (IPWFormulaInput)loss, new FormulaStringInput("0.1"));
+                IPWFormulaInput negated = (IPWFormulaInput)factory.CreateOperation(PWFormulas.UnaryMinus, (IPWFormulaInput)mean);
+
+                Assert.Equal("P_in - P_out - P_aux", ((IPWFormulaInput)loss).RealTimeExpression);
+                Assert.Equal("@TimedMean ( Formula.Loss ; 0.1 )", ((IPWFormulaInput)mean).RealTimeExpression);
+                Assert.Equal("- Formula.Loss mean", negated.RealTimeExpression);
+                Assert.False(factory.OperationSupported(PWFormulas.PI));
+
+                database.BeginDefer();
+                database.DeployRegion("GHS Loss", new List<IPWFormulaOperation> { loss, mean }, null);
+                Assert.True(database.EndDefer());
+
+                RTFormulas sheet = RTFormulasManager.Instance.GetRTFormulasFromMainframe(mainFrame);
+                Assert.Equal("P_in - P_out - P_aux", sheet["Loss"].Expression);
+                Assert.Equal("@TimedMean ( Formula.Loss ; 0.1 )", sheet["Loss mean"].Expression);
+                Assert.True(database.Initialized);
+            }
+        }
+    }
+}
