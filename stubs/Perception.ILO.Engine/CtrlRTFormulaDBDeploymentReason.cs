@@ -6,6 +6,6 @@ namespace Perception.ILO.Engine
     {
         CtrlRTFormulaDBDeploymentReason_Formulas = 0,
         CtrlRTFormulaDBDeploymentReason_System = 1,
-        dbrAddFormula = 3,
+        dbrAddFormula = CtrlRTFormulaDBDeploymentReason_Formulas,
     }
 }

@@ -15,6 +15,6 @@ namespace Perception.ILO.Engine
         CtrlRTFormulaDBResult_UnknownFormula = 4,
         CtrlRTFormulaDBResult_UnknownNode = 5,
         CtrlRTFormulaDBResult_InvalidOperand = 44,
-        dbrSuccess = 45,
+        dbrSuccess = CtrlRTFormulaDBResult_Ok,
     }
 }

@@ -11,7 +11,7 @@ namespace Perception.PowerWizard.GHS
     /// (RTFormulasManager). Between BeginDefer and EndDefer regions are deployed, removed and renamed;
     /// EndDefer writes them to each mainframe's formulas and deploys them there: the lines of a region
     /// removed or deployed again are deleted, and each named operation of a deployed region becomes a line
-    /// (its name, formula text and units), at the end or, for a region that goes to the front, at the top.
+    /// (its name, formula text, units and whether its results are stored), at the end or, for a region that goes to the front, at the top.
     /// It is initialized once a mainframe has real-time formulas.
     /// </summary>
     internal class GHSRealtimeFormulaDatabase : PropertyChanged, IPWFormulaDatabase
@@ -147,6 +147,7 @@ namespace Perception.PowerWizard.GHS
                     formula.Name = items[n].FormulaName;
                     formula.Expression = items[n].Expression;
                     formula.Units = items[n].Units ?? string.Empty;
+                    formula.StorageEnabled = ((IPWFormulaOperation)items[n]).StorageEnabled;
                     lines.Add(new KeyValuePair<RTFormulas, RTFormula>(formulas, formula));
                 }
             }

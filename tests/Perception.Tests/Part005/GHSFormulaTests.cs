@@ -74,11 +74,13 @@ namespace Perception.Tests.Part005
                 IPWFormulaFactory factory = database.FormulaFactory;
                 Assert.True(factory.IsRTFDB);
 
-                IPWFormulaOperation loss = Named(factory, "Loss", PWFormulas.Subtract, new FormulaStringInput("P_in"), new FormulaStringInput("P_out"), new FormulaStringInput("P_aux"));
+                IPWFormulaOperation loss = Named(factory, "Loss", PWFormulas.Subtract, new FormulaStringInput("230"), new FormulaStringInput("12.5"), new FormulaStringInput("0.5"));
                 IPWFormulaOperation mean = Named(factory, "Loss mean", PWFormulas.TimedMean, (IPWFormulaInput)loss, new FormulaStringInput("0.1"));
                 IPWFormulaInput negated = (IPWFormulaInput)factory.CreateOperation(PWFormulas.UnaryMinus, (IPWFormulaInput)mean);
+                loss.StorageEnabled = true;
+                mean.StorageEnabled = true;
 
-                Assert.Equal("P_in - P_out - P_aux", ((IPWFormulaInput)loss).RealTimeExpression);
+                Assert.Equal("230 - 12.5 - 0.5", ((IPWFormulaInput)loss).RealTimeExpression);
                 Assert.Equal("@TimedMean ( Formula.Loss ; 0.1 )", ((IPWFormulaInput)mean).RealTimeExpression);
                 Assert.Equal("- Formula.Loss mean", negated.RealTimeExpression);
                 Assert.False(factory.OperationSupported(PWFormulas.PI));
@@ -88,9 +90,14 @@ namespace Perception.Tests.Part005
                 Assert.True(database.EndDefer());
 
                 RTFormulas sheet = RTFormulasManager.Instance.GetRTFormulasFromMainframe(mainFrame);
-                Assert.Equal("P_in - P_out - P_aux", sheet["Loss"].Expression);
+                Assert.Equal("230 - 12.5 - 0.5", sheet["Loss"].Expression);
                 Assert.Equal("@TimedMean ( Formula.Loss ; 0.1 )", sheet["Loss mean"].Expression);
                 Assert.True(database.Initialized);
+
+                // The stored results of the mainframe's deployed formulas that compute are offered as additional
+                // data (the stand-in's formula sheet has no TimedMean function).
+                var additional = ((IPWAdditionalDataProvider)provider).AdditionalDataProviders;
+                Assert.Equal(new[] { "Loss" }, additional.Select(d => d.Name).ToArray());
             }
         }
     }
