@@ -105,5 +105,7 @@ namespace Perception.PowerWizard.Interfaces
         General_BasicMotor_BrushlessDCMotor_BrushedDCMotor_Simple = 53,
         LowPassfilters_100Hz_Electrical_Channels = 54,
         LowPassfilters_100Hz_Mechanical_Channels = 55,
+        Ext_LowerSampleRate = 77,
+        PWOF_CustomFilter = 78,
     }
 }

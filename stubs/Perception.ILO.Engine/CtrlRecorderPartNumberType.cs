@@ -11,5 +11,7 @@ namespace Perception.ILO.Engine
         EC200_C600,
         EC201_C600,
         EC210_C204,
+        PN_EOL4500 = 100,
+        PN_M003 = 101,
     }
 }
