@@ -34,5 +34,12 @@ namespace Perception
         {
             return resourceManager.GetString(name, CultureInfo.InvariantCulture) ?? name;
         }
+
+        /// <summary>The value stored under the name; found tells whether one of type T was stored.</summary>
+        public static T TryGetValue<T>(SerializationInfo info, string name, T defaultValue, out bool found)
+        {
+            return Core.Serialization.SerializationHelper.TryGetValue(info, name, defaultValue, out found);
+        }
     }
+
 }

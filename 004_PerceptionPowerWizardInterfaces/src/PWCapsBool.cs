@@ -19,5 +19,6 @@ namespace Perception.PowerWizard.Interfaces
         SupportsDigitalSignalSynchronization = 14,
         s_CapSupportsPostProcessing = 15,
         s_UseReferencePulseSupported = 16,
+        CanSimultaneousSampling = 17,
     }
 }

@@ -11,5 +11,6 @@ namespace Perception.PowerWizard.Interfaces
         /// </summary>
         METER = 4,
         Both = SCOPE | METER,
+        Default = Both,
     }
 }

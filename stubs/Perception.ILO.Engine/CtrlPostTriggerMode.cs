@@ -10,5 +10,7 @@ namespace Perception.ILO.Engine
         AtStopTrigger = 3,
         PrePostImmediate = 4,
         PrePostUntilPostEnd = 5,
+        InactivePostTrigger = Off,
+        NoTrigger = 6,
     }
 }

@@ -12,5 +12,7 @@ namespace RecordingInterface
         DST_DOUBLE = 0x4,
         enumBoolean = 0x8,
         enumFloat = 0x10,
+        enDouble = DST_DOUBLE,
+        enString = 0x20,
     }
 }

@@ -9,6 +9,7 @@ namespace Perception.Common
         MESSAGE_BOX,
         Error,
         ERROR = Error,
-        INFORMATION
+        INFORMATION,
+        PopupMessage,
     }
 }

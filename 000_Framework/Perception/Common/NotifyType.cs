@@ -11,6 +11,7 @@ namespace Perception.Common
         MessageBox,
         NotOKorCancel,
         Notification,
-        Timeout
+        Timeout,
+        Information,
     }
 }

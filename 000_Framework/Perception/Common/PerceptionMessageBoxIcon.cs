@@ -10,5 +10,6 @@ namespace Perception.Common
         Question = 4,
         ExclamationYellow = 5,
         Hand = 6,
+        HandPointer = 7,
     }
 }

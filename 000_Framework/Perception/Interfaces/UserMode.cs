@@ -6,6 +6,7 @@ namespace Perception.Interfaces
         Normal = 0,
         Onboard = 1,
         Client = 2,
+        ReplayMode = 3,
     }
 
     public delegate void UserModeChangeDelegate(UserMode oldMode, UserMode newMode);

@@ -33,11 +33,22 @@ namespace Perception.Controls.Search
 
         public bool ShowDropDown { get; set; }
 
+        /// <summary>Whether the results are listed sorted by their text.</summary>
+        public bool SortContent { get; set; }
+
+        /// <summary>Shows the text in the search box without searching.</summary>
+        public void SetText(string text)
+        {
+            _box.Text = text ?? string.Empty;
+        }
+
         /// <summary>The results of the search text, as listed.</summary>
         public List<ISearchControlResultObject> Search(string query)
         {
             _box.Items.Clear();
             List<ISearchControlResultObject> results = SearchControlInfoProvider == null ? new List<ISearchControlResultObject>() : SearchControlInfoProvider.GetObjects(query ?? string.Empty);
+            if (SortContent)
+                results.Sort((a, b) => string.Compare(a.ToString(), b.ToString(), StringComparison.CurrentCultureIgnoreCase));
             foreach (ISearchControlResultObject result in results)
                 _box.Items.Add(result);
             if (ShowDropDown && results.Count > 0 && _box.IsHandleCreated)
