@@ -18,7 +18,7 @@ namespace Perception
             get { return s_instance ?? (s_instance = new ComponentManager()); }
         }
 
-        public event EventHandler<GenericEventArgs<object>> ItemRemoved;
+        public event EventHandler<GenericEventArgs<Components.ISheetComponent>> ItemRemoved;
         public event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged;
 
         private IDisplay _activeDisplay;
@@ -101,7 +101,9 @@ namespace Perception
             }
             if (ReferenceEquals(component, _activeDisplay))
                 ActiveDisplay = null;
-            ItemRemoved?.Invoke(this, new GenericEventArgs<object>(component));
+            var sheetComponent = component as Components.ISheetComponent;
+            if (sheetComponent != null)
+                ItemRemoved?.Invoke(this, new GenericEventArgs<Components.ISheetComponent>(sheetComponent));
         }
 
         /// <summary>The name with the lowest number after the prefix that no component has.</summary>

@@ -22,7 +22,7 @@ namespace Perception.PowerWizard.Interfaces
         /// channelConfig maps names to formula inputs; useStartStopTrigger adds the start/stop
         /// trigger formula.
         /// </summary>
-        void GenerateFormulas(bool rtfdb, bool useStartStopTrigger, System.Collections.Generic.Dictionary<string, IPWChannelFormulaInput> channelConfig);
+        void GenerateFormulas(bool rtfdb, bool useStartStopTrigger, System.Collections.Generic.Dictionary<string, IPWChannelFormulaInput> channelConfig = null);
 
         bool UseAcquisitionCycleSetup { get; set; }
 

@@ -9,5 +9,8 @@ namespace TimeView
         int ActiveIndex { get; }
 
         CDCursor ActiveItem { get; }
+
+        /// <summary>The cursor of that index.</summary>
+        CDCursor this[int index] { get; }
     }
 }

@@ -13,7 +13,7 @@ namespace TimeView
 
         XAnnoModeType XAnnoMode { get; }
 
-        double YAnnoWidth { get; }
+        double YAnnoWidth { get; set; }
 
         YAnnoCursorModeType YAnnoCursorMode { get; set; }
 

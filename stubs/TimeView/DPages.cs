@@ -6,7 +6,7 @@ namespace TimeView
         int Count { get; }
 
         /// <summary>The index (from 1) of the active page.</summary>
-        int ActivePageIndex { get; }
+        int ActivePageIndex { get; set; }
 
         /// <summary>The page of that index (from 1).</summary>
         DPage this[int index] { get; }

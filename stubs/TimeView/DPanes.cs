@@ -11,5 +11,8 @@ namespace TimeView
         int ActivePaneIndex { get; set; }
 
         DPane AddPane();
+
+        /// <summary>The pane of that index (from 1).</summary>
+        DPane this[int index] { get; }
     }
 }

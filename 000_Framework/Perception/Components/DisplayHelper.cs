@@ -45,7 +45,7 @@ namespace Perception.Components
         }
 
         /// <summary>Adds a pane of the relative size below the others.</summary>
-        public static DPane AddPane(Display display, int size)
+        public static DPane AddPane(Display display, int size = 1)
         {
             var pane = new DPane { Size = size };
             display.TimeDisplay.Panes.Add(pane);

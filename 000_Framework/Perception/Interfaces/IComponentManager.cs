@@ -14,7 +14,8 @@ namespace Perception.Interfaces
         void Add(object component);
         void Remove(object component);
         event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged;
-        event EventHandler<GenericEventArgs<object>> ItemRemoved;
+        /// <summary>A sheet component (display, table, meter, ...) left the workbench.</summary>
+        event EventHandler<GenericEventArgs<Perception.Components.ISheetComponent>> ItemRemoved;
 
         /// <summary>The name with the lowest number after the prefix that no component has.</summary>
         string CreateUniqueName(string prefix);

@@ -51,12 +51,12 @@ namespace Perception.Core.Property
         }
 
         /// <summary>Hooks a handler on an observable object once; a null object is ignored.</summary>
-        public static void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
+        public static void HookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : class
         {
             source.HookPropertyChanged(handler);
         }
 
-        public static void UnhookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
+        public static void UnhookPropertyChanged<T>(T source, PropertyChangedEventHandler handler) where T : class
         {
             source.UnhookPropertyChanged(handler);
         }

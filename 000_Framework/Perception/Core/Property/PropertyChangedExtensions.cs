@@ -4,24 +4,27 @@ using System.ComponentModel;
 namespace Perception.Core.Property
 {
     /// <summary>
-    /// Hooks and unhooks PropertyChanged (and ErrorsChanged) handlers on any observable object; a
-    /// null object is ignored and a handler is never hooked twice.
+    /// Hooks and unhooks PropertyChanged (and ErrorsChanged) handlers on any observable object (an object seen
+    /// through an interface that does not say it is observable counts when it is); a null or unobservable object is
+    /// ignored and a handler is never hooked twice.
     /// </summary>
     public static class PropertyChangedExtensions
     {
-        public static void HookPropertyChanged<T>(this T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
+        public static void HookPropertyChanged<T>(this T source, PropertyChangedEventHandler handler) where T : class
         {
-            if (source == null || handler == null)
+            var observable = source as INotifyPropertyChanged;
+            if (observable == null || handler == null)
                 return;
-            source.PropertyChanged -= handler;
-            source.PropertyChanged += handler;
+            observable.PropertyChanged -= handler;
+            observable.PropertyChanged += handler;
         }
 
-        public static void UnhookPropertyChanged<T>(this T source, PropertyChangedEventHandler handler) where T : INotifyPropertyChanged
+        public static void UnhookPropertyChanged<T>(this T source, PropertyChangedEventHandler handler) where T : class
         {
-            if (source == null || handler == null)
+            var observable = source as INotifyPropertyChanged;
+            if (observable == null || handler == null)
                 return;
-            source.PropertyChanged -= handler;
+            observable.PropertyChanged -= handler;
         }
 
         public static void HookDataErrorChanged<T>(this T source, EventHandler<DataErrorsChangedEventArgs> handler) where T : INotifyDataErrorInfo
