@@ -9,5 +9,6 @@ namespace Perception
         eDrive = 4,
         PackageEnterprise = 5,
         PackageViewerEnterprise = 6,
+        eDriveSetup = 7,
     }
 }

@@ -61,6 +61,9 @@ namespace Perception
             get { return false; }
         }
 
+        /// <summary>The workbench file the sheet was last stored in or loaded from, empty for none.</summary>
+        public string SerializationLocation { get; set; } = string.Empty;
+
         /// <summary>The user rights the sheet works under.</summary>
         public virtual RestrictionsType Restrictions { get; set; }
 
@@ -106,6 +109,11 @@ namespace Perception
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("UserName", m_strUserName);
+        }
+
+        protected virtual void OnUserNameChanged(EventArgs e)
+        {
+            UserNameChanged?.Invoke(this, e);
         }
 
         protected virtual void OnToolItemsUpdated(EventArgs e)

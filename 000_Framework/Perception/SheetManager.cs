@@ -17,6 +17,7 @@ namespace Perception
         private static SheetManager s_instance;
         private readonly List<ISheet> _sheets = new List<ISheet>();
         private List<Type> _sheetTypes;
+        private readonly Dictionary<Type, SheetStartupBehavior> _startupBehaviors = new Dictionary<Type, SheetStartupBehavior>();
 
         public static SheetManager Instance
         {
@@ -220,6 +221,32 @@ namespace Perception
                 if (Misc.GetContainedSheet(child) == sheet)
                     return child;
             return null;
+        }
+
+        public void SetStartupBehavior(Type sheetType, SheetStartupBehavior behavior)
+        {
+            lock (_startupBehaviors)
+                _startupBehaviors[sheetType] = behavior;
+        }
+
+        /// <summary>How the program shows sheets of the type when it starts (DefaultVisible unless set).</summary>
+        public SheetStartupBehavior GetStartupBehavior(Type sheetType)
+        {
+            lock (_startupBehaviors)
+            {
+                SheetStartupBehavior behavior;
+                return _startupBehaviors.TryGetValue(sheetType, out behavior) ? behavior : SheetStartupBehavior.DefaultVisible;
+            }
+        }
+
+        public IEnumerator<ISheet> GetEnumerator()
+        {
+            return Sheets.GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         public List<T> GetAllOfType<T>()

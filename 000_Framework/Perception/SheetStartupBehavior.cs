@@ -6,5 +6,9 @@ namespace Perception
         None = 0,
         Create = 1,
         CreateAndShow = 2,
+        // The names the eDrive sheet sets them by (029)
+        DefaultVisible = None,
+        AlwaysHidden = Create,
+        AlwaysVisible = CreateAndShow,
     }
 }

@@ -44,6 +44,8 @@ namespace Perception
             {
                 Workbook workbook = globalManager.InternalWorkbench.CreatePrimaryWorkbook();
                 workbook.Shown += (sender, e) => server.ParseCommandLine(args, ParameterType.FileName | ParameterType.Parameter);
+                // The application sheets (e.g. eDrive) are told the program has started.
+                workbook.Shown += (sender, e) => SheetManager.Instance.GetAllOfType<IApplicationSheet>().ForEach(sheet => sheet.PerformAction(Perception.Sheets.eDrive.ActionState.Post, Perception.Sheets.eDrive.Action.Startup));
                 Application.Run(workbook);
             }
 

@@ -6,5 +6,6 @@ namespace Perception.Common
         Start = 0,
         Progress = 1,
         End = 2,
+        Sheet = 3,
     }
 }

@@ -30,5 +30,8 @@ namespace Perception.Common
 
         /// <summary>Where automation (remote procedure call) handlers register.</summary>
         IRPC_CallbackManager RPC_CallbackManager { get; }
+
+        /// <summary>The object manager an application (e.g. eDrive) hands outside programs, or null.</summary>
+        IPerceptionObjectManager ExternalObjectManager { get; set; }
     }
 }

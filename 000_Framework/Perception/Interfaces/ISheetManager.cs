@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Perception.Interfaces
 {
     /// <summary>Creates, keeps and shows the sheets of the workbench.</summary>
-    public interface ISheetManager
+    public interface ISheetManager : IEnumerable<ISheet>
     {
         int Count { get; }
 
@@ -35,5 +35,8 @@ namespace Perception.Interfaces
 
         /// <summary>The sheet of the active window, or null.</summary>
         ISheet GetActiveSheet();
+
+        /// <summary>How the program shows sheets of the type when it starts.</summary>
+        void SetStartupBehavior(Type sheetType, SheetStartupBehavior behavior);
     }
 }

@@ -7,6 +7,7 @@ namespace Perception.Interfaces
         Onboard = 1,
         Client = 2,
         ReplayMode = 3,
+        Advanced = 4,
     }
 
     public delegate void UserModeChangeDelegate(UserMode oldMode, UserMode newMode);

@@ -23,6 +23,7 @@ namespace Perception.Tests.Part027
         public bool DefinerMode { get { return false; } }
         public IRestrictionsManager RestrictionsManager { get { return null; } }
         public IRPC_CallbackManager RPC_CallbackManager { get { return null; } }
+        public IPerceptionObjectManager ExternalObjectManager { get; set; }
 
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
 

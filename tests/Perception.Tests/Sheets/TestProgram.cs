@@ -21,5 +21,6 @@ namespace Perception.Tests.Sheets
         public bool DefinerMode { get { return false; } }
         public IRestrictionsManager RestrictionsManager { get { return null; } }
         public IRPC_CallbackManager RPC_CallbackManager { get { return null; } }
+        public IPerceptionObjectManager ExternalObjectManager { get; set; }
     }
 }

@@ -9,6 +9,7 @@ using Perception.ILO.Engine;
 using Perception.Common;
 using Perception.Common.EventArgs;
 using Perception.PowerWizard;
+using Perception.PowerWizard.Classic;
 using Perception.RTFormulaDatabase;
 using Perception.Sheets.eDrive.GettingStarted;
 using Perception.Sheets.eDrive.Properties;

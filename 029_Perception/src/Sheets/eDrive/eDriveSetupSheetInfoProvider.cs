@@ -7,7 +7,7 @@ namespace Perception.Sheets.eDrive
 	/// <summary>
 	/// This class provides displayable information about this sheet.
 	/// </summary>
-	public class eDriveSetupSheetInfoProvider : Perception.Sheets.ISheetInformationProvider
+	public class eDriveSetupSheetInfoProvider : Perception.ISheetInformationProvider
 	{
 		/// <summary>
 		/// Name of this type of sheet, displayed to user.

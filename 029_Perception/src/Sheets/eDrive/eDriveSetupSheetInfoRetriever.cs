@@ -16,7 +16,7 @@ namespace Perception.Sheets.eDrive
 		/// <param name="item">the information being requested.</param>
 		/// <param name="Information">Method should return requested information inside this object.</param>
 		/// <returns>The type of the information object.</returns>
-		public Type GetInformation(Perception.Sheets.InformationItem item, out object Information)
+		public Type GetInformation(Perception.InformationItem item, out object Information)
 		{
 			switch (item)
 			{
