@@ -25,6 +25,10 @@ namespace Perception.ILO.Engine
 
         /// <summary>The recorder's position in its mainframe, from 1; 0 for a recorder of no mainframe list.</summary>
         public int Index { get; internal set; }
+
+        int Interfaces.ICtrlChannelGroup.RecorderIndex { get { return Index; } }
+
+        string Interfaces.ICtrlChannelGroup.RecorderName { get { return Name; } }
         public string PhysicalName { get; private set; }
         public CtrlMainFrame MainFrame { get; private set; }
         public CtrlChannels Channels { get; private set; }

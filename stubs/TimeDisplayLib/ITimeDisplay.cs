@@ -6,6 +6,9 @@ namespace TimeDisplayLib
     {
         string Name { get; }
 
+        /// <summary>The user name of the display component showing it.</summary>
+        string UserName { get; }
+
         /// <summary>The display's layout of pages, panes and traces.</summary>
         TimeView.DLayout Layout { get; }
 

@@ -52,13 +52,20 @@ namespace Perception.Components
                 }
                 foreach (Type type in types)
                 {
-                    if (type == null || type.IsAbstract || type.IsInterface || !typeof(Control).IsAssignableFrom(type))
-                        continue;
-                    if (!componentInterface.IsAssignableFrom(type))
-                        continue;
-                    if (type.GetConstructor(new[] { typeof(string) }) == null && type.GetConstructor(Type.EmptyTypes) == null)
-                        continue;
-                    candidates.Add(type);
+                    try
+                    {
+                        if (type == null || type.IsAbstract || type.IsInterface || !typeof(Control).IsAssignableFrom(type))
+                            continue;
+                        if (!componentInterface.IsAssignableFrom(type))
+                            continue;
+                        if (type.GetConstructor(new[] { typeof(string) }) == null && type.GetConstructor(Type.EmptyTypes) == null)
+                            continue;
+                        candidates.Add(type);
+                    }
+                    catch (TypeLoadException)
+                    {
+                        // A class whose fields need a library this runtime lacks (e.g. WPF under Mono) is no component here.
+                    }
                 }
             }
             return candidates.FirstOrDefault(t => t.Assembly == componentInterface.Assembly) ?? candidates.FirstOrDefault();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -39,6 +40,23 @@ namespace Perception.Core
                 Items.Add(item);
             if (newItems.Count > 0)
                 RaiseReset();
+        }
+
+        /// <summary>Removes the items the condition holds for, telling one change; the number removed.</summary>
+        public int RemoveAll(Predicate<T> match)
+        {
+            CheckReentrancy();
+            int removed = 0;
+            for (int i = Items.Count - 1; i >= 0; i--)
+            {
+                if (!match(Items[i]))
+                    continue;
+                Items.RemoveAt(i);
+                removed++;
+            }
+            if (removed > 0)
+                RaiseReset();
+            return removed;
         }
 
         /// <summary>Makes the collection hold the given items, in their order.</summary>

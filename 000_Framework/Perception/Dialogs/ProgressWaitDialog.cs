@@ -18,5 +18,15 @@ namespace Perception.Dialogs
             Controls.Add(new Label { Text = progressInfo == null ? string.Empty : progressInfo.Message, Location = new Point(56, 12), Size = new Size(290, 32) });
             Controls.Add(new ProgressBar { Style = marquee ? ProgressBarStyle.Marquee : ProgressBarStyle.Continuous, Location = new Point(12, 56), Size = new Size(336, 18) });
         }
+
+        /// <summary>Whether the dialog takes the focus back when another window of the program takes it.</summary>
+        public bool KeepFocussed { get; set; }
+
+        protected override void OnDeactivate(System.EventArgs e)
+        {
+            base.OnDeactivate(e);
+            if (KeepFocussed && Visible && !IsDisposed)
+                BeginInvoke(new System.Action(Activate));
+        }
     }
 }

@@ -3,5 +3,9 @@ namespace Perception.ILO.Engine.Interfaces
 {
     public interface ICtrlChannelGroup
     {
+        /// <summary>The place of the group's recorder in its mainframe.</summary>
+        int RecorderIndex { get; }
+
+        string RecorderName { get; }
     }
 }
