@@ -54,6 +54,14 @@ namespace Perception.Components
         }
 
         public bool SingleView { get; set; }
+
+        /// <summary>What a zoom acts on (the active trace, or all traces together).</summary>
+        public TimeView.ZoomModeType ZoomStyle { get; private set; }
+
+        public void SetZoomStyle(TimeView.ZoomModeType zoomStyle)
+        {
+            ZoomStyle = zoomStyle;
+        }
         public bool CursorWindowShowing { get; set; }
         public bool StatisticsWindowShowing { get; set; }
         public bool AutoExpandOnRecordingFinished { get; set; }

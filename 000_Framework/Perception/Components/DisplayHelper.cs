@@ -88,5 +88,26 @@ namespace Perception.Components
             PoolEntry entry = new DataManagerClass().PoolEntries[display.TimeDisplay.ActiveTrace.Name];
             return entry == null ? null : entry.DataSource;
         }
+
+        /// <summary>Draws the trace in the colour.</summary>
+        public static void SetTraceColor(DTrace trace, System.Drawing.Color color)
+        {
+            if (trace != null)
+                trace.PrimaryColor = (uint)System.Drawing.ColorTranslator.ToOle(color);
+        }
+
+        /// <summary>Shows the display's traces in the review mode (e.g. overlaid).</summary>
+        public static void SetViewMode(Display display, ReviewModeType mode)
+        {
+            display.ReviewType = mode;
+        }
+
+        /// <summary>The back colour of the display's page, the control's own when it has no layout.</summary>
+        public static System.Drawing.Color GetDisplayBackgroundColor(Display display)
+        {
+            DPageProp pageProp = display.TimeDisplay.CtlLayout?.LayoutProp?.PageProp;
+            return pageProp == null ? display.BackColor : System.Drawing.ColorTranslator.FromOle((int)pageProp.BackgroundColor);
+        }
     }
+
 }
