@@ -612,7 +612,7 @@ namespace Perception.PowerWizard
 
 		private void SetReviewTime(double reviewTime)
 		{
-			var timeDisplay = ((_linkedDisplay as Perception.Components.IComComponent)?.ComInterface as TimeDisplayLib.ITimeDisplay);
+			var timeDisplay = ((_linkedDisplay as Perception.IComComponent)?.ComInterface as TimeDisplayLib.ITimeDisplay);
 			if (timeDisplay != null)
 			{
 				// Cursor times are in display time. The meters expect time relative to the active
