@@ -43,13 +43,13 @@ namespace Perception.PowerWizard.Interfaces
         ANGLE = DigitalSpeed, // the digital speed channel carries the position angle
         PWChannelType_Torque = DigitalTorque,
         PWChannelType_RotationalSpeed = AnalogSpeed,
-        TorqueLoad = 7,
-        LinearSpeed = 8,
-        TorqueSensor = 9,
-        SpeedSensor = 10,
-        Frequency = 11,
-        RPM = 12,
-        FrequencyDrive = 13,
-        TachometerInterfaceDrive = 14,
+        TorqueLoad = AnalogTorque, // gearbox: the torque kind offered when digital torque is not
+        LinearSpeed = AnalogSpeed, // gearbox: the speed kind offered when digital speed is not
+        TorqueSensor = AnalogTorque, // eAxle: the torque read when torque is not digital
+        SpeedSensor = AnalogSpeed,
+        Frequency = DigitalTorque, // eAxle: frequency-output torque when the FREQUENCY key is set, else RPM
+        RPM = AnalogTorque,
+        FrequencyDrive = DigitalSpeed, // eAxle: speed when FREQUENCY_DRIVE is set, else the tachometer interface
+        TachometerInterfaceDrive = AnalogSpeed,
     }
 }
