@@ -48,8 +48,23 @@ namespace Perception.PowerWizard.Interfaces
         TorqueSensor = AnalogTorque, // eAxle: the torque read when torque is not digital
         SpeedSensor = AnalogSpeed,
         Frequency = DigitalTorque, // eAxle: frequency-output torque when the FREQUENCY key is set, else RPM
-        RPM = AnalogTorque,
+        RPM = 12, // a kind of its own: the GHS plug-in checks RPM channels as timer-counters in frequency mode
         FrequencyDrive = DigitalSpeed, // eAxle: speed when FREQUENCY_DRIVE is set, else the tachometer interface
         TachometerInterfaceDrive = AnalogSpeed,
+        ACFunctionGenerator = 41,
+        AnalogInputChannel = 42,
+        AnalogOutputChannel = 43,
+        CANBus = 44,
+        CANCalibrate = 45,
+        CommErrorsChannel = 46,
+        DigitalOutputChannel = 47,
+        TimerCounter = 48,
+        Undefined = 49,
+        VirtualChannel = 50,
+        pwctAnalogSpeed = AnalogSpeed,
+        pwctAnalogTorque = AnalogTorque,
+        pwctCurrent = Current,
+        pwctVoltage = Voltage,
+        s_DigitalSpeed = DigitalSpeed,
     }
 }
