@@ -32,7 +32,15 @@ namespace Perception.Tests.Part027
 
         private static string[] Lines(string fileName)
         {
-            return File.Exists(fileName) ? File.ReadAllLines(fileName) : new string[0];
+            try
+            {
+                return File.Exists(fileName) ? File.ReadAllLines(fileName) : new string[0];
+            }
+            catch (IOException)
+            {
+                // The writer's task has the file open: read again on the next try.
+                return new string[0];
+            }
         }
 
         /// <summary>
@@ -56,6 +64,7 @@ namespace Perception.Tests.Part027
             WaitForWritingTask(writer);
             writer.AddSetpoint(Setpoint(1.5, "Speed", 200, "RPM", "Power", 5, "kW"));
             SetpointTestProgram.WaitFor(() => Lines(fileName).Length == 3);
+            WaitForWritingTask(writer);
 
             Assert.Equal(new[] { "IDS_SETPOINT_TRIGGERTIME,Torque (Nm),Speed (RPM)", "0.5,1,100", "1.5,NaN,200" }, Lines(fileName));
             ISetpointsCollection collection = SetpointsCollectionManager.Instance.Open(fileName, "Stream", false);
