@@ -18,6 +18,12 @@ namespace Perception
             return true;
         }
 
+        /// <summary>Gives the first stream of the file's region (e.g. the acquisition setup).</summary>
+        public static bool LoadData(this IWorkbench workbench, string fileName, NssRegion region, out Stream stream)
+        {
+            return workbench.LoadData(fileName, region.ToString(), out stream);
+        }
+
         /// <summary>Stores the whole stream under the data type, named as it.</summary>
         public static bool SaveData(this IWorkbench workbench, string fileName, string dataType, Stream stream)
         {

@@ -10,6 +10,10 @@ namespace TimeView
 
         CDCursor ActiveItem { get; }
 
+        event CDCursorsTimeChangedHandler TimeChanged;
+
+        event CDCursorsActiveChangedHandler ActiveChanged;
+
         /// <summary>The cursor of that index.</summary>
         CDCursor this[int index] { get; }
     }

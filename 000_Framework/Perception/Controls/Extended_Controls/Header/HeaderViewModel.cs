@@ -13,7 +13,7 @@ namespace Perception.Controls.Extended_Controls.Header
     {
         private readonly HeaderModel _model;
 
-        public HeaderViewModel(HeaderModel model, ISheetComponent component, IRestrictions restrictions, Control owner, IEnumerable<ICustomButtom> customButtons)
+        public HeaderViewModel(HeaderModel model, ISheetComponent component, IRestrictions restrictions, Control owner, IEnumerable<ICustomButtom> customButtons = null)
         {
             _model = model;
             Component = component;
