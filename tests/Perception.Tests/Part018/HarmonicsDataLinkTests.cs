@@ -91,6 +91,9 @@ namespace Perception.Tests.Part018
 
             public event EventHandler DataSourceChanged { add { _changed += value; } remove { _changed -= value; } }
             public void RaiseDataSourceChanged() => _changed?.Invoke(this, EventArgs.Empty);
+            public event DataChangedHandler OnDataChanged { add { } remove { } }
+            public event DataSourceChangedHandler OnDataSourceChanged { add { } remove { } }
+            public void Dispose() { }
 
             public IPoolEntryMinMaxSubscription SubscribeMinMax(int numberOfResults, double interval, MonitorTriggerMode triggerMode, double triggerLevel, int history)
             {

@@ -17,7 +17,10 @@ namespace Perception.DataSrc.Core
             Name = name;
             _entry = entry;
             if (_entry != null)
-                _entry.DataSourceChanged += OnDataSourceChanged;
+            {
+                _entry.DataSourceChanged += OnEntryDataSourceChanged;
+                _entry.DataChanged += OnEntryDataChanged;
+            }
         }
 
         /// <summary>
@@ -36,6 +39,8 @@ namespace Perception.DataSrc.Core
         public IDataSrc DataSource => _entry?.DataSource;
 
         public event EventHandler DataSourceChanged;
+        public event DataChangedHandler OnDataChanged;
+        public event DataSourceChangedHandler OnDataSourceChanged;
 
         /// <summary>
         /// A subscription to the entry: its values come through the entry's data source until cancelled.
@@ -48,13 +53,22 @@ namespace Perception.DataSrc.Core
         public void Dispose()
         {
             if (_entry != null)
-                _entry.DataSourceChanged -= OnDataSourceChanged;
+            {
+                _entry.DataSourceChanged -= OnEntryDataSourceChanged;
+                _entry.DataChanged -= OnEntryDataChanged;
+            }
             _entry = null;
         }
 
-        private void OnDataSourceChanged()
+        private void OnEntryDataChanged()
+        {
+            OnDataChanged?.Invoke(this);
+        }
+
+        private void OnEntryDataSourceChanged()
         {
             DataSourceChanged?.Invoke(this, EventArgs.Empty);
+            OnDataSourceChanged?.Invoke(this);
         }
 
         private class MinMaxSubscription : PoolEntryEx, IPoolEntryMinMaxSubscription

@@ -6,7 +6,7 @@ namespace Perception.DataSrc.Core.Interfaces
     /// <summary>
     /// An entry of the data pool as the displays see it: its data source, and live subscriptions to it.
     /// </summary>
-    public interface IPoolEntryEx
+    public interface IPoolEntryEx : IDisposable
     {
         /// <summary>
         /// The entry's name in the pool.
@@ -22,6 +22,12 @@ namespace Perception.DataSrc.Core.Interfaces
         /// Raised when the entry gets another data source.
         /// </summary>
         event EventHandler DataSourceChanged;
+
+        /// <summary>Raised with the entry when its data changes.</summary>
+        event DataChangedHandler OnDataChanged;
+
+        /// <summary>Raised with the entry when it gets another data source.</summary>
+        event DataSourceChangedHandler OnDataSourceChanged;
 
         /// <summary>
         /// Subscribes to the entry's min/max values.

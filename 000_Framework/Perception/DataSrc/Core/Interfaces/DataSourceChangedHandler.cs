@@ -1,0 +1,5 @@
+namespace Perception.DataSrc.Core.Interfaces
+{
+    /// <summary>A pool entry got another data source.</summary>
+    public delegate void DataSourceChangedHandler(IPoolEntryEx Sender);
+}
