@@ -12,7 +12,7 @@ namespace Perception
     /// Creates and keeps the sheets of the workbench. Sheet classes are found by their [SheetInfoRetriever] or
     /// [SheetInformationProvider] attribute in the assemblies beside the program.
     /// </summary>
-    public class SheetManager : ISheetManager, IDisposable
+    public class SheetManager : ISheetManager, IManager<ISheet>, IDisposable
     {
         private static SheetManager s_instance;
         private readonly List<ISheet> _sheets = new List<ISheet>();

@@ -58,6 +58,21 @@ namespace Perception.Core.Conversion
         }
 
         /// <summary>
+        /// Writes a value with the given number of significant digits, scaled to an engineering prefix (m, k, M, ...)
+        /// when the flags allow it, followed by the unit.
+        /// </summary>
+        public static string ConvertDoubleToString(double value, int numDigits, EngineeringAllowedFlags flags, string unit)
+        {
+            if (flags == EngineeringAllowedFlags.None || value == 0 || double.IsNaN(value) || double.IsInfinity(value))
+                return ConvertDoubleToString(value, numDigits, unit);
+            const string prefixes = "pnµm kMGT";
+            int power = (int)Math.Floor(Math.Log10(Math.Abs(value)) / 3);
+            power = Math.Max(-4, Math.Min(4, power));
+            string prefix = power == 0 ? string.Empty : prefixes[power + 4].ToString();
+            return ConvertDoubleToString(value / Math.Pow(1000, power), numDigits, prefix + (unit ?? string.Empty));
+        }
+
+        /// <summary>
         /// The value with at most the given number of decimals, trailing zeros (and a bare decimal
         /// separator) removed; e.g. 12.50 with 2 decimals gives "12.5". The unit is not written.
         /// </summary>
