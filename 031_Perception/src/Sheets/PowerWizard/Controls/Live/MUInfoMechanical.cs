@@ -166,7 +166,7 @@ namespace Perception.Sheets.PowerWizard.Controls.Live
             }
 
             // Parasitic load
-            if (!_muSettings.ValidateSideMUParasiticLoad(1, ref result))
+            if (!_muSettings.ValidateSideMUParasiticLoad(1, out result))
             {
                 // A false return is taken to always leave result set; Value throws on a null
                 // result.
@@ -257,7 +257,7 @@ namespace Perception.Sheets.PowerWizard.Controls.Live
                     TabIndex = 61,
                     Text = FloatingPoint.ConvertDoubleToString(_muSettings.IrregularStress[1], numDigits: 2, "%") + "%"
                 };
-                if (!_muSettings.ValidateSideMUParasiticLoad(2, ref result))
+                if (!_muSettings.ValidateSideMUParasiticLoad(2, out result))
                 {
                     var type = result.Value;
                     if (type == ProblemType.Warning_InvalidIrregularStress)
@@ -374,7 +374,7 @@ namespace Perception.Sheets.PowerWizard.Controls.Live
                     TabIndex = 14,
                     Text = FloatingPoint.ConvertDoubleToString(_muSettings.MeasurementTime[i], numDigits: 4, unit: "s") + "s",
                 };
-                if (!_muSettings.ValidateSideMUMeasuringTime(sideIdx: i + 1, ref measTimeResult, ref minimumTime))
+                if (!_muSettings.ValidateSideMUMeasuringTime(sideIdx: i + 1, out measTimeResult, out minimumTime))
                 {
                     string minimumTimeAsString = FloatingPoint.ConvertDoubleToString(minimumTime, numDigits: 4, unit: "s") + "s";
                     // The resource takes a line break as {0} and the required minimum time as {1}.
