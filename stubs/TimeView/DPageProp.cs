@@ -5,7 +5,7 @@ namespace TimeView
     {
         uint BackgroundColor { get; }
 
-        uint ForegroundColor { get; }
+        uint ForegroundColor { get; set; }
 
         string FaceName { get; }
 

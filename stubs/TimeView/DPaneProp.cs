@@ -3,11 +3,11 @@ namespace TimeView
 {
     public interface DPaneProp
     {
-        uint GridColor { get; }
+        uint GridColor { get; set; }
 
         int GridWidth { get; }
 
-        int GridHeight { get; }
+        int GridHeight { get; set; }
 
         bool GridShow { get; set; }
 

@@ -15,6 +15,14 @@ namespace Perception.Win32
             return factory.StartNew(action, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Default);
         }
 
+        /// <summary>Runs the action on a pool (MTA) thread once the previous task (if any) has ended.</summary>
+        public static Task StartNewInMta(this TaskFactory factory, Task previous, Action action)
+        {
+            if (previous == null)
+                return StartNewInMta(factory, action);
+            return previous.ContinueWith(task => action(), CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Default);
+        }
+
         /// <summary>Runs the action on a pool thread (multithreaded apartment) and waits until it is done.</summary>
         public static void StartInMtaAndWait(this TaskFactory factory, Action action)
         {
