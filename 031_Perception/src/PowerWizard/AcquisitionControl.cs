@@ -9,6 +9,7 @@ using Perception.PowerWizard.Interfaces;
 using Perception.Controls;
 using Perception.Controls.Aquisition_Control.Controls;
 using Perception.EngineCommon;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Perception.Common.ExtensionMethods;
 using Perception.PowerWizard.Interfaces;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -11,6 +11,7 @@ using Perception.Interfaces.Help;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Win32;
+using Perception.Core.ExtensionMethods;
 namespace Perception.PowerWizard
 {
     public partial class DQ0Setup : Form

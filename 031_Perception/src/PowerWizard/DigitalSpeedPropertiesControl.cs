@@ -6,6 +6,7 @@ using Perception.Dialogues;
 using Perception.PowerWizard.Dialogs;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -6,6 +6,7 @@ using Perception.Components;
 using Perception.Controls;
 using Perception.PowerWizard.Interfaces;
 using Perception.Win32;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

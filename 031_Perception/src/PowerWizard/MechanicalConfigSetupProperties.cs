@@ -13,6 +13,7 @@ using Perception.Core.Property;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Perception.Common.ExtensionMethods;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
+using Perception.Core.ExtensionMethods;
 
 #endregion
 

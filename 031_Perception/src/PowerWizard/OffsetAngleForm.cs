@@ -15,6 +15,7 @@ using Perception.Controls.Generic.Help;
 using Perception.FormulaDatabase;
 using Perception.Interfaces.Help;
 using Perception.Sheets;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -13,6 +13,7 @@ using Perception.Core.Diagnostics;
 using Perception.Win32;
 using TimeDisplayLib;
 using TimeView;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard;
 

@@ -26,6 +26,7 @@ using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Serialization;
 using Perception.Win32;
+using Perception.Core.ExtensionMethods;
 using Tools = Perception.Controls.Serialization.Tools;
 
 namespace Perception.PowerWizard
@@ -249,7 +250,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private void SetupUI(IPWDataAverager dataAverager, IPWDisplaySetup powerWizardDisplaySetup, IPWDataProvidersSource dataProvidersSource, string identifier)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 Enabled = powerWizardDisplaySetup != null;
                 display.Enabled = false;
@@ -264,7 +265,7 @@ namespace Perception.PowerWizard
 
         private void InitUI()
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 toolTip.SetToolTip(btnZoomIn, Resources.IDS_TOOLTIP_DISPLAY_ZOOMIN);
                 toolTip.SetToolTip(btnZoomOut, Resources.IDS_TOOLTIP_DISPLAY_ZOOMOUT);
@@ -285,7 +286,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private void SetIdentifierUI(string identifier)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 _identifier = identifier;
 
@@ -305,7 +306,7 @@ namespace Perception.PowerWizard
 
         private void SetGridVisibleUI(bool showGrid)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
                 {
                     display.SetGridVisible(showGrid);
                 }

@@ -26,6 +26,7 @@ using Perception.PowerWizard.Properties;
 using Perception.Serialization;
 using Perception.Sheets;
 using Perception.SpectralDisplay.Data.Base;
+using Perception.Core.ExtensionMethods;
 using static Perception.Common.UpdatePerformanceManager;
 using static Perception.PowerWizard.DataProviderDropDownSetupControl;
 

@@ -6,6 +6,7 @@ using Perception.Components.SpectralDisplay;
 using Perception.Interfaces;
 using Perception.SpectralDisplay.Data.ViewModel.LinePlot;
 using TimeDisplayLib;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -10,6 +10,7 @@ using Perception.Components;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -34,6 +34,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -29,6 +29,7 @@ using Perception.Sheets.PowerWizard;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
 using Perception.Win32;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

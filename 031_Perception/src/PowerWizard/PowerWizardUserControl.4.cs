@@ -23,6 +23,7 @@ using Perception.PowerWizard.Properties;
 using Perception.Serialization;
 using Perception.Sheets;
 using Perception.Sheets.eDrive;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

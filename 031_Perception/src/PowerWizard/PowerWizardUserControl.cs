@@ -45,6 +45,7 @@ using Perception.HarmonicAnalysis.Data;
 using MessageBox = Perception.Common.PerceptionMessageBox;
 using Perception.SheetsUI.UI.SensorManagement;
 using Perception.Sheets.PowerWizard;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -8,6 +8,7 @@ using Perception.Common.ExtensionMethods;
 using Perception.DXperience;
 using Perception.PowerWizard.Interfaces;
 using Perception.Win32;
+using Perception.Core.ExtensionMethods;
 using Color = System.Drawing.Color;
 
 namespace Perception.PowerWizard

@@ -7,6 +7,7 @@ using Perception.PowerWizard.Properties;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -32,6 +32,7 @@ using Perception.Win32;
 using System.Drawing;
 using System.Windows.Forms.Integration;
 using Perception.UserVariables;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

@@ -26,6 +26,7 @@ using Perception.Core;
 using Perception.Controls;
 using Perception.Controls.Extended_Controls.Header;
 using Perception.Serialization;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

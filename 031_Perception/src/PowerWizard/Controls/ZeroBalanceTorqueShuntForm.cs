@@ -16,6 +16,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard.Controls
 {

@@ -12,6 +12,7 @@ using Perception.PowerWizard.Properties;
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.Sheets.PowerWizard.Controls.Live
 {

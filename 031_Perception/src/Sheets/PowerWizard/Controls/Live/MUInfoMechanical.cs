@@ -13,6 +13,7 @@ using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Controls.Extended_Controls;
 using Perception.Controls;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.Sheets.PowerWizard.Controls.Live
 {

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Perception.Common.ExtensionMethods;
 using System.ComponentModel;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.Sheets.PowerWizard.Controls.MU
 {

@@ -5,6 +5,7 @@ using Perception.MU.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Common.Helpers;
 using Perception.Common.ExtensionMethods;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.Sheets.PowerWizard.Controls.MU
 {

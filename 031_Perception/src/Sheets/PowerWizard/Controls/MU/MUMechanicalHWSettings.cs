@@ -10,6 +10,7 @@ using Perception.Interfaces.Help;
 using Perception.MU.Interfaces;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.Sheets.PowerWizard.Controls.MU
 {
