@@ -49,6 +49,13 @@ namespace Perception.PowerWizard.GHS
             { PWFormulas.IF, typeof(FDBIF) },
             { PWFormulas.DQ0Transformation, typeof(FDBDQ0Transformation) },
             { PWFormulas.DegreesToRadians, typeof(FDBDegreesToRadians) },
+            { PWFormulas.PowerLoss, typeof(FDBPowerLoss) },
+            { PWFormulas.RadiansToDegrees, typeof(FDBRadiansToDegrees) },
+            { PWFormulas.Sqrt, typeof(FDBSqrt) },
+            { PWFormulas.Subtract, typeof(FDBSubtract) },
+            { PWFormulas.TimedMean, typeof(FDBTimedMean) },
+            { PWFormulas.TimedStdDev, typeof(FDBTimedStdDev) },
+            { PWFormulas.UnaryMinus, typeof(FDBUnaryMinus) },
         };
 
         internal GHSFDBFormulaFactory(GHSPowerWizardHardwareProvider provider)

@@ -13,6 +13,23 @@ namespace Perception.PowerWizard.GHS
     {
         private readonly Dictionary<PWFormulas, Type> _supportedOperations = new Dictionary<PWFormulas, Type>()
         {
+            { PWFormulas.Add, typeof(RTFDBAdd) },
+            { PWFormulas.Alias, typeof(RTFDBAlias) },
+            { PWFormulas.AsyncBool, typeof(RTFDBAsyncBool) },
+            { PWFormulas.Comment, typeof(RTFDBComment) },
+            { PWFormulas.Cosine, typeof(RTFDBCosine) },
+            { PWFormulas.CycleDetector, typeof(RTFDBCycleDetector) },
+            { PWFormulas.CycleEvent, typeof(RTFDBCycleEvent) },
+            { PWFormulas.CycleFrequency, typeof(RTFDBCycleFrequency) },
+            { PWFormulas.CycleFundamentalPhase, typeof(RTFDBCycleFundamentalPhase) },
+            { PWFormulas.CycleFundamentalRMS, typeof(RTFDBCycleFundamentalRMS) },
+            { PWFormulas.CycleInterval, typeof(RTFDBCycleInterval) },
+            { PWFormulas.CycleMax, typeof(RTFDBCycleMax) },
+            { PWFormulas.CycleMean, typeof(RTFDBCycleMean) },
+            { PWFormulas.CycleMin, typeof(RTFDBCycleMin) },
+            { PWFormulas.CycleRMS, typeof(RTFDBCycleRMS) },
+            { PWFormulas.CycleRPM, typeof(RTFDBCycleRPM) },
+            { PWFormulas.DegreesToRadians, typeof(RTFDBDegreesToRadians) },
             { PWFormulas.Divide, typeof(RTFDBDivide) },
             { PWFormulas.DQ0Transformation, typeof(RTFDBDQ0Transformation) },
             { PWFormulas.EfficiencyMode, typeof(RTFDBEfficiencyMode) },

@@ -53,7 +53,8 @@ namespace Perception.PowerWizard.GHS
 
         void IPWFormulaDatabase.DeployRegion(string region, IReadOnlyList<IPWFormulaOperation> operations, Dictionary<string, Dictionary<string, string>> userDefinedFormulas, bool addToFront)
         {
-            var deployment = new KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>(region ?? string.Empty, operations);
+            // A copy: the caller's list may be cleared (its formula helper disposed) before EndDefer writes it.
+            var deployment = new KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>(region ?? string.Empty, operations?.ToList());
             if (addToFront)
             {
                 _frontDeployments.Add(deployment);

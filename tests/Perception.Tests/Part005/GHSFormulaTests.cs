@@ -40,8 +40,8 @@ namespace Perception.Tests.Part005
                 Assert.Equal("@CycleDetect ( Formula.GHS U1 ; 10 ; 2 ; 1 )", ((IPWFormulaInput)detector).PostProcessingExpression);
                 Assert.Equal("@CycleRMS ( Formula.GHS U1 ; Formula.GHS_CD_count ; Formula.GHS CD )", ((IPWFormulaInput)rms).PostProcessingExpression);
                 Assert.Equal("Formula.GHS P1_ph * ( System.Constants.Pi )", unnamed.PostProcessingExpression);
-                Assert.False(factory.OperationSupported(PWFormulas.TimedMean));
-                Assert.Null(factory.CreateOperation(PWFormulas.TimedMean));
+                Assert.False(factory.OperationSupported(PWFormulas.StartStopTriggerOnBooleanChange));
+                Assert.Null(factory.CreateOperation(PWFormulas.StartStopTriggerOnBooleanChange));
 
                 // The named operations of a region become formula lines; deploying the region again replaces them.
                 Formulas formulas = FormulaDB.Instance.Formulas;

@@ -10,7 +10,8 @@ namespace Perception.RTFormulaDatabase
     /// <summary>
     /// Holds the formula sheet (RTFormulas) of every connected mainframe of the acquisition system. The
     /// mainframes are looked up whenever the sheets are asked for: a newly connected one gets its sheet,
-    /// advised to the mainframe's formula database and initialized, and MainFrameAdded is raised; the sheet
+    /// advised to the mainframe's formula database and initialized, and MainFrameAdded is raised (not for the
+    /// mainframe whose sheet is being asked for: that caller gets it returned); the sheet
     /// of a mainframe no longer connected is disposed.
     /// </summary>
     public class RTFormulasManager : IDisposable
@@ -70,7 +71,7 @@ namespace Perception.RTFormulaDatabase
         {
             if (mainframe == null)
                 return null;
-            UpdateMainframes();
+            UpdateMainframes(mainframe);
             lock (m_Lock)
                 return m_Formulas.Where(f => f.Key == mainframe).Select(f => f.Value).FirstOrDefault();
         }
@@ -81,7 +82,7 @@ namespace Perception.RTFormulaDatabase
                 return m_Formulas.Where(f => f.Value == formulas).Select(f => f.Key).FirstOrDefault();
         }
 
-        private void UpdateMainframes()
+        private void UpdateMainframes(CtrlMainFrame askedFor = null)
         {
             List<CtrlMainFrame> connected = new List<CtrlMainFrame>();
             CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
@@ -123,7 +124,8 @@ namespace Perception.RTFormulaDatabase
             foreach (var entry in added)
             {
                 entry.Value.Initialize();
-                MainFrameAdded?.Invoke(entry.Key);
+                if (entry.Key != askedFor)
+                    MainFrameAdded?.Invoke(entry.Key);
             }
         }
 
