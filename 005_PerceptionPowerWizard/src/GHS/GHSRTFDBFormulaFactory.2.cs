@@ -4,7 +4,7 @@ using Perception.RTFormulaDatabase.StandardFunctions;
 
 namespace Perception.PowerWizard.GHS
 {
-    // The real-time formula classes before RTFDBDivide (A to D) that GHSRTFDBFormulaFactory.cs does not hold,
+    // The real-time formula classes that GHSRTFDBFormulaFactory.cs does not hold (those before RTFDBDivide, and Pi),
     // in the same pattern: operators write their formula text, functions pass the name the real-time formula
     // database registers to RTFDBFunction.
 
@@ -158,5 +158,21 @@ namespace Perception.PowerWizard.GHS
         public RTFDBDegreesToRadians(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
             : base(RTDegreesToRadiansFunctionInfo.Name, parent, inputs)
         { }
+    }
+
+    class RTFDBPi : RTFDBDataProviderItem
+    {
+        public RTFDBPi(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
+            : base(parent, inputs)
+        { }
+
+        internal override string Expression
+        {
+            get
+            {
+                // The system constant of the real-time formula database, as FDBPi names the formula database's.
+                return "System.Constants.Pi";
+            }
+        }
     }
 }

@@ -38,6 +38,7 @@ namespace Perception.PowerWizard.GHS
             { PWFormulas.Multiply, typeof(RTFDBMultiply) },
             { PWFormulas.NumSamplesMean, typeof(RTFDBNumSamplesMean) },
             { PWFormulas.NumSamplesStdDev, typeof(RTFDBNumSamplesStdDev) },
+            { PWFormulas.PI, typeof(RTFDBPi) },
             { PWFormulas.Power1Phase, typeof(RTFDBPower1Phase) },
             { PWFormulas.PowerLoss, typeof(RTFDBPowerLoss) },
             { PWFormulas.RadiansToDegrees, typeof(RTFDBRadiansToDegrees) },

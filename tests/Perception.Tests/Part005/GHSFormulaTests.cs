@@ -83,7 +83,7 @@ namespace Perception.Tests.Part005
                 Assert.Equal("230 - 12.5 - 0.5", ((IPWFormulaInput)loss).RealTimeExpression);
                 Assert.Equal("@TimedMean ( Formula.Loss ; 0.1 )", ((IPWFormulaInput)mean).RealTimeExpression);
                 Assert.Equal("- Formula.Loss mean", negated.RealTimeExpression);
-                Assert.False(factory.OperationSupported(PWFormulas.PI));
+                Assert.False(factory.OperationSupported(PWFormulas.RegionStart));
 
                 database.BeginDefer();
                 database.DeployRegion("GHS Loss", new List<IPWFormulaOperation> { loss, mean }, null);
