@@ -32,6 +32,14 @@ namespace Perception.PowerWizard.GHS
         }
     }
 
+    internal class FDBSpaceVectorTransformation : FDBFunction
+    {
+        public FDBSpaceVectorTransformation(GHSFDBFormulaFactory parent, IPWFormulaInput[] inputs)
+            : base(SpaceVectorTransformationInfo.Name, parent, inputs)
+        {
+        }
+    }
+
     internal class FDBSqrt : FDBItem
     {
         public FDBSqrt(GHSFDBFormulaFactory parent, IPWFormulaInput[] inputs)

@@ -51,6 +51,7 @@ namespace Perception.PowerWizard.GHS
             { PWFormulas.DegreesToRadians, typeof(FDBDegreesToRadians) },
             { PWFormulas.PowerLoss, typeof(FDBPowerLoss) },
             { PWFormulas.RadiansToDegrees, typeof(FDBRadiansToDegrees) },
+            { PWFormulas.SpaceVectorTransformation, typeof(FDBSpaceVectorTransformation) },
             { PWFormulas.Sqrt, typeof(FDBSqrt) },
             { PWFormulas.Subtract, typeof(FDBSubtract) },
             { PWFormulas.TimedMean, typeof(FDBTimedMean) },

@@ -1,3 +1,4 @@
+using Perception.FormulaDatabase.StandardFunctions;
 using Perception.FormulaDatabase.StandardFunctions.Cycle;
 using Perception.PowerWizard.Interfaces;
 using Perception.RTFormulaDatabase.StandardFunctions;
@@ -7,6 +8,15 @@ namespace Perception.PowerWizard.GHS
     // The real-time formula classes that GHSRTFDBFormulaFactory.cs does not hold (those before RTFDBDivide, and Pi),
     // in the same pattern: operators write their formula text, functions pass the name the real-time formula
     // database registers to RTFDBFunction.
+
+    class RTFDBAbs : RTFDBFunction
+    {
+        // The real-time database knows Abs (its texts name it) but no class here registers the name: the
+        // formula database's.
+        public RTFDBAbs(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
+            : base(AbsFunctionInfo.Name, parent, inputs)
+        { }
+    }
 
     class RTFDBAdd : RTFDBDataProviderItem
     {
@@ -111,6 +121,19 @@ namespace Perception.PowerWizard.GHS
         { }
     }
 
+    class RTFDBCycleHarmonicsIEC61000 : RTFDBFunction
+    {
+        public RTFDBCycleHarmonicsIEC61000(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
+            : base(RTCycleHarmonicRMSInfo.Name, parent, inputs)
+        { }
+
+        internal override string Expression
+        {
+            // Not currently supported, as in the post-processing database.
+            get { return string.Empty; }
+        }
+    }
+
     class RTFDBCycleInterval : RTFDBFunction
     {
         public RTFDBCycleInterval(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
@@ -150,6 +173,14 @@ namespace Perception.PowerWizard.GHS
     {
         public RTFDBCycleRPM(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
             : base(RTCycleRPMInfo.Name, parent, inputs)
+        { }
+    }
+
+    class RTFDBCycleTCAverage : RTFDBFunction
+    {
+        // As the cycle detector: no real-time name of its own, the formula database's.
+        public RTFDBCycleTCAverage(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
+            : base(FunctionInfos.CycleTCAverageFunctionInfo.Name, parent, inputs)
         { }
     }
 

@@ -13,6 +13,7 @@ namespace Perception.PowerWizard.GHS
     {
         private readonly Dictionary<PWFormulas, Type> _supportedOperations = new Dictionary<PWFormulas, Type>()
         {
+            { PWFormulas.Abs, typeof(RTFDBAbs) },
             { PWFormulas.Add, typeof(RTFDBAdd) },
             { PWFormulas.Alias, typeof(RTFDBAlias) },
             { PWFormulas.AsyncBool, typeof(RTFDBAsyncBool) },
@@ -23,12 +24,14 @@ namespace Perception.PowerWizard.GHS
             { PWFormulas.CycleFrequency, typeof(RTFDBCycleFrequency) },
             { PWFormulas.CycleFundamentalPhase, typeof(RTFDBCycleFundamentalPhase) },
             { PWFormulas.CycleFundamentalRMS, typeof(RTFDBCycleFundamentalRMS) },
+            { PWFormulas.CycleHarmonicsIEC61000, typeof(RTFDBCycleHarmonicsIEC61000) },
             { PWFormulas.CycleInterval, typeof(RTFDBCycleInterval) },
             { PWFormulas.CycleMax, typeof(RTFDBCycleMax) },
             { PWFormulas.CycleMean, typeof(RTFDBCycleMean) },
             { PWFormulas.CycleMin, typeof(RTFDBCycleMin) },
             { PWFormulas.CycleRMS, typeof(RTFDBCycleRMS) },
             { PWFormulas.CycleRPM, typeof(RTFDBCycleRPM) },
+            { PWFormulas.CycleTCAverage, typeof(RTFDBCycleTCAverage) },
             { PWFormulas.DegreesToRadians, typeof(RTFDBDegreesToRadians) },
             { PWFormulas.Divide, typeof(RTFDBDivide) },
             { PWFormulas.DQ0Transformation, typeof(RTFDBDQ0Transformation) },
