@@ -29,20 +29,26 @@ namespace Perception.Tests.Part002
                 setpoint.AddValue("Motor.P", 1234.5, "W");
                 ((ISetpointProcessor)writer).AddSetpoint(setpoint);
                 string fileName = writer.FileName;
-                // The setpoint data writer writes on a task of its own.
-                for (int i = 0; i < 100 && !(File.Exists(fileName) && new FileInfo(fileName).Length > 0); i++)
+                // The setpoint data writer writes on a task of its own: the header first, the values after it.
+                string text = string.Empty;
+                for (int i = 0; i < 200 && !text.Contains("1234.5"); i++)
                 {
                     System.Threading.Thread.Sleep(50);
+                    try
+                    {
+                        using (var reader = new StreamReader(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                        {
+                            text = reader.ReadToEnd();
+                        }
+                    }
+                    catch (IOException)
+                    {
+                    }
                 }
                 ((IDisposable)writer).Dispose();
 
                 Assert.Equal(folder, Path.GetDirectoryName(fileName));
                 Assert.EndsWith(".csv", fileName);
-                string text;
-                using (var reader = new StreamReader(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                {
-                    text = reader.ReadToEnd();
-                }
                 Assert.Contains("Motor.P", text);
                 Assert.Contains("1234.5", text);
             }
