@@ -32,5 +32,9 @@ namespace Perception.PowerWizard.Interfaces
         Running = Record,
         DCS_Up = 17,
         TriggerArmed = 18,
+        NotAcquiring = Idle,
+        Off = Idle,
+        Arming = 19,
+        Triggered = 20,
     }
 }

@@ -20,5 +20,6 @@ namespace Perception.PowerWizard.Interfaces
         s_CapSupportsPostProcessing = 15,
         s_UseReferencePulseSupported = 16,
         CanSimultaneousSampling = 17,
+        ReferenceInstalled = 18,
     }
 }

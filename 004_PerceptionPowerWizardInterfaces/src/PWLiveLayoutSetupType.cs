@@ -12,5 +12,11 @@ namespace Perception.PowerWizard.Interfaces
         METER = 4,
         Both = SCOPE | METER,
         Default = Both,
+        // The live panel's names (031)
+        Spectral = SPECTRAL,
+        LiveSpectralDisplay = SPECTRAL,
+        Meter = METER,
+        CanvasOnly = NONE,
+        Phasor = 8,
     }
 }

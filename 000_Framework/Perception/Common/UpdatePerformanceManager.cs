@@ -20,6 +20,7 @@ namespace Perception.Common
             AttachHarmonic = 9,
             BatchMultipleProposalsForRulers = 10,
             TimeSessionUI = 11,
+            MainframeConnection = 12,
         }
 
         public delegate void DeferUpdatesHandler(Action action);

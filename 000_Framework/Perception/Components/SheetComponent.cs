@@ -105,6 +105,12 @@ namespace Perception.Components
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        /// <summary>Runs the action on the UI thread after the current message, unless the component is gone by then.</summary>
+        protected void QueueOnUI(Action action)
+        {
+            Common.FormExtensions.QueueOnUI(this, action);
+        }
+
         protected void FireDeleteRequested()
         {
             _deleteRequested?.Invoke(this, EventArgs.Empty);

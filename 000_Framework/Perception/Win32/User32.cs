@@ -82,6 +82,15 @@ namespace Perception.Win32
                 return NativeSendMessage(hWnd, msg, wParam, lParam);
             return IntPtr.Zero;
         }
+
+        private const int WM_SETREDRAW = 0x000B;
+
+        /// <summary>Stops (false) or resumes (true) the window's drawing, e.g. while its children are rearranged.</summary>
+        public static IntPtr SetRedraw(IntPtr hWnd, bool redraw)
+        {
+            return SendMessage(hWnd, WM_SETREDRAW, new IntPtr(redraw ? 1 : 0), IntPtr.Zero);
+        }
     }
+
 
 }

@@ -46,5 +46,12 @@ namespace Perception.Core.ExtensionMethods
                 action();
             }
         }
+
+        /// <summary>Runs the action on the UI thread after the current message (as Control.QueueOnUI does).</summary>
+        public static void QueueOnUI(Control control, Action action)
+        {
+            Common.FormExtensions.QueueOnUI(control, action);
+        }
     }
+
 }
