@@ -9,5 +9,6 @@ namespace TimeView
         Single = 2,
         View_2Dx = 3,
         Wfm_and_XY = 4,
+        Data_xYxY = 5,
     }
 }

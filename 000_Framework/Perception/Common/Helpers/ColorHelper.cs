@@ -11,6 +11,8 @@ namespace Perception.Common.Helpers
         public static readonly Color SELDAVIK_NEUTRAL_GRAY = Color.FromArgb(230, 230, 230);
         public static readonly Color SELDAVIK_ALARM_YELLOW = Color.FromArgb(255, 204, 0);
         public static readonly Color SELDAVIK_ALARM_RED = Color.FromArgb(204, 0, 0);
+        public static readonly Color SELDAVIK_RACING_GREEN = Color.FromArgb(0, 102, 51);
+        public static readonly Color SELDAVIK_BABY_BLUE = Color.FromArgb(153, 204, 255);
         public static readonly Color SELDAVIK_MACHINE_BLUE = Color.FromArgb(70, 110, 160);
         public static readonly Color SELDAVIK_LIGHT_BLUE = Color.FromArgb(214, 228, 242);
         public static readonly Color SELDAVIK_SILVER_GRAY = Color.FromArgb(192, 196, 200);
