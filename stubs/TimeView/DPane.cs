@@ -13,6 +13,18 @@ namespace TimeView
 
         public DTraceList Traces { get { return _traces; } }
 
+        /// <summary>The pane's grid properties.</summary>
+        public DPaneProp PaneProp { get; } = new PaneProperties();
+
+        private class PaneProperties : DPaneProp
+        {
+            public uint GridColor { get; set; }
+            public int GridWidth { get; set; }
+            public int GridHeight { get; set; }
+            public bool GridShow { get; set; }
+            public GridModeType GridMode { get; set; }
+        }
+
         /// <summary>The page the pane is on.</summary>
         public DPage Page { get; set; }
 

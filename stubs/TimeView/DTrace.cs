@@ -31,6 +31,10 @@ namespace TimeView
 
         public bool ShowZeroLine { get; set; }
         public bool FixedScale { get; set; }
+
+        /// <summary>The Y range the trace keeps while FixedScale.</summary>
+        public double FixedMinimum { get; set; }
+        public double FixedMaximum { get; set; }
         public TraceScaleType ScaleType { get; set; }
         public DTrace ScaleTrace { get; set; }
 

@@ -96,6 +96,16 @@ namespace Perception.Components
                 trace.PrimaryColor = (uint)System.Drawing.ColorTranslator.ToOle(color);
         }
 
+        /// <summary>Keeps the trace's Y axis at the range from the minimum to the maximum.</summary>
+        public static void SetTraceFixedRange(DTrace trace, double maximum, double minimum)
+        {
+            if (trace == null)
+                return;
+            trace.FixedScale = true;
+            trace.FixedMaximum = maximum;
+            trace.FixedMinimum = minimum;
+        }
+
         /// <summary>Shows the display's traces in the review mode (e.g. overlaid).</summary>
         public static void SetViewMode(Display display, ReviewModeType mode)
         {
