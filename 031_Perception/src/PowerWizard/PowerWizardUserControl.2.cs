@@ -741,7 +741,7 @@ namespace Perception.PowerWizard
             // Create default blocks
             var powerWizardSetup = new PowerWizardSetup(_templateType);
 
-            SetupControl(powerWizardSetup, powerWizardSetup.PowerWizardHardwareManager);
+            SetupControl(powerWizardSetup, ((IPWSetup)powerWizardSetup).PowerWizardHardwareManager);
         }
 
         private void SetupInitialBlocks(IPWSetup powerWizardSetup)

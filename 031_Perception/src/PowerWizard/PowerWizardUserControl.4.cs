@@ -148,7 +148,7 @@ namespace Perception.PowerWizard
             generateRTFDBFormulasTask.Start();
             FormulasDirty = false;
             ProgressInfo progressInfo = new ProgressInfo(false) { Message = Resources.IDS_PLEASE_WAIT_MESSAGE_APPLYING };
-            using (Image waitImage = ImageHelper.GetResizedImageFromIcon(
+            using (System.Drawing.Image waitImage = ImageHelper.GetResizedImageFromIcon(
                 Resources.SheetIcon, 32, 32))
             using (ProgressWaitDialog progressWaitDialog = new
                 ProgressWaitDialog(continuationTask, progressInfo, true, waitImage))
@@ -559,7 +559,7 @@ namespace Perception.PowerWizard
                 {
                     dataProvider.GetData(double.MinValue, double.MaxValue, out double[] xValues, out double[] timeValues,
                         out double[] sampleIndexValues);
-                    keys.Add(Perception.PowerWizard.Data.MeasurementMethods.SpecialCharactersAndNames.ReplaceSpecialCharacters(dataProvider.Name));
+                    keys.Add(Perception.PowerWizard.Data.SpecialCharactersAndNames.ReplaceSpecialCharacters(dataProvider.Name));
                     if (timeValues == null || timeValues.Count() == 0 || xValues == null || xValues.Count() == 0)
                     {
                         values.Add(double.NaN);

@@ -430,7 +430,7 @@ namespace Perception.PowerWizard
                // Forced, so the popup closes even though PropertiesCloseAllowed would refuse while
                // it is showing.
                BaseDropDownControl.HideDropDownControl(_propertiesForm,
-                                                       force: true);
+                                                       forceClose: true);
             }
          });
       }

@@ -88,7 +88,7 @@ namespace Perception.PowerWizard
             ((SheetComponent)this.imgEfficiencyMap).HeaderVisible = false;
             this.imgEfficiencyMap.Name = "imgEfficiencyMap";
             ((SheetComponent) this.imgEfficiencyMap).PropertiesEnabled = false;
-            ((SheetComponent) this.imgEfficiencyMap).Restrictions = Perception.Interfaces.RestrictionsType.Enabled;
+            ((SheetComponent) this.imgEfficiencyMap).Restrictions = Perception.RestrictionsType.Enabled;
             this.imgEfficiencyMap.RestrictionsID_Callback = null;
             this.imgEfficiencyMap.ShowContextMenu = false;
             ((SheetComponent)this.imgEfficiencyMap).UserName = "Image";

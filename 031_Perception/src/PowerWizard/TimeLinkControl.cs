@@ -7,6 +7,7 @@ using Perception.Controls;
 using Perception.Core;
 using Perception.Core.Conversion;
 using Perception.Core.ExtensionMethods;
+using Perception.Components;
 using Perception.Interfaces;
 using Perception.PowerWizard.Properties;
 using TimeDisplayLib;
