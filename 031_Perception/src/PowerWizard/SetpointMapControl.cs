@@ -16,6 +16,7 @@ using Perception.Controls.Extended_Controls.Header;
 using Perception.Controls.Context;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
+using Perception.Core.Serialization;
 using Perception.Core.Types;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
