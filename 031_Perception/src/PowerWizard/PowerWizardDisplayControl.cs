@@ -27,7 +27,7 @@ using Perception.PowerWizard.Properties;
 using Perception.Serialization;
 using Perception.Win32;
 using Perception.Core.ExtensionMethods;
-using Tools = Perception.Controls.Serialization.Tools;
+using Tools = Perception.Tools;
 
 namespace Perception.PowerWizard
 {

@@ -8,7 +8,7 @@ namespace Perception.Sheets.PowerWizard.Controls.Dialog
         private System.Windows.Forms.Label lblInfo;
         private System.Windows.Forms.TextBox txtPath;
         private System.Windows.Forms.Button btnBrowse;
-        private Common.UserControls.ContentDoNotShowAgain contentDoNotShowAgain;
+        private Common.ContentDoNotShowAgain contentDoNotShowAgain;
         private System.Windows.Forms.FlowLayoutPanel pathPanel;
 
         protected override void Dispose(bool disposing)
@@ -28,7 +28,7 @@ namespace Perception.Sheets.PowerWizard.Controls.Dialog
             this.pathPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.txtPath = new System.Windows.Forms.TextBox();
             this.btnBrowse = new System.Windows.Forms.Button();
-            this.contentDoNotShowAgain = new Perception.Common.UserControls.ContentDoNotShowAgain();
+            this.contentDoNotShowAgain = new Perception.Common.ContentDoNotShowAgain();
             this.layout.SuspendLayout();
             this.pathPanel.SuspendLayout();
             this.SuspendLayout();
