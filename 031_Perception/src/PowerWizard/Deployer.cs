@@ -455,14 +455,14 @@ namespace Perception.PowerWizard
         {
             switch (e.PropertyName)
             {
-                case nameof(IPWHardwareManager.RealTimeFormulaDatabase):
+                case nameof(IPWHardwareProvider.RealTimeFormulaDatabase):
                     {
                         FireDeployRequested();
                         break;
                     }
                 // A new fast sample rate can change the minimum fundamental frequency the optional
                 // formulas need; the user is told about it in FireDeployRequested.
-                case nameof(IPWSensorManager.AcquisitionSampleRateFast):
+                case nameof(IPWHardwareManager.AcquisitionSampleRateFast):
                     {
                         // Only a changed needed frequency requests a deploy here; other sample
                         // rate changes do not.
@@ -876,16 +876,16 @@ namespace Perception.PowerWizard
                         }
                         break;
                     }
-                case nameof(IPWMeasurementMethod.MeasureAtA):
+                case nameof(IPWGearboxMeasurementMethod.MeasureAtA):
                     {
                         FireDeployRequested();
                         break;
                     }
-                case nameof(IPWMeasurementMethod.ComputeMean):
-                case nameof(IPWMeasurementMethod.IsMechanicalReferenceAngle):
-                case nameof(IPWMeasurementMethod.SelectedMechanicalConnectorProperties):
-                case nameof(IPWMeasurementMethod.SelectedOtherFormula):
-                case nameof(IPWMeasurementMethod.AlignAxis):
+                case nameof(IDQ0Settings.ComputeMean):
+                case nameof(IDQ0Settings.IsMechanicalReferenceAngle):
+                case nameof(IDQ0Settings.SelectedMechanicalConnectorProperties):
+                case nameof(IDQ0Settings.SelectedOtherFormula):
+                case nameof(IDQ0Settings.AlignAxis):
                     {
                         var iMbbMeasurementMethod = sender as IPWMeasurementMethod;
                         // These settings only affect the calculations when the dq0 transformation
@@ -896,10 +896,10 @@ namespace Perception.PowerWizard
                         }
                         break;
                     }
-                case nameof(IPWMeasurementMethod.ComputeDQVoltages):
-                case nameof(IPWMeasurementMethod.ComputeDQCurrents):
-                case nameof(IPWMeasurementMethod.ComputeZeroCurrents):
-                case nameof(IPWMeasurementMethod.ComputeZeroVoltages):
+                case nameof(IDQ0Settings.ComputeDQVoltages):
+                case nameof(IDQ0Settings.ComputeDQCurrents):
+                case nameof(IDQ0Settings.ComputeZeroCurrents):
+                case nameof(IDQ0Settings.ComputeZeroVoltages):
                     {
                         var iMbbMeasurementMethod = sender as IPWMeasurementMethod;
                         if (iMbbMeasurementMethod != null && iMbbMeasurementMethod.OptionalFormulas.Contains(PWOptionalFormulas.Dq0ZeroTransformation))
@@ -908,10 +908,10 @@ namespace Perception.PowerWizard
                         }
                         break;
                     }
-                case nameof(IPWMeasurementMethod.CalculateCurrentBeta):
-                case nameof(IPWMeasurementMethod.CalculateCurrentAlpha):
-                case nameof(IPWMeasurementMethod.CalculateCurrentAngle):
-                case nameof(IPWMeasurementMethod.CalculateVoltageAngle):
+                case nameof(ISpaceVectorSettings.CalculateCurrentBeta):
+                case nameof(ISpaceVectorSettings.CalculateCurrentAlpha):
+                case nameof(ISpaceVectorSettings.CalculateCurrentAngle):
+                case nameof(ISpaceVectorSettings.CalculateVoltageAngle):
 
                     {
                         var iMbbMeasurementMethod = sender as IPWMeasurementMethod;
@@ -1077,7 +1077,7 @@ namespace Perception.PowerWizard
         {
             switch (e.PropertyName)
             {
-                case nameof(IPWChannel.UseReferencePulse):
+                case nameof(IPWDigitalSpeedChannel.UseReferencePulse):
                     {
                         FireDeployRequested();
                         break;
@@ -1107,8 +1107,8 @@ namespace Perception.PowerWizard
         {
             switch (e.PropertyName)
             {
-                case nameof(IPWCycleProvider.Source):
-                case nameof(IPWCycleProvider.Link):
+                case nameof(IPWCycleDetector.Source):
+                case nameof(IPWCycleProviderLink.Link):
                     {
                         FireDeployRequested();
                         break;
