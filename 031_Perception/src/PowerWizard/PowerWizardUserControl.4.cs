@@ -715,8 +715,8 @@ namespace Perception.PowerWizard
                     // The same dictionary goes to the config setup first and then to the cycle
                     // provider. The provider therefore sees only what the config setup leaves in
                     // it.
-                    blockConnector?.MeasurementPoint?.MeasurementMethod?.ConfigSetup?.SetConfig(ref config);
-                    blockConnector?.MeasurementPoint?.CycleProvider?.SetConfig(ref config);
+                    (blockConnector?.MeasurementPoint?.MeasurementMethod?.ConfigSetup as IPWConfigViaKeyValuePairs)?.SetConfig(ref config);
+                    (blockConnector?.MeasurementPoint?.CycleProvider as IPWConfigViaKeyValuePairs)?.SetConfig(ref config);
                     parameterCounter += config.Count();
                 }
             }
