@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using Perception.PowerWizard.Data;
+using Perception.PowerWizard.Interfaces;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
 
@@ -9,11 +11,20 @@ namespace Perception.Tests.SetpointDemoHost
     /// <summary>
     /// Initialises the setpoint manager as the program does at its start and prints each set:
     /// "collection|set|data source", then one line per setpoint "time|name=value unit|...".
+    /// With the first argument "powerwizard" it instead prints the class name of each channel of a new
+    /// Power Wizard setup's hardware, one per line.
     /// </summary>
     internal static class Program
     {
-        private static int Main()
+        private static int Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "powerwizard")
+            {
+                using (var setup = new PowerWizardSetup(PWTemplateType.NewGenSymCXT))
+                    foreach (IPWChannel channel in ((IPWSetup)setup).PowerWizardHardwareManager.Channels)
+                        Console.WriteLine(channel.GetType().Name);
+                return 0;
+            }
             ISetpointsCollectionManager manager = SetpointsCollectionManager.Instance;
             manager.Init();
             foreach (ISetpointsCollection collection in manager.SetpointsCollections)

@@ -10,7 +10,7 @@ namespace Perception.Tests.Part027
 {
     public class SetpointDemoDataTests
     {
-        private static string[] RunDemoHost(string arguments)
+        internal static string[] RunDemoHost(string arguments)
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Perception.Tests.SetpointDemoHost.exe");
             bool mono = Type.GetType("Mono.Runtime") != null;
