@@ -223,9 +223,9 @@ namespace Perception.PowerWizard.Data.DataHandling
             errorMessage = string.Empty;
 
             IReadOnlyList<RecorderType> muRecorder;
-            // Recorders are looked up under SpecPerDemand only; a missing entry or null list
+            // Recorders are looked up under Current only; a missing entry or null list
             // leaves no recorders and therefore no phases.
-            if (_MUSettings.MURecorders.TryGetValue(WPSignalType.SpecPerDemand, out muRecorder))
+            if (_MUSettings.MURecorders.TryGetValue(WPSignalType.Current, out muRecorder))
             {
                 if (muRecorder != null)
                 {
@@ -247,7 +247,7 @@ namespace Perception.PowerWizard.Data.DataHandling
                 }
             }
             IReadOnlyList<IBaseSensor> currentsensors;
-            if (_MUSettings.Sensors.TryGetValue(WPSignalType.SpecPerDemand, out currentsensors))
+            if (_MUSettings.Sensors.TryGetValue(WPSignalType.Current, out currentsensors))
             {
                 if (currentsensors != null)
                 {
