@@ -9,6 +9,9 @@ namespace Perception.PowerWizard.Interfaces
     {
         IPWCycleProviderInfo Information { get; }
 
+        /// <summary>The manager that made the provider (and deletes it).</summary>
+        IPWCycleProviderManager Parent { get; }
+
         /// <summary>
         /// Builds the cycle formulas in the database; returns the cycle master.
         /// </summary>

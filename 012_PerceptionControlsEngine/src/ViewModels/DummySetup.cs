@@ -14,7 +14,7 @@ namespace Perception.Controls.Engine.ViewModels
 
         public IAcquisitionRecordingSetup RecordingSetup => null;
         public IAcquisitionTriggerSetup TriggerSetup => null;
-        public ICycleModeSetup CycleModeSetup => null;
+        public ICycleModeSetup CycleModeSetup { get { return null; } set { } }
         public ICapabilitiesCollection Capabilities => null;
         public CtrlDataStorageMode DataStorageMode { get => CtrlDataStorageMode.Continuous; set { } }
         public CtrlPostTriggerMode PostTriggerMode { get => CtrlPostTriggerMode.Immediately; set { } }

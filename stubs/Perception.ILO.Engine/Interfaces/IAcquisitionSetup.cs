@@ -8,7 +8,7 @@ namespace Perception.ILO.Engine.Interfaces
     {
         IAcquisitionRecordingSetup RecordingSetup { get; }
         IAcquisitionTriggerSetup TriggerSetup { get; }
-        ICycleModeSetup CycleModeSetup { get; }
+        ICycleModeSetup CycleModeSetup { get; set; }
         ICapabilitiesCollection Capabilities { get; }
         CtrlDataStorageMode DataStorageMode { get; set; }
         CtrlRecordingStopMode StopFlags { get; set; }
