@@ -3,7 +3,7 @@ namespace TimeView
 {
     public interface DPageProp
     {
-        uint BackgroundColor { get; }
+        uint BackgroundColor { get; set; }
 
         uint ForegroundColor { get; set; }
 

@@ -8,7 +8,7 @@ namespace Perception.Components
 {
     /// <summary>
     /// Finds the component class that serves a component interface (IDisplay, ISetpointMap, IPWMeter, ...) among the
-    /// loaded assemblies and the sheet assemblies beside the program, and creates it. A class in the interface's own
+    /// loaded assemblies, and creates it. A class in the interface's own
     /// assembly comes first; a class is created with its user name where it takes one.
     /// </summary>
     public static class ComponentFactory
@@ -31,13 +31,10 @@ namespace Perception.Components
 
         private static Type FindComponentType(Type componentInterface)
         {
-            // The sheet assemblies beside the program hold the component classes; reading the sheet types loads them.
-            var assemblies = new List<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
-            foreach (Type sheetType in SheetManager.Instance.SheetTypes)
-                if (!assemblies.Contains(sheetType.Assembly))
-                    assemblies.Add(sheetType.Assembly);
+            // The component classes live in the loaded assemblies: the framework's and the sheet assemblies', loaded
+            // with the sheets whose code asks for the components.
             var candidates = new List<Type>();
-            foreach (Assembly assembly in assemblies)
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 if (assembly.IsDynamic)
                     continue;
