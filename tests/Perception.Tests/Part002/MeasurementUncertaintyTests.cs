@@ -67,5 +67,59 @@ namespace Perception.Tests.Part002
                 }
             }
         }
+            [Fact]
+        public void TheRealTimeActivePowerOfTheGHSProviderIsTheValueProviderOfTheSetpointUncertainty()
+        {
+            using (var engine = new GHSEngineFixture())
+            {
+                CtrlRecorder recorder = engine.AddMainframe("GHS-MU-RT").Recorders.Add("A");
+                recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.GN610_FAST;
+                recorder.Options.Add(CtrlRecorderOption.Advanced_Option);
+                for (int n = 1; n <= 2; n++)
+                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
+
+                using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.Basic_Mains))
+                {
+                    IPWSetup setup = powerWizardSetup;
+                    IPWCycleProviderManager cycles = setup.CycleDetectorManager;
+                    IPWBlock block = setup.Diagram.CreateBlock();
+                    setup.Diagram.Blocks.Add(block);
+                    block.Inputs.Add(new BlockConnector(block, "in"));
+                    IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
+                    point.CreateMeasurementMethod(new DC1PhaseMMInfo(), setup.PowerWizardHardwareManager);
+                    point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+                    point.CycleProvider = cycles.CreateCycleProvider(cycles.AvailableProviders.First());
+                    var settings = (IMUSettingsElectrical)point.MeasurementMethod;
+                    settings.MinAmbientTemp = 20;
+                    settings.MaxAmbientTemp = 30;
+                    point.MeasurementMethod.OptionalFormulas.Add(PWOptionalFormulas.PW_MEASUREMENT_UNCERTAINTY_ANALYSIS);
+                    SetpointManager.Instance.Enabled = true;
+
+                    setup.GenerateFormulas(true, false, null);
+
+                    // The real-time active power the GHS formula factory returns is the uncertainty's value provider,
+                    // and the uncertainty is on the data slicer under the power's name.
+                    IPWMUDataProvider mu = point.MeasurementMethod.MUDataProvider;
+                    Assert.Same(point.MeasurementMethod.GetActivePower(true), mu.ValueProvider);
+                    Assert.Equal("M1.P", mu.ValueProvider.Name);
+                    Assert.Equal("M1.MeasurementUncertainty.P_MU_rel", ((IPWDataProvider)mu).Name);
+                    Assert.Contains(mu, point.MeasurementMethod.RegisteredDataProviders);
+
+                    // A setpoint of the power, current and voltage lines gives the uncertainty of providers of those names.
+                    var setpoint = new Setpoint(1.0);
+                    setpoint.AddValue("M1.P", 100.0, "W");
+                    setpoint.AddValue("M1.I", 2.0, "A");
+                    setpoint.AddValue("M1.U", 50.0, "V");
+                    var power = new SetpointValueDataProvider("M1.P", "W");
+                    IPWMUDataProvider expected = new ElectricalMUDataProviderRel(power, new[] { power }, new[] { new SetpointValueDataProvider("M1.I", "A") },
+                        new[] { new SetpointValueDataProvider("M1.U", "V") }, new List<IPWDataProvider>(), null, settings, 0);
+                    Assert.True(mu.GetMeasurementUncertainty(setpoint, out double value, out string error), error);
+                    Assert.True(expected.GetMeasurementUncertainty(setpoint, out double expectedValue, out error), error);
+                    Assert.InRange(value, 1e-6, 100.0);
+                    Assert.Equal(expectedValue, value, 12);
+                    SetpointManager.Instance.Enabled = false;
+                }
+            }
+        }
     }
 }
