@@ -99,20 +99,21 @@ namespace Perception.Tests.Part002
 
                     // The real-time active power the GHS formula factory returns is the uncertainty's value provider,
                     // and the uncertainty is on the data slicer under the power's name.
+                    string id = point.Identifier;
                     IPWMUDataProvider mu = point.MeasurementMethod.MUDataProvider;
                     Assert.Same(point.MeasurementMethod.GetActivePower(true), mu.ValueProvider);
-                    Assert.Equal("M1.P", mu.ValueProvider.Name);
-                    Assert.Equal("M1.MeasurementUncertainty.P_MU_rel", ((IPWDataProvider)mu).Name);
+                    Assert.Equal(id + ".P", mu.ValueProvider.Name);
+                    Assert.Equal(id + ".MeasurementUncertainty.P_MU_rel", ((IPWDataProvider)mu).Name);
                     Assert.Contains(mu, point.MeasurementMethod.RegisteredDataProviders);
 
                     // A setpoint of the power, current and voltage lines gives the uncertainty of providers of those names.
                     var setpoint = new Setpoint(1.0);
-                    setpoint.AddValue("M1.P", 100.0, "W");
-                    setpoint.AddValue("M1.I", 2.0, "A");
-                    setpoint.AddValue("M1.U", 50.0, "V");
-                    var power = new SetpointValueDataProvider("M1.P", "W");
-                    IPWMUDataProvider expected = new ElectricalMUDataProviderRel(power, new[] { power }, new[] { new SetpointValueDataProvider("M1.I", "A") },
-                        new[] { new SetpointValueDataProvider("M1.U", "V") }, new List<IPWDataProvider>(), null, settings, 0);
+                    setpoint.AddValue(id + ".P", 100.0, "W");
+                    setpoint.AddValue(id + ".I", 2.0, "A");
+                    setpoint.AddValue(id + ".U", 50.0, "V");
+                    var power = new SetpointValueDataProvider(id + ".P", "W");
+                    IPWMUDataProvider expected = new ElectricalMUDataProviderRel(power, new[] { power }, new[] { new SetpointValueDataProvider(id + ".I", "A") },
+                        new[] { new SetpointValueDataProvider(id + ".U", "V") }, new List<IPWDataProvider>(), null, settings, 0);
                     Assert.True(mu.GetMeasurementUncertainty(setpoint, out double value, out string error), error);
                     Assert.True(expected.GetMeasurementUncertainty(setpoint, out double expectedValue, out error), error);
                     Assert.InRange(value, 1e-6, 100.0);

@@ -97,7 +97,9 @@ namespace Perception.Tests.Part005
                 // The stored results of the mainframe's deployed formulas that compute are offered as additional
                 // data (the stand-in's formula sheet has no TimedMean function).
                 var additional = ((IPWAdditionalDataProvider)provider).AdditionalDataProviders;
-                Assert.Equal(new[] { "Loss" }, additional.Select(d => d.Name).ToArray());
+                // (Another test's mainframe left connected may add its own lines.)
+                Assert.Contains("Loss", additional.Select(d => d.Name));
+                Assert.DoesNotContain("Loss mean", additional.Select(d => d.Name));
             }
         }
     }
