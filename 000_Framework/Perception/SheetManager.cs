@@ -12,11 +12,12 @@ namespace Perception
     /// Creates and keeps the sheets of the workbench. Sheet classes are found by their [SheetInfoRetriever] or
     /// [SheetInformationProvider] attribute in the assemblies beside the program.
     /// </summary>
-    public class SheetManager : ISheetManager, IDisposable
+    public class SheetManager : ISheetManager, IManager<ISheet>, IDisposable
     {
         private static SheetManager s_instance;
         private readonly List<ISheet> _sheets = new List<ISheet>();
         private List<Type> _sheetTypes;
+        private readonly Dictionary<Type, SheetStartupBehavior> _startupBehaviors = new Dictionary<Type, SheetStartupBehavior>();
 
         public static SheetManager Instance
         {
@@ -160,6 +161,36 @@ namespace Perception
             return workbook == null ? null : Misc.GetContainedSheet(workbook.ActiveMdiChild);
         }
 
+        public ISheet this[string userName]
+        {
+            get
+            {
+                lock (_sheets)
+                    return _sheets.Find(s => string.Equals(s.UserName, userName, StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        public ISheet this[int index]
+        {
+            get { lock (_sheets) return _sheets[index]; }
+        }
+
+        /// <summary>The prefix and postfix joined by a space, numbered from 2 while an open sheet has that name.</summary>
+        public string CreateUniqueName(string prefix, string postfix)
+        {
+            return CreateUniqueName(prefix, postfix, name => this[name] != null);
+        }
+
+        /// <summary>The prefix and postfix joined by a space, numbered from 2 while the name is taken.</summary>
+        internal static string CreateUniqueName(string prefix, string postfix, Func<string, bool> taken)
+        {
+            string name = string.IsNullOrEmpty(postfix) ? prefix : prefix + " " + postfix;
+            string candidate = name;
+            for (int i = 2; taken(candidate); i++)
+                candidate = name + " (" + i + ")";
+            return candidate;
+        }
+
         /// <summary>Shows the window of the sheet in the workbench's main window and activates it.</summary>
         public void Show(ISheet sheet)
         {
@@ -190,6 +221,32 @@ namespace Perception
                 if (Misc.GetContainedSheet(child) == sheet)
                     return child;
             return null;
+        }
+
+        public void SetStartupBehavior(Type sheetType, SheetStartupBehavior behavior)
+        {
+            lock (_startupBehaviors)
+                _startupBehaviors[sheetType] = behavior;
+        }
+
+        /// <summary>How the program shows sheets of the type when it starts (DefaultVisible unless set).</summary>
+        public SheetStartupBehavior GetStartupBehavior(Type sheetType)
+        {
+            lock (_startupBehaviors)
+            {
+                SheetStartupBehavior behavior;
+                return _startupBehaviors.TryGetValue(sheetType, out behavior) ? behavior : SheetStartupBehavior.DefaultVisible;
+            }
+        }
+
+        public IEnumerator<ISheet> GetEnumerator()
+        {
+            return Sheets.GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         public List<T> GetAllOfType<T>()

@@ -29,5 +29,12 @@ namespace Perception.PowerWizard.Interfaces
         AcquisitionStateRidingHigh = 14,
         AcquisitionStateCollectedData = 15,
         AcquisitionStateGeneratingData = 16,
+        Running = Record,
+        DCS_Up = 17,
+        TriggerArmed = 18,
+        NotAcquiring = Idle,
+        Off = Idle,
+        Arming = 19,
+        Triggered = 20,
     }
 }

@@ -19,5 +19,7 @@ namespace Perception.PowerWizard.Interfaces
         SupportsDigitalSignalSynchronization = 14,
         s_CapSupportsPostProcessing = 15,
         s_UseReferencePulseSupported = 16,
+        CanSimultaneousSampling = 17,
+        ReferenceInstalled = 18,
     }
 }

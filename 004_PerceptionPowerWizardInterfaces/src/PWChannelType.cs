@@ -51,6 +51,21 @@ namespace Perception.PowerWizard.Interfaces
         RPM = 12, // a kind of its own: the GHS plug-in checks RPM channels as timer-counters in frequency mode
         FrequencyDrive = DigitalSpeed, // eAxle: speed when FREQUENCY_DRIVE is set, else the tachometer interface
         TachometerInterfaceDrive = AnalogSpeed,
+        // The setup editor's names (031): the same channels, and the amplifier kinds a zero balance acts on
+        AnalogTorqueVoltage = AnalogTorque,
+        DigitalSpeedFrequency = DigitalSpeed,
+        DigitalTorqueFrequency = DigitalTorque,
+        CurrentOnly = Current,
+        VoltageOnly = Voltage,
+        PWVoltageChannel = Voltage,
+        TorqueFl = TorqueSensor,
+        SpeedFl = SpeedSensor,
+        Bridge = 15,
+        Dc = 16,
+        Pressure = 17,
+        Temperature = 18,
+        Thermocouple = 19,
+        DrivetrainTorque = 20,
         ACFunctionGenerator = 41,
         AnalogInputChannel = 42,
         AnalogOutputChannel = 43,

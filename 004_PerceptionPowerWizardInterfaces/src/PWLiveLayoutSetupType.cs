@@ -11,5 +11,12 @@ namespace Perception.PowerWizard.Interfaces
         /// </summary>
         METER = 4,
         Both = SCOPE | METER,
+        Default = Both,
+        // The live panel's names (031)
+        Spectral = SPECTRAL,
+        LiveSpectralDisplay = SPECTRAL,
+        Meter = METER,
+        CanvasOnly = NONE,
+        Phasor = 8,
     }
 }

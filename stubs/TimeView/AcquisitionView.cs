@@ -6,5 +6,9 @@ namespace TimeView
     {
         Normal = 0,
         IRigByTest = 1,
+        Single = 2,
+        View_2Dx = 3,
+        Wfm_and_XY = 4,
+        Data_xYxY = 5,
     }
 }

@@ -3,9 +3,9 @@ namespace TimeView
 {
     public interface DPageProp
     {
-        uint BackgroundColor { get; }
+        uint BackgroundColor { get; set; }
 
-        uint ForegroundColor { get; }
+        uint ForegroundColor { get; set; }
 
         string FaceName { get; }
 
@@ -13,6 +13,14 @@ namespace TimeView
 
         XAnnoModeType XAnnoMode { get; }
 
-        double YAnnoWidth { get; }
+        double YAnnoWidth { get; set; }
+
+        YAnnoCursorModeType YAnnoCursorMode { get; set; }
+
+        /// <summary>The colour (OLE) of the lines between panes.</summary>
+        uint PaneSeparatorColor { get; set; }
+
+        /// <summary>Whether events (markers, triggers) are shown.</summary>
+        bool EventShow { get; set; }
     }
 }

@@ -3,10 +3,14 @@ namespace TimeView
 {
     public interface DPaneProp
     {
-        uint GridColor { get; }
+        uint GridColor { get; set; }
 
         int GridWidth { get; }
 
-        int GridHeight { get; }
+        int GridHeight { get; set; }
+
+        bool GridShow { get; set; }
+
+        GridModeType GridMode { get; set; }
     }
 }

@@ -6,5 +6,13 @@ namespace TimeView
         int Count { get; }
 
         DPane ActivePane { get; }
+
+        /// <summary>The index (from 1) of the active pane.</summary>
+        int ActivePaneIndex { get; set; }
+
+        DPane AddPane();
+
+        /// <summary>The pane of that index (from 1).</summary>
+        DPane this[int index] { get; }
     }
 }

@@ -11,5 +11,8 @@ namespace TimeView
         Continuous = 3,
         SweepInfo = 4,
         RMT_DatasetLoadingMode = 5,
+        None = 6,
+        Freeze = 7,
+        Overlay = 8,
     }
 }

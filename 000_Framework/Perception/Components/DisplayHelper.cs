@@ -45,7 +45,7 @@ namespace Perception.Components
         }
 
         /// <summary>Adds a pane of the relative size below the others.</summary>
-        public static DPane AddPane(Display display, int size)
+        public static DPane AddPane(Display display, int size = 1)
         {
             var pane = new DPane { Size = size };
             display.TimeDisplay.Panes.Add(pane);
@@ -88,5 +88,36 @@ namespace Perception.Components
             PoolEntry entry = new DataManagerClass().PoolEntries[display.TimeDisplay.ActiveTrace.Name];
             return entry == null ? null : entry.DataSource;
         }
+
+        /// <summary>Draws the trace in the colour.</summary>
+        public static void SetTraceColor(DTrace trace, System.Drawing.Color color)
+        {
+            if (trace != null)
+                trace.PrimaryColor = (uint)System.Drawing.ColorTranslator.ToOle(color);
+        }
+
+        /// <summary>Keeps the trace's Y axis at the range from the minimum to the maximum.</summary>
+        public static void SetTraceFixedRange(DTrace trace, double maximum, double minimum)
+        {
+            if (trace == null)
+                return;
+            trace.FixedScale = true;
+            trace.FixedMaximum = maximum;
+            trace.FixedMinimum = minimum;
+        }
+
+        /// <summary>Shows the display's traces in the review mode (e.g. overlaid).</summary>
+        public static void SetViewMode(Display display, ReviewModeType mode)
+        {
+            display.ReviewType = mode;
+        }
+
+        /// <summary>The back colour of the display's page, the control's own when it has no layout.</summary>
+        public static System.Drawing.Color GetDisplayBackgroundColor(Display display)
+        {
+            DPageProp pageProp = display.TimeDisplay.CtlLayout?.LayoutProp?.PageProp;
+            return pageProp == null ? display.BackColor : System.Drawing.ColorTranslator.FromOle((int)pageProp.BackgroundColor);
+        }
     }
+
 }

@@ -15,6 +15,7 @@ using Perception.Controls.Generic.Help;
 using Perception.FormulaDatabase;
 using Perception.Interfaces.Help;
 using Perception.Sheets;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {
@@ -247,7 +248,7 @@ namespace Perception.PowerWizard
             }
             _oldArchive = OffsetAngleRecordingHelper.GetCurrentArchive();
 
-            OffsetAngleRecordingHelper.GetNextRecordingName(ref _nextRecName, ref _nextNumber);
+            OffsetAngleRecordingHelper.GetNextRecordingName(out _nextRecName, out _nextNumber);
             OffsetAngleRecordingHelper.SetTempArchive();
             OffsetAngleRecordingHelper.ClearTempArchive();
             OffsetAngleRecordingHelper.CloseActiveRecording();

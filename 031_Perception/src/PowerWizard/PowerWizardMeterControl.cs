@@ -17,7 +17,6 @@ using Perception.Controls.Extended_Controls.Header;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
 using Perception.DataSrc.Core;
-using Perception.FormulaDB;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
 using Perception.PowerWizard.Data;
@@ -26,10 +25,10 @@ using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Serialization;
 using Perception.Sheets;
-using Perception.Sheets.PowerWizard.Controls.SetPoint;
 using Perception.SpectralDisplay.Data.Base;
+using Perception.Core.ExtensionMethods;
 using static Perception.Common.UpdatePerformanceManager;
-using static Perception.PowerWizard.DataProviderSetupControl;
+using static Perception.PowerWizard.DataProviderDropDownSetupControl;
 
 namespace Perception.PowerWizard
 {

@@ -16,20 +16,14 @@ using Perception.Interfaces;
 using Perception.MU.Interfaces;
 using Perception.PowerWizard.Classic;
 using Perception.PowerWizard.Data;
-using Perception.PowerWizard.Data.Hardware;
-using Perception.PowerWizard.Erpc.BlockServices;
-using Perception.PowerWizard.Formulas;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
-using Perception.PowerWizard.RPC;
 using Perception.RTFormulaDatabase;
 using Perception.Serialization;
-using Perception.Setpoint.Formula;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
 using Perception.Sheets;
 using Perception.Sheets.eDrive;
-using Perception.Sheets.PowerWizard.Common;
 using Perception.UserKeys;
 using System;
 using System.Collections.Generic;
@@ -40,6 +34,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {
@@ -746,7 +741,7 @@ namespace Perception.PowerWizard
             // Create default blocks
             var powerWizardSetup = new PowerWizardSetup(_templateType);
 
-            SetupControl(powerWizardSetup, powerWizardSetup.PowerWizardHardwareManager);
+            SetupControl(powerWizardSetup, ((IPWSetup)powerWizardSetup).PowerWizardHardwareManager);
         }
 
         private void SetupInitialBlocks(IPWSetup powerWizardSetup)

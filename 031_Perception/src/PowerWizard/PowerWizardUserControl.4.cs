@@ -23,6 +23,7 @@ using Perception.PowerWizard.Properties;
 using Perception.Serialization;
 using Perception.Sheets;
 using Perception.Sheets.eDrive;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {
@@ -147,7 +148,7 @@ namespace Perception.PowerWizard
             generateRTFDBFormulasTask.Start();
             FormulasDirty = false;
             ProgressInfo progressInfo = new ProgressInfo(false) { Message = Resources.IDS_PLEASE_WAIT_MESSAGE_APPLYING };
-            using (Image waitImage = ImageHelper.GetResizedImageFromIcon(
+            using (System.Drawing.Image waitImage = ImageHelper.GetResizedImageFromIcon(
                 Resources.SheetIcon, 32, 32))
             using (ProgressWaitDialog progressWaitDialog = new
                 ProgressWaitDialog(continuationTask, progressInfo, true, waitImage))
@@ -244,7 +245,7 @@ namespace Perception.PowerWizard
 
             try
             {
-                Components.Display displayControl = userSheet.AddComponent<Components.IDisplay>() as Components.Display;
+                Components.Display displayControl = userSheet.AddComponent<Perception.Interfaces.IDisplay>() as Components.Display;
                 if (displayControl != null)
                 {
                     // The display and meter each get their own copy of the setup, so later edits
@@ -558,7 +559,7 @@ namespace Perception.PowerWizard
                 {
                     dataProvider.GetData(double.MinValue, double.MaxValue, out double[] xValues, out double[] timeValues,
                         out double[] sampleIndexValues);
-                    keys.Add(Perception.PowerWizard.Data.MeasurementMethods.SpecialCharactersAndNames.ReplaceSpecialCharacters(dataProvider.Name));
+                    keys.Add(Perception.PowerWizard.Data.SpecialCharactersAndNames.ReplaceSpecialCharacters(dataProvider.Name));
                     if (timeValues == null || timeValues.Count() == 0 || xValues == null || xValues.Count() == 0)
                     {
                         values.Add(double.NaN);
@@ -714,8 +715,8 @@ namespace Perception.PowerWizard
                     // The same dictionary goes to the config setup first and then to the cycle
                     // provider. The provider therefore sees only what the config setup leaves in
                     // it.
-                    blockConnector?.MeasurementPoint?.MeasurementMethod?.ConfigSetup?.SetConfig(ref config);
-                    blockConnector?.MeasurementPoint?.CycleProvider?.SetConfig(ref config);
+                    (blockConnector?.MeasurementPoint?.MeasurementMethod?.ConfigSetup as IPWConfigViaKeyValuePairs)?.SetConfig(ref config);
+                    (blockConnector?.MeasurementPoint?.CycleProvider as IPWConfigViaKeyValuePairs)?.SetConfig(ref config);
                     parameterCounter += config.Count();
                 }
             }

@@ -16,6 +16,7 @@ using Perception.Controls.Extended_Controls.Header;
 using Perception.Controls.Context;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
+using Perception.Core.Serialization;
 using Perception.Core.Types;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
@@ -28,11 +29,11 @@ using Perception.PowerWizard.Properties;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
 using Perception.Serialization;
-using Perception.Sheets.PowerWizard.Controls.SetPoint;
 using Perception.Win32;
 using System.Drawing;
 using System.Windows.Forms.Integration;
 using Perception.UserVariables;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

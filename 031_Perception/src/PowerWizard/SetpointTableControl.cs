@@ -8,7 +8,6 @@ using Perception.Common;
 using System.Collections.Generic;
 using Perception.SetpointData;
 using System.ComponentModel;
-using Perception.Sheets.PowerWizard.Controls.SetPoint;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
@@ -27,6 +26,7 @@ using Perception.Core;
 using Perception.Controls;
 using Perception.Controls.Extended_Controls.Header;
 using Perception.Serialization;
+using Perception.Core.ExtensionMethods;
 
 namespace Perception.PowerWizard
 {

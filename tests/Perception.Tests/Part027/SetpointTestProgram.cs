@@ -20,6 +20,10 @@ namespace Perception.Tests.Part027
         public IComponentManager ComponentManager { get { return Perception.ComponentManager.Instance; } }
         public ISheetManager SheetManager { get { return Perception.SheetManager.Instance; } }
         public void RegisterResetCallback(IResetCallback resetCallback) { }
+        public bool DefinerMode { get { return false; } }
+        public IRestrictionsManager RestrictionsManager { get { return null; } }
+        public IRPC_CallbackManager RPC_CallbackManager { get { return null; } }
+        public IPerceptionObjectManager ExternalObjectManager { get; set; }
 
         public ApplicationMode ApplicationMode { get { return ApplicationMode.Default; } }
 
@@ -39,6 +43,11 @@ namespace Perception.Tests.Part027
 
         public void ToggleTabVisibility(ISheet sheet, bool visible)
         {
+        }
+
+        public ISheet NewSheet(ISheet besideSheet, Type sheetType)
+        {
+            return null;
         }
 
         public void DuplicateSheet(ISheet sheet, IWorkbook workbook)
