@@ -6,6 +6,8 @@ namespace DataSrcManager
     {
         NameComplete = 0,
         Normal = 1,
+        DM_VALIDATE_UNIQUE = 2,
         cDataManagerValidateNameAny = 3,
+        DataMan_Valid_PartialName = 4,
     }
 }

@@ -8,6 +8,9 @@ namespace Perception.ILO.Engine
         GN310_FAST,
         GN610_FAST,
         GN610_FAST_PLUS,
+        EC200_C600,
+        EC201_C600,
+        EC210_C204,
         PN_EOL4500 = 100,
         PN_M003 = 101,
     }

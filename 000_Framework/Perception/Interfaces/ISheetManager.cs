@@ -16,10 +16,24 @@ namespace Perception.Interfaces
 
         ISheet Create(Type sheetType, string userName = null);
 
-        ISheet GetActiveSheet();
+        /// <summary>The open sheet of that user name, or null.</summary>
+        ISheet this[string userName] { get; }
 
+        /// <summary>The open sheet at the index.</summary>
+        ISheet this[int index] { get; }
+
+        /// <summary>A sheet name of the prefix and postfix that no open sheet has.</summary>
+        string CreateUniqueName(string prefix, string postfix);
+
+        /// <summary>Shows the sheet's window in front.</summary>
         void Show(ISheet sheet);
 
+        /// <summary>Hides the sheet's window; the sheet stays open.</summary>
         void Hide(ISheet sheet);
+
+        void Remove(ISheet sheet);
+
+        /// <summary>The sheet of the active window, or null.</summary>
+        ISheet GetActiveSheet();
     }
 }

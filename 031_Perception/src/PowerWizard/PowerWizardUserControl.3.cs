@@ -22,19 +22,6 @@ using Perception.MU.Interfaces;
 using Perception.Phasor.Data;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Data.DataHandling;
-using Perception.PowerWizard.Data.DataHandling.Filters.Filter;
-using Perception.PowerWizard.Data.DataHandling.Filters.Sampler;
-using Perception.PowerWizard.Data.DataHandling.Filters.Scalar;
-using Perception.PowerWizard.Data.DataHandling.Filters.Settings;
-using Perception.PowerWizard.Data.DataHandling.FormulaExpression;
-using Perception.PowerWizard.Data.DataHandling.Interfaces;
-using Perception.PowerWizard.Data.FormulaEvaluation;
-using Perception.PowerWizard.Data.FormulaParser;
-using Perception.PowerWizard.Data.MeasurementData.EnergyParameters;
-using Perception.PowerWizard.Data.MeasurementData.MathParameters;
-using Perception.PowerWizard.Data.MeasurementData.MathParameters.ElectricalMathParameters;
-using Perception.PowerWizard.Data.MeasurementData.MathParameters.FlowMathParameters;
-using Perception.PowerWizard.Data.MeasurementData.ParameterMapping;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Sheets;
@@ -42,8 +29,6 @@ using Perception.Sheets.PowerWizard;
 using Perception.SetpointData;
 using Perception.SetpointData.Interfaces;
 using Perception.Win32;
-using Diagram = Perception.PowerWizard.Data.DataSource.Diagram;
-using PWSetup = Perception.PowerWizard.Data.Setup;
 
 namespace Perception.PowerWizard
 {

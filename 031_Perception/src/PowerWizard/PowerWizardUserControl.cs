@@ -28,12 +28,9 @@ using Perception.Interfaces;
 using Perception.NssRegionNS;
 using Perception.Phasor.Data;
 using Perception.PowerWizard.Classic;
-using Perception.PowerWizard.Classic.Property;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Data.Formula;
-using Perception.PowerWizard.Data.Utility;
 using Perception.PowerWizard.Interfaces;
-using Perception.PowerWizard.RPC;
 using Perception.Serialization;
 using Perception.Sheets.DataSource;
 using Perception.SheetsUI.Interfaces;
@@ -44,7 +41,6 @@ using Zalrotor.UserVariables.Data;
 using Perception.Common;
 using Perception.Common.ExtensionMethods;
 using Perception.Common.Helpers;
-using PerceptionSteupPages = Perception.SheetsUI.UIData.SetupData.PerceptionSteupPages;
 using Perception.HarmonicAnalysis.Data;
 using MessageBox = Perception.Common.PerceptionMessageBox;
 using Perception.SheetsUI.UI.SensorManagement;
@@ -72,7 +68,7 @@ namespace Perception.PowerWizard
 
       private Deployer _deployer = Deployer.Instance;
 
-      private List<Sheets.ISheet> _createdHarmonicsSheets = new List<Sheets.ISheet>();
+      private List<ISheet> _createdHarmonicsSheets = new List<ISheet>();
 
       private List<string> _loadedHarmonicsSheets = new List<string>();
 
