@@ -5,7 +5,7 @@ namespace Perception.PowerWizard.Interfaces
     /// <summary>
     /// A (logical) block
     /// </summary>
-    public interface IPWBlock : IPWBlockLocation
+    public interface IPWBlock : IPWBlockLocation, System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// The diagram this block is a part of

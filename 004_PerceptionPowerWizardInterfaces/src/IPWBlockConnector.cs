@@ -5,7 +5,7 @@ namespace Perception.PowerWizard.Interfaces
     /// <summary>
     /// Node to connect to a block input/output
     /// </summary>
-    public interface IPWBlockConnector
+    public interface IPWBlockConnector : System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// Parent block

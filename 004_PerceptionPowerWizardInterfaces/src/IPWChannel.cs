@@ -8,7 +8,7 @@ namespace Perception.PowerWizard.Interfaces
     /// A hardware channel a measurement method can use: its identity, span, filter and sensor, and
     /// what it can do.
     /// </summary>
-    public interface IPWChannel
+    public interface IPWChannel : System.ComponentModel.INotifyPropertyChanged
     {
         string Name { get; }
         string UserName { get; }

@@ -5,7 +5,7 @@ namespace Perception.PowerWizard.Interfaces
     /// <summary>
     /// The channel configuration a measurement method uses.
     /// </summary>
-    public interface IPWConfigSetup
+    public interface IPWConfigSetup : System.ComponentModel.INotifyPropertyChanged, IPWConfigViaKeyValuePairs
     {
         IPWConfigSetupInfo ConfigSetupInfo { get; }
 

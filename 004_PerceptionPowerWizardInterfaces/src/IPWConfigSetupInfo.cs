@@ -5,7 +5,7 @@ namespace Perception.PowerWizard.Interfaces
     /// <summary>
     /// Describes one possible channel configuration of a measurement method.
     /// </summary>
-    public interface IPWConfigSetupInfo
+    public interface IPWConfigSetupInfo : System.ComponentModel.INotifyPropertyChanged
     {
         IPWConfigurationSetupRequirements Requirements { get; }
 

@@ -7,7 +7,7 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public interface IPWCycleDetector : IPWCycleProvider
     {
-        IPWChannel Source { get; }
+        new IPWChannel Source { get; }
         double Cycles { get; set; }
         double Level { get; set; }
         bool UseHysteresisDynamic { get; set; }

@@ -5,6 +5,6 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public interface IPWCycleEventChannel : IPWCycleProvider
     {
-        IPWChannel Source { get; set; }
+        new IPWChannel Source { get; set; }
     }
 }

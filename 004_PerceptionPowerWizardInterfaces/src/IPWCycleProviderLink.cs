@@ -5,6 +5,6 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public interface IPWCycleProviderLink : IPWCycleProvider
     {
-        IPWMeasurementPoint Link { get; }
+        new IPWMeasurementPoint Link { get; set; }
     }
 }

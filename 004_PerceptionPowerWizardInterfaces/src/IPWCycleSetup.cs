@@ -5,5 +5,14 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public interface IPWCycleSetup
     {
+        /// <summary>
+        /// Whether the acquisition counts cycles (the setup's UseAcquisitionCycleSetup).
+        /// </summary>
+        bool UseAcquisitionCycleSetup { get; set; }
+
+        /// <summary>
+        /// The number of cycles the acquisition counts (the setup's AcquisitionNrOfCycles).
+        /// </summary>
+        int AcquisitionNrOfCycles { get; set; }
     }
 }

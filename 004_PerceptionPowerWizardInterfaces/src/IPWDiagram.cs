@@ -6,7 +6,7 @@ namespace Perception.PowerWizard.Interfaces
     /// <summary>
     /// The block diagram of a power setup: blocks, efficiency blocks and the formulas generated from them.
     /// </summary>
-    public interface IPWDiagram
+    public interface IPWDiagram : System.ComponentModel.INotifyPropertyChanged
     {
         IPWSetup PowerWizardSetup { get; }
         ObservableCollection<IPWBlock> Blocks { get; }

@@ -7,7 +7,7 @@ namespace Perception.PowerWizard.Interfaces
     /// <summary>
     /// Interface for an efficiency block where you can add inputs and outputs to calculate the total efficiency.
     /// </summary>
-    public interface IPWEfficiencyBlock : IPWBlockLocation
+    public interface IPWEfficiencyBlock : IPWBlockLocation, System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// Gets the diagram the efficiency block is contained within.

@@ -6,7 +6,7 @@ namespace Perception.PowerWizard.Interfaces
     /// Defines an efficiency item that can be used in an efficiency block.
     /// Can be a input or output.
     /// </summary>
-    public interface IPWEfficiencyItem
+    public interface IPWEfficiencyItem : System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// Gets the name of the efficiency item.

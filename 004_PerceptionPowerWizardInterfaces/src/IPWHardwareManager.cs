@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 
 namespace Perception.PowerWizard.Interfaces
 {
-    public interface IPWHardwareManager
+    public interface IPWHardwareManager : System.ComponentModel.INotifyPropertyChanged
     {
         ReadOnlyObservableCollection<IPWChannel> Channels { get; }
 
@@ -72,5 +72,10 @@ namespace Perception.PowerWizard.Interfaces
         /// This should be used in GUI part to determine if we can select certain formulas (e.g. shunt correction)
         /// </summary>
         bool RealTimeFormulaDatabaseInitialized { get; }
+
+        /// <summary>
+        /// The real-time formula database of the registered providers (the first that has one).
+        /// </summary>
+        IPWFormulaDatabase RealTimeFormulaDatabase { get; }
     }
 }

@@ -6,7 +6,7 @@ namespace Perception.PowerWizard.Interfaces
     /// <summary>
     /// Interface for a measurement method.
     /// </summary>
-    public interface IPWMeasurementMethod
+    public interface IPWMeasurementMethod : System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// Describes which measurement method this instance implements.
@@ -162,5 +162,33 @@ namespace Perception.PowerWizard.Interfaces
         /// efficiency block ends its own deferral.
         /// </summary>
         void OnEndDefer();
+
+        /// <summary>
+        /// The gearbox side the method measures at (IPWGearboxMeasurementMethod); false for other
+        /// methods.
+        /// </summary>
+        bool MeasureAtA { get; }
+
+        /// <summary>
+        /// The DQ0 settings of the method (IDQ0Settings); false/null for methods without them.
+        /// </summary>
+        bool IsMechanicalReferenceAngle { get; }
+        IMechanicalConnectorProperties SelectedMechanicalConnectorProperties { get; }
+        IPWFormulaOperation SelectedOtherFormula { get; }
+        bool AlignAxis { get; }
+        bool ComputeDQVoltages { get; }
+        bool ComputeDQCurrents { get; }
+        bool ComputeZeroVoltages { get; }
+        bool ComputeZeroCurrents { get; }
+        bool ComputeMean { get; }
+
+        /// <summary>
+        /// The space vector outputs of the method (ISpaceVectorSettings); false for methods
+        /// without them.
+        /// </summary>
+        bool CalculateCurrentAlpha { get; }
+        bool CalculateCurrentBeta { get; }
+        bool CalculateCurrentAngle { get; }
+        bool CalculateVoltageAngle { get; }
     }
 }

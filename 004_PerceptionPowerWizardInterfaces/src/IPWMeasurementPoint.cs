@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Perception.PowerWizard.Interfaces
 {
-    public interface IPWMeasurementPoint
+    public interface IPWMeasurementPoint : System.ComponentModel.INotifyPropertyChanged
     {
         string Name { get; set; }
 

@@ -19,10 +19,10 @@ namespace Perception.PowerWizard.Interfaces
         IPWAveragerSettings AveragerSettings { get; set; }
 
         /// <summary>
-        /// channelConfig maps names to formula inputs; useStartStopTrigger adds the start/stop
-        /// trigger formula.
+        /// channelConfig maps names to formula inputs (none: the channels as they are);
+        /// useStartStopTrigger adds the start/stop trigger formula.
         /// </summary>
-        void GenerateFormulas(bool rtfdb, bool useStartStopTrigger, System.Collections.Generic.Dictionary<string, IPWChannelFormulaInput> channelConfig);
+        void GenerateFormulas(bool rtfdb, bool useStartStopTrigger, System.Collections.Generic.Dictionary<string, IPWChannelFormulaInput> channelConfig = null);
 
         bool UseAcquisitionCycleSetup { get; set; }
 

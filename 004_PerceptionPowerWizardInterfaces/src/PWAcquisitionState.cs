@@ -32,5 +32,10 @@ namespace Perception.PowerWizard.Interfaces
         Running = Record,
         DCS_Up = 17,
         TriggerArmed = 18,
+        // The setup editor's names (031)
+        NotAcquiring = Idle,
+        Off = Idle,
+        Arming = TriggerArmed,
+        Triggered = 19,
     }
 }

@@ -41,5 +41,7 @@ namespace Perception.PowerWizard.Interfaces
         PWVoltageChannelCount = VoltageChannelCount,
         HasDriveTrainType = 14,
         SpeedCapablility = 15,
+        PowerCapability = 16,
+        HeadInstalled = 17,
     }
 }

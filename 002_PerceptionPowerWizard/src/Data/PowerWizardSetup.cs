@@ -244,7 +244,7 @@ namespace Perception.PowerWizard.Data
             get { return _measurementMethodFactory; }
         }
         [System.Xml.Serialization.XmlIgnore]
-        IPWHardwareManager IPWSetup.PowerWizardHardwareManager
+        public IPWHardwareManager PowerWizardHardwareManager
         {
             get { return _powerWizardHardwareManager; }
         }

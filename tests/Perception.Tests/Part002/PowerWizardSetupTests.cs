@@ -16,8 +16,10 @@ namespace Perception.Tests.Part002
                 var names = pwSetup.MeasurementMethodFactory.GetAvailableMeasurementMethodInfo()
                                    .Select(info => info.GetType().Name).ToList();
 
-                Assert.Equal(10, names.Count);
+                Assert.Equal(12, names.Count);
                 Assert.Contains("DC1PhaseMMInfo", names);
+                Assert.Contains("AC1PhaseMMInfo", names);
+                Assert.Contains("eAxleMMInfo", names);
                 Assert.Contains("MechanicalMM_AllDigitalInfo", names);
                 Assert.NotNull(pwSetup.Diagram);
                 Assert.NotNull(pwSetup.PowerWizardHardwareManager);

@@ -27,6 +27,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             Set(PWCapsInt.DigitalTorqueMaximumChannels, digitalTorqueChannels);
             Set(PWCapsInt.DigitalSpeedMaximumChannels, digitalSpeedChannels);
             Set(PWCapsInt.TorqueReadoutTransducersCount, analogTorqueChannels + digitalTorqueChannels);
+            Set(PWCapsInt.SpeedCapablility, analogSpeedChannels + digitalSpeedChannels);
             // Signal kinds the methods and their diagrams ask for: greater than 0 means digital
             // (pulse or frequency) torque or speed.
             Set(PWCapsInt.TorqueSignalType, digitalTorqueChannels > 0 ? 1 : 0);

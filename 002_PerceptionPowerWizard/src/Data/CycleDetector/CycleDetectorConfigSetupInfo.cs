@@ -7,7 +7,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
     /// <summary>
     /// Describes the cycle detector on the current channel of the measurement point that uses it.
     /// </summary>
-    internal class CycleDetectorConfigSetupCurrentInfo : IPWCycleProviderInfo
+    internal class CycleDetectorConfigSetupCurrentInfo : IPWCycleDetectorConfigSetupCurrentInfo
     {
         readonly IPWCycleProviderManager _parent;
 
@@ -31,7 +31,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
     /// <summary>
     /// Describes the cycle detector on the voltage channel of the measurement point that uses it.
     /// </summary>
-    internal class CycleDetectorConfigSetupVoltageInfo : IPWCycleProviderInfo
+    internal class CycleDetectorConfigSetupVoltageInfo : IPWCycleDetectorConfigSetupVoltageInfo
     {
         readonly IPWCycleProviderManager _parent;
 

@@ -94,6 +94,22 @@ namespace Perception.PowerWizard.Data.CycleDetector
         public string Identifier { get { return _identifier; } }
 
         /// <summary>
+        /// The channel of a detector or event provider; null for the others.
+        /// </summary>
+        IPWChannel IPWCycleProvider.Source
+        {
+            get { return (this as IPWCycleDetector)?.Source ?? (this as CycleEventBase)?.Source; }
+        }
+
+        /// <summary>
+        /// The linked measurement point of a link; null for the others.
+        /// </summary>
+        IPWMeasurementPoint IPWCycleProvider.Link
+        {
+            get { return (this as IPWCycleProviderLink)?.Link; }
+        }
+
+        /// <summary>
         /// The diagram of the setup the provider belongs to.
         /// </summary>
         protected Diagram Diagram { get { return _parent?.Parent?.Diagram as Diagram; } }

@@ -40,6 +40,15 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         {
         }
 
+        /// <summary>
+        /// The same method starting with <paramref name="phaseCount"/> phases (AC1PhaseMMInfo
+        /// makes the single-phase one).
+        /// </summary>
+        public ACnPhaseMM( IPWMeasurementMethodInfo measurementMethodInfo, IPWHardwareManager powerWizardChannelManager, IPWMeasurementPoint parent, int phaseCount )
+            : base( measurementMethodInfo, powerWizardChannelManager, parent, new ElectricalConfigurationSetupRequirements( phaseCount, false ) )
+        {
+        }
+
         protected ACnPhaseMM( SerializationInfo info, StreamingContext context )
             : base( info, context )
         {

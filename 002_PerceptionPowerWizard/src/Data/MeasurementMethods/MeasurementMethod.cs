@@ -2275,6 +2275,27 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         }
         #endregion
 
+        #region Settings of the derived methods
+
+        // The gearbox, DQ0 and space vector settings as the setup editor reads them through
+        // IPWMeasurementMethod: the derived method's own values, false/null where it has none.
+        bool IPWMeasurementMethod.MeasureAtA => (this as IPWGearboxMeasurementMethod)?.MeasureAtA ?? false;
+        bool IPWMeasurementMethod.IsMechanicalReferenceAngle => (this as IDQ0Settings)?.IsMechanicalReferenceAngle ?? false;
+        IMechanicalConnectorProperties IPWMeasurementMethod.SelectedMechanicalConnectorProperties => (this as IDQ0Settings)?.SelectedMechanicalConnectorProperties;
+        IPWFormulaOperation IPWMeasurementMethod.SelectedOtherFormula => (this as IDQ0Settings)?.SelectedOtherFormula;
+        bool IPWMeasurementMethod.AlignAxis => (this as IDQ0Settings)?.AlignAxis ?? false;
+        bool IPWMeasurementMethod.ComputeDQVoltages => (this as IDQ0Settings)?.ComputeDQVoltages ?? false;
+        bool IPWMeasurementMethod.ComputeDQCurrents => (this as IDQ0Settings)?.ComputeDQCurrents ?? false;
+        bool IPWMeasurementMethod.ComputeZeroVoltages => (this as IDQ0Settings)?.ComputeZeroVoltages ?? false;
+        bool IPWMeasurementMethod.ComputeZeroCurrents => (this as IDQ0Settings)?.ComputeZeroCurrents ?? false;
+        bool IPWMeasurementMethod.ComputeMean => (this as IDQ0Settings)?.ComputeMean ?? false;
+        bool IPWMeasurementMethod.CalculateCurrentAlpha => (this as ISpaceVectorSettings)?.CalculateCurrentAlpha ?? false;
+        bool IPWMeasurementMethod.CalculateCurrentBeta => (this as ISpaceVectorSettings)?.CalculateCurrentBeta ?? false;
+        bool IPWMeasurementMethod.CalculateCurrentAngle => (this as ISpaceVectorSettings)?.CalculateCurrentAngle ?? false;
+        bool IPWMeasurementMethod.CalculateVoltageAngle => (this as ISpaceVectorSettings)?.CalculateVoltageAngle ?? false;
+
+        #endregion
+
         public override string ToString()
         {
             string String = string.Empty;

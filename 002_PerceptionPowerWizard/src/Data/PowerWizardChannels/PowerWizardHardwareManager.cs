@@ -782,6 +782,24 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
          }
       }
 
+      /// <summary>
+      /// The first registered provider's real-time formula database.
+      /// </summary>
+      IPWFormulaDatabase IPWHardwareManager.RealTimeFormulaDatabase
+      {
+         get
+         {
+            foreach (var provider in _powerWizardProviders)
+            {
+               if (provider?.RealTimeFormulaDatabase != null)
+               {
+                  return provider.RealTimeFormulaDatabase;
+               }
+            }
+            return null;
+         }
+      }
+
       bool IPWHardwareManager.RealTimeFormulaDatabaseInitialized
       {
          get

@@ -329,6 +329,18 @@ namespace Perception.PowerWizard.Data.Properties {
             }
         }
         
+        internal static string IDS_EAXLE_DESC {
+            get {
+                return ResourceManager.GetString("IDS_EAXLE_DESC", resourceCulture);
+            }
+        }
+        
+        internal static string IDS_EAXLE_NAME {
+            get {
+                return ResourceManager.GetString("IDS_EAXLE_NAME", resourceCulture);
+            }
+        }
+        
         internal static string IDS_EFFICIENCY {
             get {
                 return ResourceManager.GetString("IDS_EFFICIENCY", resourceCulture);
