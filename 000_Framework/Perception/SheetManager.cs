@@ -160,6 +160,36 @@ namespace Perception
             return workbook == null ? null : Misc.GetContainedSheet(workbook.ActiveMdiChild);
         }
 
+        public ISheet this[string userName]
+        {
+            get
+            {
+                lock (_sheets)
+                    return _sheets.Find(s => string.Equals(s.UserName, userName, StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        public ISheet this[int index]
+        {
+            get { lock (_sheets) return _sheets[index]; }
+        }
+
+        /// <summary>The prefix and postfix joined by a space, numbered from 2 while an open sheet has that name.</summary>
+        public string CreateUniqueName(string prefix, string postfix)
+        {
+            return CreateUniqueName(prefix, postfix, name => this[name] != null);
+        }
+
+        /// <summary>The prefix and postfix joined by a space, numbered from 2 while the name is taken.</summary>
+        internal static string CreateUniqueName(string prefix, string postfix, Func<string, bool> taken)
+        {
+            string name = string.IsNullOrEmpty(postfix) ? prefix : prefix + " " + postfix;
+            string candidate = name;
+            for (int i = 2; taken(candidate); i++)
+                candidate = name + " (" + i + ")";
+            return candidate;
+        }
+
         /// <summary>Shows the window of the sheet in the workbench's main window and activates it.</summary>
         public void Show(ISheet sheet)
         {
@@ -190,36 +220,6 @@ namespace Perception
                 if (Misc.GetContainedSheet(child) == sheet)
                     return child;
             return null;
-        }
-
-        public ISheet this[string userName]
-        {
-            get
-            {
-                lock (_sheets)
-                    return _sheets.Find(s => string.Equals(s.UserName, userName, StringComparison.OrdinalIgnoreCase));
-            }
-        }
-
-        public ISheet this[int index]
-        {
-            get { lock (_sheets) return _sheets[index]; }
-        }
-
-        /// <summary>The prefix and postfix joined by a space, numbered from 2 while an open sheet has that name.</summary>
-        public string CreateUniqueName(string prefix, string postfix)
-        {
-            return CreateUniqueName(prefix, postfix, name => this[name] != null);
-        }
-
-        /// <summary>The prefix and postfix joined by a space, numbered from 2 while the name is taken.</summary>
-        internal static string CreateUniqueName(string prefix, string postfix, Func<string, bool> taken)
-        {
-            string name = string.IsNullOrEmpty(postfix) ? prefix : prefix + " " + postfix;
-            string candidate = name;
-            for (int i = 2; taken(candidate); i++)
-                candidate = name + " (" + i + ")";
-            return candidate;
         }
 
         public List<T> GetAllOfType<T>()

@@ -92,8 +92,6 @@ namespace Perception.PowerWizard.Interfaces
         GroupFluctuation = 47,
         VoltageFluctuation = 48,
         VoltageFactor = 49,
-        Ext_LowerSampleRate = 77,
-        PWOF_CustomFilter = 78,
         // The setup editor's names (031)
         MU = MeasurementUncertainty,
         HarmonicPowerAndRMS = HarmonicsPowerAndRMS,
@@ -107,5 +105,7 @@ namespace Perception.PowerWizard.Interfaces
         General_BasicMotor_BrushlessDCMotor_BrushedDCMotor_Simple = 53,
         LowPassfilters_100Hz_Electrical_Channels = 54,
         LowPassfilters_100Hz_Mechanical_Channels = 55,
+        Ext_LowerSampleRate = 77,
+        PWOF_CustomFilter = 78,
     }
 }
