@@ -29,7 +29,7 @@ namespace Perception.MU.Interfaces
 
         bool ValidateSideMUParasiticLoad(int Side, out Perception.Interfaces.ProblemType? Reason);
 
-        bool ValidateSideMUMeasuringTime(int Side, out Perception.Interfaces.ProblemType? Reason, out double MinMeasuringTime);
+        bool ValidateSideMUMeasuringTime(int sideIdx, out Perception.Interfaces.ProblemType? Reason, out double MinMeasuringTime);
     }
 
 }

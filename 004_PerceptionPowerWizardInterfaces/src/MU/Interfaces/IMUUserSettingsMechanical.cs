@@ -7,7 +7,7 @@ namespace Perception.MU.Interfaces
     /// The measurement uncertainty settings the user enters for a mechanical measurement method,
     /// one list entry per side.
     /// </summary>
-    public interface IMUUserSettingsMechanical
+    public interface IMUUserSettingsMechanical : IMUCommonUserSettings
     {
         IReadOnlyList<double> MinTorqueRange { get; set; }
         IReadOnlyList<double> MaxTorqueRange { get; set; }
