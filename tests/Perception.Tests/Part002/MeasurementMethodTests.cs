@@ -62,5 +62,21 @@ namespace Perception.Tests.Part002
                 Assert.Equal(6, currents.Concat(voltages).Distinct().Count());
             }
         }
+
+        [Fact]
+        public void TheSinglePhaseACMethodOffersSetupsOfOneCurrentAndOneVoltageChannel()
+        {
+            IPWHardwareManager hardware = DemoHardwareManager();
+
+            IPWMeasurementMethod method = ((IPWMeasurementMethodInfo)new AC1PhaseMMInfo()).CreateMeasurementMethod(hardware, null);
+
+            Assert.Equal(1, ((IPWPhaseChangingMeasurementMethod)method).PhaseCount);
+            Assert.NotEmpty(method.PossibleConfigSetups);
+            foreach (IPWConfigSetupInfo possible in method.PossibleConfigSetups)
+            {
+                Assert.Single(possible.GetChannels(PWChannelType.Current));
+                Assert.Single(possible.GetChannels(PWChannelType.Voltage));
+            }
+        }
     }
 }
