@@ -48,7 +48,7 @@ namespace Perception.PowerWizard.Interfaces
         TorqueSensor = AnalogTorque, // eAxle: the torque read when torque is not digital
         SpeedSensor = AnalogSpeed,
         Frequency = DigitalTorque, // eAxle: frequency-output torque when the FREQUENCY key is set, else RPM
-        RPM = AnalogTorque,
+        RPM = 12, // a kind of its own: the GHS plug-in checks RPM channels as timer-counters in frequency mode
         FrequencyDrive = DigitalSpeed, // eAxle: speed when FREQUENCY_DRIVE is set, else the tachometer interface
         TachometerInterfaceDrive = AnalogSpeed,
         // The setup editor's names (031): the same channels, and the amplifier kinds a zero balance acts on
