@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Perception.PowerWizard.Data;
@@ -61,6 +62,23 @@ namespace Perception.Tests.Part002
                 Assert.Equal(3, voltages.Count);
                 Assert.Equal(6, currents.Concat(voltages).Distinct().Count());
             }
+        }
+
+        [Fact]
+        public void AConfigSetupTakesTheEntriesItHandlesOutOfTheConfigurationItIsGiven()
+        {
+            IPWMeasurementMethod method = ((IPWMeasurementMethodInfo)new DC1PhaseMMInfo()).CreateMeasurementMethod(DemoHardwareManager(), null);
+            method.CreateConfigSetup(method.PossibleConfigSetups[0]);
+            IPWConfigSetup setup = method.ConfigSetup;
+
+            Dictionary<string, string> config = null;
+            setup.GetConfig(ref config);
+            Assert.NotEmpty(config);
+            config["Block1.Output1!NoSuchSetting"] = "1";
+
+            setup.SetConfig(ref config);
+
+            Assert.Equal(new[] { "Block1.Output1!NoSuchSetting" }, config.Keys);
         }
 
         [Fact]

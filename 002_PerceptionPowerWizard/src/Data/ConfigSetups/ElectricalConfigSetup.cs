@@ -1117,6 +1117,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                     channel.InvertCurrent = config.GetBoolean(channel.UserName + ".InvertCurrent", channel.InvertCurrent);
                 }
             }
+            this.RemoveHandledEntries(config);
         }
 
         #endregion

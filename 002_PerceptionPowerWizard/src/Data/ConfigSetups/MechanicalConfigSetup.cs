@@ -2188,6 +2188,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 digitalTorqueChannel.MinimumPulseWidth = (Interfaces.PWMinimumPulseWidth)(int)config.GetDouble(digitalTorqueChannel.UserName + ".MinimumPulseWidth", (double)(int)digitalTorqueChannel.MinimumPulseWidth);
                 digitalTorqueChannel.MeasuringTime = config.GetDouble(digitalTorqueChannel.UserName + ".MeasuringTime", digitalTorqueChannel.MeasuringTime);
             }
+            Interfaces.ConfigViaKeyValuePairsExtensions.RemoveHandledEntries(this, config);
         }
 
         #endregion Key value configuration

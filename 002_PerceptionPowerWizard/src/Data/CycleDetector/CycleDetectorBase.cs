@@ -612,6 +612,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
             if (config.ContainsKey(propname)) HysteresisStatic = config.GetDouble(propname, HysteresisStatic);
             propname = propbase + "UseHysteresisDynamic";
             if (config.ContainsKey(propname)) UseHysteresisDynamic = config.GetBoolean(propname, UseHysteresisDynamic);
+            this.RemoveHandledEntries(config);
         }
 
         /// <summary>
