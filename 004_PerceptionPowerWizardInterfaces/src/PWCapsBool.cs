@@ -22,6 +22,5 @@ namespace Perception.PowerWizard.Interfaces
         // The setup editor's names (031)
         ReferenceInstalled = UseDigitalSpeedPosition, // reference pulse and position come with digital speed
         CanSimultaneousSampling = 17,
-        ReferenceInstalled = 18,
     }
 }
