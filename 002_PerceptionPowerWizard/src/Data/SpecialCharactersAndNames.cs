@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace Perception.PowerWizard.Data.MeasurementMethods
+namespace Perception.PowerWizard.Data
 {
 	/// <summary>
 	/// Singleton that maps Greek symbols to plain names or LaTeX, depending on the user preference
