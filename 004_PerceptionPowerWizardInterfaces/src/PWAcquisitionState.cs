@@ -32,9 +32,10 @@ namespace Perception.PowerWizard.Interfaces
         Running = Record,
         DCS_Up = 17,
         TriggerArmed = 18,
+        // The setup editor's names (031)
         NotAcquiring = Idle,
         Off = Idle,
-        Arming = 19,
-        Triggered = 20,
+        Arming = TriggerArmed,
+        Triggered = 19,
     }
 }
