@@ -249,6 +249,11 @@ namespace Perception
             return GetEnumerator();
         }
 
+        System.Collections.ObjectModel.ReadOnlyCollection<T> ISheetManager.GetAllOfType<T>()
+        {
+            return GetAllOfType<T>().AsReadOnly();
+        }
+
         public List<T> GetAllOfType<T>()
         {
             var result = new List<T>();

@@ -1,4 +1,5 @@
 using Perception.Common;
+using Perception.CustomDialog_UserControls;
 using Perception.SensorImporter.Properties;
 using Perception.SensorManagement;
 using Perception.XmlTools;

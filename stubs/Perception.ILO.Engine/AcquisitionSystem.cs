@@ -69,6 +69,8 @@ namespace Perception.ILO.Engine
     public interface CfgMainFrame
     {
         string Name { get; }
+        /// <summary>The mainframe's kind as configured (e.g. "GEN7i").</summary>
+        string Type { get; }
         bool Connected { get; }
         /// <summary>The connected mainframe, or null while not connected.</summary>
         CtrlMainFrame MainFrame { get; }
@@ -91,6 +93,19 @@ namespace Perception.ILO.Engine
             }
         }
 
+        /// <summary>The mainframe of that position (from 1) in the order they were configured.</summary>
+        public CfgMainFrame this[int index]
+        {
+            get
+            {
+                if (index < 1 || index > _order.Count)
+                    throw new ArgumentOutOfRangeException(nameof(index));
+                return _mainFrames[_order[index - 1]];
+            }
+        }
+
+        private readonly List<string> _order = new List<string>();
+
         public int Count { get { return _mainFrames.Count; } }
 
         /// <summary>Days the mainframes' wake-on-LAN addresses are kept.</summary>
@@ -110,9 +125,11 @@ namespace Perception.ILO.Engine
             WakeOnLanAddresses.Clear();
         }
 
-        public CfgMainFrame Add(string name)
+        public CfgMainFrame Add(string name, string type = "")
         {
-            var mainFrame = new StandInMainFrame(name);
+            var mainFrame = new StandInMainFrame(name) { Type = type ?? string.Empty };
+            if (!_mainFrames.ContainsKey(name))
+                _order.Add(name);
             _mainFrames[name] = mainFrame;
             return mainFrame;
         }
@@ -293,6 +310,7 @@ namespace Perception.ILO.Engine
         }
 
         public string Name { get; private set; }
+        public string Type { get; set; }
         public string PhysicalName { get { return Name; } }
         public CtrlRecorders Recorders { get; private set; }
         public bool Connected { get; private set; }

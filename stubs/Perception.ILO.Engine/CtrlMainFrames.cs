@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Perception.ILO.Engine
 {
-    public class CtrlMainFrames : IEnumerable
+    public class CtrlMainFrames : IEnumerable<CtrlMainFrame>
     {
         private readonly List<CtrlMainFrame> _mainFrames = new List<CtrlMainFrame>();
 
@@ -28,9 +28,14 @@ namespace Perception.ILO.Engine
                 MainFrameDisconnected?.Invoke(this, mainFrame);
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<CtrlMainFrame> GetEnumerator()
         {
             return _mainFrames.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }

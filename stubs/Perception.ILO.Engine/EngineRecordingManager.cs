@@ -22,13 +22,13 @@ namespace Perception.ILO.Engine
             _currentFolder = ArchiveFolders.Add("Local", null, RmArchiveFolderType.ftLocal);
         }
 
-        public event RecordingEventHandler RecordingOpenend;
-        private event RecordingEventHandler ManagedRecordingClosed;
+        public event RecordingHandler RecordingOpenend;
+        private event RecordingHandler ManagedRecordingClosed;
         public event RmRecordingEventHandler RecordingClosed;
         public event RmRecordingStartedHandler RecordingStarted;
         public event RmLocationChangedHandler RemoteStorageLocationChanged;
 
-        event RecordingEventHandler IRecordingManager.RecordingClosed
+        event RecordingHandler IRecordingManager.RecordingClosed
         {
             add { ManagedRecordingClosed += value; }
             remove { ManagedRecordingClosed -= value; }

@@ -9,7 +9,7 @@ namespace TimeView
 
         string FaceName { get; }
 
-        double FontSize { get; }
+        float FontSize { get; }
 
         XAnnoModeType XAnnoMode { get; }
 

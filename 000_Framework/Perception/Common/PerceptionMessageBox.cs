@@ -63,6 +63,14 @@ namespace Perception.Common
         }
         private MessageBoxButtons m_buttons = MessageBoxButtons.OK;
 
+        /// <summary>The buttons as the program's button set.</summary>
+        public PerceptionMessageBoxButtons PerceptionMessageBoxButtons
+        {
+            get { return m_perceptionButtons; }
+            set { m_perceptionButtons = value; MessageBoxButtons = ToButtons(value); }
+        }
+        private PerceptionMessageBoxButtons m_perceptionButtons;
+
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, PerceptionMessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
             return MessageBox.Show(owner, text, caption, buttons, ToIcon(icon), defaultButton);

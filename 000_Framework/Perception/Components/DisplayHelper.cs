@@ -118,6 +118,65 @@ namespace Perception.Components
             DPageProp pageProp = display.TimeDisplay.CtlLayout?.LayoutProp?.PageProp;
             return pageProp == null ? display.BackColor : System.Drawing.ColorTranslator.FromOle((int)pageProp.BackgroundColor);
         }
+
+        /// <summary>Adds a page at the end of the display's layout; null when the display has no layout.</summary>
+        public static DPage AddPage(Display display)
+        {
+            DLayout layout = display?.TimeDisplay.CtlLayout;
+            return layout?.Pages.AddPage();
+        }
+
+        /// <summary>
+        /// Puts the display's view settings back to the program's starting ones: single-trace review, cursor values
+        /// shown, the layout's cursors visible.
+        /// </summary>
+        public static void ResetDisplayToPreferenceSettings(Display display)
+        {
+            if (display == null)
+                return;
+            display.ReviewType = ReviewModeType.SingleTraceMode;
+            display.TimeDisplay.ShowCursorValues = true;
+            DLayout layout = display.TimeDisplay.CtlLayout;
+            if (layout != null)
+            {
+                layout.ReviewMode = ReviewModeType.SingleTraceMode;
+                if (layout.Cursors != null)
+                    layout.Cursors.Visible = true;
+            }
+        }
+
+        /// <summary>
+        /// Runs a display command on the shown time span: Auto shows all samples of the traces, ZoomIn halves and
+        /// ZoomOut doubles the span about its centre.
+        /// </summary>
+        public static void DoAction(Display display, ActionType action)
+        {
+            if (display == null)
+                return;
+            double start, length;
+            display.TimeDisplay.TimeController.GetTime(out start, out length);
+            switch (action)
+            {
+                case ActionType.Auto:
+                    double first = double.MaxValue, last = double.MinValue;
+                    foreach (DTrace trace in display.TimeDisplay.Traces)
+                    {
+                        if (trace.Samples == null || trace.Samples.Length == 0)
+                            continue;
+                        first = System.Math.Min(first, trace.TimeOf(0));
+                        last = System.Math.Max(last, trace.TimeOf(trace.Samples.Length - 1));
+                    }
+                    if (first <= last)
+                        display.TimeDisplay.TimeController.SetTime(first, last - first);
+                    break;
+                case ActionType.ZoomIn:
+                    display.TimeDisplay.TimeController.SetTime(start + length / 4, length / 2);
+                    break;
+                case ActionType.ZoomOut:
+                    display.TimeDisplay.TimeController.SetTime(start - length / 2, length * 2);
+                    break;
+            }
+        }
     }
 
 }

@@ -9,7 +9,7 @@ namespace Perception.Interfaces
         int Count { get; }
 
         /// <summary>The open sheets that are a T.</summary>
-        List<T> GetAllOfType<T>();
+        System.Collections.ObjectModel.ReadOnlyCollection<T> GetAllOfType<T>();
 
         /// <summary>The loaded sheet classes that are a T.</summary>
         List<Type> GetAllLoadedTypes<T>();

@@ -7,8 +7,8 @@ namespace Perception.ILO.Engine.Interfaces
 {
     public interface IRecordingManager
     {
-        event RecordingEventHandler RecordingOpenend;
-        event RecordingEventHandler RecordingClosed;
+        event RecordingHandler RecordingOpenend;
+        event RecordingHandler RecordingClosed;
         IReadOnlyDictionary<string, string> OpenRecordings { get; }
         IRecordingFolder CurrentFolder { get; }
     }

@@ -22,7 +22,7 @@ namespace Perception.Core.TechnicalUnits
         public UnitString(string units, bool engineeringAllowed)
             : this(units)
         {
-            EngineeringAllowedFlag = engineeringAllowed ? 1 : 0;
+            EngineeringAllowedFlag = engineeringAllowed ? AllowEngineeringUnits.Yes : AllowEngineeringUnits.No;
         }
 
         public UnitString(string units)
@@ -43,7 +43,7 @@ namespace Perception.Core.TechnicalUnits
         }
 
         public string Units { get; private set; }
-        public int EngineeringAllowedFlag { get; private set; }
+        public AllowEngineeringUnits EngineeringAllowedFlag { get; private set; }
 
         /// <summary>The unit without its prefix.</summary>
         public string BaseUnits { get; private set; }

@@ -49,6 +49,8 @@ namespace Perception.Interfaces.Components
         double StartTimeLimit { get; }
         int FrameSize { get; set; }
         int VerticalDivisions { get; set; }
+        /// <summary>Links the layout to the time display whose time it follows (null unlinks it).</summary>
+        void SetLinkedDisplay(ITimeDisplay newValue, bool bUpdateTimes, bool bSync);
         void InjectDependencies(ISpectralDisplaySpectralSetup spectralSetup, ISpectralDisplaySetup displaySetup, ILicenseProvider licenseProvider);
         ObservableCollection<ZoomRectangle> AltZoomValues { get; }
         ObservableCollection<ZoomRectangle> ZoomValues { get; }

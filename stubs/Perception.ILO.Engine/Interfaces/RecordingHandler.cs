@@ -2,5 +2,5 @@
 // recording manager's opened/closed events.
 namespace Perception.ILO.Engine.Interfaces
 {
-    public delegate void RecordingEventHandler(string fileName, string referenceName);
+    public delegate void RecordingHandler(string fileName, string referenceName);
 }

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Perception.Common
+namespace Perception.CustomDialog_UserControls
 {
     /// <summary>
     /// A control showing a text, for message boxes built up from controls.
