@@ -5,6 +5,6 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public interface IPWCycleProviderLink : IPWCycleProvider
     {
-        IPWMeasurementPoint Link { get; set; }
+        new IPWMeasurementPoint Link { get; set; }
     }
 }
