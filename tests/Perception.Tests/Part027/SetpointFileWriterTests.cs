@@ -32,9 +32,13 @@ namespace Perception.Tests.Part027
 
         private static string[] Lines(string fileName)
         {
+            // Read with the file shared for writing, so the writer's task is never kept from writing a batch.
             try
             {
-                return File.Exists(fileName) ? File.ReadAllLines(fileName) : new string[0];
+                if (!File.Exists(fileName))
+                    return new string[0];
+                using (var reader = new StreamReader(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    return reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             }
             catch (IOException)
             {
@@ -90,7 +94,8 @@ namespace Perception.Tests.Part027
                 try
                 {
                     var document = new XmlDocument();
-                    document.Load(fileName);
+                    using (var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        document.Load(stream);
                     return document.GetElementsByTagName("Date_and_Time").Count;
                 }
                 catch (Exception)
