@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Perception.Core.Property;
 using Perception.FormulaDatabase;
 using Perception.PowerWizard.Interfaces;
 
@@ -13,19 +12,9 @@ namespace Perception.PowerWizard.GHS
     /// of a deployed region becomes a line (its name, formula text and units) after the last used line,
     /// or before the first line when the region goes to the front.
     /// </summary>
-    internal class GHSFormulaDatabase : PropertyChanged, IPWFormulaDatabase
+    internal class GHSFormulaDatabase : GHSDeferredFormulaDatabase<Formula>, IPWFormulaDatabase
     {
         private readonly GHSFDBFormulaFactory _factory;
-
-        private readonly Dictionary<string, List<Formula>> _regionLines = new Dictionary<string, List<Formula>>();
-
-        private readonly List<KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>> _deployments = new List<KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>>();
-
-        private readonly List<KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>> _frontDeployments = new List<KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>>();
-
-        private readonly List<string> _regionsToRemove = new List<string>();
-
-        private readonly List<KeyValuePair<string, string>> _regionsToRename = new List<KeyValuePair<string, string>>();
 
         internal GHSFormulaDatabase(GHSPowerWizardHardwareProvider provider)
         {
@@ -42,37 +31,10 @@ namespace Perception.PowerWizard.GHS
             get { return true; }
         }
 
-        void IPWFormulaDatabase.BeginDefer()
+        public override void BeginDefer()
         {
             _factory.Clear();
-            _deployments.Clear();
-            _frontDeployments.Clear();
-            _regionsToRemove.Clear();
-            _regionsToRename.Clear();
-        }
-
-        void IPWFormulaDatabase.DeployRegion(string region, IReadOnlyList<IPWFormulaOperation> operations, Dictionary<string, Dictionary<string, string>> userDefinedFormulas, bool addToFront)
-        {
-            // A copy: the caller's list may be cleared (its formula helper disposed) before EndDefer writes it.
-            var deployment = new KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>(region ?? string.Empty, operations?.ToList());
-            if (addToFront)
-            {
-                _frontDeployments.Add(deployment);
-            }
-            else
-            {
-                _deployments.Add(deployment);
-            }
-        }
-
-        void IPWFormulaDatabase.AddRegionToRemove(string regionToRemove)
-        {
-            _regionsToRemove.Add(regionToRemove ?? string.Empty);
-        }
-
-        void IPWFormulaDatabase.AddRegionToRename(string oldName, string newName)
-        {
-            _regionsToRename.Add(new KeyValuePair<string, string>(oldName ?? string.Empty, newName ?? string.Empty));
+            base.BeginDefer();
         }
 
         bool IPWFormulaDatabase.EndDefer()
@@ -81,17 +43,8 @@ namespace Perception.PowerWizard.GHS
             formulas.SupressEvents(true);
             try
             {
-                foreach (var rename in _regionsToRename)
-                {
-                    if (_regionLines.TryGetValue(rename.Key, out List<Formula> lines))
-                    {
-                        _regionLines.Remove(rename.Key);
-                        _regionLines[rename.Value] = lines;
-                    }
-                }
-
-                IEnumerable<string> replaced = _regionsToRemove.Concat(_frontDeployments.Select(d => d.Key)).Concat(_deployments.Select(d => d.Key));
-                foreach (string region in replaced.ToList())
+                RenameRegions();
+                foreach (string region in ReplacedRegions())
                 {
                     RemoveRegion(formulas, region);
                 }
@@ -112,10 +65,7 @@ namespace Perception.PowerWizard.GHS
                 formulas.SupressEvents(false);
             }
 
-            _deployments.Clear();
-            _frontDeployments.Clear();
-            _regionsToRemove.Clear();
-            _regionsToRename.Clear();
+            ClearDeferred();
             return true;
         }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Perception.Core.Property;
 using Perception.PowerWizard.Interfaces;
 using Perception.RTFormulaDatabase;
 
@@ -14,19 +13,9 @@ namespace Perception.PowerWizard.GHS
     /// (its name, formula text, units and whether its results are stored), at the end or, for a region that goes to the front, at the top.
     /// It is initialized once a mainframe has real-time formulas.
     /// </summary>
-    internal class GHSRealtimeFormulaDatabase : PropertyChanged, IPWFormulaDatabase
+    internal class GHSRealtimeFormulaDatabase : GHSDeferredFormulaDatabase<KeyValuePair<RTFormulas, RTFormula>>, IPWFormulaDatabase
     {
         private readonly GHSRTFDBFormulaFactory _factory = new GHSRTFDBFormulaFactory();
-
-        private readonly Dictionary<string, List<KeyValuePair<RTFormulas, RTFormula>>> _regionLines = new Dictionary<string, List<KeyValuePair<RTFormulas, RTFormula>>>();
-
-        private readonly List<KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>> _deployments = new List<KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>>();
-
-        private readonly List<KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>> _frontDeployments = new List<KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>>();
-
-        private readonly List<string> _regionsToRemove = new List<string>();
-
-        private readonly List<KeyValuePair<string, string>> _regionsToRename = new List<KeyValuePair<string, string>>();
 
         IPWFormulaFactory IPWFormulaDatabase.FormulaFactory
         {
@@ -43,50 +32,10 @@ namespace Perception.PowerWizard.GHS
             get { return Initialized; }
         }
 
-        void IPWFormulaDatabase.BeginDefer()
-        {
-            _deployments.Clear();
-            _frontDeployments.Clear();
-            _regionsToRemove.Clear();
-            _regionsToRename.Clear();
-        }
-
-        void IPWFormulaDatabase.DeployRegion(string region, IReadOnlyList<IPWFormulaOperation> operations, Dictionary<string, Dictionary<string, string>> userDefinedFormulas, bool addToFront)
-        {
-            // A copy: the caller's list may be cleared (its formula helper disposed) before EndDefer writes it.
-            var deployment = new KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>(region ?? string.Empty, operations?.ToList());
-            if (addToFront)
-            {
-                _frontDeployments.Add(deployment);
-            }
-            else
-            {
-                _deployments.Add(deployment);
-            }
-        }
-
-        void IPWFormulaDatabase.AddRegionToRemove(string regionToRemove)
-        {
-            _regionsToRemove.Add(regionToRemove ?? string.Empty);
-        }
-
-        void IPWFormulaDatabase.AddRegionToRename(string oldName, string newName)
-        {
-            _regionsToRename.Add(new KeyValuePair<string, string>(oldName ?? string.Empty, newName ?? string.Empty));
-        }
-
         bool IPWFormulaDatabase.EndDefer()
         {
-            foreach (var rename in _regionsToRename)
-            {
-                if (_regionLines.TryGetValue(rename.Key, out List<KeyValuePair<RTFormulas, RTFormula>> lines))
-                {
-                    _regionLines.Remove(rename.Key);
-                    _regionLines[rename.Value] = lines;
-                }
-            }
-
-            foreach (string region in _regionsToRemove.Concat(_frontDeployments.Select(d => d.Key)).Concat(_deployments.Select(d => d.Key)).ToList())
+            RenameRegions();
+            foreach (string region in ReplacedRegions())
             {
                 if (_regionLines.TryGetValue(region, out List<KeyValuePair<RTFormulas, RTFormula>> lines))
                 {
@@ -122,10 +71,7 @@ namespace Perception.PowerWizard.GHS
                 deployed = true;
             }
 
-            _deployments.Clear();
-            _frontDeployments.Clear();
-            _regionsToRemove.Clear();
-            _regionsToRename.Clear();
+            ClearDeferred();
             NotifyPropertyChanged(nameof(Initialized));
             return deployed;
         }
