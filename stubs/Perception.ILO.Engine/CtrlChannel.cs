@@ -8,7 +8,7 @@ using PerceptionCommon;
 
 namespace Perception.ILO.Engine
 {
-    public class CtrlChannel : ISensorSettingsTarget, RecordingInterface.IDataSourceProvider
+    public class CtrlChannel : SensorSettingsTarget, RecordingInterface.IDataSourceProvider
     {
         public delegate void SignalConditionerCommonSettingsChangedDelegate(object sender, CtrlChannelSettingItem mask, CtrlChannelSignalConditionerMode mode, bool storageEnabled, string name, uint primaryColor, uint secondaryColor, string userNote1, string userNote2, string userNote3, string userNote4, bool samplingEnabled);
         public delegate void ScInputRangeSettingsChangedDelegate(object sender, CtrlInputRangeSettingItem Mask, double UpperValue, double LowerValue, double ActualUpperValue, double ActualLowerValue, double Span, double Offset, double Gain, bool VariableGain, bool autoRangeEnabled, double autoRangeTime, bool signalInvert);
@@ -20,15 +20,14 @@ namespace Perception.ILO.Engine
         private static readonly CapabilitiesUpdaters<CtrlChannelCapabilities> s_updaters = new CapabilitiesUpdaters<CtrlChannelCapabilities>();
         private static int s_nextId;
         private readonly Dictionary<CtrlChannelCapabilities, Capabilities> _capabilities = new Dictionary<CtrlChannelCapabilities, Capabilities>();
-        private readonly Dictionary<SensorSettingType, object> _sensorSettings = new Dictionary<SensorSettingType, object>();
         private double _zeroOffset;
 
         public CtrlChannel(CtrlRecorder recorder, string name)
+            : base(System.Threading.Interlocked.Increment(ref s_nextId))
         {
             Recorder = recorder;
             Name = name;
             PhysicalName = name;
-            ID = System.Threading.Interlocked.Increment(ref s_nextId);
         }
 
         public string Name { get; set; }
@@ -229,42 +228,6 @@ namespace Perception.ILO.Engine
         {
             AmplifierPowerStatus = status;
             PowerControlSettingsChanged?.Invoke(this, mask, amplifierPowerEnabled, amplifierOutEnabled, status);
-        }
-
-        // The sensor settings a sensor applies to the channel are kept by setting.
-        public int ID { get; private set; }
-
-        public void BeginSettings()
-        {
-        }
-
-        public void EndSettings()
-        {
-        }
-
-        public void SetAllSettings(Array settings, Array values)
-        {
-            if (settings == null || values == null)
-                return;
-            for (int i = 0; i < settings.Length && i < values.Length; i++)
-                _sensorSettings[(SensorSettingType)Convert.ToInt32(settings.GetValue(i))] = values.GetValue(i);
-        }
-
-        public void SetLinearizationData(SensorLinearizationType linearizationType, Array linearizationData)
-        {
-        }
-
-        /// <summary>Every sensor fits the channel.</summary>
-        public void SupportsSensorCapabilities(ISensor sensor, Array capabilities, out Array unsupportedCapabilities, out bool supported, bool exitOnInvalidAmplifier, bool checkAllAmplifierModes)
-        {
-            unsupportedCapabilities = new int[0];
-            supported = true;
-        }
-
-        public void GetSupportedCapabilityValues(int capability, out Array values, out SensorEntryType entryType)
-        {
-            values = new object[0];
-            entryType = default(SensorEntryType);
         }
     }
 }

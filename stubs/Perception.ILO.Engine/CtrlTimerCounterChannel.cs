@@ -8,7 +8,7 @@ using PerceptionCommon;
 
 namespace Perception.ILO.Engine
 {
-    public class CtrlTimerCounterChannel : ISensorSettingsTarget, RecordingInterface.IDataSourceProvider
+    public class CtrlTimerCounterChannel : SensorSettingsTarget, RecordingInterface.IDataSourceProvider
     {
         public delegate void CommonSettingsChangedDelegate(object sender, CtrlTC_CommonSettings mask, bool storageEnabled, string name, uint primaryColor, uint secondaryColor, string note1, string note2, string note3, string note4, bool channelEnabled);
         public delegate void SensorSettingsChangedDelegate(object sender, CtrlChannelSensorSettingItem Mask, string Name, CtrlChannelSensorType SensorType, CtrlChannelSensorDataSource SensorDataSource, bool AutoDetectTEDS, bool EnableTEDS, CtrlChannelLinearizationType LinearizationType, double[] LinearizationData, CtrlSensorStatus sensorStatus);
@@ -19,15 +19,14 @@ namespace Perception.ILO.Engine
 
         private static int s_nextId = 100000;
         private readonly Dictionary<CtrlTCCapabilities, Capabilities> _capabilities = new Dictionary<CtrlTCCapabilities, Capabilities>();
-        private readonly Dictionary<SensorSettingType, object> _sensorSettings = new Dictionary<SensorSettingType, object>();
         private double _zeroOffset;
 
         public CtrlTimerCounterChannel(CtrlRecorder recorder, string name)
+            : base(System.Threading.Interlocked.Increment(ref s_nextId))
         {
             Recorder = recorder;
             Name = name;
             PhysicalName = name;
-            ID = System.Threading.Interlocked.Increment(ref s_nextId);
         }
 
         public CtrlRecorder Recorder { get; private set; }
@@ -180,42 +179,6 @@ namespace Perception.ILO.Engine
             if ((mask & (CtrlChannelSensorSettingItem.Sensor_Setting_SensorDataSource | CtrlChannelSensorSettingItem.CSSI_DataSource | CtrlChannelSensorSettingItem.SensorDataSource)) != 0)
                 SensorDataSource = sensorDataSource;
             SensorSettingsChanged?.Invoke(this, mask, SensorName, sensorType, SensorDataSource, autoDetectTEDS, enableTEDS, linearizationType, linearizationData, sensorStatus);
-        }
-
-        // The sensor settings a sensor applies to the channel are kept by setting.
-        public int ID { get; private set; }
-
-        public void BeginSettings()
-        {
-        }
-
-        public void EndSettings()
-        {
-        }
-
-        public void SetAllSettings(Array settings, Array values)
-        {
-            if (settings == null || values == null)
-                return;
-            for (int i = 0; i < settings.Length && i < values.Length; i++)
-                _sensorSettings[(SensorSettingType)Convert.ToInt32(settings.GetValue(i))] = values.GetValue(i);
-        }
-
-        public void SetLinearizationData(SensorLinearizationType linearizationType, Array linearizationData)
-        {
-        }
-
-        /// <summary>Every sensor fits the channel.</summary>
-        public void SupportsSensorCapabilities(ISensor sensor, Array capabilities, out Array unsupportedCapabilities, out bool supported, bool exitOnInvalidAmplifier, bool checkAllAmplifierModes)
-        {
-            unsupportedCapabilities = new int[0];
-            supported = true;
-        }
-
-        public void GetSupportedCapabilityValues(int capability, out Array values, out SensorEntryType entryType)
-        {
-            values = new object[0];
-            entryType = default(SensorEntryType);
         }
     }
 }
