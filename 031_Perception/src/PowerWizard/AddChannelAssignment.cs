@@ -178,12 +178,12 @@ namespace Perception.PowerWizard
                 IPWMeasurementPoint measurementPoint = bc?.MeasurementPoint;
                 if (measurementPoint == null)
                 {
-                    return; 
+                    continue; 
                 }
                 var channels = measurementPoint.MeasurementMethod?.ConfigSetup?.ConfigSetupInfo?.Channels;
                 if (channels == null)
                 {
-                    return; 
+                    continue; 
                 }
                 if (channelAssignment == null)
                 {
