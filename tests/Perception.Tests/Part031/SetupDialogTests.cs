@@ -3,7 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Perception.Common;
+using Perception.FormulaDatabase;
 using Perception.ILO.Engine;
+using Perception.Interfaces;
+using Perception.Sheets;
+using Perception.Tests.Sheets;
 using Perception.PowerWizard;
 using Perception.PowerWizard.Controls;
 using Perception.PowerWizard.Data;
@@ -25,13 +30,14 @@ namespace Perception.Tests.Part031
         const PWTemplateType Template = PWTemplateType.Dual_Inverter_Parallel_Star;
 
         readonly GHSEngineFixture _engine = new GHSEngineFixture();
+        readonly CtrlRecorder _recorder;
         readonly CtrlTimerCounterChannel _torque;
         readonly PowerWizardSetup _powerWizardSetup;
 
         public SetupDialogTests()
         {
             CtrlMainFrame mainFrame = _engine.AddMainframe("GHS-7001");
-            CtrlRecorder recorder = mainFrame.Recorders.Add("A");
+            CtrlRecorder recorder = _recorder = mainFrame.Recorders.Add("A");
             recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.PN_M003;
             for (int n = 1; n <= 6; n++)
                 recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
@@ -134,6 +140,73 @@ namespace Perception.Tests.Part031
             {
                 manager.Cleanup();
                 Directory.Delete(folder, true);
+            }
+        }
+    
+        [Fact]
+        public void TheOffsetAngleSetupTakesTheThreePhasePointAndTheSpeedChannelsAngleIntoTheRoutinesFormulas()
+        {
+            CtrlGroup groupAll = CtrlAcquisitionSystemFactory.Create().Groups.GroupAll;
+            groupAll.Recorders.Add(_recorder);
+            IProgram oldProgram = ProgramProvider.Program;
+            ProgramProvider.Program = new TestProgram(UserMode.Normal);
+            ISheet formulaSheet = SheetManager.Instance.Create(typeof(FormulaSheet));
+            // A message box the dialog shows is noted and closed, so that a refused step cannot hold the test.
+            var messages = new List<string>();
+            var guard = new Timer { Interval = 200 };
+            guard.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    messages.Add(box.Text);
+                    box.Close();
+                }
+            };
+            try
+            {
+                using (var mainsStar = new PowerWizardSetup(PWTemplateType.Mains_Star))
+                {
+                    IPWSetup setup = mainsStar;
+                    TemplateHelper.CreateDiagram(PWTemplateType.Mains_Star, setup);
+                    IPWMeasurementPoint inverterOutput = setup.Diagram.Blocks[0].Outputs[0].MeasurementPoint;
+                    AssignFirstChannels(inverterOutput.Parent);
+                    IPWMeasurementMethod mechanical = AssignFirstChannels(setup.Diagram.Blocks[1].Outputs[0]);
+                    var configSetup = (IPWMechanicalConfigSetup)mechanical.ConfigSetup;
+                    var speed = (IPWDigitalSpeedChannel)configSetup.ConfigSetupInfo.Channels.Single(c => c is IPWDigitalSpeedChannel);
+
+                    // As the digital speed channel's properties open it: the setup, the mechanical configuration, its speed channel.
+                    using (var form = new OffsetAngleForm(setup, configSetup, speed))
+                    {
+                        form.Show();
+                        guard.Start();
+                        var next = (Button)form.Controls.Find("btnNext", true).Single();
+                        next.PerformClick();
+                        Application.DoEvents();
+                        Assert.Empty(messages);
+
+                        // The setup page: the three-phase point, the speed channel's angle signal, the machine's pole pairs.
+                        var page = (OffsetAngleSetupControl)form.Controls.Find("offsetAngleSetupControl", true).Single();
+                        Assert.True(page.Visible);
+                        Assert.Same(inverterOutput, page.SelectedConnector);
+                        Assert.Equal("Active.ePowerGroup.A." + mechanical.MeasurementPoint.Identifier + ".y", page.YMech);
+                        Assert.Equal(Math.Max(1, configSetup.NrPolePairs), page.PolePairs);
+
+                        // Next writes the routine's formulas on the point's voltage channels.
+                        next.PerformClick();
+                        Application.DoEvents();
+                        IPWChannel u1 = inverterOutput.MeasurementMethod.ConfigSetup.ConfigSetupInfo.GetChannels(PWChannelType.Voltage)[0];
+                        Assert.Contains("Active.ePowerGroup.A." + u1.UserName, FormulaDB.Instance.Formulas["tmpx_u_p1"].Expression);
+                        Assert.Equal(page.YMech, FormulaDB.Instance.Formulas["tmpx_γ_mech"].Expression);
+                        form.Close();
+                    }
+                }
+            }
+            finally
+            {
+                guard.Dispose();
+                SheetManager.Instance.Destroy(formulaSheet);
+                ProgramProvider.Program = oldProgram;
+                groupAll.Recorders.Remove(_recorder);
             }
         }
     }
