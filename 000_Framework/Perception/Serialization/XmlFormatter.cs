@@ -1,34 +1,37 @@
 using System.IO;
 using System.Runtime.Serialization;
-using System.Runtime.Serialization.Formatters.Soap;
+using System.Runtime.Serialization.Formatters;
 using System.Xml;
 
 namespace Perception.Serialization
 {
     /// <summary>
-    /// Serializes an object graph as XML (SOAP). With a document element name the XML is wrapped as
+    /// Serializes an object graph (serializable classes, generic collections, shared references) as XML. With a
+    /// document element name the XML is wrapped as
     /// &lt;DocumentElementName Version="..."&gt;&lt;ObjectRootName&gt;...&lt;/ObjectRootName&gt;&lt;/DocumentElementName&gt;; a stream so
-    /// wrapped, or a bare one, is read back (a wrapped one only by a formatter told the names).
+    /// wrapped, or a bare one, is read back by any formatter.
     /// </summary>
     public class XmlFormatter : IFormatter
     {
-        private readonly SoapFormatter _formatter;
+        private const string SerializationNamespace = "http://schemas.microsoft.com/2003/10/Serialization/";
+
+        private readonly NetDataContractSerializer _serializer;
 
         public XmlFormatter()
+            : this(null, new StreamingContext(StreamingContextStates.All))
         {
-            _formatter = new SoapFormatter();
         }
 
         public XmlFormatter(ISurrogateSelector selector, StreamingContext context)
         {
-            _formatter = new SoapFormatter(selector, context);
+            _serializer = new NetDataContractSerializer(context, int.MaxValue, false, FormatterAssemblyStyle.Full, selector);
         }
 
-        public SerializationBinder Binder { get => _formatter.Binder; set => _formatter.Binder = value; }
+        public SerializationBinder Binder { get => _serializer.Binder; set => _serializer.Binder = value; }
 
-        public StreamingContext Context { get => _formatter.Context; set => _formatter.Context = value; }
+        public StreamingContext Context { get => _serializer.Context; set => _serializer.Context = value; }
 
-        public ISurrogateSelector SurrogateSelector { get => _formatter.SurrogateSelector; set => _formatter.SurrogateSelector = value; }
+        public ISurrogateSelector SurrogateSelector { get => _serializer.SurrogateSelector; set => _serializer.SurrogateSelector = value; }
 
         /// <summary>The name of the XML's root element, none for a bare stream.</summary>
         public string DocumentElementName { get; set; }
@@ -41,46 +44,40 @@ namespace Perception.Serialization
 
         public object Deserialize(Stream serializationStream)
         {
-            if (string.IsNullOrEmpty(DocumentElementName))
-                return _formatter.Deserialize(serializationStream);
-            var document = new XmlDocument();
-            document.Load(serializationStream);
-            XmlElement graph = document.DocumentElement;
-            if (graph != null && graph.Name == DocumentElementName)
-                graph = graph[ObjectRootName]?.FirstChild as XmlElement;
-            using (var soap = new MemoryStream())
+            using (XmlReader reader = XmlDictionaryReader.CreateTextReader(serializationStream, XmlDictionaryReaderQuotas.Max))
             {
-                var soapDocument = new XmlDocument();
-                soapDocument.AppendChild(soapDocument.ImportNode(graph, true));
-                soapDocument.Save(soap);
-                soap.Position = 0;
-                return _formatter.Deserialize(soap);
+                reader.MoveToContent();
+                // A graph's root names its type; a wrapper's root doesn't, and holds the graph two levels down.
+                if (reader.GetAttribute("Type", SerializationNamespace) == null)
+                {
+                    reader.ReadStartElement();
+                    reader.MoveToContent();
+                    reader.ReadStartElement();
+                    reader.MoveToContent();
+                }
+                return _serializer.ReadObject(reader);
             }
         }
 
         public void Serialize(Stream serializationStream, object graph)
         {
-            if (string.IsNullOrEmpty(DocumentElementName))
+            using (XmlWriter writer = XmlWriter.Create(serializationStream, new XmlWriterSettings { CloseOutput = false }))
             {
-                _formatter.Serialize(serializationStream, graph);
-                return;
+                bool wrapped = !string.IsNullOrEmpty(DocumentElementName);
+                if (wrapped)
+                {
+                    writer.WriteStartElement(DocumentElementName);
+                    if (!string.IsNullOrEmpty(Version))
+                        writer.WriteAttributeString("Version", Version);
+                    writer.WriteStartElement(ObjectRootName);
+                }
+                _serializer.WriteObject(writer, graph);
+                if (wrapped)
+                {
+                    writer.WriteEndElement();
+                    writer.WriteEndElement();
+                }
             }
-            var soapDocument = new XmlDocument();
-            using (var soap = new MemoryStream())
-            {
-                _formatter.Serialize(soap, graph);
-                soap.Position = 0;
-                soapDocument.Load(soap);
-            }
-            var document = new XmlDocument();
-            XmlElement root = document.CreateElement(DocumentElementName);
-            if (!string.IsNullOrEmpty(Version))
-                root.SetAttribute("Version", Version);
-            XmlElement objectRoot = document.CreateElement(ObjectRootName);
-            objectRoot.AppendChild(document.ImportNode(soapDocument.DocumentElement, true));
-            root.AppendChild(objectRoot);
-            document.AppendChild(root);
-            document.Save(serializationStream);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Runtime.Serialization;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
@@ -12,16 +14,18 @@ namespace Perception.PowerWizard.Data
     /// the connectors of other blocks.
     /// </summary>
     [Serializable]
-    public class BlockConnector : PropertyChanged, IPWBlockConnector, ISerializable
+    public class BlockConnector : PropertyChanged, IPWBlockConnector, ISerializable, IDeserializationCallback
     {
         const string serBlock = "BlockConnector.Block";
         const string serName = "BlockConnector.Name";
         const string serMeasurementPoint = "BlockConnector.MeasurementPoint";
+        const string serConnections = "BlockConnector.Connections";
 
         readonly IPWBlock _block;
         string _name;
         readonly MeasurementPoint _measurementPoint;
         readonly ObservableCollection<IPWBlockConnectorLink> _connections = new ObservableCollection<IPWBlockConnectorLink>();
+        List<IPWBlockConnectorLink> _loadedConnections;
 
         public BlockConnector(IPWBlock block, string name)
         {
@@ -35,6 +39,17 @@ namespace Perception.PowerWizard.Data
             _block = SerializationHelper.GetValue<IPWBlock>(info, serBlock, null);
             _name = SerializationHelper.GetValue(info, serName, string.Empty);
             _measurementPoint = SerializationHelper.GetValue<MeasurementPoint>(info, serMeasurementPoint, null) ?? new MeasurementPoint(this);
+            // The links are taken into the collection once the whole graph is read, as the block does with its connectors.
+            _loadedConnections = SerializationHelper.GetValue(info, serConnections, new List<IPWBlockConnectorLink>());
+        }
+
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            foreach (IPWBlockConnectorLink link in _loadedConnections ?? new List<IPWBlockConnectorLink>())
+            {
+                _connections.Add(link);
+            }
+            _loadedConnections = null;
         }
 
         void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
@@ -42,6 +57,7 @@ namespace Perception.PowerWizard.Data
             info.AddValue(serBlock, _block, typeof(IPWBlock));
             info.AddValue(serName, _name);
             info.AddValue(serMeasurementPoint, _measurementPoint, typeof(MeasurementPoint));
+            info.AddValue(serConnections, _connections.ToList(), typeof(List<IPWBlockConnectorLink>));
         }
 
         public IPWBlock Block { get { return _block; } }

@@ -1,0 +1,41 @@
+using System.IO;
+using Perception.PowerWizard;
+using Perception.PowerWizard.Data;
+using Perception.PowerWizard.Interfaces;
+using Perception.Serialization;
+using Xunit;
+
+namespace Perception.Tests.Part031
+{
+    public class SetupFileTests
+    {
+        /// <summary>The editor writes its setup wrapped under "PowerWizard"/"setup" into the "PowerWizardSetup" stream and reads it with an unnamed formatter.</summary>
+        [Fact]
+        public void ASetupSavedIntoTheWorkbenchFileLoadsAsTheSameSetup()
+        {
+            string file = Path.Combine(Part009.MainProgram.TempFolder(), "setup.pVWB");
+            using (var saved = new PowerWizardSetup(PWTemplateType.Mains_Star))
+            {
+                TemplateHelper.CreateDiagram(PWTemplateType.Mains_Star, saved);
+                string written = Write(saved);
+                Assert.True(GlobalManager.Instance.InternalWorkbench.SaveData(file, "PowerWizardSetup", new MemoryStream(System.Text.Encoding.UTF8.GetBytes(written))));
+
+                Stream stream;
+                Assert.True(GlobalManager.Instance.InternalWorkbench.LoadData(file, "PowerWizardSetup", out stream));
+                var loaded = (IPWSetup)new XmlFormatter().Deserialize(stream);
+
+                Assert.Equal(((IPWSetup)saved).Diagram.Blocks.Count, loaded.Diagram.Blocks.Count);
+                Assert.Same(loaded.Diagram.Blocks[1].Inputs[0], loaded.Diagram.Blocks[0].Outputs[0].Connections[0].Destination);
+                Assert.Equal(written, Write(loaded));
+            }
+        }
+
+        private static string Write(IPWSetup setup)
+        {
+            var formatter = new XmlFormatter { DocumentElementName = "PowerWizard", ObjectRootName = "setup", Version = "1.0" };
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, setup);
+            return System.Text.Encoding.UTF8.GetString(stream.ToArray());
+        }
+    }
+}
