@@ -1,5 +1,7 @@
 using System.IO;
+using System.Runtime.Serialization;
 using Perception.PowerWizard;
+using Perception.PowerWizard.Classic;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.Serialization;
@@ -27,6 +29,28 @@ namespace Perception.Tests.Part031
                 Assert.Equal(((IPWSetup)saved).Diagram.Blocks.Count, loaded.Diagram.Blocks.Count);
                 Assert.Same(loaded.Diagram.Blocks[1].Inputs[0], loaded.Diagram.Blocks[0].Outputs[0].Connections[0].Destination);
                 Assert.Equal(written, Write(loaded));
+            }
+        }
+
+        /// <summary>A classic setup is read through the surrogate the editor hands its formatter, then converted.</summary>
+        [Fact]
+        public void AClassicSetupStreamIsReadThroughItsSurrogateAndConverted()
+        {
+            var stream = new MemoryStream();
+            new XmlFormatter().Serialize(stream, new eDriveSetup { Mode = eDriveMode.SingleBoard_eMachine });
+            stream.Position = 0;
+            var selector = new SurrogateSelector();
+            var context = new StreamingContext(StreamingContextStates.All);
+            selector.AddSurrogate(typeof(eDriveSetup), context, new eDriveSetup());
+
+            var classic = (eDriveSetup)new XmlFormatter(selector, context).Deserialize(stream);
+
+            using (var converted = new PowerWizardSetup(PWTemplateType.Mains_Star))
+            {
+                var converter = new ClassicToCreatorConverter(classic, converted);
+                converter.Convert();
+                Assert.Equal(eDriveMode.SingleBoard_eMachine, classic.Mode);
+                Assert.Equal(2, ((IPWSetup)converted).Diagram.Blocks.Count);
             }
         }
 
