@@ -1,21 +1,13 @@
 namespace Perception.Settings.eDrive.Controls
 {
-    /// <summary>The editor of the eDrive page eDriveMeanStdDevSettings. The eDrive settings it would edit belong to the eDrive setup
-    /// sheet, which keeps them itself; the page has nothing of its own to write.</summary>
-    internal class eDriveMeanStdDevSettingsControl : Perception.Settings.Controls.SettingsPanel
+    /// <summary>The editor of the eDrive page eDriveMeanStdDevSettings: the power wizard's page of the mean and standard
+    /// deviation defaults. Apply stores its values as the power wizard's defaults.</summary>
+    internal class eDriveMeanStdDevSettingsControl : Perception.PowerWizard.MeanStdDevSettingsDefault
     {
-        public eDriveMeanStdDevSettingsControl()
-        {
-            AddLabel("eDriveMeanStdDevSettings");
-        }
-
-        internal bool Apply()
-        {
-            return true;
-        }
-
+        /// <summary>Shows the factory defaults; they are stored on Apply.</summary>
         internal void Default()
         {
+            LoadFactoryDefault();
         }
     }
 }

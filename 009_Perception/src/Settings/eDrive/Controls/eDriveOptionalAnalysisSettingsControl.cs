@@ -1,21 +1,8 @@
 namespace Perception.Settings.eDrive.Controls
 {
-    /// <summary>The editor of the eDrive page eDriveOptionalAnalysisSettings. The eDrive settings it would edit belong to the eDrive setup
-    /// sheet, which keeps them itself; the page has nothing of its own to write.</summary>
-    internal class eDriveOptionalAnalysisSettingsControl : Perception.Settings.Controls.SettingsPanel
+    /// <summary>The editor of the eDrive page eDriveOptionalAnalysisSettings: the power wizard's page of the optional
+    /// analysis defaults, with its own Apply and Default.</summary>
+    internal class eDriveOptionalAnalysisSettingsControl : Perception.PowerWizard.OptionalAnalysisPreferencesSettings
     {
-        public eDriveOptionalAnalysisSettingsControl()
-        {
-            AddLabel("eDriveOptionalAnalysisSettings");
-        }
-
-        internal bool Apply()
-        {
-            return true;
-        }
-
-        internal void Default()
-        {
-        }
     }
 }

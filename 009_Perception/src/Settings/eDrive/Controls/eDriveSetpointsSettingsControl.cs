@@ -1,21 +1,13 @@
 namespace Perception.Settings.eDrive.Controls
 {
-    /// <summary>The editor of the eDrive page eDriveSetpointsSettings. The eDrive settings it would edit belong to the eDrive setup
-    /// sheet, which keeps them itself; the page has nothing of its own to write.</summary>
-    internal class eDriveSetpointsSettingsControl : Perception.Settings.Controls.SettingsPanel
+    /// <summary>The editor of the eDrive page eDriveSetpointsSettings: the power wizard's page of the averaging and setpoint
+    /// defaults. Apply stores its values as the power wizard's defaults.</summary>
+    internal class eDriveSetpointsSettingsControl : Perception.PowerWizard.SetpointSettingsDefault
     {
-        public eDriveSetpointsSettingsControl()
-        {
-            AddLabel("eDriveSetpointsSettings");
-        }
-
-        internal bool Apply()
-        {
-            return true;
-        }
-
+        /// <summary>Shows the factory defaults; they are stored on Apply.</summary>
         internal void Default()
         {
+            LoadFactoryDefault();
         }
     }
 }

@@ -1,21 +1,13 @@
 namespace Perception.Settings.eDrive.Controls
 {
-    /// <summary>The editor of the eDrive page eDriveSetupParameters. The eDrive settings it would edit belong to the eDrive setup
-    /// sheet, which keeps them itself; the page has nothing of its own to write.</summary>
-    internal class eDriveSetupParametersControl : Perception.Settings.Controls.SettingsPanel
+    /// <summary>The editor of the eDrive page eDriveSetupParameters: the power wizard's page of the setup parameter defaults.
+    /// Apply stores its values as the power wizard's defaults.</summary>
+    internal class eDriveSetupParametersControl : Perception.PowerWizard.SetupParametersDefault
     {
-        public eDriveSetupParametersControl()
-        {
-            AddLabel("eDriveSetupParameters");
-        }
-
-        internal bool Apply()
-        {
-            return true;
-        }
-
+        /// <summary>Shows the factory defaults; they are stored on Apply.</summary>
         internal void Default()
         {
+            LoadFactoryDefault();
         }
     }
 }

@@ -1,21 +1,13 @@
 namespace Perception.Settings.eDrive.Controls
 {
-    /// <summary>The editor of the eDrive page eDriveSetupUIBehavior. The eDrive settings it would edit belong to the eDrive setup
-    /// sheet, which keeps them itself; the page has nothing of its own to write.</summary>
-    internal class eDriveSetupUIBehaviorControl : Perception.Settings.Controls.SettingsPanel
+    /// <summary>The editor of the eDrive page eDriveSetupUIBehavior: the power wizard's page of the meter and display defaults.
+    /// Apply stores its values as the power wizard's defaults.</summary>
+    internal class eDriveSetupUIBehaviorControl : Perception.PowerWizard.SetupUIBehaviorDefault
     {
-        public eDriveSetupUIBehaviorControl()
-        {
-            AddLabel("eDriveSetupUIBehavior");
-        }
-
-        internal bool Apply()
-        {
-            return true;
-        }
-
+        /// <summary>Shows the factory defaults; they are stored on Apply.</summary>
         internal void Default()
         {
+            LoadFactoryDefault();
         }
     }
 }
