@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Perception.Common;
@@ -13,7 +14,7 @@ namespace Perception.Tests.ProgramHost
     /// <summary>
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
-    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences.
+    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted.
     /// </summary>
     internal static class Program
     {
@@ -40,6 +41,7 @@ namespace Perception.Tests.ProgramHost
                     case "menu": failure = Menu(workbook); break;
                     case "handover": failure = HandOver(Path.Combine(folder, "handed.pVWB")); break;
                     case "preferences": failure = Preferences(workbook); break;
+                    case "gettingstarted": failure = GettingStarted(); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -144,6 +146,25 @@ namespace Perception.Tests.ProgramHost
             ((Button)dialog.Controls.Find("Default", true)[0]).PerformClick();
             ((Button)dialog.Controls.Find("Apply", true)[0]).PerformClick();
             return Perception.Properties.Settings.Default.ShowFolderRemoveWarning ? null : "Default not applied";
+        }
+
+        /// <summary>
+        /// The assembly helper first, as Main has it; the sheet manager then loads the sheets beside the program, the eDrive
+        /// sheet's among them: "ePower://GettingStarted" runs through the command provider and shows the getting started page.
+        /// </summary>
+        private static string GettingStarted()
+        {
+            new global::Perception.Helpers.AssemblyHelper();
+            bool listed = false;
+            foreach (Type type in SheetManager.Instance.SheetTypes)
+                listed |= type.FullName == "Perception.Sheets.eDrive.eDriveSetupSheet";
+            if (!listed)
+                return "no eDrive sheet beside the program";
+            System.Windows.Input.ICommand command = Perception.Core.Binding.CommandProvider.GetCommand("ePower://GettingStarted");
+            if (!command.CanExecute(null))
+                return "command not registered";
+            command.Execute(null);
+            return PumpUntil(() => Array.Exists(Application.OpenForms.Cast<Form>().ToArray(), f => f.GetType().Name == "GettingStartedForm" && f.Visible)) ? null : "no getting started page";
         }
 
         /// <summary>The item of the main window's menu strip with the caption, in the top menu of the name.</summary>

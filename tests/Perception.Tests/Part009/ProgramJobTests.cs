@@ -11,7 +11,7 @@ namespace Perception.Tests.Part009
     /// </summary>
     public class ProgramJobTests
     {
-        private static void AssertJob(string job)
+        internal static void AssertJob(string job)
         {
             // This process holds its own display connection first: Xvfb resets when its last client ends, and a
             // connection tried while it resets fails for the rest of the run.
@@ -31,7 +31,8 @@ namespace Perception.Tests.Part009
                     process.Kill();
                     Assert.Fail(job + " did not end");
                 }
-                Assert.Equal("ok", output.Result.Trim());
+                // Mono writes its loader warnings (WPF types it lacks) to the same output before the job's verdict.
+                Assert.EndsWith("\nok", "\n" + output.Result.Trim());
                 Assert.Equal(0, process.ExitCode);
             }
         }

@@ -33,9 +33,8 @@ namespace Perception.Sheets.eDrive
                 if (!_templates.Items.Contains(template))
                     _templates.Items.Add(template);
             }
-            _templates.SelectedItem = _templates.Items.Contains(templateType) ? (object)templateType : null;
-            if (_templates.SelectedIndex < 0 && _templates.Items.Count > 0)
-                _templates.SelectedIndex = 0;
+            // A template never chosen (or not offered) stands for ePowerMeter, the one the sheet builds its panel for then.
+            _templates.SelectedItem = _templates.Items.Contains(templateType) ? templateType : PWTemplateType.ePowerMeter;
             _templates.DoubleClick += (s, e) => { DialogResult = DialogResult.OK; };
         }
 
