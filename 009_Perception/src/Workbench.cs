@@ -148,8 +148,10 @@ namespace Perception
         {
             if (workbook == null || !(sheet is UserControl))
                 return false;
+            // A sheet that ends in Initialize (e.g. its licence refused) gets no window: the workbook lets it go.
+            if (sheet.Initialize(GlobalManager.Instance) == InitializeState.Terminate)
+                return false;
             var form = new MdiForm();
-            sheet.Initialize(GlobalManager.Instance);
             form.InitializeForm(sheet);
             form.MdiParent = workbook;
             form.Show();

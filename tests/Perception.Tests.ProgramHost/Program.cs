@@ -14,7 +14,7 @@ namespace Perception.Tests.ProgramHost
     /// <summary>
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
-    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted.
+    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence.
     /// </summary>
     internal static class Program
     {
@@ -42,6 +42,7 @@ namespace Perception.Tests.ProgramHost
                     case "handover": failure = HandOver(Path.Combine(folder, "handed.pVWB")); break;
                     case "preferences": failure = Preferences(workbook); break;
                     case "gettingstarted": failure = GettingStarted(); break;
+                    case "edrivelicence": failure = eDriveLicence(workbook); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -165,6 +166,18 @@ namespace Perception.Tests.ProgramHost
                 return "command not registered";
             command.Execute(null);
             return PumpUntil(() => Array.Exists(Application.OpenForms.Cast<Form>().ToArray(), f => f.GetType().Name == "GettingStartedForm" && f.Visible)) ? null : "no getting started page";
+        }
+
+        /// <summary>The eDrive sheet, its licence refused by the key stand-in, gets no window in the main window.</summary>
+        private static string eDriveLicence(Workbook workbook)
+        {
+            Type type = SheetManager.Instance.SheetTypes.FirstOrDefault(t => t.FullName == "Perception.Sheets.eDrive.eDriveSetupSheet");
+            if (type == null)
+                return "no eDrive sheet beside the program";
+            ISheet sheet = SheetManager.Instance.Create(type);
+            if (GlobalManager.Instance.InternalWorkbench.AddSheetToParent(workbook, sheet))
+                return "shown without its licence";
+            return workbook.MdiChildren.Length == 0 ? null : "a window was made";
         }
 
         /// <summary>The item of the main window's menu strip with the caption, in the top menu of the name.</summary>

@@ -29,6 +29,12 @@ namespace Perception.Tests.Part029
         }
 
         [Fact]
+        public void TheMainWindowGivesTheSheetNoWindowWhenItsLicenceIsRefused()
+        {
+            Part009.ProgramJobTests.AssertJob("edrivelicence");
+        }
+
+        [Fact]
         public void TheSelectionOffersTheTemplateStoredThroughTheSheetAndEPowerMeterWhenNoneWasChosen()
         {
             var sheet = (eDriveSetupSheet)SheetManager.Instance.Create(typeof(eDriveSetupSheet));
