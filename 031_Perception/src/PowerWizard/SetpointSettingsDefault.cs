@@ -139,7 +139,7 @@ public class SetpointSettingsDefault : SetpointSettingsBase
         _setpointManagerAveragerSettings = Preferences.AveragerSettingsFactoryDefault;
         _setpointManagerOutputFileType = Preferences.SetpointManagerOutputFileTypeFactoryDefault;
         _selectedTimeFormat = Preferences.SelectedTimeFormatFactoryDefault;
-        _showRTFDBAverageWarning = Preferences.ShowRTFDBAverageWarningFactoryDefault;
+        _showRTFDBAverageWarning = Preferences.Instance.ShowRTFDBAverageWarningDefault;
         SetupUI();
     }
 
