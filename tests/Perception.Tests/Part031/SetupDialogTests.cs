@@ -150,6 +150,7 @@ namespace Perception.Tests.Part031
             groupAll.Recorders.Add(_recorder);
             IProgram oldProgram = ProgramProvider.Program;
             ProgramProvider.Program = new TestProgram(UserMode.Normal);
+            FormulaDB.Instance.Formulas.Clear();
             ISheet formulaSheet = SheetManager.Instance.Create(typeof(FormulaSheet));
             // A message box the dialog shows is noted and closed, so that a refused step cannot hold the test.
             var messages = new List<string>();
