@@ -87,6 +87,34 @@ namespace Perception.Tests.Part031
         }
 
         [Fact]
+        public void TheChannelAssignmentGroupsByComponentAndByConnectorLeavingOutThoseWithoutChannels()
+        {
+            IPWBlock inverter = Setup.Diagram.Blocks.Single(b => b.Outputs.Count == 2);
+            IPWBlock motor = Setup.Diagram.Blocks.Last();
+            AssignFirstChannels(inverter.Outputs[1]);
+            AssignFirstChannels(motor.Outputs[0]);
+
+            using (var form = new ChannelAssignmentForm(Setup))
+            {
+                var detail = (ComboBox)form.Controls.Find("cmbDetail", true).Single();
+                var list = (ListView)form.Controls.Find("lvChannelAssignment", true).Single();
+                Func<int, List<string>> groupsOf = index =>
+                {
+                    // As the user commits a choice of the detail.
+                    detail.SelectedIndex = index;
+                    typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(detail, new object[] { EventArgs.Empty });
+                    return list.Groups.Cast<ListViewGroup>().Select(g => g.Header + ":" + g.Items.Count).ToList();
+                };
+
+                // Mainframe, recorder and six channels of the inverter; mainframe, recorder and two channels of the motor.
+                Assert.Equal(new[] { inverter.Name + ":8", motor.Name + ":4" }, groupsOf(1));
+                Assert.Equal(new[] { inverter.Name + "." + inverter.Outputs[1].Name + ":8", motor.Name + "." + motor.Outputs[0].Name + ":4" }, groupsOf(2));
+                Assert.Empty(groupsOf(0));
+                Assert.Equal(2 + 6 + 2, list.Items.Count);
+            }
+        }
+
+        [Fact]
         public void TheZeroBalanceZeroesAndUndoesTheTorqueTransducerOfTheSetup()
         {
             IPWBlock motor = Setup.Diagram.Blocks.Last();
