@@ -139,6 +139,34 @@ namespace Perception.Tests.Part031
         }
 
         [Fact]
+        public void TheZeroBalanceOffersItsButtonsOnlyWhileTheAcquisitionRunsAndTheShuntForATorqueTransducer()
+        {
+            AssignFirstChannels(Setup.Diagram.Blocks.Last().Outputs[0]);
+            IPWHardwareManager hardware = Setup.PowerWizardHardwareManager;
+            hardware.AcquisitionState = PWAcquisitionState.Running;
+
+            using (var form = new ZeroBalanceTorqueShuntForm())
+            {
+                form.InitSettings(hardware);
+                form.Show();
+                Application.DoEvents();
+                Func<string, bool> enabled = name => form.Controls.Find(name, true).Single().Enabled;
+                Assert.True(enabled("btnZero") && enabled("btnUndoZero") && enabled("btnShuntNow"));
+                // A single transducer leaves nothing to choose.
+                Assert.False(enabled("cmbTransducer"));
+
+                hardware.AcquisitionState = PWAcquisitionState.Paused;
+                Application.DoEvents();
+                Assert.Equal(PWAcquisitionState.Paused, hardware.AcquisitionState);
+                Assert.False(enabled("btnZero") || enabled("btnUndoZero") || enabled("btnShuntNow"));
+
+                hardware.AcquisitionState = PWAcquisitionState.Running;
+                Application.DoEvents();
+                Assert.True(enabled("btnZero") && enabled("btnShuntNow"));
+            }
+        }
+
+        [Fact]
         public void TheSetpointsSelectionHandsTheChosenOpenSetToItsCaller()
         {
             ISetpointsCollectionManager manager = SetpointsCollectionManager.Instance;
