@@ -30,7 +30,7 @@ namespace Perception.PowerWizard.Interfaces
         AcquisitionStateCollectedData = 15,
         AcquisitionStateGeneratingData = 16,
         Running = Record,
-        DCS_Up = 17,
+        DCS_Up = Idle,
         TriggerArmed = 18,
         // The setup editor's names (031)
         NotAcquiring = Idle,
