@@ -5,22 +5,24 @@ namespace Perception.Common
     /// </summary>
     public static class UpdatePerformanceManager
     {
+        // One bit each: listeners test an action with (action & X) == X.
+        [System.Flags]
         public enum Action
         {
             None = 0,
             NotUpdating = None,
             BatchTdmImport = 1,
             OpenRecording = 2,
-            Revert = 3,
-            Start = 4,
-            ControlUpdate = 5,
-            LayoutAndFormulaDatabaseUpdates = 6,
-            PowerWizardLoad = 7,
-            PowerWizardBindDiagram = 8,
-            AttachHarmonic = 9,
-            BatchMultipleProposalsForRulers = 10,
-            TimeSessionUI = 11,
-            MainframeConnection = 12,
+            Revert = 4,
+            Start = 8,
+            ControlUpdate = 16,
+            LayoutAndFormulaDatabaseUpdates = 32,
+            PowerWizardLoad = 64,
+            PowerWizardBindDiagram = 128,
+            AttachHarmonic = 256,
+            BatchMultipleProposalsForRulers = 512,
+            TimeSessionUI = 1024,
+            MainframeConnection = 2048,
         }
 
         public delegate void DeferUpdatesHandler(Action action);
