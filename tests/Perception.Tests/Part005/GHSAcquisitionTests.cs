@@ -11,12 +11,13 @@ namespace Perception.Tests.Part005
         public void TheFastPowerGroupOffersTheRatesTheRealTimeFormulasCanTake()
         {
             CtrlGroups groups = CtrlAcquisitionSystemFactory.Create().Groups;
-            CtrlGroup fast = groups.CreateGroup("ePowerGroup");
+            // Set up before the system holds it, so that no other test's provider still listening narrows it first.
+            var fast = new CtrlGroup("ePowerGroup") { MaxRTFDBSampleRate = 2e6 };
+            fast.SetCapabilities(CtrlGroupCapabilities.ccAvailableSamplingSpeeds,
+                new Capabilities(CtrlSettingUsage.Writeable, new object[] { 1e3, 20e3, 100e3, 1e6, 10e6 }));
+            groups.Add(fast);
             try
             {
-                fast.MaxRTFDBSampleRate = 2e6;
-                fast.SetCapabilities(CtrlGroupCapabilities.ccAvailableSamplingSpeeds,
-                    new Capabilities(CtrlSettingUsage.Writeable, new object[] { 1e3, 20e3, 100e3, 1e6, 10e6 }));
 
                 using (var provider = new GHSPowerWizardHardwareProvider())
                 {

@@ -11,6 +11,13 @@ namespace Perception.Tests.Part005
     {
         private readonly List<CtrlMainFrame> _mainFrames = new List<CtrlMainFrame>();
 
+        public GHSEngineFixture()
+        {
+            // The program's kernel connects every configured mainframe when it is first made: made before the
+            // fixture's mainframes, it can't bring them back once they are removed.
+            GC.KeepAlive(GlobalManager.Instance);
+        }
+
         public CtrlMainFrame AddMainframe(string name)
         {
             CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
