@@ -29,22 +29,12 @@ namespace Perception.Tests.Part002
                 setpoint.AddValue("Motor.P", 1234.5, "W");
                 ((ISetpointProcessor)writer).AddSetpoint(setpoint);
                 string fileName = writer.FileName;
-                // The setpoint data writer writes on a task of its own: the header first, the values after it.
-                string text = string.Empty;
-                for (int i = 0; i < 200 && !text.Contains("1234.5"); i++)
-                {
-                    System.Threading.Thread.Sleep(50);
-                    try
-                    {
-                        using (var reader = new StreamReader(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                        {
-                            text = reader.ReadToEnd();
-                        }
-                    }
-                    catch (IOException)
-                    {
-                    }
-                }
+                // The setpoint data writer writes on a task of its own: the file is read once that task has ended, so the
+                // test never holds the file while the writer appends.
+                const System.Reflection.BindingFlags Field = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                object dataWriter = typeof(Perception.PowerWizard.Data.SetpointFileWriter).GetField("_setpointFileWriter", Field).GetValue(writer);
+                ((System.Threading.Tasks.Task)typeof(Perception.SetpointData.SetpointFileWriter).GetField("_updateTask", Field).GetValue(dataWriter))?.Wait();
+                string text = File.ReadAllText(fileName);
                 ((IDisposable)writer).Dispose();
 
                 Assert.Equal(folder, Path.GetDirectoryName(fileName));
