@@ -156,28 +156,31 @@ namespace Perception.Tests.ProgramHost
         private static string GettingStarted()
         {
             new global::Perception.Helpers.AssemblyHelper();
-            bool listed = false;
-            foreach (Type type in SheetManager.Instance.SheetTypes)
-                listed |= type.FullName == "Perception.Sheets.eDrive.eDriveSetupSheet";
-            if (!listed)
+            if (eDriveSheetType() == null)
                 return "no eDrive sheet beside the program";
             System.Windows.Input.ICommand command = Perception.Core.Binding.CommandProvider.GetCommand("ePower://GettingStarted");
             if (!command.CanExecute(null))
                 return "command not registered";
             command.Execute(null);
-            return PumpUntil(() => Array.Exists(Application.OpenForms.Cast<Form>().ToArray(), f => f.GetType().Name == "GettingStartedForm" && f.Visible)) ? null : "no getting started page";
+            return PumpUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "GettingStartedForm" && f.Visible)) ? null : "no getting started page";
         }
 
         /// <summary>The eDrive sheet, its licence refused by the key stand-in, gets no window in the main window.</summary>
         private static string eDriveLicence(Workbook workbook)
         {
-            Type type = SheetManager.Instance.SheetTypes.FirstOrDefault(t => t.FullName == "Perception.Sheets.eDrive.eDriveSetupSheet");
+            Type type = eDriveSheetType();
             if (type == null)
                 return "no eDrive sheet beside the program";
             ISheet sheet = SheetManager.Instance.Create(type);
             if (GlobalManager.Instance.InternalWorkbench.AddSheetToParent(workbook, sheet))
                 return "shown without its licence";
             return workbook.MdiChildren.Length == 0 ? null : "a window was made";
+        }
+
+        /// <summary>The eDrive setup sheet's class, when the sheet manager found it beside the program.</summary>
+        private static Type eDriveSheetType()
+        {
+            return SheetManager.Instance.SheetTypes.FirstOrDefault(t => t.FullName == "Perception.Sheets.eDrive.eDriveSetupSheet");
         }
 
         /// <summary>The item of the main window's menu strip with the caption, in the top menu of the name.</summary>
