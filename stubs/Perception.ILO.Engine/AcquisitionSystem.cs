@@ -127,10 +127,14 @@ namespace Perception.ILO.Engine
 
         public CfgMainFrame Add(string name, string type = "")
         {
-            var mainFrame = new StandInMainFrame(name) { Type = type ?? string.Empty };
-            if (!_mainFrames.ContainsKey(name))
-                _order.Add(name);
-            _mainFrames[name] = mainFrame;
+            return Add(new StandInMainFrame(name) { Type = type ?? string.Empty });
+        }
+
+        internal CfgMainFrame Add(StandInMainFrame mainFrame)
+        {
+            if (!_mainFrames.ContainsKey(mainFrame.Name))
+                _order.Add(mainFrame.Name);
+            _mainFrames[mainFrame.Name] = mainFrame;
             return mainFrame;
         }
     }
@@ -172,7 +176,7 @@ namespace Perception.ILO.Engine
                 _type = type;
             if (_type != CtrlIntegratedSystemType.None)
                 _configuration.Add(integratedSystem);
-            _drivers = new StandInDrivers(_configuration);
+            _drivers = new StandInDrivers(this);
         }
 
         public CtrlIntegratedSystemType IntegratedSystemType { get { return _type; } }
@@ -316,13 +320,13 @@ namespace Perception.ILO.Engine
         public bool Connected { get; private set; }
         public CtrlMainFrame MainFrame { get { return Connected ? this : null; } }
 
-        public void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame)
+        public virtual void Connect(object owner, object connectionInfo, object progress, out CtrlMainFrame mainFrame)
         {
             Connected = true;
             mainFrame = this;
         }
 
-        public void Disconnect()
+        public virtual void Disconnect()
         {
             Connected = false;
         }

@@ -1,26 +1,30 @@
 // Stand-in for the acquisition engine's driver loading (Perception.ILO.Engine): the engine creates the COM-visible
 // configuration monitors (PerceptionDriver.IDrvConfigurationMonitor) of the driver assemblies in Drivers beside the
-// program, receives their _IDrvConfigurationMonitorEvents as a COM connection point would (events by name) and
-// polls them for mainframes; each mainframe a driver reports is added to the configuration under its name.
+// program, receives their _IDrvConfigurationMonitorEvents as a COM connection point would (events by name, run on the
+// thread that made the system) and polls them for mainframes. Each mainframe a driver reports is configured under its
+// name and connected through that driver (DriverMainFrame), and the system lists it among its connected mainframes.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading;
 using PerceptionDriver;
 
 namespace Perception.ILO.Engine
 {
-    internal class StandInDrivers : _IDrvConfigurationMonitorEvents, IDisposable
+    internal class StandInDrivers : IDisposable
     {
         public const string DriversFolder = "Drivers";
-        private readonly CfgConfiguration _configuration;
+        private readonly CtrlAcquisitionSystem _system;
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
         private readonly List<IDrvConfigurationMonitor> _drivers = new List<IDrvConfigurationMonitor>();
 
-        public StandInDrivers(CfgConfiguration configuration)
+        public StandInDrivers(CtrlAcquisitionSystem system)
         {
-            _configuration = configuration;
+            _system = system;
             string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DriversFolder);
             if (!Directory.Exists(folder))
                 return;
@@ -43,28 +47,37 @@ namespace Perception.ILO.Engine
 
         private void Start(IDrvConfigurationMonitor driver)
         {
+            var events = new DriverEvents(this, driver);
             foreach (MethodInfo method in typeof(_IDrvConfigurationMonitorEvents).GetMethods())
             {
                 EventInfo source = driver.GetType().GetEvent(method.Name);
                 if (source != null)
-                    source.AddEventHandler(driver, Delegate.CreateDelegate(source.EventHandlerType, this, GetType().GetMethod(method.Name)));
+                    source.AddEventHandler(driver, Delegate.CreateDelegate(source.EventHandlerType, events, typeof(DriverEvents).GetMethod(method.Name)));
             }
             _drivers.Add(driver);
             driver.PollForMainframes();
         }
 
-        public void NewMainframe(string ConnectionXML, string Name)
+        /// <summary>Configures and connects a mainframe the driver reported, unless one of that name is connected.</summary>
+        private void Connect(IDrvConfigurationMonitor driver, string connectionXML, string name)
         {
-            lock (_configuration)
-                _configuration.Add(Name);
-        }
-
-        public void MainframeDisconnected(string ConnectionXML, string Name)
-        {
-        }
-
-        public void NetworkInformationChanged(string Name, string ConnectionXML, string SubnetMask, string MACAddress, int SampleRate, bool TimeSync)
-        {
+            var mainFrame = new DriverMainFrame(driver, connectionXML, name, _system.Groups.GroupAll);
+            lock (_system.Configuration)
+            {
+                if (_system.Configuration.All.Any(m => m.Name == name && m.Connected))
+                    return;
+                _system.Configuration.Add(mainFrame);
+            }
+            try
+            {
+                CtrlMainFrame connected;
+                mainFrame.Connect(this, null, null, out connected);
+                _system.MainFrames.Add(connected);
+            }
+            catch (Exception e)
+            {
+                Trace.TraceWarning("Mainframe " + name + " not connected: " + e.Message);
+            }
         }
 
         public void Dispose()
@@ -72,6 +85,35 @@ namespace Perception.ILO.Engine
             foreach (IDrvConfigurationMonitor driver in _drivers)
                 (driver as IDisposable)?.Dispose();
             _drivers.Clear();
+        }
+
+        /// <summary>The events of one driver.</summary>
+        private class DriverEvents : _IDrvConfigurationMonitorEvents
+        {
+            private readonly StandInDrivers _owner;
+            private readonly IDrvConfigurationMonitor _driver;
+
+            public DriverEvents(StandInDrivers owner, IDrvConfigurationMonitor driver)
+            {
+                _owner = owner;
+                _driver = driver;
+            }
+
+            public void NewMainframe(string ConnectionXML, string Name)
+            {
+                if (_owner._context == null)
+                    _owner.Connect(_driver, ConnectionXML, Name);
+                else
+                    _owner._context.Post(state => _owner.Connect(_driver, ConnectionXML, Name), null);
+            }
+
+            public void MainframeDisconnected(string ConnectionXML, string Name)
+            {
+            }
+
+            public void NetworkInformationChanged(string Name, string ConnectionXML, string SubnetMask, string MACAddress, int SampleRate, bool TimeSync)
+            {
+            }
         }
     }
 }

@@ -8,5 +8,8 @@ namespace PerceptionDriver
     public interface IDrvConfigurationMonitor
     {
         void PollForMainframes();
+
+        /// <summary>The driver's mainframe that the connection XML (as the driver reported it) names.</summary>
+        void GetMainframe(string argumentsXML, out IDrvCtrlMainFrame mainframe);
     }
 }

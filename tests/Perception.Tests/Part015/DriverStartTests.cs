@@ -7,6 +7,7 @@ using Hbm.Api.Common;
 using Perception.CommonApi.APIWrapper.Interfaces;
 using Perception.ILO.Engine;
 using Perception.NSS.Connection;
+using Perception.Sheets.Diagnostics.Status;
 using Xunit;
 
 namespace Perception.Tests.Part015
@@ -16,10 +17,11 @@ namespace Perception.Tests.Part015
         /// <summary>
         /// The build puts the driver into Drivers beside the main program; the engine, as the program's start
         /// creates it, loads it from beside the running program and polls it: the devices of the start setting
-        /// become the engine's mainframes.
+        /// become the engine's connected mainframes, made and connected through the driver, with the driver's
+        /// recorders and channels in the group of all recorders, and with the pool entries the diagnostics sheet lists them by.
         /// </summary>
         [Fact]
-        public void TheProgramsStartFindsTheDevicesOfTheStartSetting()
+        public void TheProgramsStartConnectsTheDevicesOfTheStartSetting()
         {
             var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             string built = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "009_Perception", "bin", output.Name, "Drivers", "Perception.Driver.CommonAPI.dll");
@@ -30,18 +32,24 @@ namespace Perception.Tests.Part015
             DaqEnvironment.Reset();
             WCommonApiFactory.DestroyInstance();
             CtrlAcquisitionSystemFactory.Reset();
+            var hardware = new HardwareManager();
             try
             {
                 // What the program kernel's constructor calls first.
                 MainframeConnectionHelper.Instance.Start();
-                CfgConfiguration configuration = CtrlAcquisitionSystemFactory.Create().Configuration;
+                CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
                 Stopwatch watch = Stopwatch.StartNew();
-                while (configuration.Count < 2 && watch.ElapsedMilliseconds < 10000)
+                while (system.MainFrames.Count < 2 && watch.ElapsedMilliseconds < 10000)
                     Thread.Sleep(20);
-                Assert.Equal(new[] { "Left", "Right" }, configuration.All.Select(m => m.Name).OrderBy(n => n));
+                Assert.Equal(new[] { "Left", "Right" }, system.MainFrames.Select(m => m.Name).OrderBy(n => n));
+                Assert.Equal(new[] { "Left In1", "Left In2", "Right In1" },
+                    system.Groups.GroupAll.Recorders.Cast<CtrlRecorder>().SelectMany(r => r.Channels).Select(c => c.Name).OrderBy(n => n));
+                hardware.InitHardware();
+                Assert.True(hardware.GetMainframe("Left").HasAnyPoolEntries() && hardware.GetMainframe("Right").HasAnyPoolEntries());
             }
             finally
             {
+                hardware.Dispose();
                 CtrlAcquisitionSystemFactory.Create().Dispose();
                 CtrlAcquisitionSystemFactory.Reset();
                 Environment.SetEnvironmentVariable(DaqEnvironment.DevicesSetting, null);
