@@ -14,7 +14,7 @@ namespace Perception.Tests.ProgramHost
     /// <summary>
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
-    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence.
+    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, formulasheet.
     /// </summary>
     internal static class Program
     {
@@ -43,6 +43,7 @@ namespace Perception.Tests.ProgramHost
                     case "preferences": failure = Preferences(workbook); break;
                     case "gettingstarted": failure = GettingStarted(); break;
                     case "edrivelicence": failure = eDriveLicence(workbook); break;
+                    case "formulasheet": failure = FormulaSheet(workbook); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -111,21 +112,25 @@ namespace Perception.Tests.ProgramHost
             ToolStripItem preferences = FindMenuItem(workbook, "File", "Preferences");
             if (preferences == null)
                 return "no File > Preferences in the menu";
+            return ClickForDialog<PreferencesDialog>(preferences, PreferencesPages);
+        }
+
+        /// <summary>Clicks the item; once its dialog shows, checks it and closes it. "no dialog" when none showed.</summary>
+        private static string ClickForDialog<T>(ToolStripItem item, Func<T, string> check) where T : Form
+        {
             string failure = "no dialog";
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
-                PreferencesDialog dialog = null;
-                foreach (Form form in Application.OpenForms)
-                    dialog = dialog ?? form as PreferencesDialog;
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
                 if (dialog == null || !dialog.Visible)
                     return;
                 timer.Stop();
-                failure = PreferencesPages(dialog);
+                failure = check(dialog);
                 dialog.Close();
             };
             timer.Start();
-            preferences.PerformClick();
+            item.PerformClick();
             timer.Dispose();
             return failure;
         }
@@ -175,6 +180,20 @@ namespace Perception.Tests.ProgramHost
             if (GlobalManager.Instance.InternalWorkbench.AddSheetToParent(workbook, sheet))
                 return "shown without its licence";
             return workbook.MdiChildren.Length == 0 ? null : "a window was made";
+        }
+
+        /// <summary>Sheets > ManageSheets, the formula sheet chosen, Create: the formula sheet opens in the main window.</summary>
+        private static string FormulaSheet(Workbook workbook)
+        {
+            ToolStripItem manage = FindMenuItem(workbook, "Sheets", "ManageSheets");
+            if (manage == null)
+                return "no Sheets > ManageSheets in the menu";
+            return ClickForDialog<ManageSheetsDialog>(manage, dialog =>
+            {
+                dialog.SelectType(typeof(Perception.Sheets.FormulaSheet));
+                dialog.Controls.OfType<Button>().Single(b => b.Text == "Create").PerformClick();
+                return workbook.MdiChildren.Any(f => Misc.GetContainedSheet(f) is Perception.Sheets.FormulaSheet) ? null : "no formula sheet window";
+            });
         }
 
         /// <summary>The eDrive setup sheet's class, when the sheet manager found it beside the program.</summary>

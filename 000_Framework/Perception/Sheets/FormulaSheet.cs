@@ -13,6 +13,7 @@ namespace Perception.Sheets
     /// its three fields separated by tabs.
     /// </summary>
     [SheetInfoRetriever(typeof(FormulaSheetInfoRetriever))]
+    [SheetInformationProvider(typeof(FormulaSheetInfoProvider))]
     public class FormulaSheet : SheetBase, IFormulaSheet, ISaveLoadSheet
     {
         private readonly DataGridView _grid = new DataGridView();
