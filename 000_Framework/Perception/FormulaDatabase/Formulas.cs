@@ -7,7 +7,8 @@ namespace Perception.FormulaDatabase
     /// <summary>
     /// The lines of the formula database, numbered from 1. The database always holds at least
     /// MIN_FORMULA_COUNT lines; empty lines have an empty name and expression. While events are
-    /// suppressed, changes are only noted and one LinesChanged follows when suppression ends.
+    /// suppressed, changes are only noted and one LinesChanged follows when suppression ends. Setting a
+    /// line's name, expression or units is a change too.
     /// </summary>
     public class Formulas : IEnumerable<Formula>
     {
@@ -82,7 +83,7 @@ namespace Perception.FormulaDatabase
             {
                 int index = Math.Min(line - 1, _formulas.Count);
                 for (int i = 0; i < count; i++)
-                    _formulas.Insert(index, new Formula());
+                    _formulas.Insert(index, NewFormula());
                 Renumber();
             }
             FireLinesChanged();
@@ -140,8 +141,16 @@ namespace Perception.FormulaDatabase
         private void ValidateEndOfList()
         {
             while (_formulas.Count < MIN_FORMULA_COUNT)
-                _formulas.Add(new Formula());
+                _formulas.Add(NewFormula());
             Renumber();
+        }
+
+        /// <summary>An empty line; a change of its fields counts as a change of the lines.</summary>
+        private Formula NewFormula()
+        {
+            var formula = new Formula();
+            formula.Changed += (sender, e) => FireLinesChanged();
+            return formula;
         }
 
         private void Renumber()

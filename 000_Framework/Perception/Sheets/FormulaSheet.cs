@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Windows.Forms;
@@ -9,8 +10,8 @@ namespace Perception.Sheets
 {
     /// <summary>
     /// The formula sheet: shows the lines of the formula database (name, expression, units) for
-    /// editing, and saves them to or loads them from a formulas file, one line per formula with
-    /// its three fields separated by tabs.
+    /// editing, with the errors of each line's computation, and saves them to or loads them from a
+    /// formulas file, one line per formula with its three fields separated by tabs.
     /// </summary>
     [SheetInfoRetriever(typeof(FormulaSheetInfoRetriever))]
     [SheetInformationProvider(typeof(FormulaSheetInfoProvider))]
@@ -25,9 +26,12 @@ namespace Perception.Sheets
             _grid.Dock = DockStyle.Fill;
             _grid.AllowUserToAddRows = false;
             _grid.AllowUserToDeleteRows = false;
+            _grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             _grid.Columns.Add("Name", "Name");
             _grid.Columns.Add("Expression", "Expression");
             _grid.Columns.Add("Units", "Units");
+            _grid.Columns.Add("Errors", "Errors");
+            _grid.Columns["Errors"].ReadOnly = true;
             _grid.CellValueChanged += Grid_CellValueChanged;
             Controls.Add(_grid);
             FormulaDB.Instance.Formulas.LinesChanged += Formulas_LinesChanged;
@@ -114,12 +118,25 @@ namespace Perception.Sheets
                 FillGrid();
         }
 
+        /// <summary>Shows the lines with their errors; rows already there are refilled in place, so an edit keeps its cell.</summary>
         private void FillGrid()
         {
             _filling = true;
-            _grid.Rows.Clear();
-            foreach (Formula formula in FormulaDB.Instance.Formulas)
-                _grid.Rows.Add(formula.Name, formula.Expression, formula.Units);
+            Formula[] formulas = FormulaDB.Instance.Formulas.ToArray();
+            if (_grid.Rows.Count != formulas.Length)
+            {
+                _grid.Rows.Clear();
+                if (formulas.Length > 0)
+                    _grid.Rows.Add(formulas.Length);
+            }
+            for (int i = 0; i < formulas.Length; i++)
+            {
+                DataGridViewCellCollection cells = _grid.Rows[i].Cells;
+                cells[0].Value = formulas[i].Name;
+                cells[1].Value = formulas[i].Expression;
+                cells[2].Value = formulas[i].Units;
+                cells[3].Value = formulas[i].ErrorInfos.ToString();
+            }
             _filling = false;
         }
 
@@ -135,7 +152,7 @@ namespace Perception.Sheets
                 formula.Name = value;
             else if (e.ColumnIndex == 1)
                 formula.Expression = value;
-            else
+            else if (e.ColumnIndex == 2)
                 formula.Units = value;
         }
     }
