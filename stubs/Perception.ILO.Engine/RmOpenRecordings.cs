@@ -1,7 +1,9 @@
 // Stand-in for the engine's list of open recordings (COM type library Perception.ILO.Engine): recordings opened by
-// path under a reference name ("Active" is the one shown); opening and closing are reported.
+// path under a reference name ("Active" is the one shown); opening and closing are reported. A file of another
+// format is read by the registered file loader that rates it highest.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using RecordingInterface;
 
 namespace Perception.ILO.Engine
@@ -59,7 +61,7 @@ namespace Perception.ILO.Engine
         public void OpenRecording(string path, string referenceName, out RmOpenRecording opened)
         {
             CloseReference(referenceName);
-            var recording = new RmRecording(path, null);
+            IRecording recording = LoadRecording(path);
             opened = new RmOpenRecording(recording, referenceName);
             lock (_open)
                 _open.Add(opened);
@@ -72,6 +74,29 @@ namespace Perception.ILO.Engine
             RmOpenRecording opened;
             OpenRecording(path, referenceName, out opened);
             return (IRecording)opened.RecordingInterface;
+        }
+
+        /// <summary>
+        /// The engine reads its own recordings (*.pnrf); another file goes to the registered loader that rates it
+        /// highest. A file no loader takes is opened as the engine's own.
+        /// </summary>
+        private IRecording LoadRecording(string path)
+        {
+            IRecordingLoader best = null;
+            int bestRating = 0;
+            if (!string.Equals(Path.GetExtension(path), ".pnrf", StringComparison.OrdinalIgnoreCase))
+            {
+                foreach (IRecordingLoader loader in _manager.FileLoaders.Loaders)
+                {
+                    int rating = loader.CanLoadRecording(path);
+                    if (rating > bestRating)
+                    {
+                        best = loader;
+                        bestRating = rating;
+                    }
+                }
+            }
+            return best?.LoadRecording(path) ?? new RmRecording(path, null);
         }
 
         public RmOpenRecording GetItemByPath(string path)

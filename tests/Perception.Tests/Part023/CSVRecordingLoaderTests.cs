@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Perception.ILO.Engine;
+using Perception.PluginManager;
 using Perception.Recording.Loader.Base;
 using Perception.Recording.Loader.CSV;
+using RecordingInterface;
 using Xunit;
 
 namespace Perception.Tests.Part023
@@ -123,6 +126,35 @@ namespace Perception.Tests.Part023
             Assert.Equal(0.001, sweep.XStep, 9);
             recorder.Channels[0].Waveform(sweep, 4, 10, out object data);
             Assert.Equal(new[] { 3.0, 4.0 }, (double[])data);
+        }
+
+        /// <summary>
+        /// The loaders of FileLoaders beside the main program registered as the program registers them (past its
+        /// licence check): the recording manager opens a CSV file through the CSV loader, with its channels.
+        /// </summary>
+        [Fact]
+        public void TheRecordingManagerOpensACsvFileThroughTheRegisteredLoaders()
+        {
+            string file = WriteProgramCsv("run8.csv", 20);
+            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            var plugins = new PluginManager<IRecordingLoader>(Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "009_Perception", "bin", output.Name, "FileLoaders"));
+            plugins.UseAppDomain = false;
+            plugins.Start();
+            RecordingManager manager = RecordingManagerFactory.Create();
+            foreach (IRecordingLoader loader in plugins.CreateAll())
+                manager.FileLoaders.RegisterLoader(loader);
+            try
+            {
+                var recorder = OnlyRecorder((DataRecording)manager.OpenRecordings.OpenRecording(file, "Active"));
+                Assert.Equal(new[] { "Force", "Current" }, recorder.Channels.Select(c => c.Name));
+                recorder.Channels[1].Waveform(recorder.Sweeps.Single(), 3, 2, out object data);
+                Assert.Equal(new[] { -4.0, -6.0 }, (double[])data);
+                manager.OpenRecordings.CloseRecording(file, "Active");
+            }
+            finally
+            {
+                manager.FileLoaders.Loaders.Clear();
+            }
         }
 
         [Fact]
