@@ -52,6 +52,15 @@ namespace Perception.PowerWizard
         {
             this.InvokeOnUI(() =>
             {
+                try
+                {
+                    _display = new Perception.Components.SpectralDisplay.SpectralDisplay { Dock = DockStyle.Fill };
+                    Controls.Add(_display);
+                }
+                catch (TypeLoadException)
+                {
+                    // The display's models need WPF, which Mono lacks: _display stays null.
+                }
             });
         }
 
