@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Perception.HarmonicAnalysis.Data.Interfaces;
 
@@ -7,6 +8,9 @@ namespace Perception.HarmonicAnalysis.Data.Model
     public class HADisplayLayout : IHADisplayLayout
     {
         private readonly List<IHATrace> _traces = new List<IHATrace>();
+
+        /// <summary>Raised when a trace is added.</summary>
+        public event EventHandler TracesChanged;
 
         public IEnumerable<IHATrace> Traces
         {
@@ -22,7 +26,10 @@ namespace Perception.HarmonicAnalysis.Data.Model
         public void AddChannel(IHATrace trace)
         {
             if (trace != null)
+            {
                 _traces.Add(trace);
+                TracesChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
     }
 }

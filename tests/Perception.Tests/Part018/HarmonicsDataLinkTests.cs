@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DataSrcManager;
+using Perception.Components.HarmonicAnalysis;
 using Perception.DataSrc.Core.Interfaces;
 using Perception.HarmonicAnalysis.Data.Interfaces;
 using Perception.HarmonicAnalysis.Data.Model;
@@ -34,6 +36,32 @@ namespace Perception.Tests.Part018
 
             // Disposing the controller detaches the links from their entries.
             Assert.Equal(0, entries["U1"].Listeners);
+        }
+
+        [Fact]
+        public void DisplayLinksTheTracesAddedToItsLayoutToTheirDataPoolEntries()
+        {
+            string name = "Part018." + Guid.NewGuid().ToString("N");
+            var source = new PoolValueSource(name, 1.0);
+            new DataManagerClass().PoolEntries[name].DataSource = source;
+            try
+            {
+                using (var display = new HarmonicAnalysisDisplay("Harmonics"))
+                {
+                    HADisplayLayout layout = display.DisplayModel.DisplayLayout;
+                    layout.AddChannel(layout.CreateChannel(name));
+                    layout.AddChannel(layout.CreateChannel(name + ".missing"));
+
+                    var links = display.Controller.Links.Cast<HarmonicsTraceDataLink>().ToList();
+                    Assert.Equal(new[] { name, name + ".missing" }, links.Select(l => l.Trace.SourceName));
+                    Assert.Same(source, links[0].DataSource);
+                    Assert.Null(links[1].DataSource);
+                }
+            }
+            finally
+            {
+                new DataManagerClass().PoolEntries.Remove(name);
+            }
         }
 
         [Fact]

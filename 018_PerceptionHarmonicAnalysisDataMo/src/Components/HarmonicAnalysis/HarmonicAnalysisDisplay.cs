@@ -1,4 +1,6 @@
+using System;
 using Perception.HarmonicAnalysis.Data.Model;
+using Perception.HarmonicAnalysis.Data.Model.Data;
 
 namespace Perception.Components.HarmonicAnalysis
 {
@@ -7,13 +9,24 @@ namespace Perception.Components.HarmonicAnalysis
     {
         public HarmonicAnalysisDisplay()
         {
+            Controller = new HarmonicsDataController(DisplayModel.DisplayLayout, new PoolEntryProvider());
+            DisplayModel.DisplayLayout.TracesChanged += (s, e) => Controller.Refresh();
         }
 
-        public HarmonicAnalysisDisplay(string userName)
+        public HarmonicAnalysisDisplay(string userName) : this()
         {
             UserName = userName;
         }
 
         public HADisplayModel DisplayModel { get; } = new HADisplayModel();
+
+        /// <summary>Links the layout's traces to their data-pool entries.</summary>
+        internal HarmonicsDataController Controller { get; }
+
+        protected override void OnDisposed(object sender, EventArgs e)
+        {
+            Controller.Dispose();
+            base.OnDisposed(sender, e);
+        }
     }
 }
