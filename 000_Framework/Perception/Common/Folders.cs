@@ -41,13 +41,13 @@ namespace Perception.Common
         }
 
         /// <summary>
-        /// Where diagnostic logs go; created on first use.
+        /// Where diagnostic logs go (the folder the cloud upload tool uploads as diagnostics data); created on first use.
         /// </summary>
         public static string Diagnostics
         {
             get
             {
-                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Perception", "Diagnostics");
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Application.CompanyName, "Perception", "Diagnostics");
                 Directory.CreateDirectory(folder);
                 return folder;
             }

@@ -109,6 +109,35 @@ namespace Perception.Tests.Part010
         }
 
         [Fact]
+        public void DiagnosticsDataChoiceUploadsTheFolderTheProgramOpensAsDiagnostics()
+        {
+            string file = Path.Combine(Perception.Common.Folders.Diagnostics, "Part010." + Guid.NewGuid().ToString("N") + ".log");
+            File.WriteAllText(file, "diagnostics");
+            try
+            {
+                using (var cloud = new CloudService())
+                {
+                    cloud.Start();
+                    ToolArguments arguments = Unattended("diagnostics-report");
+                    arguments.PerceptionData = true;
+                    using (var driver = new DialogDriver(DialogDriver.CloseWhenDone<ProgressForm>()))
+                    {
+                        new UserInterface(arguments).StartUI(null);
+                        Assert.Equal(0, driver.Remaining);
+                    }
+                    using (ZipArchive package = cloud.Package("diagnostics-report"))
+                    {
+                        Assert.Equal("diagnostics", CloudService.Read(package, "Diagnostics/" + Path.GetFileName(file)));
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void MainReadsTheArgumentsFileTheProgramWrites()
         {
             using (var cloud = new CloudService())
