@@ -30,6 +30,9 @@ namespace Perception
         private readonly VWBRecoverer m_Recoverer = new VWBRecoverer();
         private IWorkbook m_ActiveWorkbook;
 
+        /// <summary>The program's message loop; it ends when its main form, the primary workbook, closes.</summary>
+        internal ApplicationContext MessageLoop { get; } = new ApplicationContext();
+
         /// <summary>Raised when the workbench drops its sheets (before a new or opened workbench).</summary>
         public event EventHandler Cleared;
 
@@ -389,13 +392,14 @@ namespace Perception
                 m_Workbooks.Add(oldPrimary);
         }
 
-        /// <summary>The program's message loop runs on the first main window; the loaded one takes its place.</summary>
+        /// <summary>The loaded main window takes the place of the old one, in the message loop too; the old one closes.</summary>
         private void ReplacePrimary(Workbook oldPrimary, Workbook newPrimary)
         {
             newPrimary.Region = null;
-            newPrimary.FormClosed += (s, e) => { if (!oldPrimary.IsDisposed) oldPrimary.Close(false); };
-            oldPrimary.Hide();
+            if (MessageLoop.MainForm == oldPrimary)
+                MessageLoop.MainForm = newPrimary;
             newPrimary.Show();
+            oldPrimary.Close(false);
         }
 
         /// <summary>Gives every stream of the data type stored in the file.</summary>

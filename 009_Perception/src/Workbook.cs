@@ -3388,8 +3388,10 @@ namespace Perception
 
         protected virtual void InternalWorkbench_Cleared(object Sender, EventArgs E)
         {
-            // When the workbench is cleared, this workbook closes without confirmation.
-            this.InvokeOnUI(() => this.Close(false));
+            // When the workbench is cleared, this workbook closes without confirmation; the primary one, the main
+            // window the program runs on, stays.
+            if (this != m_wbLocal.PrimaryWorkbook)
+                this.InvokeOnUI(() => this.Close(false));
         }
 
         private void ActiveSheet_ToolItemsUpdated(object sender, EventArgs e)

@@ -1,12 +1,17 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Perception.Common;
+using Perception.Controls;
 using Perception.Controls.ValueLogger;
 using Perception.Dialogs;
+using Perception.Interfaces;
 using Perception.Ipc;
+using Perception.Scripting;
 using Perception.Settings.Controls;
 
 namespace Perception.Tests.ProgramHost
@@ -14,7 +19,8 @@ namespace Perception.Tests.ProgramHost
     /// <summary>
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
-    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence.
+    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
+    /// append, scriptmanager.
     /// </summary>
     internal static class Program
     {
@@ -39,7 +45,11 @@ namespace Perception.Tests.ProgramHost
                     case "workbench.pVWB":
                     case "workbench.cVWB": failure = SaveAndOpen(Path.Combine(folder, "bench" + Path.GetExtension(args[0]))); break;
                     case "menu": failure = Menu(workbook); break;
-                    case "handover": failure = HandOver(Path.Combine(folder, "handed.pVWB")); break;
+                    case "handover": failure = HandOver(workbook, Path.Combine(folder, "handed.pVWB")); break;
+                    case "startfile": failure = StartFile(workbook, Path.Combine(folder, "Start.pVWB")); break;
+                    case "fileopen": failure = FileOpen(workbook, Path.Combine(folder, "Open.pVWB")); break;
+                    case "append": failure = Append(workbook); break;
+                    case "scriptmanager": failure = ScriptManager(workbook); break;
                     case "preferences": failure = Preferences(workbook); break;
                     case "gettingstarted": failure = GettingStarted(); break;
                     case "edrivelicence": failure = eDriveLicence(workbook); break;
@@ -86,23 +96,138 @@ namespace Perception.Tests.ProgramHost
             return ValueLogger.Instance.AllowManualEntries != before ? null : "handler not run";
         }
 
-        /// <summary>A second start hands its workbench file over the pipe: the first opens it.</summary>
-        private static string HandOver(string file)
+        /// <summary>
+        /// Runs the program's message loop on the main window as Main does, with the arguments; step runs every 100 ms with
+        /// its count until it gives null (done) or a failure, "" goes on. The loop must last until then.
+        /// </summary>
+        private static string InMessageLoop(Workbook workbook, string[] args, Func<int, string> step)
         {
-            Workbench workbench = GlobalManager.Instance.InternalWorkbench;
-            PrimaryWorkbook.UserName = "handed over";
-            workbench.SaveInto(file);
-            PrimaryWorkbook.UserName = "running";
-
-            using (new IPCHandler(false))
+            string failure = "the message loop ended";
+            int count = 0;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
             {
-                Parameters.ScanParameterTypes(new[] { file });
-                if (!global::Perception.Program.HandOverToRunningInstance(new[] { file }))
-                    return "not handed over";
-                if (!PumpUntil(() => workbench.CurrentVwb == file))
-                    return "not opened";
+                timer.Stop();
+                string result = count < 50 ? step(count++) : "timed out";
+                if (result == string.Empty)
+                {
+                    timer.Start();
+                    return;
+                }
+                failure = result;
+                PrimaryWorkbook.Close(false);
+            };
+            workbook.Shown += (sender, e) => timer.Start();
+            global::Perception.Program.Run(workbook, args);
+            return failure;
+        }
+
+        /// <summary>The bench is saved under a name, the name then changed.</summary>
+        private static void SaveBench(string file)
+        {
+            PrimaryWorkbook.UserName = "Bench A";
+            GlobalManager.Instance.InternalWorkbench.SaveInto(file);
+            PrimaryWorkbook.UserName = "running";
+        }
+
+        /// <summary>The saved bench is shown in the main window, which the program still runs on.</summary>
+        private static string BenchShown(string file)
+        {
+            if (GlobalManager.Instance.InternalWorkbench.CurrentVwb != file)
+                return string.Empty;
+            return PrimaryWorkbook.Visible && PrimaryWorkbook.UserName == "Bench A" ? null : "main window: " + PrimaryWorkbook.UserName;
+        }
+
+        /// <summary>A workbench file named on the command line is opened at start.</summary>
+        private static string StartFile(Workbook workbook, string file)
+        {
+            SaveBench(file);
+            return InMessageLoop(workbook, new[] { file }, count => BenchShown(file));
+        }
+
+        /// <summary>File > Open of a workbench (the file as its dialog gives it) keeps the main window and the program running.</summary>
+        private static string FileOpen(Workbook workbook, string file)
+        {
+            SaveBench(file);
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                if (count == 0)
+                    GlobalManager.Instance.InternalWorkbench.Open(file);
+                return count == 0 ? string.Empty : BenchShown(file);
+            });
+        }
+
+        /// <summary>A second start hands its switch and workbench file over the pipe: the first opens it and keeps its window.</summary>
+        private static string HandOver(Workbook workbook, string file)
+        {
+            SaveBench(file);
+            string[] secondStart = { "-setforeground", file };
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                if (count > 0)
+                    return BenchShown(file);
+                Parameters.ScanParameterTypes(secondStart);
+                return global::Perception.Program.HandOverToRunningInstance(secondStart) ? string.Empty : "not handed over";
+            });
+        }
+
+        /// <summary>Logfile > Append shows its progress dialog while the entry is made, and no failure is reported.</summary>
+        private static string Append(Workbook workbook)
+        {
+            var errors = new StringWriter();
+            Trace.Listeners.Add(new TextWriterTraceListener(errors) { Filter = new EventTypeFilter(SourceLevels.Error) });
+            ValueLogger.Instance.AllowManualEntries = true;
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                int entries = ValueLogger.Instance.Entries.Count;
+                FindMenuItem(PrimaryWorkbook, "Logfile", "Append to log").PerformClick();
+                if (errors.ToString().Length > 0)
+                    return errors.ToString();
+                return ValueLogger.Instance.Entries.Count == entries + 1 ? null : "no entry";
+            });
+        }
+
+        /// <summary>Script > Manager: the action search of its dialog finds the program's four open actions.</summary>
+        private static string ScriptManager(Workbook workbook)
+        {
+            var actions = new IScriptActionInfo[] { new OpenRecordingAction(), new OpenNextRecordingAction(), new OpenPreviousRecordingAction(), new OpenExperimentAction() };
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                string failure = "no dialog";
+                var timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (sender, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "ScriptManagerForm" && f.Visible);
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    Control composer = Descendants(dialog).First(c => c is ActionListComposer);
+                    TextBox search = Descendants(composer).OfType<TextBox>().First();
+                    ListBox results = Descendants(composer).OfType<ListBox>().First(l => l.Dock == DockStyle.Top);
+                    failure = null;
+                    foreach (IScriptActionInfo action in actions)
+                    {
+                        search.Text = action.Text;
+                        if (!results.Items.Cast<object>().Any(item => item.ToString() == action.Text))
+                            failure = (failure ?? "not listed:") + " " + action.Text;
+                    }
+                    dialog.Close();
+                };
+                timer.Start();
+                FindMenuItem(PrimaryWorkbook, "Script", "Manager").PerformClick();
+                timer.Dispose();
+                return failure;
+            });
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control descendant in Descendants(child))
+                    yield return descendant;
             }
-            return PrimaryWorkbook.UserName == "handed over" ? null : "user name " + PrimaryWorkbook.UserName;
         }
 
         /// <summary>File > Preferences shows its pages; a changed setting written by Apply, put back by Default.</summary>

@@ -17,11 +17,17 @@ namespace Perception.Common
                 action();
         }
 
-        /// <summary>Closes the form on its own thread.</summary>
+        /// <summary>Closes the form on its own thread; a form not shown yet closes once it shows (Close would dispose it).</summary>
         public static void SafeClose(this Form form)
         {
             if (form == null || form.IsDisposed)
                 return;
+            if (!form.IsHandleCreated)
+            {
+                form.Shown += (sender, e) => form.Close();
+                if (!form.IsHandleCreated)
+                    return;
+            }
             if (form.InvokeRequired)
                 form.BeginInvoke(new Action(form.Close));
             else

@@ -701,8 +701,8 @@ namespace Perception.AutoMerge
                             RecordingName = recordingName
                         };
 
-                        recordingsMerger.Merge(fileList, mergePath);
                         recordingsMerger.MergeFinished += RecordingsMerger_MergeFinished;
+                        recordingsMerger.Merge(fileList, mergePath);
                         break;
                     }
                 case CopyStatus.Failed:

@@ -57,6 +57,8 @@ namespace Perception.AutoMerge
                 // The handler is hooked only after SaveInto returns, so OnProgressChanged misses
                 // any change raised before this line.
                 Perception.Core.Property.PropertyChanged.HookPropertyChanged<Perception.PNRF.Merge.IMergeProgress>(progress, new System.ComponentModel.PropertyChangedEventHandler(OnProgressChanged));
+                // A completion raised before the hook is told here.
+                OnProgressChanged(progress, new System.ComponentModel.PropertyChangedEventArgs(nameof(progress.IsCompleted)));
             }
             catch (Exception e)
             {

@@ -26,7 +26,7 @@ namespace Perception.Ipc
            
         protected override string ProcessCommand(string command)
         {
-            HandleFile(command);
+            ParseCommandLine(new[] { command }, ParameterType.FileName | ParameterType.Parameter);
             return null;
         }
 
@@ -200,7 +200,7 @@ namespace Perception.Ipc
 
                 string parameter = Parameter.ToLower();
                 ParameterType ParameterType;
-                if( !Parameters.TryGetParameterType(parameter,out ParameterType) ) { continue; }
+                if( !Parameters.TryGetParameterType(Parameter,out ParameterType) ) { continue; }
                 if ((HandleType & ParameterType) != ParameterType) { continue; }
 
                 switch (ParameterType)

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Threading;
+using Perception.AutoMerge;
 using Perception.PluginManager;
 using Perception.RPC_Callback;
 using PerceptionCommon;
@@ -19,6 +22,23 @@ namespace Perception.Tests.Part009
             Assert.Equal("None", status);
             Assert.Equal(RPC_CallbackResult.NotSupported, controller.ExecuteRequest("AutoMerge", "Dispose", out status));
             Assert.Equal(RPC_CallbackResult.InvalidArgument, controller.ExecuteRequest("NoTopic", "GetStatus", out status));
+        }
+
+        [Fact]
+        public void AMergeThatEndsAtOnceIsReportedFinishedOnce()
+        {
+            string folder = Part009.MainProgram.TempFolder();
+            for (int i = 0; i < 20; i++)
+            {
+                int finished = 0;
+                var merger = new RecordingsMerger { RecordingName = "r" + i };
+                merger.MergeFinished += (sender, e) => Interlocked.Increment(ref finished);
+                // No files to merge: the merge fails at once.
+                merger.Merge(new List<string>(), Path.Combine(folder, "merged" + i + ".pNRF"));
+                SpinWait.SpinUntil(() => finished > 0, 5000);
+                Thread.Sleep(20);
+                Assert.Equal(1, finished);
+            }
         }
 
         [Fact]

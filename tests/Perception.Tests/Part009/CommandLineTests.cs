@@ -18,5 +18,13 @@ namespace Perception.Tests.Part009
             Assert.Equal(ParameterType.None, type);
             Assert.False(Parameters.TryGetParameterType(string.Empty, out type));
         }
+
+        [Fact]
+        public void ASwitchBeginsWithADash()
+        {
+            ParameterType type;
+            Assert.True(Parameters.TryGetParameterType("-setforeground", out type));
+            Assert.Equal(ParameterType.Parameter, type);
+        }
     }
 }

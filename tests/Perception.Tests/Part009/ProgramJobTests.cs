@@ -58,6 +58,30 @@ namespace Perception.Tests.Part009
         }
 
         [Fact]
+        public void AWorkbenchFileOnTheCommandLineIsOpenedAtStart()
+        {
+            AssertJob("startfile");
+        }
+
+        [Fact]
+        public void FileOpenOfAWorkbenchKeepsTheMainWindow()
+        {
+            AssertJob("fileopen");
+        }
+
+        [Fact]
+        public void LogfileAppendShowsItsDialogAndLogsAnEntry()
+        {
+            AssertJob("append");
+        }
+
+        [Fact]
+        public void TheScriptManagerOffersTheProgramsOpenActions()
+        {
+            AssertJob("scriptmanager");
+        }
+
+        [Fact]
         public void FilePreferencesShowsItsPagesAndApplyWritesASetting()
         {
             AssertJob("preferences");
