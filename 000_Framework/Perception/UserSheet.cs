@@ -14,20 +14,27 @@ namespace Perception
     /// </summary>
     [Serializable]
     [SheetInformationProvider(typeof(UserSheetInfoProvider))]
-    public class UserSheet : SheetBase, IUserSheet
+    public class UserSheet : SheetBase, IUserSheet, IDeserializationCallback
     {
         private const string serComponents = "UserSheet.Components";
         private Icon _icon;
+        private List<ISerializable> _serializedComponents;
 
         public UserSheet()
         {
         }
 
+        /// <summary>The formatter makes the components after the sheet: they are added once the whole workbench is read.</summary>
         protected UserSheet(SerializationInfo info, StreamingContext context) : base(info, context)
         {
-            var components = (List<Control>)info.GetValue(serComponents, typeof(List<Control>));
-            foreach (Control component in components)
+            _serializedComponents = (List<ISerializable>)info.GetValue(serComponents, typeof(List<ISerializable>));
+        }
+
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            foreach (Control component in _serializedComponents)
                 AddComponentControl(component);
+            _serializedComponents = null;
         }
 
         public override Icon Icon
@@ -102,10 +109,11 @@ namespace Perception
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
-            var components = new List<Control>();
+            // Listed by their interface: the formatter refuses a list of Control, a type it cannot store.
+            var components = new List<ISerializable>();
             foreach (Control control in Controls)
                 if (control is ISerializable)
-                    components.Add(control);
+                    components.Add((ISerializable)control);
             info.AddValue(serComponents, components);
         }
     }

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
+using System.Xml;
 using Perception.Common;
 using Perception.IEC62271;
 using Perception.Sheets.TALNOREN.Formulas.Properties;
@@ -10,7 +12,7 @@ namespace Perception.Sheets.TALNOREN.Formulas
     /// <summary>The TALNOREN formulas sheet: the operation form (display, user keys, result table) for the test setup.</summary>
     [SheetInformationProvider(typeof(SheetControlInfoProvider))]
     [SheetInfoRetriever(typeof(SheetControlInfoRetriever))]
-    public class TALNOREN_SheetControl : UserControl, ISheet
+    public class TALNOREN_SheetControl : UserControl, ISheet, ISerializable
     {
         internal TALNORENSetup talnoRenSetup = new TALNORENSetup();
         private readonly TALNOREN_OperationForm _operationForm;
@@ -26,6 +28,26 @@ namespace Perception.Sheets.TALNOREN.Formulas
                 _operationForm.Register();
             }
             _operationForm.ConfigureUI(talnoRenSetup);
+        }
+
+        /// <summary>Made again from the workbench: its user name, and its operation form from the XML that form saved.</summary>
+        protected TALNOREN_SheetControl(SerializationInfo info, StreamingContext context) : this()
+        {
+            _userName = Tools.GetValue(info, "UserName", _userName);
+            string operationForm = Tools.GetValue(info, "OperationForm", (string)null);
+            if (string.IsNullOrEmpty(operationForm))
+                return;
+            var doc = new XmlDocument();
+            doc.LoadXml(operationForm);
+            _operationForm.LoadFromXml(doc.DocumentElement);
+        }
+
+        public void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            info.AddValue("UserName", _userName);
+            var doc = new XmlDocument();
+            _operationForm.SaveToXml(doc, doc.AppendChild(doc.CreateElement("SHEET")));
+            info.AddValue("OperationForm", doc.OuterXml);
         }
 
         internal TALNOREN_OperationForm OperationForm { get { return _operationForm; } }

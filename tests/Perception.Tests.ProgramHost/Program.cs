@@ -14,7 +14,7 @@ namespace Perception.Tests.ProgramHost
     /// <summary>
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
-    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence.
+    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, sheets.
     /// </summary>
     internal static class Program
     {
@@ -43,6 +43,7 @@ namespace Perception.Tests.ProgramHost
                     case "preferences": failure = Preferences(workbook); break;
                     case "gettingstarted": failure = GettingStarted(); break;
                     case "edrivelicence": failure = eDriveLicence(workbook); break;
+                    case "sheets": failure = InMessageLoop(workbook, () => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -181,6 +182,58 @@ namespace Perception.Tests.ProgramHost
         private static Type eDriveSheetType()
         {
             return SheetManager.Instance.SheetTypes.FirstOrDefault(t => t.FullName == "Perception.Sheets.eDrive.eDriveSetupSheet");
+        }
+
+        /// <summary>Runs the job in the main window's message loop, once the window is shown, then ends the loop.</summary>
+        private static string InMessageLoop(Workbook workbook, Func<string> job)
+        {
+            string failure = "not run";
+            workbook.Shown += (sender, e) => workbook.BeginInvoke(new Action(() =>
+            {
+                try
+                {
+                    failure = job();
+                }
+                catch (Exception ex)
+                {
+                    failure = ex.ToString();
+                }
+                Application.ExitThread();
+            }));
+            Application.Run(workbook);
+            return failure;
+        }
+
+        /// <summary>
+        /// A workbench with a System channels, a Sensors, a "Sheet" and a TALNOREN sheet is saved and opened: the four
+        /// sheets are back, the TALNOREN sheet under the name it was given.
+        /// </summary>
+        private static string SheetsSavedAndOpened(string file)
+        {
+            string[] sheetTypes =
+            {
+                "Perception.Sheets.SystemChannels.SystemChannelSheet", "Perception.Sheets.Sensors.SensorsSheet",
+                "Perception.UserSheet", "Perception.Sheets.TALNOREN.Formulas.TALNOREN_SheetControl",
+            };
+            Workbench workbench = GlobalManager.Instance.InternalWorkbench;
+            foreach (string name in sheetTypes)
+            {
+                Type type = SheetManager.Instance.SheetTypes.FirstOrDefault(t => t.FullName == name);
+                if (type == null)
+                    return "no sheet " + name;
+                ISheet sheet = SheetManager.Instance.Create(type);
+                workbench.AddSheetToParent(PrimaryWorkbook, sheet);
+                if (type.Name == "TALNOREN_SheetControl")
+                    sheet.UserName = "Breaker test";
+            }
+            workbench.SaveInto(file);
+            workbench.Open(file);
+
+            ISheet[] sheets = PrimaryWorkbook.MdiChildren.Select(Misc.GetContainedSheet).Where(s => s != null).ToArray();
+            string missing = string.Join(", ", sheetTypes.Where(name => !sheets.Any(s => s.GetType().FullName == name)));
+            if (missing.Length > 0)
+                return "not loaded: " + missing;
+            return sheets.Any(s => s.UserName == "Breaker test") ? null : "TALNOREN sheet's name lost";
         }
 
         /// <summary>The item of the main window's menu strip with the caption, in the top menu of the name.</summary>

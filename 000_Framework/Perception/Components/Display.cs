@@ -28,6 +28,12 @@ namespace Perception.Components
             _timeDisplay.ActiveTraceChanged += (s, e) => ActiveTraceChanged?.Invoke(this, e);
         }
 
+        /// <summary>Made again from a stored sheet (UserSheet) under the user name it was stored with.</summary>
+        protected Display(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : this(Tools.GetValue(info, "SheetComponent.UserName", (string)null))
+        {
+        }
+
         public event EventHandler ActiveTraceChanged;
 
         /// <summary>Raised when the user shows another page of the layout.</summary>

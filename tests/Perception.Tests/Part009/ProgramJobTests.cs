@@ -62,5 +62,11 @@ namespace Perception.Tests.Part009
         {
             AssertJob("preferences");
         }
+
+        [Fact]
+        public void AWorkbenchWithFourKindsOfSheetsSavesAndOpensWithAllFour()
+        {
+            AssertJob("sheets");
+        }
     }
 }
