@@ -3506,6 +3506,8 @@ namespace Perception
             // InitDXperience must run before the layouts are restored, because the restore calls
             // below write into the managers that it sets up.
             InitDXperience(m_bDeserializingDXperience);
+            // The user key panes come first, under their saved ids, so the dock layout below finds them.
+            AddUserKeyPanes(Tools.GetValue(info, "UserKeys", new Dictionary<string, string[]>()));
 
             MemoryStream ms;
             if (bDockInfo)
@@ -3574,6 +3576,28 @@ namespace Perception
         }
 
         /// <summary>
+        /// Makes the saved user key panes again: each gets its key group, number, pane id, name and keys back.
+        /// </summary>
+        private void AddUserKeyPanes(Dictionary<string, string[]> userKeys)
+        {
+            foreach (PaneSerializeData pane in m_lstSerializedPanes ?? new List<PaneSerializeData>())
+            {
+                string[] nameAndKeys;
+                if (pane.PaneType != PaneType.UserKeyGroup || !userKeys.TryGetValue(pane.Data, out nameAndKeys))
+                {
+                    continue;
+                }
+
+                IUserKeyGroup userKeyGroup = UserKeyManager.Instance.CreateNewUserKeyGroup(
+                    nameAndKeys[0], pane.Data, UserKeyManager.Instance.ScriptManager);
+                DockPanelPlus panel = m_DXperience.DockingPanes.AddUserKeyGroupControl(userKeyGroup);
+                panel.ID = pane.Id;
+                ((UserKeysControl)panel.Control).Keys = nameAndKeys[1];
+                UserKeyManager.Instance.AddUserKeyGroup(userKeyGroup);
+            }
+        }
+
+        /// <summary>
         /// Check if security key will allow CSI products to be loaded at full visibility.
         /// </summary>
         private bool CSI_Allowed()
@@ -3636,6 +3660,18 @@ namespace Perception
             }
 
             info.AddValue("PaneTypes", m_lstSerializedPanes);
+
+            // Each user key pane's name and keys (as 036's key controls write them), by its number.
+            var userKeys = new Dictionary<string, string[]>();
+            foreach (DockPanelPlus panel in m_DXperience.DockingPanes.Panels)
+            {
+                UserKeysControl keys = panel.Control as UserKeysControl;
+                if (panel.PaneType == PaneType.UserKeyGroup && keys != null)
+                {
+                    userKeys[panel.Id.ToString()] = new[] { panel.Text, keys.Keys };
+                }
+            }
+            info.AddValue("UserKeys", userKeys);
 
             MemoryStream ms;
             string serialized;

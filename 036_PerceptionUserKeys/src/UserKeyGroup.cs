@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows.Forms;
 
 namespace Perception.UserKeys
 {
@@ -6,6 +7,7 @@ namespace Perception.UserKeys
     public class UserKeyGroup : IUserKeyGroup
     {
         private readonly List<IUserKey> _keys = new List<IUserKey>();
+        private UserKeysControl _keysControl;
 
         public UserKeyGroup(string name, string resourceId)
         {
@@ -16,6 +18,9 @@ namespace Perception.UserKeys
         public string Name { get; private set; }
         public string ResourceId { get; private set; }
         public IList<IUserKey> UserKeys { get { return _keys; } }
+
+        /// <summary>The formula, calculator and display cursor keys its pane shows, made when first asked for.</summary>
+        public Control KeysControl { get { return _keysControl ?? (_keysControl = new UserKeysControl()); } }
 
         public void AddUserKey(IUserKey key)
         {

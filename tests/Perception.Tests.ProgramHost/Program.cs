@@ -6,15 +6,18 @@ using System.Windows.Forms;
 using Perception.Common;
 using Perception.Controls.ValueLogger;
 using Perception.Dialogs;
+using Perception.DXperience;
+using Perception.Interfaces;
 using Perception.Ipc;
 using Perception.Settings.Controls;
+using Perception.UserKeys;
 
 namespace Perception.Tests.ProgramHost
 {
     /// <summary>
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
-    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, sheets.
+    /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, sheets, userkeys.
     /// </summary>
     internal static class Program
     {
@@ -44,6 +47,7 @@ namespace Perception.Tests.ProgramHost
                     case "gettingstarted": failure = GettingStarted(); break;
                     case "edrivelicence": failure = eDriveLicence(workbook); break;
                     case "sheets": failure = InMessageLoop(workbook, () => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
+                    case "userkeys": failure = InMessageLoop(workbook, () => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -234,6 +238,55 @@ namespace Perception.Tests.ProgramHost
             if (missing.Length > 0)
                 return "not loaded: " + missing;
             return sheets.Any(s => s.UserName == "Breaker test") ? null : "TALNOREN sheet's name lost";
+        }
+
+        /// <summary>
+        /// Window > UserKeys AddNew gives a pane with formula, calculator and display cursor keys; a click on a formula
+        /// key sets its value in the data pool; the pane and its key come back with the saved workbench.
+        /// </summary>
+        private static string UserKeys(Workbook workbook, string file)
+        {
+            ToolStripItem addNew = FindMenuItem(workbook, "Window", "UserKeys AddNew");
+            if (addNew == null)
+                return "no Window > UserKeys AddNew in the menu";
+            addNew.PerformClick();
+            UserKeysControl keys = UserKeysPane();
+            if (keys == null)
+                return "no user key pane";
+            Control[] keyControls = AllControls(keys).Where(c => c is BaseKeyControl).ToArray();
+            if (!keyControls.Any(c => c is FormulaKeysControl) || !keyControls.Any(c => c is DisplayCalculatorKeysControl) || !keyControls.Any(c => c is DisplayCursorKeysControl))
+                return "key controls: " + string.Join(", ", keyControls.Select(c => c.GetType().Name));
+
+            var key = (FormulaKeyButton)AllControls(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
+            key.Formula = "6*7";
+            key.PerformClick();
+            object value = new DataSrcManager.DataManagerClass().PoolEntries[key.DatasourceName].DataSource?.Value;
+            if (!(value is double) || (double)value != 42.0)
+                return "formula key value " + value;
+
+            GlobalManager.Instance.InternalWorkbench.SaveInto(file);
+            GlobalManager.Instance.InternalWorkbench.Open(file);
+            keys = UserKeysPane();
+            if (keys == null)
+                return "user key pane not loaded";
+            key = (FormulaKeyButton)AllControls(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
+            return key.Formula == "6*7" ? null : "formula key loaded as " + key.Formula;
+        }
+
+        private static UserKeysControl UserKeysPane()
+        {
+            var pane = (DockPanelPlus)PrimaryWorkbook.GetAllDockingPanes(PaneType.UserKeyGroup).FirstOrDefault();
+            return pane == null ? null : pane.Control as UserKeysControl;
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
         }
 
         /// <summary>The item of the main window's menu strip with the caption, in the top menu of the name.</summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DevExpress.XtraBars.Docking;
-using Perception.DXperience.UserControls;
 using Perception.Interfaces;
 using Perception.UserKeys;
 
@@ -40,7 +39,7 @@ namespace Perception.DXperience
             int.TryParse(userKeyGroup.ResourceId, out id);
             DockPanelPlus panel = _owner.DockManager.AddPanel(DockingStyle.Right, PaneType.UserKeyGroup, id);
             panel.Text = userKeyGroup.Name;
-            panel.Control = new PerceptionKeysControl(userKeyGroup);
+            panel.Control = userKeyGroup.KeysControl;
             _panels.Add(panel);
             return panel;
         }

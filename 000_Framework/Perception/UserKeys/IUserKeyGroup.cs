@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows.Forms;
 
 namespace Perception.UserKeys
 {
@@ -8,6 +9,8 @@ namespace Perception.UserKeys
         string Name { get; }
         string ResourceId { get; }
         IList<IUserKey> UserKeys { get; }
+        /// <summary>The control that shows the group's keys in its pane.</summary>
+        Control KeysControl { get; }
         void AddUserKey(IUserKey key);
         void RemoveUserKey(IUserKey key);
     }

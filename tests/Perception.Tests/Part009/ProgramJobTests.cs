@@ -68,5 +68,11 @@ namespace Perception.Tests.Part009
         {
             AssertJob("sheets");
         }
+
+        [Fact]
+        public void AUserKeyPaneOffersTheThreeKindsOfKeysAndKeepsThemWithTheWorkbench()
+        {
+            AssertJob("userkeys");
+        }
     }
 }
