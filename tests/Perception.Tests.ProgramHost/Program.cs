@@ -9,10 +9,12 @@ using Perception.Common;
 using Perception.Controls;
 using Perception.Controls.ValueLogger;
 using Perception.Dialogs;
+using Perception.DXperience;
 using Perception.Interfaces;
 using Perception.Ipc;
 using Perception.Scripting;
 using Perception.Settings.Controls;
+using Perception.UserKeys;
 
 namespace Perception.Tests.ProgramHost
 {
@@ -20,7 +22,7 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// append, scriptmanager, formulasheet.
+    /// append, scriptmanager, formulasheet, sheets, userkeys.
     /// </summary>
     internal static class Program
     {
@@ -54,6 +56,8 @@ namespace Perception.Tests.ProgramHost
                     case "gettingstarted": failure = GettingStarted(); break;
                     case "edrivelicence": failure = eDriveLicence(workbook); break;
                     case "formulasheet": failure = FormulaSheet(workbook); break;
+                    case "sheets": failure = InMessageLoop(workbook, new string[0], count => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
+                    case "userkeys": failure = InMessageLoop(workbook, new string[0], count => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -325,6 +329,77 @@ namespace Perception.Tests.ProgramHost
         private static Type eDriveSheetType()
         {
             return SheetManager.Instance.SheetTypes.FirstOrDefault(t => t.FullName == "Perception.Sheets.eDrive.eDriveSetupSheet");
+        }
+
+        /// <summary>
+        /// A workbench with a System channels, a Sensors, a "Sheet" and a TALNOREN sheet is saved and opened: the four
+        /// sheets are back, the TALNOREN sheet under the name it was given.
+        /// </summary>
+        private static string SheetsSavedAndOpened(string file)
+        {
+            string[] sheetTypes =
+            {
+                "Perception.Sheets.SystemChannels.SystemChannelSheet", "Perception.Sheets.Sensors.SensorsSheet",
+                "Perception.UserSheet", "Perception.Sheets.TALNOREN.Formulas.TALNOREN_SheetControl",
+            };
+            Workbench workbench = GlobalManager.Instance.InternalWorkbench;
+            foreach (string name in sheetTypes)
+            {
+                Type type = SheetManager.Instance.SheetTypes.FirstOrDefault(t => t.FullName == name);
+                if (type == null)
+                    return "no sheet " + name;
+                ISheet sheet = SheetManager.Instance.Create(type);
+                workbench.AddSheetToParent(PrimaryWorkbook, sheet);
+                if (type.Name == "TALNOREN_SheetControl")
+                    sheet.UserName = "Breaker test";
+            }
+            workbench.SaveInto(file);
+            workbench.Open(file);
+
+            ISheet[] sheets = PrimaryWorkbook.MdiChildren.Select(Misc.GetContainedSheet).Where(s => s != null).ToArray();
+            string missing = string.Join(", ", sheetTypes.Where(name => !sheets.Any(s => s.GetType().FullName == name)));
+            if (missing.Length > 0)
+                return "not loaded: " + missing;
+            return sheets.Any(s => s.UserName == "Breaker test") ? null : "TALNOREN sheet's name lost";
+        }
+
+        /// <summary>
+        /// Window > UserKeys AddNew gives a pane with formula, calculator and display cursor keys; a click on a formula
+        /// key sets its value in the data pool; the pane and its key come back with the saved workbench.
+        /// </summary>
+        private static string UserKeys(Workbook workbook, string file)
+        {
+            ToolStripItem addNew = FindMenuItem(workbook, "Window", "UserKeys AddNew");
+            if (addNew == null)
+                return "no Window > UserKeys AddNew in the menu";
+            addNew.PerformClick();
+            UserKeysControl keys = UserKeysPane();
+            if (keys == null)
+                return "no user key pane";
+            Control[] keyControls = Descendants(keys).Where(c => c is BaseKeyControl).ToArray();
+            if (!keyControls.Any(c => c is FormulaKeysControl) || !keyControls.Any(c => c is DisplayCalculatorKeysControl) || !keyControls.Any(c => c is DisplayCursorKeysControl))
+                return "key controls: " + string.Join(", ", keyControls.Select(c => c.GetType().Name));
+
+            var key = (FormulaKeyButton)Descendants(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
+            key.Formula = "6*7";
+            key.PerformClick();
+            object value = new DataSrcManager.DataManagerClass().PoolEntries[key.DatasourceName].DataSource?.Value;
+            if (!(value is double) || (double)value != 42.0)
+                return "formula key value " + value;
+
+            GlobalManager.Instance.InternalWorkbench.SaveInto(file);
+            GlobalManager.Instance.InternalWorkbench.Open(file);
+            keys = UserKeysPane();
+            if (keys == null)
+                return "user key pane not loaded";
+            key = (FormulaKeyButton)Descendants(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
+            return key.Formula == "6*7" ? null : "formula key loaded as " + key.Formula;
+        }
+
+        private static UserKeysControl UserKeysPane()
+        {
+            var pane = (DockPanelPlus)PrimaryWorkbook.GetAllDockingPanes(PaneType.UserKeyGroup).FirstOrDefault();
+            return pane == null ? null : pane.Control as UserKeysControl;
         }
 
         /// <summary>The item of the main window's menu strip with the caption, in the top menu of the name.</summary>

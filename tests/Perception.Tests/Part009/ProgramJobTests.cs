@@ -92,5 +92,17 @@ namespace Perception.Tests.Part009
         {
             AssertJob("formulasheet");
         }
+
+        [Fact]
+        public void AWorkbenchWithFourKindsOfSheetsSavesAndOpensWithAllFour()
+        {
+            AssertJob("sheets");
+        }
+
+        [Fact]
+        public void AUserKeyPaneOffersTheThreeKindsOfKeysAndKeepsThemWithTheWorkbench()
+        {
+            AssertJob("userkeys");
+        }
     }
 }
