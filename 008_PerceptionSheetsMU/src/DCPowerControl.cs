@@ -629,9 +629,10 @@ namespace Perception.Sheets.MU
         {
         // InitRanges returns true when the selected item is not a Recorder, for example the
         // placeholder. The whole panel is then reloaded while U_in, I_in and the recorder choice
-        // are kept.
+        // are kept. The list's own reset, down to the placeholder alone, reloads nothing: it would
+        // reset the list again from within its reset.
         bool error = this.InitRanges();
-        if (error == true)
+        if ((error == true) && (this.muSel_DCRecorder.ItemsCount > 1))
           {
           // Retain the current values before notifying other controls
           object selected_recorder = this.muSel_DCRecorder.SelectedItem;
@@ -1722,7 +1723,7 @@ namespace Perception.Sheets.MU
       for (Int32 i = 0; i < Recorders.Count; i++)
         {
         if (Recorders[i].RecorderType != RecorderType.EXD)
-          this.muSel_DCRecorder.AddItem(Recorders[i], true);
+          this.muSel_DCRecorder.AddItem(Recorders[i], false);
         }
       }//PRIVATE void muSel_DCRecorder_OnReset(object, EventArgs)
 

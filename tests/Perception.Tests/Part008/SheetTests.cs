@@ -63,6 +63,19 @@ namespace Perception.Tests.Part008
         }
 
         [Fact]
+        public void DCPageListsEachRecorderOnceAndTheCurrentMethodsOfTheOnePicked()
+        {
+            var recorders = (muSelectionInput)_sheet.Controls.Find("muSel_DCRecorder", true).Single();
+            var currentMethods = (muSelectionInput)_sheet.Controls.Find("muSel_DCCurrentMethode", true).Single();
+            object[] items = Enumerable.Range(0, recorders.ItemsCount).Select(recorders.GetItem).ToArray();
+            Assert.Equal(new[] { "GN610", "GN310B" }, items.OfType<Recorder>().Select(r => r.Name).ToArray());
+
+            recorders.SelectedIndex = Array.FindIndex(items, i => (i as Recorder)?.Name == "GN310B");
+            // After the placeholder: the one method of GN310B's data sheet.
+            Assert.Equal(new object[] { "Probe" }, Enumerable.Range(1, currentMethods.ItemsCount - 1).Select(currentMethods.GetItem).ToArray());
+        }
+
+        [Fact]
         public void DCPageComputesTheFormulaOf020AndPublishesIt()
         {
             IMU mu = _sheet;
