@@ -372,7 +372,7 @@ namespace Perception.SensorImporter
             }
             else
             {
-                for (int iCol = 1; iCol <= sensorManager.DatabaseCollections.Count; iCol++)
+                for (int iCol = 0; iCol < sensorManager.DatabaseCollections.Count; iCol++)
                 {
                     if (!sensorManager.DatabaseCollections[iCol].ReadOnly)
                         return iCol;

@@ -61,9 +61,13 @@ namespace Perception.Tests.Part025
         }
 
         [Fact]
-        public void SensorListFromCsvImportsIntoTheUserDatabase()
+        public void SensorListFromCsvImportsIntoTheUserDatabaseOpenedBeforeAReadOnlyOne()
         {
+            string vendor = Path.Combine(_folder, "Vendor.sdf");
+            SensorDatabaseTests.OpenAndWait(vendor, false);
+            SensorManager.Instance.Close(vendor);
             SensorDatabaseTests.OpenAndWait(Path.Combine(_folder, "User.sdf"), false);
+            SensorDatabaseTests.OpenAndWait(vendor, true);
             string csv = Write("sensors.csv", "Sensor\tKind\tUnit\tRig\tS/N", "P1\tVoltage\tbar\tRig A\t100", "P2\tVoltage\tmbar\tRig A\t101");
             MapColumn("Sensor", "Name");
             MapColumn("Kind", "SensorType");
