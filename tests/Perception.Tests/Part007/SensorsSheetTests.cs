@@ -74,8 +74,22 @@ namespace Perception.Tests.Part007
             restored.Dispose();
         }
 
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        /// <summary>The unit, range and excitation boxes of the transducer section and the boxes of its two-point panel.</summary>
+        private string[] TransducerBoxes()
+        {
+            var section = _sheet.Transducer;
+            var twoPoint = Field<Perception.Sheets.Sensors.Sections.Linearization.TwoPointLinearization>(section, "m_ucTwoPointUsedLinearization");
+            return new Control[] { Field<ComboBox>(section, "cmbUnits"), Field<TextBox>(section, "tbMin"), Field<TextBox>(section, "tbMax"), Field<ComboBox>(Field<object>(section, "excitation_settings"), "cmbExcitation"),
+                Field<TextBox>(twoPoint, "txtX1"), Field<TextBox>(twoPoint, "txtY1"), Field<TextBox>(twoPoint, "txtX2"), Field<TextBox>(twoPoint, "txtY2") }.Select(c => c.Text).ToArray();
+        }
+
         [Fact]
-        public void SensorCreatedByTypeInTheSheetIsSavedToTheUserDatabaseAndFoundBySearchAfterReopening()
+        public void BridgeSensorEditedInTheSheetIsSavedToANewDatabaseAndShownAgainAfterReopening()
         {
             string path = Path.Combine(_folder, "User.sdf");
             OpenUserDataBase(path);
@@ -87,6 +101,19 @@ namespace Perception.Tests.Part007
             Assert.IsType<BridgeSensor>(node.Sensor);
             node.Sensor.Name = "Load cell LC1";
             node.Sensor.SerialNumber = "SN-1";
+            var section = _sheet.Transducer;
+            var cmbLinearization = Field<ComboBox>(section, "cmbLinearization");
+            cmbLinearization.SelectedItem = cmbLinearization.Items.Cast<Perception.Sheets.Sensors.Sections.SensorLinConversionTypeWrapper>().Single(w => w.Type == SensorLinConversionType.TwoPoint);
+            var twoPoint = Field<Perception.Sheets.Sensors.Sections.Linearization.TwoPointLinearization>(section, "m_ucTwoPointUsedLinearization");
+            Field<ComboBox>(section, "cmbUnits").Text = "kN";
+            Field<TextBox>(section, "tbMin").Text = "0";
+            Field<TextBox>(section, "tbMax").Text = "50";
+            Field<ComboBox>(Field<object>(section, "excitation_settings"), "cmbExcitation").Text = "5";
+            Field<TextBox>(twoPoint, "txtX1").Text = "0";
+            Field<TextBox>(twoPoint, "txtY1").Text = "0";
+            Field<TextBox>(twoPoint, "txtX2").Text = "2";
+            Field<TextBox>(twoPoint, "txtY2").Text = "50";
+            _sheet.Tree.SelectedNode = node.Parent;
 
             string saved = Path.Combine(_folder, "Saved.sdf");
             Assert.True(_sheet.Tree.SaveUserDataBase(saved));
@@ -101,7 +128,14 @@ namespace Perception.Tests.Part007
             _sheet.SearchBar.SelectedObject = result;
             var selected = Assert.IsType<SensorNode>(_sheet.Tree.SelectedNode);
             Assert.Equal("SN-1", selected.Sensor.SerialNumber);
-            Assert.IsType<BridgeSensor>(selected.Sensor);
+            var bridge = Assert.IsType<BridgeSensor>(selected.Sensor);
+            Assert.Equal(new[] { "kN", "0 kN", "50 kN", "5 V", "0", "0 kN", "2", "50 kN" }, TransducerBoxes());
+
+            // An amplifier channel whose bridge excitation reaches from 0.5 to 10 V takes the sensor; one without bridge excitation doesn't.
+            var channel = new Part026.SensorMatchTests.Channel();
+            channel.Ranges[903] = new[] { 0.5, 10.0 };
+            Assert.True(SensorManager.Instance.SensorSupportedByTargetEx(channel, bridge, out SensorManager.SensorNotSupportedByTargetReason reason, out Array caps, out Array values, out Dictionary<int, List<double>> unsupported, out Array clipped, false, false));
+            Assert.False(SensorManager.Instance.SensorSupportedByTargetEx(new Part026.SensorMatchTests.Channel(), bridge, out reason, out caps, out values, out unsupported, out clipped, false, false));
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace Perception.Tests.Part026
     public class SensorMatchTests
     {
         /// <summary>An amplifier channel as the engine hands it in: the capabilities it has, each with its value range.</summary>
-        private sealed class Channel : ISensorSettingsTarget
+        internal sealed class Channel : ISensorSettingsTarget
         {
             public readonly Dictionary<int, double[]> Ranges = new Dictionary<int, double[]>();
 
