@@ -332,7 +332,7 @@ namespace Perception.ILO.Engine
 
         public IRTFormulaDBWrapper RTFormulaDB
         {
-            get { return _rtFormulaDB ?? (_rtFormulaDB = new RTFormulaDBWrapper(Name)); }
+            get { return _rtFormulaDB ?? (_rtFormulaDB = new RTFormulaDBWrapper(Name, Recorders)); }
         }
 
         public RTFSources RTFSources { get { return RTFormulaDB.RTFSources; } }

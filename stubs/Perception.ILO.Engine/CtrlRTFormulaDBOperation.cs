@@ -59,6 +59,8 @@ namespace Perception.ILO.Engine
         RTFDCStopTriggerOnBooleanChange = 53,
         RTFDCTriggerArmOnBooleanChange = 54,
         RTFDCToAsyncBoolean = 55,
-        RTFDCSyncBooleanToSync = 56
+        RTFDCSyncBooleanToSync = 56,
+        CTRL_RT_FORMULADB_OP_HW_FILTER = 57,
+        CTRL_RT_FORMULADB_OP_CYCLE_CALC_TC_AVERAGE = 58
     }
 }

@@ -17,6 +17,8 @@ namespace Perception.ILO.Engine
         void Unadvise(_ICtrlRTFormulaDBEvents sink);
 
         CtrlRTFormulaDBResult UpdateNodes(int formulaId);
+        /// <summary>Names the formula; once deployed, other formulas can use its result by that name.</summary>
+        CtrlRTFormulaDBResult SetFormulaName(int formulaId, string name);
         CtrlRTFormulaDBResult RemoveFormula(int formulaId);
         CtrlRTFormulaDBResult RTFDBAddFunctionNode(int formulaId, int nodeId, CtrlRTFormulaDBOperation operation, List<int> operandNodeIds);
         CtrlRTFormulaDBResult RTFDBAddScalarNode(int formulaId, int nodeId, double value);

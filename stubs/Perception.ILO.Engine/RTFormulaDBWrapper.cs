@@ -2,6 +2,8 @@
 // database of a mainframe. It keeps the text lines and the nodes it is given; a deployment takes the nodes
 // of every formula, checks that each operand names a node, reports a status per node and the end of the
 // deployment to the advised sink (with the kind of values each node gives), and keeps the deployed nodes so they can be read back.
+// Each deployed formula's name stands in the source table for the formula's top node; the names of formulas no
+// longer deployed leave it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,11 +21,14 @@ namespace Perception.ILO.Engine
         private readonly Dictionary<int, List<RTFDBNode>> _deployed = new Dictionary<int, List<RTFDBNode>>();
         private readonly SortedDictionary<int, string> _text = new SortedDictionary<int, string>();
         private readonly List<_ICtrlRTFormulaDBEvents> _sinks = new List<_ICtrlRTFormulaDBEvents>();
+        private readonly Dictionary<int, string> _formulaNames = new Dictionary<int, string>();
+        private readonly HashSet<string> _deployedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-        public RTFormulaDBWrapper(string mainFrameName)
+        /// <param name="recorders">The recorders of the mainframe, whose channels the formulas can name.</param>
+        public RTFormulaDBWrapper(string mainFrameName, CtrlRecorders recorders = null)
         {
             MainFrameName = mainFrameName;
-            RTFSources = new RTFSources();
+            RTFSources = new RTFSources(recorders);
         }
 
         public string MainFrameName { get; private set; }
@@ -58,6 +63,14 @@ namespace Perception.ILO.Engine
         {
             lock (_lock)
                 _nodes[formulaId] = new List<RTFDBNode>();
+            return CtrlRTFormulaDBResult.CtrlRTFormulaDBResult_Ok;
+        }
+
+        /// <summary>The name under which the formula's result is known once it is deployed.</summary>
+        public CtrlRTFormulaDBResult SetFormulaName(int formulaId, string name)
+        {
+            lock (_lock)
+                _formulaNames[formulaId] = name;
             return CtrlRTFormulaDBResult.CtrlRTFormulaDBResult_Ok;
         }
 
@@ -123,6 +136,7 @@ namespace Perception.ILO.Engine
 
         public CtrlRTFormulaDBResult DeployNodes()
         {
+            UpdateSources();
             var statuses = new List<Tuple<int, CtrlRTFormulaDBResult, CtrlRTFormulaDBResultType>>();
             CtrlRTFormulaDBResult overall = CtrlRTFormulaDBResult.CtrlRTFormulaDBResult_Ok;
             lock (_lock)
@@ -130,6 +144,9 @@ namespace Perception.ILO.Engine
                 _deployed.Clear();
                 var all = _nodes.Values.SelectMany(n => n).ToList();
                 var known = new HashSet<int>(all.Select(n => n.NodeId));
+                var byId = new Dictionary<int, RTFDBNode>();
+                all.ForEach(n => byId[n.NodeId] = n);
+                var types = new Dictionary<int, CtrlRTFormulaDBResultType>();
                 // An alias of a node no formula defines cannot be resolved, and neither can an input read through it.
                 var unresolved = new HashSet<int>(all.Where(n => n.Kind == RTFDBNodeKind.Alias && !known.Contains(n.AliasedNodeId)).Select(n => n.NodeId));
                 foreach (var formula in _nodes)
@@ -150,7 +167,7 @@ namespace Perception.ILO.Engine
                                 break;
                             }
                         }
-                        statuses.Add(Tuple.Create(node.NodeId, status, ResultType(node, all, 0)));
+                        statuses.Add(Tuple.Create(node.NodeId, status, ResultType(node, byId, types)));
                     }
                 }
             }
@@ -164,19 +181,57 @@ namespace Perception.ILO.Engine
         }
 
         /// <summary>
+        /// Names each formula to be deployed in the source table after its top node (the node no other node of it
+        /// uses; of formulas of the same name, the first made), and drops the names of formulas deployed before and gone since. Formulas naming them are told so
+        /// (and may hand over their nodes again) before the deployment is checked.
+        /// </summary>
+        private void UpdateSources()
+        {
+            var names = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+            List<string> gone;
+            lock (_lock)
+            {
+                foreach (var formula in _nodes.OrderBy(f => f.Key))
+                {
+                    string name;
+                    var used = new HashSet<int>(formula.Value.SelectMany(n => n.Kind == RTFDBNodeKind.Alias ? new List<int> { n.AliasedNodeId } : n.Operands));
+                    RTFDBNode top = formula.Value.FirstOrDefault(n => !used.Contains(n.NodeId));
+                    if (top != null && _formulaNames.TryGetValue(formula.Key, out name) && !string.IsNullOrEmpty(name) && !names.ContainsKey(name))
+                        names[name] = top.NodeId;
+                }
+                gone = _deployedNames.Where(n => !names.ContainsKey(n)).ToList();
+                _deployedNames.Clear();
+                _deployedNames.UnionWith(names.Keys);
+            }
+            foreach (string name in gone)
+                RTFSources.Remove(name);
+            foreach (var name in names)
+                RTFSources.AddFunction(name.Key, name.Value);
+        }
+
+        /// <summary>
         /// A per-cycle calculation gives one time-stamped value per cycle, a table; so does every node computed
         /// from one. Other nodes give synchronous samples.
         /// </summary>
-        private static CtrlRTFormulaDBResultType ResultType(RTFDBNode node, List<RTFDBNode> all, int depth)
+        private static CtrlRTFormulaDBResultType ResultType(RTFDBNode node, Dictionary<int, RTFDBNode> nodes, Dictionary<int, CtrlRTFormulaDBResultType> known)
         {
-            if (node == null || depth > all.Count)
+            CtrlRTFormulaDBResultType type;
+            if (node == null)
                 return CtrlRTFormulaDBResultType.SyncSamples;
-            if (node.Kind == RTFDBNodeKind.Function && node.Operation >= CtrlRTFormulaDBOperation.FDB_OT_CYCLE_INTERVAL
-                && node.Operation <= CtrlRTFormulaDBOperation.CTRL_RT_FORMULADB_OP_CYCLE_CALC_HARMONIC_PHASE)
-                return CtrlRTFormulaDBResultType.Table;
-            List<int> operands = node.Kind == RTFDBNodeKind.Alias ? new List<int> { node.AliasedNodeId } : node.Operands;
-            return operands.Any(id => ResultType(all.FirstOrDefault(n => n.NodeId == id), all, depth + 1) == CtrlRTFormulaDBResultType.Table)
-                ? CtrlRTFormulaDBResultType.Table : CtrlRTFormulaDBResultType.SyncSamples;
+            if (known.TryGetValue(node.NodeId, out type))
+                return type;
+            known[node.NodeId] = CtrlRTFormulaDBResultType.SyncSamples; // a node using itself
+            if (node.Kind == RTFDBNodeKind.Function && (node.Operation >= CtrlRTFormulaDBOperation.FDB_OT_CYCLE_INTERVAL
+                && node.Operation <= CtrlRTFormulaDBOperation.CTRL_RT_FORMULADB_OP_CYCLE_CALC_HARMONIC_PHASE || node.Operation == CtrlRTFormulaDBOperation.CTRL_RT_FORMULADB_OP_CYCLE_CALC_TC_AVERAGE))
+                type = CtrlRTFormulaDBResultType.Table;
+            else
+            {
+                List<int> operands = node.Kind == RTFDBNodeKind.Alias ? new List<int> { node.AliasedNodeId } : node.Operands;
+                RTFDBNode operand;
+                type = operands.Any(id => nodes.TryGetValue(id, out operand) && ResultType(operand, nodes, known) == CtrlRTFormulaDBResultType.Table)
+                    ? CtrlRTFormulaDBResultType.Table : CtrlRTFormulaDBResultType.SyncSamples;
+            }
+            return known[node.NodeId] = type;
         }
 
         /// <summary>Removes every node; the text lines stay.</summary>

@@ -22,15 +22,30 @@ namespace Perception.PowerWizard.GHS
 
         protected readonly List<KeyValuePair<string, string>> _regionsToRename = new List<KeyValuePair<string, string>>();
 
+        private int _deferCount;
+
+        /// <summary>A deploy asked for while another is being built (by a change the building makes) joins its batch.</summary>
         public virtual void BeginDefer()
         {
-            ClearDeferred();
+            if (_deferCount++ == 0)
+            {
+                ClearDeferred();
+            }
+        }
+
+        /// <summary>Ends one BeginDefer: true when it ends the outermost, whose batch is then written.</summary>
+        protected bool EndBatch()
+        {
+            return _deferCount == 0 || --_deferCount == 0;
         }
 
         public void DeployRegion(string region, IReadOnlyList<IPWFormulaOperation> operations, Dictionary<string, Dictionary<string, string>> userDefinedFormulas, bool addToFront = false)
         {
             // A copy: the caller's list may be cleared (its formula helper disposed) before EndDefer writes it.
             var deployment = new KeyValuePair<string, IReadOnlyList<IPWFormulaOperation>>(region ?? string.Empty, operations?.ToList());
+            // A region deployed again in the same batch is written once, as last deployed.
+            _deployments.RemoveAll(d => d.Key == deployment.Key);
+            _frontDeployments.RemoveAll(d => d.Key == deployment.Key);
             if (addToFront)
             {
                 _frontDeployments.Add(deployment);

@@ -39,6 +39,10 @@ namespace Perception.PowerWizard.GHS
 
         bool IPWFormulaDatabase.EndDefer()
         {
+            if (!EndBatch())
+            {
+                return false;
+            }
             Formulas formulas = FormulaDB.Instance.Formulas;
             formulas.SupressEvents(true);
             try

@@ -1,5 +1,4 @@
 using Perception.FormulaDatabase.StandardFunctions;
-using Perception.FormulaDatabase.StandardFunctions.Cycle;
 using Perception.PowerWizard.Interfaces;
 using Perception.RTFormulaDatabase.StandardFunctions;
 
@@ -86,10 +85,8 @@ namespace Perception.PowerWizard.GHS
 
     class RTFDBCycleDetector : RTFDBFunction
     {
-        // The real-time database has the cycle-detect operation (RTCycleDetect) but registers no name of
-        // its own for it: it takes the formula database's name.
         public RTFDBCycleDetector(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
-            : base(CycleDetectFunctionInfo.Name, parent, inputs)
+            : base(RTCycleDetectInfo.Name, parent, inputs)
         { }
     }
 
@@ -139,6 +136,13 @@ namespace Perception.PowerWizard.GHS
         public RTFDBCycleInterval(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
             : base(RTCycleIntervalInfo.Name, parent, inputs)
         { }
+
+        internal override string Expression
+        {
+            // The mainframe times the interval itself: the real-time function takes the interval alone (and an
+            // optional lead-in time), not the reference signal the post-processing one times it with.
+            get { return "@" + FunctionName + " ( " + GetInputName(Inputs[0]) + " )"; }
+        }
     }
 
     class RTFDBCycleMax : RTFDBFunction
@@ -178,9 +182,8 @@ namespace Perception.PowerWizard.GHS
 
     class RTFDBCycleTCAverage : RTFDBFunction
     {
-        // As the cycle detector: no real-time name of its own, the formula database's.
         public RTFDBCycleTCAverage(GHSRTFDBFormulaFactory parent, IPWFormulaInput[] inputs)
-            : base(FunctionInfos.CycleTCAverageFunctionInfo.Name, parent, inputs)
+            : base(RTCycleTCAverageInfo.Name, parent, inputs)
         { }
     }
 
@@ -201,8 +204,8 @@ namespace Perception.PowerWizard.GHS
         {
             get
             {
-                // The system constant of the real-time formula database, as FDBPi names the formula database's.
-                return "System.Constants.Pi";
+                // The system constant of the real-time formula sheet, named as its lines are.
+                return "Pi";
             }
         }
     }

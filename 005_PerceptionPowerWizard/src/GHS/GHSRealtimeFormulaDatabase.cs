@@ -34,6 +34,10 @@ namespace Perception.PowerWizard.GHS
 
         bool IPWFormulaDatabase.EndDefer()
         {
+            if (!EndBatch())
+            {
+                return false;
+            }
             RenameRegions();
             foreach (string region in ReplacedRegions())
             {

@@ -10,8 +10,8 @@ namespace Perception.PowerWizard.GHS
 {
     /// <summary>
     /// A real-time formula operation: the line a GHS mainframe's real-time formula database computes.
-    /// Expression is its formula text; as an input of another formula it is named "Formula." and its name,
-    /// or, unnamed, its bracketed expression.
+    /// Expression is its formula text; as an input of another formula it is named by its name (as the real-time
+    /// formula database names its lines), or, unnamed, by its bracketed expression.
     /// Once deployed, the line's results are its data, as GHSRTFormula gives a deployed line's: a min/max
     /// subscription to the data source named as the line.
     /// </summary>
@@ -92,7 +92,7 @@ namespace Perception.PowerWizard.GHS
             {
                 if (!string.IsNullOrEmpty(op.Name))
                 {
-                    return "Formula." + MakeValidName(op.Name);
+                    return MakeValidName(op.Name);
                 }
 
                 return "( " + input.RealTimeExpression + " )";

@@ -43,7 +43,7 @@ namespace Perception.Tests.Part005
                     var realTime = RTFormulasManager.Instance.GetRTFormulasFromMainframe(mainFrame).GetRTFormulas().Where(f => !string.IsNullOrEmpty(f.Name)).ToDictionary(f => f.Name, f => f.Expression);
                     Assert.Equal("A." + id + ".i_1", realTime[id + ".i_1"]);
                     Assert.StartsWith("@CycleDetect ( ", realTime.Single(f => f.Key.EndsWith(".Cycle_Master")).Value);
-                    Assert.Equal("@Sqrt ( ( ( Formula." + id + ".S_1 * Formula." + id + ".S_1 ) - ( Formula." + id + ".P_1 * Formula." + id + ".P_1 ) ) )", realTime[id + ".Q_1"]);
+                    Assert.Equal("@Sqrt ( ( ( " + id + ".S_1 * " + id + ".S_1 ) - ( " + id + ".P_1 * " + id + ".P_1 ) ) )", realTime[id + ".Q_1"]);
 
                     // Post-processing: the same power formulas as lines of the formula database.
                     Formulas postProcessing = FormulaDB.Instance.Formulas;

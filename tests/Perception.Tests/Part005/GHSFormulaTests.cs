@@ -81,8 +81,8 @@ namespace Perception.Tests.Part005
                 mean.StorageEnabled = true;
 
                 Assert.Equal("230 - 12.5 - 0.5", ((IPWFormulaInput)loss).RealTimeExpression);
-                Assert.Equal("@TimedMean ( Formula.Loss ; 0.1 )", ((IPWFormulaInput)mean).RealTimeExpression);
-                Assert.Equal("- Formula.Loss mean", negated.RealTimeExpression);
+                Assert.Equal("@TimedMean ( Loss ; 0.1 )", ((IPWFormulaInput)mean).RealTimeExpression);
+                Assert.Equal("- Loss mean", negated.RealTimeExpression);
                 Assert.False(factory.OperationSupported(PWFormulas.RegionStart));
 
                 database.BeginDefer();
@@ -91,7 +91,7 @@ namespace Perception.Tests.Part005
 
                 RTFormulas sheet = RTFormulasManager.Instance.GetRTFormulasFromMainframe(mainFrame);
                 Assert.Equal("230 - 12.5 - 0.5", sheet["Loss"].Expression);
-                Assert.Equal("@TimedMean ( Formula.Loss ; 0.1 )", sheet["Loss mean"].Expression);
+                Assert.Equal("@TimedMean ( Loss ; 0.1 )", sheet["Loss mean"].Expression);
                 Assert.True(database.Initialized);
 
                 // The stored results of the mainframe's deployed formulas that compute are offered as additional

@@ -18,7 +18,8 @@ namespace Perception.Tests.Part024
                 Assert.Equal(new[] { "Ch1" }, provider.GetValuesStartingWith("Ch"));
                 Assert.Contains("Sine", provider.GetValuesStartingWith("sin", function));
                 Assert.True(provider.IsValueExact("Active.RTFormulas.P"));
-                Assert.False(provider.IsValueExact("P"));
+                Assert.True(provider.IsValueExact("P"));
+                Assert.False(provider.IsValueExact("Q"));
                 Assert.True(provider.IsValueExact("cosine", function));
                 Assert.StartsWith("Min(", provider.GetDescription("Min", function));
                 Assert.Null(provider.GetDescription("NoSuchFunction", function));

@@ -63,6 +63,31 @@ namespace Perception.Tests.Part024
         }
 
         [Fact]
+        public void AFormulaOnARecorderChannelAndAFormulaNamingItBothDeploy()
+        {
+            using (var fixture = new FormulaSheetFixture(mf => mf.Recorders.Add("A").Channels.Add("i_1")))
+            {
+                // Named before it is defined: the formula is deployed once the one it names is.
+                RTFormula doubled = fixture.SetLine(1, "P2", "P * 2");
+                RTFormula current = fixture.SetLine(2, "P", "A.i_1");
+
+                Assert.Empty(doubled.ErrorInfos.GetErrors().Concat(current.ErrorInfos.GetErrors()));
+                Assert.Equal(CtrlRTFormulaDBResult.CtrlRTFormulaDBResult_Ok, fixture.Formulas.DeploymentStatus);
+                var nodes = fixture.DeployedNodes;
+                RTFDBNode alias = nodes.Single(n => n.NodeId == current.ChannelID);
+                RTFDBNode input = nodes.Single(n => n.NodeId == alias.AliasedNodeId);
+                Assert.Equal(new[] { 0, 0 }, new[] { input.RecorderIndex, input.ChannelIndex });
+                RTFDBNode multiply = nodes.Single(n => n.NodeId == doubled.ChannelID);
+                Assert.Equal(current.ChannelID, nodes.Single(n => n.NodeId == multiply.Operands[0]).AliasedNodeId);
+
+                // A renamed channel is known by its new name.
+                fixture.MainFrame.Recorders[1].Channels[1].Name = "u_1";
+                Assert.Empty(fixture.SetLine(3, "U", "A.u_1").ErrorInfos.GetErrors());
+                Assert.NotEmpty(fixture.SetLine(4, "I", "A.i_1").ErrorInfos.GetErrors());
+            }
+        }
+
+        [Fact]
         public void MinusBeforeANumberIsANegativeConstantAndBeforeASourceANegation()
         {
             using (var fixture = new FormulaSheetFixture())

@@ -19,13 +19,15 @@ namespace Perception.Tests.Part031
     public class DeployerTests
     {
         [Fact]
-        public void TheChannelsATemplateSetupIsGivenAreDeployedToTheMainframesRealTimeFormulas()
+        public void TheChannelsATemplateSetupIsGivenAreDeployedToTheMainframesRealTimeFormulasEachOnceAndOk()
         {
             using (var engine = new GHSEngineFixture())
             {
                 CtrlMainFrame mainFrame = engine.AddMainframe("GHS-3101");
                 CtrlRecorder recorder = mainFrame.Recorders.Add("A");
                 recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.PN_M003;
+                for (int n = 1; n <= 6; n++)
+                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
                 recorder.TimerCounterChannels.Add("T01");
                 recorder.TimerCounterChannels.Add("T02");
                 CtrlEventChannel events = recorder.EventChannels.Add("Events");
@@ -39,14 +41,32 @@ namespace Perception.Tests.Part031
                     Deployer.BoolEventHandler deploy = (s, createResultSheets) => setup.GenerateFormulas(true, setup.UseAcquisitionCycleSetup);
                     Deployer.Instance.SetupControl(setup, EngineHelper.Engine.AcquisitionSetup);
                     Deployer.Instance.DeployRequested += deploy;
+                    RTFormulas sheet = RTFormulasManager.Instance.GetRTFormulasFromMainframe(mainFrame);
                     try
                     {
                         Deployer.Instance.BeginDeferDeploy();
                         TemplateHelper.CreateDiagram(PWTemplateType.Mains_Star, setup);
                         Deployer.Instance.EndDeferDeploy();
+                        // The machine's channels first: its cycles come from the inverter's detector, which deploys them
+                        // on its own until the inverter's method makes them.
+                        IPWMeasurementPoint motor = setup.Diagram.Blocks[1].Outputs[0].MeasurementPoint;
+                        motor.MeasurementMethod.CreateConfigSetup(motor.MeasurementMethod.PossibleConfigSetups[0]);
+                        Deployer.Instance.FireDeployRequested(false);
                         Deployer.Instance.BeginDeferDeploy();
                         TemplateHelper.AssignChannels(PWTemplateType.Mains_Star, setup);
                         Deployer.Instance.EndDeferDeploy(true);
+
+                        IPWMeasurementPoint inverter = setup.Diagram.Blocks[0].Outputs[0].MeasurementPoint;
+                        Assert.Equal(6, inverter.MeasurementMethod.ConfigSetup.ConfigSetupInfo.Channels.Count);
+                        Assert.Equal(new[] { "T01", "T02" }, motor.MeasurementMethod.ConfigSetup.ConfigSetupInfo.Channels.Select(c => c.Name));
+                        for (int deployment = 1; deployment <= 2; deployment++)
+                        {
+                            var lines = sheet.GetRTFormulas().Where(f => !string.IsNullOrEmpty(f.Name)).ToList();
+                            Assert.Equal(CtrlRTFormulaDBResult.CtrlRTFormulaDBResult_Ok, sheet.DeploymentStatus);
+                            Assert.Empty(lines.SelectMany(f => f.ErrorInfos.GetErrors()));
+                            Assert.Equal(lines.Count, lines.Select(f => f.Name).Distinct().Count());
+                            Deployer.Instance.FireDeployRequested(false);
+                        }
                     }
                     finally
                     {
@@ -54,12 +74,11 @@ namespace Perception.Tests.Part031
                         Deployer.Instance.SetupControl(null, null);
                     }
 
-                    IPWMeasurementPoint motor = setup.Diagram.Blocks[1].Outputs[0].MeasurementPoint;
-                    Assert.Equal(new[] { "T01", "T02" }, motor.MeasurementMethod.ConfigSetup.ConfigSetupInfo.Channels.Select(c => c.Name));
-                    var realTime = RTFormulasManager.Instance.GetRTFormulasFromMainframe(mainFrame).GetRTFormulas().Where(f => !string.IsNullOrEmpty(f.Name)).ToDictionary(f => f.Name, f => f.Expression);
-                    string id = motor.Identifier;
+                    var realTime = sheet.GetRTFormulas().Where(f => !string.IsNullOrEmpty(f.Name)).ToDictionary(f => f.Name, f => f.Expression);
+                    string id = setup.Diagram.Blocks[1].Outputs[0].MeasurementPoint.Identifier;
                     Assert.Equal("A." + id + ".M", realTime[id + ".M_raw"]);
-                    Assert.Equal("2 * ( System.Constants.Pi ) * Formula." + id + ".M * ( Formula." + id + ".n / 60 )", realTime[id + ".P_mech"]);
+                    Assert.Equal("2 * ( Pi ) * " + id + ".M * ( " + id + ".n / 60 )", realTime[id + ".P_mech"]);
+                    Assert.Equal("@CycleInterval ( " + id + ".Instantaneous_time )", realTime[id + ".Cycle_Master_inst"]);
                 }
             }
         }

@@ -31,6 +31,9 @@ namespace Perception.PowerWizard.Data.CycleDetector
         readonly Dictionary<IPWFormulaDatabase, Tuple<IPWFormulaInput, IPWFormulaInput, IPWFormulaInput>> _generated =
             new Dictionary<IPWFormulaDatabase, Tuple<IPWFormulaInput, IPWFormulaInput, IPWFormulaInput>>();
 
+        /// <summary>The databases holding the formulas in the provider's own region (see <see cref="GetCycleFormulas"/>).</summary>
+        readonly HashSet<IPWFormulaDatabase> _ownRegion = new HashSet<IPWFormulaDatabase>();
+
         protected CycleProvider(IPWCycleProviderManager parent, IPWCycleProviderInfo info)
         {
             _parent = parent;
@@ -140,6 +143,11 @@ namespace Perception.PowerWizard.Data.CycleDetector
             {
                 CleanupRTFDBFormulas();
             }
+            // Built again (by a measurement method, in its region): the provider's own region goes.
+            if (_ownRegion.Remove(database))
+            {
+                database.AddRegionToRemove(Identifier);
+            }
             IPWFormulaInput cycleMaster = CreateFormulas(database, referenceChannel, out operations, out cycleCheck, out cycleFreq);
             _generated[database] = Tuple.Create(cycleMaster, cycleCheck, cycleFreq);
             return cycleMaster;
@@ -167,6 +175,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
             if (cycleMaster != null)
             {
                 database.DeployRegion(Identifier, operations, null);
+                _ownRegion.Add(database);
             }
             return cycleMaster;
         }
@@ -250,6 +259,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
             if (disposing)
             {
                 _generated.Clear();
+                _ownRegion.Clear();
             }
             base.DisposeInternal(disposing);
         }

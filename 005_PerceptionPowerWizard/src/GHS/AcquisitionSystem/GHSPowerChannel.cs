@@ -459,6 +459,10 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 case PWCapsBool.PWCB_ChannelZeroMultimpleTimes:
                     return false;
 
+                case PWCapsBool.CanSimultaneousSampling:
+                    // The analog inputs of a GHS recorder are sampled together.
+                    return true;
+
                 case PWCapsBool.PWCB_ChannelProtectSpikes:
                     // Spike protection depends on the recorder part number matching this specific
                     // value. With no recorder the comparison is null against 210, which is false.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Perception.FormulaDatabase.Support;
+using Perception.ILO.Engine;
 using Perception.RTFormulaDatabase.Functions;
 using Perception.RTFormulaDatabase.ParseStackItems;
 using Perception.RTFormulaDatabase.Properties;
@@ -9,8 +10,8 @@ namespace Perception.RTFormulaDatabase
 {
     /// <summary>
     /// Checks the arguments of a real-time function call against the parameter kinds its info allows.
-    /// A constant needs a Scalar parameter; a channel, another formula or an expression needs a parameter
-    /// that takes samples, booleans, cycles or events. A missing mandatory argument is an error.
+    /// A constant needs a Scalar parameter; a channel or an expression needs a parameter that takes samples,
+    /// booleans, cycles or events; another formula may give either. A missing mandatory argument is an error.
     /// </summary>
     public static class InputParameterHelper
     {
@@ -26,12 +27,25 @@ namespace Perception.RTFormulaDatabase
                 fits = false;
             else if (operand is RTParseStackItemNumerical)
                 fits = (allowedTypes & RTFunctionInputParameterType.Scalar) != 0;
+            else if (NamesFormula(operand))
+                fits = allowedTypes != RTFunctionInputParameterType.None;
             else
                 fits = (allowedTypes & SignalTypes) != 0;
             if (fits)
                 return null;
             string message = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_PARAMETER_TYPE, parameterName, functionName, ConvertToString(allowedTypes));
             return new ErrorInfo(ErrorStatus.Error, ErrorType.InvalidFunctionParameter, message);
+        }
+
+        /// <summary>A name of another formula, which gives a constant (a scalar) or samples.</summary>
+        private static bool NamesFormula(RTParseStackItem operand)
+        {
+            CtrlRTFormulaDBSourceType sourceType = CtrlRTFormulaDBSourceType.INVALID;
+            int recorder, channel, bit;
+            double value;
+            if (operand is RTParseStackItemVariable)
+                operand.GetInputSourceInfo(out sourceType, out recorder, out channel, out bit, out value);
+            return sourceType == CtrlRTFormulaDBSourceType.ALIASED_SOURCE;
         }
 
         /// <summary>Checks the argument count (at least the minimum, at most one per parameter name) and each given argument.</summary>

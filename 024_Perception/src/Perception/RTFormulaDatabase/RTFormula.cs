@@ -390,6 +390,7 @@ namespace Perception.RTFormulaDatabase
             {
                 m_Channel = new RTFormulaChannel(mainFrame, m_Owner.Sources, this, m_InitialChannelID);
                 m_Channel.RTFormulaChannelErrorStatusChanged += Channel_ErrorStatusChanged;
+                m_Channel.SourceChanged += Channel_SourceChanged;
             }
             else
             {
@@ -404,6 +405,7 @@ namespace Perception.RTFormulaDatabase
                     mainFrame.SetText(m_LineNumber, RTFormulaParser.GetStorageText(this));
             }
 
+            mainFrame.SetFormulaName(m_FormulaID, m_Name);
             if (IsEnabled() && m_Channel.CanDeployToMainframe())
                 m_Channel.DeployToMainframe();
             else
@@ -452,6 +454,7 @@ namespace Perception.RTFormulaDatabase
             if (disposing && m_Channel != null)
             {
                 m_Channel.RTFormulaChannelErrorStatusChanged -= Channel_ErrorStatusChanged;
+                m_Channel.SourceChanged -= Channel_SourceChanged;
                 ((IDisposable)m_Channel).Dispose();
                 m_Channel = null;
             }
@@ -462,6 +465,16 @@ namespace Perception.RTFormulaDatabase
         private void Channel_ErrorStatusChanged()
         {
             FormulaChanged?.Invoke(this);
+        }
+
+        /// <summary>A source the expression names was (re)defined or dropped: the sheet updates the channel.</summary>
+        private void Channel_SourceChanged()
+        {
+            if (m_Owner == null || IsDisposedOrDisposing)
+                return;
+            m_Owner.StartFormulaUpdate();
+            m_Changes.UpdateChannel = true;
+            m_Owner.EndFormulaUpdate(false, m_Changes);
         }
 
         /// <summary>A new name or expression changes what the mainframe computes: the sheet updates the channel.</summary>
