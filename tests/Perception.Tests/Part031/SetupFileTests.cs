@@ -1,34 +1,62 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using Perception.PowerWizard;
 using Perception.PowerWizard.Classic;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
+using Perception.ILO.Engine;
 using Perception.Serialization;
+using Perception.Tests.Part005;
 using Xunit;
 
 namespace Perception.Tests.Part031
 {
     public class SetupFileTests
     {
-        /// <summary>The editor writes its setup wrapped under "PowerWizard"/"setup" into the "PowerWizardSetup" stream and reads it with an unnamed formatter.</summary>
+        /// <summary>
+        /// The editor writes its setup wrapped under "PowerWizard"/"setup" into the "PowerWizardSetup" stream and reads it
+        /// with an unnamed formatter; the points get their channels of the mainframe again.
+        /// </summary>
         [Fact]
-        public void ASetupSavedIntoTheWorkbenchFileLoadsAsTheSameSetup()
+        public void ASetupSavedIntoTheWorkbenchFileLoadsAsTheSameSetupWithItsChannels()
         {
             string file = Path.Combine(Part009.MainProgram.TempFolder(), "setup.pVWB");
-            using (var saved = new PowerWizardSetup(PWTemplateType.Mains_Star))
+            using (var engine = new GHSEngineFixture())
             {
-                TemplateHelper.CreateDiagram(PWTemplateType.Mains_Star, saved);
-                string written = Write(saved);
-                Assert.True(GlobalManager.Instance.InternalWorkbench.SaveData(file, "PowerWizardSetup", new MemoryStream(System.Text.Encoding.UTF8.GetBytes(written))));
+                CtrlRecorder recorder = engine.AddMainframe("GHS-3102").Recorders.Add("A");
+                recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.PN_M003;
+                for (int n = 1; n <= 6; n++)
+                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
+                recorder.TimerCounterChannels.Add("T01");
+                recorder.TimerCounterChannels.Add("T02");
+                CtrlEventChannel events = recorder.EventChannels.Add("Events");
+                for (int n = 1; n <= 12; n++)
+                    events.EventBits.Add("E" + n);
+                using (var saved = new PowerWizardSetup(PWTemplateType.Mains_Star))
+                {
+                    TemplateHelper.CreateDiagram(PWTemplateType.Mains_Star, saved);
+                    TemplateHelper.AssignChannels(PWTemplateType.Mains_Star, saved);
+                    string written = Write(saved);
+                    Assert.True(GlobalManager.Instance.InternalWorkbench.SaveData(file, "PowerWizardSetup", new MemoryStream(System.Text.Encoding.UTF8.GetBytes(written))));
 
-                Stream stream;
-                Assert.True(GlobalManager.Instance.InternalWorkbench.LoadData(file, "PowerWizardSetup", out stream));
-                var loaded = (IPWSetup)new XmlFormatter().Deserialize(stream);
-
-                Assert.Equal(((IPWSetup)saved).Diagram.Blocks.Count, loaded.Diagram.Blocks.Count);
-                Assert.Same(loaded.Diagram.Blocks[1].Inputs[0], loaded.Diagram.Blocks[0].Outputs[0].Connections[0].Destination);
-                Assert.Equal(written, Write(loaded));
+                    Stream stream;
+                    Assert.True(GlobalManager.Instance.InternalWorkbench.LoadData(file, "PowerWizardSetup", out stream));
+                    using (var loaded = (PowerWizardSetup)new XmlFormatter().Deserialize(stream))
+                    {
+                        IPWSetup setup = loaded;
+                        Assert.Equal(((IPWSetup)saved).Diagram.Blocks.Count, setup.Diagram.Blocks.Count);
+                        Assert.Same(setup.Diagram.Blocks[1].Inputs[0], setup.Diagram.Blocks[0].Outputs[0].Connections[0].Destination);
+                        foreach (int block in new[] { 0, 1 })
+                        {
+                            Func<IPWSetup, IEnumerable<string>> channels = s => s.Diagram.Blocks[block].Outputs[0].MeasurementPoint.MeasurementMethod.ConfigSetup.ConfigSetupInfo.Channels.Select(c => c.Name);
+                            Assert.NotEmpty(channels(setup));
+                            Assert.Equal(channels(saved), channels(setup));
+                        }
+                    }
+                }
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -34,6 +35,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         readonly Dictionary<PWChannelType, List<IPWChannelID>> _loadedIDs = new Dictionary<PWChannelType, List<IPWChannelID>>();
         Dictionary<string, IPWChannelFormulaInput> _channelConfig;
         Dictionary<PWChannelType, IPWChannelID[]> _loadedIDArrays;
+        INotifyCollectionChanged _hardwareChannels;
 
         /// <param name="request">What the measurement method needs</param>
         /// <param name="provider">The hardware provider the channels come from</param>
@@ -69,6 +71,25 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             }
             _loadedIDArrays = null;
             AttachChannels();
+            // The hardware's channels come once its providers are loaded, after the setup is read: each
+            // identifier takes its channel as the channels come.
+            _hardwareChannels = _hardwareManager?.Channels as INotifyCollectionChanged;
+            if (_hardwareChannels != null)
+                _hardwareChannels.CollectionChanged += OnHardwareChannelsChanged;
+        }
+
+        void OnHardwareChannelsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            AttachChannels();
+            if (_loadedIDs.Values.All(ids => ids.Count == 0))
+                StopWaitingForChannels();
+        }
+
+        void StopWaitingForChannels()
+        {
+            if (_hardwareChannels != null)
+                _hardwareChannels.CollectionChanged -= OnHardwareChannelsChanged;
+            _hardwareChannels = null;
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -420,6 +441,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             if (disposing)
             {
+                StopWaitingForChannels();
                 _channelConfig = null;
             }
             base.DisposeInternal(disposing);

@@ -9,6 +9,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
     /// <summary>
     /// The configuration properties shared by different measurement methods that involve torque and speed measurements.
     /// </summary>
+    [Serializable]
     internal class MechanicalConfigSetup : ConfigSetup, Interfaces.IPWMechanicalConfigSetup, System.Runtime.Serialization.ISerializable
     {
         #region Constants
