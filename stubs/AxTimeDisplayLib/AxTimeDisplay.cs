@@ -39,8 +39,8 @@ namespace AxTimeDisplayLib
 
         public ReviewModeType ReviewType { get; set; }
 
-        /// <summary>The layout (pages, panes, traces) the display shows, as its engine built it.</summary>
-        public DLayout CtlLayout { get; set; }
+        /// <summary>The layout (pages, panes, traces) the display shows, as its engine built it: the control's own at first.</summary>
+        public DLayout CtlLayout { get; set; } = new DisplayLayout();
 
         /// <summary>The active page of the layout.</summary>
         public DPage ActivePage

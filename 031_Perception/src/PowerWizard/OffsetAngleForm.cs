@@ -460,9 +460,9 @@ namespace Perception.PowerWizard
         {
             MeasurementManager measuringManger = new MeasurementManager(this);
             string timerCounterMode;
-            // The speed channel's timer/counter mode must include "WithRefPos". A failed lookup is
-            // treated the same as a wrong mode.
-            if(measuringManger.GetTimerCounterMode(_yMech, out timerCounterMode) && timerCounterMode.Contains("WithRefPos"))
+            // The speed channel's timer/counter mode must be one with its reference position (the engine's
+            // "..._Referenced" modes). A failed lookup is treated the same as a wrong mode.
+            if(measuringManger.GetTimerCounterMode(_yMech, out timerCounterMode) && timerCounterMode.Contains("_Referenced"))
                 return true;
 
             return false;

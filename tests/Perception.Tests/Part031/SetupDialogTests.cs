@@ -200,7 +200,7 @@ namespace Perception.Tests.Part031
         }
     
         [Fact]
-        public void TheOffsetAngleSetupTakesTheThreePhasePointAndTheSpeedChannelsAngleIntoTheRoutinesFormulas()
+        public void TheOffsetAngleSetupTakesTheThreePhasePointAndTheSpeedChannelsAngleIntoTheRoutinesFormulasAndGoesToTheRoutine()
         {
             CtrlGroup groupAll = CtrlAcquisitionSystemFactory.Create().Groups.GroupAll;
             groupAll.Recorders.Add(_recorder);
@@ -230,6 +230,7 @@ namespace Perception.Tests.Part031
                     IPWMeasurementMethod mechanical = AssignFirstChannels(setup.Diagram.Blocks[1].Outputs[0]);
                     var configSetup = (IPWMechanicalConfigSetup)mechanical.ConfigSetup;
                     var speed = (IPWDigitalSpeedChannel)configSetup.ConfigSetupInfo.Channels.Single(c => c is IPWDigitalSpeedChannel);
+                    speed.UseReferencePulse = true;
 
                     // As the digital speed channel's properties open it: the setup, the mechanical configuration, its speed channel.
                     using (var form = new OffsetAngleForm(setup, configSetup, speed))
@@ -254,6 +255,9 @@ namespace Perception.Tests.Part031
                         IPWChannel u1 = inverterOutput.MeasurementMethod.ConfigSetup.ConfigSetupInfo.GetChannels(PWChannelType.Voltage)[0];
                         Assert.Contains("Active.ePowerGroup.A." + u1.UserName, FormulaDB.Instance.Formulas["tmpx_u_p1"].Expression);
                         Assert.Equal(page.YMech, FormulaDB.Instance.Formulas["tmpx_γ_mech"].Expression);
+                        // The speed channel reads its reference pulse: past the mode check, the routine's page.
+                        Assert.Empty(messages);
+                        Assert.True(form.Controls.Find("btnStartRoutine", true).Single().Visible);
                         form.Close();
                     }
                 }
