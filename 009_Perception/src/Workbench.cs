@@ -148,9 +148,13 @@ namespace Perception
         {
             if (workbook == null || !(sheet is UserControl))
                 return false;
-            // A sheet that ends in Initialize (e.g. its licence refused) gets no window: the workbook lets it go.
+            // A sheet that ends in Initialize (e.g. its licence refused) gets no window: the workbook and the
+            // sheet manager let it go.
             if (sheet.Initialize(GlobalManager.Instance) == InitializeState.Terminate)
+            {
+                SheetManager.Instance.Remove(sheet);
                 return false;
+            }
             var form = new MdiForm();
             form.InitializeForm(sheet);
             form.MdiParent = workbook;
@@ -166,8 +170,8 @@ namespace Perception
                 return null;
             var workbook = (besideSheet as Control)?.FindForm()?.MdiParent as Workbook ?? PrimaryWorkbook as Workbook;
             var sheet = (ISheet)Activator.CreateInstance(sheetType);
-            if (!AddSheetToParent(workbook, sheet))
-                SheetManager.Instance.Add(sheet);
+            SheetManager.Instance.Add(sheet);
+            AddSheetToParent(workbook, sheet);
             return sheet;
         }
 

@@ -165,7 +165,7 @@ namespace Perception.Tests.ProgramHost
             return PumpUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "GettingStartedForm" && f.Visible)) ? null : "no getting started page";
         }
 
-        /// <summary>The eDrive sheet, its licence refused by the key stand-in, gets no window in the main window.</summary>
+        /// <summary>The eDrive sheet, its licence refused by the key stand-in, gets no window in the main window and leaves the sheet list.</summary>
         private static string eDriveLicence(Workbook workbook)
         {
             Type type = eDriveSheetType();
@@ -174,6 +174,8 @@ namespace Perception.Tests.ProgramHost
             ISheet sheet = SheetManager.Instance.Create(type);
             if (GlobalManager.Instance.InternalWorkbench.AddSheetToParent(workbook, sheet))
                 return "shown without its licence";
+            if (SheetManager.Instance.Sheets.Contains(sheet))
+                return "still listed by the sheet manager";
             return workbook.MdiChildren.Length == 0 ? null : "a window was made";
         }
 

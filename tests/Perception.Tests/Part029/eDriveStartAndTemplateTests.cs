@@ -29,7 +29,7 @@ namespace Perception.Tests.Part029
         }
 
         [Fact]
-        public void TheMainWindowGivesTheSheetNoWindowWhenItsLicenceIsRefused()
+        public void TheMainWindowGivesTheSheetNoWindowAndNoEntryWhenItsLicenceIsRefused()
         {
             Part009.ProgramJobTests.AssertJob("edrivelicence");
         }
