@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using Perception.Common;
 using Perception.Core.ExtensionMethods;
+using Perception.Dialogs;
 using Perception.Helpers;
 using Perception.Interfaces;
 using Perception.Ipc;
@@ -57,6 +58,8 @@ namespace Perception
         {
             foreach (IScriptAction action in new IScriptAction[] { new OpenRecordingAction(), new OpenNextRecordingAction(), new OpenPreviousRecordingAction(), new OpenExperimentAction() })
                 UserKeyManager.Instance.ScriptManager.RegisterAction(action);
+            // File > New: the start dialog's choice of an empty workbench.
+            PerceptionStart.NewWorkbenchChosen += (sender, e) => Vwb.Instance.New();
 
             using (var server = new IPCHandler(false))
             {

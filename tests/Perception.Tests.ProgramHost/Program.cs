@@ -22,7 +22,7 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
     /// </summary>
     internal static class Program
     {
@@ -50,6 +50,7 @@ namespace Perception.Tests.ProgramHost
                     case "handover": failure = HandOver(workbook, Path.Combine(folder, "handed.pVWB")); break;
                     case "startfile": failure = StartFile(workbook, Path.Combine(folder, "Start.pVWB")); break;
                     case "fileopen": failure = FileOpen(workbook, Path.Combine(folder, "Open.pVWB")); break;
+                    case "filenew": failure = FileNew(workbook); break;
                     case "append": failure = Append(workbook); break;
                     case "scriptmanager": failure = ScriptManager(workbook); break;
                     case "preferences": failure = Preferences(workbook); break;
@@ -173,6 +174,24 @@ namespace Perception.Tests.ProgramHost
                     return BenchShown(file);
                 Parameters.ScanParameterTypes(secondStart);
                 return global::Perception.Program.HandOverToRunningInstance(secondStart) ? string.Empty : "not handed over";
+            });
+        }
+
+        /// <summary>File > New, answered OK in its start dialog: the sheets go and the main window stays.</summary>
+        private static string FileNew(Workbook workbook)
+        {
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                Type type = SheetManager.Instance.SheetTypes.First(t => t.FullName == "Perception.Sheets.SystemChannels.SystemChannelSheet");
+                GlobalManager.Instance.InternalWorkbench.AddSheetToParent(PrimaryWorkbook, SheetManager.Instance.Create(type));
+                string failure = ClickForDialog<SimpleDialog>(FindMenuItem(PrimaryWorkbook, "File", "New"), dialog =>
+                {
+                    dialog.AcceptButton.PerformClick();
+                    return null;
+                });
+                if (failure != null)
+                    return failure;
+                return PrimaryWorkbook.Visible && PrimaryWorkbook.MdiChildren.Length == 0 ? null : "sheets left: " + PrimaryWorkbook.MdiChildren.Length;
             });
         }
 

@@ -70,6 +70,12 @@ namespace Perception.Tests.Part009
         }
 
         [Fact]
+        public void FileNewEmptiesTheWorkbenchInTheSameMainWindow()
+        {
+            AssertJob("filenew");
+        }
+
+        [Fact]
         public void LogfileAppendShowsItsDialogAndLogsAnEntry()
         {
             AssertJob("append");
