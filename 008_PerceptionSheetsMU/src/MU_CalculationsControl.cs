@@ -72,6 +72,16 @@ namespace Perception.Sheets.MU
             Load += Main_Load;
         }
 
+        /// <summary>
+        /// The sheet gives the height its pages need as the minimum size: it is the height scrolled through, so a lower
+        /// window shows the pages with a scroll bar down to their Calculate panel.
+        /// </summary>
+        public override Size MinimumSize
+        {
+            get { return base.MinimumSize; }
+            set { AutoScrollMinSize = value; }
+        }
+
         /// <summary>Publishes the results to the data pool.</summary>
         public DataSourceManager DataSourceMan
         {
