@@ -28,6 +28,21 @@ namespace Perception.Tests.Part005
             return mainFrame;
         }
 
+        /// <summary>A recorder "A" of part number PN_M003 on the mainframe: 6 voltage inputs, 2 timer/counters, 12 event bits.</summary>
+        public static CtrlRecorder AddM003Recorder(CtrlMainFrame mainFrame)
+        {
+            CtrlRecorder recorder = mainFrame.Recorders.Add("A");
+            recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.PN_M003;
+            for (int n = 1; n <= 6; n++)
+                recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
+            recorder.TimerCounterChannels.Add("T01");
+            recorder.TimerCounterChannels.Add("T02");
+            CtrlEventChannel events = recorder.EventChannels.Add("Events");
+            for (int n = 1; n <= 12; n++)
+                events.EventBits.Add("E" + n);
+            return recorder;
+        }
+
         public void Dispose()
         {
             foreach (CtrlMainFrame mainFrame in _mainFrames)

@@ -24,15 +24,7 @@ namespace Perception.Tests.Part031
             using (var engine = new GHSEngineFixture())
             {
                 CtrlMainFrame mainFrame = engine.AddMainframe("GHS-3101");
-                CtrlRecorder recorder = mainFrame.Recorders.Add("A");
-                recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.PN_M003;
-                for (int n = 1; n <= 6; n++)
-                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
-                recorder.TimerCounterChannels.Add("T01");
-                recorder.TimerCounterChannels.Add("T02");
-                CtrlEventChannel events = recorder.EventChannels.Add("Events");
-                for (int n = 1; n <= 12; n++)
-                    events.EventBits.Add("E" + n);
+                CtrlRecorder recorder = GHSEngineFixture.AddM003Recorder(mainFrame);
 
                 using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.Mains_Star))
                 {

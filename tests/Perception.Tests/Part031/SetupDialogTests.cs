@@ -37,15 +37,8 @@ namespace Perception.Tests.Part031
         public SetupDialogTests()
         {
             CtrlMainFrame mainFrame = _engine.AddMainframe("GHS-7001");
-            CtrlRecorder recorder = _recorder = mainFrame.Recorders.Add("A");
-            recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.PN_M003;
-            for (int n = 1; n <= 6; n++)
-                recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
-            _torque = recorder.TimerCounterChannels.Add("T01");
-            recorder.TimerCounterChannels.Add("T02");
-            CtrlEventChannel events = recorder.EventChannels.Add("Events");
-            for (int n = 1; n <= 12; n++)
-                events.EventBits.Add("E" + n);
+            CtrlRecorder recorder = _recorder = GHSEngineFixture.AddM003Recorder(mainFrame);
+            _torque = recorder.TimerCounterChannels[1];
 
             _powerWizardSetup = new PowerWizardSetup(Template);
             TemplateHelper.CreateDiagram(Template, Setup);

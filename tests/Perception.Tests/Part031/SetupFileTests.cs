@@ -26,15 +26,7 @@ namespace Perception.Tests.Part031
             string file = Path.Combine(Part009.MainProgram.TempFolder(), "setup.pVWB");
             using (var engine = new GHSEngineFixture())
             {
-                CtrlRecorder recorder = engine.AddMainframe("GHS-3102").Recorders.Add("A");
-                recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.PN_M003;
-                for (int n = 1; n <= 6; n++)
-                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
-                recorder.TimerCounterChannels.Add("T01");
-                recorder.TimerCounterChannels.Add("T02");
-                CtrlEventChannel events = recorder.EventChannels.Add("Events");
-                for (int n = 1; n <= 12; n++)
-                    events.EventBits.Add("E" + n);
+                CtrlRecorder recorder = GHSEngineFixture.AddM003Recorder(engine.AddMainframe("GHS-3102"));
                 using (var saved = new PowerWizardSetup(PWTemplateType.Mains_Star))
                 {
                     TemplateHelper.CreateDiagram(PWTemplateType.Mains_Star, saved);
