@@ -1,14 +1,16 @@
 // Stand-in for the ActiveX wrapper AxTimeDisplayLib.AxTimeDisplay: the display engine's time display
 // control. It holds the traces, the active trace and the cursor positions that the program or a
-// test sets, and answers the display values ("Cursor1.XPosition", ...) from them.
+// test sets, and answers the display values ("Cursor1.XPosition", ...) from them. It is the time display
+// component (TimeDisplayLib.ITimeDisplay) the program reaches through COM; nothing is drawn, it has no views.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using TimeDisplayLib;
 using TimeView;
 
 namespace AxTimeDisplayLib
 {
-    public class AxTimeDisplay : Control
+    public class AxTimeDisplay : Control, ITimeDisplay
     {
         private readonly List<DTrace> _traces = new List<DTrace>();
         private readonly double[] _cursorX = new double[3];
@@ -38,6 +40,28 @@ namespace AxTimeDisplayLib
         }
 
         public ReviewModeType ReviewType { get; set; }
+
+        /// <summary>The name and user name of the display component holding the control.</summary>
+        string ITimeDisplay.Name { get { return Parent?.Name; } }
+        public string UserName { get { return Parent?.Name; } }
+
+        DLayout ITimeDisplay.Layout { get { return CtlLayout; } }
+
+        public bool SingleView { get; set; }
+        public bool ShowPageSelect { get; set; }
+        public bool ShowReplayControls { get; set; }
+        public bool ShowTimeScaleIndicator { get; set; }
+        public AcquisitionState AcquisitionState { get; set; }
+        public bool DrawingVisible { get; set; } = true;
+
+        public void SwitchViews(DisplayModeType mode)
+        {
+        }
+
+        public void GetView(DisplayModeType mode, out IDView view)
+        {
+            view = null;
+        }
 
         /// <summary>The layout (pages, panes, traces) the display shows, as its engine built it: the control's own at first.</summary>
         public DLayout CtlLayout { get; set; } = new DisplayLayout();
@@ -96,6 +120,17 @@ namespace AxTimeDisplayLib
         public void ConvertRelativeTraceTimeToDisplayTime(DTrace trace, double traceTime, ref double displayTime)
         {
             displayTime = trace == null ? traceTime : traceTime - trace.TriggerTime;
+        }
+
+        void ITimeDisplay.ConvertRelativeTraceTimeToDisplayTime(DTrace trace, double traceTime, out double displayTime)
+        {
+            displayTime = 0;
+            ConvertRelativeTraceTimeToDisplayTime(trace, traceTime, ref displayTime);
+        }
+
+        public void ConvertDisplayTimeToRelativeTraceTime(DTrace trace, double displayTime, out double traceTime)
+        {
+            traceTime = trace == null ? displayTime : displayTime + trace.TriggerTime;
         }
 
         /// <summary>One named value of the display and its unit; NaN for a name the display does not hold.</summary>

@@ -22,7 +22,7 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys, export.
     /// </summary>
     internal static class Program
     {
@@ -59,6 +59,7 @@ namespace Perception.Tests.ProgramHost
                     case "formulasheet": failure = FormulaSheet(workbook); break;
                     case "sheets": failure = InMessageLoop(workbook, new string[0], count => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
                     case "userkeys": failure = InMessageLoop(workbook, new string[0], count => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
+                    case "export": failure = Export(workbook, folder); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -415,6 +416,40 @@ namespace Perception.Tests.ProgramHost
                 return "user key pane not loaded";
             key = (FormulaKeyButton)Descendants(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
             return key.Formula == "6*7" ? null : "formula key loaded as " + key.Formula;
+        }
+
+        /// <summary>
+        /// A CSV recording loaded as the active recording (its loader registered as the program does past its licence
+        /// check), its two channels shown in a display of a "Sheet": File > ExportRecording into another folder writes
+        /// the recording's names, units, times and values.
+        /// </summary>
+        private static string Export(Workbook workbook, string folder)
+        {
+            var lines = new List<string> { "Recording title:;run1", "Recording path:;" + folder, "Time format:;Relative", "Start time:;2024 45 13:05:30.5", "Time;Force;Current", "s;N;A" };
+            for (int i = 0; i < 12; i++)
+                lines.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:G15};{1:R};{2:R}", i * 0.001, 1.5 + i, -2.0 * i));
+            string recording = Path.Combine(folder, "run1.csv");
+            File.WriteAllLines(recording, lines);
+            string exported = Path.Combine(folder, "export", "run1.csv");
+            Directory.CreateDirectory(Path.GetDirectoryName(exported));
+            GlobalManager.Instance.RecordingManager.FileLoaders.RegisterLoader(new Perception.Recording.Loader.CSV.CSVRecordingLoader());
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                if (count > 0)
+                    return !File.Exists(exported) ? string.Empty : File.ReadAllLines(exported).Skip(4).SequenceEqual(lines.Skip(4)) ? null : "exported: " + File.ReadAllText(exported);
+                RecordingSupport.Manager.OpenRecordings.OpenRecording(recording, "Active");
+                ISheet sheet = SheetManager.Instance.Create(SheetManager.Instance.SheetTypes.First(t => t.FullName == "Perception.UserSheet"));
+                GlobalManager.Instance.InternalWorkbench.AddSheetToParent(PrimaryWorkbook, sheet);
+                var display = (Perception.Components.Display)((IUserSheet)sheet).AddComponent<IDisplay>();
+                Perception.Components.DisplayHelper.AddTrace(display, 1, 1, "Active.Group1.Recorder1.Force");
+                Perception.Components.DisplayHelper.AddTrace(display, 1, 1, "Active.Group1.Recorder1.Current");
+                return ClickForDialog<Perception.ManagedExport.ExportFramework.Views.ExportDialog>(FindMenuItem(PrimaryWorkbook, "File", "ExportRecording"), dialog =>
+                {
+                    dialog.Controls.OfType<TextBox>().First().Text = Path.GetDirectoryName(exported);
+                    dialog.AcceptButton.PerformClick();
+                    return null;
+                }) ?? string.Empty;
+            });
         }
 
         private static UserKeysControl UserKeysPane()
