@@ -2440,6 +2440,7 @@ namespace Perception
             {
                 ValueLoggerDialog frm = new ValueLoggerDialog();
                 frm.ShowDialog(this);
+                this.DXperience.MenuBars.UpdateToolBar(ToolBarType.Logbook);
             }
             catch (Exception exc)
             {

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using Perception.Common;
 using Perception.Controls;
 using Perception.Controls.ValueLogger;
@@ -22,7 +24,7 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, logconfig, clearlog, openinexcel, scriptmanager, formulasheet, sheets, userkeys.
     /// </summary>
     internal static class Program
     {
@@ -51,7 +53,10 @@ namespace Perception.Tests.ProgramHost
                     case "startfile": failure = StartFile(workbook, Path.Combine(folder, "Start.pVWB")); break;
                     case "fileopen": failure = FileOpen(workbook, Path.Combine(folder, "Open.pVWB")); break;
                     case "filenew": failure = FileNew(workbook); break;
-                    case "append": failure = Append(workbook); break;
+                    case "append": failure = Append(workbook, Path.Combine(folder, "log.xml")); break;
+                    case "logconfig": failure = LogConfiguration(workbook, Path.Combine(folder, "log.xml")); break;
+                    case "clearlog": failure = ClearLog(workbook, Path.Combine(folder, "log.xml")); break;
+                    case "openinexcel": failure = OpenInExcel(workbook, Path.Combine(folder, "log.xml")); break;
                     case "scriptmanager": failure = ScriptManager(workbook); break;
                     case "preferences": failure = Preferences(workbook); break;
                     case "gettingstarted": failure = GettingStarted(); break;
@@ -91,15 +96,26 @@ namespace Perception.Tests.ProgramHost
             return workbench.CurrentVwb == file ? null : "current file " + workbench.CurrentVwb;
         }
 
-        /// <summary>Clicks Logfile > Enable in the main window's menu: the value logger's manual entries switch.</summary>
+        /// <summary>
+        /// Clicks Logfile > Enable in the main window's menu (on, then off): the value logger's manual entries switch, and the
+        /// menu shows it, Enable checked and Append to log offered only while they are on.
+        /// </summary>
         private static string Menu(Workbook workbook)
         {
-            ToolStripItem enable = FindMenuItem(workbook, "Logfile", "Enable");
+            var enable = (ToolStripMenuItem)FindMenuItem(workbook, "Logfile", "Enable");
             if (enable == null)
                 return "no Logfile > Enable in the menu";
-            bool before = ValueLogger.Instance.AllowManualEntries;
-            enable.PerformClick();
-            return ValueLogger.Instance.AllowManualEntries != before ? null : "handler not run";
+            ValueLogger.Instance.AllowManualEntries = !enable.Checked;
+            for (int click = 0; click < 2; click++)
+            {
+                bool before = ValueLogger.Instance.AllowManualEntries;
+                enable.PerformClick();
+                if (ValueLogger.Instance.AllowManualEntries == before)
+                    return "handler not run";
+                if (enable.Checked == before || FindMenuItem(workbook, "Logfile", "Append to log").Enabled == before)
+                    return "menu shows manual entries " + (before ? "on" : "off");
+            }
+            return null;
         }
 
         /// <summary>
@@ -195,20 +211,100 @@ namespace Perception.Tests.ProgramHost
             });
         }
 
-        /// <summary>Logfile > Append shows its progress dialog while the entry is made, and no failure is reported.</summary>
-        private static string Append(Workbook workbook)
+        /// <summary>
+        /// Logfile > Append to log (its progress dialog shown, no failure reported) twice: the log file holds two Log entries,
+        /// each the time and the chosen pool entries' values and units; with overwrite on a third leaves two; with manual
+        /// entries off nothing is added.
+        /// </summary>
+        private static string Append(Workbook workbook, string file)
         {
             var errors = new StringWriter();
             Trace.Listeners.Add(new TextWriterTraceListener(errors) { Filter = new EventTypeFilter(SourceLevels.Error) });
-            ValueLogger.Instance.AllowManualEntries = true;
+            ValueLogger logger = ValueLogger.Instance;
+            PoolValue("Test.P", 12.5, "W");
+            PoolValue("Test.u", 0.25, "%");
+            logger.FileName = file;
+            logger.PoolEntries = new StringCollection { "Test.P", "Test.u" };
+            logger.OverWriteEntry = false;
+            logger.AllowManualEntries = true;
+            workbook.DXperience.MenuBars.UpdateToolBar(ToolBarType.Logbook);
             return InMessageLoop(workbook, new string[0], count =>
             {
-                int entries = ValueLogger.Instance.Entries.Count;
-                FindMenuItem(PrimaryWorkbook, "Logfile", "Append to log").PerformClick();
+                ToolStripItem append = FindMenuItem(PrimaryWorkbook, "Logfile", "Append to log");
+                append.PerformClick();
+                append.PerformClick();
                 if (errors.ToString().Length > 0)
                     return errors.ToString();
-                return ValueLogger.Instance.Entries.Count == entries + 1 ? null : "no entry";
+                XmlNodeList entries = LogEntries(file);
+                if (entries.Count != 2 || entries.Cast<XmlNode>().Any(e => e["Date_and_Time"].InnerText == "" || e["Test.P"].InnerText != "12.5"
+                    || e["Test.P_Units"].InnerText != "W" || e["Test.u"].InnerText != "0.25" || e["Test.u_Units"].InnerText != "%"))
+                    return "log: " + File.ReadAllText(file);
+                logger.OverWriteEntry = true;
+                append.PerformClick();
+                logger.AllowManualEntries = false;
+                Workbook.PerformManualLogEntry(PrimaryWorkbook);
+                return LogEntries(file).Count == 2 ? null : "entries after overwrite and with manual entries off: " + LogEntries(file).Count;
             });
+        }
+
+        /// <summary>
+        /// Logfile > Configuration lists the pool's entries; one checked, the file given, manual entries and overwrite on and
+        /// OK: the value logger keeps them.
+        /// </summary>
+        private static string LogConfiguration(Workbook workbook, string file)
+        {
+            PoolValue("Test.P", 12.5, "W");
+            ValueLogger logger = ValueLogger.Instance;
+            logger.AllowManualEntries = logger.OverWriteEntry = false;
+            logger.PoolEntries = new StringCollection();
+            string failure = ClickForDialog<ValueLoggerDialog>(FindMenuItem(workbook, "Logfile", "Configuration"), dialog =>
+            {
+                var list = Descendants(dialog).OfType<CheckedListBox>().Single();
+                if (!list.Items.Contains("Test.P"))
+                    return "pool entry not offered";
+                list.SetItemChecked(list.Items.IndexOf("Test.P"), true);
+                Descendants(dialog).OfType<TextBox>().Single().Text = file;
+                foreach (CheckBox box in Descendants(dialog).OfType<CheckBox>())
+                    box.Checked = true;
+                ((Button)dialog.AcceptButton).PerformClick();
+                return null;
+            });
+            if (failure != null)
+                return failure;
+            return logger.FileName == file && logger.PoolEntries.Cast<string>().SequenceEqual(new[] { "Test.P" }) && logger.AllowManualEntries && logger.OverWriteEntry
+                ? null : "not kept";
+        }
+
+        /// <summary>Logfile > Clear Log: the log file is left without entries.</summary>
+        private static string ClearLog(Workbook workbook, string file)
+        {
+            ValueLogger.Instance.FileName = file;
+            ValueLogger.Instance.Log(LogEntryType.Automatic, false, workbook);
+            FindMenuItem(workbook, "Logfile", "Clear Log").PerformClick();
+            return LogEntries(file).Count == 0 ? null : "entries left: " + LogEntries(file).Count;
+        }
+
+        /// <summary>Logfile > Open In Excel, the spreadsheet program not reachable: the user is told so, with the log file's name.</summary>
+        private static string OpenInExcel(Workbook workbook, string file)
+        {
+            ValueLogger.Instance.FileName = file;
+            return ClickForDialog<SimpleDialog>(FindMenuItem(workbook, "Logfile", "Open In Excel"), dialog =>
+                dialog.Message.Contains("not available") && dialog.Message.Contains(file) ? null : dialog.Message);
+        }
+
+        private static void PoolValue(string name, double value, string unit)
+        {
+            DataSrcManager.PoolEntry entry = DataManagerWrapper.DataManager.PoolEntries[name];
+            entry.EntryType = DataSrcManager.PoolEntryType.Value;
+            entry.Value = value;
+            entry.Unit = unit;
+        }
+
+        private static XmlNodeList LogEntries(string file)
+        {
+            var log = new XmlDocument();
+            log.Load(file);
+            return log.DocumentElement.SelectNodes("Log");
         }
 
         /// <summary>Script > Manager: the action search of its dialog finds the program's four open actions.</summary>

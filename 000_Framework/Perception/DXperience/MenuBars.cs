@@ -144,8 +144,17 @@ namespace Perception.DXperience
                     pair.Value.Enabled = userSheet;
         }
 
+        /// <summary>The Logbook items follow the value logger: Enable checked and Append to log offered while manual entries are on.</summary>
         public void UpdateToolBar(ToolBarType toolBarType)
         {
+            BarItem item;
+            if (toolBarType != ToolBarType.Logbook)
+                return;
+            bool manualEntries = Controls.ValueLogger.ValueLogger.Instance.AllowManualEntries;
+            if (_items.TryGetValue("Menu_Logfile_Enable", out item))
+                ((BarCheckItem)item).Checked = manualEntries;
+            if (_items.TryGetValue("Menu_Logfile_Append_to_log", out item))
+                item.Enabled = manualEntries;
         }
 
         /// <summary>Shows the toolbar items of the active sheet again (the sheet changed them).</summary>

@@ -395,6 +395,41 @@ namespace Perception.Properties
 
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::System.Collections.Specialized.StringCollection ValueLogEntries
+        {
+            get { return ((global::System.Collections.Specialized.StringCollection)(this["ValueLogEntries"])); }
+            set { this["ValueLogEntries"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public global::System.String ValueLogFile
+        {
+            get { return ((global::System.String)(this["ValueLogFile"])); }
+            set { this["ValueLogFile"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public global::System.Boolean ValueLogManualEntries
+        {
+            get { return ((global::System.Boolean)(this["ValueLogManualEntries"])); }
+            set { this["ValueLogManualEntries"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public global::System.Boolean ValueLogOverwrite
+        {
+            get { return ((global::System.Boolean)(this["ValueLogOverwrite"])); }
+            set { this["ValueLogOverwrite"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public global::System.Boolean WarnForUnsupportedMF
         {

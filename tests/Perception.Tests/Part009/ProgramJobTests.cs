@@ -46,7 +46,7 @@ namespace Perception.Tests.Part009
         }
 
         [Fact]
-        public void AClickOnAMenuItemRunsItsHandler()
+        public void LogfileEnableSwitchesManualEntriesAndTheMenuShowsIt()
         {
             AssertJob("menu");
         }
@@ -76,9 +76,27 @@ namespace Perception.Tests.Part009
         }
 
         [Fact]
-        public void LogfileAppendShowsItsDialogAndLogsAnEntry()
+        public void LogfileAppendWritesTheChosenValuesIntoTheLogFile()
         {
             AssertJob("append");
+        }
+
+        [Fact]
+        public void LogfileConfigurationKeepsTheFileEntriesAndSwitches()
+        {
+            AssertJob("logconfig");
+        }
+
+        [Fact]
+        public void LogfileClearLogEmptiesTheLogFile()
+        {
+            AssertJob("clearlog");
+        }
+
+        [Fact]
+        public void LogfileOpenInExcelTellsTheSpreadsheetProgramIsNotThereNamingTheFile()
+        {
+            AssertJob("openinexcel");
         }
 
         [Fact]
