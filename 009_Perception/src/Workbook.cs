@@ -1553,7 +1553,9 @@ namespace Perception
                     return;
                 }
 
-                LoadExperimentResult loadExperimentResult = Experiment.Instance.Load(this);
+                // A recent experiment's item (File > LUExperiment) holds its file.
+                string recent = menuItem == null ? null : menuItem.Tag as string;
+                LoadExperimentResult loadExperimentResult = recent != null ? Experiment.Instance.Load(recent) : Experiment.Instance.Load(this);
 
                 HandleLoadExperimentResult(this, loadExperimentResult);
             }

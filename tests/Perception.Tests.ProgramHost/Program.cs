@@ -22,7 +22,7 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys, recentexperiments, saveexperimentas.
     /// </summary>
     internal static class Program
     {
@@ -51,6 +51,8 @@ namespace Perception.Tests.ProgramHost
                     case "startfile": failure = StartFile(workbook, Path.Combine(folder, "Start.pVWB")); break;
                     case "fileopen": failure = FileOpen(workbook, Path.Combine(folder, "Open.pVWB")); break;
                     case "filenew": failure = FileNew(workbook); break;
+                    case "recentexperiments": failure = RecentExperiments(workbook, Path.Combine(folder, "Run1.pNRF"), Path.Combine(folder, "Run2.pNRF")); break;
+                    case "saveexperimentas": failure = SaveExperimentAs(workbook, Path.Combine(folder, "Run1.pNRF")); break;
                     case "append": failure = Append(workbook); break;
                     case "scriptmanager": failure = ScriptManager(workbook); break;
                     case "preferences": failure = Preferences(workbook); break;
@@ -195,6 +197,65 @@ namespace Perception.Tests.ProgramHost
             });
         }
 
+        /// <summary>
+        /// Two experiments loaded: File > LUExperiment lists them, the last first; choosing the other loads it as
+        /// File > LoadExperiment does; Clear empties the list.
+        /// </summary>
+        private static string RecentExperiments(Workbook workbook, string first, string second)
+        {
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                if (count == 0)
+                {
+                    foreach (string file in new[] { first, second })
+                    {
+                        GlobalManager.Instance.InternalWorkbench.SaveInto(file);
+                        Experiment.Instance.Load(file);
+                    }
+                    return string.Empty;
+                }
+                ToolStripItem[] items = RecentExperimentItems();
+                if (items.Length < 3 || items[0].Text != second || items[1].Text != first || items.Last().Text != "Clear")
+                    return "listed: " + string.Join(", ", items.Select(i => i.Text));
+                items[1].PerformClick();
+                string active = RecordingSupport.Manager.OpenRecordings.ActiveRecording.FullPath;
+                if (active != first)
+                    return "active recording " + active;
+                RecentExperimentItems().Last().PerformClick();
+                items = RecentExperimentItems();
+                return items.Length == 1 ? null : "left after Clear: " + items.Length;
+            });
+        }
+
+        /// <summary>The items of File > LUExperiment as the sub menu shows them when it opens.</summary>
+        private static ToolStripItem[] RecentExperimentItems()
+        {
+            var recent = (ToolStripMenuItem)FindMenuItem(PrimaryWorkbook, "File", "LUExperiment");
+            var file = (ToolStripMenuItem)recent.OwnerItem;
+            file.ShowDropDown();
+            recent.ShowDropDown();
+            ToolStripItem[] items = recent.DropDownItems.Cast<ToolStripItem>().ToArray();
+            file.HideDropDown();
+            return items;
+        }
+
+        /// <summary>An experiment loaded, File > SaveExperimentAs and its "..." open the file dialog for experiments.</summary>
+        private static string SaveExperimentAs(Workbook workbook, string file)
+        {
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                if (count == 0)
+                {
+                    GlobalManager.Instance.InternalWorkbench.SaveInto(file);
+                    Experiment.Instance.Load(file);
+                    return string.Empty;
+                }
+                return ClickForDialog<Form>(FindMenuItem(PrimaryWorkbook, "File", "SaveExperimentAs"), saveCopy =>
+                    ClickForDialog<Form>(Descendants(saveCopy).OfType<Button>().First(b => b.Text == "...").PerformClick, fileDialog =>
+                        Descendants(fileDialog).OfType<ComboBox>().Any(c => c.Items.Cast<object>().Any(i => i.ToString() == "Experiments (*.pNRF)")) ? null : "no filter for experiments"));
+            });
+        }
+
         /// <summary>Logfile > Append shows its progress dialog while the entry is made, and no failure is reported.</summary>
         private static string Append(Workbook workbook)
         {
@@ -263,14 +324,19 @@ namespace Perception.Tests.ProgramHost
             return ClickForDialog<PreferencesDialog>(preferences, PreferencesPages);
         }
 
-        /// <summary>Clicks the item; once its dialog shows, checks it and closes it. "no dialog" when none showed.</summary>
         private static string ClickForDialog<T>(ToolStripItem item, Func<T, string> check) where T : Form
+        {
+            return ClickForDialog(item.PerformClick, check);
+        }
+
+        /// <summary>Clicks; once its dialog (the newest form of the type) shows, checks it and closes it. "no dialog" when none showed.</summary>
+        private static string ClickForDialog<T>(Action click, Func<T, string> check) where T : Form
         {
             string failure = "no dialog";
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
-                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                T dialog = Application.OpenForms.OfType<T>().LastOrDefault();
                 if (dialog == null || !dialog.Visible)
                     return;
                 timer.Stop();
@@ -278,7 +344,7 @@ namespace Perception.Tests.ProgramHost
                 dialog.Close();
             };
             timer.Start();
-            item.PerformClick();
+            click();
             timer.Dispose();
             return failure;
         }

@@ -19,6 +19,9 @@ namespace Perception.DXperience
         /// <summary>Handlers that switch something on and off: shown as check items.</summary>
         private static readonly string[] s_checkItems = { "Menu_Window_AutomationProgress", "Menu_Logfile_Enable", "Menu_File_Definer_Mode" };
 
+        /// <summary>The File sub menu of the recent experiments (Settings.LUExperiments) with its Clear; each opens as File > LoadExperiment.</summary>
+        private const string RecentExperiments = "LUExperiment";
+
         private readonly DXperience _owner;
         private readonly Dictionary<string, BarItem> _items = new Dictionary<string, BarItem>();
         private readonly Dictionary<string, BarSubItem> _menus = new Dictionary<string, BarSubItem>();
@@ -76,7 +79,7 @@ namespace Perception.DXperience
                     string[] parts = handler.Name.Split('_');
                     BarItem item = CreateItem(handler);
                     string group = parts.Length > 3 ? parts[2] : null;
-                    bool shared = group != null
+                    bool shared = group == RecentExperiments || group != null
                         && !menuHandlers.Exists(h => h.Name.Split('_').Length == 3 && h.Name.Split('_')[2] == group)
                         && menuHandlers.FindAll(h => h.Name.Split('_').Length > 3 && h.Name.Split('_')[2] == group).Count > 1;
                     if (shared)
@@ -98,7 +101,30 @@ namespace Perception.DXperience
                     }
                 }
                 mainMenu.AddItem(menu);
+                BarSubItem recent;
+                if (subMenus.TryGetValue(RecentExperiments, out recent))
+                {
+                    BarItem clear = recent.ItemLinks[0].Item;
+                    MethodInfo load = handlers.Find(h => h.Name == "Menu_File_LoadExperiment");
+                    recent.Popup += (sender, e) => ShowRecentExperiments(recent, clear, load);
+                }
             }
+        }
+
+        /// <summary>Lists the recent experiments above Clear; the item of one holds its file in Tag.</summary>
+        private void ShowRecentExperiments(BarSubItem recent, BarItem clear, MethodInfo load)
+        {
+            recent.ItemLinks.Clear();
+            var settings = Common.ProgramProvider.Program as ISettings;
+            var files = settings == null ? null : settings.Settings["LUExperiments"] as System.Collections.Specialized.StringCollection;
+            if (files != null)
+                foreach (string file in files)
+                {
+                    var item = new BarButtonItem { Caption = file, Tag = file };
+                    item.ItemClick += (sender, e) => Invoke(load, e.Item);
+                    recent.AddItem(item);
+                }
+            recent.AddItem(clear);
         }
 
         private BarItem CreateItem(MethodInfo handler)

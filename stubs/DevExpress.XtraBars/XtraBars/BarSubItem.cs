@@ -21,6 +21,9 @@ namespace DevExpress.XtraBars
 
         public BarItemLinkCollection ItemLinks { get { return _itemLinks; } }
 
+        /// <summary>Raised when the sub menu is about to open.</summary>
+        public event System.EventHandler Popup;
+
         public BarItemLink AddItem(BarItem item)
         {
             return _itemLinks.Add(item);
@@ -31,6 +34,7 @@ namespace DevExpress.XtraBars
             var link = new ToolStripMenuItem();
             ApplyTo(link);
             Links.Add(link);
+            link.DropDownOpening += (s, e) => Popup?.Invoke(this, System.EventArgs.Empty);
             foreach (BarItemLink child in _itemLinks)
                 link.DropDownItems.Add(child.CreateStripItem(true));
             return link;
@@ -51,8 +55,11 @@ namespace DevExpress.XtraBars
             foreach (ToolStripItem l in Links)
             {
                 var menu = l as ToolStripMenuItem;
-                if (menu != null)
-                    menu.DropDownItems.Clear();
+                if (menu == null)
+                    continue;
+                foreach (ToolStripItem child in menu.DropDownItems)
+                    (child.Tag as BarItem)?.RemoveLink(child);
+                menu.DropDownItems.Clear();
             }
         }
     }

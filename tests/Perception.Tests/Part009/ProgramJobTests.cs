@@ -76,6 +76,18 @@ namespace Perception.Tests.Part009
         }
 
         [Fact]
+        public void TheFileMenuListsTheLoadedExperimentsAndOpensOne()
+        {
+            AssertJob("recentexperiments");
+        }
+
+        [Fact]
+        public void SaveExperimentAsOpensTheFileDialogForExperiments()
+        {
+            AssertJob("saveexperimentas");
+        }
+
+        [Fact]
         public void LogfileAppendShowsItsDialogAndLogsAnEntry()
         {
             AssertJob("append");

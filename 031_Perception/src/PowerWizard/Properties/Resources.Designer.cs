@@ -543,7 +543,7 @@ namespace Perception.PowerWizard.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to IDS_LOADMAPPING_FILTER.
+        ///   Looks up a localized string similar to Setpoint files (*.nss;*.csv;*.xml;*.pNRF)|*.nss;*.csv;*.xml;*.pNRF|All files (*.*)|*.*.
         /// </summary>
         internal static string IDS_LOADMAPPING_FILTER {
             get {
@@ -570,7 +570,7 @@ namespace Perception.PowerWizard.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to IDS_LOADSAVESETUP_FILTER_LOAD.
+        ///   Looks up a localized string similar to Power wizard setups (*.pVWB;*.cVWB;*.pNRF)|*.pVWB;*.cVWB;*.pNRF|All files (*.*)|*.*.
         /// </summary>
         internal static string IDS_LOADSAVESETUP_FILTER_LOAD {
             get {
@@ -579,7 +579,7 @@ namespace Perception.PowerWizard.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to IDS_LOADSAVESETUP_FILTER_SAVE.
+        ///   Looks up a localized string similar to Power wizard setups (*.pVWB;*.cVWB;*.pNRF)|*.pVWB;*.cVWB;*.pNRF.
         /// </summary>
         internal static string IDS_LOADSAVESETUP_FILTER_SAVE {
             get {
@@ -1191,7 +1191,7 @@ namespace Perception.PowerWizard.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to IDS_SAVEMAPPING_FILTER.
+        ///   Looks up a localized string similar to Setpoint files (*.nss)|*.nss|CSV files (*.csv)|*.csv|XML files (*.xml)|*.xml.
         /// </summary>
         internal static string IDS_SAVEMAPPING_FILTER {
             get {
