@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Xml;
 using Perception.Components;
 using Perception.Interfaces;
+using Perception.WavCalc;
 
 namespace Perception.UserKeys
 {
@@ -17,6 +18,11 @@ namespace Perception.UserKeys
 		/// present, since that element falls back to 0.
 		/// </summary>
 		private DisplayCursorKeyType m_CursorKeyType = DisplayCursorKeyType.X_Pos_Active_Cursor;
+
+		/// <summary>
+		/// The cursor navigation the key runs on the active display before it reads its value; none by default.
+		/// </summary>
+		private NavigationKeyActionInfo m_Navigation = new NavigationKeyActionInfo();
 
 		private System.ComponentModel.IContainer components;
 
@@ -53,6 +59,11 @@ namespace Perception.UserKeys
 				m_CursorKeyType = value;
 				InitButton();
 			}
+		}
+
+		public NavigationKeyActionInfo Navigation
+		{
+			get { return m_Navigation; }
 		}
 
 
@@ -133,6 +144,14 @@ namespace Perception.UserKeys
 			info.CursorKeyType = CursorKeyType;
 			info.UseRelativeTimeToTrigger = KeyContainer.UseRelativeTimeToTrigger;
 
+			// A key with a navigation moves the active cursor first, then reads the value there.
+			bool noNumber;
+			if (info.Display != null && (m_Navigation.NavigationAction != navigationSearchAction.None
+				|| m_Navigation.NavigationKey == navigationKey.GotoXPosition))
+			{
+				m_Navigation.Navigate(info.Display, out noNumber);
+			}
+
 			DisplayCursorKeyAction action = new DisplayCursorKeyAction();
 			action.DoKeyAction(info);			
 			return true;
@@ -143,6 +162,7 @@ namespace Perception.UserKeys
             base.BackToDefaults();
             Helper.ResetToDefaults("Key-Layout", typeof(DisplayCursorKeyButton), this);
 			CursorKeyType = DisplayCursorKeyType.X_Pos_Active_Cursor;
+			m_Navigation = new NavigationKeyActionInfo();
 		}
 
 		public override void CopyFrom(BaseKeyButton SourceKey)
@@ -164,6 +184,12 @@ namespace Perception.UserKeys
 
 			// Save specific configuration into this node
 			XmlHelper.CreateAndFillElement(xmlDoc, tempNode, "CursorKeyType", (double)CursorKeyType);
+			XmlHelper.CreateAndFillElement(xmlDoc, tempNode, "NavigationAction", m_Navigation.NavigationAction);
+			XmlHelper.CreateAndFillElement(xmlDoc, tempNode, "NavigationKey", m_Navigation.NavigationKey);
+			XmlHelper.CreateAndFillElement(xmlDoc, tempNode, "LevelCrossingType", m_Navigation.LevelCrossingType);
+			XmlHelper.CreateAndFillElement(xmlDoc, tempNode, "LevelCrossingLevel", m_Navigation.LevelCrossingLevel);
+			XmlHelper.CreateAndFillElement(xmlDoc, tempNode, "XPosition", m_Navigation.Xposition);
+			XmlHelper.CreateAndFillElement(xmlDoc, tempNode, "CenterDisplayOnCursor", m_Navigation.CenterDisplayOnCursor);
 
 			return true;
 		}
@@ -183,6 +209,15 @@ namespace Perception.UserKeys
 						// The cast does not check the value, so a number outside the enum is kept
 						// as is and SetDefaultImage leaves the image unchanged.
 						CursorKeyType = (DisplayCursorKeyType)nVal;
+						m_Navigation = new NavigationKeyActionInfo
+						{
+							NavigationAction = XmlHelper.GetElement(tempNode, "NavigationAction", navigationSearchAction.None),
+							NavigationKey = XmlHelper.GetElement(tempNode, "NavigationKey", navigationKey.SearchLeft),
+							LevelCrossingType = XmlHelper.GetElement(tempNode, "LevelCrossingType", CrossingType.LtoU),
+							LevelCrossingLevel = XmlHelper.GetElement(tempNode, "LevelCrossingLevel", string.Empty),
+							Xposition = XmlHelper.GetElement(tempNode, "XPosition", string.Empty),
+							CenterDisplayOnCursor = XmlHelper.GetElement(tempNode, "CenterDisplayOnCursor", false),
+						};
 					}
 				}
 			}

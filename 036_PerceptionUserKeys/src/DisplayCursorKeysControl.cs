@@ -41,7 +41,14 @@ namespace Perception.UserKeys
         public override void EditProperties()
         {
             base.EditProperties();
-            
+            EditProperties(this);
+        }
+
+        /// <summary>
+        /// Edits the keys in their properties form shown over the owner; the form's answer.
+        /// </summary>
+        internal DialogResult EditProperties(IWin32Window owner)
+        {
             // The dialog edits a copy of the container made by an XML round trip, so cancelling
             // leaves the live keys untouched.
             DisplayCursorKeysPropertiesForm KeysPropertiesForm = new DisplayCursorKeysPropertiesForm();
@@ -52,7 +59,8 @@ namespace Perception.UserKeys
             KeysPropertiesForm.InitialSelectedKey(m_SelectedControl);
             
             // Edit properties
-            if (KeysPropertiesForm.ShowDialog(this) == DialogResult.OK)
+            DialogResult result = KeysPropertiesForm.ShowDialog(owner);
+            if (result == DialogResult.OK)
             {
                 // Check for Datasource pool change
                 string[] cNewDatasourcePoolNames = KeysPropertiesForm.KeyContainer.GetDatasourcePoolNames();
@@ -69,6 +77,8 @@ namespace Perception.UserKeys
                 // Only reached on OK. The edited copy replaces the live settings wholesale.
                 this.DisplayCursorKeyContainer1.LoadFromXMLString(NewKeyContainerAsText);
             }            
+            KeysPropertiesForm.Dispose();
+            return result;
         }
 
         public override void SaveToXml(XmlDocument xmlDoc, XmlNode xmlNode)

@@ -14,7 +14,7 @@ namespace Perception.UserKeys
             m_SaveFileDialogTitle = "Save Display Cursor Keys Setup";
             m_OpenSaveFileDialogFilter = "Display Cursor Keys Setup File (.CKS)|*.CKS|All Files (*.*)|*.*";
             m_KeyContainer.Dock = DockStyle.Fill;
-            m_KeyPropertiesControl.Dock = DockStyle.Fill;
+            m_KeyPropertiesControl.Dock = DockStyle.Top;
             splitContainer1.Panel1.Controls.Add(m_KeyContainer);
             splitContainer1.Panel2.Controls.Add(m_KeyPropertiesControl);
             m_BaseKeyContainer = m_KeyContainer;

@@ -1,3 +1,4 @@
+using Perception.Components;
 using Perception.WavCalc;
 
 namespace Perception.UserKeys
@@ -12,5 +13,30 @@ namespace Perception.UserKeys
         /// <summary>A number, or the name of a pool variable holding it.</summary>
         public string Xposition { get; set; }
         public bool CenterDisplayOnCursor { get; set; }
+
+        /// <summary>
+        /// Moves the active cursor of the display; false when nothing is found, or (noNumber) when the level or position
+        /// it needs is no number.
+        /// </summary>
+        internal bool Navigate(Display display, out bool noNumber)
+        {
+            double level = 0.0, position = 0.0;
+            noNumber = (NavigationAction == navigationSearchAction.FindLevelCrossing && !GetNumber(LevelCrossingLevel, out level))
+                || (NavigationKey == navigationKey.GotoXPosition && !GetNumber(Xposition, out position));
+            return !noNumber && display.TimeDisplay.NavigateCursor((int)NavigationAction, (int)NavigationKey,
+                level, (int)LevelCrossingType, position, CenterDisplayOnCursor);
+        }
+
+        /// <summary>A number, the name of a pool variable holding one, or a formula of them.</summary>
+        private static bool GetNumber(string text, out double value)
+        {
+            value = double.NaN;
+            string error;
+            object obj = Helper.GetObjValue(text, out error);
+            if (!(obj is double))
+                return false;
+            value = (double)obj;
+            return !double.IsNaN(value);
+        }
     }
 }

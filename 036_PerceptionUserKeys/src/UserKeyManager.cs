@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Perception.Interfaces;
 using Perception.UserKeys.Scripting;
@@ -59,10 +60,14 @@ namespace Perception.UserKeys
                 _groups.Add(group);
         }
 
-        /// <summary>The cursor navigation keys have no properties to edit here.</summary>
+        /// <summary>
+        /// Edits the cursor navigation keys: the display cursor keys of the first user key pane shown (a closed pane's
+        /// keys are disposed). None when no pane is shown.
+        /// </summary>
         public DialogResult EditCursorNavigationProperties(IWin32Window owner)
         {
-            return DialogResult.None;
+            UserKeysControl keys = _groups.Select(g => g.KeysControl).OfType<UserKeysControl>().FirstOrDefault(c => !c.IsDisposed);
+            return keys == null ? DialogResult.None : keys.DisplayCursorKeys.EditProperties(owner);
         }
     }
 }

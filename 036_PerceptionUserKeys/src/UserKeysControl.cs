@@ -27,6 +27,12 @@ namespace Perception.UserKeys
             }
         }
 
+        /// <summary>The display cursor keys, which also navigate the display cursor.</summary>
+        internal DisplayCursorKeysControl DisplayCursorKeys
+        {
+            get { return (DisplayCursorKeysControl)_keyControls[2]; }
+        }
+
         /// <summary>The keys of the three controls as XML; each control writes its own node under one root.</summary>
         public string Keys
         {

@@ -22,7 +22,7 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys, navigationkeys.
     /// </summary>
     internal static class Program
     {
@@ -59,6 +59,7 @@ namespace Perception.Tests.ProgramHost
                     case "formulasheet": failure = FormulaSheet(workbook); break;
                     case "sheets": failure = InMessageLoop(workbook, new string[0], count => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
                     case "userkeys": failure = InMessageLoop(workbook, new string[0], count => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
+                    case "navigationkeys": failure = InMessageLoop(workbook, new string[0], count => NavigationKeys(workbook)); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -266,11 +267,17 @@ namespace Perception.Tests.ProgramHost
         /// <summary>Clicks the item; once its dialog shows, checks it and closes it. "no dialog" when none showed.</summary>
         private static string ClickForDialog<T>(ToolStripItem item, Func<T, string> check) where T : Form
         {
+            return ClickForDialog(item.PerformClick, check);
+        }
+
+        /// <summary>Clicks; once a modal dialog of the type shows, checks it and closes it. "no dialog" when none showed.</summary>
+        private static string ClickForDialog<T>(Action click, Func<T, string> check) where T : Form
+        {
             string failure = "no dialog";
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
-                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal);
                 if (dialog == null || !dialog.Visible)
                     return;
                 timer.Stop();
@@ -278,7 +285,7 @@ namespace Perception.Tests.ProgramHost
                 dialog.Close();
             };
             timer.Start();
-            item.PerformClick();
+            click();
             timer.Dispose();
             return failure;
         }
@@ -415,6 +422,50 @@ namespace Perception.Tests.ProgramHost
                 return "user key pane not loaded";
             key = (FormulaKeyButton)Descendants(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
             return key.Formula == "6*7" ? null : "formula key loaded as " + key.Formula;
+        }
+
+        /// <summary>
+        /// With a user key pane, Window > NavigationKeysProperties edits its display cursor keys: key 1 set to the next
+        /// level crossing of 2.5 (OK) moves the active display's cursor to the next rising crossing at each press; the
+        /// editor cancelled after another choice leaves the key as it was.
+        /// </summary>
+        private static string NavigationKeys(Workbook workbook)
+        {
+            FindMenuItem(workbook, "Window", "UserKeys AddNew").PerformClick();
+            // No screen loads a recording into a display yet: the active display shows a recorded channel's samples
+            // (1 s apart), rising through 2.5 at 3 s and 7 s.
+            var display = new Components.Display("Recording");
+            display.TimeDisplay.ActiveTrace = new TimeView.DTrace("Recording.Channel") { Samples = new double[] { 0, 1, 2, 3, 2, 1, 2, 3, 2 } };
+            ComponentManager.Instance.ActiveDisplay = display;
+
+            ToolStripItem properties = FindMenuItem(workbook, "Window", "NavigationKeysProperties");
+            string failure = ClickForDialog<DisplayCursorKeysPropertiesForm>(properties, dialog =>
+            {
+                Descendants(dialog).OfType<ComboBox>().First(c => c.Items.Contains("Next Level Crossing")).SelectedItem = "Next Level Crossing";
+                Button level = Descendants(dialog).OfType<Button>().First(b => b.Text == "Level / Position...");
+                string levelFailure = ClickForDialog<PerceptionForm>(level.PerformClick, form =>
+                {
+                    Descendants(form).OfType<TextBox>().First().Text = "2.5";
+                    form.AcceptButton.PerformClick();
+                    return null;
+                });
+                ((Button)dialog.Controls.Find("btnOK", true)[0]).PerformClick();
+                return levelFailure;
+            });
+            DisplayCursorKeysControl keys = Descendants(UserKeysPane()).OfType<DisplayCursorKeysControl>().First();
+            UserKeysPane().SelectedTab = (TabPage)keys.Parent;
+            var key = (DisplayCursorKeyButton)keys.KeyContainer.Buttons[0];
+            key.PerformClick();
+            if (failure != null || display.TimeDisplay.GetCursorPosition(1) != 3.0)
+                return failure ?? "cursor at " + display.TimeDisplay.GetCursorPosition(1);
+
+            failure = ClickForDialog<DisplayCursorKeysPropertiesForm>(properties, dialog =>
+            {
+                Descendants(dialog).OfType<ComboBox>().First(c => c.Items.Contains("Previous Trigger")).SelectedItem = "Previous Trigger";
+                return null;
+            });
+            key.PerformClick();
+            return failure ?? (display.TimeDisplay.GetCursorPosition(1) == 7.0 ? null : "after Cancel, cursor at " + display.TimeDisplay.GetCursorPosition(1));
         }
 
         private static UserKeysControl UserKeysPane()

@@ -49,27 +49,11 @@ namespace Perception.UserKeys.Scripting
             if (info == null)
                 return ScriptActionResult.Error;
 
-            double level = 0.0, position = 0.0;
-            if (info.NavigationAction == navigationSearchAction.FindLevelCrossing && !GetNumber(info.LevelCrossingLevel, out level))
+            bool noNumber;
+            bool moved = info.Navigate(display, out noNumber);
+            if (noNumber)
                 return Notify(context, Properties.Resources.IDS_ACTION_GOTO_TRIGGER_NO_NUMBER);
-            if (info.NavigationKey == navigationKey.GotoXPosition && !GetNumber(info.Xposition, out position))
-                return Notify(context, Properties.Resources.IDS_ACTION_GOTO_TRIGGER_NO_NUMBER);
-
-            bool moved = display.TimeDisplay.NavigateCursor((int)info.NavigationAction, (int)info.NavigationKey,
-                level, (int)info.LevelCrossingType, position, info.CenterDisplayOnCursor);
             return moved ? ScriptActionResult.Success : ScriptActionResult.Error;
-        }
-
-        /// <summary>A number, the name of a pool variable holding one, or a formula of them.</summary>
-        private static bool GetNumber(string text, out double value)
-        {
-            value = double.NaN;
-            string error;
-            object obj = Helper.GetObjValue(text, out error);
-            if (!(obj is double))
-                return false;
-            value = (double)obj;
-            return !double.IsNaN(value);
         }
 
         private ScriptActionResult Notify(IScriptContext context, string message)
