@@ -25,7 +25,7 @@ namespace Perception.Tests.ProgramHost
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
     /// filenew, append, logconfig, clearlog, openinexcel, scriptmanager, formulasheet, sheets, userkeys, export, recentexperiments,
-    /// saveexperimentas.
+    /// saveexperimentas, navigationkeys.
     /// </summary>
     internal static class Program
     {
@@ -68,6 +68,7 @@ namespace Perception.Tests.ProgramHost
                     case "sheets": failure = InMessageLoop(workbook, new string[0], count => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
                     case "userkeys": failure = InMessageLoop(workbook, new string[0], count => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
                     case "export": failure = Export(workbook, folder); break;
+                    case "navigationkeys": failure = InMessageLoop(workbook, new string[0], count => NavigationKeys(workbook)); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -427,14 +428,14 @@ namespace Perception.Tests.ProgramHost
             return ClickForDialog(item.PerformClick, check);
         }
 
-        /// <summary>Clicks; once its dialog (the newest form of the type) shows, checks it and closes it. "no dialog" when none showed.</summary>
+        /// <summary>Clicks; once its dialog (the newest modal form of the type) shows, checks it and closes it. "no dialog" when none showed.</summary>
         private static string ClickForDialog<T>(Action click, Func<T, string> check) where T : Form
         {
             string failure = "no dialog";
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
-                T dialog = Application.OpenForms.OfType<T>().LastOrDefault();
+                T dialog = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Modal);
                 if (dialog == null || !dialog.Visible)
                     return;
                 timer.Stop();
@@ -613,6 +614,50 @@ namespace Perception.Tests.ProgramHost
                     return null;
                 }) ?? string.Empty;
             });
+        }
+
+        /// <summary>
+        /// With a user key pane, Window > NavigationKeysProperties edits its display cursor keys: key 1 set to the next
+        /// level crossing of 2.5 (OK) moves the active display's cursor to the next rising crossing at each press; the
+        /// editor cancelled after another choice leaves the key as it was.
+        /// </summary>
+        private static string NavigationKeys(Workbook workbook)
+        {
+            FindMenuItem(workbook, "Window", "UserKeys AddNew").PerformClick();
+            // No screen loads a recording into a display yet: the active display shows a recorded channel's samples
+            // (1 s apart), rising through 2.5 at 3 s and 7 s.
+            var display = new Components.Display("Recording");
+            display.TimeDisplay.ActiveTrace = new TimeView.DTrace("Recording.Channel") { Samples = new double[] { 0, 1, 2, 3, 2, 1, 2, 3, 2 } };
+            ComponentManager.Instance.ActiveDisplay = display;
+
+            ToolStripItem properties = FindMenuItem(workbook, "Window", "NavigationKeysProperties");
+            string failure = ClickForDialog<DisplayCursorKeysPropertiesForm>(properties, dialog =>
+            {
+                Descendants(dialog).OfType<ComboBox>().First(c => c.Items.Contains("Next Level Crossing")).SelectedItem = "Next Level Crossing";
+                Button level = Descendants(dialog).OfType<Button>().First(b => b.Text == "Level / Position...");
+                string levelFailure = ClickForDialog<PerceptionForm>(level.PerformClick, form =>
+                {
+                    Descendants(form).OfType<TextBox>().First().Text = "2.5";
+                    form.AcceptButton.PerformClick();
+                    return null;
+                });
+                ((Button)dialog.Controls.Find("btnOK", true)[0]).PerformClick();
+                return levelFailure;
+            });
+            DisplayCursorKeysControl keys = Descendants(UserKeysPane()).OfType<DisplayCursorKeysControl>().First();
+            UserKeysPane().SelectedTab = (TabPage)keys.Parent;
+            var key = (DisplayCursorKeyButton)keys.KeyContainer.Buttons[0];
+            key.PerformClick();
+            if (failure != null || display.TimeDisplay.GetCursorPosition(1) != 3.0)
+                return failure ?? "cursor at " + display.TimeDisplay.GetCursorPosition(1);
+
+            failure = ClickForDialog<DisplayCursorKeysPropertiesForm>(properties, dialog =>
+            {
+                Descendants(dialog).OfType<ComboBox>().First(c => c.Items.Contains("Previous Trigger")).SelectedItem = "Previous Trigger";
+                return null;
+            });
+            key.PerformClick();
+            return failure ?? (display.TimeDisplay.GetCursorPosition(1) == 7.0 ? null : "after Cancel, cursor at " + display.TimeDisplay.GetCursorPosition(1));
         }
 
         private static UserKeysControl UserKeysPane()

@@ -146,5 +146,11 @@ namespace Perception.Tests.Part009
         {
             AssertJob("export");
         }
+
+        [Fact]
+        public void NavigationKeysPropertiesSetsAKeyThatMovesTheDisplayCursorToTheNextLevelCrossing()
+        {
+            AssertJob("navigationkeys");
+        }
     }
 }
