@@ -38,9 +38,10 @@ namespace Perception.ILO.Engine
         /// <summary>The value at the channel's input, in the base unit of its electrical unit; NaN when none.</summary>
         public double ElectricalValue { get; set; } = double.NaN;
 
+        /// <summary>The value the channel gives: its input less the offset its last Zero took.</summary>
         public double GetElectricalValue()
         {
-            return ElectricalValue;
+            return ElectricalValue - _zeroOffset;
         }
 
         public int Index { get; set; }

@@ -51,9 +51,10 @@ namespace Perception.ILO.Engine
         /// <summary>The value at the channel's input; NaN when none.</summary>
         public double ElectricalValue { get; set; } = double.NaN;
 
+        /// <summary>The value the channel gives: its input less the offset its last Zero took.</summary>
         public double GetElectricalValue()
         {
-            return ElectricalValue;
+            return ElectricalValue - _zeroOffset;
         }
 
         public uint PrimaryColor { get; private set; }

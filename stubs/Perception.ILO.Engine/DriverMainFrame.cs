@@ -3,7 +3,8 @@
 // driver reported) and connects that. The mainframe then has a recorder for each recorder of the driver's mainframe
 // ("Recorder A", "Recorder B", ...), each with a channel for each channel of the driver's recorder, named and enabled
 // as that channel reports; the recorders join the group of all recorders while connected. The data pool gets the
-// mainframe's system status as the driver's mainframe reports it: "Hardware.<mainframe>.System.Recorders".
+// mainframe's system status as the driver's mainframe reports it: "Hardware.<mainframe>.System.Recorders". A reboot
+// is handed to the driver.
 using System.Xml.Linq;
 using DataSrcManager;
 using PerceptionDriver;
@@ -56,6 +57,12 @@ namespace Perception.ILO.Engine
                 _groupAll.Recorders.Remove(recorder);
             _driverMainFrame?.Disconnect();
             base.Disconnect();
+        }
+
+        /// <summary>The driver restarts its mainframe, named by the connection XML it reported.</summary>
+        public override void Reboot()
+        {
+            _driver.Reboot(_connectionXML, string.Empty);
         }
 
         private void Publish(string reading, double value)

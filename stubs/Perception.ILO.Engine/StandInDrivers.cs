@@ -2,7 +2,8 @@
 // configuration monitors (PerceptionDriver.IDrvConfigurationMonitor) of the driver assemblies in Drivers beside the
 // program, receives their _IDrvConfigurationMonitorEvents as a COM connection point would (events by name, run on the
 // thread that made the system) and polls them for mainframes. Each mainframe a driver reports is configured under its
-// name and connected through that driver (DriverMainFrame), and the system lists it among its connected mainframes.
+// name and connected through that driver (DriverMainFrame), and the system lists it among its connected mainframes;
+// one the driver reports gone (rebooted) is disconnected until the driver reports it again.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -80,6 +81,16 @@ namespace Perception.ILO.Engine
             }
         }
 
+        /// <summary>Disconnects the mainframe a driver reported gone (a reboot); it is connected again when reported back.</summary>
+        private void Disconnect(string name)
+        {
+            CtrlMainFrame mainFrame = _system.MainFrames.FirstOrDefault(m => m.Name == name);
+            if (mainFrame == null)
+                return;
+            mainFrame.Disconnect();
+            _system.MainFrames.Remove(mainFrame);
+        }
+
         public void Dispose()
         {
             foreach (IDrvConfigurationMonitor driver in _drivers)
@@ -101,14 +112,20 @@ namespace Perception.ILO.Engine
 
             public void NewMainframe(string ConnectionXML, string Name)
             {
-                if (_owner._context == null)
-                    _owner.Connect(_driver, ConnectionXML, Name);
-                else
-                    _owner._context.Post(state => _owner.Connect(_driver, ConnectionXML, Name), null);
+                OnEngineThread(() => _owner.Connect(_driver, ConnectionXML, Name));
             }
 
             public void MainframeDisconnected(string ConnectionXML, string Name)
             {
+                OnEngineThread(() => _owner.Disconnect(Name));
+            }
+
+            private void OnEngineThread(Action action)
+            {
+                if (_owner._context == null)
+                    action();
+                else
+                    _owner._context.Post(state => action(), null);
             }
 
             public void NetworkInformationChanged(string Name, string ConnectionXML, string SubnetMask, string MACAddress, int SampleRate, bool TimeSync)

@@ -11,5 +11,8 @@ namespace PerceptionDriver
 
         /// <summary>The driver's mainframe that the connection XML (as the driver reported it) names.</summary>
         void GetMainframe(string argumentsXML, out IDrvCtrlMainFrame mainframe);
+
+        /// <summary>Restarts the driver's mainframe that the connection XML names.</summary>
+        void Reboot(string NameOrAddress, string Password);
     }
 }

@@ -5,16 +5,20 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Hbm.Api.Common;
 using Perception.Common;
 using Perception.Controls;
+using Perception.Controls.Reboot_System;
 using Perception.Controls.ValueLogger;
 using Perception.Dialogs;
 using Perception.DXperience;
 using Perception.Interfaces;
+using Perception.ILO.Engine;
 using Perception.Ipc;
 using Perception.Scripting;
 using Perception.Settings.Controls;
 using Perception.UserKeys;
+using Perception.UserKeys.Scripting;
 
 namespace Perception.Tests.ProgramHost
 {
@@ -22,7 +26,8 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys, voicemark; balance and reboot with the stand-in devices of
+    /// the start setting.
     /// </summary>
     internal static class Program
     {
@@ -59,6 +64,9 @@ namespace Perception.Tests.ProgramHost
                     case "formulasheet": failure = FormulaSheet(workbook); break;
                     case "sheets": failure = InMessageLoop(workbook, new string[0], count => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
                     case "userkeys": failure = InMessageLoop(workbook, new string[0], count => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
+                    case "balance": failure = InMessageLoop(workbook, new string[0], count => Balance()); break;
+                    case "voicemark": failure = VoiceMark(workbook, Path.Combine(folder, "Active.pnrf")); break;
+                    case "reboot": failure = InMessageLoop(workbook, new string[0], count => Reboot()); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -415,6 +423,75 @@ namespace Perception.Tests.ProgramHost
                 return "user key pane not loaded";
             key = (FormulaKeyButton)Descendants(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
             return key.Formula == "6*7" ? null : "formula key loaded as " + key.Formula;
+        }
+
+        /// <summary>
+        /// Once the start setting's devices are connected, Control > Balance > Balance makes a channel with 0.25 V at its
+        /// input read 0, and Balance Undo gives the 0.25 back.
+        /// </summary>
+        private static string Balance()
+        {
+            CtrlRecorders recorders = GlobalManager.Instance.AcquisitionSystem.Groups.GroupAll.Recorders;
+            if (recorders.Count < 2)
+                return string.Empty;
+            CtrlChannel channel = recorders[1].Channels[1];
+            channel.ElectricalValue = 0.25;
+            ToolStripItemCollection balance = ((ToolStripDropDownItem)FindMenuItem(PrimaryWorkbook, "Control", "Balance")).DropDownItems;
+            balance.Cast<ToolStripItem>().Single(item => item.Text == "Balance").PerformClick();
+            double zeroed = channel.GetElectricalValue();
+            balance.Cast<ToolStripItem>().Single(item => item.Text == "Balance Undo").PerformClick();
+            return zeroed == 0 && channel.GetElectricalValue() == 0.25 ? null : "balanced " + zeroed + ", undone " + channel.GetElectricalValue();
+        }
+
+        /// <summary>
+        /// With a recording active (started 10 s ago) and a display on a "Sheet", Control > VoiceMark twice gives the display
+        /// one voice mark, 10 s into the recording; the next voice mark key moves the display's cursor to it.
+        /// </summary>
+        private static string VoiceMark(Workbook workbook, string recording)
+        {
+            File.WriteAllText(recording, string.Empty);
+            File.SetLastWriteTimeUtc(recording, DateTime.UtcNow.AddSeconds(-10));
+            RecordingSupport.Manager.OpenRecordings.OpenRecording(recording, "Active");
+            var sheet = (UserSheet)SheetManager.Instance.Create(typeof(UserSheet));
+            GlobalManager.Instance.InternalWorkbench.AddSheetToParent(workbook, sheet);
+            var display = (Components.Display)sheet.AddComponent<IDisplay>();
+            // The display the user works in.
+            ComponentManager.Instance.ActiveDisplay = display;
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                ToolStripItem voiceMark = FindMenuItem(PrimaryWorkbook, "Control", "VoiceMark");
+                voiceMark.PerformClick();
+                voiceMark.PerformClick();
+                List<double> marks = display.TimeDisplay.VoiceMarks;
+                if (marks.Count != 1 || marks[0] < 10 || marks[0] > 15)
+                    return "voice marks at " + string.Join(", ", marks);
+                new GoToNextVoiceMarkScriptAction().RunAction(null);
+                return display.TimeDisplay.GetCursorPosition(1) == marks[0] ? null : "cursor at " + display.TimeDisplay.GetCursorPosition(1);
+            });
+        }
+
+        /// <summary>
+        /// Once the start setting's devices are connected, Control > Reboot lists both; with Left checked, OK reboots the
+        /// Left device through the engine and its driver, and leaves Right alone.
+        /// </summary>
+        private static string Reboot()
+        {
+            if (GlobalManager.Instance.AcquisitionSystem.MainFrames.Count < 2)
+                return string.Empty;
+            string failure = ClickForDialog<RebootSystemsForm>(FindMenuItem(PrimaryWorkbook, "Control", "Reboot"), dialog =>
+            {
+                CheckedListBox mainFrames = dialog.Controls.OfType<CheckedListBox>().Single();
+                string[] names = mainFrames.Items.Cast<CtrlMainFrame>().Select(m => m.Name).ToArray();
+                if (names.Length != 2)
+                    return "listed: " + string.Join(", ", names);
+                mainFrames.SetItemChecked(Array.IndexOf(names, "Left"), true);
+                dialog.AcceptButton.PerformClick();
+                return null;
+            });
+            // The driver waits for the rebooted device to come back: the engine's end stops it.
+            GlobalManager.Instance.AcquisitionSystem.Dispose();
+            string reboots = string.Join(", ", DaqEnvironment.GetInstance().NetworkDevices.Select(d => d.Name + " " + d.RebootCount));
+            return failure ?? (reboots == "Left 1, Right 0" ? null : "reboots: " + reboots);
         }
 
         private static UserKeysControl UserKeysPane()

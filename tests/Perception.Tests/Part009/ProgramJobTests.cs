@@ -37,6 +37,21 @@ namespace Perception.Tests.Part009
             }
         }
 
+        /// <summary>The job, with two stand-in devices (Left with two channels, Right with one) the program's start connects.</summary>
+        private static void AssertJobWithDevices(string job)
+        {
+            string drivers = Part015.DriverStartTests.InstallDriverWithDevices("MX1609,Left,127.0.0.2,2;MX471,Right,127.0.0.3,1");
+            try
+            {
+                AssertJob(job);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(Hbm.Api.Common.DaqEnvironment.DevicesSetting, null);
+                Directory.Delete(drivers, true);
+            }
+        }
+
         [Theory]
         [InlineData("workbench.pVWB")]
         [InlineData("workbench.cVWB")]
@@ -109,6 +124,24 @@ namespace Perception.Tests.Part009
         public void AUserKeyPaneOffersTheThreeKindsOfKeysAndKeepsThemWithTheWorkbench()
         {
             AssertJob("userkeys");
+        }
+
+        [Fact]
+        public void ControlBalanceZeroesAChannelAndUndoGivesItsValueBack()
+        {
+            AssertJobWithDevices("balance");
+        }
+
+        [Fact]
+        public void ControlVoiceMarkTwiceMarksTheActiveRecordingWhereTheNextVoiceMarkKeyFindsIt()
+        {
+            AssertJob("voicemark");
+        }
+
+        [Fact]
+        public void ControlRebootRebootsTheCheckedDeviceAlone()
+        {
+            AssertJobWithDevices("reboot");
         }
     }
 }

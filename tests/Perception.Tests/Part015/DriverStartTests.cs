@@ -15,6 +15,21 @@ namespace Perception.Tests.Part015
     public class DriverStartTests
     {
         /// <summary>
+        /// Puts the built driver into Drivers beside the running program (the test output) and the devices into the
+        /// start setting; gives the Drivers folder, to be deleted with the setting when done.
+        /// </summary>
+        internal static string InstallDriverWithDevices(string devices)
+        {
+            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            string built = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "009_Perception", "bin", output.Name, "Drivers", "Perception.Driver.CommonAPI.dll");
+            string drivers = Path.Combine(output.FullName, "Drivers");
+            Directory.CreateDirectory(drivers);
+            File.Copy(built, Path.Combine(drivers, Path.GetFileName(built)), true);
+            Environment.SetEnvironmentVariable(DaqEnvironment.DevicesSetting, devices);
+            return drivers;
+        }
+
+        /// <summary>
         /// The build puts the driver into Drivers beside the main program; the engine, as the program's start
         /// creates it, loads it from beside the running program and polls it: the devices of the start setting
         /// become the engine's connected mainframes, made and connected through the driver, with the driver's
@@ -23,12 +38,7 @@ namespace Perception.Tests.Part015
         [Fact]
         public void TheProgramsStartConnectsTheDevicesOfTheStartSetting()
         {
-            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string built = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "009_Perception", "bin", output.Name, "Drivers", "Perception.Driver.CommonAPI.dll");
-            string drivers = Path.Combine(output.FullName, "Drivers");
-            Directory.CreateDirectory(drivers);
-            File.Copy(built, Path.Combine(drivers, Path.GetFileName(built)), true);
-            Environment.SetEnvironmentVariable(DaqEnvironment.DevicesSetting, "MX1609,Left,127.0.0.2,2;MX471,Right,127.0.0.3,1");
+            string drivers = InstallDriverWithDevices("MX1609,Left,127.0.0.2,2;MX471,Right,127.0.0.3,1");
             DaqEnvironment.Reset();
             WCommonApiFactory.DestroyInstance();
             CtrlAcquisitionSystemFactory.Reset();
