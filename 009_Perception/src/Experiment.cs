@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows.Forms;
 using Perception.Common;
 using Perception.Interfaces;
-using Perception.NSS;
 using RecordingInterface;
 
 namespace Perception
@@ -23,26 +22,23 @@ namespace Perception
         /// <summary>The experiment's file, empty before one is loaded.</summary>
         public string FileName { get; private set; } = string.Empty;
 
-        public bool CanSave
+        /// <summary>The experiment's recording while it is open.</summary>
+        private IExperiment Recording
         {
-            get { return !string.IsNullOrEmpty(FileName) && File.Exists(FileName); }
+            get { return RecordingSupport.Manager.OpenRecordings.GetItemByPath(FileName)?.RecordingInterface as IExperiment; }
         }
 
-        /// <summary>The root storage and its "System" storage of the experiment's file.</summary>
+        public bool CanSave
+        {
+            get { return Recording?.CanSave ?? false; }
+        }
+
+        /// <summary>The root storage and its "System" storage of the experiment's recording.</summary>
         public void GetStorages(out object root, out object system)
         {
             root = null;
             system = null;
-            if (!CanSave)
-                return;
-            INSSStorage rootStorage;
-            new NSSFiles().OpenStorage(FileName, nssFlags.READ | nssFlags.OPENEXIST, out rootStorage);
-            if (rootStorage == null)
-                return;
-            INSSStorage systemStorage;
-            rootStorage.OpenStorage("System", nssFlags.READ | nssFlags.OPENEXIST, out systemStorage);
-            root = rootStorage;
-            system = systemStorage;
+            Recording?.GetStorages(out root, out system);
         }
 
         void IExperiment.Load(string fileName, bool asActive, bool loadWorkbench, bool silent)

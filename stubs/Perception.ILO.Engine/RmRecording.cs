@@ -1,13 +1,16 @@
 // Stand-in for the engine's recording entry (COM type library Perception.ILO.Engine): a recording file in an
-// archive folder.
+// archive folder; as an experiment, it holds a workbench in its NSS storages.
 using System;
 using System.IO;
+using Perception.NSS;
 
 namespace Perception.ILO.Engine
 {
-    public class RmRecording : RecordingInterface.IRecording
+    public class RmRecording : RecordingInterface.IRecording, RecordingInterface.IExperiment
     {
         private readonly RmArchiveFolder _folder;
+        private INSSStorage _root;
+        private INSSStorage _system;
 
         public RmRecording(string fullPath, RmArchiveFolder folder)
         {
@@ -45,6 +48,30 @@ namespace Perception.ILO.Engine
         {
             if (File.Exists(FullPath))
                 File.Delete(FullPath);
+        }
+
+        public bool CanSave
+        {
+            get { return File.Exists(FullPath); }
+        }
+
+        /// <summary>The root storage and its "System" storage of the recording's file, read once while it is open.</summary>
+        public void GetStorages(out object root, out object system)
+        {
+            if (_system == null && CanSave)
+            {
+                new NSSFiles().OpenStorage(FullPath, nssFlags.READ | nssFlags.OPENEXIST, out _root);
+                _root?.OpenStorage("System", nssFlags.READ | nssFlags.OPENEXIST, out _system);
+            }
+            root = _system == null ? null : _root;
+            system = _system;
+        }
+
+        /// <summary>The recording becomes the file's; its storages are read anew.</summary>
+        public void Load(string fileName, bool asActive, bool loadWorkbench, bool silent)
+        {
+            FullPath = fileName;
+            _root = _system = null;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys, experiment.
     /// </summary>
     internal static class Program
     {
@@ -59,6 +59,7 @@ namespace Perception.Tests.ProgramHost
                     case "formulasheet": failure = FormulaSheet(workbook); break;
                     case "sheets": failure = InMessageLoop(workbook, new string[0], count => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
                     case "userkeys": failure = InMessageLoop(workbook, new string[0], count => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
+                    case "experiment": failure = InMessageLoop(workbook, new string[0], count => ExperimentSavedAndClosed(Path.Combine(folder, "Test.pNRF"))); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -415,6 +416,24 @@ namespace Perception.Tests.ProgramHost
                 return "user key pane not loaded";
             key = (FormulaKeyButton)Descendants(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
             return key.Formula == "6*7" ? null : "formula key loaded as " + key.Formula;
+        }
+
+        /// <summary>
+        /// An experiment (a recording file holding a workbench) loaded, changed and saved; File > CloseExperiment closes
+        /// its recording; loaded again, it shows the change.
+        /// </summary>
+        private static string ExperimentSavedAndClosed(string file)
+        {
+            SaveBench(file);
+            Experiment.Instance.Load(file);
+            PrimaryWorkbook.UserName = "changed";
+            if (!GlobalManager.Instance.SaveActiveOpenExperiment())
+                return "not saved";
+            FindMenuItem(PrimaryWorkbook, "File", "CloseExperiment").PerformClick();
+            if (RecordingSupport.Manager.OpenRecordings.ActiveRecording != null)
+                return "not closed";
+            Experiment.Instance.Load(file);
+            return PrimaryWorkbook.UserName == "changed" ? null : "loaded as " + PrimaryWorkbook.UserName;
         }
 
         private static UserKeysControl UserKeysPane()

@@ -110,5 +110,11 @@ namespace Perception.Tests.Part009
         {
             AssertJob("userkeys");
         }
+
+        [Fact]
+        public void AnExperimentLoadedChangedAndSavedKeepsTheChangeAndClosesWithItsMenuItem()
+        {
+            AssertJob("experiment");
+        }
     }
 }
