@@ -281,7 +281,7 @@ namespace Perception
                 SaveAs(owner);
                 return;
             }
-            SaveInto(CurrentVwb);
+            Vwb.Instance.SaveAs(CurrentVwb, NssRegion.eAllExceptData);
             m_Reverter.MakeBackup(CurrentVwb);
         }
 
@@ -291,7 +291,7 @@ namespace Perception
             {
                 if (dialog.ShowDialog(owner) != DialogResult.OK)
                     return;
-                SaveInto(dialog.FileName);
+                Vwb.Instance.SaveAs(dialog.FileName, NssRegion.eAllExceptData);
                 CurrentVwb = dialog.FileName;
                 m_Reverter.MakeBackup(CurrentVwb);
                 Misc.SetWorkbookTitle(PrimaryWorkbook as Form);
@@ -307,7 +307,7 @@ namespace Perception
         public void SaveAsDefault()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(DefaultVwb));
-            SaveInto(DefaultVwb);
+            Vwb.Instance.SaveAs(DefaultVwb, NssRegion.eAllExceptData);
         }
 
         /// <summary>Writes the workbench into the file; the current file stays what it was.</summary>

@@ -3,6 +3,8 @@
 // that its start setting or a test asks for.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 using Perception.ILO.Engine.Interfaces;
 using Perception.Interfaces;
 
@@ -196,15 +198,38 @@ namespace Perception.ILO.Engine
             Groups.GroupAll.Trigger();
         }
 
-        /// <summary>Writes the system's settings: its type and configured mainframes, one per line.</summary>
+        /// <summary>
+        /// Writes the system's settings as XML: its type, the configured mainframes and each group with its recorders
+        /// and their channels.
+        /// </summary>
         public void Save(System.Runtime.InteropServices.ComTypes.IStream stream, bool clearDirty)
         {
-            var text = new System.Text.StringBuilder();
-            text.AppendLine(_type.ToString());
-            foreach (CfgMainFrame mainFrame in _configuration.All)
-                text.AppendLine(mainFrame.Name);
-            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text.ToString());
+            var groups = new XElement("Groups");
+            foreach (CtrlGroup group in Groups)
+                groups.Add(new XElement("Group", new XElement("Name", group.Name), new XElement("Recorders", group.Recorders.Cast<CtrlRecorder>().Select(RecorderSettings))));
+            var settings = new XElement("AcquisitionSystem", new XElement("Type", _type),
+                new XElement("MainFrames", _configuration.All.Select(m => new XElement("Name", m.Name))), groups);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(settings.ToString());
             stream.Write(bytes, bytes.Length, IntPtr.Zero);
+        }
+
+        private static XElement RecorderSettings(CtrlRecorder recorder)
+        {
+            return new XElement("Recorder",
+                new XElement("RecorderSettings", new XElement("RecorderInfoSettings", new XElement("PhysicalName", recorder.PhysicalName)),
+                    new XElement("RecorderCommonSettings", new XElement("Name", recorder.Name))),
+                new XElement("MainframeData", new XElement("Name", recorder.MainFrame?.Name)),
+                new XElement("Channels", recorder.Channels.Select(c => ChannelSettings(c.PhysicalName, c.Name,
+                    new XElement("ModeSpecific", new XElement("Range", new XElement("Span", c.Span)))))),
+                new XElement("TimerCounterChannels", recorder.TimerCounterChannels.Cast<CtrlTimerCounterChannel>().Select(c => ChannelSettings(c.PhysicalName, c.Name))),
+                new XElement("EventChannels", recorder.EventChannels.Cast<CtrlEventChannel>().Select(c =>
+                    new XElement("EventChannel", new XElement("EventBits", c.EventBits.Cast<CtrlEventBit>().Select(b => ChannelSettings(b.PhysicalName, b.Name)))))));
+        }
+
+        private static XElement ChannelSettings(string physicalName, string name, params object[] more)
+        {
+            return new XElement("Channel", new XElement("ChannelInfoSettings", new XElement("PhysicalName", physicalName)),
+                new XElement("Common", new XElement("Name", name)), more);
         }
 
         public void Dispose()
