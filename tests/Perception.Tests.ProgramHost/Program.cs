@@ -29,7 +29,7 @@ namespace Perception.Tests.ProgramHost
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
     /// filenew, append, logconfig, clearlog, openinexcel, scriptmanager, formulasheet, sheets, userkeys, export, recentexperiments,
-    /// saveexperimentas, navigationkeys, voicemark; balance and reboot with the stand-in devices of the start setting.
+    /// saveexperimentas, navigationkeys, voicemark, experiment; balance and reboot with the stand-in devices of the start setting.
     /// </summary>
     internal static class Program
     {
@@ -76,6 +76,7 @@ namespace Perception.Tests.ProgramHost
                     case "balance": failure = InMessageLoop(workbook, new string[0], count => Balance()); break;
                     case "voicemark": failure = VoiceMark(workbook, Path.Combine(folder, "Active.pnrf")); break;
                     case "reboot": failure = InMessageLoop(workbook, new string[0], count => Reboot()); break;
+                    case "experiment": failure = InMessageLoop(workbook, new string[0], count => ExperimentSavedAndClosed(Path.Combine(folder, "Test.pNRF"))); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -734,6 +735,24 @@ namespace Perception.Tests.ProgramHost
             GlobalManager.Instance.AcquisitionSystem.Dispose();
             string reboots = string.Join(", ", DaqEnvironment.GetInstance().NetworkDevices.Select(d => d.Name + " " + d.RebootCount));
             return failure ?? (reboots == "Left 1, Right 0" ? null : "reboots: " + reboots);
+        }
+
+        /// <summary>
+        /// An experiment (a recording file holding a workbench) loaded, changed and saved; File > CloseExperiment closes
+        /// its recording; loaded again, it shows the change.
+        /// </summary>
+        private static string ExperimentSavedAndClosed(string file)
+        {
+            SaveBench(file);
+            Experiment.Instance.Load(file);
+            PrimaryWorkbook.UserName = "changed";
+            if (!GlobalManager.Instance.SaveActiveOpenExperiment())
+                return "not saved";
+            FindMenuItem(PrimaryWorkbook, "File", "CloseExperiment").PerformClick();
+            if (RecordingSupport.Manager.OpenRecordings.ActiveRecording != null)
+                return "not closed";
+            Experiment.Instance.Load(file);
+            return PrimaryWorkbook.UserName == "changed" ? null : "loaded as " + PrimaryWorkbook.UserName;
         }
 
         private static UserKeysControl UserKeysPane()

@@ -185,5 +185,11 @@ namespace Perception.Tests.Part009
         {
             AssertJobWithDevices("reboot");
         }
+
+        [Fact]
+        public void AnExperimentLoadedChangedAndSavedKeepsTheChangeAndClosesWithItsMenuItem()
+        {
+            AssertJob("experiment");
+        }
     }
 }
