@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Perception.Interfaces;
 
 namespace Perception
@@ -15,10 +16,14 @@ namespace Perception
 
         public event EventHandler RestrictionsChanged;
 
-        /// <summary>Whether a menu item is allowed: it is unless restricted.</summary>
+        /// <summary>
+        /// Whether a menu item is allowed: it is unless its command is restricted (under its handler's name, as the menu
+        /// restrictions name it: HelpViewHelp is Menu_Help_ViewHelp); in the definer mode restricted items stay available.
+        /// </summary>
         public bool Allowed(MenuItemType item)
         {
-            return !_restrictions.IsRestricted(item.ToString());
+            return !_restrictions.IsRestricted("Menu_" + Regex.Replace(item.ToString(), "^[A-Z][a-z]+", "$0_"))
+                || (Common.ProgramProvider.Program != null && Common.ProgramProvider.Program.DefinerMode);
         }
 
         /// <summary>Restricts (or frees) a command by name.</summary>

@@ -7,6 +7,9 @@ namespace Perception
 
         public bool PasswordRequired { get { return !string.IsNullOrEmpty(_password); } }
 
+        /// <summary>The password as kept in the restrictions file.</summary>
+        internal string Password { get { return _password ?? string.Empty; } }
+
         public void SetPassword(string password)
         {
             _password = password;

@@ -2915,14 +2915,14 @@ namespace Perception
 
         protected override void WndProc(ref Message m)
         {
-            // For this message in the workbook itself, where the help menu item is allowed, the
-            // menu item handles it. Help is opened for any other focused form.
+            // For this message in the workbook itself, where the help menu item is restricted, no
+            // help is opened. Help is opened for any other focused form.
             if (m.Msg == 83)
             {
                 Form activeForm = GetActiveForm();
                 if (activeForm == this)
                 {
-                    var helpTopicsRestricted = PerceptionObjectManager.Instance.Allowed(MenuItemType.HelpViewHelp);
+                    var helpTopicsRestricted = !PerceptionObjectManager.Instance.Allowed(MenuItemType.HelpViewHelp);
                     if (helpTopicsRestricted)
                     {
                         // this will be handled dedicated to the Help menu item
@@ -3067,7 +3067,7 @@ namespace Perception
             {
                 if (m_ControlRestrictionsSetupForm == null)
                 {
-                    m_ControlRestrictionsSetupForm = new ControlRestrictionsSetupForm();
+                    m_ControlRestrictionsSetupForm = new ControlRestrictionsSetupForm(typeof(Perception.PowerWizard.PowerWizardRestrictionID));
                 }
 
                 if (m_ControlRestrictionsSetupForm != null)

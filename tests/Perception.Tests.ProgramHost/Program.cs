@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Perception.Common;
@@ -12,8 +13,11 @@ using Perception.Dialogs;
 using Perception.DXperience;
 using Perception.Interfaces;
 using Perception.Ipc;
+using Perception.PowerWizard;
+using Perception.Restrictions;
 using Perception.Scripting;
 using Perception.Settings.Controls;
+using Perception.Tests.Part010;
 using Perception.UserKeys;
 
 namespace Perception.Tests.ProgramHost
@@ -22,7 +26,8 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys, definerpassword, changepassword, controlrestrictions,
+    /// helprestricted, restrictionssave and restrictionsread (these two with the restrictions file after the job).
     /// </summary>
     internal static class Program
     {
@@ -31,6 +36,8 @@ namespace Perception.Tests.ProgramHost
         {
             try
             {
+                if (args.Length > 1)
+                    RestrictionsManager.FileName = args[1];
                 GlobalManager globalManager = GlobalManager.Instance;
 #pragma warning disable CS0618
                 ProgramProvider.Program = globalManager;
@@ -59,6 +66,12 @@ namespace Perception.Tests.ProgramHost
                     case "formulasheet": failure = FormulaSheet(workbook); break;
                     case "sheets": failure = InMessageLoop(workbook, new string[0], count => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
                     case "userkeys": failure = InMessageLoop(workbook, new string[0], count => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
+                    case "definerpassword": failure = InMessageLoop(workbook, new string[0], count => DefinerPassword()); break;
+                    case "changepassword": failure = InMessageLoop(workbook, new string[0], count => ChangePassword()); break;
+                    case "controlrestrictions": failure = InMessageLoop(workbook, new string[0], count => ControlRestrictions()); break;
+                    case "helprestricted": failure = InMessageLoop(workbook, new string[0], count => HelpRestricted(folder)); break;
+                    case "restrictionssave": failure = InMessageLoop(workbook, new string[0], count => RestrictionsSaved()); break;
+                    case "restrictionsread": failure = InMessageLoop(workbook, new string[0], count => RestrictionsRead()); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -421,6 +434,157 @@ namespace Perception.Tests.ProgramHost
         {
             var pane = (DockPanelPlus)PrimaryWorkbook.GetAllDockingPanes(PaneType.UserKeyGroup).FirstOrDefault();
             return pane == null ? null : pane.Control as UserKeysControl;
+        }
+
+        /// <summary>
+        /// Definer > SetPassword "abc"; File > Definer Mode: "wrong" is told and the password dialog stays, "abc" goes on to
+        /// the licence check, which the key stand-in refuses.
+        /// </summary>
+        private static string DefinerPassword()
+        {
+            string failure = Dialogs(new[] { "Definer", "SetPassword", "File", "Definer Mode" },
+                Typed<SetRestrictionsPasswordForm>(DialogResult.OK, "abc"),
+                Typed<EnterRestrictionsPasswordForm>(DialogResult.OK, "wrong"),
+                DialogDriver.MessageBox(Application.ProductName, DialogResult.OK),
+                Typed<EnterRestrictionsPasswordForm>(DialogResult.OK, "abc"));
+            if (failure != null)
+                return failure;
+            object licence = typeof(GlobalManager).GetField("m_bDefinerModeAllowed", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GlobalManager.Instance);
+            return licence != null && !GlobalManager.Instance.DefinerMode ? null : "licence not asked";
+        }
+
+        /// <summary>Definer > ChangePassword with a wrong old password is told and the dialog stays; with the right one it changes.</summary>
+        private static string ChangePassword()
+        {
+            string failure = Dialogs(new[] { "Definer", "SetPassword", "Definer", "ChangePassword" },
+                Typed<SetRestrictionsPasswordForm>(DialogResult.OK, "abc"),
+                Typed<ChangeRestrictionsPasswordForm>(DialogResult.OK, "bad", "xyz"),
+                DialogDriver.MessageBox(Application.ProductName, DialogResult.OK),
+                Typed<ChangeRestrictionsPasswordForm>(DialogResult.OK, "abc", "xyz"));
+            RestrictionsPassword password = GlobalManager.Instance.RestrictionsManager.RestrictionsPassword;
+            return failure ?? (password.Check("xyz") && !password.Check("abc") ? null : "password not changed");
+        }
+
+        /// <summary>
+        /// Definer > SetUpControlRestrictions lists the power wizard's restriction IDs; SaveSetup picked is restricted under its
+        /// ID, as the power wizard's components read the restriction of an item (the ID base with no callback is 0).
+        /// </summary>
+        private static string ControlRestrictions()
+        {
+            var listed = new List<string>();
+            string failure = Dialogs(new[] { "Definer", "SetUpControlRestrictions" }, Checked<ControlRestrictionsSetupForm>("SaveSetup", listed));
+            if (failure != null || !listed.SequenceEqual(Enum.GetNames(typeof(PowerWizardRestrictionID))))
+                return failure ?? "listed: " + string.Join(", ", listed);
+            return GlobalManager.Instance.RestrictionsManager.GetRestriction((int)PowerWizardRestrictionID.SaveSetup) != RestrictionsType.None ? null : "not restricted";
+        }
+
+        /// <summary>
+        /// F1 in the main window (WM_HELP as Windows hands it to the window) opens the manual (here the missing reader's message);
+        /// with Help > ViewHelp restricted in the menu restrictions the item is hidden and F1 opens nothing; in the definer mode
+        /// (its licence check passed) the restricted item is shown again, shaded.
+        /// </summary>
+        private static string HelpRestricted(string folder)
+        {
+            File.WriteAllText(Path.Combine(folder, "A02689 User Manual.pdf"), "%PDF");
+            Environment.SetEnvironmentVariable(Perception.Common.Helpers.InstallHelper.EnglishManualsVariable, folder);
+            if (HelpMessagesOnF1() != 1)
+                return "no help on F1";
+            string failure = Dialogs(new[] { "Definer", "SetUpMenuRestrictions" }, Checked<MenuRestrictionsSetupForm>("Menu_Help_ViewHelp", new List<string>()));
+            ToolStripItem viewHelp = FindMenuItem(PrimaryWorkbook, "Help", "ViewHelp");
+            if (failure != null || viewHelp.Available)
+                return failure ?? "ViewHelp still shown";
+            if (HelpMessagesOnF1() != 0)
+                return "help opened on F1";
+            typeof(GlobalManager).GetField("m_bDefinerMode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GlobalManager.Instance, true);
+            GlobalManager.Instance.FireDefinerModeChanged();
+            return viewHelp.Available && viewHelp.BackColor == System.Drawing.Color.LightGray ? null : "not shown shaded in the definer mode";
+        }
+
+        /// <summary>The message boxes shown when the main window gets WM_HELP.</summary>
+        private static int HelpMessagesOnF1()
+        {
+            Func<Form, bool> anyMessage = form =>
+            {
+                if (form.GetType().Name != "MessageBoxForm")
+                    return false;
+                form.DialogResult = DialogResult.OK;
+                return true;
+            };
+            using (var driver = new DialogDriver(anyMessage))
+            {
+                PrimaryWorkbook.Activate();
+                var message = Message.Create(PrimaryWorkbook.Handle, 83, IntPtr.Zero, IntPtr.Zero);
+                typeof(Workbook).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(PrimaryWorkbook, new object[] { message });
+                return 1 - driver.Remaining;
+            }
+        }
+
+        /// <summary>
+        /// Help > ViewHelp restricted and the password "abc" set; File > Definer Mode, "abc" and New password..., "abc" again and
+        /// Yes to keep it: both are written to the restrictions file.
+        /// </summary>
+        private static string RestrictionsSaved()
+        {
+            string failure = Dialogs(new[] { "Definer", "SetUpMenuRestrictions", "Definer", "SetPassword", "File", "Definer Mode" },
+                Checked<MenuRestrictionsSetupForm>("Menu_Help_ViewHelp", new List<string>()),
+                Typed<SetRestrictionsPasswordForm>(DialogResult.OK, "abc"),
+                Typed<EnterRestrictionsPasswordForm>(DialogResult.Yes, "abc"),
+                Typed<SetRestrictionsPasswordForm>(DialogResult.OK, "abc"),
+                DialogDriver.MessageBox(Application.ProductName, DialogResult.Yes));
+            return failure ?? (File.Exists(RestrictionsManager.FileName) ? null : "no restrictions file");
+        }
+
+        /// <summary>The program started again: Help > ViewHelp is hidden and the password "abc" is asked for.</summary>
+        private static string RestrictionsRead()
+        {
+            RestrictionsPassword password = GlobalManager.Instance.RestrictionsManager.RestrictionsPassword;
+            if (FindMenuItem(PrimaryWorkbook, "Help", "ViewHelp").Available)
+                return "ViewHelp shown";
+            return password.PasswordRequired && password.Check("abc") ? null : "password not kept";
+        }
+
+        /// <summary>Clicks the menu items (menu and caption in pairs) in turn; the dialogs they open are answered by the steps, all of them.</summary>
+        private static string Dialogs(string[] items, params Func<Form, bool>[] steps)
+        {
+            using (var driver = new DialogDriver(steps))
+            {
+                for (int i = 0; i < items.Length; i += 2)
+                    FindMenuItem(PrimaryWorkbook, items[i], items[i + 1]).PerformClick();
+                return driver.Remaining == 0 ? null : driver.Remaining + " dialogs not shown";
+            }
+        }
+
+        /// <summary>
+        /// A step: the texts into the password boxes (left to right) of the dialog of the type, then the answer, given from the dialog's own loop
+        /// (a refusal shows its message there, where the driver answers it).
+        /// </summary>
+        private static Func<Form, bool> Typed<T>(DialogResult answer, params string[] texts) where T : Form
+        {
+            return form =>
+            {
+                if (form.GetType() != typeof(T))
+                    return false;
+                TextBox[] boxes = form.Controls.OfType<TextBox>().OrderBy(b => b.Left).ToArray();
+                for (int i = 0; i < texts.Length; i++)
+                    boxes[i].Text = texts[i];
+                form.BeginInvoke((Action)(() => form.DialogResult = answer));
+                return true;
+            };
+        }
+
+        /// <summary>A step: the restrictions setup form of the type lists its items (into listed), the one named is checked, the form closed.</summary>
+        private static Func<Form, bool> Checked<T>(string item, List<string> listed) where T : Form
+        {
+            return form =>
+            {
+                if (form.GetType() != typeof(T))
+                    return false;
+                CheckedListBox list = form.Controls.OfType<CheckedListBox>().Single();
+                listed.AddRange(list.Items.Cast<object>().Select(i => i.ToString()));
+                list.SetItemChecked(listed.IndexOf(item), true);
+                form.Close();
+                return true;
+            };
         }
 
         /// <summary>The item of the main window's menu strip with the caption, in the top menu of the name.</summary>

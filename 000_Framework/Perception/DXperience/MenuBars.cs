@@ -262,14 +262,18 @@ namespace Perception.DXperience
             return copy;
         }
 
-        /// <summary>Hides the commands the restrictions manager restricts.</summary>
+        /// <summary>Hides the commands the restrictions manager restricts; in the definer mode they stay, shaded (as 031's items do).</summary>
         public void UpdateMenusAndToolbarRestrictions()
         {
             Interfaces.IRestrictionsManager restrictions = PerceptionObjectManager.Instance.RestrictionsObjectManager;
+            bool definerMode = Common.ProgramProvider.Program != null && Common.ProgramProvider.Program.DefinerMode;
             foreach (KeyValuePair<string, BarItem> pair in _items)
-                pair.Value.Visibility = restrictions != null && restrictions.IsRestricted(pair.Key)
-                    ? BarItemVisibility.Never
-                    : BarItemVisibility.Always;
+            {
+                bool restricted = restrictions != null && restrictions.IsRestricted(pair.Key);
+                pair.Value.Visibility = restricted && !definerMode ? BarItemVisibility.Never : BarItemVisibility.Always;
+                foreach (ToolStripItem link in pair.Value.Links)
+                    link.BackColor = restricted ? System.Drawing.Color.LightGray : System.Drawing.Color.Empty;
+            }
         }
     }
 }

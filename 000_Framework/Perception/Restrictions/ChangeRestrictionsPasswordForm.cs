@@ -12,7 +12,15 @@ namespace Perception.Restrictions
         public ChangeRestrictionsPasswordForm() : base("Change password", "Old and new password:", true)
         {
             Controls.Add(_old);
+            _old.BringToFront();
             Controls.Add(_new);
+            _new.BringToFront();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            e.Cancel = EnterRestrictionsPasswordForm.RefusedPassword(this, PerceptionObjectManager.Instance.RestrictionsObjectManager.RestrictionsPassword.Check(_old.Text));
+            base.OnFormClosing(e);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

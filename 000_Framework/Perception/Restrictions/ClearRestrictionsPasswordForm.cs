@@ -11,6 +11,13 @@ namespace Perception.Restrictions
         public ClearRestrictionsPasswordForm() : base("Clear password", "Restrictions password:", true)
         {
             Controls.Add(_password);
+            _password.BringToFront();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            e.Cancel = EnterRestrictionsPasswordForm.RefusedPassword(this, PerceptionObjectManager.Instance.RestrictionsObjectManager.RestrictionsPassword.Check(_password.Text));
+            base.OnFormClosing(e);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

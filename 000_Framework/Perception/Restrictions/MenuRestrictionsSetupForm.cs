@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Windows.Forms;
 
 namespace Perception.Restrictions
@@ -6,13 +8,19 @@ namespace Perception.Restrictions
     public class MenuRestrictionsSetupForm : Form
     {
         public MenuRestrictionsSetupForm(DXperience.DXperience dxperience)
+            : this("Menu restrictions", dxperience.MenuBars.Items.Keys, item => (string)item)
         {
-            Text = "Menu restrictions";
+        }
+
+        /// <summary>Lists the items, each checked that is restricted under the name it has there; checking one restricts it.</summary>
+        protected MenuRestrictionsSetupForm(string title, IEnumerable items, Func<object, string> restrictionName)
+        {
+            Text = title;
             StartPosition = FormStartPosition.CenterParent;
             var list = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
-            foreach (string name in dxperience.MenuBars.Items.Keys)
-                list.Items.Add(name, PerceptionObjectManager.Instance.RestrictionsObjectManager.IsRestricted(name));
-            list.ItemCheck += (s, e) => PerceptionObjectManager.Instance.SetRestricted((string)list.Items[e.Index], e.NewValue == CheckState.Checked);
+            foreach (object item in items)
+                list.Items.Add(item, PerceptionObjectManager.Instance.RestrictionsObjectManager.IsRestricted(restrictionName(item)));
+            list.ItemCheck += (s, e) => PerceptionObjectManager.Instance.SetRestricted(restrictionName(list.Items[e.Index]), e.NewValue == CheckState.Checked);
             Controls.Add(list);
         }
     }

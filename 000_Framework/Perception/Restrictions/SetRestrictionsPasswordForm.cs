@@ -11,6 +11,7 @@ namespace Perception.Restrictions
         public SetRestrictionsPasswordForm() : base("Set password", "New password:", true)
         {
             Controls.Add(_password);
+            _password.BringToFront();
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

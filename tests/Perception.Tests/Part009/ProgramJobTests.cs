@@ -110,5 +110,44 @@ namespace Perception.Tests.Part009
         {
             AssertJob("userkeys");
         }
+
+        [Fact]
+        public void DefinerModeRefusesAWrongPasswordAndGoesOnToItsLicenceWithTheRightOne()
+        {
+            AssertJob("definerpassword");
+        }
+
+        [Fact]
+        public void ChangePasswordRefusesAWrongOldPassword()
+        {
+            AssertJob("changepassword");
+        }
+
+        [Fact]
+        public void ControlRestrictionsRestrictThePowerWizardItemPicked()
+        {
+            AssertJob("controlrestrictions");
+        }
+
+        [Fact]
+        public void F1OpensNoHelpWithViewHelpRestrictedWhichTheDefinerModeShowsShaded()
+        {
+            AssertJob("helprestricted");
+        }
+
+        [Fact]
+        public void TheSavedPasswordAndMenuRestrictionAreInForceAfterTheNextStart()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "perception-restrictions-" + Guid.NewGuid().ToString("N") + ".txt");
+            try
+            {
+                AssertJob("restrictionssave " + file);
+                AssertJob("restrictionsread " + file);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
