@@ -3,6 +3,8 @@
 // that its start setting or a test asks for.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 using Perception.ILO.Engine.Interfaces;
 using Perception.Interfaces;
 
@@ -196,15 +198,46 @@ namespace Perception.ILO.Engine
             Groups.GroupAll.Trigger();
         }
 
-        /// <summary>Writes the system's settings: its type and configured mainframes, one per line.</summary>
+        /// <summary>
+        /// Writes the system's settings as the engine's settings XML: its type, its configured mainframes, and each group
+        /// (the group of all recorders first) with its recorders, their analog, timer/counter and event channels.
+        /// </summary>
         public void Save(System.Runtime.InteropServices.ComTypes.IStream stream, bool clearDirty)
         {
-            var text = new System.Text.StringBuilder();
-            text.AppendLine(_type.ToString());
-            foreach (CfgMainFrame mainFrame in _configuration.All)
-                text.AppendLine(mainFrame.Name);
-            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text.ToString());
+            var groups = new List<CtrlGroup> { Groups.GroupAll };
+            groups.AddRange(Groups.Cast<CtrlGroup>());
+            var settings = new XElement("AcquisitionSystem",
+                new XElement("IntegratedSystemType", _type),
+                new XElement("MainFrames", _configuration.All.Select(m => new XElement("MainFrame", new XElement("Name", m.Name), new XElement("Type", m.Type)))),
+                new XElement("Groups", groups.Select(g => new XElement("Group", new XElement("Name", g.Name),
+                    new XElement("Recorders", g.Recorders.Cast<CtrlRecorder>().Select(RecorderSettings))))));
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(settings.ToString());
             stream.Write(bytes, bytes.Length, IntPtr.Zero);
+        }
+
+        private static XElement RecorderSettings(CtrlRecorder recorder)
+        {
+            return new XElement("Recorder",
+                new XElement("MainframeData", new XElement("Name", recorder.MainFrame?.Name)),
+                new XElement("RecorderSettings",
+                    new XElement("RecorderInfoSettings", new XElement("PhysicalName", recorder.PhysicalName), new XElement("Type", recorder.RecorderType)),
+                    new XElement("RecorderCommonSettings", new XElement("Name", recorder.Name))),
+                new XElement("Channels", recorder.Channels.Select(c => ChannelSettings("Channel", c.PhysicalName, c.Name, new XElement("ModeSpecific", Range(c.UpperValue, c.LowerValue, c.ScalingUnits))))),
+                new XElement("TimerCounterChannels", recorder.TimerCounterChannels.Cast<CtrlTimerCounterChannel>().Select(c => ChannelSettings("Channel", c.PhysicalName, c.Name, new XElement("ModeSpecific", Range(c.UpperValue, c.LowerValue, c.TUM_Units))))),
+                new XElement("EventChannels", recorder.EventChannels.Cast<CtrlEventChannel>().Select(c => new XElement("Channel",
+                    new XElement("Common", new XElement("Name", c.Name)),
+                    new XElement("EventBits", c.EventBits.Cast<CtrlEventBit>().Select(b => ChannelSettings("EventBit", b.PhysicalName, b.Name)))))));
+        }
+
+        private static XElement ChannelSettings(string element, string physicalName, string name, params XElement[] modeSpecific)
+        {
+            return new XElement(element, new XElement("ChannelInfoSettings", new XElement("PhysicalName", physicalName)), new XElement("Common", new XElement("Name", name)), modeSpecific);
+        }
+
+        /// <summary>A range as span and offset (its middle).</summary>
+        private static XElement Range(double upper, double lower, string units)
+        {
+            return new XElement("Range", new XElement("Span", upper - lower), new XElement("Offset", (upper + lower) / 2), new XElement("Units", units));
         }
 
         public void Dispose()

@@ -1,17 +1,24 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Perception.Common;
 using Perception.Controls;
+using Perception.Controls.Dialogs.PrintSettings;
 using Perception.Controls.ValueLogger;
+using Perception.Core.Serialization;
 using Perception.Dialogs;
 using Perception.DXperience;
+using Perception.ILO.Engine;
 using Perception.Interfaces;
 using Perception.Ipc;
+using Perception.NSS;
+using Perception.NSS.Helper;
 using Perception.Scripting;
 using Perception.Settings.Controls;
 using Perception.UserKeys;
@@ -22,7 +29,7 @@ namespace Perception.Tests.ProgramHost
     /// Runs one job of the main program as its Main sets it up (kernel, provider, main window) and prints
     /// "ok" or "failed: ..."; exit code 0 when the job did what it should.
     /// Jobs: workbench.pVWB, workbench.cVWB, menu, handover, preferences, gettingstarted, edrivelicence, startfile, fileopen,
-    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys.
+    /// filenew, append, scriptmanager, formulasheet, sheets, userkeys, usersheetedit, printsettingsfile.
     /// </summary>
     internal static class Program
     {
@@ -59,6 +66,8 @@ namespace Perception.Tests.ProgramHost
                     case "formulasheet": failure = FormulaSheet(workbook); break;
                     case "sheets": failure = InMessageLoop(workbook, new string[0], count => SheetsSavedAndOpened(Path.Combine(folder, "sheets.pVWB"))); break;
                     case "userkeys": failure = InMessageLoop(workbook, new string[0], count => UserKeys(workbook, Path.Combine(folder, "keys.pVWB"))); break;
+                    case "usersheetedit": failure = InMessageLoop(workbook, new string[0], count => UserSheetEdit(Path.Combine(folder, "display.pDsp"))); break;
+                    case "printsettingsfile": failure = PrintSettingsFromFile(workbook, Path.Combine(folder, "run.pnrf")); break;
                     default: failure = "no such job"; break;
                 }
                 Console.WriteLine(failure == null ? "ok" : "failed: " + failure);
@@ -263,7 +272,10 @@ namespace Perception.Tests.ProgramHost
             return ClickForDialog<PreferencesDialog>(preferences, PreferencesPages);
         }
 
-        /// <summary>Clicks the item; once its dialog shows, checks it and closes it. "no dialog" when none showed.</summary>
+        /// <summary>
+        /// Clicks the item; once its dialog shows (and a file dialog it asks first is answered), checks it and closes it.
+        /// "no dialog" when none showed.
+        /// </summary>
         private static string ClickForDialog<T>(ToolStripItem item, Func<T, string> check) where T : Form
         {
             string failure = "no dialog";
@@ -271,7 +283,7 @@ namespace Perception.Tests.ProgramHost
             timer.Tick += (sender, e) =>
             {
                 T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
-                if (dialog == null || !dialog.Visible)
+                if (dialog == null || !dialog.Visible || FileDialog() != null)
                     return;
                 timer.Stop();
                 failure = check(dialog);
@@ -281,6 +293,35 @@ namespace Perception.Tests.ProgramHost
             item.PerformClick();
             timer.Dispose();
             return failure;
+        }
+
+        /// <summary>The file dialog shown (Mono's form of Open and Save As), or null.</summary>
+        private static Form FileDialog()
+        {
+            return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.GetType().DeclaringType == typeof(CommonDialog));
+        }
+
+        /// <summary>Answers the next file dialog as a user does: types the file name and presses Open or Save.</summary>
+        private static void AnswerFileDialog(string file)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = FileDialog();
+                if (dialog == null)
+                    return;
+                timer.Dispose();
+                Descendants(dialog).OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = file;
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+            timer.Start();
+        }
+
+        /// <summary>Whether the page shows nothing where the printout begins (the top left of its margins).</summary>
+        private static bool BlankPage(Image page)
+        {
+            var bitmap = (Bitmap)page;
+            return Enumerable.Range(100, 200).All(i => bitmap.GetPixel(i, i).ToArgb() == Color.White.ToArgb());
         }
 
         private static string PreferencesPages(PreferencesDialog dialog)
@@ -415,6 +456,58 @@ namespace Perception.Tests.ProgramHost
                 return "user key pane not loaded";
             key = (FormulaKeyButton)Descendants(keys).OfType<FormulaKeysControl>().First().KeyContainer.Buttons[0];
             return key.Formula == "6*7" ? null : "formula key loaded as " + key.Formula;
+        }
+
+        /// <summary>
+        /// A "Sheet" with a display: File > PrintPreview shows it; Edit > Copy and Paste add a second display, Copy To File
+        /// and Paste From File a third through the file; Edit > Delete removes one.
+        /// </summary>
+        private static string UserSheetEdit(string file)
+        {
+            var sheet = (UserSheet)SheetManager.Instance.Create(typeof(UserSheet));
+            GlobalManager.Instance.InternalWorkbench.AddSheetToParent(PrimaryWorkbook, sheet);
+            ((IUserSheet)sheet).AddComponent<IDisplay>();
+            string failure = ClickForDialog<PrintPreview>(FindMenuItem(PrimaryWorkbook, "File", "PrintPreview"), preview => BlankPage(preview.Pages[0]) ? "display not on the page" : null);
+            if (failure != null)
+                return failure;
+            var counts = new List<int>();
+            foreach (string command in new[] { "Copy", "Paste", "Copy To File", "Paste From File", "Delete" })
+            {
+                if (command.EndsWith("File"))
+                    AnswerFileDialog(file);
+                FindMenuItem(PrimaryWorkbook, "Edit", command).PerformClick();
+                counts.Add(sheet.Controls.OfType<IDisplay>().Count());
+            }
+            return string.Join(" ", counts) == "1 2 2 3 2" ? null : "displays after Copy, Paste, Copy To File, Paste From File, Delete: " + string.Join(" ", counts);
+        }
+
+        /// <summary>File > PrintSettingsFromFile asks for a recording; its engine settings, a recorder's channel among them, show as tables.</summary>
+        private static string PrintSettingsFromFile(Workbook workbook, string file)
+        {
+            CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
+            CtrlMainFrame mainFrame;
+            system.Configuration.Add("Rig 1").Connect(null, null, null, out mainFrame);
+            CtrlRecorder recorder = mainFrame.Recorders.Add("A");
+            recorder.Group = system.Groups.GroupAll;
+            recorder.Channels.Add("A01");
+            // The recording keeps the engine's settings in System/Settings/Settings.xml.
+            var settings = new PersistStream();
+            ((IPersistStreamInit)system).Save(settings, false);
+            NSSStorageHelper root = NSSStorageHelper.Create(file);
+            int written = 0;
+            root.CreateStorage("System").CreateStorage("Settings").CreateStream("Settings.xml", nssFlags.READ | nssFlags.WRITE).Write(settings.ToArray(), (int)settings.Length, ref written);
+            root.Flush();
+            return InMessageLoop(workbook, new string[0], count =>
+            {
+                AnswerFileDialog(file);
+                return ClickForDialog<PrintSettings>(FindMenuItem(PrimaryWorkbook, "File", "PrintSettingsFromFile"), dialog =>
+                {
+                    DataTable channels = dialog.Tables.FirstOrDefault(t => t.TableName == "Analog channels");
+                    if (channels == null || channels.Rows.Count != 1 || (string)channels.Rows[0]["Recorder"] != "A" || (string)channels.Rows[0]["Name"] != "A01")
+                        return "no table of the recorder's channel";
+                    return BlankPage(dialog.Pages[0]) ? "tables not on the page" : null;
+                });
+            });
         }
 
         private static UserKeysControl UserKeysPane()

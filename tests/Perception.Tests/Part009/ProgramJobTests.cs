@@ -110,5 +110,17 @@ namespace Perception.Tests.Part009
         {
             AssertJob("userkeys");
         }
+
+        [Fact]
+        public void ASheetPrintsItsDisplaysAndCopiesPastesAndDeletesThemThroughClipboardAndFile()
+        {
+            AssertJob("usersheetedit");
+        }
+
+        [Fact]
+        public void PrintSettingsFromFileShowsTheRecordingsSettingsAsTables()
+        {
+            AssertJob("printsettingsfile");
+        }
     }
 }
