@@ -46,9 +46,6 @@ namespace Perception.ILO.Engine
         CtrlRecorders Recorders { get; }
         void Disconnect();
 
-        /// <summary>Restarts the mainframe through its driver.</summary>
-        void Reboot();
-
         /// <summary>The mainframe's real-time formula database.</summary>
         IRTFormulaDBWrapper RTFormulaDB { get; }
         RTFSources RTFSources { get; }
@@ -202,16 +199,18 @@ namespace Perception.ILO.Engine
         }
 
         /// <summary>
-        /// Writes the system's settings as XML: its type, the configured mainframes and each group with its recorders
-        /// and their channels.
+        /// Writes the system's settings as the engine's settings XML: its type, its configured mainframes, and each group
+        /// (the group of all recorders first) with its recorders, their analog, timer/counter and event channels.
         /// </summary>
         public void Save(System.Runtime.InteropServices.ComTypes.IStream stream, bool clearDirty)
         {
-            var groups = new XElement("Groups");
-            foreach (CtrlGroup group in Groups)
-                groups.Add(new XElement("Group", new XElement("Name", group.Name), new XElement("Recorders", group.Recorders.Cast<CtrlRecorder>().Select(RecorderSettings))));
-            var settings = new XElement("AcquisitionSystem", new XElement("Type", _type),
-                new XElement("MainFrames", _configuration.All.Select(m => new XElement("Name", m.Name))), groups);
+            var groups = new List<CtrlGroup> { Groups.GroupAll };
+            groups.AddRange(Groups.Cast<CtrlGroup>());
+            var settings = new XElement("AcquisitionSystem",
+                new XElement("IntegratedSystemType", _type),
+                new XElement("MainFrames", _configuration.All.Select(m => new XElement("MainFrame", new XElement("Name", m.Name), new XElement("Type", m.Type)))),
+                new XElement("Groups", groups.Select(g => new XElement("Group", new XElement("Name", g.Name),
+                    new XElement("Recorders", g.Recorders.Cast<CtrlRecorder>().Select(RecorderSettings))))));
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(settings.ToString());
             stream.Write(bytes, bytes.Length, IntPtr.Zero);
         }
@@ -219,20 +218,26 @@ namespace Perception.ILO.Engine
         private static XElement RecorderSettings(CtrlRecorder recorder)
         {
             return new XElement("Recorder",
-                new XElement("RecorderSettings", new XElement("RecorderInfoSettings", new XElement("PhysicalName", recorder.PhysicalName)),
-                    new XElement("RecorderCommonSettings", new XElement("Name", recorder.Name))),
                 new XElement("MainframeData", new XElement("Name", recorder.MainFrame?.Name)),
-                new XElement("Channels", recorder.Channels.Select(c => ChannelSettings(c.PhysicalName, c.Name,
-                    new XElement("ModeSpecific", new XElement("Range", new XElement("Span", c.Span)))))),
-                new XElement("TimerCounterChannels", recorder.TimerCounterChannels.Cast<CtrlTimerCounterChannel>().Select(c => ChannelSettings(c.PhysicalName, c.Name))),
-                new XElement("EventChannels", recorder.EventChannels.Cast<CtrlEventChannel>().Select(c =>
-                    new XElement("EventChannel", new XElement("EventBits", c.EventBits.Cast<CtrlEventBit>().Select(b => ChannelSettings(b.PhysicalName, b.Name)))))));
+                new XElement("RecorderSettings",
+                    new XElement("RecorderInfoSettings", new XElement("PhysicalName", recorder.PhysicalName), new XElement("Type", recorder.RecorderType)),
+                    new XElement("RecorderCommonSettings", new XElement("Name", recorder.Name))),
+                new XElement("Channels", recorder.Channels.Select(c => ChannelSettings("Channel", c.PhysicalName, c.Name, new XElement("ModeSpecific", Range(c.UpperValue, c.LowerValue, c.ScalingUnits))))),
+                new XElement("TimerCounterChannels", recorder.TimerCounterChannels.Cast<CtrlTimerCounterChannel>().Select(c => ChannelSettings("Channel", c.PhysicalName, c.Name, new XElement("ModeSpecific", Range(c.UpperValue, c.LowerValue, c.TUM_Units))))),
+                new XElement("EventChannels", recorder.EventChannels.Cast<CtrlEventChannel>().Select(c => new XElement("Channel",
+                    new XElement("Common", new XElement("Name", c.Name)),
+                    new XElement("EventBits", c.EventBits.Cast<CtrlEventBit>().Select(b => ChannelSettings("EventBit", b.PhysicalName, b.Name)))))));
         }
 
-        private static XElement ChannelSettings(string physicalName, string name, params object[] more)
+        private static XElement ChannelSettings(string element, string physicalName, string name, params XElement[] modeSpecific)
         {
-            return new XElement("Channel", new XElement("ChannelInfoSettings", new XElement("PhysicalName", physicalName)),
-                new XElement("Common", new XElement("Name", name)), more);
+            return new XElement(element, new XElement("ChannelInfoSettings", new XElement("PhysicalName", physicalName)), new XElement("Common", new XElement("Name", name)), modeSpecific);
+        }
+
+        /// <summary>A range as span and offset (its middle).</summary>
+        private static XElement Range(double upper, double lower, string units)
+        {
+            return new XElement("Range", new XElement("Span", upper - lower), new XElement("Offset", (upper + lower) / 2), new XElement("Units", units));
         }
 
         public void Dispose()
@@ -357,11 +362,6 @@ namespace Perception.ILO.Engine
         public virtual void Disconnect()
         {
             Connected = false;
-        }
-
-        /// <summary>A mainframe no driver reported has no driver to restart it.</summary>
-        public virtual void Reboot()
-        {
         }
 
         private RTFormulaDBWrapper _rtFormulaDB;

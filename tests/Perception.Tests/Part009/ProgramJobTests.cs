@@ -230,5 +230,17 @@ namespace Perception.Tests.Part009
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ASheetPrintsItsDisplaysAndCopiesPastesAndDeletesThemThroughClipboardAndFile()
+        {
+            AssertJob("usersheetedit");
+        }
+
+        [Fact]
+        public void PrintSettingsFromFileShowsTheRecordingsSettingsAsTables()
+        {
+            AssertJob("printsettingsfile");
+        }
     }
 }
