@@ -46,6 +46,9 @@ namespace Perception.ILO.Engine
         CtrlRecorders Recorders { get; }
         void Disconnect();
 
+        /// <summary>Restarts the mainframe through its driver.</summary>
+        void Reboot();
+
         /// <summary>The mainframe's real-time formula database.</summary>
         IRTFormulaDBWrapper RTFormulaDB { get; }
         RTFSources RTFSources { get; }
@@ -362,6 +365,11 @@ namespace Perception.ILO.Engine
         public virtual void Disconnect()
         {
             Connected = false;
+        }
+
+        /// <summary>A mainframe no driver reported has no driver to restart it.</summary>
+        public virtual void Reboot()
+        {
         }
 
         private RTFormulaDBWrapper _rtFormulaDB;
