@@ -46,15 +46,18 @@ namespace Perception.ILO.Engine
                 }
                 Publish("System.Recorders", _driverMainFrame.RecorderCount);
             }
-            foreach (CtrlRecorder recorder in Recorders)
-                _groupAll.Recorders.Add(recorder);
+            // Devices reported at once connect on threads of their own: one adds its recorders to the group at a time.
+            lock (_groupAll)
+                foreach (CtrlRecorder recorder in Recorders)
+                    _groupAll.Recorders.Add(recorder);
             base.Connect(owner, connectionInfo, progress, out mainFrame);
         }
 
         public override void Disconnect()
         {
-            foreach (CtrlRecorder recorder in Recorders)
-                _groupAll.Recorders.Remove(recorder);
+            lock (_groupAll)
+                foreach (CtrlRecorder recorder in Recorders)
+                    _groupAll.Recorders.Remove(recorder);
             _driverMainFrame?.Disconnect();
             base.Disconnect();
         }

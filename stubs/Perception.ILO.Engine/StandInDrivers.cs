@@ -73,7 +73,8 @@ namespace Perception.ILO.Engine
             {
                 CtrlMainFrame connected;
                 mainFrame.Connect(this, null, null, out connected);
-                _system.MainFrames.Add(connected);
+                lock (_system.MainFrames)
+                    _system.MainFrames.Add(connected);
             }
             catch (Exception e)
             {
@@ -88,7 +89,8 @@ namespace Perception.ILO.Engine
             if (mainFrame == null)
                 return;
             mainFrame.Disconnect();
-            _system.MainFrames.Remove(mainFrame);
+            lock (_system.MainFrames)
+                _system.MainFrames.Remove(mainFrame);
         }
 
         public void Dispose()

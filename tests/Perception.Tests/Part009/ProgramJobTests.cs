@@ -9,6 +9,7 @@ namespace Perception.Tests.Part009
     /// The main program's jobs that open windows, each run by Perception.Tests.ProgramHost in a process of its
     /// own (under Mono, windows of a test's own UI thread make later dialog tests of the same process hang).
     /// </summary>
+    [Collection(nameof(Part015.DriverStartTests))]
     public class ProgramJobTests
     {
         internal static void AssertJob(string job)

@@ -12,6 +12,12 @@ using Xunit;
 
 namespace Perception.Tests.Part015
 {
+    /// <summary>
+    /// The tests that put the driver beside the running program and set the devices' start setting: every engine made
+    /// meanwhile in this process would connect those devices, so they run alone.
+    /// </summary>
+    [CollectionDefinition(nameof(DriverStartTests), DisableParallelization = true)]
+    [Collection(nameof(DriverStartTests))]
     public class DriverStartTests
     {
         /// <summary>
