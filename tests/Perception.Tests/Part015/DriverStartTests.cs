@@ -55,7 +55,7 @@ namespace Perception.Tests.Part015
                 MainframeConnectionHelper.Instance.Start();
                 CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
                 Stopwatch watch = Stopwatch.StartNew();
-                while (system.MainFrames.Count < 2 && watch.ElapsedMilliseconds < 10000)
+                while ((system.MainFrames.Count < 2 || system.Groups.GroupAll.Recorders.Count < 3) && watch.ElapsedMilliseconds < 10000)
                     Thread.Sleep(20);
                 Assert.Equal(new[] { "Left", "Right" }, system.MainFrames.Select(m => m.Name).OrderBy(n => n));
                 Assert.Equal(new[] { "Left In1", "Left In2", "Right In1" },

@@ -77,6 +77,9 @@ namespace Perception.Tests.Part027
             stream.Position = 0;
             var data = new MemoryStream();
             stream.CopyTo(data);
+            // The file is there before its data can be seen stored.
+            if (!File.Exists(fileName))
+                File.WriteAllText(fileName, string.Empty);
             lock (_files)
             {
                 List<KeyValuePair<string, byte[]>> entries;
@@ -85,8 +88,6 @@ namespace Perception.Tests.Part027
                 entries.RemoveAll(entry => entry.Key == name);
                 entries.Add(new KeyValuePair<string, byte[]>(name, data.ToArray()));
             }
-            if (!File.Exists(fileName))
-                File.WriteAllText(fileName, string.Empty);
             return true;
         }
 
