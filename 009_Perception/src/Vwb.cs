@@ -47,8 +47,7 @@ namespace Perception
         /// </summary>
         public void SaveAs(string fileName, NssRegion regions)
         {
-            Workbench.SaveInto(fileName);
-            using (Nss nss = Nss.CreateNssFile(fileName))
+            Workbench.SaveInto(fileName, nss =>
             {
                 if ((regions & NssRegion.AcquisitionSetup) != 0)
                 {
@@ -68,7 +67,7 @@ namespace Perception
                 }
                 if ((regions & NssRegion.eNssRegionReportTemplateInfo) != 0)
                     nss.Save(NssRegion.eNssRegionReportTemplateInfo, XmlStream(new XElement("ReportTemplateInfo")));
-            }
+            });
         }
 
         private static Stream XmlStream(XElement element)

@@ -313,6 +313,12 @@ namespace Perception
         /// <summary>Writes the workbench into the file; the current file stays what it was.</summary>
         public void SaveInto(string fileName)
         {
+            SaveInto(fileName, nss => { });
+        }
+
+        /// <summary>Writes the workbench into the file, and what saveRegions adds to it in the same write.</summary>
+        internal void SaveInto(string fileName, Action<Nss> saveRegions)
+        {
             if (File.Exists(fileName))
                 File.Delete(fileName);
             using (Nss nss = Nss.CreateNssFile(fileName))
@@ -320,6 +326,7 @@ namespace Perception
                 if (nss == null)
                     throw new IOException(string.Format(Properties.Resources.IDS_MSG_INVALIDNSSFILE, fileName));
                 SaveLayout(nss);
+                saveRegions(nss);
             }
         }
 
