@@ -12,7 +12,7 @@ namespace Perception
     /// Creates and keeps the sheets of the workbench. Sheet classes are found by their [SheetInfoRetriever] or
     /// [SheetInformationProvider] attribute in the assemblies beside the program.
     /// </summary>
-    public class SheetManager : ISheetManager, IManager<ISheet>, IDisposable
+    public class SheetManager : ISheetManager, IManager<ISheet>, IRestrictionsID_Callback, IDisposable
     {
         private static SheetManager s_instance;
         private readonly List<ISheet> _sheets = new List<ISheet>();
@@ -277,6 +277,19 @@ namespace Perception
         public bool IsCSISheet(ISheet sheet)
         {
             return sheet is ICSISheet;
+        }
+
+        /// <summary>The base restriction ID of the sheet that holds the component (its BaseRestrictions), -1 where there is none.</summary>
+        public int GetRestrictionsID(object component)
+        {
+            Control control = component as Control;
+            while (control != null && !(control is ISheet))
+                control = control.Parent;
+            var attribute = control == null ? null : (SheetInfoRetrieverAttribute)Attribute.GetCustomAttribute(control.GetType(), typeof(SheetInfoRetrieverAttribute));
+            var retriever = attribute == null ? null : Activator.CreateInstance(attribute.RetrieverType) as ISheetInfoRetriever;
+            object information = null;
+            retriever?.GetInformation(InformationItem.BaseRestrictions, out information);
+            return information is RestrictionBase ? (int)(RestrictionBase)information : -1;
         }
 
         /// <summary>Adds the preferences of the sheets that have their own.</summary>

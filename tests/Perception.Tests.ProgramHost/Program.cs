@@ -308,8 +308,8 @@ namespace Perception.Tests.ProgramHost
 
         /// <summary>
         /// Logfile > Append to log (its progress dialog shown, no failure reported) twice: the log file holds two Log entries,
-        /// each the time and the chosen pool entries' values and units; with overwrite on a third leaves two; with manual
-        /// entries off nothing is added.
+        /// each the time and the chosen pool entries' values and units (a value entry's own, a device reading's from its
+        /// source); with overwrite on a third leaves two; with manual entries off nothing is added.
         /// </summary>
         private static string Append(Workbook workbook, string file)
         {
@@ -319,12 +319,15 @@ namespace Perception.Tests.ProgramHost
             PoolValue("Test.P", 12.5, "W");
             PoolValue("Test.u", 0.25, "%");
             logger.FileName = file;
-            logger.PoolEntries = new StringCollection { "Test.P", "Test.u" };
+            logger.PoolEntries = new StringCollection { "Test.P", "Test.u", "Hardware.Left.System.Recorders" };
             logger.OverWriteEntry = false;
             logger.AllowManualEntries = true;
             workbook.DXperience.MenuBars.UpdateToolBar(ToolBarType.Logbook);
             return InMessageLoop(workbook, new string[0], count =>
             {
+                // The device's reading is published once the engine has connected it.
+                if (DataManagerWrapper.DataManager.PoolEntries["Hardware.Left.System.Recorders"].DataSource == null)
+                    return string.Empty;
                 ToolStripItem append = FindMenuItem(PrimaryWorkbook, "Logfile", "Append to log");
                 append.PerformClick();
                 append.PerformClick();
@@ -332,7 +335,8 @@ namespace Perception.Tests.ProgramHost
                     return errors.ToString();
                 XmlNodeList entries = LogEntries(file);
                 if (entries.Count != 2 || entries.Cast<XmlNode>().Any(e => e["Date_and_Time"].InnerText == "" || e["Test.P"].InnerText != "12.5"
-                    || e["Test.P_Units"].InnerText != "W" || e["Test.u"].InnerText != "0.25" || e["Test.u_Units"].InnerText != "%"))
+                    || e["Test.P_Units"].InnerText != "W" || e["Test.u"].InnerText != "0.25" || e["Test.u_Units"].InnerText != "%"
+                    || e["Hardware.Left.System.Recorders"].InnerText != "2"))
                     return "log: " + File.ReadAllText(file);
                 logger.OverWriteEntry = true;
                 append.PerformClick();
@@ -900,7 +904,9 @@ namespace Perception.Tests.ProgramHost
 
         /// <summary>
         /// Definer > SetUpControlRestrictions lists the power wizard's restriction IDs; SaveSetup picked is restricted under its
-        /// ID, as the power wizard's components read the restriction of an item (the ID base with no callback is 0).
+        /// ID, as the power wizard's components read the restriction of an item (the ID base with no callback is 0). A component
+        /// on the diagnostics sheet gets that sheet's base ID, so the setpoint map's item of the same tag stays unrestricted
+        /// there; on a "Sheet", which tells no base, it gets -1.
         /// </summary>
         private static string ControlRestrictions()
         {
@@ -908,7 +914,22 @@ namespace Perception.Tests.ProgramHost
             string failure = Dialogs(new[] { "Definer", "SetUpControlRestrictions" }, Checked<ControlRestrictionsSetupForm>("SaveSetup", listed));
             if (failure != null || !listed.SequenceEqual(Enum.GetNames(typeof(PowerWizardRestrictionID))))
                 return failure ?? "listed: " + string.Join(", ", listed);
-            return GlobalManager.Instance.RestrictionsManager.GetRestriction((int)PowerWizardRestrictionID.SaveSetup) != RestrictionsType.None ? null : "not restricted";
+            IRestrictionsManager restrictions = GlobalManager.Instance.RestrictionsManager;
+            if (restrictions.GetRestriction((int)PowerWizardRestrictionID.SaveSetup) == RestrictionsType.None)
+                return "not restricted";
+            int onDiagnostics = BaseRestrictionsID(SheetManager.Instance.Create(SheetManager.Instance.SheetTypes.Single(t => t.Namespace == "Perception.Sheets.Diagnostics.Status")));
+            int onUserSheet = BaseRestrictionsID(SheetManager.Instance.Create(typeof(UserSheet)));
+            return onDiagnostics == 720896 && onUserSheet == -1 && restrictions.GetRestriction(onDiagnostics + (int)SetpointMapRestrictionsID.Properties) == RestrictionsType.None
+                ? null : "base IDs " + onDiagnostics + ", " + onUserSheet;
+        }
+
+        /// <summary>The base restriction ID that a component on the sheet gets from the program, as its builder hands it on.</summary>
+        private static int BaseRestrictionsID(ISheet sheet)
+        {
+            var image = new Components.Image();
+            ((Control)sheet).Controls.Add(image);
+            new Components.ComponentBuilder(image).WithRestrictions();
+            return image.RestrictionsID_Callback.GetRestrictionsID(image);
         }
 
         /// <summary>

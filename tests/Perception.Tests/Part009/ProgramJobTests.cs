@@ -106,7 +106,7 @@ namespace Perception.Tests.Part009
         [Fact]
         public void LogfileAppendWritesTheChosenValuesIntoTheLogFile()
         {
-            AssertJob("append");
+            AssertJobWithDevices("append");
         }
 
         [Fact]

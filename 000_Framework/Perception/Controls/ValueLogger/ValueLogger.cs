@@ -84,9 +84,12 @@ namespace Perception.Controls.ValueLogger
                 {
                     PoolEntry poolEntry = DataManagerWrapper.DataManager.PoolEntries[name];
                     string element = XmlConvert.EncodeName(name);
-                    entry.AppendChild(log.CreateElement(element)).InnerText = Convert.ToString(poolEntry.Value, CultureInfo.InvariantCulture);
-                    if (!string.IsNullOrEmpty(poolEntry.Unit))
-                        entry.AppendChild(log.CreateElement(element + "_Units")).InnerText = poolEntry.Unit;
+                    // An entry with a source (hardware readings, channels, formulas) has its value and unit there.
+                    object value = poolEntry.DataSource != null ? poolEntry.DataSource.Value : poolEntry.Value;
+                    string unit = poolEntry.DataSource != null ? poolEntry.DataSource.YUnit : poolEntry.Unit;
+                    entry.AppendChild(log.CreateElement(element)).InnerText = Convert.ToString(value, CultureInfo.InvariantCulture);
+                    if (!string.IsNullOrEmpty(unit))
+                        entry.AppendChild(log.CreateElement(element + "_Units")).InnerText = unit;
                 }
                 log.DocumentElement.AppendChild(entry);
                 log.Save(fileName);
