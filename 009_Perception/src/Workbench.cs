@@ -384,7 +384,7 @@ namespace Perception
         internal void SetLayout(List<List<KeyValuePair<string, object>>> layout)
         {
             Clear();
-            Workbook oldPrimary = PrimaryWorkbook as Workbook;
+            Workbook primary = PrimaryWorkbook as Workbook;
             m_Workbooks.Clear();
             ConstructorInfo constructor = typeof(Workbook).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null,
                 new[] { typeof(SerializationInfo), typeof(StreamingContext) }, null);
@@ -393,24 +393,16 @@ namespace Perception
                 var info = new SerializationInfo(typeof(Workbook), new FormatterConverter());
                 foreach (KeyValuePair<string, object> value in values)
                     info.AddValue(value.Key, value.Value);
-                var workbook = (Workbook)constructor.Invoke(new object[] { info, new StreamingContext(StreamingContextStates.File) });
+                Workbook workbook = m_Workbooks.Count == 0 ? primary : null;
+                if (workbook != null)
+                    workbook.SetObjectData(info);
+                else
+                    workbook = (Workbook)constructor.Invoke(new object[] { info, new StreamingContext(StreamingContextStates.File) });
                 m_Workbooks.Add(workbook);
                 workbook.OnDeserialization(this);
             }
-            if (oldPrimary != null && m_Workbooks.Count > 0 && oldPrimary != m_Workbooks[0])
-                ReplacePrimary(oldPrimary, m_Workbooks[0]);
-            if (m_Workbooks.Count == 0 && oldPrimary != null)
-                m_Workbooks.Add(oldPrimary);
-        }
-
-        /// <summary>The loaded main window takes the place of the old one, in the message loop too; the old one closes.</summary>
-        private void ReplacePrimary(Workbook oldPrimary, Workbook newPrimary)
-        {
-            newPrimary.Region = null;
-            if (MessageLoop.MainForm == oldPrimary)
-                MessageLoop.MainForm = newPrimary;
-            newPrimary.Show();
-            oldPrimary.Close(false);
+            if (m_Workbooks.Count == 0 && primary != null)
+                m_Workbooks.Add(primary);
         }
 
         /// <summary>Gives every stream of the data type stored in the file.</summary>

@@ -3479,6 +3479,16 @@ namespace Perception
             // AddSheets later calls Show on this hidden form.
             this.Region = new Region(new Rectangle(0, 0, 1, 1));
 
+            SetObjectData(info);
+        }
+
+        /// <summary>
+        /// Reads a saved workbook (name, bounds, panes, bars, sheets to add) into this window: a new one, or the main
+        /// window, which keeps its window when a workbench or an experiment is loaded.
+        /// </summary>
+        /// <param name="info">The serialization information.</param>
+        internal void SetObjectData(SerializationInfo info)
+        {
             m_strUserName = Tools.GetValue(info, "UserName", m_strUserName);
 
             ProgressNotifier.Notify("LoadVwb", new ProgressNotifierEventArgs(0, string.Format(
@@ -3487,6 +3497,7 @@ namespace Perception
 
             FormWindowState wState = Tools.GetValue(info, "WindowState", FormWindowState.Maximized);
             Rectangle rBounds = Tools.GetValue(info, "RestoreBounds", this.RestoreBounds);
+            this.WindowState = FormWindowState.Normal;
             this.Location = rBounds.Location;
             this.Size = rBounds.Size;
             if (wState == FormWindowState.Maximized)
@@ -3494,6 +3505,11 @@ namespace Perception
                 // Maximizing is deferred to Shown. The bounds set just above remain the restore
                 // bounds, so un-maximizing later returns to the saved size.
                 Shown += Workbook_ShownMaximize;
+                if (this.Visible)
+                {
+                    // The main window, shown already, maximizes at once.
+                    Workbook_ShownMaximize(this, EventArgs.Empty);
+                }
             }
 
             // Check screen location before adjusting visibility based on license.
@@ -3509,8 +3525,16 @@ namespace Perception
             // string is present. With no layout, the bars and panes are built fresh.
             m_bDeserializingDXperience = (bDockInfo || bBarInfo);
             // InitDXperience must run before the layouts are restored, because the restore calls
-            // below write into the managers that it sets up.
-            InitDXperience(m_bDeserializingDXperience);
+            // below write into the managers that it sets up. The main window has them already; its
+            // panes give way to the saved ones.
+            if (this.DXperience.DockManager == null)
+            {
+                InitDXperience(m_bDeserializingDXperience);
+            }
+            else
+            {
+                this.DXperience.DockingPanes.Clear();
+            }
             // The user key panes come first, under their saved ids, so the dock layout below finds them.
             AddUserKeyPanes(Tools.GetValue(info, "UserKeys", new Dictionary<string, string[]>()));
 

@@ -92,6 +92,7 @@ namespace Perception.Tests.ProgramHost
                     case "voicemark": failure = VoiceMark(workbook, Path.Combine(folder, "Active.pnrf")); break;
                     case "reboot": failure = InMessageLoop(workbook, new string[0], count => Reboot()); break;
                     case "experiment": failure = InMessageLoop(workbook, new string[0], count => ExperimentSavedAndClosed(Path.Combine(folder, "Test.pNRF"))); break;
+                    case "loadexperiment": failure = InMessageLoop(workbook, new string[0], count => LoadExperimentMessage(Path.Combine(folder, "Test.pNRF"))); break;
                     case "definerpassword": failure = InMessageLoop(workbook, new string[0], count => DefinerPassword()); break;
                     case "changepassword": failure = InMessageLoop(workbook, new string[0], count => ChangePassword()); break;
                     case "controlrestrictions": failure = InMessageLoop(workbook, new string[0], count => ControlRestrictions()); break;
@@ -249,7 +250,7 @@ namespace Perception.Tests.ProgramHost
 
         /// <summary>
         /// Two experiments loaded: File > LUExperiment lists them, the last first; choosing the other loads it as
-        /// File > LoadExperiment does; Clear empties the list.
+        /// File > LoadExperiment does, its result message shown; Clear empties the list.
         /// </summary>
         private static string RecentExperiments(Workbook workbook, string first, string second)
         {
@@ -267,7 +268,9 @@ namespace Perception.Tests.ProgramHost
                 ToolStripItem[] items = RecentExperimentItems();
                 if (items.Length < 3 || items[0].Text != second || items[1].Text != first || items.Last().Text != "Clear")
                     return "listed: " + string.Join(", ", items.Select(i => i.Text));
-                items[1].PerformClick();
+                string failure = ClickForDialog<Form>(items[1], message => message.Owner == PrimaryWorkbook ? null : "result message not owned by the main window");
+                if (failure != null)
+                    return failure;
                 string active = RecordingSupport.Manager.OpenRecordings.ActiveRecording.FullPath;
                 if (active != first)
                     return "active recording " + active;
@@ -809,6 +812,28 @@ namespace Perception.Tests.ProgramHost
                 return "not closed";
             Experiment.Instance.Load(file);
             return PrimaryWorkbook.UserName == "changed" ? null : "loaded as " + PrimaryWorkbook.UserName;
+        }
+
+        /// <summary>
+        /// File > LoadExperiment of an experiment file, the file dialog answered: the load's result message shows, owned by
+        /// the main window, which keeps its window and shows the experiment's workbench.
+        /// </summary>
+        private static string LoadExperimentMessage(string file)
+        {
+            Workbook mainWindow = PrimaryWorkbook;
+            SaveBench(file);
+            Form owner = null;
+            AnswerFileDialog(file);
+            string failure = Dialogs(new[] { "File", "LoadExperiment" }, form =>
+            {
+                if (!DialogDriver.MessageBox(Application.ProductName, DialogResult.OK)(form))
+                    return false;
+                owner = form.Owner;
+                return true;
+            });
+            if (failure != null || owner != mainWindow || owner.IsDisposed)
+                return failure ?? "message owned by " + (owner == null ? "none" : owner.IsDisposed ? "a closed window" : owner.Text);
+            return PrimaryWorkbook == mainWindow && mainWindow.UserName == "Bench A" ? null : "main window " + PrimaryWorkbook.UserName;
         }
 
         /// <summary>

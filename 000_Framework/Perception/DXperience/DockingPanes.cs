@@ -44,7 +44,7 @@ namespace Perception.DXperience
             return panel;
         }
 
-        internal void Clear()
+        public void Clear()
         {
             foreach (DockPanelPlus panel in _panels)
                 _owner.DockManager.RemovePanel(panel);

@@ -194,6 +194,12 @@ namespace Perception.Tests.Part009
         }
 
         [Fact]
+        public void LoadExperimentFromTheFileMenuShowsItsResultOwnedByTheMainWindow()
+        {
+            AssertJob("loadexperiment");
+        }
+
+        [Fact]
         public void DefinerModeRefusesAWrongPasswordAndGoesOnToItsLicenceWithTheRightOne()
         {
             AssertJob("definerpassword");
