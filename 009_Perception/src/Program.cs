@@ -66,9 +66,7 @@ namespace Perception
                 workbook.Shown += (sender, e) => server.ParseCommandLine(args, ParameterType.FileName | ParameterType.Parameter);
                 // The application sheets (e.g. eDrive) are told the program has started.
                 workbook.Shown += (sender, e) => SheetManager.Instance.GetAllOfType<IApplicationSheet>().ForEach(sheet => sheet.PerformAction(Perception.Sheets.eDrive.ActionState.Post, Perception.Sheets.eDrive.Action.Startup));
-                ApplicationContext messageLoop = GlobalManager.Instance.InternalWorkbench.MessageLoop;
-                messageLoop.MainForm = workbook;
-                Application.Run(messageLoop);
+                Application.Run(workbook);
             }
         }
 

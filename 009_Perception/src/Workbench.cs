@@ -30,9 +30,6 @@ namespace Perception
         private readonly VWBRecoverer m_Recoverer = new VWBRecoverer();
         private IWorkbook m_ActiveWorkbook;
 
-        /// <summary>The program's message loop; it ends when its main form, the primary workbook, closes.</summary>
-        internal ApplicationContext MessageLoop { get; } = new ApplicationContext();
-
         /// <summary>Raised when the workbench drops its sheets (before a new or opened workbench).</summary>
         public event EventHandler Cleared;
 
