@@ -356,7 +356,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
             // Booleans are written through string.Format as "True" or "False".
-            sb.Append(string.Format("<AxisData label='{0}' prefix='{1}' sel='{2}' first='{3}'>", Label, Prefix, IsSelected, IsFirstOrDefault));
+            sb.Append(string.Format("<AxisData label='{0}' prefix='{1}' sel='{2}' first='{3}'>", System.Security.SecurityElement.Escape(Label), System.Security.SecurityElement.Escape(Prefix), IsSelected, IsFirstOrDefault));
             // Limits that do not implement IXmlPersist are left out of the output.
             if (Limits is IXmlPersist xmlLimits)
             {
