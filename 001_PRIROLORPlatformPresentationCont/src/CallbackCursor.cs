@@ -147,7 +147,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 			//crop
 			float lowFactor = 0;
 			float highFactor = 1;
-			bool shouldCheckBounds = false;
+			bool shouldCheckBounds = currentHorizontalLength < originalHorizontalLength;
 			// When rows are cropped, curve values are remapped to the visible range, and any
 			// segment that has to be clamped is skipped.
 			if ( currentVerticalLength < originalVerticalLength ) {
