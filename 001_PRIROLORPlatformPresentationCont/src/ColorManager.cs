@@ -343,7 +343,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     }
 
     // Definition of color subspace: [1,1,1] -> [254,254,254] 
-    // saturates at [254,254,254]
+    // wraps to [0,0,0] after [255,255,255]
     static Color IncrementColor(Color color)
     {
       byte r = color.R;
@@ -365,7 +365,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
         return Color.FromRgb(r, g, b);
       }
       else
-        return Color.FromRgb(254, 254, 254);
+        return Color.FromRgb(0, 0, 0);
     }
     /// <summary>
     /// Edits the array in place. Each entry is bumped until it differs from all earlier entries, so
