@@ -575,10 +575,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 // Check if template has been applied
                 if (!this.IsLoaded)
                 {
-                    if (newData != null)
-                    {
-                        this.pendingCompositePlotData = newData;
-                    }
+                    this.pendingCompositePlotData = newData;
                     return;
                 }
 
@@ -690,6 +687,11 @@ namespace PRIROLOR.Platform.Presentation.Contour
         /// emptied.
         /// </summary>
         private bool lastReceivedPlotDataWasNull = false;
+        /// <summary>
+        /// Set while a queued dispatcher call runs, so a direct call on the UI thread can be told
+        /// apart from it.
+        /// </summary>
+        private bool applyingQueuedPlotData;
 
         /// <summary>
         /// Updates coming from other threads are coalesced. Each background call overwrites the
@@ -709,13 +711,24 @@ namespace PRIROLOR.Platform.Presentation.Contour
                     this.lastReceivedPlotData = newData;
                     this.lastReceivedPlotDataWasNull = this.lastReceivedPlotData == null;
                 }
-                Dispatcher.BeginInvoke(new Action(() => OnTransformedDataChanged(sender, e)));
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    bool previous = this.applyingQueuedPlotData;
+                    this.applyingQueuedPlotData = true;
+                    try { OnTransformedDataChanged(sender, e); }
+                    finally { this.applyingQueuedPlotData = previous; }
+                }));
                 return;
             }
 
             bool isNull = false;
             lock (this._plotDataLock)
             {
+                if (!this.applyingQueuedPlotData)
+                {
+                    this.lastReceivedPlotData = newData;
+                    this.lastReceivedPlotDataWasNull = newData == null;
+                }
                 // The value applied always comes from the shared slot, never from e.NewData.
                 newData = this.lastReceivedPlotData;
                 this.lastReceivedPlotData = null;
@@ -1458,7 +1471,11 @@ namespace PRIROLOR.Platform.Presentation.Contour
             CompositePlotData? data = this.DataContext as CompositePlotData;
             if (data == null) return string.Empty;
 
-            if (orientation == AxisOrientation.Level || orientation == AxisOrientation.Vertical)
+            if (orientation == AxisOrientation.Level)
+            {
+                return data.LevelAxisLimits?.GetFormattedTick(value);
+            }
+            else if (orientation == AxisOrientation.Vertical)
             {
                 return data.VerticalAxisLimits?.GetFormattedTick(value);
             }
