@@ -164,6 +164,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
       this.horizontalAxisData = other.HorizontalAxisData.Clone() as AxisData;
       this.verticalAxisData = other.VerticalAxisData.Clone() as AxisData;
       this.levelAxisData = other.LevelAxisData.Clone() as AxisData;
+      this.levelAxisData.PropertyChanged += OnLevelAxisDataPropertyChanged;
 
       this.data = other.Data?.Clone() as IPlotData;
       this.transformedData = other.TransformedData?.Clone() as IPlotData;
