@@ -32,12 +32,19 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
       this.seed = 0;
 
-      // Created but not started here; nothing animates until the timer is enabled elsewhere.
+      // Started once the initial data has been set below.
       this.timer = new Timer(25);
       this.timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
       this.Header = "Data header";
 
       CreateAndSet();
+      this.timer.Start();
+    }
+
+    protected override void OnDispose()
+    {
+      this.timer.Dispose();
+      base.OnDispose();
     }
 
     private void timer_Elapsed(object sender, ElapsedEventArgs e)
