@@ -152,8 +152,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 // Turns values into sample indices from the axis start. For example, from 10,
                 // start 0 and step 0.5 give index 20; the end index is rounded up so the last
                 // partial sample is included.
-                int startIndex = (int)Math.Floor((from - global_from) / s);
-                int endIndex = (int)Math.Ceiling((to - global_from) / s);
+                int startIndex = axis is TableDataAxis ? axis.GetIndexOf(from) : (int)Math.Floor((from - global_from) / s);
+                int endIndex = axis is TableDataAxis ? axis.GetIndexOf(to) : (int)Math.Ceiling((to - global_from) / s);
 
                 if (startIndex < 0)
                 {
@@ -188,8 +188,9 @@ namespace PRIROLOR.Platform.Presentation.Contour
                     }
                     // The new linear axis spreads the copied range evenly over the sample count.
                     var st = (to - from) / compressLength;
-                    var a = new LinearDataAxis(from, st, compressLength, null);
+                    var a = new LinearDataAxis(from, st, compressLength, item.Axis?.Unit);
                     var res = GraphDataFactory.Create(item.Name, values, -1, item.Id, a, DataAlignment.SingleValue);
+                    res.PropertyMap.Merge(item.PropertyMap, null);
 
                     if (min1 < min) min = min1;
                     if (max1 > max) max = max1;
