@@ -87,11 +87,10 @@ namespace PRIROLOR.Platform.Presentation.Contour
       double maxValue;
       if (!FloatingPointString.TryParse(value, culture, out maxValue))
       {
-        return null;
+        // Unparsable text keeps the previous limits, as in the min and range converters.
+        return convertBackLimits;
       }
 
-      // A parse failure gives null here, while the min and range converters return the previous
-      // limits.
       return convertBackLimits != null ? convertBackLimits.Copy((float)maxValue, AxisLimitOrigin.Fixed) : null;
     }    
 
