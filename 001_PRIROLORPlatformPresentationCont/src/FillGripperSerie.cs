@@ -25,7 +25,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 			: base(name, GripperCollection.Empty) {
 			this.serie1 = serie1;
 			this.serie2 = serie2;
-			this.fillOpasity = fillOpasity;
+			this.FillOpasity = fillOpasity;
 		}
 
 		public FillGripperSerie(string name, GripperSerie serie1, GripperSerie serie2)
