@@ -21,7 +21,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		internal FillRectGripperSerie(string name, IEnumerable<IGripper> list, LogicalRect fillRect, Color fillColor, double fillOpasity, Color borderColor)
 			: base(name, list) {
 			this.fillRect = fillRect;
-			this.fillOpasity = fillOpasity;
+			this.FillOpasity = fillOpasity;
 			this.fillColor = fillColor;
 			this.borderColor = borderColor;
 		}
