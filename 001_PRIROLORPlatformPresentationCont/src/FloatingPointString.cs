@@ -403,7 +403,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             if (sNumberAndExponents.Length == 2)
             {
                 string sNumber = sNumberAndExponents[0];
-                if (trimEndZeros)
+                if (trimEndZeros && numberOfDigits > 0)
                 {
                     sNumber = sNumber.TrimEnd(new[] { '0' });
                     sNumber = sNumber.TrimEnd(new[] { ',', '.' });
@@ -451,7 +451,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             if (sNumberAndExponents.Length == 2)
             {
                 string sNumber = sNumberAndExponents[0];
-                if (trimEndZeros)
+                if (trimEndZeros && numberOfDigits > 0)
                 {
                     sNumber = sNumber.TrimEnd(new[] { '0' });
                     sNumber = sNumber.TrimEnd(new[] { ',', '.' });
