@@ -473,8 +473,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
 			Trace.Assert(arr.Length == longLength);
 
-			string xmlAxis = doc.Root?.Element(DataAxis.XmlElementName).ToString();
-			IDataAxis axis = DataAxis.CreateFromXml(xmlAxis);
+			string xmlAxis = doc.Root?.Element(DataAxis.XmlElementName)?.ToString();
+			IDataAxis axis = xmlAxis != null ? DataAxis.CreateFromXml(xmlAxis) : null;
 
 			IPropertyMap map = InternalPropertyMap.Create(doc.Root?.Element("PropertyMap"));
 			map.SetValue(PropertyMap.IsXmlRestored, true);
