@@ -137,14 +137,14 @@ namespace PRIROLOR.Platform.Presentation.Contour
             }
 
             // Only items with a non-empty Id are merged by key; an Id repeated inside
-            // existingCollection makes Add throw.
+            // existingCollection keeps its last item.
             Dictionary<Guid, IGraphData> wellKnown = new Dictionary<Guid, IGraphData>();
 
             foreach (IGraphData ri in existingCollection)
             {
                 if (Guid.Empty != ri.Id)
                 {
-                    wellKnown.Add(ri.Id, ri);
+                    wellKnown[ri.Id] = ri;
                 }
             }
 
