@@ -56,7 +56,10 @@ namespace PRIROLOR.Platform.Presentation.Contour
             int i = 0;
             foreach (IGraphData data in dataCollection)
             {
-                // Pairs data and items by position; this relies on the indexer accepting indexes
+                if (!data.HasReference())
+                    continue;
+
+                // Pairs referenced data and items by position; this relies on the indexer accepting indexes
                 // past the end.
                 UpdateNameWarningInfoUser(itemCollection[i], data.Name, data.PropertyMap);
                 i++;
