@@ -408,10 +408,10 @@ namespace PRIROLOR.Platform.Presentation.Contour
 					if (IsAbsolute)
 					{
 						// Search the negative values and set them to zero.
-						start = Math.Abs(start);
-						// Negative ends are mirrored to their magnitudes, so an absolute axis
+						start = Math.Max(0f, start);
+						// Negative ends are clamped to zero, so an absolute axis
 						// never goes below zero.
-						stop = Math.Abs(stop);
+						stop = Math.Max(start, stop);
 					}
 
 					return Create(start, stop, AxisLimitOrigin.Scroll);
