@@ -101,14 +101,14 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
 
         /// <summary>
-        /// This reads dataAxis without a null check, unlike the accessors below it.
+        /// This reads the fraction count through NumberOfOctaveFractions, like the accessors below it.
         /// </summary>
         public OctaveAxisType OctaveAxisType
         {
             get
             {
                 // Not sure why we have these invariants.
-                switch (this.dataAxis.NumberOfOctaveFractions)
+                switch (this.NumberOfOctaveFractions)
                 {
                     case 1:
                         return OctaveAxisType.Oct1;
@@ -362,7 +362,10 @@ namespace PRIROLOR.Platform.Presentation.Contour
             minValue = ValidateValue(minValue);
             maxValue = ValidateValue(maxValue);
 
-            // This dereferences dataAxis, which is null after incomplete XML.
+            // dataAxis is null after incomplete XML; the current limits are kept then.
+            if (this.dataAxis == null)
+                return this;
+
             var nice = OctaveDataAxis.Create(this.dataAxis.NumberOfOctaveFractions, minValue, maxValue);
             if (nice == null)
                 return this;
