@@ -476,10 +476,10 @@ namespace PRIROLOR.Platform.Presentation.Contour
                     int nearOrderIndex = 0;
 
 
-                    // The point is normalized against the transformed data length, while the
-                    // bounds check above uses the original length.
-                    double mouseRelativeX = (double)Point.X / (double)(plotData.HorizontalLength - 1);
-                    double mouseRelativeY = (double)Point.Y / (double)(plotData.VerticalLength - 1);
+                    // The point is normalized against the original data length, matching the
+                    // bounds check above.
+                    double mouseRelativeX = (double)Point.X / (double)(originalDataWidth - 1);
+                    double mouseRelativeY = (double)Point.Y / (double)(originalDataHeight - 1);
 
                     for (int i = 0; i < m_numberOrders; i++)
                     {
