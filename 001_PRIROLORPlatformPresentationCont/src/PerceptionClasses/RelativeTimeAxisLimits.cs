@@ -88,7 +88,7 @@ namespace PRIROLOR.Platform.Presentation.Contour.PerceptionClasses
 
         public override AxisLimits Copy(float newMax, AxisLimitOrigin origin)
         {
-            return new RelativeTimeAxisLimits(this.ActualStart, this.StartValue, this.StepValue, this.Length, origin, this.UserObject);
+            return this.Create(this.StartValue, newMax, origin);
         }
 
         public override AxisLimits Copy(string postFix)
@@ -98,7 +98,7 @@ namespace PRIROLOR.Platform.Presentation.Contour.PerceptionClasses
 
         protected override AxisLimits Create(float start, float stop, AxisLimitOrigin origin)
         {
-            return new RelativeTimeAxisLimits(this.ActualStart, start, stop - start, 2, origin, this.UserObject);
+            return new RelativeTimeAxisLimits(this.ActualStart, start, (stop - start) / 2, 2, origin, this.UserObject);
         }
 
         public override AxisLimits OnClone()
