@@ -212,14 +212,14 @@ namespace PRIROLOR.Platform.Presentation.Contour
             {
                 // right:
                 case TextAlignment.Right:
-                    // Alignment uses the unscaled text width, so when the text is shrunk to fit,
-                    // right and center placement are based on its preferred-size width.
-                    x = rect.Right - size.Width;
+                    // Alignment uses the scaled text width, so right and center placement match
+                    // the width of the text as it is drawn.
+                    x = rect.Right - size.Width * min;
                     break;
 
                 // center:
                 case TextAlignment.Center:
-                    x = rect.Left + (rect.Width / 2) - (size.Width / 2);
+                    x = rect.Left + (rect.Width / 2) - (size.Width * min / 2);
                     break;
 
                 // default: left:
