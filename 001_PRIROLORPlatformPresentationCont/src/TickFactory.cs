@@ -232,7 +232,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             }
 
             var distinct = sortList.Distinct();
-            pValues = distinct.ToArray();
+            pValues = distinct.Select(d => d + takeInCount).ToArray();
 
 
             actualDelta = dValue;
@@ -359,6 +359,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             // convert to array
             //
             var sorted = new List<double>(nodes);
+            sorted.Sort();
 
             //
             // remove those out of range
