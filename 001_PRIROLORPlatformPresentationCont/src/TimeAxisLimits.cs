@@ -79,7 +79,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
         public override AxisLimits Copy(float newMax, AxisLimitOrigin origin)
         {
-            return new TimeAxisLimits(this.AbsoluteStart, this.TickFormat, this.StartValue, this.StepValue, this.Length, origin, this.UserObject);
+            return this.Create(this.StartValue, newMax, origin);
         }
 
 
