@@ -83,7 +83,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
         private static void OnAxisDirChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var compositeGraph = d as CompositeGraph;
+            var compositeGraph = d as VerticalAxis;
             if (compositeGraph == null)
             {
                 return;
@@ -113,7 +113,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
         private static void OnAxisAlingmentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var compositeGraph = d as CompositeGraph;
+            var compositeGraph = d as VerticalAxis;
             if (compositeGraph == null)
             {
                 return;
@@ -142,7 +142,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
         private static void OnAxisTextRotationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var compositeGraph = d as CompositeGraph;
+            var compositeGraph = d as VerticalAxis;
             if (compositeGraph == null)
             {
                 return;
@@ -171,7 +171,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
         private static void OnIsBottomTickVisibleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var compositeGraph = d as CompositeGraph;
+            var compositeGraph = d as VerticalAxis;
             if (compositeGraph == null)
             {
                 return;
