@@ -51,7 +51,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
             double tickWidth = 20;//20= two times 10 for very big axis labels
 
-            if(AxisLimits.AxisType == AxisType.Time)
+            if(AxisLimits != null && AxisLimits.AxisType == AxisType.Time)
             {
                 // Time axes size the column by a sample "HH:mm:ss" string rather than by the real
                 // limits, so the width stays the same while the time values change.
