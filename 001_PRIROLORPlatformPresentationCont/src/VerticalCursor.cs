@@ -66,7 +66,7 @@ namespace PRIROLOR.Platform.Presentation.Contour {
 					}
 					break;
 				case CursorMoveDirection.Right:
-					if (plotData != null && this.Index < (plotData.HorizontalLength - 1)) {
+					if (plotData != null && this.Index < ((plotData.Original ?? plotData).HorizontalLength - 1)) {
 						return this.SetIndex(this.Index + 1, owner, notifyChange);
 					}
 					break;
