@@ -89,7 +89,7 @@ namespace PRIROLOR.Platform.Presentation.Contour {
 					}
 					break;
 				case CursorMoveDirection.Right:
-					if (plotData != null && this.IndexStop < (plotData.HorizontalLength - 1)) {
+					if (plotData != null && plotData.Original != null && this.IndexStop < (plotData.Original.HorizontalLength - 1)) {
 						return this.SetIndex(this.IndexStart, this.IndexStop + 1, owner, notifyChange);
 					}
 					break;
