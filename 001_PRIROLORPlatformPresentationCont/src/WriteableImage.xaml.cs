@@ -87,7 +87,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
         {
             get
             {
-                return DefaultBitmapScalingMode == BitmapScalingMode.NearestNeighbor;
+                return DefaultBitmapScalingMode != BitmapScalingMode.NearestNeighbor;
             }
         }
 
