@@ -53,8 +53,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 c.Measure( availableSize );
             }
 
-            double maxWidth = double.NegativeInfinity;
-            double maxHeight = double.NegativeInfinity;
+            double maxWidth = 0;
+            double maxHeight = 0;
 
             foreach( UIElement c in Children )
             {
