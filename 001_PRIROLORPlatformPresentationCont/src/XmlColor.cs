@@ -43,11 +43,17 @@ namespace PRIROLOR.Platform.Presentation.Contour {
 				if (s.Length != 7)
 					return false;
 				// Convert.ToInt32 with base 16 throws FormatException on a non-hex pair such as
-				// "#12GG33", and nothing here catches it. Each pair is 00 to FF, so the byte casts
+				// "#12GG33", which returns false. Each pair is 00 to FF, so the byte casts
 				// cannot truncate.
-				int r = Convert.ToInt32(s.Substring(1, 2), 16);
-				int g = Convert.ToInt32(s.Substring(3, 2), 16);
-				int b = Convert.ToInt32(s.Substring(5, 2), 16);
+				int r, g, b;
+				try {
+					r = Convert.ToInt32(s.Substring(1, 2), 16);
+					g = Convert.ToInt32(s.Substring(3, 2), 16);
+					b = Convert.ToInt32(s.Substring(5, 2), 16);
+				}
+				catch (FormatException) {
+					return false;
+				}
 				color = System.Windows.Media.Color.FromRgb((byte)r, (byte)g, (byte)b);
 				return true;
 			}
