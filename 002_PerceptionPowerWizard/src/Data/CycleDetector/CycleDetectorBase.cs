@@ -1031,9 +1031,9 @@ namespace Perception.PowerWizard.Data.CycleDetector
                 {
                     _hysteresisDynamic = value;
                     IPWUpdateValue updateValue = _cycle_detector_hysteresis_default as IPWUpdateValue;
-                    // The shared default is updated even if static mode is active, so it holds the
-                    // dynamic value until the mode is next switched.
-                    if (updateValue != null) { updateValue.Update(_hysteresisDynamic); }
+                    // The shared default is updated only while dynamic mode is active; switching
+                    // the mode loads the stored value.
+                    if (updateValue != null && _useHysteresisDynamic) { updateValue.Update(_hysteresisDynamic); }
                     int fbiIndex;
                     // The fieldbus hysteresis slot is reset only when the dynamic value is the
                     // active one.
@@ -1058,9 +1058,9 @@ namespace Perception.PowerWizard.Data.CycleDetector
                 {
                     _hysteresisStatic = value;
                     IPWUpdateValue updateValue = _cycle_detector_hysteresis_default as IPWUpdateValue;
-                    // The shared default is updated even if dynamic mode is active, so it holds
-                    // the static value until the mode is next switched.
-                    if (updateValue != null) { updateValue.Update(_hysteresisStatic); }
+                    // The shared default is updated only while static mode is active; switching
+                    // the mode loads the stored value.
+                    if (updateValue != null && _useHysteresisDynamic == false) { updateValue.Update(_hysteresisStatic); }
                     int fbiIndex;
                     if (_cycle_detector_hysteresis_FBI != null && _useHysteresisDynamic == false && int.TryParse(_cycle_detector_hysteresis_FBI.RealTimeExpression, out fbiIndex))
                     {
@@ -1115,10 +1115,9 @@ namespace Perception.PowerWizard.Data.CycleDetector
             set
             {
                 double valueToSet = value;
-                // Zero and negative values are replaced by double.Epsilon, so the stored frequency
-                // is always positive. The cutoff then becomes 2 * Epsilon and the holdoff 1 / (2 *
-                // Epsilon) rather than the zero fallback used for non-positive values.
-                if (value <= 0.0) { valueToSet = double.Epsilon; }
+                // Zero and negative values are replaced by zero, so the cutoff and the holdoff
+                // take the zero fallback used for non-positive values.
+                if (value <= 0.0) { valueToSet = 0.0; }
                 if (valueToSet != _maxFundamentalFreq)
                 {
                     _maxFundamentalFreq = valueToSet;
@@ -1126,8 +1125,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
                     IPWUpdateValue updateValue = _cycle_detector_cutoff_frequency_default as IPWUpdateValue;
                     if (updateValue != null)
                     {
-                        // The NaN and non-positive checks mirror formula creation, although the
-                        // setter itself never stores such a value.
+                        // The NaN and non-positive checks mirror formula creation.
                         double cutOffFrequency = double.IsNaN(_maxFundamentalFreq) || (_maxFundamentalFreq <= 0.0) ? 0.0 : _maxFundamentalFreq * 2.0;
                         updateValue.Update(cutOffFrequency);
                     }
