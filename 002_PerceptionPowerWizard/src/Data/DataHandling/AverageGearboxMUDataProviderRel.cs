@@ -42,8 +42,8 @@ namespace Perception.PowerWizard.Data.DataHandling
                 return false;
             }
 
-            // Unless the provider is a vectorial sum, value becomes the sum of the window's power
-            // samples, not their mean. For an unlisted mode the list stays empty and value is 0.
+            // Unless the provider is a vectorial sum, value becomes the mean of the window's power
+            // samples. For an unlisted mode the list stays empty and value is 0.
             if (!_provider.SignalType.HasFlag(PWSignalType.VectorialSum))
             {
                 List<double> actualPowerValues = new List<double>();
@@ -75,6 +75,11 @@ namespace Perception.PowerWizard.Data.DataHandling
                 foreach (double item in actualPowerValues)
                 {
                     value += item;
+                }
+
+                if (actualPowerValues.Count > 0)
+                {
+                    value /= actualPowerValues.Count;
                 }
             }
 
