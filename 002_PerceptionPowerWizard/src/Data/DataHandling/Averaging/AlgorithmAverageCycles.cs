@@ -80,6 +80,7 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
                 }
 
                 values = averagedData.ToArray();
+                xStep = averagingTime;
             }
         }
 
@@ -106,6 +107,7 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
                     return;
 
                 List<double> averagedData = new List<double>(values.Length);
+                List<double> averagedTimes = new List<double>(values.Length);
 
                 int numTimes = times.Length;
                 // Make sure start of data is after averagerStart
@@ -131,19 +133,23 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
                     // gives blocks of 10, 10 and 5.
                     int numSamples = Math.Min((endIndex + 1) - index, numCycles);
                     double sum = 0;
+                    double timeSum = 0;
                     int count = 0;
                     for (int i = 0; index < numTimes && i < numSamples && index < values.Length; ++i, ++index)
                     {
                         sum += values[index];
+                        timeSum += times[index];
                         count++;
                     }
                     if (count > 0)
                     {
                         averagedData.Add(sum / count);
+                        averagedTimes.Add(timeSum / count);
                     }
                 }
 
                 values = averagedData.ToArray();
+                times = averagedTimes.ToArray();
             }
         }
 
