@@ -75,6 +75,7 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
                 }
 
                 values = averagedData.ToArray();
+                xStep = averagingTime;
             }
         }
 
@@ -97,6 +98,7 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
                     return;
 
                 List<double> averagedData = new List<double>(values.Length);
+                List<double> averagedTimes = new List<double>(values.Length);
                 int index = 0;
                 // Make sure data is stepped over until it is after averagerStart
                 for (; index < times.Length; ++index)
@@ -110,21 +112,25 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
                     // The window end is clamped so the last window never reaches past averagerEnd.
                     double maxTime = Math.Min(averagerStart + averagingTime, averagerEnd);
                     double sum = 0;
+                    double timeSum = 0;
                     int count = 0;
                     while (index < times.Length && times[index] < maxTime && index < values.Length)
                     {
                         sum += values[index];
+                        timeSum += times[index];
                         index++;
                         count++;
                     }
                     if (count > 0)
                     {
                         averagedData.Add(sum / count);
+                        averagedTimes.Add(timeSum / count);
                     }
                     averagerStart += averagingTime;
                 }
 
                 values = averagedData.ToArray();
+                times = averagedTimes.ToArray();
             }
         }
 
@@ -136,7 +142,7 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
             averagingTime = _settings.Interval;
             // The small offset lets a time just under a boundary through rounding error still
             // round up to it, e.g. with interval 1, 2.9999999 floors to 3, not 2.
-            double startProtect = averagingTime * .001;
+            double startProtect = .001;
             averagerStart = Math.Floor(startTime / averagingTime + startProtect) * averagingTime;
             // Floor means the end is never extended past the requested end, so a partial final
             // interval is dropped.
