@@ -34,8 +34,8 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
             // Call algorithm to update times
             algorithm.AdjustTimes(ref averagerStart, ref averagerEnd);
 
-            // Override lastEventEnd if the starting point has been decreased.
-            if(!double.IsNaN(_lastEventEnd))
+            // Override lastEventEnd if the requested end has moved back before it.
+            if(!double.IsNaN(_lastEventEnd) && end < _lastEventEnd)
                 _lastEventEnd = averagerStart;
 
             // If event doesn't have any length, return false
