@@ -288,7 +288,8 @@ namespace Perception.PowerWizard.Data.DataHandling
             // List sizes are checked only when all phases are combined; for a single phase the
             // chosen index is assumed to exist in each list. More calibration times than sensors
             // is allowed.
-            if (_phaseIdx == -1 && (currentSensors.Count > calibrationTimes.Count || currentRecorders.Count != currentChannelAmplifierSpans.Count || currentRecorders.Count != _dataProvidersCurrent.Count || currentRecorders.Count != _dataProvidersVoltage.Count))
+            if (_phaseIdx == -1 && (currentSensors.Count > calibrationTimes.Count || currentRecorders.Count != currentChannelAmplifierSpans.Count || currentRecorders.Count != _dataProvidersCurrent.Count || currentRecorders.Count != _dataProvidersVoltage.Count
+                || currentRecorders.Count > currentSensors.Count || currentRecorders.Count > burdenResistors.Count || currentRecorders.Count > _dataProvidersPhasesPower.Count))
             {
                 errorMessage = Properties.Resources.IDS_MU_ERROR_LIST_SIZE;
                 return false;
