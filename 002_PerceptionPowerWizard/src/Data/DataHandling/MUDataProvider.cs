@@ -307,10 +307,10 @@ namespace Perception.PowerWizard.Data.DataHandling
             times = null;
             triggerTimes = null;
 
-            // A NaN end time means "up to the last stored sample". Last() throws if nothing has
-            // been stored yet.
+            // A NaN end time means "up to the last stored sample". If nothing has been stored
+            // yet, the result arrays are empty.
             if( double.IsNaN( endTime ) )
-                endTime = this.times.Last();
+                endTime = this.times.LastOrDefault();
 
             var tvalues = new List<double>();
             var trelative_MeasurementUncertainty_Values = new List<double>();
