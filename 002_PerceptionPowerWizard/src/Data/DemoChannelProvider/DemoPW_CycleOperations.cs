@@ -142,7 +142,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
 
 
     /// <summary>
-    /// Builds an absolute value call. It passes 2 to the base.
+    /// Builds an absolute value call. It passes 1 to the base.
     /// </summary>
     [ExcludeFromCodeCoverage]
     /// <summary>
@@ -154,7 +154,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
         /// Operation to get the absolute value of a wave
         /// </summary>
         /// <param name="inputs">Input Stack to operate on</param>
-        public DemoPW_AbsOperation(params IPWFormulaInput[] inputs) : base(2, inputs)
+        public DemoPW_AbsOperation(params IPWFormulaInput[] inputs) : base(1, inputs)
         {
         }
 
