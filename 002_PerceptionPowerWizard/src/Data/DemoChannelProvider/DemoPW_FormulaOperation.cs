@@ -45,10 +45,9 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
         string IPWFormulaOperation.UserDefinedName { get; set; }
 
         /// <summary>
-        /// This getter-only auto-property is never assigned here, so it stays null; derived classes
-        /// read the protected Inputs property instead.
+        /// Returns the stored inputs; derived classes read the protected Inputs property instead.
         /// </summary>
-        IPWFormulaInput[] IPWFormulaOperation.Inputs { get; }
+        IPWFormulaInput[] IPWFormulaOperation.Inputs { get { return _inputs; } }
 
         internal bool SetInputs(params IPWFormulaInput[] inputs)
         {
