@@ -60,7 +60,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
 
 
     /// <summary>
-    /// Builds a power loss call. It passes 2 to the base.
+    /// Builds a power loss call from three inputs (power in, power out, efficiency mode).
     /// </summary>
     [ExcludeFromCodeCoverage]
     /// <summary>
@@ -72,7 +72,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
         /// Operation to compute the power loss between power waveforms
         /// </summary>
         /// <param name="inputs">Input Stack to operate on</param>
-        public DemoPW_PowerLossOperation(params IPWFormulaInput[] inputs) : base(2, inputs)
+        public DemoPW_PowerLossOperation(params IPWFormulaInput[] inputs) : base(3, inputs)
         {
         }
 
