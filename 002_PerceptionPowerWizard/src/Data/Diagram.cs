@@ -149,7 +149,7 @@ namespace Perception.PowerWizard.Data
             // Add efficiency blocks with user defined formula names for Generic Variables
             foreach (IPWEfficiencyBlock efficiencyBlock in _efficiencyBlocks)
             {
-                if (!string.IsNullOrEmpty(efficiencyBlock.Name) && !measurementPointDictionary.ContainsKey(efficiencyBlock.Name))
+                if (efficiencyBlock != null && !string.IsNullOrEmpty(efficiencyBlock.Name) && !measurementPointDictionary.ContainsKey(efficiencyBlock.Name))
                 {
                     measurementPointDictionary.Add(efficiencyBlock.Name, efficiencyBlock.UserDefinedFormulaNames.ToDictionary(x => x.Key, x => x.Value));
                 }
