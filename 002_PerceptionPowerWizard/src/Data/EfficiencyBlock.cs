@@ -263,7 +263,7 @@ namespace Perception.PowerWizard.Data
                 if (rtfdb)
                 {
                     _RTFDB_formulas = formulas;
-                    _possibleMainMeterConfigSetupInfos = possibleMainMeterConfigSetupInfos;
+                    _possibleMainMeterConfigSetupInfos = possibleMainMeterConfigSetupInfos ?? new List<IPWMainMeterConfigSetupInfo>();
 
                     // MU providers are built from the freshly stored _efficiency. They must be
                     // created after CreateFormulas has set the fields.
