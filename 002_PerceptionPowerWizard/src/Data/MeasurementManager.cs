@@ -34,6 +34,8 @@ namespace Perception.PowerWizard.Data
         /// Defaults to 1 until GetValues reads the pole pairs calculated by the recording.
         /// </summary>
         private int _polePairs = 1;
+        private CtrlRecordingStopMode _savedStopFlags;
+        private bool _stopFlagsSaved = false;
         #endregion // Private Members
 
         #region Public Members
@@ -277,6 +279,8 @@ namespace Perception.PowerWizard.Data
                 durationInSeconds = acquisitionSetup.DurationInSeconds;
                 diskLocation = acquisitionSetup.RecordingSetup.DiskLocation;
                 stopFlags = acquisitionSetup.StopFlags;
+                _savedStopFlags = stopFlags;
+                _stopFlagsSaved = true;
 
                 // Set the new acquisition setup
                 acquisitionSetup.StopFlags = CtrlRecordingStopMode.StopAtMemSize;
@@ -290,8 +294,7 @@ namespace Perception.PowerWizard.Data
         }
 
         /// <summary>
-        /// StopFlags are not restored here, so the StopAtMemSize set by SetCorrectAcqSettings
-        /// remains in effect.
+        /// StopFlags are restored to the value saved by the last SetCorrectAcqSettings call.
         /// </summary>
         public bool RestoreAcqSettings(CtrlDataStorageMode dataStorageMode, long durationInSeconds, CtrlDiskLocation diskLocation)
         {
@@ -303,6 +306,11 @@ namespace Perception.PowerWizard.Data
                 acquisitionSetup.DataStorageMode = dataStorageMode;
                 acquisitionSetup.DurationInSeconds = durationInSeconds;
                 acquisitionSetup.RecordingSetup.DiskLocation = diskLocation;
+                if (_stopFlagsSaved)
+                {
+                    acquisitionSetup.StopFlags = _savedStopFlags;
+                    _stopFlagsSaved = false;
+                }
             }
             return acquisitionSetup != null;
         }
