@@ -116,8 +116,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         #region public & internal Functions
         internal override void CleanupRTFDBFormulas()
         {
-            // This releases only the formulas stored by this class. The ground fundamental lists
-            // and the power fields are not cleared here.
+            // This releases the formulas stored by this class, the ground fundamental lists and
+            // the power fields included.
             _current_1 = null;
             _current_2 = null;
             _current_3 = null;
@@ -127,6 +127,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             _voltage_1 = null;
             _voltage_2 = null;
             _voltage_3 = null;
+            _P_fund_G = null;
+            _P_fund_G_Avg = null;
+            _U_funds_G = new List<IPWFormulaInput>();
+            _P_funds_G = new List<IPWFormulaInput>();
+            _cos_phi_funds_G = new List<IPWFormulaInput>();
+            _phi_funds_G = new List<IPWFormulaInput>();
 
             base.CleanupRTFDBFormulas();
         }

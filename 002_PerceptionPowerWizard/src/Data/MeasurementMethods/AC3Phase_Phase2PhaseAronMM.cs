@@ -70,7 +70,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
         /// <summary>
         /// This drops the references to the channel formulas so that they are rebuilt by
-        /// CreateFormulas. The fundamental lists are not cleared here.
+        /// CreateFormulas. The fundamental lists are cleared here as well.
         /// </summary>
         internal override void CleanupRTFDBFormulas()
         {
@@ -84,6 +84,14 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             _voltage_1 = null;
             _voltage_2 = null;
             _voltage_3 = null;
+
+            _U_funds_xy = new List<IPWFormulaInput>();
+            _I_funds = new List<IPWFormulaInput>();
+            _P_funds_xy = new List<IPWFormulaInput>();
+            _P_fund_xy = null;
+            _P_fund_xy_Avg = null;
+            _cos_phi_funds_xy = new List<IPWFormulaInput>();
+            _phi_funds_xy = new List<IPWFormulaInput>();
 
             base.CleanupRTFDBFormulas();
         }
@@ -575,13 +583,13 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             List<IPWFormulaInput> voltagesToUseyHarmonic = new List<IPWFormulaInput>() { u_1, u_2, u_3 };
 
             // Harmonics are switched off per phase by replacing the entry with null. The loops run
-            // over the two measured channels only, so index 0 and 1 are checked and the derived
-            // index 2 (i_2 and u_3) is always kept.
+            // over the two measured channels only. The second current channel is i_3 at index 2,
+            // so the derived i_2 is always kept; for voltages the derived index 2 (u_3) is kept.
             for (int i = 0; i < currents.Count; i++)
             {
                 if (!SelectedHarmonicsFormulas.Contains(currents[i]))
                 {
-                    currentsToUseHarmonic[i] = null;
+                    currentsToUseHarmonic[i == 1 ? 2 : i] = null;
                 }
             }
 

@@ -99,6 +99,15 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			_voltage_1 = null; 
 			_voltage_2 = null; 
 			_voltage_3 = null;
+			_U_funds_xy = new List<IPWFormulaInput>();
+			_I_funds = new List<IPWFormulaInput>();
+			_P_funds_uXY_iX = null;
+			_P_funds_uXY_iY = null;
+			_P_funds_uXY_iXY = new List<IPWFormulaInput>();
+			_P_fund = null;
+			_P_fund_Avg = null;
+			_cos_phi_funds_uXY_iXY = new List<IPWFormulaInput>();
+			_phi_funds_uXY_iXY = new List<IPWFormulaInput>();
 			
 			base.CleanupRTFDBFormulas();
 		}
