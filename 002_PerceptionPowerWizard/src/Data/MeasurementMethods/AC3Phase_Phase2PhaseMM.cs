@@ -895,8 +895,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             var P_funds_uXY_iX_total = formulaHelper.AddSum(Identifier + ".P_fund_uXY_iX", Identifier, P_funds_uXY_iX.ToArray());
             var P_funds_uXY_iY_total = formulaHelper.AddSum(Identifier + ".P_fund_uXY_iY", Identifier, P_funds_uXY_iY.ToArray());
             // Fundamental power is the sum of the same-index products minus the sum of the
-            // next-index products. The order of the two operands sets the sign of P_fund.
-            var P_fund = formulaHelper.AddSubtract(Identifier + ".P_fund", Identifier, P_funds_uXY_iX_total, P_funds_uXY_iY_total);
+            // next-index products, divided by three. The order of the two operands sets the sign of P_fund.
+            var P_fund_diff = formulaHelper.CreateSubtract(P_funds_uXY_iX_total, P_funds_uXY_iY_total);
+            var P_fund = formulaHelper.AddDivide(Identifier + ".P_fund", Identifier, P_fund_diff, 3);
             
             // If Diagram is null, both averaging inputs are passed as null.
             var P_fund_Avg = formulaHelper.AddAverageMean(P_fund, Identifier, Diagram?.AverageTimeFormulaInput, Diagram?.AverageSamplesFormulaInput);
