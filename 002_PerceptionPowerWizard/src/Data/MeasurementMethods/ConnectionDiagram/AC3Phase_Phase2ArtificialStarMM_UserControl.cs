@@ -38,7 +38,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
       SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint |
                ControlStyles.OptimizedDoubleBuffer, true);
       // With ResizeRedraw off, a size change does not invalidate the whole surface by itself.
-      // OnSizeChanged only moves the labels.
+      // OnSizeChanged moves the labels and then invalidates the whole surface.
       SetStyle(ControlStyles.ResizeRedraw, false);
       DiagramHelper.InitLabels(lbl_i_1, cmb_i_1_Channel);
       DiagramHelper.InitLabels(lbl_i_2, cmb_i_2_Channel);
@@ -76,6 +76,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
     {
       base.OnSizeChanged(e);
       PositionLabels();
+      Invalidate();
     }
 
     /// <inheritdoc />
