@@ -552,9 +552,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				CleanMUProblems();
 
             IPWFormulaDatabase database = ConfigSetup?.GetDatabase(rtfdb);
-			// An empty or null real-time formula list returns early even when rtfdb is false, so
-			// the non-real-time active power is then left untouched.
-			if (database == null || _RTFDB_formulas == null || _RTFDB_formulas.Count == 0)
+			// An empty or null real-time formula list returns early only for the real-time
+			// database.
+			if (database == null || (rtfdb && (_RTFDB_formulas == null || _RTFDB_formulas.Count == 0)))
 			{
 				return;
 			}
@@ -825,12 +825,13 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			_powerWizardHardwareManager = SerializationHelper.GetValue<IPWHardwareManager>(info, serPowerWizardChannelSetupManager, _powerWizardHardwareManager);
 			_parent = SerializationHelper.GetValue<IPWMeasurementPoint>(info, serParent, _parent);
 			_setupRequirements = SerializationHelper.GetValue<IPWConfigurationSetupRequirements>(info, serSetupRequirements, _setupRequirements);
-			// Saved optional formulas replace the lazy defaults. No change hook is attached to
-			// them here.
+			// Saved optional formulas replace the lazy defaults, and the change hook is attached
+			// to them here.
 			var optionalAnalysis = SerializationHelper.GetValue(info, serOptionalFormulas, new List<PWOptionalFormulas>());
 			if (optionalAnalysis != null)
 			{
 				_optionalFormulas = new RangeObservableCollection<PWOptionalFormulas>(optionalAnalysis);
+				HookOptionalFormulas(_optionalFormulas);
 			}
 
 			ConfigSetup configSetup = _configSetup as ConfigSetup;
