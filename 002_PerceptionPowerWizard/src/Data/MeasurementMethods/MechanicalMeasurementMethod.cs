@@ -865,7 +865,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                         // that side changed. Sides whose sensor stayed the same keep the values
                         // the user entered.
                         if (!oldSensorsNames.TryGetValue(PWSignalType.Torque, out IReadOnlyList<string> oldSensors) ||
-                             oldSensors.Count == 0 || sensors.Count == 0 || !string.Equals(oldSensors[i], sensors[i]))
+                             oldSensors.Count <= i || sensors.Count == 0 || !string.Equals(oldSensors[i], sensors[i]))
                         {
                             (m_IrregularStress as List<double>)[i] = 10.0;
                             (m_UseDefaultValue as List<bool>)[i] = true;
