@@ -23,6 +23,7 @@ namespace Perception.PowerWizard.Data
         /// just within one.
         /// </summary>
         private static object _generateFormulaLock = new object();
+        private static PowerWizardSetup _setpointOutputOwner;
         private IPWDiagram _diagram;
         private IPWMeasurementMethodFactory _measurementMethodFactory;
         private IPWCycleProviderManager _cycleDetectorManager;
@@ -119,6 +120,7 @@ namespace Perception.PowerWizard.Data
             // own diagram and hardware manager, replacing any previous target.
             SetpointManager.Instance.SetupOutput(_diagram as IPWDataProvidersSource, _diagram?.DataSlicer,
                 _powerWizardHardwareManager);
+            _setpointOutputOwner = this;
             _setpointCollector = new SetpointCollector(SetpointManager.Instance);
             _setpointCollector.SetupControl(_diagram?.DataSlicer, _powerWizardHardwareManager);
             _setpointCollector.SetpointProcessors.Add(SetpointManager.Instance);
@@ -136,6 +138,7 @@ namespace Perception.PowerWizard.Data
 
             SetpointManager.Instance.SetupOutput(_diagram as IPWDataProvidersSource, _diagram?.DataSlicer,
                 _powerWizardHardwareManager);
+            _setpointOutputOwner = this;
             _setpointCollector = new SetpointCollector(SetpointManager.Instance);
             _setpointCollector.SetupControl(_diagram?.DataSlicer, _powerWizardHardwareManager);
             _setpointCollector.SetpointProcessors.Add(SetpointManager.Instance);
@@ -485,9 +488,13 @@ namespace Perception.PowerWizard.Data
         {
             if (disposing)
             {
-                // Clears the singleton's output target so it no longer refers to this setup's
-                // diagram or hardware.
-                SetpointManager.Instance.SetupOutput(null, null, null);
+                // When this setup is still the singleton's output target, clears it so it no longer
+                // refers to this setup's diagram or hardware.
+                if (ReferenceEquals(_setpointOutputOwner, this))
+                {
+                    SetpointManager.Instance.SetupOutput(null, null, null);
+                    _setpointOutputOwner = null;
+                }
                 _setpointCollector?.SetpointProcessors.Remove(SetpointManager.Instance);
                 _setpointCollector?.Dispose();
                 _setpointCollector = null;
