@@ -812,7 +812,7 @@ namespace Perception.PowerWizard.Data
             get
             {
                 var sp = Settings.Default.Properties["SetpointManagerAveragerSettings_Interval"];
-                return (sp != null) ? (Double)Convert.ChangeType(sp.DefaultValue, sp.PropertyType) : 1;
+                return (sp != null) ? XmlConvert.ToDouble(sp.DefaultValue.ToString()) : 1;
             }
         }
 
@@ -913,7 +913,7 @@ namespace Perception.PowerWizard.Data
             get
             {
                 var sp = Settings.Default.Properties["FluctuationSettings_Interval"];
-                return (sp != null) ? (Double)Convert.ChangeType(sp.DefaultValue, sp.PropertyType) : 1;
+                return (sp != null) ? XmlConvert.ToDouble(sp.DefaultValue.ToString()) : 1;
             }
         }
 
