@@ -16,7 +16,7 @@ namespace Perception.PowerWizard.Data
 		private const string SIGMA_GREEK = "∑";
 		private const string SIGMA_FULL = "SIGMA";
 
-		private const string UPSILON_GREEK = "γ";
+		private const string UPSILON_GREEK = "υ";
 		private const string UPSILON_FULL = "upsilon";
 
 		private const string ETA_GREEK = "η";
