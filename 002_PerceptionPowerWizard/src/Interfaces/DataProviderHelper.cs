@@ -329,9 +329,9 @@ namespace Perception.PowerWizard.Interfaces
             if (data != null)
             {
                 pwDataProvider = data;
-                // This assigns the matched provider's properties back to itself, so the stored
-                // entry's properties are not carried over.
-                pwDataProvider.Properties = data.Properties;
+                // The stored entry's properties are copied onto the matched provider so that its
+                // saved layout and display settings are kept.
+                pwDataProvider.Properties = dataProvider.Properties;
             }
             else if (dataProvider.ID.StartsWith(BlankDataProvider.PREFIX))
             {
