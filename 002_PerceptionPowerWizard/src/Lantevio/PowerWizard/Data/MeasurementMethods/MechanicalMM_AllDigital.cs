@@ -437,7 +437,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 #region Color assigned
 
                 // Signal types are set before DeployRegion, so the deployed operations carry them.
-                torque.SignalType = PWSignalType.CycleBasedMechanicalPower;
+                torque.SignalType = PWSignalType.CycleTorque;
                 speed.SignalType = PWSignalType.CycleBasedMechanicalSpeed;
                 angle_mech.SignalType = PWSignalType.Angle;
                 torque_inst.SignalType = PWSignalType.InstantaneousMechanicalTorque;
