@@ -526,10 +526,8 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 
         void IPWDataNotifier.StopProviding()
         {
-            // Because of this check, a channel that becomes disabled after StartProviding keeps
-            // its subscription running.
-            if (!Enabled)
-                return;
+            // A channel that becomes disabled after StartProviding still has its subscription
+            // stopped here.
             if (_subscription == null)
                 return;
 
