@@ -820,9 +820,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 							multiplier = 1;
 						}
 
-						var upper = (double) upperv;
-						var lower = (double) lowerv;
-						if (upper != Double.NaN && lower != Double.NaN)
+						if (upperv is double upper && lowerv is double lower && !Double.IsNaN(upper) && !Double.IsNaN(lower))
 						{
 							return Math.Max(Math.Abs(upper), Math.Abs(lower))/multiplier;
 						}
@@ -1084,6 +1082,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 					}
 					catch
 					{
+						duplicate = null;
 					}
 					finally
 					{
