@@ -235,10 +235,10 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 
         public override int GetHashCode()
         {
-            // The hash uses the raw names, so two identities that are equal only through padding
-            // or the alternative name can have different hashes; it also throws if any name is
-            // null.
-            return _channelName.GetHashCode() + _mainframeName.GetHashCode() + _recorderName.GetHashCode();
+            // The hash uses only the mainframe and recorder names, because identities that are
+            // equal through padding or the alternative name differ in channel name; it also throws
+            // if either name is null.
+            return _mainframeName.GetHashCode() + _recorderName.GetHashCode();
         }
 
         #endregion
