@@ -466,12 +466,8 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
         void IPWDataNotifier.StopProviding()
         {
             _providing = false;
-            // When the channel is disabled the return comes before the teardown, so a subscription
-            // made while it was enabled is left running.
-            if (!Enabled)
-            {
-                return;
-            }
+            // A subscription made while the channel was enabled is torn down even if it is
+            // disabled now.
             if (_subscription == null)
             {
                 return;
