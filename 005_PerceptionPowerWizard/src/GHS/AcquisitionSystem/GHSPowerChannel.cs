@@ -1231,14 +1231,13 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                         eMDriveSensor.SetSetting(SensorSettingType.SST_VoltageUpper, null);
                         eMDriveSensor.SetSetting(SensorSettingType.SST_VoltageLower, null);
                         // Any exception inside this block is swallowed. EndBulkChanges in finally
-                        // still runs, but the channel is then set to the copy's name even if
-                        // AddSensor failed part way.
+                        // still runs, and the channel keeps its settings if AddSensor failed.
                         sensorManger.AddSensor(eMDriveSensor);
                         sensor.AddSettingsTargetReference(channel);
                     }
                 }
 
-                catch { }
+                catch { eMDriveSensor = null; }
                 finally
                 {
                     SensorManager.Instance.EndBulkChanges();
@@ -1408,7 +1407,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 
                         if (osetvalue11 is double && oMaxSetValue11 is double)
                         {
-                            _channel.SetSignalConditionerInputRangeSettings(CtrlInputRangeSettingItem.IRSI_UpperValue, (double)oMaxSetValue11, (double)osetvalue11,
+                            _channel.SetSignalConditionerInputRangeSettings(CtrlInputRangeSettingItem.IRSI_UpperValue, (double)osetvalue11, (double)oMaxSetValue11,
                                  double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, false, false, double.NaN, false);
                         }
                     }
