@@ -94,6 +94,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 // The identifier is disposed before the references are cleared, because the later
                 // null checks treat a null formula as disabled.
                 _identifier?.Dispose();
+                ((IPWDataNotifier)this).StopProviding();
                 Unhook(_formula);
                 Unhook(_mainFrame);
                 _formula = null;
@@ -438,10 +439,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 
         void IPWDataNotifier.StopProviding()
         {
-            // Once the formula is disabled, an existing subscription is left running here.
-            if (Enabled == false)
-                return;
-
+            // An existing subscription is stopped even once the formula is disabled.
             if (_subscription == null)
                 return;
 
