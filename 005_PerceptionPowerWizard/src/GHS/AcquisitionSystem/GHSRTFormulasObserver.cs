@@ -149,7 +149,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             var retVal = new List<IPWDataProvider>();
 
             // Returns an empty list while a performance update is in progress. UpdateDataProviders
-            // would then remove every provider that exists.
+            // skips its merge in that case, so existing providers are kept.
             if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.None)
             {
                 return retVal;
@@ -207,12 +207,14 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 
         /// <summary>
         /// Merges by ID. Providers that already exist are kept, so their subscriptions keep
-        /// running, and new instances with the same ID are discarded without being disposed or
-        /// hooked.
+        /// running, and new instances with the same ID are disposed.
         /// </summary>
         private void UpdateDataProviders()
         {
             bool changed = false;
+
+            if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.None)
+                return;
 
             var newProviders = GetDataProviders(_formulas.GetRTFormulas());
             foreach (var dataProvider in newProviders)
@@ -230,14 +232,23 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             {
                 if (newProviders.Any(item => item.ID.Equals(dataProvider.ID)))
                     continue;
-                // Removed providers are neither disposed nor unhooked here. Only
-                // RemoveDataProviders does that.
+                // Removed providers are disposed here and unhooked when the list is rehooked.
                 _dataProviders.Remove(dataProvider);
+                (dataProvider as GHSRTFormula)?.Dispose();
                 changed = true;
             }
 
+            foreach (var dataProvider in newProviders)
+            {
+                if (!_dataProviders.Contains(dataProvider))
+                    (dataProvider as GHSRTFormula)?.Dispose();
+            }
+
             if (changed)
+            {
+                HookDataProviders();
                 NotifyPropertyChanged(nameof(DataProviders));
+            }
         }
 
         private bool Capable { get; set; }
