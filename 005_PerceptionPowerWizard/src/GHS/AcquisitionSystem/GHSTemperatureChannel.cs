@@ -368,12 +368,11 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
         }
 
         /// <summary>
-        /// If the channel has left temperature mode since StartProviding ran, this returns early
-        /// and the subscription stays active.
+        /// The subscription is stopped even if the channel has left temperature mode since
+        /// StartProviding ran.
         /// </summary>
         void IPWDataNotifier.StopProviding()
         {
-            if (!TemperatureMode) return;
             if (this._subscription == null) return;
             // Detached before Stop and Dispose so that no late event reaches NotifyDataAdded
             // during teardown.
