@@ -31,8 +31,9 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
         private EventBitCapabilityRestrictor _eventBitCapaRestrictor = new EventBitCapabilityRestrictor();
 
         /// <summary>
-        /// Channels reported by PowerControlSettingsChanged gather here until four have arrived, so
-        /// a group of channel events is applied in one step instead of once per channel.
+        /// Channels reported by PowerControlSettingsChanged gather here. Removals wait until at
+        /// least four have arrived, so a group of channel events is applied in one step; additions
+        /// are applied as soon as one arrives.
         /// </summary>
         private List<PowerWiz.Interfaces.IPWChannel> channelsToRemove = new List<PowerWiz.Interfaces.IPWChannel>();
         private List<PowerWiz.Interfaces.IPWChannel> channelsToAdd = new List<PowerWiz.Interfaces.IPWChannel>();
@@ -507,7 +508,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
         /// <summary>
         /// On this recorder type, reacts to amplifier power changes. Channels going into error are
         /// collected for removal; channels recovering and not already wrapped are collected for
-        /// adding. Nothing changes until a list holds four entries.
+        /// adding. Removals wait until at least four entries are queued; additions apply at once.
         /// </summary>
         private void PowerControlSettingsChanged(object sender, ILOEngine.CtrlChannelPowerControlSettingItem Mask, bool AmplifierPowerEnabled, bool AmplifierOutEnabled, ILOEngine.CtrlChPowerStatus Status)
         {
@@ -544,7 +545,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 }
             }
 
-            if (channelsToRemove.Count == 4)
+            if (channelsToRemove.Count >= 4)
             {
                 // Except returns a new list, so earlier Channels readers still hold the old list,
                 // and the removed wrappers stay subscribed to OnChannelPropertyChanged.
@@ -553,7 +554,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 channelsToRemove.Clear();
             }
 
-            if (channelsToAdd.Count == 4)
+            if (channelsToAdd.Count > 0)
             {
                 // Rebuilds everything from the recorder with initialize set to false, so no
                 // channel is disabled again. AddChannels hooks every new wrapper again.
