@@ -34,7 +34,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             _mainframe = mainFrame;
             _provider = provider;
             // A null mainframe leaves no recorders and no formulas. _formulas then stays null, so
-            // AdditionalDataProviders and Dispose would fail on it.
+            // AdditionalDataProviders would fail on it.
             ILOEngine.CtrlRecorders recorders = mainFrame?.Recorders;
             if (recorders != null)
             {
@@ -129,7 +129,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             triggerSetup.TriggerSourceMask = triggerSetup.TriggerSourceMask | ILOEngine.CtrlTriggerSourceMask.TriggerSourceExtern;
 
             // external trigger input I01
-            acquisitionSetup.ExternalTriggerIn = new ILOEngine.ExternalInput(ILOEngine.CtrlDirection.DIR_OUTPUT, acquisitionSetup.ExternalTriggerIn.DebounceTime, acquisitionSetup.ExternalTriggerIn.Behavior);
+            acquisitionSetup.ExternalTriggerIn = new ILOEngine.ExternalInput(ILOEngine.CtrlDirection.DIR_INPUT, acquisitionSetup.ExternalTriggerIn.DebounceTime, acquisitionSetup.ExternalTriggerIn.Behavior);
 
             return true;
         }
@@ -207,7 +207,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 _mainframe = null;
                 _recorders.Dispose();
                 _recorders = null;
-                _formulas.Dispose();
+                _formulas?.Dispose();
                 _formulas = null;
             }
 
