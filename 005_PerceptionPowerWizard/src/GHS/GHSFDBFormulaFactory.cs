@@ -310,7 +310,7 @@ namespace Perception.PowerWizard.GHS
         private double GetFullRange()
         {
             IGHSChannelRelatedFormulaInput SensorMeasInput = Inputs[0] as IGHSChannelRelatedFormulaInput;
-            IPWChannelFormulaInput fdbChannelInput = Inputs[1] as IPWChannelFormulaInput;
+            IPWChannelFormulaInput fdbChannelInput = Inputs[0] as IPWChannelFormulaInput;
 
             if(fdbChannelInput != null)
             {
