@@ -26,7 +26,7 @@ namespace Perception.PowerWizard.GHS
 
         /// <summary>
         /// Binds only once: if a data source is already attached, nothing happens. After binding,
-        /// the locally held comment is pushed to the sheet, so text set before binding is not lost.
+        /// a non-empty locally held comment is pushed to the sheet, so text set before binding is not lost.
         /// </summary>
         private void InitGHSPowerWizardCommentProvider()
         {
@@ -37,7 +37,8 @@ namespace Perception.PowerWizard.GHS
 
             CommentDataSource = (currentInfoSheet == null) ? null : currentInfoSheet.CommentDataSource;
 
-            SetCommentDataSourceComment(_comment);
+            if (!string.IsNullOrEmpty(_comment))
+                SetCommentDataSourceComment(_comment);
         }
 
         private IInfoSheet GetInfoSheet()
@@ -129,12 +130,14 @@ namespace Perception.PowerWizard.GHS
         {
             get
             {
-                return _comment;
+                var cds = _commentDataSource;
+
+                return (cds == null) ? _comment : cds.OriginalText;
             }
             set
             {
                 // An unchanged value neither writes to the data source nor raises a notification.
-                if (_comment == value)
+                if (Comment == value)
                     return;
 
                 _comment = value;
@@ -184,8 +187,8 @@ namespace Perception.PowerWizard.GHS
         }
 
         /// <summary>
-        /// Text changes coming from the data source are reported as a Comment change, although the
-        /// getter still returns the local field.
+        /// Text changes coming from the data source are reported as a Comment change, and the
+        /// getter returns the data source text while one is attached.
         /// </summary>
         private void CommentDataSource_OriginalTextChanged(object sender, EventArgs e)
         {
