@@ -50,7 +50,7 @@ namespace Perception.PNRF
         public int CompareTo(RecordingTime other)
         {
             if (Year == 0)
-                return 1;   // we follow other
+                return other.Year == 0 ? 0 : 1;   // we follow other
             else if (other.Year == 0)
                 return -1;  // we preceed 'other"
             
