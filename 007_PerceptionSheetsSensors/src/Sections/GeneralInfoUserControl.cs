@@ -89,6 +89,9 @@ namespace Perception.Sheets.Sensors.Sections
         internal void SetCurrentSensor(PerceptionCommon.ISensor itfSensor)
         {
             m_itfSensor = itfSensor;
+            m_imgCurImg = null;
+            m_bImageChanged = false;
+            m_bImageCleared = false;
             if (m_itfSensor != null)
             {
                 this.tbName.Text = m_itfSensor.Name;
@@ -490,8 +493,13 @@ namespace Perception.Sheets.Sensors.Sections
             }
             else
             {
-                // Cancelling the dialog drops any image loaded earlier and not yet applied. The
-                // flags are left as they were.
+                // Cancelling the dialog drops any image loaded earlier and not yet applied, and the
+                // picture shows the sensor's stored image again.
+                if (m_bImageChanged == true)
+                {
+                    m_bImageChanged = false;
+                    this.SetPictureBoxImage(m_itfSensor == null ? null : (m_itfSensor as Perception.SensorManagement.Sensor).SensorImage);
+                }
                 m_imgCurImg = null;
             }
         } // LoadSensorImage
@@ -524,9 +532,9 @@ namespace Perception.Sheets.Sensors.Sections
             }
 
             // ClipImage scales to fit a 100x100 box while keeping the aspect ratio. Images that
-            // already fit keep their size. If the height is too large, the width is scaled by the
-            // height ratio, so 400x200 becomes 50x100. Otherwise the height is scaled by the width
-            // ratio.
+            // already fit keep their size. If the image is relatively taller than the box, the width
+            // is scaled by the height ratio, so 200x400 becomes 50x100. Otherwise the height is
+            // scaled by the width ratio.
             int iNewWidth = this.m_iImageClippingWidth;
             int iNewHeight = this.m_iImageClippingHeight;
 
@@ -535,10 +543,10 @@ namespace Perception.Sheets.Sensors.Sections
                 iNewWidth = img.Width;
                 iNewHeight = img.Height;
             }
-            else if (img.Height > this.m_iImageClippingHeight)
+            else if (img.Height * this.m_iImageClippingWidth > img.Width * this.m_iImageClippingHeight)
             {
-                // A wide image that is also too tall is scaled by height only, so its width can
-                // still exceed the box. For example, 1000x200 gives 500x100.
+                // A relatively tall image is scaled by height, so its width stays within the box.
+                // For example, 200x1000 gives 20x100.
                 iNewWidth = img.Width * this.m_iImageClippingHeight / img.Height;
             }
             else
