@@ -230,6 +230,7 @@ internal class LinearizationGraph : UserControl
     if (lstValues == null || lstValues.Count < 4 || lstValues.Count % 2 != 0 || double.IsNaN(this.m_dTechnicalRangeMin) || double.IsNaN(this.m_dTechnicalRangeMax))
       return;
     int count = lstValues.Count;
+    List<PointD> lstRawPoints = new List<PointD>();
     // lstValues holds interleaved X,Y pairs. The index++ inside the body plus the loop's own step
     // advance by one pair.
     for (int index = 0; index < count; ++index)
@@ -239,6 +240,7 @@ internal class LinearizationGraph : UserControl
       if (!double.IsNaN(x) && !double.IsNaN(y))
       {
         double x1 = this.ReCalculateElectricalValue(x);
+        lstRawPoints.Add(new PointD(x, y));
         this.m_lstPoints.Add(new PointD(x1, y));
         // In tabular mode the table points are only markers, and the line comes from the
         // polynomial fitted below.
@@ -247,15 +249,15 @@ internal class LinearizationGraph : UserControl
       }
     }
     // The electrical range becomes the widest span of X where the segment line crosses the
-    // technical minimum or maximum.
-    foreach (double num in LinearizationGraph.GetXValuesAtY(this.m_lstPoints, this.m_dTechnicalRangeMin))
+    // technical minimum or maximum, taken before the excitation factor below.
+    foreach (double num in LinearizationGraph.GetXValuesAtY(lstRawPoints, this.m_dTechnicalRangeMin))
     {
       if (double.IsNaN(this.m_dElectricalRangeMin) || num < this.m_dElectricalRangeMin)
         this.m_dElectricalRangeMin = num;
       if (double.IsNaN(this.m_dElectricalRangeMax) || num > this.m_dElectricalRangeMax)
         this.m_dElectricalRangeMax = num;
     }
-    foreach (double num in LinearizationGraph.GetXValuesAtY(this.m_lstPoints, this.m_dTechnicalRangeMax))
+    foreach (double num in LinearizationGraph.GetXValuesAtY(lstRawPoints, this.m_dTechnicalRangeMax))
     {
       if (double.IsNaN(this.m_dElectricalRangeMin) || num < this.m_dElectricalRangeMin)
         this.m_dElectricalRangeMin = num;
@@ -269,16 +271,17 @@ internal class LinearizationGraph : UserControl
       this.m_dElectricalRangeMin = -10.0;
       this.m_dElectricalRangeMax = 10.0;
     }
+    if (this.m_bPolynomialTabular)
+    {
+      Cursor current = Cursor.Current;
+      Cursor.Current = Cursors.WaitCursor;
+      // Blocks the UI thread, with a wait cursor, until the fit on an MTA task has filled the line
+      // points.
+      TaskExtension.StartInMtaAndWait(Task.Factory, (Action) (() => this.FitCurveOnPointsMTA(lstValues)));
+      Cursor.Current = current;
+    }
     this.m_dElectricalRangeMin = this.ReCalculateElectricalValue(this.m_dElectricalRangeMin);
     this.m_dElectricalRangeMax = this.ReCalculateElectricalValue(this.m_dElectricalRangeMax);
-    if (!this.m_bPolynomialTabular)
-      return;
-    Cursor current = Cursor.Current;
-    Cursor.Current = Cursors.WaitCursor;
-    // Blocks the UI thread, with a wait cursor, until the fit on an MTA task has filled the line
-    // points.
-    TaskExtension.StartInMtaAndWait(Task.Factory, (Action) (() => this.FitCurveOnPointsMTA(lstValues)));
-    Cursor.Current = current;
   }
 
   /// <summary>
@@ -306,7 +309,7 @@ internal class LinearizationGraph : UserControl
     if (double.IsNaN(dYValue))
       return double.NaN;
     if (pt2.X - pt1.X == 0.0)
-      return dYValue;
+      return pt1.X;
     double num = (pt2.Y - pt1.Y) / (pt2.X - pt1.X);
     // A flat segment never reaches another Y, so it gives NaN and no crossing.
     return double.IsNaN(num) || num == 0.0 ? double.NaN : pt1.X + (dYValue - pt1.Y) / num;
