@@ -24,7 +24,10 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
             lblLinearizationComment.Text = Resources.IDS_LIN_CURRENT_PROBE_AOUT;
             lblLinearizationComment.Visible = true;
             lblLinearizationComment_Bold.Visible = false;
-            CurrentProbeAoutSettings = Owner.ctrlCurrentProbeAout_settings;
+            if (Owner != null)
+            {
+                CurrentProbeAoutSettings = Owner.ctrlCurrentProbeAout_settings;
+            }
         }
 
         /// <summary>
