@@ -20,7 +20,7 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
             lblLinearizationComment.Text = Resources.IDS_LIN_CURRENT_PROBE_VOUT;
             lblLinearizationComment.Visible = true;
             lblLinearizationComment_Bold.Visible = false;
-            CurrentProbeSettings = Owner.ctrlCurrentProbeVout_settings;
+            CurrentProbeSettings = Owner != null ? Owner.ctrlCurrentProbeVout_settings : null;
         }
 
         /// <summary>
