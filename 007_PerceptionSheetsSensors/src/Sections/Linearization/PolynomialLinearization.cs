@@ -185,15 +185,16 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
 				// The order is clamped to 2..9: 1 to 3 coefficients give order 2, 5 give 4, and
 				// more than 10 give 9 with the rest dropped. Changing Value raises
 				// nudOrder_ValueChanged before the boxes below are filled.
-				nudOrder.Value = Math.Max(nMin, nLength - 1);
+				nudOrder.Value = Math.Min(nMax, Math.Max(nMin, nLength - 1));
 				nudOrder.Value = Math.Min(nMax, nudOrder.Value);
 				for (int i = 0; i <= (int)nudOrder.Value; i++)
 				{
-					// Boxes beyond the coefficient count keep their earlier text. With an empty
-					// list nothing is written, yet true is still returned.
+					// Boxes beyond the coefficient count, up to the order, are set to 0. With an
+					// empty list only zeros are written, yet true is still returned.
 					if (i >= popolynomialCoefficients.Count)
 					{
-						break;
+						GetTextBox(i).Text = Core.Conversion.FloatingPoint.ConvertDoubleToStringTrimmed(0, 7, string.Empty).Trim();
+						continue;
 					}
 					object val = popolynomialCoefficients[i];
 					TextBox txtBox = GetTextBox(i);
