@@ -87,7 +87,7 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
                 // Two layouts are accepted. Either [offset, multiplier] is read as is, or four
                 // transfer points [technical from, electrical from, technical to, electrical to]
                 // are turned into slope and intercept. Points (0, 0) and (100, 10) give multiplier
-                // 0.1 and offset 0.
+                // 10 and offset 0.
                 if (((linearizationType == SensorLinearizationType.SensorLinearizationTypeInterpolationLinear) &&
                     (linConversionType == SensorLinConversionType.SensorLinConversionFromElectricalToPhysical)) ||
                     (linConversionType == SensorLinConversionType.SensorLinConversionFromPhysicalToElectrical))
@@ -129,12 +129,12 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
 
                             if (!(double.IsNaN(dTmpTechnicalRangeFrom) || double.IsNaN(dTmpElectricalRangeFrom) || double.IsNaN(dTmpTechnicalRangeTo) || double.IsNaN(dTmpElectricalRangeTo)))
                             {
-                                // Equal technical ends would divide by zero. The values stay NaN,
+                                // Equal electrical ends would divide by zero. The values stay NaN,
                                 // the boxes are not touched and false is returned.
-                                if ((dTmpTechnicalRangeTo - dTmpTechnicalRangeFrom) != 0.0)
+                                if ((dTmpElectricalRangeTo - dTmpElectricalRangeFrom) != 0.0)
                                 {
-                                    dMultiplier = (dTmpElectricalRangeTo - dTmpElectricalRangeFrom) / (dTmpTechnicalRangeTo - dTmpTechnicalRangeFrom);
-                                    dOffset = dTmpElectricalRangeFrom - (dMultiplier * dTmpTechnicalRangeFrom);
+                                    dMultiplier = (dTmpTechnicalRangeTo - dTmpTechnicalRangeFrom) / (dTmpElectricalRangeTo - dTmpElectricalRangeFrom);
+                                    dOffset = dTmpTechnicalRangeFrom - (dMultiplier * dTmpElectricalRangeFrom);
                                 }
                             }
                         }
