@@ -1007,6 +1007,18 @@ namespace Perception.Sheets.Sensors.Sections
             {
                 this.m_ucTabularLinearization.SetTechnicalRanges(dRangeFrom, dRangeTo, bRMSRange);
             }
+            if (this.m_ucTabularVoltageProbeLinearization != null)
+            {
+                this.m_ucTabularVoltageProbeLinearization.SetTechnicalRanges(dRangeFrom, dRangeTo, bRMSRange);
+            }
+            if (this.m_ucTabularCurrentProbeVoutLinearization != null)
+            {
+                this.m_ucTabularCurrentProbeVoutLinearization.SetTechnicalRanges(dRangeFrom, dRangeTo, bRMSRange);
+            }
+            if (this.m_ucTabularCurrentProbeAoutLinearization != null)
+            {
+                this.m_ucTabularCurrentProbeAoutLinearization.SetTechnicalRanges(dRangeFrom, dRangeTo, bRMSRange);
+            }
 
             if (this.m_ucPolynomial1to1Linearization != null)
             {
@@ -1015,6 +1027,18 @@ namespace Perception.Sheets.Sensors.Sections
             if (this.m_ucPolynomialLinearization != null)
             {
                 this.m_ucPolynomialLinearization.SetTechnicalRanges(dRangeFrom, dRangeTo, bRMSRange);
+            }
+            if (this.m_ucPolynomialVoltageProbeLinearization != null)
+            {
+                this.m_ucPolynomialVoltageProbeLinearization.SetTechnicalRanges(dRangeFrom, dRangeTo, bRMSRange);
+            }
+            if (this.m_ucPolynomialCurrentProbeVoutLinearization != null)
+            {
+                this.m_ucPolynomialCurrentProbeVoutLinearization.SetTechnicalRanges(dRangeFrom, dRangeTo, bRMSRange);
+            }
+            if (this.m_ucPolynomialCurrentProbeAoutLinearization != null)
+            {
+                this.m_ucPolynomialCurrentProbeAoutLinearization.SetTechnicalRanges(dRangeFrom, dRangeTo, bRMSRange);
             }
 
             if (this.m_ucStrainGageLinearization != null)
