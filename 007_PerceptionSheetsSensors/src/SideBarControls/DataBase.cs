@@ -154,7 +154,10 @@ namespace Perception.Sheets.Sensors.SideBarControls {
 		protected override void OnHandleCreated(EventArgs e) {	
 			// Resyncs with the loading state, because collection changes raised before the handle
 			// existed were ignored.
-			this.Enabled = !m_SensorManager.LoadingDB;
+			base.OnHandleCreated(e);
+			if (m_SensorManager != null) {
+				this.Enabled = !m_SensorManager.LoadingDB;
+			}
 		}
 
 		#endregion	
