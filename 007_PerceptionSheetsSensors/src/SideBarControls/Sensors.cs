@@ -246,11 +246,12 @@ namespace Perception.Sheets.Sensors.SideBarControls
 				this.Enabled = false;
 				return;
 			}
-			this.Enabled = true;
+			SetButtonStates(m_SensorsTree?.SelectedNode);
 		}
 
 		protected override void OnHandleCreated(EventArgs e)
 		{
+			base.OnHandleCreated(e);
 			// Re-evaluates the buttons once a handle exists, using the tree's current selection if
 			// there is one.
 			SetButtonStates(m_SensorsTree?.SelectedNode);
