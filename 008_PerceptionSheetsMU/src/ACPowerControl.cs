@@ -74,8 +74,8 @@ namespace Perception.Sheets.MU
             {
                 inputSignalsGraph1.DataContext = null;
             }
-            _vm.Dispose();
-            _model.Dispose();
+            _vm?.Dispose();
+            _model?.Dispose();
             UnhookFromCalculator();
         }
         #endregion
@@ -1020,7 +1020,7 @@ namespace Perception.Sheets.MU
 
                 if ( SelectedRecorderModel == RecorderType.GN310 || SelectedRecorderModel == RecorderType.GN610 )
                 {
-                    if ( recorder.CurrentShuntFactors != null && matchingIndex > 0 && matchingIndex < recorder.CurrentShuntFactors.Count )
+                    if ( recorder.CurrentShuntFactors != null && matchingIndex > 0 && matchingIndex <= recorder.CurrentShuntFactors.Count )
                     {
                         _I_range = preferedRange * _factorCT;
                         _I_rangeRecorder = preferedRange;
