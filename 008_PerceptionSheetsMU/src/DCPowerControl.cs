@@ -1148,7 +1148,7 @@ namespace Perception.Sheets.MU
           // 3 reads CurrentShuntFactors[2]. No list, or an index outside it, leaves the primary
           // range at 0.
           if ((gen_recorder.CurrentShuntFactors != null) && (index > 0) &&
-               (index < gen_recorder.CurrentShuntFactors.Count))
+               (index <= gen_recorder.CurrentShuntFactors.Count))
             {
             // Primary range = recorder range × CT factor. For example, 0.2 × 1000 = 200.
             this._I_DC_Range = this._I_DC_RangeRecorder * this._DC_factor_I_CT;
