@@ -129,8 +129,8 @@ namespace Perception.Sheets.MU
          if (isValueMU)
          {
 
-            number1 = System.Math.Ceiling(originalNumber * System.Math.Pow(10, 2)) / System.Math.Pow(10, 2);
-            number2 = System.Math.Ceiling(originalNumber * System.Math.Pow(10, maxDecimalDigitsDisplayed)) / System.Math.Pow(10, maxDecimalDigitsDisplayed);
+            number1 = CeilingToDecimals(originalNumber, 2);
+            number2 = CeilingToDecimals(originalNumber, maxDecimalDigitsDisplayed);
          }
          else
          {
@@ -155,6 +155,15 @@ namespace Perception.Sheets.MU
          s[2] = number2.ToString(strPatern);
 
          return s;
+      }
+
+      private static double CeilingToDecimals(double value, int decimals)
+      {
+         double scale = System.Math.Pow(10, decimals);
+         double rounded = System.Math.Round(value * scale);
+         if (rounded / scale == value)
+            return rounded / scale;
+         return System.Math.Ceiling(value * scale) / scale;
       }
 
 
