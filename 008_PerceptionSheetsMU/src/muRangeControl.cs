@@ -20,6 +20,7 @@ namespace Perception.Sheets.MU
         private string _sign = "";
 
         private bool _markMissingInformation = false;
+        private bool _selectable = true;
         private Perception.MU.Calculations.BaseVoltageCurrentSensor _selectedSensor = null;
         /// <summary>
         /// Re-entrancy guard for UpdateUI. Setting the label text inside it raises TextChanged and
@@ -167,11 +168,11 @@ namespace Perception.Sheets.MU
         [DefaultValue(true)]
         public bool Selectable
         {
-            // The label and the drop-down swap visibility, so the label's visibility alone stores
-            // this flag.
-            get { return !lblRangeValue.Visible; }
+            // The label and the drop-down swap visibility; the flag itself is kept in a field.
+            get { return _selectable; }
             set
             {
+                _selectable = value;
                 lblRangeValue.Visible = !value;
                 cbxRange.Visible = value;
                 UpdateUI();
