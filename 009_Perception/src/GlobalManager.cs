@@ -298,7 +298,8 @@ namespace Perception
 				var remoteLocation = m_RecordingManager.RemoteStorageLocation;
 
 				var storageDevice = Controls.Disk_Performance.StorageDeviceProvider.Instance.GetStorageDevice(remoteLocation);
-				Instance.AcquisitionSystem.PCDiskSpeed = storageDevice.Performance;
+				if (storageDevice != null)
+					Instance.AcquisitionSystem.PCDiskSpeed = storageDevice.Performance;
 			}
 		}
 
