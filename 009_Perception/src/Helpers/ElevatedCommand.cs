@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Security.Principal;
 
@@ -35,7 +36,14 @@ namespace Perception.Helpers
                 (processFilename, arguments);
             startInfo.Verb = "runas";
 
-            Process.Start(startInfo);
+            try
+            {
+                Process.Start(startInfo);
+            }
+            catch (Win32Exception)
+            {
+                return false;
+            }
 
             return true;
         }
