@@ -390,6 +390,8 @@ namespace Perception
 
       GenericPair<int, Nss> gList;
 
+      lock (s_objLock)
+      {
       if (m_dctOpenFiles.TryGetValue(FileName, out gList))
       {
         // The count started at 1 in GetNss; removing the entry at zero lets the next open of this
@@ -399,6 +401,7 @@ namespace Perception
           return m_dctOpenFiles.Remove(FileName);
         else
           m_dctOpenFiles[FileName] = gList;
+      }
       }
       return false;
     }
@@ -605,7 +608,7 @@ namespace Perception
         if (String.Compare(ElementName + "x", name) == 0)
           return true;
 
-        if (name.Contains("Setpoints"))
+        if (ElementName.Contains("Setpoints") && name.Contains("Setpoints"))
         {
           originalElementName = name;
           return true;
