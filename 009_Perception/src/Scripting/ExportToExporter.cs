@@ -165,8 +165,8 @@ namespace Perception.Scripting
       // Get the recording
       IRecording iActiveRecording = RecordingHelper.GetActiveRecording();
 
-      double startTimeToUse = startTime;
-      double endTimeToUse = endTime;
+      double startTimeToUse = Math.Min(startTime, endTime);
+      double endTimeToUse = Math.Max(startTime, endTime);
 
       // An unknown format name gives a null exporter. The caller then reports the generic
       // export-failed text, because the empty errorInfo set here is replaced.
@@ -207,12 +207,12 @@ namespace Perception.Scripting
             this.m_Exporter.SyncExportXStep = 1.0 / serializationProvider.SyncResampleCustomRate;
             break;
           case ExportResampleStyle.HighestRate:
-            // The HighestRate and LowestRate steps are computed over the requested range, not the
-            // swapped one, because these calls receive startTime and endTime directly.
-            this.m_Exporter.SyncExportXStep = GetXStepForHighRate(startTime, endTime, ds);
+            // The HighestRate and LowestRate steps are computed over the same ordered range that
+            // is passed to the exporter.
+            this.m_Exporter.SyncExportXStep = GetXStepForHighRate(startTimeToUse, endTimeToUse, ds);
             break;
           case ExportResampleStyle.LowestRate:
-            this.m_Exporter.SyncExportXStep = GetXStepForLowRate(startTime, endTime, ds);
+            this.m_Exporter.SyncExportXStep = GetXStepForLowRate(startTimeToUse, endTimeToUse, ds);
             break;
           case ExportResampleStyle.None:
           default:
