@@ -262,7 +262,7 @@ namespace Perception.Scripting
             
             // GetKeyState reports the Shift state when the action runs; the masked bit decides
             // between a first/last and a next/previous lookup.
-            bool keyDown = Convert.ToBoolean(User32.GetKeyState(VK.VK_SHIFT) & 0x1000);
+            bool keyDown = Convert.ToBoolean(User32.GetKeyState(VK.VK_SHIFT) & 0x8000);
 
             // If shift was pressed while running the script, we look for the last (if next is true) or first
             // (if next is false) file in the custom folder.
