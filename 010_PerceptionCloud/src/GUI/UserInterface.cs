@@ -335,6 +335,10 @@ namespace Perception.Cloud.GUI
                         targetReport = new SELDAVIKReport(azureURL, reportId.ToString());
                         targetReport.AddFileEntry(dataPath);
                         targetReport = ShowCustomerDataDialog(targetReport);
+                        if ((targetReport == null) || (currentState != EState.Upload))
+                        {
+                            return;
+                        }
                         }
                     using (ReportUploader reportUploader = new ReportUploader(targetReport))
                     {
