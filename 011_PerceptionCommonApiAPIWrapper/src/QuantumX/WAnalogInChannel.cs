@@ -79,9 +79,23 @@ namespace Perception.CommonApi.APIWrapper.QuantumX
         {
             using (APILockingHelper.Lock)
             {
-                // Changes only the wrapper's sensor; unlike the thermocouple path, nothing is
-                // assigned to the vendor channel here.
+                // Changes the wrapper's sensor and, as in the thermocouple path, assigns it to the
+                // vendor channel.
                 m_Sensor = new WVoltageSensor();
+
+                AnalogInChannel analogChannel = _channel as AnalogInChannel;
+                if (analogChannel != null)
+                {
+                    Hbm.Api.SensorDB.Entities.Sensor orgSensor = analogChannel.Sensor;
+                    analogChannel.Sensor = m_Sensor.apiSensor;
+                    Logger.LogAPICall("SET: AnalogInChannel.Sensor = ", new object[] { m_Sensor.apiSensor });
+
+                    if (analogChannel.Sensor == null)
+                    {
+                        analogChannel.Sensor = orgSensor;
+                        Logger.LogAPICall("SET: AnalogInChannel.Sensor = ", new object[] { orgSensor });
+                    }
+                }
             }
         }
 
