@@ -111,12 +111,9 @@ namespace Perception.Controls.Engine.ViewModels {
             SetCycleProviders();
             CycleProvider = _cycleModeSetup.CycleProvider;
             NrOfCycles = _cycleModeSetup.AcquisitionNrOfCycles;
-            // Cycle mode is only switched on here, never off; a cleared flag on a new setup keeps
-            // the current IsCycleMode.
-            if (_cycleModeSetup.UseAcquisitionCycleSetup) {
-              IsCycleMode = true;
-              NotifyStorageModes();
-            }
+            // Cycle mode follows the flag of the new setup.
+            IsCycleMode = _cycleModeSetup.UseAcquisitionCycleSetup;
+            NotifyStorageModes();
           } else {
             IsCycleMode = false;
             NotifyStorageModes();
@@ -214,7 +211,7 @@ namespace Perception.Controls.Engine.ViewModels {
         #region public properties (data bindings)
         public bool IsEnabledDataStorageMode {
           get {
-            return IsCapabilityEnabled(_capas, nameof(_setup.DataStorageMode));
+            return IsAcquisitionIdle && IsCapabilityEnabled(_capas, nameof(_setup.DataStorageMode));
           }
         }
 
@@ -352,6 +349,7 @@ namespace Perception.Controls.Engine.ViewModels {
             return Perception.Controls.Engine.Properties.Resources.IDS_NONE;
           }
           set {
+            if (value == Perception.Controls.Engine.Properties.Resources.IDS_NONE) value = null;
             if (_cycleProvider == value) return;
             _cycleProvider = value;
             NotifyPropertyChanged();
@@ -378,11 +376,11 @@ namespace Perception.Controls.Engine.ViewModels {
         #region private members
         private void UpdateCycleMode(bool value) {
           if (_cycleModeSetup == null) return;
-          // The write runs on a worker thread, so a change event it raises may reach
-          // OnCycleModeDataChanged off the UI thread and after this setter has already returned.
-          Task.Run(() => {
+          // The write runs on the calling thread and only when the flag differs, so the change
+          // event it raises does not write the same value back again.
+          if (_cycleModeSetup.UseAcquisitionCycleSetup != value) {
             _cycleModeSetup.UseAcquisitionCycleSetup = value;
-          });
+          }
         }
         #endregion
 
