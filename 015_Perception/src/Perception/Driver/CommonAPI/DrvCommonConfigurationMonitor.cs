@@ -240,12 +240,12 @@ namespace Perception.Driver.CommonAPI
                     bResult = false;
                     percLib32.PERC_LOG(@"QX Firmware Compatible Versions", string.Format("PC major version {0} doesn't match firmware major version {1}", nMajorInString, nMajorInFirmware), percLib32.PercLogCategory.Error);
                 }
-                else if (nMinorInString > nMinorInFirmware)
+                else if (nMajorInString == nMajorInFirmware && nMinorInString > nMinorInFirmware)
                 {
                     bResult = false;
                     percLib32.PERC_LOG(@"QX Firmware Compatible Versions", string.Format("PC minor version {0} firmware minor version {1}", nMinorInString, nMinorInFirmware), percLib32.PercLogCategory.Error);
                 }
-                else if (nMinorInString == nMinorInFirmware && nBuildInString > nBuidNumberInFirmware)
+                else if (nMajorInString == nMajorInFirmware && nMinorInString == nMinorInFirmware && nBuildInString > nBuidNumberInFirmware)
                 {
                     bResult = false;
                     percLib32.PERC_LOG(@"QX Firmware Compatible Versions", string.Format("PC build number {0} firmware build number {1}", nBuildInString, nBuidNumberInFirmware), percLib32.PercLogCategory.Error);
