@@ -367,7 +367,8 @@ namespace Perception.Filtering
                 return false;
             }
 
-            StreamReader re = File.OpenText( cFileName );
+            using ( StreamReader re = File.OpenText( cFileName ) )
+            {
 
             string cLine = re.ReadLine( ); cLine = re.ReadLine( );
             _gain = GetGain( cLine );
@@ -440,6 +441,7 @@ namespace Perception.Filtering
             _numberOfZeros = _zeros.Length;
 
             return true;
+            }
         }
 
         public void ConfigFilter( IIRFilter irrFilter )
@@ -560,7 +562,7 @@ namespace Perception.Filtering
         {
             int arrayLen = aZeros.Length;
             // Create Kernel State
-            double[ ] kernelState = new double[ arrayLen ];
+            double[ ] kernelState = new double[ Math.Max( arrayLen, aPoles.Length ) ];
 
             for ( int q = 0 ; q < arrayLen - 1 ; q ++ )
             {
