@@ -224,12 +224,12 @@ namespace Perception.Recording.Loader.Binary
             DateTime irigBaseDate = new DateTime(DateTimeOfMeasurement.Year, 1, 1, 0, 0, 0, 0);
             // integPart holds the whole seconds and decPart the whole milliseconds of the
             // fraction; d is what remains below one millisecond. For example, 12.3456 gives 12,
-            // 345 and about 0.0006. AddSeconds works in whole milliseconds, and d is added to its
-            // time of day.
+            // 345 and about 0.0006. Only the whole seconds and milliseconds are added to the base
+            // date, and d is added to its time of day.
             double integPart = Math.Floor(IRIGDateTime);
-            double decPart = Math.Floor((IRIGDateTime % integPart) * 1000);
+            double decPart = Math.Floor((IRIGDateTime - integPart) * 1000);
             double d = IRIGDateTime - integPart - (decPart / 1000);
-            DateTime pcDate = irigBaseDate.AddSeconds(IRIGDateTime);
+            DateTime pcDate = irigBaseDate.AddSeconds(integPart).AddMilliseconds(decPart);
             Year = pcDate.Year;
             YearDay = pcDate.DayOfYear;
             TimeSpan ts = pcDate.TimeOfDay;
@@ -244,9 +244,9 @@ namespace Perception.Recording.Loader.Binary
         {
             DateTime NTPBaseDate = new DateTime(1970, 1, 1);
             double integPart = Math.Floor(NTPDateTime);
-            double decPart = Math.Floor((NTPDateTime % integPart) * 1000);
+            double decPart = Math.Floor((NTPDateTime - integPart) * 1000);
             double d = NTPDateTime - integPart - (decPart / 1000);
-            DateTime pcDate = NTPBaseDate.AddSeconds(NTPDateTime);
+            DateTime pcDate = NTPBaseDate.AddSeconds(integPart).AddMilliseconds(decPart);
             Year = pcDate.Year;
             YearDay = pcDate.DayOfYear;
             TimeSpan ts = pcDate.TimeOfDay;
