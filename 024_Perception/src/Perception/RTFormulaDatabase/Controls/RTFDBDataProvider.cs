@@ -82,7 +82,7 @@ namespace Perception.RTFormulaDatabase.Controls
 			{
 				// The pattern is unanchored, so any function name containing the query matches,
 				// ignoring case.
-				Regex query = new Regex(strQuery + ".*", RegexOptions.IgnoreCase);
+				Regex query = new Regex(Regex.Escape(strQuery) + ".*", RegexOptions.IgnoreCase);
 				foreach (IRTFunctionInfo function in RTFunctionInfos.Instance)
 				{
 					if (query.IsMatch(function.Name))
