@@ -268,6 +268,11 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
             // The entry now points at a different source: rebind the color handler, refresh the
             // warning, then tell listeners.
             SetSource(m_SourceEntry != null ? m_SourceEntry.Source : null);
+            if (_formula != null)
+            {
+                _formula.PropertyChanged -= Formula_PropertyChanged;
+            }
+            _formula = null;
             UpdateChannel();
             FireSourceChanged();
         }
