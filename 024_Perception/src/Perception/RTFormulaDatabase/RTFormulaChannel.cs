@@ -77,13 +77,16 @@ namespace Perception.RTFormulaDatabase
                 }
             }
             
-            ErrorInfos.ClearErrors();
             ParseErrorInfos.ClearErrors();
             FunctionParameterErrorInfos.ClearErrors();
 
             m_ParseStack.SetFormula(expression);
             ParseErrorInfos = m_ParseStack.DoParse();
-            ErrorInfos.SetErrors(ParseErrorInfos);
+            if (clearStatus)
+            {
+                ErrorInfos.ClearErrors();
+                ErrorInfos.SetErrors(ParseErrorInfos);
+            }
             
 
             // The node id is read before the old top item is released. NodeId returns the top
@@ -111,7 +114,7 @@ namespace Perception.RTFormulaDatabase
 
             // A fatal parse error (ignoring deployment errors) leaves the channel with no top
             // item. Deploy, name lookup and NodeId then fall back to their defaults.
-            if (!ErrorInfos.ContainsErrorStatusExclude(ErrorStatus.FatalError, ErrorType.Deployment))
+            if (!ParseErrorInfos.ContainsErrorStatusExclude(ErrorStatus.FatalError, ErrorType.Deployment))
             {
                 m_TopOfStack = m_ParseStack.TopOfStack;
             }
