@@ -56,6 +56,7 @@ namespace Perception.RTFormulaDatabase
         {
             if (disposing)
             {
+                StopSyncRTFDB();
                 m_RPC_CallbackManager?.UnregisterHandler(this);
             }
         }
