@@ -278,7 +278,7 @@ namespace Perception.RTFormulaDatabase
 				{
 					case enumCopyState.BeforeFirstLockedFound:
 						if (formulaLines[i].Contains(_firstLockedExpression))
-							copyState = enumCopyState.FirstLockedFound;
+							copyState = _firstLockedExpression == _lastLockedExpression ? enumCopyState.AfterLastLockedFound : enumCopyState.FirstLockedFound;
 						else
 							cleanFormulas.Add(formulaLines[i]);
 						break;
