@@ -722,6 +722,7 @@ namespace Perception.RTFormulaDatabase
 
                 if (_mainframe != null)
                 {
+                    _mainframe.FieldBusSettingsChanged -= mainframe_FieldBusSettingsChanged;
                     _mainframe.FieldBusSettingsChanged += mainframe_FieldBusSettingsChanged;
                     CtrlFieldBusConfigurationMode ConfigMode;
                     double MinimumLatency;
@@ -735,6 +736,8 @@ namespace Perception.RTFormulaDatabase
                     CheckMaxAllowedEtherCATOutputs(ConfigMode);
                     CheckPublishToEtherCATAllowed();
 
+                    if (_CANOutAdapter != null)
+                        _CANOutAdapter.CANOutSettingsChanged -= CANOutAdapter_CANOutSettingsChanged;
                     _CANOutAdapter = _mainframe.CANOutAdapter;
                     if (_CANOutAdapter != null)
                         _CANOutAdapter.CANOutSettingsChanged += CANOutAdapter_CANOutSettingsChanged;
