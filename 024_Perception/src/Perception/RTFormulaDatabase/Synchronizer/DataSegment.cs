@@ -68,10 +68,10 @@ namespace Perception.RTFormulaDatabase.Synchronizer
             {
                 OffsetToFirstSample = firstSample;
                 Data = data;
-                // The start moves forward by the skipped samples, while the end stays at start +
-                // length * xstep. With start 9, step 0.5, 4 samples and 3 skipped, this gives 10.5
-                // to 11.
-                Section = new Section(start + firstSample * xstep, start + data.Length * xstep, triggerTimes);
+                // The start moves forward by the skipped samples, while the end stays at the last
+                // sample, start + (length - 1) * xstep. With start 9, step 0.5, 4 samples and 3
+                // skipped, this gives 10.5 to 10.5.
+                Section = new Section(start + firstSample * xstep, start + (data.Length - 1) * xstep, triggerTimes);
                 DisplayFrom = displayFrom;
                 DisplayTo = displayTo;
             }
