@@ -252,6 +252,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
             if (subscription == null)
                 return;
 
+            lock(m_SourceTimes)
             lock(m_Subscriptions)
             {
                 // The entry is dropped only when Release returns true. Other callers can still
@@ -264,6 +265,8 @@ namespace Perception.RTFormulaDatabase.Synchronizer
                     {
                         if (s.Value == subscription)
                         {
+                            s.Value.DataAdded -= new DataAddedEventHandler(subscription_DataAdded);
+                            m_SourceTimes.Remove(subscription);
                             m_Subscriptions.Remove(s.Key);
                             m_ExcludedSubscriptions.Remove(s.Key);
                             return;
