@@ -64,6 +64,10 @@ namespace Perception.SensorImporter
       {
         // Collects the distinct trimmed texts of the data rows in this column. For " A", "A " and
         // "B", the dialog gets "A" and "B".
+        if (aDataGridView.Rows[i].Cells[nCol].Value == null)
+        {
+          continue;
+        }
         string cText = aDataGridView.Rows[i].Cells[nCol].Value.ToString();
         cText = cText.Trim();
         if (!pCoverterefinitionDialog.SourceValues.Contains(cText))
