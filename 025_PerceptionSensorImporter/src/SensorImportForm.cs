@@ -277,6 +277,7 @@ namespace Perception.SensorImporter
 
                 // GetSensorImporter may return null for a file it cannot handle.
                 // ReadingSensorImport then clears the importer and returns false.
+                ClearSensorImporter();
                 m_SensorImporter = m_SenImMan.GetSensorImporter(strFileName);
                 ReadingSensorImport(strFileName, strDataSet);
             }
