@@ -822,8 +822,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
 
     /// <summary>
     /// Returns the wire count to set on the sensor, or -1 for "do not set". A stored Wiring of -1
-    /// or 0 means "derive it". Wiring.Value throws when Wiring is null for generic types 1, 2, 7,
-    /// 10 and 14; nothing here catches that, so the exception leaves ToISensor.
+    /// or 0 means "derive it", and a null Wiring is treated like -1.
     /// </summary>
     private Int16 GetWiring(long? genericType)
     {
@@ -834,7 +833,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
         switch (genericType.Value)
         {
           case 1:
-            if (this.Wiring.Value == -1 || this.Wiring == 0)
+            if ((this.Wiring ?? -1) == -1 || this.Wiring == 0)
             {
               // Strain tries the explicit per-code wiring table first and only falls back to the
               // completion-based count when that table gives UNKNOWN (-1).
@@ -850,7 +849,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
             }
             break;
           case 2:
-            if (this.Wiring.Value == -1 || this.Wiring == 0)
+            if ((this.Wiring ?? -1) == -1 || this.Wiring == 0)
             {
               retVal = (Int16)GetWiringFromBridgeType(this.GetBridgeType(this.SensorType));
             }
@@ -860,7 +859,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
             }
             break;
           case 7:
-            if (this.Wiring.Value == -1 || this.Wiring == 0)
+            if ((this.Wiring ?? -1) == -1 || this.Wiring == 0)
             {
               retVal = (Int16)GetWiringFromSADPara(this.SADPara);
             }
@@ -870,7 +869,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
             }
             break;
           case 10:
-            if (this.Wiring.Value == -1 || this.Wiring == 0)
+            if ((this.Wiring ?? -1) == -1 || this.Wiring == 0)
             {
               retVal = (Int16)GetWiringFromSADPara(this.SADPara);
             }
@@ -881,13 +880,13 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
             break;
           case 14:
             // For type 14 a stored Wiring of 0 passes neither test, so it returns -1 and no wiring
-            // is set. Only -1 triggers the SADPara lookup.
-            if (this.Wiring.Value != -1 && this.Wiring != 0)
+            // is set. Only -1 or a null Wiring triggers the SADPara lookup.
+            if ((this.Wiring ?? -1) != -1 && this.Wiring != 0)
             {
               retVal = (Int16)this.Wiring;
             }
 
-            if (this.Wiring.Value == -1)
+            if ((this.Wiring ?? -1) == -1)
             {
               // Pt resistance thermometer
               Int16 nWire = -1;
