@@ -119,14 +119,16 @@ namespace Perception.SensorManagement
 				}
 			}
 
-			// With a deflection of 0 this division gives Infinity or NaN, and that value is still
-			// stored as the sensitivity.
-			double dSensitivity_muth = sensitivityMag / deflection;
+			// With a deflection of 0 the sensitivity is not set.
+			if (deflection != 0)
+			{
+				double dSensitivity_muth = sensitivityMag / deflection;
 
-			// Example: magnitude 3 and deflection 1.5 give 2, which is stored as 0.002.
-			double dSensitivitySI = dSensitivity_muth / 1000;
+				// Example: magnitude 3 and deflection 1.5 give 2, which is stored as 0.002.
+				double dSensitivitySI = dSensitivity_muth / 1000;
 
-			SetSetting(SensorSettingType.BRIDGE_SENSITIVITY, dSensitivitySI);
+				SetSetting(SensorSettingType.BRIDGE_SENSITIVITY, dSensitivitySI);
+			}
 
 			// bridge resistance given by the sensor type
 			double dBridgeResistance = GetBridgeResistance((short)dbRow.SensorType.Value);
