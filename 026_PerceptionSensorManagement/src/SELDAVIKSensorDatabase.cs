@@ -202,10 +202,8 @@ namespace Perception.SensorManagement
 			if (m_bDbReadOnly)
 				return;
 			var gl = new List<Groups>();
-			// With no cached list yet, gl holds only the new group, and GroupList later returns
-			// just that one item until the cache is rebuilt.
-			if (m_RO_GroupList != null)
-				gl.AddRange(m_RO_GroupList);
+			// GroupList reads the stored groups first when no list is cached yet.
+			gl.AddRange(GroupList);
 			gl.Add(grp);
 			try
 			{
@@ -229,10 +227,8 @@ namespace Perception.SensorManagement
 			if (m_bDbReadOnly)
 				return;
 			var sl = new List<SenPara>();
-			// With no cached list yet, sl holds only the new sensor, and SensorList later returns
-			// just that one item until the cache is rebuilt.
-			if (m_RO_SensorList != null)
-				sl.AddRange(m_RO_SensorList);
+			// SensorList reads the stored sensors first when no list is cached yet.
+			sl.AddRange(SensorList);
 			sl.Add(sp);
 			try
 			{
@@ -254,13 +250,10 @@ namespace Perception.SensorManagement
 			if (m_bDbReadOnly)
 				return;
 			var gl = new List<Groups>();
-			if (m_RO_GroupList != null)
-			{
-				gl.AddRange(m_RO_GroupList);
-				// Remove works by reference equality unless Groups overrides Equals, so a detached
-				// copy leaves the old cached entry in the list.
-				gl.Remove(grp);
-			}
+			gl.AddRange(GroupList);
+			// Remove works by reference equality unless Groups overrides Equals, so a detached
+			// copy leaves the old cached entry in the list.
+			gl.Remove(grp);
 			try
 			{
 				// ApplyCurrentValues copies the detached values onto the tracked entity with the
@@ -283,11 +276,8 @@ namespace Perception.SensorManagement
 			if (m_bDbReadOnly)
 				return;
 			var sl = new List<SenPara>();
-			if (m_RO_SensorList != null)
-			{
-				sl.AddRange(m_RO_SensorList);
-				sl.Remove(sensor);
-			}
+			sl.AddRange(SensorList);
+			sl.Remove(sensor);
 			try
 			{
 				sl.Add(m_DbEntities.SenPara.ApplyCurrentValues(sensor));
