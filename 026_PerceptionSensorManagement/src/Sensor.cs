@@ -147,7 +147,7 @@ namespace Perception.SensorManagement
 							// unconverted.
 							double value = V is double ? (double)V : double.NaN;
 
-							if (double.IsNaN(value))
+							if (double.IsNaN(value) || usEng == null)
 							{
 								continue;
 							}
@@ -160,7 +160,10 @@ namespace Perception.SensorManagement
 						}
 					case PerceptionCommon.SensorSettingType.PhysicalUnit:
 						{
-							SetSetting_Update(SensorSettingType, usEng.BaseUnits);
+							if (usEng != null)
+							{
+								SetSetting_Update(SensorSettingType, usEng.BaseUnits);
+							}
 							break;
 						}
 					default:
