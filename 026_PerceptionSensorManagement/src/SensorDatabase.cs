@@ -127,7 +127,8 @@ namespace Perception.SensorManagement
       // Only the new name is passed to storage in the info map.
       Dictionary<object, object> info = new Dictionary<object, object>();
       info.Add("Name", newName);
-      ((SELDAVIKSensorDatabaseSupport)DatabaseContainer).SaveSensor(Sensor, info);
+      if(ReadOnly == false)
+        ((SELDAVIKSensorDatabaseSupport)DatabaseContainer).SaveSensor(Sensor, info);
     }
 
     public ReadOnlyCollection<ISensor> GetAllSensors()
