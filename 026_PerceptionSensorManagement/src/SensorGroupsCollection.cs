@@ -408,7 +408,7 @@ namespace Perception.SensorManagement
                 if (sensorgrpCollection != null)
                 {
                     //Remove from the collection
-                    sensorgrpCollection.RemoveGroup(Group);
+                    sensorgrpCollection.RemoveGroup(Group, false);
                 }
             }
         }
