@@ -12,6 +12,8 @@ namespace Perception.SensorManagement
     {
         private Task OpenDatabaseMTATask;
 
+        private readonly object m_SensorLocationsLock = new object();
+
         private Dictionary<string, PerceptionCommon.ISensorStorageContainer> m_dctSensorLocations = new Dictionary<string, PerceptionCommon.ISensorStorageContainer>(10);
 
         public delegate void SensorsLoadedDelegate(bool itemsLoaded);
@@ -26,37 +28,43 @@ namespace Perception.SensorManagement
             // With no open locations both arrays come back null, not empty.
             LocationNames = LocationTypes = null;
 
-            if (this.m_dctSensorLocations.Count > 0)
+            lock (m_SensorLocationsLock)
             {
-                // Keys and Values enumerate in matching order, so index i of both arrays describes
-                // the same location.
-                LocationNames = this.m_dctSensorLocations.Keys.ToArray();
-                LocationTypes = this.m_dctSensorLocations.Values.ToArray();
+                if (this.m_dctSensorLocations.Count > 0)
+                {
+                    // Keys and Values enumerate in matching order, so index i of both arrays describes
+                    // the same location.
+                    LocationNames = this.m_dctSensorLocations.Keys.ToArray();
+                    LocationTypes = this.m_dctSensorLocations.Values.ToArray();
+                }
             }
         }
 
         internal bool Open(String SensorDefinitionLocation, Boolean readOnly)
         {
-            if (this.m_dctSensorLocations.ContainsKey(SensorDefinitionLocation))
-                return false;
+            lock (m_SensorLocationsLock)
+            {
+                if (this.m_dctSensorLocations.ContainsKey(SensorDefinitionLocation))
+                    return false;
 
-            // This routine opens the database on a separate thread.
-            // Statuses are returned to the caller via the DBSensorsLoaded event
-            PerceptionCommon.ISensorStorageContainer l_Database = new SELDAVIKSensorDatabaseSupport();
-            ((SELDAVIKSensorDatabaseSupport)l_Database).DBSensorsLoaded +=
-            new SELDAVIKSensorDatabaseSupport.SensorsLoadedDelegate(SensorLocationManager_DBSensorsLoaded);
-            // The entry is added before the background open runs, so a second Open for the same
-            // location returns false at once, and the task can find the container by key.
-            this.m_dctSensorLocations.Add(SensorDefinitionLocation, l_Database);
+                // This routine opens the database on a separate thread.
+                // Statuses are returned to the caller via the DBSensorsLoaded event
+                PerceptionCommon.ISensorStorageContainer l_Database = new SELDAVIKSensorDatabaseSupport();
+                ((SELDAVIKSensorDatabaseSupport)l_Database).DBSensorsLoaded +=
+                new SELDAVIKSensorDatabaseSupport.SensorsLoadedDelegate(SensorLocationManager_DBSensorsLoaded);
+                // The entry is added before the background open runs, so a second Open for the same
+                // location returns false at once, and the task can find the container by key.
+                this.m_dctSensorLocations.Add(SensorDefinitionLocation, l_Database);
+            }
 
             // Opens run one after another: a new task starts only when there is none or the last
             // one ran to completion; otherwise this open is chained behind it. A faulted or
-            // cancelled task still takes the ContinueWith branch, but the continuation is not
-            // stored, so later opens chain to that same task.
+            // cancelled task still takes the ContinueWith branch, and the continuation is
+            // stored, so later opens chain behind it.
             if ((OpenDatabaseMTATask == null) || (OpenDatabaseMTATask.Status == TaskStatus.RanToCompletion))
                 OpenDatabaseMTATask = Task.Factory.StartNew(() => OpenDatabaseTask(SensorDefinitionLocation, readOnly));
             else
-                OpenDatabaseMTATask.ContinueWith((antecendent) => OpenDatabaseTask(SensorDefinitionLocation, readOnly));
+                OpenDatabaseMTATask = OpenDatabaseMTATask.ContinueWith((antecendent) => OpenDatabaseTask(SensorDefinitionLocation, readOnly));
 
             return true;
         }
@@ -68,20 +76,33 @@ namespace Perception.SensorManagement
             // bind properly.
             ProgramProvider.UpdateThreadCulture();
 
-            PerceptionCommon.ISensorStorageContainer l_Database = null;
-            DatabaseConverter l_Converter = SELDAVIKSensorDatabase.DefaultConverter;
-            // A converted database is re-keyed under the path returned by ConvertDatabase, so
-            // callers then see it under the new location and not the one they passed to Open.
-            if (l_Converter.NeedsConversion(SensorDefinitionLocation))
+            try
             {
-                l_Database = this.m_dctSensorLocations[SensorDefinitionLocation];
-                this.m_dctSensorLocations.Remove(SensorDefinitionLocation);
-                SensorDefinitionLocation = l_Converter.ConvertDatabase(SensorDefinitionLocation);
-                this.m_dctSensorLocations.Add(SensorDefinitionLocation, l_Database);
+                PerceptionCommon.ISensorStorageContainer l_Database = null;
+                DatabaseConverter l_Converter = SELDAVIKSensorDatabase.DefaultConverter;
+                // A converted database is re-keyed under the path returned by ConvertDatabase, so
+                // callers then see it under the new location and not the one they passed to Open.
+                if (l_Converter.NeedsConversion(SensorDefinitionLocation))
+                {
+                    lock (m_SensorLocationsLock)
+                    {
+                        l_Database = this.m_dctSensorLocations[SensorDefinitionLocation];
+                        this.m_dctSensorLocations.Remove(SensorDefinitionLocation);
+                    }
+                    SensorDefinitionLocation = l_Converter.ConvertDatabase(SensorDefinitionLocation);
+                    lock (m_SensorLocationsLock)
+                        this.m_dctSensorLocations.Add(SensorDefinitionLocation, l_Database);
+                }
+                if (l_Database == null)
+                    lock (m_SensorLocationsLock)
+                        l_Database = this.m_dctSensorLocations[SensorDefinitionLocation];
+                l_Database.OpenStorageContainer(SensorDefinitionLocation, readOnly);
             }
-            if (l_Database == null)
-                l_Database = this.m_dctSensorLocations[SensorDefinitionLocation];
-            l_Database.OpenStorageContainer(SensorDefinitionLocation, readOnly);
+            catch (Exception)
+            {
+                // A failed open is reported as a load with no sensors and the location is closed.
+                SensorLocationManager_DBSensorsLoaded(false, SensorDefinitionLocation);
+            }
         }
 
         /// <summary>
@@ -102,10 +123,14 @@ namespace Perception.SensorManagement
 
         internal bool Close(String SensorDefinitionLocation)
         {
-            if (!this.m_dctSensorLocations.ContainsKey(SensorDefinitionLocation))
-                return false;
+            PerceptionCommon.ISensorStorageContainer l_Storage;
+            lock (m_SensorLocationsLock)
+            {
+                if (!this.m_dctSensorLocations.ContainsKey(SensorDefinitionLocation))
+                    return false;
 
-            PerceptionCommon.ISensorStorageContainer l_Storage = this.m_dctSensorLocations[SensorDefinitionLocation];
+                l_Storage = this.m_dctSensorLocations[SensorDefinitionLocation];
+            }
             // Remote service containers are never closed or removed here; Close returns false for
             // them.
             if (l_Storage.SensorLocationType == PerceptionCommon.SensorLocationType.RemoteService)
@@ -117,7 +142,8 @@ namespace Perception.SensorManagement
             new SELDAVIKSensorDatabaseSupport.SensorsLoadedDelegate(SensorLocationManager_DBSensorsLoaded);
 
             l_HBMDB.Dispose();
-            return this.m_dctSensorLocations.Remove(SensorDefinitionLocation);
+            lock (m_SensorLocationsLock)
+                return this.m_dctSensorLocations.Remove(SensorDefinitionLocation);
         }
     }
 }
