@@ -308,7 +308,7 @@ namespace Perception.SensorManagement
             Dictionary<string, ISensorGroup> foundGroups = new Dictionary<string, ISensorGroup>();
             newSensor.SensorDatabase = GetWritableDatabase();
             GroupsToDuplicate(ref foundGroups, group);
-            if (foundGroups != null)
+            if (foundGroups.Count > 0)
             {
                 AddGroups(ref foundGroups, newSensor.SensorDatabase.Groups as SensorGroupsCollection);
                 // The first entry is the direct parent copy held in the writable database.
@@ -333,10 +333,10 @@ namespace Perception.SensorManagement
             
             AddSensor(newSensor);
             
-            // When the source sensor has no group, the dictionary stays empty and First() below
-            // throws InvalidOperationException.
+            // When the source sensor has no group, the dictionary stays empty and no group is
+            // assigned to the clone.
             GroupsToDuplicate(ref foundGroups, sensor.Group);
-            if (foundGroups != null)
+            if (foundGroups.Count > 0)
             {
                 AddGroups(ref foundGroups, newSensor.SensorDatabase.Groups as SensorGroupsCollection);
                 newSensor.Group = foundGroups.Values.First();
