@@ -390,8 +390,8 @@ namespace Perception.SensorManagement
                     }
                     return;
                 // The remaining probe settings append "~value" to Probe_Setting. ChargeOutput or
-                // the threshold curve must be written first, because they replace the string. Each
-                // repeated call appends again.
+                // the threshold curve must be written first, because they replace the string.
+                // VoltageOutput replaces the second field when one is already present.
                 case PerceptionCommon.SensorSettingType.VoltageOutput:
                     if (temp != null)
                     {
@@ -401,7 +401,16 @@ namespace Perception.SensorManagement
                             val2Conv = (double)temp * (double)1e12;
                         }
                         if (!double.IsNaN(val2Conv))
-                            r.Probe_Setting = r.Probe_Setting + "~" + val2Conv.ToString();
+                        {
+                            String[] parts = (r.Probe_Setting ?? String.Empty).Split('~');
+                            if (parts.Length > 1)
+                            {
+                                parts[1] = val2Conv.ToString();
+                                r.Probe_Setting = String.Join("~", parts);
+                            }
+                            else
+                                r.Probe_Setting = r.Probe_Setting + "~" + val2Conv.ToString();
+                        }
                     }
                     return;
                 case PerceptionCommon.SensorSettingType.GeneralPurposeParameter:
