@@ -116,9 +116,12 @@ namespace Perception.SensorManagement
         private void Sensor_NameChanged(ISensor sensor, string oldName, string newName)
         {
             // An empty old name means the sensor had no key yet, so only the new entry is added.
-            if (!string.IsNullOrEmpty(oldName))
-                _dicSensors.Remove(oldName);
-            _dicSensors.Add(newName, sensor);
+            lock (m_lock)
+            {
+                if (!string.IsNullOrEmpty(oldName))
+                    _dicSensors.Remove(oldName);
+                _dicSensors[newName] = sensor;
+            }
         }
 
         private void objSensor_RequiredSettingChanged(ISensor itfSensor)
