@@ -232,6 +232,8 @@ namespace Perception.SensorManagement
             da = new SqlCeDataAdapter(sql, (sqlCon as SqlCeConnection));
             da.Fill(table);
 
+            try
+            {
             foreach (CustomDataColumn cDC in columnNames)
             {
                 // Columns.Contains ignores case, so a column that differs only in case counts as
@@ -353,6 +355,9 @@ namespace Perception.SensorManagement
                 }
             }
 
+            }
+            finally
+            {
             // Recreated with the name and column read at the start. Errors are passed to the
             // assert handler, like the other reapply steps.
             if (!String.IsNullOrEmpty(pkConstraintName) && !String.IsNullOrEmpty(pkColName))
@@ -371,6 +376,7 @@ namespace Perception.SensorManagement
                         percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
                     }
                 }
+            }
             }
 
         }
@@ -433,7 +439,7 @@ namespace Perception.SensorManagement
                     string sqlCeDataType = "ALTER TABLE " + tableName + " ADD COLUMN " + col.ColumnName + " ";
                     // Autoincrement columns take no type or default from the switch.
                     if (col.AutoIncrement)
-                        sqlCeDataType += "AUTOINCREMENT";
+                        sqlCeDataType += (col.DataType == typeof(Int64) ? "BIGINT" : "INT") + " IDENTITY";
                     else 
                     { 
                     switch (col.DataType.ToString())
@@ -471,12 +477,12 @@ namespace Perception.SensorManagement
                                 sqlCeDataType += "DEFAULT " + col.DefaultValue.ToString() + "";
                             break;
                         case "System.Byte[]":
-                            sqlCeDataType += "VARBINARY ";
+                            sqlCeDataType += "IMAGE ";
                             break;
                         case "System.Decimal":
                         case "System.Single":
                         case "System.Double":
-                            sqlCeDataType += "INT ";
+                            sqlCeDataType += "FLOAT ";
                             if (String.IsNullOrWhiteSpace(col.DefaultValue.ToString()))
                                 break;
                             else
@@ -485,7 +491,7 @@ namespace Perception.SensorManagement
                         case "System.Int16":
                         case "System.Int32":
                         case "System.Int64":
-                            sqlCeDataType += "INT ";
+                            sqlCeDataType += col.DataType == typeof(Int64) ? "BIGINT " : "INT ";
                             if (String.IsNullOrWhiteSpace(col.DefaultValue.ToString()))
                                 break;
                             else
