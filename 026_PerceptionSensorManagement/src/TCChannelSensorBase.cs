@@ -78,7 +78,7 @@ namespace Perception.SensorManagement
             // Only frequency and timeout are treated specially; other capabilities return the list
             // unchanged.
             CtrlTCCapabilities Capabilities = (CtrlTCCapabilities)capabilities;
-            if ((Capabilities == CtrlTCCapabilities.CONTROLTC_CAP_TIMERCOUNTER_FREQUENCY) && (lstNewValues != null))
+            if ((Capabilities == CtrlTCCapabilities.CONTROLTC_CAP_TIMERCOUNTER_FREQUENCY || capabilities == (int)CtrlChannelCapabilities.CONTROLCHANNEL_CAP_TIMERCOUNTER_FREQUENCY) && (lstNewValues != null))
             {
                 // A value of 0 or -1 in the list clears it to null, so those values impose no
                 // value constraint on the channel.
