@@ -197,8 +197,8 @@ namespace Perception.SensorManagement
                         SetSetting(SensorSettingType.SENSORSETTING_THERMOCOUPLE_TYPE, CtrlThermoCoupleType.CONTROLTHERMOCOUPLE_TYPE_PT1000);
                         return;
                     case (int)Teds_RTD_PropertyType.RTD_PT2000:
-                        // PT2000 and YSI 400 TEDS types are both mapped to PT100 here.
-                        SetSetting(SensorSettingType.SENSORSETTING_THERMOCOUPLE_TYPE, CtrlThermoCoupleType.CONTROLTHERMOCOUPLE_TYPE_PT100);
+                        // PT2000 maps to PT2000; YSI 400 is mapped to PT100.
+                        SetSetting(SensorSettingType.SENSORSETTING_THERMOCOUPLE_TYPE, CtrlThermoCoupleType.CONTROLTHERMOCOUPLE_TYPE_PT2000);
                         return;
                     case (int)Teds_RTD_PropertyType.RTD_YSI_400:
                         SetSetting(SensorSettingType.SENSORSETTING_THERMOCOUPLE_TYPE, CtrlThermoCoupleType.CONTROLTHERMOCOUPLE_TYPE_PT100);
