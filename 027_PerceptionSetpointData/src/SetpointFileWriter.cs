@@ -20,6 +20,7 @@ namespace Perception.SetpointData
         private readonly DateTime? _startTimeUtc;
         private List<ISetpoint> _setpointsToAdd = new List<ISetpoint>();
         private Task _updateTask;
+        private bool _draining;
         /// <summary>
         /// Static, so one lock serializes queue access for every writer instance, although each
         /// instance has its own queue.
@@ -78,9 +79,13 @@ namespace Perception.SetpointData
         /// </summary>
         private void AddSetpointsAsync()
         {
-            if (_updateTask == null || _updateTask.IsCompleted)
+            lock (_readWriteLock)
             {
-                _updateTask = Task.Factory.StartNewInMta(() => { AddSetpoints(); });
+                if (!_draining || _updateTask.IsCompleted)
+                {
+                    _draining = true;
+                    _updateTask = Task.Factory.StartNewInMta(() => { AddSetpoints(); });
+                }
             }
         }
 
@@ -117,6 +122,10 @@ namespace Perception.SetpointData
             { 
                 setpoints.AddRange(_setpointsToAdd);
                 _setpointsToAdd.Clear();
+                if (setpoints.Count == 0)
+                {
+                    _draining = false;
+                }
             }
             return setpoints;
         }
