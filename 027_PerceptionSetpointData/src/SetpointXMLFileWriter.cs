@@ -14,6 +14,7 @@ namespace Perception.SetpointData
         object _workBook;
         string _workBookFile;
         bool _updateInExcel;
+        bool _saveFailed;
 
         public SetpointXMLFileWriter(string fileName, string collectionName, DateTime? startTimeUtc, bool updateInExcel = true) : base(fileName, collectionName, startTimeUtc)
         {
@@ -69,6 +70,7 @@ namespace Perception.SetpointData
             }
             catch (Exception exception)
             {
+                _saveFailed = true;
                 DiagnosticsLogger.ReportException(exception);
             }
 
@@ -133,6 +135,7 @@ namespace Perception.SetpointData
                 using (var setpointsWriter = new SetpointXMLFileWriter(fileName, setpointsCollection.Name, setpointsCollection.StartTimeUtc, false))
                 {
                     setpointsWriter.WriteSetpoints(fileName, setpointsCollection.Name, setpointsCollection.StartTimeUtc, new List<ISetpoint>(setpointsCollection.ValidSetpoints));
+                    if (setpointsWriter._saveFailed) { return false; }
                 }
 
                 return true;
