@@ -139,6 +139,7 @@ namespace Perception.SetpointData
             PoolEntry poolEntry = _dataManager.PoolEntries[_path];
             if (poolEntry != null)
             {
+                _dataManager.MakeValidName(ref path, DataManagerValidateName.NameComplete);
                 poolEntry.Rename(path, out PoolEntry poolDummy);
                 _path = path;
                 _name = name;
