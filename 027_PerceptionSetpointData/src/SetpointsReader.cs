@@ -64,7 +64,15 @@ namespace Perception.SetpointData
                 foreach (Stream stream in lsStreams)
 				{
                     XmlDocument logFile = new XmlDocument();
-                    logFile.Load(stream);
+                    try
+                    {
+                        logFile.Load(stream);
+                    }
+                    catch (XmlException exception)
+                    {
+                        DiagnosticsLogger.ReportException(exception);
+                        continue;
+                    }
 
                     ISetpoints setpointsCollection;
 
