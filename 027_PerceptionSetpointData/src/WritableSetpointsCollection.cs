@@ -10,6 +10,7 @@ namespace Perception.SetpointData
 	internal class WritableSetpointsCollection : SetpointsCollection, IWritableSetpointsCollection
 	{
 		private Task _updateTask;
+		private bool _saving;
 		/// <summary>
 		/// The lock is static, so it is shared by all instances even though each has its own queue.
 		/// </summary>
@@ -48,6 +49,7 @@ namespace Perception.SetpointData
 			{
 				setpoints.AddRange(_setpointsToSave);
 				_setpointsToSave.Clear();
+				if (setpoints.Count == 0) { _saving = false; }
 			}
 			return setpoints;
 		}
@@ -56,9 +58,13 @@ namespace Perception.SetpointData
 		{
 			// At most one save task runs at a time; items queued meanwhile are picked up by its
 			// drain loop.
-			if (_updateTask == null || _updateTask.IsCompleted)
+			lock (_lock)
 			{
-				_updateTask = Task.Factory.StartNewInMta(() => SaveSetpoints());
+				if (!_saving || _updateTask.IsCompleted)
+				{
+					_saving = true;
+					_updateTask = Task.Factory.StartNewInMta(() => SaveSetpoints());
+				}
 			}
 		}
 
