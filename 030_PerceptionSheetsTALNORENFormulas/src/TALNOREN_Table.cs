@@ -160,6 +160,16 @@ namespace Perception.Sheets.TALNOREN.Formulas
             // The root name "TableRoot" is the node LoadFromFile looks for. Both must change
             // together, or saved files will no longer load.
             XmlNode nodeMainMenu = PersistencyHelperFunctions.AddTableToXmlDoc("TableRoot", this.table1, xmlDoc, xmlDoc);
+            string tempFileName = userKeyFileName + ".tmp";
+            try
+            {
+                xmlDoc.Save(tempFileName);
+            }
+            catch (Exception ex)
+            {
+                errorMsg = ex.Message;
+                return false;
+            }
             if (File.Exists(userKeyFileName))
             {
                 try
@@ -172,7 +182,15 @@ namespace Perception.Sheets.TALNOREN.Formulas
                     return false;
                 }
             }
-            xmlDoc.Save(userKeyFileName);
+            try
+            {
+                File.Move(tempFileName, userKeyFileName);
+            }
+            catch (Exception ex)
+            {
+                errorMsg = ex.Message;
+                return false;
+            }
 
             return true;
         }
@@ -189,7 +207,15 @@ namespace Perception.Sheets.TALNOREN.Formulas
             // No resolver, so external DTDs or entities referenced by a chosen file are not
             // fetched.
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load(TableFileName);
+            try
+            {
+                xmlDoc.Load(TableFileName);
+            }
+            catch (Exception ex)
+            {
+                errorMsg = ex.Message;
+                return false;
+            }
 
             XmlNode nodeTableRoot = XmlHelper.GetNode(xmlDoc, "TableRoot");
 
