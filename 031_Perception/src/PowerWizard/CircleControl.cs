@@ -270,10 +270,12 @@ namespace Perception.PowerWizard
 				// centred in the circle.
 				int informativeSize = (int)( 0.707 * ( circleSize / 2 - _circleThickness / 2 ) );
 				var InformativeBitmapRectangle = new Rectangle( (int)( _offset + ( 0.5 * circleSize - informativeSize ) ), (int)( _offset + ( 0.5 * circleSize - informativeSize ) ), 2 * informativeSize, 2 * informativeSize );
-				var BackgroundResizedBitmap = (Bitmap)ResizeImageKeepAspectRatio( _BackGroundBitmap, InformativeBitmapRectangle.Width, InformativeBitmapRectangle.Height );
-				// A null result means resizing failed, and the image is skipped for this paint.
-				if ( BackgroundResizedBitmap != null )
-					e.Graphics.DrawImage( BackgroundResizedBitmap, InformativeBitmapRectangle );
+				using ( var BackgroundResizedBitmap = (Bitmap)ResizeImageKeepAspectRatio( _BackGroundBitmap, InformativeBitmapRectangle.Width, InformativeBitmapRectangle.Height ) )
+				{
+					// A null result means resizing failed, and the image is skipped for this paint.
+					if ( BackgroundResizedBitmap != null )
+						e.Graphics.DrawImage( BackgroundResizedBitmap, InformativeBitmapRectangle );
+				}
 			}
 			e.Graphics.SmoothingMode = cPrevSmooth;
 		}
