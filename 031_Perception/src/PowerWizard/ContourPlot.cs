@@ -99,6 +99,7 @@ namespace Perception.PowerWizard
                 using (System.IO.MemoryStream s = new System.IO.MemoryStream(streamTemp, 0, streamTemp.Length))
                 {
                     s.Write(streamTemp, 0, streamTemp.Length);
+                    s.Position = 0;
 
                     Image retVal = Image.FromStream(s, true);
 
