@@ -95,6 +95,7 @@ namespace Perception.PowerWizard.Controls
             // The sequence runs on a background task so that the one-second sleeps don't block the
             // UI thread. In total it takes 13 seconds: 5 with the shunt on, 3 on hold, and 5 after
             // it is released.
+            SetShuntDialogEnabled(false);
             Task.Factory.StartNew(() =>
             {
                 // The shunt is switched on before the first countdown. It is switched off only
@@ -131,8 +132,13 @@ namespace Perception.PowerWizard.Controls
                 SetShuntDialogEnabled(true);
                 SetShuntButtonText(Resources.IDS_SHUNT_NOW);
 
-            });
-            SetShuntDialogEnabled(false);
+            }).ContinueWith(t =>
+            {
+                var sequenceException = t.Exception;
+                try { digitalShuntChannel.Shunt(false); } catch (Exception) { }
+                SetShuntDialogEnabled(true);
+                SetShuntButtonText(Resources.IDS_SHUNT_NOW);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private void ZeroBalanceChannel(IPWZeroChannel zeroChannel)
