@@ -309,6 +309,7 @@ namespace Perception.PowerWizard
             {
                 if (cbbMechAngles.SelectedItem is IPWMeasurementPoint selected)
                 {
+                    SelectedMechanicalConnector = SelectedMechanicalConnector ?? AllMechanicalConnectors?.FirstOrDefault(m => m.MechanicalConnector == selected);
                     SelectedMechanicalConnector.MechanicalConnector = selected;
                     SelectedMechanicalConnector.PolePairs = (int)nudPolePairs.Value;
                     SelectedMechanicalConnector.OffsetAngle = (double)nudOffset.Value;
