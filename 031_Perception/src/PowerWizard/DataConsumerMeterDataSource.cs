@@ -117,7 +117,7 @@ namespace Perception.PowerWizard
                 case "Color":
                     if (_dataSource != null && _originalDataProvider != null)
                     {
-                        _dataSource.SetProperty("NumberFormatting", _originalDataProvider.Color);
+                        _dataSource.SetProperty("Color", _originalDataProvider.Color);
                         NotifyPropertyChanged("Color");
                     }
                     break;
