@@ -142,6 +142,8 @@ namespace Perception.PowerWizard
         /// <param name="Sender"></param>
         private void OnPoolEntryDataSourceChanged(Perception.DataSrc.Core.Interfaces.IPoolEntryEx Sender)
         {
+            _dataSource = null;
+            _oDataSourceValueAsString = string.Empty;
             DoDataChanged();
         }
 
