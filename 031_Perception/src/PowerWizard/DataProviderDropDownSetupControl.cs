@@ -247,7 +247,7 @@ namespace Perception.PowerWizard
 						beforeTreeNode = beforeTreeNode.Parent;
 					}
 
-					IEnumerable<string> partNames = partsOfModelName.Except(samePart);
+					IEnumerable<string> partNames = partsOfModelName.Skip(index);
 
 					foreach(string partName in partNames)
 					{
