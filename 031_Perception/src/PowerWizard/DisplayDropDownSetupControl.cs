@@ -15,7 +15,6 @@ namespace Perception.PowerWizard
 		public DisplayDropDownSetupControl()
 			: this(null, null)
 		{
-			InitializeComponent();
 		}
 
 		public DisplayDropDownSetupControl(IPWDisplaySetup powerWizardDisplaySetup, IPWDataProvidersSource dataProvidersSource)
