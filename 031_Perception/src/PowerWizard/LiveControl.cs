@@ -88,6 +88,10 @@ namespace Perception.PowerWizard
         {
             // The identifier is a fixed resource string rather than a name from the diagram, so no
             // rename handler exists for diagrams.
+            SetMeasurementPoint(null);
+            SetMeasurementMethod(null);
+            SetBlock(null);
+            SetEfficiencyBlock(null);
             SetupControl(diagram, diagram as IPWDisplaySetup, diagram as IPWMeterSetup, diagram as IPWDataProvidersSource, diagram as IPWLiveLayoutSetup, Properties.Resources.IDS_OBJECT_DIAGRAM, powerWizardFrozen);
         }
 
