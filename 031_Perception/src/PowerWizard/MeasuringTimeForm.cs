@@ -126,7 +126,7 @@ namespace Perception.PowerWizard
 
             // Snapshot of the channel's times taken at construction; later changes on the channel
             // are not reflected.
-            _availableMeasuringTimes = new List<double>(_channel.AvailableMeasuringTimes);
+            _availableMeasuringTimes = new List<double>(_channel.AvailableMeasuringTimes ?? Enumerable.Empty<double>());
         }
         private void OnDisposed(object sender, EventArgs e)
         {
