@@ -763,6 +763,7 @@ namespace Perception.PowerWizard
 						// A new ConfigSetupInfo can change which channels exist, so the four
 						// channel lists are re-read and re-hooked.
 						SetConfigSetupChannels(_mechanicalConfigSetup);
+						SetupUI(_mechanicalConfigSetup, _powerWizardHardwareManager);
 						break;
 					}
 			}
