@@ -37,7 +37,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		public VerticalFillGripperSerie(string name, IList<IGripper> list, Color fillColor, double fillOpasity) : base(name, list, new EmptyFunctionProvider())
 		{
 			this.fillColor = fillColor;
-			this.fillOpasity = fillOpasity;
+			this.FillOpasity = fillOpasity;
 		}
 
 		public double FillOpasity
