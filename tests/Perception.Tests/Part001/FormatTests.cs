@@ -42,6 +42,25 @@ namespace Perception.Tests.Part001
         }
 
         [Theory]
+        [InlineData(FloatingPointFormat.ScientificNotation, "0e+00 RPM")]
+        [InlineData(FloatingPointFormat.ScientificNotationTrimExponents, "0 RPM")]
+        public void ZeroWithoutDecimalsKeepsItsDigitInScientificFormats(FloatingPointFormat format, string expected)
+        {
+            var selector = FloatingPointFormatSelectorFactory.Instance;
+            var before = selector.Selection;
+            try
+            {
+                selector.Selection = format;
+
+                Assert.Equal(expected, FloatingPointString.Format(0f, "RPM"));
+            }
+            finally
+            {
+                selector.Selection = before;
+            }
+        }
+
+        [Theory]
         [InlineData("")]
         [InlineData("12 V")]
         [InlineData("k")]

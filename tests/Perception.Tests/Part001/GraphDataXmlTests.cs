@@ -24,6 +24,18 @@ namespace Perception.Tests.Part001
         }
 
         [Fact]
+        public void GraphDataWithoutAxisElementRestoresWithIndexAxis()
+        {
+            IGraphData data = GraphDataFactory.Create("trace", new[] { 1f, 2f, 3f }, Guid.Empty, null);
+            var doc = System.Xml.Linq.XDocument.Parse(((IXmlPersist)data).ToXml());
+            doc.Root.Element(DataAxis.XmlElementName).Remove();
+
+            Assert.True(GraphData.CreateFromXml(doc.ToString(), false, out IGraphData restored));
+            Assert.Equal(new[] { 1f, 2f, 3f }, restored.GetValues());
+            Assert.IsType<IndexDataAxis>(restored.Axis);
+        }
+
+        [Fact]
         public void Base64IsFoundOnlyInsideCData()
         {
             string encoded = BytesEncoder.ToBase64String(new[] { 1f, 2f });
