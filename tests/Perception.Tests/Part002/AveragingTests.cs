@@ -64,5 +64,41 @@ namespace Perception.Tests.Part002
                 Assert.Equal(new[] { 1.0, 2.0, 3.0 }, values);
             }
         }
+
+        [Fact]
+        public void EachAveragedValueHasItsOwnTimeAndTheStepIsTheAveragingWidth()
+        {
+            // One second or ten samples of 0.1 s: both average the signal's three seconds into three means.
+            foreach (PWAveragingMode mode in new[] { PWAveragingMode.Interval, PWAveragingMode.Cycles })
+            {
+                using (var slicer = new PowerWizardDataSlicer(null))
+                using (var averager = new DataAverager(slicer, new AveragerSettings(mode, 1.0, 10)))
+                {
+                    IPWDataProvider averaged = averager.RegisterConsumer(new StepSignal(), null);
+
+                    averaged.GetData(0.0, 3.0, out double[] values, out double[] times, out double[] triggers);
+                    averaged.GetData(0.0, 3.0, false, out double[] stepValues, out double xStep, out triggers);
+
+                    Assert.Equal(new[] { 1.0, 2.0, 3.0 }, values);
+                    Assert.Equal(new[] { 0.45, 1.45, 2.45 }, times.Select(t => Math.Round(t, 9)));
+                    Assert.Equal(1.0, xStep, 9);
+                }
+            }
+        }
+
+        [Fact]
+        public void ALongIntervalAveragesTheIntervalTheStartFallsIn()
+        {
+            using (var slicer = new PowerWizardDataSlicer(null))
+            using (var averager = new DataAverager(slicer, new AveragerSettings(PWAveragingMode.Interval, 1000.0, 1)))
+            {
+                IPWDataProvider averaged = averager.RegisterConsumer(new StepSignal(), null);
+
+                // From 0.5 s to 2000 s: the whole interval from 0 to 1000 s, which holds all 30 samples.
+                averaged.GetData(0.5, 2000.0, out double[] values, out double[] times, out double[] triggers);
+
+                Assert.Equal(new[] { 2.0 }, values);
+            }
+        }
     }
 }
