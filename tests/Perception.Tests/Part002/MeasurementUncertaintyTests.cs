@@ -122,5 +122,108 @@ namespace Perception.Tests.Part002
                 }
             }
         }
+
+        [Fact]
+        public void TooFewPhasePowerProvidersGiveTheListSizeErrorNotAnException()
+        {
+            using (var engine = new GHSEngineFixture())
+            {
+                CtrlRecorder recorder = engine.AddMainframe("GHS-MU-LIST").Recorders.Add("A");
+                recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.GN610_FAST;
+                recorder.Options.Add(CtrlRecorderOption.Advanced_Option);
+                for (int n = 1; n <= 2; n++)
+                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
+
+                using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.Basic_Mains))
+                {
+                    IPWSetup setup = powerWizardSetup;
+                    IPWBlock block = setup.Diagram.CreateBlock();
+                    setup.Diagram.Blocks.Add(block);
+                    block.Inputs.Add(new BlockConnector(block, "in"));
+                    IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
+                    point.CreateMeasurementMethod(new DC1PhaseMMInfo(), setup.PowerWizardHardwareManager);
+                    point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+                    var settings = (IMUSettingsElectrical)point.MeasurementMethod;
+
+                    // One recorder, current and voltage provider, but no phase power provider.
+                    var power = new SetpointValueDataProvider("P", "W");
+                    IPWMUDataProvider mu = new ElectricalMUDataProviderRel(power, new IPWDataProvider[0], new[] { new SetpointValueDataProvider("I", "A") },
+                        new[] { new SetpointValueDataProvider("U", "V") }, new List<IPWDataProvider>(), null, settings, 0);
+                    var setpoint = new Setpoint(1.0);
+                    setpoint.AddValue("P", 100.0, "W");
+
+                    Assert.False(mu.GetMeasurementUncertainty(setpoint, out double value, out string error));
+                    Assert.EndsWith(Perception.PowerWizard.Data.Properties.Resources.IDS_MU_ERROR_LIST_SIZE, error);
+                }
+            }
+        }
+
+        /// <summary>Power samples of 90, 100 and 110 W, 0.1 s apart from 1 s on.</summary>
+        private class SampledPower : SetpointValueDataProvider, IPWDataProvider
+        {
+            public SampledPower() : base("Gearbox.P", "W") { }
+
+            void IPWDataProvider.GetData(double startTime, double endTime, out double[] values, out double[] times, out double[] triggerTimes)
+            {
+                values = new[] { 90.0, 100.0, 110.0 };
+                times = new[] { 1.0, 1.1, 1.2 };
+                triggerTimes = new[] { 1.0 };
+            }
+        }
+
+        /// <summary>A measuring-side power whose absolute uncertainty is 1 W.</summary>
+        private class OneWattUncertainty : MUDataProviderRel
+        {
+            public OneWattUncertainty(IPWDataProvider power) : base(power) { }
+
+            internal override bool CalculateMeasurementUncertainty(Perception.SetpointData.Interfaces.ISetpoint setpoint, out double relative_Measurement_Uncertainty, out double value,
+                out double absolute_Measurement_Uncertainty, out double relative_Statistical_Error, out double relative_Systematic_Error, out string errorMessage)
+            {
+                value = 100.0;
+                relative_Measurement_Uncertainty = 0.01;
+                absolute_Measurement_Uncertainty = 1.0;
+                relative_Statistical_Error = 0.0;
+                relative_Systematic_Error = 0.01;
+                errorMessage = string.Empty;
+                return true;
+            }
+
+            internal override PWSignalType SignalType => PWSignalType.Electric;
+        }
+
+        [Fact]
+        public void TheAveragedGearboxUncertaintyIsRelativeToTheMeanPowerOfTheWindow()
+        {
+            IPWAveragerSettings previous = Perception.PowerWizard.Data.Preferences.Instance.AveragerSettings;
+            try
+            {
+                Perception.PowerWizard.Data.Preferences.Instance.AveragerSettings = new AveragerSettings(PWAveragingMode.TriggerInterval, 0.5, 3);
+                var power = new SampledPower();
+                IPWMUDataProvider mu = new AverageGearboxMUDataProviderRel(power, new OneWattUncertainty(power));
+
+                Assert.True(mu.GetMeasurementUncertainty(new Setpoint(1.0), out double percent, out string error), error);
+
+                // 1 W of a mean 100 W is 1 %.
+                Assert.Equal(1.0, percent, 12);
+                Assert.Equal(100.0, mu.Value, 12);
+            }
+            finally
+            {
+                Perception.PowerWizard.Data.Preferences.Instance.AveragerSettings = previous;
+            }
+        }
+
+        [Fact]
+        public void AnUncertaintyWithNoStoredSamplesGivesNoDataUpToTheEnd()
+        {
+            IPWMUDataProvider mu = new OneWattUncertainty(new SampledPower());
+            mu.StartProviding();
+
+            mu.GetMeasurementUncertaintyData(0.0, double.NaN, out double[] values, out double[] relative, out double[] absolute,
+                out double[] statistical, out double[] systematic, out double[] times, out double[] triggerTimes);
+
+            Assert.Empty(values);
+            Assert.Empty(times);
+        }
     }
 }
