@@ -60,6 +60,34 @@ namespace Perception.Tests.Part002
             }
         }
 
+        [Fact]
+        public void RestoringTheAcquisitionSettingsBringsBackTheStopFlags()
+        {
+            Perception.ILO.Engine.Interfaces.IAcquisitionSetup acquisitionSetup = Perception.ILO.Engine.CtrlAcquisitionSystemFactory.Create().AcquisitionSetup;
+            Perception.ILO.Engine.CtrlRecordingStopMode previous = acquisitionSetup.StopFlags;
+            try
+            {
+                acquisitionSetup.StopFlags = Perception.ILO.Engine.CtrlRecordingStopMode.TimeBased;
+                using (var owner = new Control())
+                using (var manager = new MeasurementManager(owner))
+                {
+                    var dataStorageMode = default(Perception.ILO.Engine.CtrlDataStorageMode);
+                    long durationInSeconds = 0;
+                    var diskLocation = default(Perception.ILO.Engine.CtrlDiskLocation);
+                    var stopFlags = default(Perception.ILO.Engine.CtrlRecordingStopMode);
+                    Assert.True(manager.SetCorrectAcqSettings(ref dataStorageMode, ref durationInSeconds, ref diskLocation, ref stopFlags));
+                    Assert.Equal(Perception.ILO.Engine.CtrlRecordingStopMode.StopAtMemSize, acquisitionSetup.StopFlags);
+
+                    Assert.True(manager.RestoreAcqSettings(dataStorageMode, durationInSeconds, diskLocation));
+                    Assert.Equal(Perception.ILO.Engine.CtrlRecordingStopMode.TimeBased, acquisitionSetup.StopFlags);
+                }
+            }
+            finally
+            {
+                acquisitionSetup.StopFlags = previous;
+            }
+        }
+
         /// <summary>A data source holding one value of a given type, as a formula result does.</summary>
         private class ValueSource : IDataSrc
         {
