@@ -48,6 +48,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
 		{
 			base.OnSizeChanged(e);
 			PositionLabels();
+			Invalidate();
 		}
 
 		protected override void OnPaint(PaintEventArgs e)
