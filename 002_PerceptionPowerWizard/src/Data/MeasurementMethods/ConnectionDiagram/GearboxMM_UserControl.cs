@@ -113,6 +113,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             base.OnSizeChanged(e);
 
             PositionLabels();
+            Invalidate();
         }
         protected override void OnPaint(PaintEventArgs e)
         {
