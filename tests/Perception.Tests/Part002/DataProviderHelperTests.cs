@@ -8,6 +8,20 @@ namespace Perception.Tests.Part002
     public class DataProviderHelperTests
     {
         [Fact]
+        public void AStoredSelectionEntryHandsItsSavedPropertiesToTheLiveProviderThatReplacesIt()
+        {
+            IPWDataProvider stored = new EmptyDataProvider("Motor1.Power.P");
+            stored.Properties.Text = "Saved label";
+            IPWDataProvider live = new EmptyDataProvider("Motor1.Power.P");
+            var selection = new RangeObservableCollection<IPWDataProvider>(new IPWDataProvider[] { stored });
+
+            DataProviderHelper.UpdatePowerWizardDataProviders(selection, new List<IPWDataProvider> { live });
+
+            Assert.Same(live, selection[0]);
+            Assert.Equal("Saved label", live.Properties?.Text);
+        }
+
+        [Fact]
         public void ASelectionStoredAsIDsComesBackWithItsPlaceholdersAndRenamedGroups()
         {
             var selection = new RangeObservableCollection<IPWDataProvider>(new IPWDataProvider[] { new BlankDataProvider(), new HeaderDataProvider() });
