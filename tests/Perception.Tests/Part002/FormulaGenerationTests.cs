@@ -9,6 +9,33 @@ namespace Perception.Tests.Part002
     public class FormulaGenerationTests
     {
         [Fact]
+        public void ADisabledPointDropsItsPostProcessingFormulasEvenWithoutRealTimeFormulas()
+        {
+            using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.NewGenSymCXT))
+            {
+                IPWSetup setup = powerWizardSetup;
+                IPWHardwareManager hardware = setup.PowerWizardHardwareManager;
+                hardware.RegisterChannelProvider(new DemoHardware());
+                IPWCycleProviderManager cycles = setup.CycleDetectorManager;
+
+                IPWBlock block = setup.Diagram.CreateBlock();
+                setup.Diagram.Blocks.Add(block);
+                block.Inputs.Add(new BlockConnector(block, "in"));
+                IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
+                point.CreateMeasurementMethod(new DC1PhaseMMInfo(), hardware);
+                point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+                point.CycleProvider = cycles.CreateCycleProvider(cycles.AvailableProviders.OfType<IPWCycleIntervalInfo>().Single());
+                setup.GenerateFormulas(false, false, null);
+                Assert.NotNull(point.MeasurementMethod.GetActivePower(false));
+
+                point.Enabled = false;
+                setup.GenerateFormulas(false, false, null);
+
+                Assert.Null(point.MeasurementMethod.GetActivePower(false));
+            }
+        }
+
+        [Fact]
         public void TheSetupGeneratesThePowerFormulaOfAMeasurementPointOnItsCycleProvider()
         {
             using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.NewGenSymCXT))
