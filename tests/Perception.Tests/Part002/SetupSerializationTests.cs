@@ -12,6 +12,35 @@ namespace Perception.Tests.Part002
     public class SetupSerializationTests
     {
         [Fact]
+        public void ARestoredMeasurementMethodValidatesItsUncertaintySettingsWhenTheAnalysisIsSwitchedOn()
+        {
+            var stream = new MemoryStream();
+            using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.NewGenSymCXT))
+            {
+                IPWSetup setup = powerWizardSetup;
+                IPWBlock block = setup.Diagram.CreateBlock();
+                setup.Diagram.Blocks.Add(block);
+                block.Inputs.Add(new BlockConnector(block, "in"));
+                block.Inputs[0].MeasurementPoint.CreateMeasurementMethod(new DC1PhaseMMInfo(), setup.PowerWizardHardwareManager);
+
+                new BinaryFormatter().Serialize(stream, powerWizardSetup);
+            }
+
+            stream.Position = 0;
+            var formatter = new BinaryFormatter { Context = new StreamingContext(StreamingContextStates.All, false) };
+            using (var restored = (PowerWizardSetup)formatter.Deserialize(stream))
+            {
+                IPWMeasurementMethod method = ((IPWSetup)restored).Diagram.Blocks.Single().Inputs.Single().MeasurementPoint.MeasurementMethod;
+                var settings = (Perception.MU.Interfaces.IMUSettings)method;
+                Assert.Equal(Perception.MU.Interfaces.MUErrors.None, settings.ValidMUSettings);
+
+                method.OptionalFormulas.Add(PWOptionalFormulas.PW_MEASUREMENT_UNCERTAINTY_ANALYSIS);
+
+                Assert.NotEqual(Perception.MU.Interfaces.MUErrors.None, settings.ValidMUSettings);
+            }
+        }
+
+        [Fact]
         public void ASavedSetupComesBackWithItsBlocksMeasurementMethodsAndCycleProviders()
         {
             var stream = new MemoryStream();
