@@ -1197,6 +1197,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 }
                 catch
                 {
+                    obj = null;
                 }
                 finally
                 {
