@@ -178,10 +178,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                         // The OutputMax setting is read into min and OutputMin into max; the names
                         // are swapped, but the result does not depend on which is which because
                         // only the larger absolute value is used.
-                        double min = (double)o1;
-                        double max = (double)o2;
-
-                        if (min != double.NaN && max != double.NaN)
+                        if (o1 is double min && o2 is double max && !double.IsNaN(min) && !double.IsNaN(max))
                             return Math.Max(Math.Abs(min), Math.Abs(max)) / multiplier;
                     }
                 }
