@@ -172,11 +172,8 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
             }
             else
               unit = 1;
-            // These casts assume both capacity settings come back as boxed doubles; any other type
-            // throws here.
-            var pos = (double)positive;
-            var neg = (double)negative;
-            if (pos != double.NaN && neg != double.NaN)
+            // Both capacity settings must be set as doubles.
+            if (positive is double pos && negative is double neg && !double.IsNaN(pos) && !double.IsNaN(neg))
               return System.Math.Max(System.Math.Abs(pos), System.Math.Abs(neg)) / unit;
           }
         }
