@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Perception.Common;
 using Perception.FormulaDatabase;
 using Perception.ILO.Engine;
 using Perception.PowerWizard.Data.Formula;
@@ -64,6 +65,22 @@ namespace Perception.Tests.Part005
         }
 
         [Fact]
+        public void APercentageHysteresisIsScaledByTheSpanOfTheCycleDetectorsSignal()
+        {
+            using (var provider = new GHSPowerWizardHardwareProvider())
+            {
+                IPWFormulaFactory factory = ((IPWHardwareProvider)provider).PostProcessingFormulaDatabase.FormulaFactory;
+
+                // Signal of span 400, hysteresis 5 % (the last input 1 marks a percentage): 20.
+                IPWFormulaOperation detector = Named(factory, "GHS CD", PWFormulas.CycleDetector, new FormulaStringInput("Recorder_A.U1") { Span = 400 },
+                    new FormulaStringInput("Formula.GHS_CD_count"), new FormulaStringInput("10"), new FormulaStringInput("5"), new FormulaStringInput("1"),
+                    null, null, new FormulaStringInput("1"));
+
+                Assert.Equal("@CycleDetect ( Recorder_A.U1 ; 10 ; 20 ; 1 )", ((IPWFormulaInput)detector).PostProcessingExpression);
+            }
+        }
+
+        [Fact]
         public void RealTimeFormulasWriteRealTimeFormulaTextToTheMainframes()
         {
             using (var engine = new GHSEngineFixture())
@@ -100,6 +117,40 @@ namespace Perception.Tests.Part005
                 // (Another test's mainframe left connected may add its own lines.)
                 Assert.Contains("Loss", additional.Select(d => d.Name));
                 Assert.DoesNotContain("Loss mean", additional.Select(d => d.Name));
+            }
+        }
+
+        [Fact]
+        public void ADeploymentDuringADeferredUpdateKeepsTheFormulasAlreadyOffered()
+        {
+            using (var engine = new GHSEngineFixture())
+            using (var provider = new GHSPowerWizardHardwareProvider())
+            {
+                engine.AddMainframe("GHS-5013");
+                IPWFormulaDatabase database = ((IPWHardwareProvider)provider).RealTimeFormulaDatabase;
+                IPWFormulaFactory factory = database.FormulaFactory;
+                IPWFormulaOperation kept = Named(factory, "Kept", PWFormulas.Subtract, new FormulaStringInput("230"), new FormulaStringInput("12.5"));
+                kept.StorageEnabled = true;
+                database.BeginDefer();
+                database.DeployRegion("GHS Kept", new List<IPWFormulaOperation> { kept }, null);
+                Assert.True(database.EndDefer());
+                Assert.Contains("Kept", ((IPWAdditionalDataProvider)provider).AdditionalDataProviders.Select(d => d.Name));
+
+                UpdatePerformanceManager.FireBeginDeferUpdatesEvent(UpdatePerformanceManager.Action.ControlUpdate);
+                try
+                {
+                    IPWFormulaOperation later = Named(factory, "Later", PWFormulas.Subtract, new FormulaStringInput("400"), new FormulaStringInput("1"));
+                    later.StorageEnabled = true;
+                    database.BeginDefer();
+                    database.DeployRegion("GHS Later", new List<IPWFormulaOperation> { later }, null);
+                    database.EndDefer();
+                }
+                finally
+                {
+                    UpdatePerformanceManager.FireEndDeferUpdatesEvent(UpdatePerformanceManager.Action.ControlUpdate);
+                }
+
+                Assert.Contains("Kept", ((IPWAdditionalDataProvider)provider).AdditionalDataProviders.Select(d => d.Name));
             }
         }
     }
