@@ -75,6 +75,33 @@ namespace Perception.Tests.Part005
             }
         }
 
+        [Fact]
+        public void AHandlerKeepsAndReadsTheCommentTheInfoSheetHolds()
+        {
+            var sheet = new InfoSheet();
+            sheet.Comment.OriginalText = "stored with the workbench";
+            IProgram previous = ProgramProvider.Program;
+            ProgramProvider.Program = new TestProgram(UserMode.Normal);
+            Perception.SheetManager.Instance.Add(sheet);
+            try
+            {
+                using (var handler = new GHSPowerWizardCommentHandler())
+                {
+                    IPWCommentHandler comments = handler;
+                    Assert.Equal("stored with the workbench", sheet.Comment.OriginalText);
+                    Assert.Equal("stored with the workbench", comments.Comment);
+
+                    sheet.Comment.OriginalText = "edited on the Info sheet";
+                    Assert.Equal("edited on the Info sheet", comments.Comment);
+                }
+            }
+            finally
+            {
+                Perception.SheetManager.Instance.Remove(sheet);
+                ProgramProvider.Program = previous;
+            }
+        }
+
         /// <summary>An Info sheet with its comment, read-only until activated.</summary>
         private class InfoSheet : IInfoSheet
         {
