@@ -178,5 +178,14 @@ namespace Perception.Tests.Part006
             Assert.Equal(2011, ordered[2].Year);
             Assert.True(ordered[3].IsEmpty);
         }
+
+        [Fact]
+        public void TwoEmptyRecordingTimesCompareEqual()
+        {
+            IComparable empty = RecordingTime.Empty;
+
+            Assert.Equal(0, empty.CompareTo(new RecordingTime(0, 0, 0)));
+            Assert.Equal(0, RecordingTime.Empty.CompareTo(RecordingTime.Empty));
+        }
     }
 }
