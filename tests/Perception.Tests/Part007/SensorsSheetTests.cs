@@ -232,5 +232,24 @@ namespace Perception.Tests.Part007
             Assert.Equal(SensorLinConversionType.Tabular, conversion);
             Assert.Equal(new double[] { 0, 0, 1, 1 }, data.Cast<double>().ToArray());
         }
+
+        [Fact]
+        public void AnImageClearedOnOneSensorStaysWithItAndTheNextSensorKeepsItsOwn()
+        {
+            var first = (Sensor)SensorManager.Instance.CreateSensor(SensorType.Voltage, "First", false);
+            var second = (Sensor)SensorManager.Instance.CreateSensor(SensorType.Voltage, "Second", false);
+            first.SensorImage = new System.Drawing.Bitmap(10, 10);
+            second.SensorImage = new System.Drawing.Bitmap(20, 20);
+            var info = _sheet.GeneralInfo;
+
+            info.SetCurrentSensor(first);
+            info.ClearSensorImage();
+            Assert.True(info.Apply());
+            Assert.Null(first.SensorImage);
+
+            info.SetCurrentSensor(second);
+            Assert.True(info.Apply());
+            Assert.NotNull(second.SensorImage);
+        }
     }
 }
