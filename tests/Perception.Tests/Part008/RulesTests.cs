@@ -93,5 +93,12 @@ namespace Perception.Tests.Part008
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void UncertaintiesAreRoundedUpButAValueWithTwoDecimalsStaysAsItIs()
+        {
+            Assert.Equal(1.10.ToString("0.00"), Perception.Sheets.MU.MUHelper.Round2Number(1.1, "%", true)[1]);
+            Assert.Equal(1.24.ToString("0.00"), Perception.Sheets.MU.MUHelper.Round2Number(1.2301, "%", true)[1]);
+        }
     }
 }

@@ -135,5 +135,18 @@ namespace Perception.Tests.Part008
             Assert.False(mu.GetEfficiencyResults(EfficiencyType.DC_Mechanical, out _, out _, out double efficiency, out _, out _));
             Assert.True(double.IsNaN(efficiency));
         }
+
+        [Fact]
+        public void DCPageTakesTheHighestCurrentRangeOfTheRecorder()
+        {
+            IMU mu = _sheet;
+            string dataset = TestData("dc.txt", "DC", "Recorder;GN310B\nAmbient Units;Celsius\nAmbient Low;20\nAmbient High;30\nVoltageRangeSelection;Manually\nVoltageRange;500\nCurrent Method = Inverse;Probe\nCurrentRangeSelection;Automatically\nU_in;400\nI_in;8\nfc;500000\n");
+
+            Assert.True(mu.LoadTestData(PageSelect.DC, dataset));
+            Assert.True(mu.DoCalculations(PageSelect.DC));
+            Assert.True(mu.GetPowerResults(PageSelect.DC, out double P, out double PRange, out double u, out double w));
+            Assert.Equal(3200, P, 9);
+            Assert.Equal(5000, PRange, 9);
+        }
     }
 }
