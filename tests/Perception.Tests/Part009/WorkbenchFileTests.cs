@@ -30,6 +30,21 @@ namespace Perception.Tests.Part009
             Assert.Null(Nss.OpenNssFile(Path.Combine(Path.GetDirectoryName(file), "none.pVWB")));
         }
 
+        [Fact]
+        public void SavingAStreamKeepsTheSetpointsStreamOfItsRegion()
+        {
+            string file = Path.Combine(MainProgram.TempFolder(), "setpoints.pVWB");
+            using (Nss nss = Nss.CreateNssFile(file))
+            {
+                Assert.True(nss.SaveEx("PowerWizard", "Setpoints", new MemoryStream(new byte[] { 1 })));
+                Assert.True(nss.SaveEx("PowerWizard", "Setup", new MemoryStream(new byte[] { 2 })));
+            }
+
+            List<Stream> streams;
+            Assert.True(GlobalManager.Instance.InternalWorkbench.LoadData(file, "PowerWizard", out streams));
+            Assert.Equal(new[] { 1, 2 }, streams.Select(s => (int)((MemoryStream)s).ToArray().Single()).OrderBy(b => b));
+        }
+
         /// <summary>
         /// A workbench saved with the regions its callers ask for holds the engine's acquisition setup as the power wizard
         /// reads it (the channels of the ePowerGroup's recorders), and the settings and report template info that the
