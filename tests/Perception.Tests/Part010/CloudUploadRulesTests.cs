@@ -95,6 +95,26 @@ namespace Perception.Tests.Part010
         }
 
         [Fact]
+        public void RetryWithoutSavedArgumentsUploadsNothingWhenTheContactDetailsAreCancelled()
+        {
+            using (var cloud = new CloudService())
+            {
+                cloud.Start();
+                string drive = Directory.CreateDirectory(Path.Combine(cloud.Folder, "drive")).FullName;
+                File.WriteAllBytes(Path.Combine(drive, "CloudDataset.zip"), new byte[] { 1, 2, 3 });
+                using (var driver = new DialogDriver(
+                    DialogDriver.MessageBox(cRetryCaption, DialogResult.Yes),
+                    DialogDriver.Answer<CustomerDataForm>(DialogResult.Cancel)))
+                {
+                    RetryIn(drive);
+                    Assert.Equal(0, driver.Remaining);
+                }
+                Assert.Empty(cloud.Reports());
+                Assert.True(File.Exists(Path.Combine(drive, "CloudDataset.zip")));
+            }
+        }
+
+        [Fact]
         public void RetryWhileTheCloudIsUnreachableKeepsTheSavedPackage()
         {
             using (var cloud = new CloudService())
