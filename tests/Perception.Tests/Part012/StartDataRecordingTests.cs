@@ -146,5 +146,23 @@ namespace Perception.Tests.Part012
             Assert.False(model.IsCycleMode);
             WaitFor(() => !replaced.UseAcquisitionCycleSetup);
         }
+
+        [Fact]
+        public void TheNoneProviderClearsTheSetupsProviderAndANewSetupWithoutCycleModeEndsIt()
+        {
+            _cycles.AvailableCycleProviders = new[] { "Engine speed" };
+            var model = new StartDataRecordingViewModel(_system, _system);
+            model.CycleProvider = "Engine speed";
+            model.CycleProvider = "None";
+            Assert.True(string.IsNullOrEmpty(_cycles.CycleProvider));
+            Assert.Equal("None", model.CycleProvider);
+
+            model.IsCycleMode = true;
+            WaitFor(() => _cycles.UseAcquisitionCycleSetup);
+            var replaced = new EngineCycleModeSetup();
+            _system.CycleModeSetup = replaced;
+            Assert.False(model.IsCycleMode);
+            Assert.False(replaced.UseAcquisitionCycleSetup);
+        }
     }
 }
