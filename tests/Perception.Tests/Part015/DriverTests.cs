@@ -222,6 +222,16 @@ namespace Perception.Tests.Part015
         }
 
         [Fact]
+        public void AUnitThatMayRunNewerFirmwareTakesAnOlderPackageWithAHigherMinorNumber()
+        {
+            m_devices.Add("0009E5000001", "MX471", "C-major", "5.0.0.0").Extension = "c";
+            List<string> xmls = Poll(1);
+
+            // The package (4.12) is older than the unit's 5.0.
+            Assert.True(m_monitor.CompatibleVersions(XmlOf(xmls, "0009E5000001")));
+        }
+
+        [Fact]
         public void NetworkSetupWaitsForTheUnitToReturnWithTheNewAddress()
         {
             QuantumXDevice unit = m_devices.Add("0009E5000001", "MX1609", "Left");
