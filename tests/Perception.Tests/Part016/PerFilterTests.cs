@@ -110,6 +110,20 @@ namespace Perception.Tests.Part016
                 Assert.Equal(new double[] { 0, 0 }, filter.Poles);
         }
 
+        [Fact]
+        public void AFileWithMorePolesThanZerosFilters()
+        {
+            // y = 0.5 x[n] + 0.5 x[n-1] + 0.5 y[n-1] - 0.25 y[n-2]: a constant 1 settles at 1 / 0.75.
+            string path = WriteFile(new[] { "Filter", "Gain=1", "Order=1", "0.5", "0.5", "2", "-0.25", "0.5", "-1" });
+            var filter = new PerFilter();
+            Assert.True(filter.ReadCoefficients(path));
+            double[] samples = Enumerable.Repeat(1.0, 200).ToArray();
+
+            filter.FilterData(samples);
+
+            Assert.Equal(4.0 / 3.0, samples.Last(), 6);
+        }
+
         private static string WriteFile(string[] lines)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
