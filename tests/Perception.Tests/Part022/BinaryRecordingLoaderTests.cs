@@ -138,6 +138,18 @@ namespace Perception.Tests.Part022
         }
 
         [Fact]
+        public void NtpStartKeepsItsFractionBelowAMillisecond()
+        {
+            double ntp = (new DateTime(2012, 3, 1, 6, 30, 15) - new DateTime(1970, 1, 1)).TotalSeconds + 0.2506;
+            var channel = Ch("A", "V", ntp, 0.01, 1, 2);
+            channel.Clock = 1;
+            var recording = new BinaryRecording(WriteBin("fraction.bin", 5012, channel));
+
+            recording.GetUTCTime(out int year, out int day, out double time);
+            Assert.Equal(6 * 3600 + 30 * 60 + 15.2506, time, 5);
+        }
+
+        [Fact]
         public void DisplayRangeScansEveryChunkAndWidensFlatSignals()
         {
             double[] longSignal = Enumerable.Range(0, 120000).Select(i => (double)(i % 100)).ToArray();
