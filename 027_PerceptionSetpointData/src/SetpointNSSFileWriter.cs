@@ -35,11 +35,7 @@ namespace Perception.SetpointData
             }
             try
             {
-                using (SetpointNSSFileWriter setpointNSSFileWriter = new SetpointNSSFileWriter(fileName, setpointsCollection.Name, setpointsCollection.StartTimeUtc))
-                {
-                    setpointNSSFileWriter.WriteSetpoints(fileName, setpointsCollection.Name, setpointsCollection.StartTimeUtc, new List<ISetpoint>(setpointsCollection.ValidSetpoints));
-                }
-                return true;
+                return SetpointsWriter.SaveToNSSFile(fileName, setpointsCollection.Name, setpointsCollection.StartTimeUtc, new List<ISetpoint>(setpointsCollection.ValidSetpoints));
             }
             catch (Exception exception)
             {
