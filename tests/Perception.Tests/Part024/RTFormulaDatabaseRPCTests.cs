@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Threading;
 using DataSrcManager;
 using Perception.ILO.Engine;
+using Perception.RTFormulaDatabase.Synchronizer;
 using PerceptionCommon;
 using Xunit;
 
@@ -80,6 +81,21 @@ namespace Perception.Tests.Part024
             }
             while (watch.ElapsedMilliseconds < 5000);
             return values;
+        }
+
+        /// <summary>
+        /// Slices of one result that come in pieces are joined into one run of samples: a piece that starts one step
+        /// after the last sample keeps all its samples, one that repeats the last sample drops the repeat.
+        /// </summary>
+        [Fact]
+        public void PiecesOfAResultJoinWithoutLosingOrRepeatingSamples()
+        {
+            var segment = new DataSegment(0.0, 0, 0, new[] { 1.0, 2.0, 3.0, 4.0 }, 0.5, null);
+            segment.AddData(2.0, 0.5, 0, 0, new[] { 5.0, 6.0 }, null);
+            Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0, 5.0, 6.0 }, segment.CopySamples());
+
+            segment.AddData(2.5, 0.5, 0, 0, new[] { 6.0, 7.0 }, null);
+            Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0, 5.0, 6.0, 7.0 }, segment.CopySamples());
         }
     }
 }
