@@ -198,5 +198,32 @@ namespace Perception.Tests.Part027
             setpoint.AddValue("Speed", 1, "RPM");
             Assert.False(SetpointsWriter.SaveToNSSFile(Path.Combine(_folder, "out.pnrf"), "Run", null, new[] { setpoint }));
         }
+
+        [Fact]
+        public void SavingWhereTheFileCannotBeWrittenReportsFailure()
+        {
+            ProgramProvider.Program = new SetpointTestProgram();
+            ISetpoints set = _manager.Open(Write("run.xml", Xml), "Bench", false).Setpoints.Single();
+            string notAFolder = Write("not_a_folder", "x");
+
+            Assert.False(set.SaveToFile(Path.Combine(notAFolder, "copy.xml")));
+            Assert.False(set.SaveToFile(Path.Combine(notAFolder, "copy.pnrf")));
+        }
+
+        [Fact]
+        public void AMalformedSetpointsStreamOfARecordingIsSkipped()
+        {
+            var program = new SetpointTestProgram();
+            ProgramProvider.Program = program;
+            string recording = Path.Combine(_folder, "rec.pnrf");
+            program.SaveData(recording, "Setpoints", "Broken", new MemoryStream(System.Text.Encoding.UTF8.GetBytes("<LogFile><Log>")));
+            var setpoint = new Setpoint(1.0);
+            setpoint.AddValue("Speed", 100, "RPM");
+            Assert.True(SetpointsWriter.SaveToNSSFile(recording, "Run", null, new[] { setpoint }));
+
+            ISetpointsCollection collection = _manager.Open(recording, "Rec", false);
+
+            Assert.Equal(new[] { "Run" }, collection.Setpoints.Select(s => s.Name));
+        }
     }
 }
