@@ -118,6 +118,21 @@ namespace Perception.Tests.Part030
         }
 
         [Fact]
+        public void TableFilesThatCannotBeParsedOrWrittenGiveAnError()
+        {
+            using (var table = new TALNOREN_Table())
+            {
+                string error;
+                File.WriteAllText(_file, "<TableRoot>");
+                Assert.False(table.LoadFromFile(_file, out error));
+                Assert.NotEmpty(error);
+
+                Assert.False(table.SaveToFile(Path.Combine(_file, "copy.Table"), out error));
+                Assert.NotEmpty(error);
+            }
+        }
+
+        [Fact]
         public void TheDisplayIsLaidOutForTheTestType()
         {
             using (var form = new TALNOREN_OperationForm())
