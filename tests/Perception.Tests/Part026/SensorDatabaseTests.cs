@@ -113,5 +113,44 @@ namespace Perception.Tests.Part026
             Assert.Equal(SensorLinConversionType.TwoPointLinear, conversion);
             Assert.Equal(new object[] { 0.0, 0.0, 10.0, 250.0 }, points.Cast<object>().ToArray());
         }
+
+        [Fact]
+        public void ABridgeSensorWhoseStoredWiringIsEmptyIsLoadedWithTheRest()
+        {
+            string path = Path.Combine(_folder, "UserSensors.sdf");
+            ISensorDatabase database = OpenAndWait(path, false);
+            ISensor sensor = SensorManager.Instance.CreateSensor(SensorType.BRIDGE, "Load cell");
+            sensor.Group = database.Groups.CreateGroup("Bench");
+            SensorManager.Instance.Close(path);
+
+            // A row written by another program, with no wiring stored.
+            using (var connection = new System.Data.SqlServerCe.SqlCeConnection("Data Source='" + path + "'"))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = "UPDATE SenPara SET Wiring = NULL";
+                Assert.Equal(1, command.ExecuteNonQuery());
+            }
+
+            database = OpenAndWait(path, false);
+            Assert.NotNull(database);
+            Assert.Equal(new[] { "Load cell" }, database.Sensors.Cast<ISensor>().Select(s => s.Name).ToArray());
+        }
+
+        [Fact]
+        public void ASensorWithoutGroupIsDuplicated()
+        {
+            string path = Path.Combine(_folder, "UserSensors.sdf");
+            OpenAndWait(path, false);
+            ISensor sensor = SensorManager.Instance.CreateSensor(SensorType.VOLTAGE, "Pressure P1");
+            sensor.SetSetting(SensorSettingType.EngineeringUnit, "bar");
+
+            ISensor copy = SensorManager.Instance.Duplicate(sensor);
+
+            Assert.NotSame(sensor, copy);
+            Assert.Null(copy.Group);
+            copy.GetSetting(SensorSettingType.EngineeringUnit, out object unit);
+            Assert.Equal("bar", unit);
+        }
     }
 }
