@@ -62,5 +62,22 @@ namespace Perception.Tests.Part026
             Assert.False(Check(new Channel(), 2.5, out reason, out unsupported));
             Assert.Equal(SensorManager.SensorNotSupportedByTargetReason.RequiredCapabilitiesNotSupported, reason);
         }
+
+        [Fact]
+        public void AnRpmSensorWithoutATimerCounterFrequencyRequiresNone()
+        {
+            var sensor = (RPMSensor)SensorManager.Instance.CreateSensor(SensorType.RPM, "Shaft", false);
+            var channel = new Channel();
+            // The channel has every capability the sensor asks for, over any value, but no frequency.
+            SensorManager.Instance.SensorSupportedByTargetEx(channel, sensor, out var reason, out Array caps, out Array capValues, out var unsupported, out Array clipped, false, false);
+            foreach (int capability in caps ?? new int[0])
+                channel.Ranges[capability] = new[] { double.MinValue, double.MaxValue };
+
+            // 0 (or -1) means no frequency is set.
+            sensor.SetSetting(SensorSettingType.SENSORSETTING_TIMERCOUNTER_FREQUENCY, 0.0);
+
+            Assert.True(SensorManager.Instance.SensorSupportedByTargetEx(channel, sensor, out reason, out caps, out capValues, out unsupported, out clipped, false, false));
+            Assert.Equal(0, (int)reason);
+        }
     }
 }
