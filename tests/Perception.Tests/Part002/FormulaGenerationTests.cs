@@ -8,23 +8,30 @@ namespace Perception.Tests.Part002
 {
     public class FormulaGenerationTests
     {
+        /// <summary>A DC single-phase point on the demo hardware, with the cycle-interval provider.</summary>
+        private static IPWMeasurementPoint AddDC1PhasePointOnTheCycleInterval(IPWSetup setup)
+        {
+            IPWHardwareManager hardware = setup.PowerWizardHardwareManager;
+            hardware.RegisterChannelProvider(new DemoHardware());
+            IPWCycleProviderManager cycles = setup.CycleDetectorManager;
+
+            IPWBlock block = setup.Diagram.CreateBlock();
+            setup.Diagram.Blocks.Add(block);
+            block.Inputs.Add(new BlockConnector(block, "in"));
+            IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
+            point.CreateMeasurementMethod(new DC1PhaseMMInfo(), hardware);
+            point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+            point.CycleProvider = cycles.CreateCycleProvider(cycles.AvailableProviders.OfType<IPWCycleIntervalInfo>().Single());
+            return point;
+        }
+
         [Fact]
         public void ADisabledPointDropsItsPostProcessingFormulasEvenWithoutRealTimeFormulas()
         {
             using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.NewGenSymCXT))
             {
                 IPWSetup setup = powerWizardSetup;
-                IPWHardwareManager hardware = setup.PowerWizardHardwareManager;
-                hardware.RegisterChannelProvider(new DemoHardware());
-                IPWCycleProviderManager cycles = setup.CycleDetectorManager;
-
-                IPWBlock block = setup.Diagram.CreateBlock();
-                setup.Diagram.Blocks.Add(block);
-                block.Inputs.Add(new BlockConnector(block, "in"));
-                IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
-                point.CreateMeasurementMethod(new DC1PhaseMMInfo(), hardware);
-                point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
-                point.CycleProvider = cycles.CreateCycleProvider(cycles.AvailableProviders.OfType<IPWCycleIntervalInfo>().Single());
+                IPWMeasurementPoint point = AddDC1PhasePointOnTheCycleInterval(setup);
                 setup.GenerateFormulas(false, false, null);
                 Assert.NotNull(point.MeasurementMethod.GetActivePower(false));
 
@@ -41,17 +48,7 @@ namespace Perception.Tests.Part002
             using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.NewGenSymCXT))
             {
                 IPWSetup setup = powerWizardSetup;
-                IPWHardwareManager hardware = setup.PowerWizardHardwareManager;
-                hardware.RegisterChannelProvider(new DemoHardware());
-                IPWCycleProviderManager cycles = setup.CycleDetectorManager;
-
-                IPWBlock block = setup.Diagram.CreateBlock();
-                setup.Diagram.Blocks.Add(block);
-                block.Inputs.Add(new BlockConnector(block, "in"));
-                IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
-                point.CreateMeasurementMethod(new DC1PhaseMMInfo(), hardware);
-                point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
-                point.CycleProvider = cycles.CreateCycleProvider(cycles.AvailableProviders.OfType<IPWCycleIntervalInfo>().Single());
+                IPWMeasurementPoint point = AddDC1PhasePointOnTheCycleInterval(setup);
 
                 setup.GenerateFormulas(false, false, null);
 

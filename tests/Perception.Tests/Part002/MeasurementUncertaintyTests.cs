@@ -15,26 +15,39 @@ namespace Perception.Tests.Part002
 {
     public class MeasurementUncertaintyTests
     {
+        /// <summary>A GN610 with the advanced option and two voltage channels on a new mainframe.</summary>
+        private static void AddGN610WithTwoVoltageChannels(GHSEngineFixture engine, string mainframe)
+        {
+            CtrlRecorder recorder = engine.AddMainframe(mainframe).Recorders.Add("A");
+            recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.GN610_FAST;
+            recorder.Options.Add(CtrlRecorderOption.Advanced_Option);
+            for (int n = 1; n <= 2; n++)
+                recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
+        }
+
+        /// <summary>The measurement point of a new block's input, measured DC single phase on its first config setup.</summary>
+        private static IPWMeasurementPoint AddDC1PhasePoint(IPWSetup setup)
+        {
+            IPWBlock block = setup.Diagram.CreateBlock();
+            setup.Diagram.Blocks.Add(block);
+            block.Inputs.Add(new BlockConnector(block, "in"));
+            IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
+            point.CreateMeasurementMethod(new DC1PhaseMMInfo(), setup.PowerWizardHardwareManager);
+            point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+            return point;
+        }
+
         [Fact]
         public void TheElectricalPowerUncertaintyOfASetpointIsTheMultiPhaseCalculatorsResult()
         {
             using (var engine = new GHSEngineFixture())
             {
-                CtrlRecorder recorder = engine.AddMainframe("GHS-MU").Recorders.Add("A");
-                recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.GN610_FAST;
-                recorder.Options.Add(CtrlRecorderOption.Advanced_Option);
-                for (int n = 1; n <= 2; n++)
-                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
+                AddGN610WithTwoVoltageChannels(engine, "GHS-MU");
 
                 using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.Basic_Mains))
                 {
                     IPWSetup setup = powerWizardSetup;
-                    IPWBlock block = setup.Diagram.CreateBlock();
-                    setup.Diagram.Blocks.Add(block);
-                    block.Inputs.Add(new BlockConnector(block, "in"));
-                    IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
-                    point.CreateMeasurementMethod(new DC1PhaseMMInfo(), setup.PowerWizardHardwareManager);
-                    point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+                    IPWMeasurementPoint point = AddDC1PhasePoint(setup);
                     var settings = (IMUSettingsElectrical)point.MeasurementMethod;
                     settings.MinAmbientTemp = 20;
                     settings.MaxAmbientTemp = 30;
@@ -72,22 +85,13 @@ namespace Perception.Tests.Part002
         {
             using (var engine = new GHSEngineFixture())
             {
-                CtrlRecorder recorder = engine.AddMainframe("GHS-MU-RT").Recorders.Add("A");
-                recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.GN610_FAST;
-                recorder.Options.Add(CtrlRecorderOption.Advanced_Option);
-                for (int n = 1; n <= 2; n++)
-                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
+                AddGN610WithTwoVoltageChannels(engine, "GHS-MU-RT");
 
                 using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.Basic_Mains))
                 {
                     IPWSetup setup = powerWizardSetup;
                     IPWCycleProviderManager cycles = setup.CycleDetectorManager;
-                    IPWBlock block = setup.Diagram.CreateBlock();
-                    setup.Diagram.Blocks.Add(block);
-                    block.Inputs.Add(new BlockConnector(block, "in"));
-                    IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
-                    point.CreateMeasurementMethod(new DC1PhaseMMInfo(), setup.PowerWizardHardwareManager);
-                    point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+                    IPWMeasurementPoint point = AddDC1PhasePoint(setup);
                     point.CycleProvider = cycles.CreateCycleProvider(cycles.AvailableProviders.First());
                     var settings = (IMUSettingsElectrical)point.MeasurementMethod;
                     settings.MinAmbientTemp = 20;
@@ -128,21 +132,12 @@ namespace Perception.Tests.Part002
         {
             using (var engine = new GHSEngineFixture())
             {
-                CtrlRecorder recorder = engine.AddMainframe("GHS-MU-LIST").Recorders.Add("A");
-                recorder.RecorderPartNumberEnum = CtrlRecorderPartNumberType.GN610_FAST;
-                recorder.Options.Add(CtrlRecorderOption.Advanced_Option);
-                for (int n = 1; n <= 2; n++)
-                    recorder.Channels.Add("A0" + n).AmplifierType = PerceptionCommon.AmplifierType.AmplifierType_V;
+                AddGN610WithTwoVoltageChannels(engine, "GHS-MU-LIST");
 
                 using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.Basic_Mains))
                 {
                     IPWSetup setup = powerWizardSetup;
-                    IPWBlock block = setup.Diagram.CreateBlock();
-                    setup.Diagram.Blocks.Add(block);
-                    block.Inputs.Add(new BlockConnector(block, "in"));
-                    IPWMeasurementPoint point = block.Inputs[0].MeasurementPoint;
-                    point.CreateMeasurementMethod(new DC1PhaseMMInfo(), setup.PowerWizardHardwareManager);
-                    point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups[0]);
+                    IPWMeasurementPoint point = AddDC1PhasePoint(setup);
                     var settings = (IMUSettingsElectrical)point.MeasurementMethod;
 
                     // One recorder, current and voltage provider, but no phase power provider.

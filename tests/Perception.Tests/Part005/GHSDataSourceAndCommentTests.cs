@@ -48,31 +48,20 @@ namespace Perception.Tests.Part005
         public void TheCommentIsTheInfoSheetsComment()
         {
             var sheet = new InfoSheet();
-            IProgram previous = ProgramProvider.Program;
-            ProgramProvider.Program = new TestProgram(UserMode.Normal);
-            Perception.SheetManager.Instance.Add(sheet);
-            try
+            WithInfoSheet(sheet, handler =>
             {
-                using (var handler = new GHSPowerWizardCommentHandler())
-                {
-                    IPWCommentHandler comments = handler;
-                    int changes = 0;
-                    ((INotifyPropertyChanged)handler).PropertyChanged += (s, e) => changes += e.PropertyName == "Comment" ? 1 : 0;
+                IPWCommentHandler comments = handler;
+                int changes = 0;
+                ((INotifyPropertyChanged)handler).PropertyChanged += (s, e) => changes += e.PropertyName == "Comment" ? 1 : 0;
 
-                    comments.Comment = "Run 7, 400 V";
-                    Assert.Equal("Run 7, 400 V", sheet.Comment.OriginalText);
-                    Assert.False(sheet.Comment.ReadOnlyDS);
+                comments.Comment = "Run 7, 400 V";
+                Assert.Equal("Run 7, 400 V", sheet.Comment.OriginalText);
+                Assert.False(sheet.Comment.ReadOnlyDS);
 
-                    changes = 0;
-                    sheet.Comment.OriginalText = "edited on the Info sheet";
-                    Assert.Equal(1, changes);
-                }
-            }
-            finally
-            {
-                Perception.SheetManager.Instance.Remove(sheet);
-                ProgramProvider.Program = previous;
-            }
+                changes = 0;
+                sheet.Comment.OriginalText = "edited on the Info sheet";
+                Assert.Equal(1, changes);
+            });
         }
 
         [Fact]
@@ -80,20 +69,27 @@ namespace Perception.Tests.Part005
         {
             var sheet = new InfoSheet();
             sheet.Comment.OriginalText = "stored with the workbench";
+            WithInfoSheet(sheet, handler =>
+            {
+                IPWCommentHandler comments = handler;
+                Assert.Equal("stored with the workbench", sheet.Comment.OriginalText);
+                Assert.Equal("stored with the workbench", comments.Comment);
+
+                sheet.Comment.OriginalText = "edited on the Info sheet";
+                Assert.Equal("edited on the Info sheet", comments.Comment);
+            });
+        }
+
+        /// <summary>Runs the body with a comment handler while the sheet is open in a normal-mode program.</summary>
+        private static void WithInfoSheet(InfoSheet sheet, Action<GHSPowerWizardCommentHandler> body)
+        {
             IProgram previous = ProgramProvider.Program;
             ProgramProvider.Program = new TestProgram(UserMode.Normal);
             Perception.SheetManager.Instance.Add(sheet);
             try
             {
                 using (var handler = new GHSPowerWizardCommentHandler())
-                {
-                    IPWCommentHandler comments = handler;
-                    Assert.Equal("stored with the workbench", sheet.Comment.OriginalText);
-                    Assert.Equal("stored with the workbench", comments.Comment);
-
-                    sheet.Comment.OriginalText = "edited on the Info sheet";
-                    Assert.Equal("edited on the Info sheet", comments.Comment);
-                }
+                    body(handler);
             }
             finally
             {
