@@ -154,8 +154,11 @@ namespace Perception.PowerWizard
             DPane measuredSignalPaneMethodYMech = DisplayHelper.AddPane(_display);
             DTrace traceYMech = AddTraceToPane(measuredSignalPaneMethodYMech, _setupManager.Y_Mech);
             // Mechanical angle gets a fixed 0 to 360 range instead of autoscaling.
-            DisplayHelper.SetTraceFixedRange(traceYMech, 360.0, 0.0);
-            traceYMech.TraceProp.FixedScale = true;
+            if (traceYMech != null)
+            {
+                DisplayHelper.SetTraceFixedRange(traceYMech, 360.0, 0.0);
+                traceYMech.TraceProp.FixedScale = true;
+            }
 
             DTrace verificationSignalUp1 = DisplayHelper.AddTrace(_display, 2, 1, _setupManager.Up1);
             verificationSignalUp1.TraceProp.ShowZeroLine = true;
@@ -164,12 +167,16 @@ namespace Perception.PowerWizard
             AddTraceToPane(verificationSignalPane, _setupManager.Up3);
 
             DTrace tmpx_u_q = AddTraceToPane(verificationSignalPane, "Formula.tmpx_u_q");
+            if (tmpx_u_q == null)
+                return;
             // Both formula traces take their scale from Up1, so they share its axis with the phase
             // voltages.
             tmpx_u_q.TraceProp.ScaleType = TraceScaleType.ScaleFromTrace;
             tmpx_u_q.TraceProp.ScaleTrace = verificationSignalUp1;
 
             DTrace tmpx_u_d = AddTraceToPane(verificationSignalPane, "Formula.tmpx_u_d");
+            if (tmpx_u_d == null)
+                return;
             tmpx_u_d.TraceProp.ScaleType = TraceScaleType.ScaleFromTrace;
             tmpx_u_d.TraceProp.ScaleTrace = verificationSignalUp1;
 
