@@ -65,6 +65,7 @@ namespace Perception.PowerWizard
         /// whether cancelling needs a confirmation.
         /// </summary>
         private double _angleAtReference = double.NaN;
+        private double _originalOffsetAngle = double.NaN;
 
         #endregion
 
@@ -113,6 +114,8 @@ namespace Perception.PowerWizard
                     return;
                 }
             }
+            if(DialogResult != DialogResult.OK && !double.IsNaN(_originalOffsetAngle))
+                _speedChannel.ReferencePulseAngleOffset = _originalOffsetAngle;
             // The checkbox state is saved before cleanup so the next instance honours it, even
             // though the form is closing.
             _doNotShowInfo = offsetAngleInfoControl.DoNotShowInfo;
@@ -564,10 +567,13 @@ namespace Perception.PowerWizard
                 // is zeroed, so a cancelled measurement can put it back.
                 bool isOffsetAngleFormulaUsed = FormulaHelper.GetFormulaExpression("tmpx_γ_off_mean_Manual", out string oldOffsetFormulaExpression);
                 // This triggers temporary redirect using the formula, so detailed views (froma wizardform) uses Mean_Off_Manual.
+                if(double.IsNaN(_originalOffsetAngle))
+                    _originalOffsetAngle = _speedChannel.ReferencePulseAngleOffset;
                 _speedChannel.ReferencePulseAngleOffset = 0.0;
                 _wizardForm.ShowDialog(this);
                 if(_wizardForm.CancelRequest) // If the measurement is cancelled, restore the original formula
                 {
+                    _speedChannel.ReferencePulseAngleOffset = _originalOffsetAngle;
                     if(isOffsetAngleFormulaUsed) // restore the original formula that was used, we did not save the channel name we used, just keep that
                         FormulaHelper.ReplaceFormula("tmpx_γ_off_mean_Manual", oldOffsetFormulaExpression, "");
                 }
