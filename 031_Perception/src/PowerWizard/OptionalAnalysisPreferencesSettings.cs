@@ -276,14 +276,14 @@ namespace Perception.PowerWizard
 		}
 
 		/// <summary>
-		/// SetupUI redraws from the local collection, not from the new preference value.
+		/// The working set is replaced with a copy of the new preference value and redrawn.
 		/// </summary>
 		private void OnPreferencesPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			string propertyName = e.PropertyName;
 			if (propertyName == "OptionalFormulasDefault")
 			{
-				SetupUI();
+				SetOptionalFormulas(new ObservableCollection<PWOptionalFormulas>(Preferences.Instance.OptionalFormulasDefault));
 			}
 		}
 
