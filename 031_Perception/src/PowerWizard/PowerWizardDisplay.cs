@@ -173,6 +173,7 @@ internal partial class PowerWizardDisplay : UserControl
             if (_timeDisplay != null)
             {
                 _timeDisplay.AcquisitionState = AcquisitionState.RealTime;
+                _timeDisplay.DrawingVisible = true;
             }
         }
     }
