@@ -1189,9 +1189,9 @@ namespace Perception.PowerWizard
                 {
                     bool restricted = localRestrictionsManager.GetRestriction(nBaseID + (int)item.Tag) == RestrictionsType.NoRight;
 
-                    bool isEnabled = restricted || bDefinerMode;
+                    bool isEnabled = !restricted || bDefinerMode;
                     item.Available = isEnabled;
-                    item.BackColor = restricted ? System.Drawing.Color.Transparent : System.Drawing.Color.LightGray;
+                    item.BackColor = restricted ? System.Drawing.Color.LightGray : System.Drawing.Color.Transparent;
                 }
             }
         }
