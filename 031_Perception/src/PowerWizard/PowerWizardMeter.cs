@@ -54,8 +54,8 @@ namespace Perception.PowerWizard
             // Preferences.Instance holds this handler until OnDisposed unhooks it.
             Preferences.Instance.HookPropertyChanged(OnPreferencesPropertyChanged);
 
-            // Inside the task, the meter is large unless meterStyle has the FloatingMeter bit set.
-            Task.Factory.StartNewInMta(() =>
+            // In the setup below, the meter is large unless meterStyle has the FloatingMeter bit set.
+            new Action(() =>
             {
                 // large or small meter
                 digitalMeter.LargeMeter = (meterStyle & PWMeterStyles.FloatingMeter) != PWMeterStyles.FloatingMeter;
@@ -81,7 +81,7 @@ namespace Perception.PowerWizard
                                          Preferences.Instance.UseColoredMeters,
                                          Preferences.Instance.UseDigitalMeters,
                                          Preferences.Instance.UseShortenedMeterNames);
-            });
+            }).Invoke();
 
         }
 
