@@ -921,7 +921,7 @@ namespace Perception.PowerWizard
             _meterSetupDeserialized = Tools.GetValue(info, serMeterSetup, _meterSetup);
             // The link is kept apart from the setup because OnDeserialization pushes it into
             // timeLinkControl after the whole graph has been restored.
-            reloadedLinkedDisplay = _meterSetupDeserialized.LinkedDisplayName;
+            reloadedLinkedDisplay = _meterSetupDeserialized?.LinkedDisplayName ?? string.Empty;
 
             // While an update-deferral action is running, the deserialized setup is parked in
             // _meterSetupDeserialized. UpdatePerformanceManager_EndDeferUpdates applies it once
