@@ -87,8 +87,8 @@ namespace Perception.PowerWizard
         {
             bool loaded = false;
 
-            // The control is disabled here and not re-enabled in this method; enabling follows
-            // from SetupControl, which uses the channel count.
+            // The control is disabled here; after a successful conversion it is enabled from the
+            // channel count, as SetupControl does.
             SetEnabled(false);
 
             Stream stream = null;
@@ -120,6 +120,7 @@ namespace Perception.PowerWizard
 
                 InitializeFromClassicSetup(eDriveSetup);
                 loaded = true;
+                SetEnabled(_powerWizardHardwareManager?.Channels?.Count > 0);
             }
             catch (Exception ex)
             {
