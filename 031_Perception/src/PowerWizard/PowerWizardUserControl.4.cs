@@ -661,6 +661,16 @@ namespace Perception.PowerWizard
                 managerConfig[keys[i]] = values[i];
             }
             _powerWizardSetup.PowerWizardHardwareManager.SetConfig(ref managerConfig);
+            // Keys the hardware manager took out of the dictionary were applied, so they are
+            // dropped from both lists before the blocks are visited.
+            for (int i = keys.Count - 1; i >= 0; i--)
+            {
+                if (!managerConfig.ContainsKey(keys[i]))
+                {
+                    keys.RemoveAt(i);
+                    values.RemoveAt(i);
+                }
+            }
 
             int parameterCounter = 0;
             foreach (var block in _powerWizardSetup.Diagram.Blocks)
