@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Threading;
@@ -772,10 +773,10 @@ namespace Perception.PowerWizard
                // Only analog channels carry a span. Timer/counter and event entries leave Span
                // unset.
                string spanStr = channel.SelectSingleNode("ModeSpecific/Range/Span").InnerText;
-               // double.Parse uses the current culture. A span it cannot parse throws, which ends
+               // double.Parse uses the invariant culture. A span it cannot parse throws, which ends
                // the whole group scan. The caller's catch logs it and keeps the entries added so
                // far.
-               formulaInput.Span = double.Parse(spanStr);
+               formulaInput.Span = double.Parse(spanStr, CultureInfo.InvariantCulture);
                // The indexer assigns, so a repeated key keeps the channel read last, across both
                // groups and all recorders.
                physicalToUserName[key] = formulaInput;
