@@ -43,7 +43,14 @@ namespace Perception.PowerWizard
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = Type.GetHashCode();
+                hash = hash * 31 + (ParentName?.GetHashCode() ?? 0);
+                hash = hash * 31 + Level;
+                hash = hash * 31 + (Node?.GetHashCode() ?? 0);
+                return hash;
+            }
         }
     }
 
@@ -100,7 +107,10 @@ namespace Perception.PowerWizard
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                return (Name?.GetHashCode() ?? 0) * 31 + (ParentName?.GetHashCode() ?? 0);
+            }
         }
     }
 }
