@@ -764,6 +764,10 @@ namespace Perception.PowerWizard
             {
                 OnSetupCancelled(savedMapSetup);
             }
+            else
+            {
+                (savedMapSetup as IDisposable)?.Dispose();
+            }
 
             dropDownControl?.Dispose();
         }
@@ -813,6 +817,8 @@ namespace Perception.PowerWizard
                 // The plotter is rebuilt last so that its type matches the restored mode.
                 // CreatePlotter pushes the restored settings itself through SyncMatlabSettings.
                 CreatePlotter();
+
+                (savedMapSetup as IDisposable)?.Dispose();
             });
         }
 
@@ -1232,8 +1238,8 @@ namespace Perception.PowerWizard
         }
 
         /// <summary>
-        /// Only checked setpoints are added, removed or hooked here. Unchecked ones would be
-        /// filtered out by GetMapSetpoint anyway.
+        /// Only checked setpoints are added or removed here. Unchecked ones would be
+        /// filtered out by GetMapSetpoint anyway. Every added setpoint is hooked.
         /// </summary>
         private void OnSetpointsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -1247,10 +1253,10 @@ namespace Perception.PowerWizard
                         foreach (object obj in e.NewItems)
                         {
                             ISetpoint setpoint = obj as ISetpoint;
+                            (setpoint as INotifyPropertyChanged)?.HookPropertyChanged(Setpoint_PropertyChanged);
                             if (setpoint != null && setpoint.IsChecked)
                             {
                                 addedSetpoints.Add(setpoint);
-                                (setpoint as INotifyPropertyChanged)?.HookPropertyChanged(Setpoint_PropertyChanged);
                             }
                         }
 
@@ -1289,10 +1295,10 @@ namespace Perception.PowerWizard
                         foreach (object obj in e.NewItems)
                         {
                             ISetpoint setpoint = obj as ISetpoint;
+                            (setpoint as INotifyPropertyChanged)?.HookPropertyChanged(Setpoint_PropertyChanged);
                             if (setpoint != null && setpoint.IsChecked)
                             {
                             addedSetpoints.Add(setpoint);
-                            (setpoint as INotifyPropertyChanged)?.HookPropertyChanged(Setpoint_PropertyChanged);
                             }
                             }
 
@@ -1356,10 +1362,10 @@ namespace Perception.PowerWizard
                         foreach (object obj in e.NewItems)
                         {
                             ISetpoint setpoint = obj as ISetpoint;
+                            (setpoint as INotifyPropertyChanged)?.HookPropertyChanged(Setpoint_PropertyChanged);
                             if (setpoint != null && setpoint.IsChecked)
                             {
                                 addedSetpoints.Add(setpoint);
-                                (setpoint as INotifyPropertyChanged)?.HookPropertyChanged(Setpoint_PropertyChanged);
                             }
                         }
 
@@ -1396,10 +1402,10 @@ namespace Perception.PowerWizard
                         foreach (object obj in e.NewItems)
                         {
                             ISetpoint setpoint = obj as ISetpoint;
+                            (setpoint as INotifyPropertyChanged)?.HookPropertyChanged(Setpoint_PropertyChanged);
                             if (setpoint != null && setpoint.IsChecked)
                             {
                                 addedSetpoints.Add(setpoint);
-                                (setpoint as INotifyPropertyChanged)?.HookPropertyChanged(Setpoint_PropertyChanged);
                             }
                         }
 
