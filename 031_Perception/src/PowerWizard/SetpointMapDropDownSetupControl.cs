@@ -130,11 +130,11 @@ namespace Perception.PowerWizard
         {
             List<IPWDataProvider> XYDataProviders = new List<IPWDataProvider>();
             List<IPWDataProvider> availableDiffDataProviders = new List<IPWDataProvider>();
-            if (!string.IsNullOrEmpty(_setpointMapSetup.SetpointsIdentifier))
+            if (!string.IsNullOrEmpty(_setpointMapSetup?.SetpointsIdentifier))
             {
                 XYDataProviders = GetProvidersForSetPointIdentifier(_setpointMapSetup.SetpointsIdentifier);
             }
-            if (!string.IsNullOrEmpty(_setpointMapSetup.SetpointsDiffIdentifier))
+            if (!string.IsNullOrEmpty(_setpointMapSetup?.SetpointsDiffIdentifier))
             {
                 availableDiffDataProviders = GetProvidersForSetPointIdentifier(_setpointMapSetup.SetpointsDiffIdentifier);
             }
@@ -252,9 +252,10 @@ namespace Perception.PowerWizard
             bool identifierExists = string.IsNullOrEmpty(currentSetpointsIdentifier);
             foreach (ISetpoints setpoints in setpointSetIdentifiers)
             {
-                // SortedList.Add throws on a duplicate key, so two sets with the same identifier,
-                // or a set named like the "none" text, would throw here.
-                orderedList.Add(setpoints.Identifier, setpoints.Identifier);
+                // SortedList.Add throws on a duplicate key, so a set whose identifier is already
+                // listed, or a set named like the "none" text, is not added again.
+                if (!orderedList.ContainsKey(setpoints.Identifier))
+                    orderedList.Add(setpoints.Identifier, setpoints.Identifier);
                 identifierExists |= string.Equals(setpoints.Identifier, currentSetpointsIdentifier);
             }
             if (!identifierExists)
