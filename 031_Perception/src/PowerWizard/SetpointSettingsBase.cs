@@ -25,6 +25,8 @@ using Perception.PowerWizard.Data.DataHandling;
 
 namespace Perception.PowerWizard {
     public abstract partial class SetpointSettingsBase : UserControl {
+
+        private bool updatingAveragingUI;
         
         #region Constructors
 
@@ -186,7 +188,9 @@ namespace Perception.PowerWizard {
                 IntervalComboItem.SetSelectedAveragingInterval ( comboAveragingInterval, averagerSettings?.Interval );
 
                 // Number of Samples
+                updatingAveragingUI = true;
                 nudAveragingCycleEvents.Minimum = ( averagerSettings?.Mode == PWAveragingMode.AllStable ? 2 : 1 );
+                this.nudAveragingCycleEvents.Maximum = ( averagerSettings?.Mode == PWAveragingMode.CyclicStable ? 100 : 10000 );
 
                 // Minimum is set before Value because NumericUpDown throws
                 // ArgumentOutOfRangeException for a Value outside Minimum..Maximum. The ranges
@@ -194,7 +198,7 @@ namespace Perception.PowerWizard {
                 // programmatic Value change raises ValueChanged, which is hooked to the averaging
                 // handler.
                 if ( averagerSettings != null ) {
-                    nudAveragingCycleEvents.Value = averagerSettings.Samples;
+                    nudAveragingCycleEvents.Value = Math.Min ( Math.Max ( averagerSettings.Samples, nudAveragingCycleEvents.Minimum ), nudAveragingCycleEvents.Maximum );
                 }
 
                 // Visibility Setting
@@ -210,8 +214,7 @@ namespace Perception.PowerWizard {
                 this.nudAveragingCycleEvents.Visible = ( averagerSettings?.Mode == PWAveragingMode.AllStable || averagerSettings?.Mode == PWAveragingMode.CyclicStable );
                 this.nudAveragingCycleEvents.Enabled = ( this.nudAveragingCycleEvents.Visible );
 
-                // Maximum
-                this.nudAveragingCycleEvents.Maximum = ( averagerSettings?.Mode == PWAveragingMode.CyclicStable ? 100 : 10000 );
+                updatingAveragingUI = false;
             } );
 
         }
@@ -324,6 +327,9 @@ namespace Perception.PowerWizard {
         /// hidden.
         /// </summary>
         private void cmbAveragingSetting_SelectionChangeCommitted ( object sender, EventArgs e ) {
+            if ( updatingAveragingUI ) {
+                return;
+            }
             AveragingModeComboItem selectedAveragingType = ( cmbAveragingMethod.SelectedItem as AveragingModeComboItem );
             IntervalComboItem selectedAveragingInterval = ( cmbAveragingInterval.SelectedItem as IntervalComboItem );
 
@@ -374,8 +380,9 @@ namespace Perception.PowerWizard {
                 Preferences.Instance.ShowRTFDBAverageWarning = ( !cntrl.DontShowAgain );
             }
 
-            // Apply New Settings
-            AveragerSettings = new AveragerSettings ( selectedMode, selectedAveragingInterval.Value, ( int ) nudAveragingCycleEvents.Value );
+            // Apply New Settings. The count is kept within the selected mode's range, as the refresh shows it.
+            int samples = Math.Min ( Math.Max ( ( int ) nudAveragingCycleEvents.Value, selectedMode == PWAveragingMode.AllStable ? 2 : 1 ), selectedMode == PWAveragingMode.CyclicStable ? 100 : 10000 );
+            AveragerSettings = new AveragerSettings ( selectedMode, selectedAveragingInterval.Value, samples );
         }
 
         private void cbShowRTFDBAverageWarning_CheckedChanged ( object sender, EventArgs e ) {
