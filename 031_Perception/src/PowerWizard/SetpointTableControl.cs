@@ -760,6 +760,8 @@ namespace Perception.PowerWizard
             XmlFormatter xmlFormatter = new XmlFormatter();
             MemoryStream dataProviderStateClone = new MemoryStream();
             xmlFormatter.Serialize(dataProviderStateClone, setpointTableSetup);
+            dataProviderStateClone.Position = 0;
+            (setpointTableSetup as IDisposable)?.Dispose();
 
             // Only one snapshot is kept. The previous stream is disposed when a new setup session
             // starts.
@@ -805,6 +807,7 @@ namespace Perception.PowerWizard
 
                 _setpointsIdentifier = xmlStoredState.SetpointsIdentifier;
                 _dataProviders.SyncRange(xmlStoredState.DataProvidersSetup.SelectedDataProviders);
+                (xmlStoredState as IDisposable)?.Dispose();
                 // The setpoint set is looked up again from the restored identifier. If that set no
                 // longer exists, the table is left without setpoints.
                 SetSetpoints(GetSetpointsByIdentifier(_setpointsIdentifier));
