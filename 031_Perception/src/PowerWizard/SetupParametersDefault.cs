@@ -127,15 +127,19 @@ namespace Perception.PowerWizard
 			switch (e.PropertyName)
 			{
 				case nameof(Data.Preferences.UseSpecialCharactersDefault):
+					_useSpecialCharacters = Data.Preferences.Instance.UseSpecialCharactersDefault;
 					PreferencesPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(UseSpecialCharacters)));
 					break;
 				case nameof(Data.Preferences.UseVoltageTransducersDefault):
+					_useVoltageTransducers = Data.Preferences.Instance.UseVoltageTransducersDefault;
 					PreferencesPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(UseVoltageTransducers)));
 					break;
 				case nameof(Data.Preferences.UseUniqueTransducersDefault):
+					_useUniqueTransducers = Data.Preferences.Instance.UseUniqueTransducersDefault;
 					PreferencesPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(UseUniqueTransducers)));
 					break;
 				case nameof(Data.Preferences.UseIndependentFiltersDefault):
+					_useIndependentFilters = Data.Preferences.Instance.UseIndependentFiltersDefault;
 					PreferencesPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(UseIndependentFilters)));
 					break;
 				case nameof(Data.Preferences.ShowReferencePulseAndPositionSettingsDefault):
@@ -150,12 +154,15 @@ namespace Perception.PowerWizard
 					PreferencesPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(ShowMotorProperties)));
                     break;
                 case nameof(Data.Preferences.InstantaneousTimeConstantDefault):
+					_instantaneousTimeConstant = Data.Preferences.Instance.InstantaneousTimeConstantDefault;
 					PreferencesPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(InstantaneousTimeConstant)));
 					break;
 				case nameof(Data.Preferences.UseSetScalarFromFieldbusDefault):
+					_useSetScalarFromFieldbus = Data.Preferences.Instance.UseSetScalarFromFieldbusDefault;
 					PreferencesPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(UseSetScalarFromFieldbus)));
 					break;
 				case nameof(Data.Preferences.StartIndexSetScalarFromFieldbusDefault):
+					_startIndexSetScalarFromFieldbus = Data.Preferences.Instance.StartIndexSetScalarFromFieldbusDefault;
 					PreferencesPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(StartIndexSetScalarFromFieldbus)));
 					break;
 			}
