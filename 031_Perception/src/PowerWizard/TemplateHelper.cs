@@ -2682,6 +2682,7 @@ namespace Perception.PowerWizard
                 max = tempRecorder.TimerCounterChannels.Count;
             }
 
+            int requestedIndex = channelIndex;
             if (typeof(T) == typeof(IPWVoltageChannel) && recorderType != ILO.Engine.CtrlRecorderPartNumberType.EC200_C600 && recorderType != ILO.Engine.CtrlRecorderPartNumberType.EC201_C600)
             {
                 if (recorderType == ILO.Engine.CtrlRecorderPartNumberType.EC210_C204)
@@ -2724,7 +2725,7 @@ namespace Perception.PowerWizard
                     // An index already in use moves the search to the next index. The recursion
                     // stops once the index passes max - 1 or the end of the matching channel
                     // array.
-                    return GetChannel<T>(powerWizardSetup, recorderIndex, channelIndex + 1);
+                    return GetChannel<T>(powerWizardSetup, recorderIndex, requestedIndex + 1);
                 }
                 else
                 {
