@@ -427,7 +427,7 @@ namespace Perception.PowerWizard
 					ChildNodeToRow(node, RowType.Parent);
 				}
 
-				if (firstDisplayedScrollingRowIndex >= 0)
+				if (firstDisplayedScrollingRowIndex >= 0 && firstDisplayedScrollingRowIndex < dataGridView.RowCount && dataGridView.Rows[firstDisplayedScrollingRowIndex].Visible)
 				{
 					dataGridView.FirstDisplayedScrollingRowIndex = firstDisplayedScrollingRowIndex;
 				}
@@ -849,10 +849,11 @@ namespace Perception.PowerWizard
 
 									if (dup)
 									{
-										if (string.Equals(userFormula.UserDefinedName, $"{parent}.{userName}"))
+										string fullUserName = string.IsNullOrEmpty(parent) ? userName : $"{parent}.{userName}";
+										if (string.Equals(userFormula.UserDefinedName, fullUserName))
 											continue;
 
-										duplicateList.Add((userFormula.OriginalName, $"{parent}.{userName}"));
+										duplicateList.Add((userFormula.OriginalName, fullUserName));
 										continue;
 									}
 								}
@@ -914,7 +915,9 @@ namespace Perception.PowerWizard
 			// namesMap holds full names on both sides, so they are compared with the "key."
 			// prefix. Example: if "B.a" and "B.b" are both renamed to "B.x", checking "a" finds
 			// the "B.b" entry. Checking "b" finds "B.a", so both are reported.
-			string keyResult = namesMap.FirstOrDefault(v => string.Equals(v.Value, $"{key}.{userName}") && !string.Equals(v.Key, $"{key}.{original}")).Key;
+			string fullUserName = string.IsNullOrEmpty(key) ? userName : $"{key}.{userName}";
+			string fullOriginal = string.IsNullOrEmpty(key) ? original : $"{key}.{original}";
+			string keyResult = namesMap.FirstOrDefault(v => string.Equals(v.Value, fullUserName) && !string.Equals(v.Key, fullOriginal)).Key;
 			if (!string.IsNullOrEmpty(keyResult))
 				return true;
 
