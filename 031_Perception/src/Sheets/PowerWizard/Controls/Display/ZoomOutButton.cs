@@ -35,7 +35,7 @@ namespace Perception.Sheets.PowerWizard.Controls.Display
         private void PerformZoomOut()
         {
             // With no display, clicking does nothing.
-            _powerWizardDisplay?.ZoomDisplay(true);
+            _powerWizardDisplay?.ZoomDisplay(false);
         }
         Bitmap ICustomButtom.Icon => Perception.PowerWizard.Properties.Resources.dispkey_zoomout_simple_blue_40x20;
 
