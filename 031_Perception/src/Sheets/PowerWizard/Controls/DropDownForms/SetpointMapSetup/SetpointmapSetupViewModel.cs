@@ -131,13 +131,16 @@ namespace Perception.Sheets.PowerWizard.Controls.DropDownForms.SetpointMapSetup 
                     return;
                 }
 
-                // Unhook before hooking so that the old setup no longer raises events here; the
-                // dependent properties are not re-notified, only MapSetup itself.
+                // Unhook before hooking so that the old setup no longer raises events here; all
+                // dependent properties are re-notified and the setpoint lists refreshed.
                 UnhookPropertyChanged(_mapSetup, OnMapSetupPropertyChanged);
                 _mapSetup = value;
                 HookPropertyChanged(_mapSetup, OnMapSetupPropertyChanged);
 
+                UpdateSetpointsList();
+                UpdateDiffsList();
                 NotifyPropertyChanged(nameof(MapSetup));
+                NotifyPropertyChanged(string.Empty);
             }
         }
         #endregion //MapSetup Property
@@ -942,13 +945,12 @@ namespace Perception.Sheets.PowerWizard.Controls.DropDownForms.SetpointMapSetup 
                 if(GradientStops == value) {
                     return;
                 }
-                // The colour bar is built from the stops still held by the setup, before the new
-                // list is stored two lines below, so it reflects the previous GradientStops and
-                // not the value being assigned.
-                double[,] colorbar = OnGradientStopsListChanged();
+                // The new list is stored first, so the colour bar is built from the value being
+                // assigned.
                 if(_mapSetup != null) {
-                    _mapSetup.Colorbar = colorbar;
                     _mapSetup.GradientStops = value;
+                    double[,] colorbar = OnGradientStopsListChanged();
+                    _mapSetup.Colorbar = colorbar;
                 }
                 NotifyPropertyChanged(nameof(GradientStops));
                 NotifyPropertyChanged(nameof(Colorbar));
