@@ -272,11 +272,11 @@ namespace Perception.Sheets.PowerWizard.Controls.Live
         private void MoveControls()
         {
 
-            if (_efficiencyBlock.Inputs.Count <= 1 &&
-                _efficiencyBlock.Outputs.Count <= 1)
+            if ((_efficiencyBlock.Inputs?.Count ?? 0) <= 1 &&
+                (_efficiencyBlock.Outputs?.Count ?? 0) <= 1)
                 return;
 
-            int modifier = Math.Max(_efficiencyBlock.Inputs.Count, _efficiencyBlock.Outputs.Count) - 1;
+            int modifier = Math.Max(_efficiencyBlock.Inputs?.Count ?? 0, _efficiencyBlock.Outputs?.Count ?? 0) - 1;
             modifier *= 26;
 
             label4.Location = new Point(label4.Location.X, label4.Location.Y + (modifier));
@@ -420,7 +420,7 @@ namespace Perception.Sheets.PowerWizard.Controls.Live
                 {
                     errorProviderText = $"Invalid or incomplete settings for {failingMUTags[0]}.";
                 }
-                else if (failingMUTags.Count == _efficiencyBlock.Inputs.Count + _efficiencyBlock.Outputs.Count)
+                else if (failingMUTags.Count == (_efficiencyBlock.Inputs?.Count ?? 0) + (_efficiencyBlock.Outputs?.Count ?? 0))
                 {
                     errorProviderText = $"Invalid or incomplete settings in all inputs and outputs.";
                 }
