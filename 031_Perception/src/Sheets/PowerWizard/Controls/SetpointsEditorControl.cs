@@ -140,6 +140,10 @@ namespace Perception.Sheets.PowerWizard.Controls
         {
             ComboBox cmb = (ComboBox)sender;
             int index = cmb.SelectedIndex;
+            if (index < 0 || _activeSetpoints == null)
+            {
+                return;
+            }
             // Relies on the combo items being in the same order as _activeSetpoints. Storing the
             // identifier lets a refill keep the current selection.
             selectedSetpointIdentifier = _activeSetpoints[index].Identifier;
