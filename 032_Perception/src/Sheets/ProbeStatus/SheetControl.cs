@@ -339,8 +339,18 @@ namespace Perception.Sheets.ProbeStatus
             // saved workspaces from restoring that choice.
             m_TempUnit = Tools.GetValue(info, "TemperatureUnit", m_TempUnit);
             m_OpticalPowerUnit = Tools.GetValue(info, "OpticalPowerUnit", m_OpticalPowerUnit);
-            m_ShowHeader = Tools.GetValue(info, "ShowHeader", m_ShowHeader);
-            m_ShowSettings = Tools.GetValue(info, "ShowSettings", m_ShowSettings);
+            ShowHeader savedHeader = Tools.GetValue(info, "ShowHeader", m_ShowHeader);
+            ShowSettings savedSettings = Tools.GetValue(info, "ShowSettings", m_ShowSettings);
+            if (savedHeader == ShowHeader.Image)
+                ShowImage_Click(null, EventArgs.Empty);
+            else if (savedHeader == ShowHeader.Text)
+                ShowText_Click(null, EventArgs.Empty);
+            else
+                HeaderType = savedHeader;
+            if (savedSettings == ShowSettings.Advanced)
+                ShowAdvancedSettings_Click(null, EventArgs.Empty);
+            else
+                SettingsType = savedSettings;
 
             ProgressNotifier.Notify(
                 "LoadVwb",
@@ -578,6 +588,7 @@ namespace Perception.Sheets.ProbeStatus
             showAdvancedToolStripButtonItem.Checked = true;
             showAdvancedToolStripMenuItem.Checked = true;
 
+            m_bShowAdvancedStatus = true;
             ExtendedStatusCtrl.ShowAdvancedStatusItems(true);
         }
 
@@ -595,6 +606,7 @@ namespace Perception.Sheets.ProbeStatus
             showBasicToolStripMenuItem.Checked = true;
             showBasicToolStripButtonItem.Checked = true;
 
+            m_bShowAdvancedStatus = false;
             ExtendedStatusCtrl.ShowAdvancedStatusItems(false);
         }
 
