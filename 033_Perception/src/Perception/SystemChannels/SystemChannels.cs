@@ -441,9 +441,13 @@ namespace Perception.SystemChannels
         private void RemoveFromCategory(ISystemChannel channel)
         {
             string sCat = channel.Category.ToUpperInvariant();
-            // Throws if the category is not present, for example when the channel was added while
-            // Idle.
-            SystemChannelCategory cat = m_Categories[sCat];
+            // Nothing to do if the category is not present, for example when the channel was added
+            // while Idle.
+            SystemChannelCategory cat;
+            if (!m_Categories.TryGetValue(sCat, out cat))
+            {
+                return;
+            }
             cat.RemoveChannel(channel);
             // An empty category is removed and disposed, so the next start makes a new recorder
             // for it.
