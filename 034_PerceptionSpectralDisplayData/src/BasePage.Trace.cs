@@ -127,7 +127,7 @@ namespace Perception.SpectralDisplay.Data
 						m_objActiveTrace = null;
 					}
 
-					if ( m_objActiveTrace != null )
+					if ( m_objActiveTrace != null && string.Compare( m_objActiveTrace.PoolEntry, m_strReloadedActiveTrace ) == 0 )
 						m_strReloadedActiveTrace = string.Empty;
 				}
 
