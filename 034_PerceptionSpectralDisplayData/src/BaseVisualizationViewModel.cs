@@ -47,11 +47,13 @@ namespace Perception.SpectralDisplay.Data
             if (disposing)
             {
                 _baseLayout.UnhookPropertyChanged(OnBaseLayoutChanged);
-                // _pages is created only when Pages is first read, so this line needs that to have
-                // happened before disposal.
-                _pages.UnhookCollectionChanged(OnPagesChanged);
-                _pages.Dispose();
-                _pages = null;
+                // _pages is created only when Pages is first read, so it may still be null here.
+                if (_pages != null)
+                {
+                    _pages.UnhookCollectionChanged(OnPagesChanged);
+                    _pages.Dispose();
+                    _pages = null;
+                }
             }
             
             base.DisposeInternal(disposing);
@@ -357,8 +359,8 @@ namespace Perception.SpectralDisplay.Data
                 }
             }
             // Wraps from the last page to the first. If the active page is not found, the loop
-            // ends at pages.Count and the next index is past the end.
-            if (activeIndex == pages.Count - 1)
+            // ends at pages.Count and also wraps to the first.
+            if (activeIndex >= pages.Count - 1)
                 activeIndex = 0;
             else
                 activeIndex++;
