@@ -50,8 +50,8 @@ namespace Perception.SpectralDisplay.Data.Model
                 // The key joins the origin's hash code with every argument, so events that differ
                 // in any argument are all kept.
                 string key = Convert.ToString(iDispOrigin.GetHashCode()) + "_" + Convert.ToString(source) + "_" +
-                    Convert.ToString(Changed) + "_" + Convert.ToString(iDispParam1) + "_" +
-                    Convert.ToString(iDispParam2) + "_" + Convert.ToString(lParam3);
+                    Convert.ToString(Changed) + "_" + Convert.ToString(iDispParam1?.GetHashCode()) + "_" +
+                    Convert.ToString(iDispParam2?.GetHashCode()) + "_" + Convert.ToString(lParam3);
                 // Duplicate events before the next flush are dropped; the first one queued wins.
                 if (!_ytEvents.ContainsKey(key))
                 {
