@@ -54,6 +54,7 @@ namespace Perception.SpectralDisplay.Data.Model
                 // only raises LinkedDisplay.
                 if (oldLink != newDisplay?.Layout)
                 {
+                    NotifyPropertyChanged(c_LinkedDisplay);
                     NotifyPropertyChanged("LinkedDisplayObject");
                     NotifyPropertyChanged("StartTime");
                     NotifyPropertyChanged(c_SampleRate);
