@@ -429,11 +429,12 @@ namespace Perception.SpectralDisplay.Data.Model
             switch (e.PropertyName)
             {
                 case "Value":
-                    // When linked, the horizontal partner gets a new Value whose change raises the
-                    // invalidation, so it is not raised here too.
+                    // When linked, the horizontal partner may get a new Value whose change also
+                    // raises the invalidation; it is raised here too in case the partner stays put.
                     if (_linkedCursors)
                     {
                         SynchronizeLinkedCursors();
+                        NotifyPropertyChanged(nameof(ICursorsInteractor.CursorDataInvalidated));
                     }
                     else
                     {
