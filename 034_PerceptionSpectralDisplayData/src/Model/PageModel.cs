@@ -19,7 +19,7 @@ namespace Perception.SpectralDisplay.Data.Model
         XAnno_Show = 0x00000008,
         XAnno_Height = 0x00000010,
         XAnno_Mode = 0x00000020,
-        Event = 0x00000120,
+        Event = 0x000000C0,
         Event_Show = 0x00000040,
         Event_Height = 0x00000080,
         Separator = 0x00000300,
