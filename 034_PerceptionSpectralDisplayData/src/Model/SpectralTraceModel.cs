@@ -203,9 +203,8 @@ namespace Perception.SpectralDisplay.Data.Model
             bool? result = false;
             if (m_objData is null) return result.Value;
             ProcessProgress = 0.0;
-            // Only the start time goes through the linked time display; the end time is passed on
-            // as given.
-            result = m_objData?.GetFrame(ConvertToRelativeTraceTime(startTime), endTime, FrameSize, SweepID, out _);
+            // Both the start and end times go through the linked time display.
+            result = m_objData?.GetFrame(ConvertToRelativeTraceTime(startTime), ConvertToRelativeTraceTime(endTime), FrameSize, SweepID, out _);
             ProcessProgress = 100.0;
             return result.GetValueOrDefault();
         }
