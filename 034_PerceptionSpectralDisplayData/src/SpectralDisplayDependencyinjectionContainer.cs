@@ -132,15 +132,17 @@ namespace Perception.SpectralDisplay.Data
             _displaySetup?.Dispose();
             _displaySetup = null;
 
-            foreach (var verticalCursor in _verticalCursors)
-                verticalCursor.Dispose();
-            _verticalCursors.Clear();
+            if (_verticalCursors != null)
+                foreach (var verticalCursor in _verticalCursors)
+                    verticalCursor.Dispose();
+            _verticalCursors?.Clear();
             _verticalCursors?.Dispose();
             _verticalCursors = null;
 
-            foreach (var horizontalCursor in _horizontalCursors)
-                horizontalCursor.Dispose();
-            _horizontalCursors.Clear();
+            if (_horizontalCursors != null)
+                foreach (var horizontalCursor in _horizontalCursors)
+                    horizontalCursor.Dispose();
+            _horizontalCursors?.Clear();
             _horizontalCursors?.Dispose();
             _horizontalCursors = null;
              
