@@ -46,8 +46,8 @@ namespace Perception.SpectralDisplay.Data.ViewModel.TraceSelection
 
                 // Either collection is still null if its property was never read, because both are
                 // created lazily.
-                _selectedchannels.Dispose();
-                _availablechannels.Dispose();
+                _selectedchannels?.Dispose();
+                _availablechannels?.Dispose();
             }
 
             base.DisposeInternal(disposing);
