@@ -84,22 +84,20 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 // DisplayLayout is dereferenced here without the null check the constructor uses,
                 // so disposing an instance built with a null model throws.
                 _model.DisplayLayout.UnhookPropertyChanged(OnDisplayLayoutChanged);
-                // Every child is disposed unconditionally, so this assumes ReviewViewModel was
-                // read and both zoom views, the live view and a replay control exist; any of them
-                // still null throws a NullReferenceException.
+                // Each child is released only if it was created; children still null are skipped.
                 _reviewViewModel.UnhookPropertyChanged(OnReviewViewModelChanged);
-                _replayControl.Dispose();
+                _replayControl?.Dispose();
                 _replayControl = null;
-                _reviewViewModel.Dispose();
+                _reviewViewModel?.Dispose();
                 _reviewViewModel = null;
 
-                _liveViewModel.Dispose();
+                _liveViewModel?.Dispose();
                 _liveViewModel = null;
 
-                _zoomViewModel.Dispose();
+                _zoomViewModel?.Dispose();
                 _zoomViewModel = null;
 
-                _altZoomViewModel.Dispose();
+                _altZoomViewModel?.Dispose();
                 _altZoomViewModel = null;
             }
             base.DisposeInternal(disposing);
