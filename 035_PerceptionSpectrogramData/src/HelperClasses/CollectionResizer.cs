@@ -22,10 +22,10 @@ public static class CollectionResizer
     {
         var diffArray = new List<int>();
         source = source.OrderBy(x => x.XStart).ToList();
-        for (var i = 1; i < source.Count; i++)
+        for (var i = 0; i < source.Count; i++)
         {
-            // The first frame in sorted order is skipped, so a single frame gives an interval of
-            // 0.
+            // Every frame in sorted order is included, so a single frame gives its own span as the
+            // interval.
             diffArray.Add((int)(source[i].XEnd - source[i].XStart));
         }
 
@@ -36,7 +36,7 @@ public static class CollectionResizer
     {
         var diffArray = new List<int>();
         source = source.OrderBy(x => x.XStart).ToList();
-        for (var i = 1; i < source.Count; i++)
+        for (var i = 0; i < source.Count; i++)
         {
             diffArray.Add((int)(source[i].XEnd - source[i].XStart));
         }
