@@ -10,7 +10,7 @@ namespace Perception.Spectrogram.Data.Model
     {
         private bool disposedValue;
 
-        Dictionary<Tuple<double, double>, int> _collection;
+        Dictionary<Tuple<double, double>, int> _collection = new Dictionary<Tuple<double, double>, int>();
 
         private double _max;
         private double _min;
