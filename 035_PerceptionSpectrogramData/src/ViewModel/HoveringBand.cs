@@ -71,7 +71,7 @@ namespace Perception.Spectrogram.Data.ViewModel
 
             if (isTransposed)
             {
-                BandMargin = new Thickness(0, frameOffset, 0, 0);
+                BandMargin = new Thickness(0, lengthAlongTransposedAxis - frameOffset - frameWidth, 0, 0);
                 BandHeight = frameWidth;
                 BandWidth = _host.ActualWidth;
             }
@@ -366,6 +366,12 @@ namespace Perception.Spectrogram.Data.ViewModel
                 }
                 BandVisibility = Visibility.Visible;
                 // Each highlight restarts the two-second hide countdown.
+                if (_timer == null)
+                {
+                    _timer = new Timer(2000);
+                    _timer.Elapsed += OnTimedEvent;
+                    _timer.AutoReset = false;
+                }
                 _timer.Start();
             }
         }
@@ -487,8 +493,8 @@ namespace Perception.Spectrogram.Data.ViewModel
                 // New time is absolute, convert to relative for display comparison
                 var newRelativeTime = newTime - actualStart;
 
-                var displayWindowStart = displayStartTime;
-                var displayWindowEnd = displayEndTime;
+                var displayWindowStart = displayStartTime - actualStart;
+                var displayWindowEnd = displayEndTime - actualStart;
                 var visibleFramesForSelection = allFramesList
                     .Where(frame =>
                     {
@@ -655,8 +661,8 @@ namespace Perception.Spectrogram.Data.ViewModel
                 if (_host.CompositePlotData == null) return;
 
 
-                // The Y position is flipped so the calculation measures from the bottom edge.
-                double mouseYForCalculation = _host.ActualHeight - _mouseY;
+                // GetSelectedFrameAtMousePos flips the Y position so the calculation measures from the bottom edge.
+                double mouseYForCalculation = _mouseY;
                 UpdateBandFromFrameAtMousePosition(mouseYForCalculation, true);
             }
         }
