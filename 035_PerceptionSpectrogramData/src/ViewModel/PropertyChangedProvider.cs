@@ -465,8 +465,11 @@ namespace Perception.Spectrogram.Data.ViewModel
                      {
                         // Data is applied for every finished state, including Cancelled and Error,
                         // and the request is then released.
-                        lastRequest.ApplyData();
-                        DisposeLastRequest();
+                        if (ReferenceEquals(lastRequest, _lastRequest))
+                        {
+                           lastRequest.ApplyData();
+                           DisposeLastRequest();
+                        }
                      }
                   }
                   break;
