@@ -335,7 +335,8 @@ namespace Perception.Spectrogram.Data.ViewModel
                 if (_crosshairMode == value)
                     return;
                 _crosshairMode = value;
-                (_cursors as SinglePointCursorsInteractor).CrosshairMode = value;
+                if (_cursors is SinglePointCursorsInteractor)
+                    (_cursors as SinglePointCursorsInteractor).CrosshairMode = value;
                 NotifyPropertyChanged(nameof(CrosshairMode));
             }
         }
