@@ -199,8 +199,8 @@ namespace Perception.Spectrogram.Data.ViewModel
             }
             SinglePointCursorsInteractor cInteractor = this._cursorsInteractor as SinglePointCursorsInteractor;
             // cInteractor is null for interactors that are not SinglePointCursorsInteractor, and
-            // this line then throws.
-            IWPFBaseCursor lastCursor = cInteractor.LastActiveCursor;
+            // lastCursor is then null.
+            IWPFBaseCursor lastCursor = cInteractor?.LastActiveCursor;
 
             // The cursor touched last decides which index is used; in lock mode the cursor on the
             // other axis with the same index is also moved, so both lines cross at the mouse.
