@@ -65,10 +65,11 @@ namespace Perception.Spectrogram.Data.ViewModel
 
         protected override void DisposeInternal(bool disposing)
         {
-            // Unhooking happens only on an explicit dispose; the active trace subscription is not
-            // removed here.
+            // Unhooking happens only on an explicit dispose; the active trace subscription is
+            // removed here as well.
             if (disposing)
             {
+                UnhookActiveTrace();
                 UnhookPropertyChanged(_cursorsInteractor, OnCursorsChanged);
                 UnhookPropertyChanged(_host, OnHostChanged);
                 UnhookPropertyChanged(_traceProvider, OnTraceProviderChanged);
