@@ -291,17 +291,22 @@ namespace Perception.UserKeys
 			}else
 			if (nNewRows < nOldRows)
 			{
-				// When shrinking, contents are copied while the old buttons still exist. The count
-				// is reduced afterwards, which releases buttons from the end.
-				for (int i = 1; i <= nNewButtonCount; i++)
+				// When shrinking, contents are copied while the old buttons still exist. A larger
+				// count is set first, a smaller one afterwards, which releases buttons from the end.
+				if (nNewButtonCount > nOldButtonCount) NumberOfButtons = nNewButtonCount;
+				for (int i = 0; i < nNewButtonCount; i++)
 				{
 					int nCol = 1 + i / nNewRows;
 					int nRow = i + 1 - (nCol - 1)*nNewRows;
 					int nOldIndex = (nCol - 1) * nOldRows;
 					int nOldPosition = nOldIndex + nRow - 1;
-					if ((nOldPosition >= 0) && (nOldPosition < Buttons.Count))
+					if ((nOldPosition >= 0) && (nOldPosition < nOldButtonCount))
 					{
 						Buttons[i].CopyFrom(Buttons[nOldPosition]);
+					}
+					else
+					{
+						Buttons[i].Text = "Empty"; //no defaults, but empty defaults.
 					}
 				}
 				NumberOfButtons = nNewButtonCount;
