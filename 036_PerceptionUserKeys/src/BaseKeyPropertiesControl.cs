@@ -382,7 +382,14 @@ namespace Perception.UserKeys
 
 			// Image.FromFile keeps the file locked while the image is alive and throws on files
 			// that are not images.
-			this.pictureBox1.Image = Image.FromFile(strFile);
+			try
+			{
+				this.pictureBox1.Image = Image.FromFile(strFile);
+			}
+			catch (OutOfMemoryException)
+			{
+				return;
+			}
 
 			if (m_bBusy)
 				return;
@@ -395,8 +402,8 @@ namespace Perception.UserKeys
 		}
 
 		/// <summary>
-		/// Disposes the button's image, which ends it for every other button given the same object
-		/// through Set to all.
+		/// Disposes the button's image unless another button was given the same object through
+		/// Set to all.
 		/// </summary>
 		protected virtual void btnClearPicture_Click(object sender, System.EventArgs e)
 		{
@@ -405,19 +412,35 @@ namespace Perception.UserKeys
             {
                 if (m_baseKeyButton.Image != null)
                 {
-                    m_baseKeyButton.Image.Dispose();
+                    Image oldImage = m_baseKeyButton.Image;
                     m_baseKeyButton.Image = null;
+                    if (!IsImageShared(oldImage))
+                        oldImage.Dispose();
                 }
                 m_baseKeyButton.UseDefaultKeyImage = false;
             }
+		}
+
+		private bool IsImageShared(Image img)
+		{
+			if (m_baseKeyButton == null || m_baseKeyButton.KeyContainer == null)
+				return false;
+			for (int i = 0; i < m_baseKeyButton.KeyContainer.Buttons.Count; i++)
+			{
+				if (!object.ReferenceEquals(m_baseKeyButton.KeyContainer.Buttons[i], m_baseKeyButton) &&
+					object.ReferenceEquals(m_baseKeyButton.KeyContainer.Buttons[i].Image, img))
+					return true;
+			}
+			return false;
 		}
 
 		#endregion
 
 		protected virtual  void SetDefaultImage()
 		{
-            // Assumes a button is connected; with only a title pane this throws a
-            // NullReferenceException.
+            // Does nothing when no button is connected.
+            if (m_baseKeyButton == null)
+                return;
             m_baseKeyButton.UseDefaultKeyImage = true;
             UpdateUI();
 		}
