@@ -209,9 +209,9 @@ namespace Perception.UserKeys
                 {
                     BaseKeyButton baseKeyButton = m_SelectedControl as BaseKeyButton;
                     int nIndex = baseKeyButton.KeyIndex;
-                    // The column comes from the KeyIndex without the 1-based to 0-based shift that
-                    // the row uses; with 4 keys per column, key 6 gives 1 + 6 / 4 = column 2.
-                    nColumn = 1 + (nIndex / m_BaseKeyContainer.MaxButtonsVertical);
+                    // The column comes from the KeyIndex after the same 1-based to 0-based shift
+                    // that the row uses; with 4 keys per column, key 6 gives 1 + 5 / 4 = column 2.
+                    nColumn = 1 + ((nIndex - 1) / m_BaseKeyContainer.MaxButtonsVertical);
                     if (bRightFromSelectedColumn == false)
                     {
                         // Whether the new column goes left or right is decided only by whether
@@ -253,7 +253,7 @@ namespace Perception.UserKeys
                 int nColumn = 0;
                 BaseKeyButton baseKeyButton = m_SelectedControl as BaseKeyButton;
                 int nIndex = baseKeyButton.KeyIndex;
-                nColumn = 1 + (nIndex / m_BaseKeyContainer.MaxButtonsVertical);
+                nColumn = 1 + ((nIndex - 1) / m_BaseKeyContainer.MaxButtonsVertical);
                 m_BaseKeyContainer.RemoveButtonColumn(nColumn);
                 this.UpdatePropertiesUI();
             }
@@ -313,8 +313,16 @@ namespace Perception.UserKeys
 
             SaveToXml(xmlDoc, xmlDoc);
 
-            // Exceptions from writing the file are not caught here and reach the menu handler.
-            xmlDoc.Save(strFile);
+            // Exceptions from writing the file are reported here and the save returns false.
+            try
+            {
+                xmlDoc.Save(strFile);
+            }
+            catch (Exception ex)
+            {
+                PerceptionMessageBox.Show(this, ex.Message, m_SaveFileDialogTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
 
             return true;
         }
