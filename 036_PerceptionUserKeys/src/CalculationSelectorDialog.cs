@@ -43,6 +43,10 @@ namespace Perception.UserKeys
 
         private void UdateUI()
         {
+            if (m_CalcKeyButton == null)
+            {
+                return;
+            }
             for (int i = 0; i < checkedListBoxCalculations.Items.Count; i++)
             {
                 // Relies on Calculations having at least as many entries as the list, indexed in
