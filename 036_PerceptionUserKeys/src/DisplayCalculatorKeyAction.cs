@@ -523,7 +523,7 @@ namespace Perception.UserKeys
                 dRiseTime = aPulse.RiseTime;
                 dFallTime = aPulse.FallTime;
                 dPulseTime = aPulse.PulseTime;
-                dRiseTimePos = aPulse.PulseTimePosition;
+                dRiseTimePos = aPulse.RiseTimePosition;
                 dFallTimePos = aPulse.FallTimePosition;
                 dPulseTimePos = aPulse.PulseTimePosition;
             }
