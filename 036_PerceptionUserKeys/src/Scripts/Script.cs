@@ -615,7 +615,7 @@ namespace Perception.UserKeys.Scripts
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_Identifier.GetHashCode();
         }
         #endregion
     }
