@@ -132,6 +132,7 @@ namespace Perception.UserKeys.Scripts
       // A fresh copy resets SettingsChanged, which disables Apply again. The tree is rebuilt from
       // the new copy and reselects the script that was active.
       CreateWorkingCopy();
+      UnhookTreeView();
       InitAndHookTreeView(m_ActiveScript);
     }
 
