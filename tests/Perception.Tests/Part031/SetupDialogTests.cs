@@ -191,6 +191,28 @@ namespace Perception.Tests.Part031
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void TheOptionalAnalysisDefaultsPageTakesUpAndKeepsADefaultChangedWhileItIsOpen()
+        {
+            Perception.PowerWizard.Data.Preferences preferences = Perception.PowerWizard.Data.Preferences.Instance;
+            List<PWOptionalFormulas> previous = preferences.OptionalFormulasDefault;
+            try
+            {
+                preferences.OptionalFormulasDefault = new List<PWOptionalFormulas>();
+                using (var page = new OptionalAnalysisPreferencesSettings())
+                {
+                    preferences.OptionalFormulasDefault = new List<PWOptionalFormulas> { PWOptionalFormulas.SpaceVectors };
+                    Assert.True(((CheckBox)page.Controls.Find("cbFormulaSpaceVectors", true).Single()).Checked);
+                    page.Apply();
+                    Assert.Equal(new[] { PWOptionalFormulas.SpaceVectors }, preferences.OptionalFormulasDefault.ToArray());
+                }
+            }
+            finally
+            {
+                preferences.OptionalFormulasDefault = previous;
+            }
+        }
     
         [Fact]
         public void TheOffsetAngleSetupTakesTheThreePhasePointAndTheSpeedChannelsAngleIntoTheRoutinesFormulasAndGoesToTheRoutine()
