@@ -217,6 +217,26 @@ namespace Perception.Tests.Part031
         [Fact]
         public void TheOffsetAngleSetupTakesTheThreePhasePointAndTheSpeedChannelsAngleIntoTheRoutinesFormulasAndGoesToTheRoutine()
         {
+            GoToTheOffsetAngleRoutine((form, speed) => { });
+        }
+
+        [Fact]
+        public void ACancelledOffsetAngleMeasurementGivesTheSpeedChannelItsOffsetBack()
+        {
+            GoToTheOffsetAngleRoutine((form, speed) =>
+            {
+                speed.ReferencePulseAngleOffset = 12.5;
+                // The measuring step is modal: the guard closes it as its Cancel button does.
+                ((Button)form.Controls.Find("btnStartRoutine", true).Single()).PerformClick();
+                Assert.Equal(12.5, speed.ReferencePulseAngleOffset);
+            });
+        }
+
+        /// <summary>
+        /// Takes the offset angle dialog of a Mains_Star setup to the routine's page and hands it to the caller there.
+        /// </summary>
+        void GoToTheOffsetAngleRoutine(Action<OffsetAngleForm, IPWDigitalSpeedChannel> atTheRoutine)
+        {
             CtrlGroup groupAll = CtrlAcquisitionSystemFactory.Create().Groups.GroupAll;
             groupAll.Recorders.Add(_recorder);
             IProgram oldProgram = ProgramProvider.Program;
@@ -273,6 +293,7 @@ namespace Perception.Tests.Part031
                         // The speed channel reads its reference pulse: past the mode check, the routine's page.
                         Assert.Empty(messages);
                         Assert.True(form.Controls.Find("btnStartRoutine", true).Single().Visible);
+                        atTheRoutine(form, speed);
                         form.Close();
                     }
                 }
