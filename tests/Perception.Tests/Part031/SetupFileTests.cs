@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading;
+using System.Xml;
 using Perception.PowerWizard;
 using Perception.PowerWizard.Classic;
 using Perception.PowerWizard.Data;
@@ -72,6 +76,31 @@ namespace Perception.Tests.Part031
                 Assert.Equal(eDriveMode.SingleBoard_eMachine, classic.Mode);
                 Assert.Equal(2, ((IPWSetup)converted).Diagram.Blocks.Count);
             }
+        }
+
+        /// <summary>"Load formulas from active recording" reads each channel's span as the acquisition settings store it,
+        /// with a decimal point, also where the user's locale writes a comma.</summary>
+        [Fact]
+        public void AChannelSpanOfTheAcquisitionSettingsIsReadWithItsDecimalPointUnderACommaLocale()
+        {
+            var recorders = new XmlDocument();
+            recorders.LoadXml("<Recorders><Recorder><RecorderSettings><RecorderInfoSettings><PhysicalName>R1</PhysicalName></RecorderInfoSettings>" +
+                "<RecorderCommonSettings><Name>Rec 1</Name></RecorderCommonSettings></RecorderSettings><MainframeData><Name>MF</Name></MainframeData>" +
+                "<Channels><Channel><ChannelInfoSettings><PhysicalName>C1</PhysicalName></ChannelInfoSettings><Common><Name>U1</Name></Common>" +
+                "<ModeSpecific><Range><Span>20.5</Span></Range></ModeSpecific></Channel></Channels></Recorder></Recorders>");
+            var inputs = new Dictionary<string, IPWChannelFormulaInput>();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                typeof(PowerWizardUserControl).GetMethod("GetChannelsFromNode", BindingFlags.Static | BindingFlags.NonPublic)
+                    .Invoke(null, new object[] { "ePowerGroup", recorders.DocumentElement, inputs });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(20.5, inputs["MF~R1~C1"].Span);
         }
 
         private static string Write(IPWSetup setup)
