@@ -306,5 +306,17 @@ namespace Perception.Tests.Part031
                 groupAll.Recorders.Remove(_recorder);
             }
         }
+
+        [Fact]
+        public void ATemplatesVoltageChannelInUseGivesWayToTheNextVoltageChannelOfTheRecorder()
+        {
+            // As the template's forced assignment asks for a recorder's voltage channel: on this recorder they sit in the upper half.
+            Func<IPWChannel> voltage = () => (IPWChannel)typeof(TemplateHelper).GetMethod("GetVoltageChannel", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { Setup, 0, 0 });
+            IPWChannel preferred = voltage();
+            Assert.Equal("A04", preferred.Name);
+
+            preferred.Setup = AssignFirstChannels(Setup.Diagram.Blocks.Last().Outputs[0]).ConfigSetup;
+            Assert.Equal("A05", voltage()?.Name);
+        }
     }
 }
