@@ -144,6 +144,19 @@ namespace Perception.Tests.Part032
         }
 
         [Fact]
+        public void HeaderAndSettingsModesAreRestoredWithTheWorkbench()
+        {
+            SheetControl sheet = Open(UserMode.Normal);
+            Item(sheet, "showImageOnlyToolStripMenuItem").PerformClick();
+            Item(sheet, "showAdvancedToolStripMenuItem").PerformClick();
+
+            var restored = (SheetControl)SheetHost.SaveAndRestore(sheet);
+            Assert.Equal(ShowHeader.Image, restored.Controls.OfType<RemoteProbeStatusControl>().Single().HeaderType);
+            Assert.True(Grid(restored).Columns["SFP.RxPower"].Visible);
+            restored.Dispose();
+        }
+
+        [Fact]
         public void AClientShowsNoProbes()
         {
             SheetControl sheet = Open(UserMode.Client);
