@@ -114,6 +114,17 @@ namespace Perception.Tests.Part033
         }
 
         [Fact]
+        public void AChannelListedWhileIdleCanBeRemoved()
+        {
+            var channel = new SystemChannel("Memory", "Used", "MB", 1.0, 0.0);
+            _channels.Add(channel);
+            _channels.Remove(channel);
+            _channels.StartMeasurement();
+            Assert.Empty(_engine.Recordings[0].Mainframes.Single().Recorders);
+            _channels.StopMeasurement();
+        }
+
+        [Fact]
         public void MemoryTrackerRecordsTheProcessAndFreeMemoryInMegabytes()
         {
             new MemoryTracker(_channels);
