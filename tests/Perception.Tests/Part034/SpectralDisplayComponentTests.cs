@@ -32,6 +32,15 @@ namespace Perception.Tests.Part034
                 "dispose properties", "dispose view model", "dispose model" }, container.Calls);
         }
 
+        [Fact]
+        public void ContainerDisposesADomainModelItNeverMadeWithoutThrowing()
+        {
+            IDependencyInjectionContainer container = new Perception.SpectralDisplay.Data.SpectralDisplayDependencyInjectionContainer();
+
+            container.DisposeDomainModel();
+            container.DisposeDomainModel();
+        }
+
         private class Display : Perception.Components.SpectralDisplay.SpectralDisplay
         {
             public Display(IDependencyInjectionContainer container) : base(container)
