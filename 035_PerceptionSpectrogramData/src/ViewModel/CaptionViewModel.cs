@@ -25,6 +25,7 @@ namespace Perception.Spectrogram.Data.ViewModel
 
 		protected override void DisposeInternal(bool disposing)
 		{
+			UnhookActiveTrace();
 			UnhookPropertyChanged(_traceProvider, OnTraceProviderChanged);
 			base.DisposeInternal(disposing);
 		}
