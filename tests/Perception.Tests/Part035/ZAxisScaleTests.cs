@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using Perception.Interfaces.Components;
 using Perception.Spectrogram.Data.Model;
 using Perception.Spectrogram.Data.ViewModel;
 using Xunit;
@@ -49,6 +50,15 @@ namespace Perception.Tests.Part035
             scale.GradientStops = new List<Tuple<int, Color>>();
             Assert.Null(scale.Colorbar);
             Assert.Null(setup.Colorbar);
+        }
+
+        [Fact]
+        public void ANewReferenceAxisRecordsItsFirstFrame()
+        {
+            IReferenceAxis axis = new AverageReferenceAxis();
+
+            Assert.Equal(2, axis.Expand(new[] { 1.0, 2.0, 3.5 }, Tuple.Create(0.0, 0.1)));
+            Assert.Equal(2, axis.Collection[Tuple.Create(0.0, 0.1)]);
         }
 
         private static double[] Row(double[,] bar, int row) => new[] { bar[row, 0], bar[row, 1], bar[row, 2] };
