@@ -8,8 +8,10 @@ using DataSrcManager;
 using Perception.FFT;
 using Perception.Interfaces.Components;
 using Perception.Interfaces.Data;
+using Perception.Spectrogram.Data.HelperClasses;
 using Perception.Spectrogram.Data.Interfaces;
 using Perception.Spectrogram.Data.Model;
+using Perception.Spectrogram.Data.NullObjects;
 using RecordingInterface;
 using Perception.Tests.Part034;
 using Xunit;
@@ -105,6 +107,16 @@ namespace Perception.Tests.Part035
 
             request.Dispose();
             request.ApplyData();
+        }
+
+        [Fact]
+        public void ResizingGivesEachFrameSlotsByItsSpan()
+        {
+            float[] data = new float[0];
+            var frames = new List<ISpectrogramFrame> { new NullSpectrogramFrame(0, 2, 0, ref data), new NullSpectrogramFrame(2, 6, 0, ref data), new NullSpectrogramFrame(6, 10, 0, ref data) };
+
+            // The step is the greatest common divisor of all spans, the first frame's included.
+            Assert.Equal(new[] { frames[0], frames[1], frames[1], frames[2], frames[2] }, CollectionResizer.Resize(frames));
         }
 
         /// <summary>
