@@ -15,7 +15,7 @@ namespace Perception.UserKeys
             CalculationSelector dlg = new CalculationSelector();
             // If the current key is not a CalcKeyButton this is null.
             dlg.CalcKeyButton = m_baseKeyButton as CalcKeyButton;
-            if (dlg.ShowDialog(this) == DialogResult.OK)
+            if (dlg.ShowDialog(this) == DialogResult.OK && dlg.CalcKeyButton != null)
             {
                 for (int i = 0; i < dlg.CalcKeyButton.Calculations.Length; i++)
                 {
