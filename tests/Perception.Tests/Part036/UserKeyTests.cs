@@ -162,6 +162,19 @@ namespace Perception.Tests.Part036
             }
         }
 
+        [Fact]
+        public void DeletingTheColumnOfItsBottomKeyRemovesThatColumn()
+        {
+            using (var form = new CalcKeysPropertiesForm())
+            {
+                BaseKeyContainer container = form.KeyContainer;
+                container.BackToDefaults();
+                form.InitialSelectedKey(container.Buttons[4]);
+                Invoke(form, "DeleteCurrentColumn");
+                Assert.Equal(new[] { "Min", "RMS", "P2P", "Freq", "Rise Time" }, container.Buttons.Select(b => b.Text));
+            }
+        }
+
         private static object Invoke(object target, string method, params object[] args)
         {
             return target.GetType().BaseType.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic,
