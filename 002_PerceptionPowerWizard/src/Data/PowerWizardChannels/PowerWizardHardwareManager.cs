@@ -757,6 +757,9 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
          {
             trgt.AcquisitionSampleRateSlow = hwConfig.GetDouble(ID + "!" + serAcquisitionSampleRateSlow, trgt.AcquisitionSampleRateSlow);
          }
+         // The applied entries are taken out, so the caller sees what nobody handled.
+         hwConfig.Remove(ID + "!" + serAcquisitionSampleRateFast);
+         hwConfig.Remove(ID + "!" + serAcquisitionSampleRateSlow);
       }
 
       /// <summary>
