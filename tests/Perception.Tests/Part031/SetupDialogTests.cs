@@ -191,9 +191,51 @@ namespace Perception.Tests.Part031
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void TheOptionalAnalysisDefaultsPageTakesUpAndKeepsADefaultChangedWhileItIsOpen()
+        {
+            Perception.PowerWizard.Data.Preferences preferences = Perception.PowerWizard.Data.Preferences.Instance;
+            List<PWOptionalFormulas> previous = preferences.OptionalFormulasDefault;
+            try
+            {
+                preferences.OptionalFormulasDefault = new List<PWOptionalFormulas>();
+                using (var page = new OptionalAnalysisPreferencesSettings())
+                {
+                    preferences.OptionalFormulasDefault = new List<PWOptionalFormulas> { PWOptionalFormulas.SpaceVectors };
+                    Assert.True(((CheckBox)page.Controls.Find("cbFormulaSpaceVectors", true).Single()).Checked);
+                    page.Apply();
+                    Assert.Equal(new[] { PWOptionalFormulas.SpaceVectors }, preferences.OptionalFormulasDefault.ToArray());
+                }
+            }
+            finally
+            {
+                preferences.OptionalFormulasDefault = previous;
+            }
+        }
     
         [Fact]
         public void TheOffsetAngleSetupTakesTheThreePhasePointAndTheSpeedChannelsAngleIntoTheRoutinesFormulasAndGoesToTheRoutine()
+        {
+            GoToTheOffsetAngleRoutine((form, speed) => { });
+        }
+
+        [Fact]
+        public void ACancelledOffsetAngleMeasurementGivesTheSpeedChannelItsOffsetBack()
+        {
+            GoToTheOffsetAngleRoutine((form, speed) =>
+            {
+                speed.ReferencePulseAngleOffset = 12.5;
+                // The measuring step is modal: the guard closes it as its Cancel button does.
+                ((Button)form.Controls.Find("btnStartRoutine", true).Single()).PerformClick();
+                Assert.Equal(12.5, speed.ReferencePulseAngleOffset);
+            });
+        }
+
+        /// <summary>
+        /// Takes the offset angle dialog of a Mains_Star setup to the routine's page and hands it to the caller there.
+        /// </summary>
+        void GoToTheOffsetAngleRoutine(Action<OffsetAngleForm, IPWDigitalSpeedChannel> atTheRoutine)
         {
             CtrlGroup groupAll = CtrlAcquisitionSystemFactory.Create().Groups.GroupAll;
             groupAll.Recorders.Add(_recorder);
@@ -251,6 +293,7 @@ namespace Perception.Tests.Part031
                         // The speed channel reads its reference pulse: past the mode check, the routine's page.
                         Assert.Empty(messages);
                         Assert.True(form.Controls.Find("btnStartRoutine", true).Single().Visible);
+                        atTheRoutine(form, speed);
                         form.Close();
                     }
                 }
@@ -262,6 +305,18 @@ namespace Perception.Tests.Part031
                 ProgramProvider.Program = oldProgram;
                 groupAll.Recorders.Remove(_recorder);
             }
+        }
+
+        [Fact]
+        public void ATemplatesVoltageChannelInUseGivesWayToTheNextVoltageChannelOfTheRecorder()
+        {
+            // As the template's forced assignment asks for a recorder's voltage channel: on this recorder they sit in the upper half.
+            Func<IPWChannel> voltage = () => (IPWChannel)typeof(TemplateHelper).GetMethod("GetVoltageChannel", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { Setup, 0, 0 });
+            IPWChannel preferred = voltage();
+            Assert.Equal("A04", preferred.Name);
+
+            preferred.Setup = AssignFirstChannels(Setup.Diagram.Blocks.Last().Outputs[0]).ConfigSetup;
+            Assert.Equal("A05", voltage()?.Name);
         }
     }
 }
