@@ -189,10 +189,10 @@ namespace Perception.PowerWizard {
 
                 // Number of Samples
                 updatingAveragingUI = true;
-                nudAveragingCycleEvents.Minimum = ( averagerSettings?.Mode == PWAveragingMode.AllStable ? 2 : 1 );
-                this.nudAveragingCycleEvents.Maximum = ( averagerSettings?.Mode == PWAveragingMode.CyclicStable ? 100 : 10000 );
+                nudAveragingCycleEvents.Minimum = MinimumSamples ( averagerSettings?.Mode );
+                this.nudAveragingCycleEvents.Maximum = MaximumSamples ( averagerSettings?.Mode );
 
-                // Minimum is set before Value because NumericUpDown throws
+                // Minimum and Maximum are set before Value because NumericUpDown throws
                 // ArgumentOutOfRangeException for a Value outside Minimum..Maximum. The ranges
                 // are: CyclicStable 1 to 100, AllStable 2 to 10000, and other modes 1 to 10000. A
                 // programmatic Value change raises ValueChanged, which is hooked to the averaging
@@ -381,9 +381,16 @@ namespace Perception.PowerWizard {
             }
 
             // Apply New Settings. The count is kept within the selected mode's range, as the refresh shows it.
-            int samples = Math.Min ( Math.Max ( ( int ) nudAveragingCycleEvents.Value, selectedMode == PWAveragingMode.AllStable ? 2 : 1 ), selectedMode == PWAveragingMode.CyclicStable ? 100 : 10000 );
+            int samples = Math.Min ( Math.Max ( ( int ) nudAveragingCycleEvents.Value, MinimumSamples ( selectedMode ) ), MaximumSamples ( selectedMode ) );
             AveragerSettings = new AveragerSettings ( selectedMode, selectedAveragingInterval.Value, samples );
         }
+
+        /// <summary>
+        /// The sample count range of an averaging mode: CyclicStable 1 to 100, AllStable 2 to
+        /// 10000, and other modes 1 to 10000.
+        /// </summary>
+        private static int MinimumSamples ( PWAveragingMode? mode ) => mode == PWAveragingMode.AllStable ? 2 : 1;
+        private static int MaximumSamples ( PWAveragingMode? mode ) => mode == PWAveragingMode.CyclicStable ? 100 : 10000;
 
         private void cbShowRTFDBAverageWarning_CheckedChanged ( object sender, EventArgs e ) {
             ShowRTFDBAverageWarning = cbShowRTFDBAverageWarning.Checked;

@@ -145,19 +145,33 @@ namespace Perception.Spectrogram.Data.ViewModel
 
         private void OnTimeReferenceChanged(object sender, PropertyChangedEventArgs e)
         {
-            // The timer is created on the first time change only. It is one-shot, so it hides the
-            // band two seconds after the latest highlight, because HightlightCurrentFrame restarts
-            // it.
+            // The timer is started on the first time change, unless a highlight created it first.
+            // It is one-shot, so it hides the band two seconds after the latest highlight, because
+            // HightlightCurrentFrame restarts it.
             if (_timer == null)
             {
-                _timer = new Timer(2000);
-                _timer.Elapsed += OnTimedEvent;
-                _timer.AutoReset = false;
-                _timer.Enabled = true;
+                HideTimer.Enabled = true;
             }
             if (e.PropertyName == "StartTime" || e.PropertyName == "Time")
             {
                 HightlightCurrentFrame();
+            }
+        }
+
+        /// <summary>
+        /// The one-shot timer that hides the band, created on first use.
+        /// </summary>
+        private Timer HideTimer
+        {
+            get
+            {
+                if (_timer == null)
+                {
+                    _timer = new Timer(2000);
+                    _timer.Elapsed += OnTimedEvent;
+                    _timer.AutoReset = false;
+                }
+                return _timer;
             }
         }
 
@@ -366,13 +380,7 @@ namespace Perception.Spectrogram.Data.ViewModel
                 }
                 BandVisibility = Visibility.Visible;
                 // Each highlight restarts the two-second hide countdown.
-                if (_timer == null)
-                {
-                    _timer = new Timer(2000);
-                    _timer.Elapsed += OnTimedEvent;
-                    _timer.AutoReset = false;
-                }
-                _timer.Start();
+                HideTimer.Start();
             }
         }
 
