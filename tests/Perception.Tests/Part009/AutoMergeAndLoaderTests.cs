@@ -44,13 +44,13 @@ namespace Perception.Tests.Part009
         [Fact]
         public void TheLoaderPlugInsBesideTheProgramAreFound()
         {
-            // The build puts the loaders into FileLoaders beside the main program (009_Perception/bin/<configuration>).
+            // The build puts the loaders into FileLoaders beside the main program (Perception/bin/<configuration>).
             var output = new DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             DirectoryInfo root = output;
-            while (root != null && !Directory.Exists(Path.Combine(root.FullName, "009_Perception")))
+            while (root != null && !Directory.Exists(Path.Combine(root.FullName, "Perception")))
                 root = root.Parent;
             Assert.NotNull(root);
-            var manager = new PluginManager<IRecordingLoader>(Path.Combine(root.FullName, "009_Perception", "bin", output.Name, "FileLoaders"));
+            var manager = new PluginManager<IRecordingLoader>(Path.Combine(root.FullName, "Perception", "bin", output.Name, "FileLoaders"));
             manager.Start();
             var loaders = manager.CreateAll();
             Assert.NotEmpty(loaders);

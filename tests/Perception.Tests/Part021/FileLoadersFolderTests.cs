@@ -18,7 +18,7 @@ namespace Perception.Tests.Part021
         {
             var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             string root = output.Parent.Parent.Parent.Parent.FullName;
-            string folder = Path.Combine(root, "009_Perception", "bin", output.Name, "FileLoaders");
+            string folder = Path.Combine(root, "Perception", "bin", output.Name, "FileLoaders");
 
             var loaders = Directory.GetFiles(folder, "*.dll")
                 .SelectMany(f => Assembly.LoadFrom(f).GetExportedTypes())

@@ -137,7 +137,7 @@ namespace Perception.Tests.Part023
         {
             string file = WriteProgramCsv("run8.csv", 20);
             var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            var plugins = new PluginManager<IRecordingLoader>(Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "009_Perception", "bin", output.Name, "FileLoaders"));
+            var plugins = new PluginManager<IRecordingLoader>(Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Perception", "bin", output.Name, "FileLoaders"));
             plugins.UseAppDomain = false;
             plugins.Start();
             RecordingManager manager = RecordingManagerFactory.Create();
