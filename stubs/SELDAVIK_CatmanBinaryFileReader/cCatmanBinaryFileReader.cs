@@ -1,5 +1,5 @@
 // Stand-in for the outside binary data file reader library (SELDAVIK_CatmanBinaryFileReader):
-// cCatmanBinaryFileReader, the reader part 022 calls. It reads this layout (all little endian):
+// cCatmanBinaryFileReader, the reader the binary recording loader calls. It reads this layout (all little endian):
 //   Int16   file ID: 5010, 5011 or 5012 (the signature)
 //   Int32   data offset: byte position of the first sample
 //   Int16   number of channels N

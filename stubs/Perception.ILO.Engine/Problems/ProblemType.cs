@@ -17,7 +17,7 @@ namespace Perception.Interfaces
         NO_CYCLE_PROVIDER = 0x02000904,
         INCOMPATIBLE_CYCLE_PROVIDER = 0x02000905,
         WRONG_CYCLE_VALUE = 0x02000906,
-        // The setup editor's measurement uncertainty problems (031)
+        // The setup editor's measurement uncertainty problems
         Error_RecoderNotSet = 0x02000907,
         Error_SensorNotSet = 0x02000908,
         Error_SpeedSensorNotSet = 0x02000909,
