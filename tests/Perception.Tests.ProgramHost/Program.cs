@@ -29,7 +29,7 @@ using Perception.NSS;
 using Perception.NSS.Helper;
 using Perception.Scripting;
 using Perception.Settings.Controls;
-using Perception.Tests.Part010;
+using Perception.Tests.Cloud;
 using Perception.UserKeys;
 using Perception.UserKeys.Scripting;
 

@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using PRIROLOR.Platform.Presentation.Contour;
+using Xunit;
+
+namespace Perception.Tests.Contour
+{
+    public class AxisLimitsTests
+    {
+        public static TheoryData<AxisLimits> Limits => new TheoryData<AxisLimits>
+        {
+            new LinearAxisLimits(-5f, 0.5f, 41),
+            new LogarithmicAxisLimits(1000f, 4f),
+            new OctaveAxisLimits(3, 13, 27),
+            new DecibelAxisLimits(),
+        };
+
+        [Theory]
+        [MemberData(nameof(Limits))]
+        public void LimitsRoundTripThroughXml(AxisLimits limits)
+        {
+            string xml = ((IXmlPersist)limits).ToXml();
+
+            AxisLimits restored = AxisLimits.CreateFromXml(xml);
+
+            Assert.IsType(limits.GetType(), restored);
+            Assert.True(AxisLimits.Equals(limits, restored), xml);
+            Assert.Equal(limits.StartValue, restored.StartValue);
+            Assert.Equal(limits.StopValue, restored.StopValue);
+        }
+
+        [Fact]
+        public void XmlOfAnotherKindGivesNoLimits()
+        {
+            Assert.Null(AxisLimits.CreateFromXml(null));
+            Assert.Null(AxisLimits.CreateFromXml("<Other type=\"LinearAxisLimits\" />"));
+            Assert.Null(AxisLimits.CreateFromXml("<AxisLimits type=\"NoSuchLimits\" />"));
+        }
+
+        [Fact]
+        public void LogarithmicScaleNormalizesDecadesAndBack()
+        {
+            var limits = new LogarithmicAxisLimits(1000f, 4f);
+            var values = new[] { 0.1f, 1f, 10f, 1000f };
+
+            Assert.True(limits.NormalizeValues(values, false));
+            Assert.Equal(new[] { 0f, 0.25f, 0.5f, 1f }, values.Select(v => (float)Math.Round(v, 5)));
+
+            Assert.True(limits.InverseNormalizedValues(values));
+            Assert.Equal(new[] { 0.1f, 1f, 10f, 1000f }, values.Select(v => (float)Math.Round(v, 3)));
+        }
+
+        [Fact]
+        public void LinearScaleMapsStartToZeroAndStopToOne()
+        {
+            var limits = new LinearAxisLimits(-5f, 0.5f, 41);
+            var values = new[] { -5f, 0f, 15f };
+
+            Assert.True(limits.NormalizeValues(values, false));
+
+            Assert.Equal(new[] { 0f, 0.25f, 1f }, values);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Perception.AutoMerge;
+using Perception.PluginManager;
+using Perception.RPC_Callback;
+using PerceptionCommon;
+using RecordingInterface;
+using Xunit;
+
+namespace Perception.Tests.Main
+{
+    public class AutoMergeAndLoaderTests
+    {
+        [Fact]
+        public void TheAutoMergeTopicAnswersItsStatusRemotely()
+        {
+            Assert.NotNull(GlobalManager.Instance.AutoMergeHandler);
+            var controller = new GenericRPCController(RPC_CallbackManager.Instance);
+            string status;
+            Assert.Equal(RPC_CallbackResult.Succeeded, controller.ExecuteRequest("AutoMerge", "GetStatus", out status));
+            Assert.Equal("None", status);
+            Assert.Equal(RPC_CallbackResult.NotSupported, controller.ExecuteRequest("AutoMerge", "Dispose", out status));
+            Assert.Equal(RPC_CallbackResult.InvalidArgument, controller.ExecuteRequest("NoTopic", "GetStatus", out status));
+        }
+
+        [Fact]
+        public void AMergeThatEndsAtOnceIsReportedFinishedOnce()
+        {
+            string folder = Main.MainProgram.TempFolder();
+            for (int i = 0; i < 20; i++)
+            {
+                int finished = 0;
+                var merger = new RecordingsMerger { RecordingName = "r" + i };
+                merger.MergeFinished += (sender, e) => Interlocked.Increment(ref finished);
+                // No files to merge: the merge fails at once.
+                merger.Merge(new List<string>(), Path.Combine(folder, "merged" + i + ".pNRF"));
+                SpinWait.SpinUntil(() => finished > 0, 5000);
+                Thread.Sleep(20);
+                Assert.Equal(1, finished);
+            }
+        }
+
+        [Fact]
+        public void TheLoaderPlugInsBesideTheProgramAreFound()
+        {
+            // The build puts the loaders into FileLoaders beside the main program (Perception/bin/<configuration>).
+            var output = new DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            DirectoryInfo root = output;
+            while (root != null && !Directory.Exists(Path.Combine(root.FullName, "Perception")))
+                root = root.Parent;
+            Assert.NotNull(root);
+            var manager = new PluginManager<IRecordingLoader>(Path.Combine(root.FullName, "Perception", "bin", output.Name, "FileLoaders"));
+            manager.Start();
+            var loaders = manager.CreateAll();
+            Assert.NotEmpty(loaders);
+            Assert.Contains(loaders, l => l.Extension != null);
+        }
+    }
+}

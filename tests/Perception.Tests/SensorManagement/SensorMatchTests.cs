@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Perception.SensorManagement;
+using PerceptionCommon;
+using Xunit;
+
+namespace Perception.Tests.SensorManagement
+{
+    public class SensorMatchTests
+    {
+        /// <summary>An amplifier channel as the engine hands it in: the capabilities it has, each with its value range.</summary>
+        internal sealed class Channel : ISensorSettingsTarget
+        {
+            public readonly Dictionary<int, double[]> Ranges = new Dictionary<int, double[]>();
+
+            public int ID => 1;
+            public void BeginSettings() { }
+            public void EndSettings() { }
+            public void SetAllSettings(Array settings, Array values) { }
+            public void SetLinearizationData(SensorLinearizationType linearizationType, Array linearizationData) { }
+
+            public void SupportsSensorCapabilities(ISensor sensor, Array capabilities, out Array unsupportedCapabilities, out bool supported, bool exitOnInvalidAmplifier, bool checkAllAmplifierModes)
+            {
+                unsupportedCapabilities = capabilities.Cast<int>().Where(c => !Ranges.ContainsKey(c)).Cast<object>().ToArray();
+                supported = true;
+            }
+
+            public void GetSupportedCapabilityValues(int capability, out Array values, out SensorEntryType entryType)
+            {
+                values = Ranges[capability].Cast<object>().ToArray();
+                entryType = SensorEntryType.RANGE;
+            }
+        }
+
+        private static bool Check(Channel channel, double excitation, out SensorManager.SensorNotSupportedByTargetReason reason, out Dictionary<int, List<double>> unsupportedValues)
+        {
+            var sensor = (BridgeSensor)SensorManager.Instance.CreateSensor(SensorType.BRIDGE, "Load cell", false);
+            sensor.SetSetting(SensorSettingType.SignalConMeasurementBridgeExcitationVoltage, excitation);
+            return SensorManager.Instance.SensorSupportedByTargetEx(channel, sensor, out reason, out Array caps, out Array capValues, out unsupportedValues, out Array clipped, false, false);
+        }
+
+        [Fact]
+        public void BridgeSensorMatchesAChannelWhoseExcitationRangeHoldsItsExcitation()
+        {
+            var channel = new Channel();
+            channel.Ranges[903] = new[] { 0.5, 5.0 };
+
+            Assert.True(Check(channel, 2.5, out var reason, out var unsupported));
+            Assert.Equal(0, (int)reason);
+        }
+
+        [Fact]
+        public void ExcitationOutsideTheChannelRangeOrAMissingCapabilityIsReported()
+        {
+            var channel = new Channel();
+            channel.Ranges[903] = new[] { 0.5, 5.0 };
+            Assert.False(Check(channel, 10.0, out var reason, out var unsupported));
+            Assert.Equal(SensorManager.SensorNotSupportedByTargetReason.RequiredCapabilitiesValuesNotSupported, reason);
+            Assert.Equal(new[] { 10.0 }, unsupported[903]);
+
+            Assert.False(Check(new Channel(), 2.5, out reason, out unsupported));
+            Assert.Equal(SensorManager.SensorNotSupportedByTargetReason.RequiredCapabilitiesNotSupported, reason);
+        }
+
+        [Fact]
+        public void AnRpmSensorWithoutATimerCounterFrequencyRequiresNone()
+        {
+            var sensor = (RPMSensor)SensorManager.Instance.CreateSensor(SensorType.RPM, "Shaft", false);
+            var channel = new Channel();
+            // The channel has every capability the sensor asks for, over any value, but no frequency.
+            SensorManager.Instance.SensorSupportedByTargetEx(channel, sensor, out var reason, out Array caps, out Array capValues, out var unsupported, out Array clipped, false, false);
+            foreach (int capability in caps ?? new int[0])
+                channel.Ranges[capability] = new[] { double.MinValue, double.MaxValue };
+
+            // 0 (or -1) means no frequency is set.
+            sensor.SetSetting(SensorSettingType.SENSORSETTING_TIMERCOUNTER_FREQUENCY, 0.0);
+
+            Assert.True(SensorManager.Instance.SensorSupportedByTargetEx(channel, sensor, out reason, out caps, out capValues, out unsupported, out clipped, false, false));
+            Assert.Equal(0, (int)reason);
+        }
+    }
+}
