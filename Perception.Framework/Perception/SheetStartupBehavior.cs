@@ -6,7 +6,7 @@ namespace Perception
         None = 0,
         Create = 1,
         CreateAndShow = 2,
-        // The names the eDrive sheet sets them by (029)
+        // The names the eDrive sheet sets them by
         DefaultVisible = None,
         AlwaysHidden = Create,
         AlwaysVisible = CreateAndShow,

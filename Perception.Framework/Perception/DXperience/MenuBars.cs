@@ -297,7 +297,7 @@ namespace Perception.DXperience
             return copy;
         }
 
-        /// <summary>Hides the commands the restrictions manager restricts; in the definer mode they stay, shaded (as 031's items do).</summary>
+        /// <summary>Hides the commands the restrictions manager restricts; in the definer mode they stay, shaded (as the power wizard's items do).</summary>
         public void UpdateMenusAndToolbarRestrictions()
         {
             Interfaces.IRestrictionsManager restrictions = PerceptionObjectManager.Instance.RestrictionsObjectManager;

@@ -1,6 +1,6 @@
 namespace Perception.UserKeys
 {
-    /// <summary>A user key: a named button that runs a script. (Interim piece of part 036 for the main program.)</summary>
+    /// <summary>A user key: a named button that runs a script.</summary>
     public interface IUserKey
     {
         string Name { get; }

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace Perception.UserKeys
 {
-    /// <summary>A named group of user keys shown in a docking pane. (Interim piece of part 036 for the main program.)</summary>
+    /// <summary>A named group of user keys shown in a docking pane.</summary>
     public interface IUserKeyGroup
     {
         string Name { get; }

@@ -6,7 +6,7 @@ namespace Perception.UserKeys
 {
     /// <summary>
     /// Sets named values (a number with its unit, or a text) in the engine's data pool, each under the
-    /// manager's prefix, and removes the ones it set. (Interim piece of part 036.)
+    /// manager's prefix, and removes the ones it set.
     /// </summary>
     public class PoolValuesManager : IDisposable
     {

@@ -29,7 +29,7 @@ namespace Perception.Interfaces.Help
         ePowerTorqueTransducerMeasuringTime,
         RECORDINGPREFERENCES,
         RECORDINGAUTOMERGE,
-        // The setup editor's topics (031)
+        // The power wizard setup editor's topics
         PowerWizard,
         PowerWizardOptions,
         PowerWizard_Settings,

@@ -30,7 +30,7 @@ namespace Perception.MU.Interfaces
         VoltageFailure0 = 0x8000,
         RecordersDuplicateCommon0 = 0x10000,
         VoltageRecorders0 = 0x40000,
-        // The setup editor's names (031): aliases where the same check, else fresh bits
+        // The power wizard setup editor's names: aliases where the same check, else fresh bits
         NoError = none,
         ok = none,
         AmbientTemperatureError = AmbTemp,
