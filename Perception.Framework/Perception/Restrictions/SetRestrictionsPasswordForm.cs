@@ -17,7 +17,7 @@ namespace Perception.Restrictions
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             if (DialogResult == DialogResult.OK)
-                ((RestrictionsManager)PerceptionObjectManager.Instance.RestrictionsObjectManager).RestrictionsPassword.SetPassword(_password.Text);
+                PerceptionObjectManager.Instance.RestrictionsObjectManager.RestrictionsPassword.SetPassword(_password.Text);
             base.OnFormClosed(e);
         }
     }

@@ -33,7 +33,7 @@ namespace Perception.XmlTools
         /// <summary>A font as the font converter writes it (invariant culture).</summary>
         public static XmlNode CreateAndFillElement(XmlDocument xmlDoc, XmlNode parent, string name, Font value)
         {
-            return CreateAndFillElement(xmlDoc, parent, name, (object)(value == null ? string.Empty : TypeDescriptor.GetConverter(typeof(Font)).ConvertToInvariantString(value)));
+            return CreateAndFillElement(xmlDoc, parent, name, value == null ? string.Empty : TypeDescriptor.GetConverter(typeof(Font)).ConvertToInvariantString(value));
         }
 
         /// <summary>An image as base64 PNG; no image as empty text.</summary>
@@ -48,7 +48,7 @@ namespace Perception.XmlTools
                     text = Convert.ToBase64String(stream.ToArray());
                 }
             }
-            return CreateAndFillElement(xmlDoc, parent, name, (object)text);
+            return CreateAndFillElement(xmlDoc, parent, name, text);
         }
 
         public static bool ContainsElement(XmlNode parent, string name)
