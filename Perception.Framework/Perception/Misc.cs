@@ -89,7 +89,7 @@ namespace Perception
         {
             CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
             system.Groups.GroupAll.Stop();
-            foreach (CtrlMainFrame mainFrame in new System.Collections.ArrayList((System.Collections.ICollection)ToList(system.MainFrames)))
+            foreach (CtrlMainFrame mainFrame in ToList(system.MainFrames))
             {
                 mainFrame.Disconnect();
                 system.MainFrames.Remove(mainFrame);
