@@ -154,9 +154,7 @@ namespace Perception
         /// <summary>The sheet of the active window of the workbench's main window.</summary>
         public ISheet GetActiveSheet()
         {
-#pragma warning disable CS0618
             IProgram program = ProgramProvider.Program;
-#pragma warning restore CS0618
             Form workbook = program == null || program.Workbench == null ? null : program.Workbench.PrimaryWorkbook as Form;
             return workbook == null ? null : Misc.GetContainedSheet(workbook.ActiveMdiChild);
         }
@@ -211,9 +209,7 @@ namespace Perception
 
         private static Form GetSheetWindow(ISheet sheet)
         {
-#pragma warning disable CS0618
             IProgram program = ProgramProvider.Program;
-#pragma warning restore CS0618
             Form workbook = program == null || program.Workbench == null ? null : program.Workbench.PrimaryWorkbook as Form;
             if (workbook == null || sheet == null)
                 return null;

@@ -18,9 +18,7 @@ namespace Perception.Components
 
         public ComponentBuilder WithRestrictions()
         {
-#pragma warning disable CS0618
             IProgram program = ProgramProvider.Program;
-#pragma warning restore CS0618
             var setter = _component as IRestrictionsID_Callback_Setter;
             if (setter != null)
                 setter.RestrictionsID_Callback = program?.SheetManager as IRestrictionsID_Callback;
