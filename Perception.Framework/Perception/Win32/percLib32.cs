@@ -110,7 +110,7 @@ namespace Perception.Win32
 
         public static void PERC_LOG(string message, PercLogCategory category)
         {
-            if ((category & (PercLogCategory.Error)) != 0)
+            if ((category & PercLogCategory.Error) != 0)
                 Trace.TraceError(message);
             else if ((category & PercLogCategory.plcWarning) != 0)
                 Trace.TraceWarning(message);
