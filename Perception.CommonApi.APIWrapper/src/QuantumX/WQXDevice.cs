@@ -20,7 +20,7 @@ namespace Perception.CommonApi.APIWrapper.QuantumX
             QuantumXDevice qxDevice = device as QuantumXDevice;
             // 60 s is a long request timeout, chosen so that long operations such as a firmware
             // flash are not cut off. If the device is not a QuantumXDevice, this throws.
-            qxDevice.Timeout = 60000; // Mantis 14189 request timeout long enough to allow firmware flash
+            qxDevice.Timeout = 60000; // request timeout long enough to allow firmware flash
             Logger.LogAPICall("SET: QuantumXDevice.Timeout = ", new object[] { 60000 });
         }
 
