@@ -378,7 +378,7 @@ namespace Perception.Recording.Loader.CSV
         }
 
         /// <summary>
-        /// cDate receives the clock text and cTime the day number. "45 13:05:30.5" gives nYearDay
+        /// The day number comes before the clock text: "45 13:05:30.5" gives nYearDay
         /// 45 and dTimeOfDay 47130.5 (46800 + 300 + 30.5).
         /// </summary>
         private void SetPerceptionDateTime(string cDateTime)
@@ -386,12 +386,12 @@ namespace Perception.Recording.Loader.CSV
             cDateTime = cDateTime.Trim();
             string[] vDateTime = cDateTime.Split(new Char[] { ' ' });
 
-            string cDate = null, cTime = null;
+            string cTime = null, cDate = null;
             int nJulDay;
             // Parts that do not parse leave the defaults from the file creation time unchanged.
             if (vDateTime.Length == 3) // both date and time available
             {
-                cDate = vDateTime[2];
+                cTime = vDateTime[2];
 
                 int nYear = 2010;
                 if (Int32.TryParse(vDateTime[0], out nYear))
@@ -399,21 +399,21 @@ namespace Perception.Recording.Loader.CSV
                     Year = nYear;
                 }
 
-                cTime = vDateTime[1];
+                cDate = vDateTime[1];
             }
             else if (vDateTime.Length == 2) // no Year, only day and time
             {
-                cDate = vDateTime[1];
-                cTime = vDateTime[0];
+                cTime = vDateTime[1];
+                cDate = vDateTime[0];
             }
             else // no year and Julien day => we assume 1
             {
-                cDate = vDateTime[0];
-                cTime = "1";
+                cTime = vDateTime[0];
+                cDate = "1";
             }
 
             nJulDay = 0;
-            if (Int32.TryParse(cTime, out nJulDay))
+            if (Int32.TryParse(cDate, out nJulDay))
             {
                 nYearDay = nJulDay;
             }
@@ -425,8 +425,8 @@ namespace Perception.Recording.Loader.CSV
                 if (nYearDay > now.DayOfYear)
                     Year--;
 
-            cDate = cDate.Trim();
-            string[] mTime = cDate.Split(new Char[] { ':' });
+            cTime = cTime.Trim();
+            string[] mTime = cTime.Split(new Char[] { ':' });
             double dTimeInSeconds = 0;
             if (mTime.Length > 0)
             {
@@ -718,14 +718,12 @@ namespace Perception.Recording.Loader.CSV
                 return;
             }
 
-            double[] dYMinArray = new double[m_YHeaders.Count];
             double[] dYMaxArray = new double[m_YHeaders.Count];
-            // dYMinArray collects each column's largest value and dYMaxArray its smallest. They
-            // are passed in that order as maximum and minimum below.
+            double[] dYMinArray = new double[m_YHeaders.Count];
             for (int j = 0; j < m_YHeaders.Count; j++)
             {
-                dYMinArray[j] = double.MinValue;
-                dYMaxArray[j] = double.MaxValue;
+                dYMaxArray[j] = double.MinValue;
+                dYMinArray[j] = double.MaxValue;
             }
 
 
@@ -735,16 +733,16 @@ namespace Perception.Recording.Loader.CSV
                 {
                     // Column j + 1, because column 0 holds the X value.
                     yandoubleArray[i, j] = getDoubleValue(list[i], j + 1);
-                    if (yandoubleArray[i, j] > dYMinArray[j])
-                        dYMinArray[j] = yandoubleArray[i, j];
-                    if (yandoubleArray[i, j] < dYMaxArray[j])
+                    if (yandoubleArray[i, j] > dYMaxArray[j])
                         dYMaxArray[j] = yandoubleArray[i, j];
+                    if (yandoubleArray[i, j] < dYMinArray[j])
+                        dYMinArray[j] = yandoubleArray[i, j];
                 }
 
             m_oData = yandoubleArray;
 
             for (int j = 0; j < m_YHeaders.Count; j++)
-                setYHeadersMaxMin(j, dYMinArray[j], dYMaxArray[j]);
+                setYHeadersMaxMin(j, dYMaxArray[j], dYMinArray[j]);
         }
 
         /// <summary>
