@@ -132,7 +132,7 @@ namespace Perception.Recording.Loader.Binary
         /// </summary>
         private bool SetTimesChannelInfos()
         {
-            int tempYear = 0;
+            int cachedYearDay = 0;
             int cachedYear = 0;
             double cachedTOD = 0.0;
             bool bfill = false;
@@ -151,10 +151,9 @@ namespace Perception.Recording.Loader.Binary
                             NTPConvert(CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.dX0, out year, out yeardy, out TOD);
                             if (bfill)
                             {
-                                // tempYear holds the reference year day. Only the time of day
-                                // enters the difference, so a different day or year is not
-                                // reflected in dX0.
-                                if (year == cachedYear && yeardy == tempYear && TOD == cachedTOD)
+                                // Only the time of day enters the difference, so a different day
+                                // or year is not reflected in dX0.
+                                if (year == cachedYear && yeardy == cachedYearDay && TOD == cachedTOD)
                                 {
                                     d0 = 0;
                                 }
@@ -166,13 +165,13 @@ namespace Perception.Recording.Loader.Binary
                             else
                             {
                                 cachedYear = year;
-                                tempYear = yeardy;
+                                cachedYearDay = yeardy;
                                 cachedTOD = TOD;
                                 d0 = 0;
                                 bfill = true;
                             }
                             CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.Year = cachedYear;
-                            CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.YearDay = tempYear;
+                            CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.YearDay = cachedYearDay;
                             CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.TimeOfDay = cachedTOD;
                             CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.dX0 = d0;
                             break;
@@ -180,7 +179,7 @@ namespace Perception.Recording.Loader.Binary
                             IRIGConvert(CatmanBinFile.ChannelHeaderInfos[i].HeaderData.DateTimeOfMeasurement, CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.dX0, out year, out yeardy, out TOD);
                             if (bfill)
                             {
-                                if (year == cachedYear && yeardy == tempYear && TOD == cachedTOD)
+                                if (year == cachedYear && yeardy == cachedYearDay && TOD == cachedTOD)
                                 {
                                     d0 = 0;
                                 }
@@ -192,13 +191,13 @@ namespace Perception.Recording.Loader.Binary
                             else
                             {
                                 cachedYear = year;
-                                tempYear = yeardy;
+                                cachedYearDay = yeardy;
                                 cachedTOD = TOD;
                                 d0 = 0;
                                 bfill = true;
                             }
                             CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.Year = cachedYear;
-                            CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.YearDay = tempYear;
+                            CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.YearDay = cachedYearDay;
                             CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.TimeOfDay = cachedTOD;
                             CatmanBinFile.ChannelHeaderInfos[i].PerceptionHeader.dX0 = d0;
                             break;
