@@ -31,9 +31,9 @@ namespace Perception.Recording.Loader.ASCII
             ASCIIRecorder rec=Recorder as ASCIIRecorder;
             // Ten percent of the min/max span is added on each side, e.g. min 0 and max 10 give a
             // display range from 11 down to -1.
-            double dMarginPercentage = ((hdr.Maximum - hdr.Minimum) * 0.1);
-            vn.DisplayFrom = hdr.Maximum + dMarginPercentage;  
-            vn.DisplayTo = hdr.Minimum - dMarginPercentage;  
+            double dMargin = ((hdr.Maximum - hdr.Minimum) * 0.1);
+            vn.DisplayFrom = hdr.Maximum + dMargin;  
+            vn.DisplayTo = hdr.Minimum - dMargin;  
             AddVNorm(vn);
         }
 

@@ -238,11 +238,11 @@ namespace Perception.Recording.Loader.ASCII
         private void SetPerceptionDateTime(string cDateTime, bool utc)
         {
             double dFrac;
-            DateTime dtLocal;
-            GetDateAndTime(cDateTime, utc, out dtLocal, out dFrac);
-            nYearDay = dtLocal.DayOfYear;
-            Year = dtLocal.Year;
-            dTimeOfDay = dtLocal.TimeOfDay.TotalSeconds + dFrac;
+            DateTime dtUtc;
+            GetDateAndTime(cDateTime, utc, out dtUtc, out dFrac);
+            nYearDay = dtUtc.DayOfYear;
+            Year = dtUtc.Year;
+            dTimeOfDay = dtUtc.TimeOfDay.TotalSeconds + dFrac;
         }
         private char GetSeparator(string cDataLine)
         {
