@@ -49,23 +49,23 @@ namespace Perception.CommonApi.APIWrapper.Helpers
             var wrapperValues = Enum.GetValues(typeof(WrapperEnum));
             var apiValues = Enum.GetValues(typeof(OldEnum));
 
+            List<long> iWrapperEnum = new List<long>();
             List<long> iApiEnum = new List<long>();
-            List<long> iFacaceEnum = new List<long>();
 
             // Loops over the wrapper's value count, so a vendor enum with fewer members throws
             // IndexOutOfRangeException from GetValue, which surfaces as a
             // TypeInitializationException on the first use of EnumHelper.
             for (int i = 0; i < wrapperValues.Length; i++)
             {
-                iApiEnum.Add(Convert.ToInt64(wrapperValues.GetValue(i)));
-                iFacaceEnum.Add(Convert.ToInt64(apiValues.GetValue(i)));
+                iWrapperEnum.Add(Convert.ToInt64(wrapperValues.GetValue(i)));
+                iApiEnum.Add(Convert.ToInt64(apiValues.GetValue(i)));
             }
             // The count is only kept in a local; nothing is thrown or logged from it.
             int iErrors = 0;
 
-            for (int i = 0; i < iApiEnum.Count; i++)
+            for (int i = 0; i < iWrapperEnum.Count; i++)
             {
-                if (iApiEnum.Contains(iFacaceEnum[i]))
+                if (iWrapperEnum.Contains(iApiEnum[i]))
                 {
                     iErrors++;
                 }
