@@ -347,20 +347,20 @@ namespace Perception.Driver.CommonAPI
         /// Returns the parsed value of part, or 0 when part is not a whole number; the second
         /// argument only seeds the out variable and is always overwritten.
         /// </summary>
-        private static int ParsePart(string part, int nMajorInString)
+        private static int ParsePart(string part, int nValue)
         {
             try
             {
                 // TryParse does not throw, so the catch never runs; a non-numeric part makes
                 // TryParse write 0, not -1, and the incoming default is lost.
-                int.TryParse(part, out nMajorInString);
+                int.TryParse(part, out nValue);
             }
             catch (Exception e)
             {
                 percLib32.PERC_ASSERT_FAILURE_EXCEPTION(e);
-                nMajorInString = -1;
+                nValue = -1;
             }
-            return nMajorInString;
+            return nValue;
         }
 
         public override void EnabledOfflineMode()
