@@ -586,7 +586,7 @@ namespace Perception.SetpointData
             return false;
         }
 
-        private bool GetDiskLocation()
+        private bool IsDiskLocationOnline()
         {
             var ctrlAcquisitionSystem = CtrlAcquisitionSystemFactory.Create();
             var acquisitionSetup = ctrlAcquisitionSystem?.AcquisitionSetup;
@@ -621,11 +621,11 @@ namespace Perception.SetpointData
 
             // The setpoints list is cast to INotifyCollectionChanged so that edits inside any set
             // raise the manager's "Setpoints" change.
-            INotifyCollectionChanged notifyPropertyChanged = setpointsCollection.Setpoints;
+            INotifyCollectionChanged notifyCollectionChanged = setpointsCollection.Setpoints;
 
-            if (notifyPropertyChanged != null)
+            if (notifyCollectionChanged != null)
             {
-                notifyPropertyChanged.CollectionChanged += OnSetpointsCollectionChanged;
+                notifyCollectionChanged.CollectionChanged += OnSetpointsCollectionChanged;
             }
         }
 
@@ -638,11 +638,11 @@ namespace Perception.SetpointData
 
             setpointsCollection.Closed -= SetpointsCollection_Closed;
 
-            INotifyCollectionChanged notifyPropertyChanged = setpointsCollection.Setpoints;
+            INotifyCollectionChanged notifyCollectionChanged = setpointsCollection.Setpoints;
 
-            if (notifyPropertyChanged != null)
+            if (notifyCollectionChanged != null)
             {
-                notifyPropertyChanged.CollectionChanged -= OnSetpointsCollectionChanged;
+                notifyCollectionChanged.CollectionChanged -= OnSetpointsCollectionChanged;
             }
         }
 
@@ -732,12 +732,12 @@ namespace Perception.SetpointData
 
                 if (_activeRecordingSetpointsCollection != null)
                 {
-                    var diskLocation = GetDiskLocation();
+                    var diskLocationOnline = IsDiskLocationOnline();
 
                     // Unless the recording setup says Online, the file name is rebuilt to point
                     // into the recording manager's current folder, keeping only the file name and
                     // extension.
-                    if (!diskLocation)
+                    if (!diskLocationOnline)
                     {
                         fileName = GetLocalRecordingName(fileName);
                     }

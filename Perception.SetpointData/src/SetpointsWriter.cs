@@ -120,9 +120,9 @@ namespace Perception.SetpointData
 
 				// Get values
 				IReadOnlyList<ISetpointSingleValue> values = timePoint.Values;
-				foreach (ISetpointSingleValue message in values)
+				foreach (ISetpointSingleValue value in values)
 				{
-					SetpointsWriter.CreateAndAddNode(setpointData, logEntryNode, message.Name, message.Value, message.Unit);
+					SetpointsWriter.CreateAndAddNode(setpointData, logEntryNode, value.Name, value.Value, value.Unit);
 				}
 
 				setpointData.DocumentElement.AppendChild(logEntryNode);

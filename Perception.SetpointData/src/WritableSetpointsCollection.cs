@@ -25,9 +25,9 @@ namespace Perception.SetpointData
 		IWritableSetpoints IWritableSetpointsCollection.CreateSetpoints(string name, ISetpointsValueNamesProvider valueNamesProvider)
 		{
 			// Throws if the name does not resolve to a WritableSetpoints instance.
-			WritableSetpoints invalid = GetSetpoints(name) as WritableSetpoints;
-			invalid.ValueNamesProvider = valueNamesProvider;
-			return invalid;
+			WritableSetpoints writableSetpoints = GetSetpoints(name) as WritableSetpoints;
+			writableSetpoints.ValueNamesProvider = valueNamesProvider;
+			return writableSetpoints;
 		}
 
 		internal void StoreSetpoints(ISetpoints setpoints)
