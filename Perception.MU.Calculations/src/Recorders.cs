@@ -41,30 +41,30 @@ namespace Perception.MU.Calculations
 
         private bool InitRecordersFromSetupFiles()
         {
-            const string relayRecordersActiveDirName = "MUSetup";
-            const string relayRecordersActiveSubDirName = "Recorders";
-            string parentDir = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), relayRecordersActiveDirName);
+            const string recordersActiveDirName = "MUSetup";
+            const string recordersActiveSubDirName = "Recorders";
+            string parentDir = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), recordersActiveDirName);
             if (!string.IsNullOrEmpty(parentDir))
             {
-                var relayRecordersActiveDirFullPath = Path.Combine(parentDir, relayRecordersActiveSubDirName);
-                if (Directory.Exists(relayRecordersActiveDirFullPath))
+                var recordersActiveDirFullPath = Path.Combine(parentDir, recordersActiveSubDirName);
+                if (Directory.Exists(recordersActiveDirFullPath))
                 {
-                    var relayRecordersFileNames = MUHelper.GetFileNames(relayRecordersActiveDirFullPath, out string _);
-                    if (relayRecordersFileNames != null)
+                    var recordersFileNames = MUHelper.GetFileNames(recordersActiveDirFullPath, out string _);
+                    if (recordersFileNames != null)
                     {
-                        if (relayRecordersFileNames.Length > 0)
+                        if (recordersFileNames.Length > 0)
                         {
-                            for (var i = 0; i < relayRecordersFileNames.Length; i++)
+                            for (var i = 0; i < recordersFileNames.Length; i++)
                             {
                                 // The initial name comes from the file's position in the listing,
                                 // not from the number of recorders added so far.
-                                Recorder relayRecorderActive = new Recorder(string.Format("GN{0}", i));
+                                Recorder recorderActive = new Recorder(string.Format("GN{0}", i));
 
                                 // A file that fails to read is skipped, and its error text is
                                 // discarded.
-                                if (relayRecorderActive.ReadFromFile(relayRecordersFileNames[i], out var _))
+                                if (recorderActive.ReadFromFile(recordersFileNames[i], out var _))
                                 {
-                                    _recorders.Add(relayRecorderActive);
+                                    _recorders.Add(recorderActive);
                                 }
                             }
                         }
