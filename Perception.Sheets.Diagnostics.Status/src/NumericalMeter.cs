@@ -287,8 +287,8 @@ namespace Perception.Sheets.Diagnostics.Status
             int nWidth = this.Width * 9 / 10;
 			// The text box height is 90% of the available height and its width is 90% of the
 			// control width, which leaves a margin on each side.
-			int nWidthText = nAvailableHeight * 9 / 10;
-			Rectangle rc = new Rectangle( 0, 0, nWidth, nWidthText );
+			int nHeightText = nAvailableHeight * 9 / 10;
+			Rectangle rc = new Rectangle( 0, 0, nWidth, nHeightText );
 
 			// An extra "8" is measured so there is room left over for the units text, which is
 			// drawn to the right of the value.
