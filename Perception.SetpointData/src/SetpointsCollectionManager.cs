@@ -726,7 +726,7 @@ namespace Perception.SetpointData
                     // hooked and added to the list in one place. The property suspends and resumes
                     // notifications itself, nested inside this handler's own suspend.
                     _activeRecordingSetpointsCollection =
-                        (WritableSetpointsCollection) ((ISetpointsCollectionManager) Instance)
+                        (WritableSetpointsCollection) Instance
                             .ActiveRecordingSetpointsCollection;
                 }
 

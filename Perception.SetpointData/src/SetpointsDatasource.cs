@@ -117,7 +117,7 @@ namespace Perception.SetpointData
             if (poolEntry != null)
             {
                 poolEntry.EntryType = PoolEntryType.DataSource;
-                poolEntry.DataSource = (IDataSrc)this;
+                poolEntry.DataSource = this;
             }
         }
 

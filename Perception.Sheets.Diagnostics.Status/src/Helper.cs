@@ -136,7 +136,7 @@ namespace Perception.Sheets.Diagnostics.Status
 				return double.NaN;
 			}
 
-			DataSrcManager.PoolEntry oEntry = (DataSrcManager.PoolEntry)oDataManager.PoolEntries[aPoolEntryName];
+			DataSrcManager.PoolEntry oEntry = oDataManager.PoolEntries[aPoolEntryName];
 			if (oEntry == null)
 			{
 				return double.NaN;

@@ -28,8 +28,7 @@ namespace Perception.CommonApi.APIWrapper.QuantumX
             {
                 using (APILockingHelper.Lock)
                 {
-                    // The cast throws InvalidCastException for anything that is not an ICanSensor.
-                    m_Sensor = (Perception.CommonApi.APIWrapper.Interfaces.ICanSensor)value;
+                    m_Sensor = value;
                 }
             }
         }
