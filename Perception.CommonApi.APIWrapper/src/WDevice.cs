@@ -408,8 +408,7 @@ namespace Perception.CommonApi.APIWrapper
         {
             Connector conn = m_device.Connectors[n];
             Logger.LogAPICall("GET: Device.Connectors[] = ", n);
-            WConnector retVal = new WConnector(m_facade, m_device, conn);
-            return retVal;
+            return new WConnector(m_facade, m_device, conn);
         }
 
         /// <summary>

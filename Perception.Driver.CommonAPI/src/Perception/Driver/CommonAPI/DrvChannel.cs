@@ -653,9 +653,7 @@ namespace Perception.Driver.CommonAPI
             dataBlock.SetData(data);
             // The block may come back split into several blocks where time jumps are detected
             // inside it.
-            SyncDataBlock[] ret = TimeJumpHandler.CheckForTimeJumpsWithinBlock(dataBlock);
-
-            return ret;
+            return TimeJumpHandler.CheckForTimeJumpsWithinBlock(dataBlock);
         }
 
         /// <summary>
@@ -767,9 +765,7 @@ namespace Perception.Driver.CommonAPI
             // than one derived from m_dSampleInterval.
             dataBlock.SetData(values.Values, values.TimeStamps);
 
-            AsyncDataBlock[] ret = null;
-            ret = TimeJumpHandler.CheckForTimeJumpsWithinBlock(dataBlock);
-            return ret;
+            return TimeJumpHandler.CheckForTimeJumpsWithinBlock(dataBlock);
         }
         #endregion
 

@@ -786,8 +786,7 @@ namespace Perception.Driver.CommonAPI
                 return false;
             }
 
-            bool bOk = GetFirmwareVersionInfoFromString(ref nMajorVersion, ref nMinorVersion, ref nBuidNumber, sFirmware);
-            return bOk;
+            return GetFirmwareVersionInfoFromString(ref nMajorVersion, ref nMinorVersion, ref nBuidNumber, sFirmware);
         }
 
         private static bool GetFirmwareVersionInfoFromString(ref int nMajorVersion, ref int nMinorVersion, ref int nBuidNumber, string strFirmware)
@@ -1536,8 +1535,7 @@ namespace Perception.Driver.CommonAPI
         {
             string sModulePath = Assembly.GetExecutingAssembly().Location;
             sModulePath = Path.GetDirectoryName(sModulePath);
-            string sFirmwarePath = Path.Combine(sModulePath, @"..\Firmware\QuantumX.pEsw");
-            return sFirmwarePath;
+            return Path.Combine(sModulePath, @"..\Firmware\QuantumX.pEsw");
         }
 
         /// <summary>

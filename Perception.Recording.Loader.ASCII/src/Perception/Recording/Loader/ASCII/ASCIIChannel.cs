@@ -28,7 +28,6 @@ namespace Perception.Recording.Loader.ASCII
 
             //update Voltage-normalization info 
             Base.DataVNorm vn = new Base.DataVNorm (hdr.StartTime, 0, 1);  
-            ASCIIRecorder rec=Recorder as ASCIIRecorder;
             // Ten percent of the min/max span is added on each side, e.g. min 0 and max 10 give a
             // display range from 11 down to -1.
             double dMargin = ((hdr.Maximum - hdr.Minimum) * 0.1);

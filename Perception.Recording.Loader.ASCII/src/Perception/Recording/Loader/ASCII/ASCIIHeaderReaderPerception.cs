@@ -230,8 +230,7 @@ namespace Perception.Recording.Loader.ASCII
             double dAdd = Math.Floor(s);
             dtStart = dtStart.AddSeconds(dAdd);
             // The result is always UTC; a local time is converted using the local zone rules.
-            var dtLocal = dtStart.ToUniversalTime();
-            date = dtLocal;
+            date = dtStart.ToUniversalTime();
             fraction = s - dAdd;
         }
         //parse Perception String and convert to UTC

@@ -54,9 +54,7 @@ namespace Perception.Recording.Loader.Binary
         private DataVNorm ComputeVNorm()
         {
             // Uses the channel start time for X, with Y0 of 0 and YStep of 1.
-            DataVNorm Normy = new BinaryVNorm(this, m_dX0, 0.0, 1.0);
-
-            return Normy;
+            return new BinaryVNorm(this, m_dX0, 0.0, 1.0);
         }
 
         internal BinaryChannel(DataRecorder Recorder, cChannelHeaderInfo ChannelHeader)

@@ -19,8 +19,7 @@ namespace Perception.Recording.Loader.Binary
         {
             get
             {
-                string strTitle = Path.GetFileNameWithoutExtension(Filename);
-                return strTitle;
+                return Path.GetFileNameWithoutExtension(Filename);
             }
         }
         private cCatmanBinaryFileReader m_CatmanBinFile;

@@ -77,8 +77,7 @@ namespace Perception.Recording.Loader.Binary
         /// </summary>
         public override IRecording LoadRecording(String Name)
         {
-            IRecording Result = new BinaryRecording(Name);
-            return Result;
+            return new BinaryRecording(Name);
         }
     }
 }

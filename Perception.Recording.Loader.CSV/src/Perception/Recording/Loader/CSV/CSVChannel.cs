@@ -30,8 +30,6 @@ namespace Perception.Recording.Loader.CSV
 
             DataVNorm v = new DataVNorm(hdr.StartTime, 0, 1);
 
-            CSVRecorder csvRecorder = Recorder as CSVRecorder;
-            
             // The display range is padded by a tenth of the span on each side, with the top first:
             // minimum 0 and maximum 10 give 11 down to -1.
             double dRange = (hdr.Maximum - hdr.Minimum);

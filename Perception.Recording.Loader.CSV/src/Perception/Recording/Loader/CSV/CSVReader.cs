@@ -930,8 +930,7 @@ namespace Perception.Recording.Loader.CSV
             get
             {
                 // The file name without folder or extension: "run1.csv" gives "run1".
-                string cTitle = System.IO.Path.GetFileNameWithoutExtension(base.Filename);
-                return cTitle;
+                return System.IO.Path.GetFileNameWithoutExtension(base.Filename);
             }
         }
 
