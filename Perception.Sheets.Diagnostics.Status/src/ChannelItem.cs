@@ -55,10 +55,10 @@ namespace Perception.Sheets.Diagnostics.Status
                 
                 if (aName.Contains(".Temperature"))
                 {
-                    aInfo.AlarmLevelLow = -120.00;
-                    aInfo.WarningLevelLow = 0.00;
-                    aInfo.WarningLevelHigh = 75.00; // warnung
-                    aInfo.AlarmLevelHigh = 80.00;   // Alarm
+                    aInfo.AlarmLevelLow = HardwareManager.TEMPERATURE_ALARMLEVEL_LOW;
+                    aInfo.WarningLevelLow = HardwareManager.TEMPERATURE_WARNINGLEVEL_LOW;
+                    aInfo.WarningLevelHigh = HardwareManager.TEMPERATURE_WARNINGLEVEL_HIGH; // warnung
+                    aInfo.AlarmLevelHigh = HardwareManager.TEMPERATURE_ALARMLEVEL_HIGH;   // Alarm
                     // Format arguments are the warning level, a line break and the alarm level, in
                     // that order.
                     aInfo.ToolTip = string.Format(Resources.IDS_TEMPERATURE_TOOLTIP, aInfo.WarningLevelHigh, Environment.NewLine, aInfo.AlarmLevelHigh);

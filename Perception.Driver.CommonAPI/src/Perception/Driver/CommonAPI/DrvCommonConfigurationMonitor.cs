@@ -76,7 +76,7 @@ namespace Perception.Driver.CommonAPI
         private const Int32 NETWORKSETTINGSCHANGE_TIMEOUT_IN_MS = 30000;
         private const Int32 REBOOT_TIMEOUT_IN_MS = 300000;
         private const string MODULE_TYPE_MX471 = "MX471";
-        private Int32 m_nIntervalBetweenScanForMainframesInMs = 9000;//should be 900, but then logs are filled, so 9s
+        private Int32 m_nIntervalBetweenScanForMainframesInMs = INTERVAL_BETWEEN_SCAN_FOR_MAINFRAMES;//should be 900, but then logs are filled, so 9s
         private Stopwatch m_PollAfterConstructWatch;
         private const Int32 INTERVAL_BETWEEN_SCAN_FOR_MAINFRAMES = 9000;//should be 900, but then logs are filled, so 9s
         private bool m_bLogScannedMainframes;
