@@ -1,5 +1,5 @@
-// The first commit's 031 files name these namespaces in using lines but no part or stand-in
-// holds a type of theirs that 031 takes; declared here so the usings resolve.
+// The Power Wizard files name these namespaces in using lines but no project or stand-in
+// holds a type of theirs that they take; declared here so the usings resolve.
 namespace CommonTypes { }
 namespace Perception.Addins.PowerWizard { }
 namespace Perception.Axos { }
