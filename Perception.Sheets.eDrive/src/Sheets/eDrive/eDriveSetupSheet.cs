@@ -60,7 +60,7 @@ namespace Perception.Sheets.eDrive
         /// </summary>
         public eDriveSetupSheet()
         {
-            // PC-14132 Setup Sheet not Starting.
+            // Setup Sheet not Starting.
             _eDriveApplicationMode = eDriveApplicationMode.PowerWizard;
 
             InitSheet(_eDriveApplicationMode);
@@ -106,7 +106,6 @@ namespace Perception.Sheets.eDrive
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
             SetStyle(ControlStyles.ResizeRedraw, false);
 
-            //PC-14132.
             StartManager.Instance.RegisterClient(this);
 
             this.Disposed += OnDisposed;
@@ -421,7 +420,7 @@ namespace Perception.Sheets.eDrive
             // The stored mode is read, but the next line sets PowerWizard whatever the project
             // file held, so every loaded sheet ends up hosting the setup panel.
             _eDriveApplicationMode = (eDriveApplicationMode)Tools.GetValue(info, "eDriveApplicationMode", (int)_eDriveApplicationMode);
-            // PC-14132 Setup Sheet not Starting.
+            // Setup Sheet not Starting.
             _eDriveApplicationMode = eDriveApplicationMode.PowerWizard;
 
             InitSheet(_eDriveApplicationMode);
@@ -465,7 +464,7 @@ namespace Perception.Sheets.eDrive
 
         bool IApplicationSheet.PerformAction(ActionState state, Action action, params object[] args)
         {
-            // PC-13090 Hide the Sheet "eDrive Application Mode" following the first use
+            // Hide the Sheet "eDrive Application Mode" following the first use
             // Each time the program is launched, the setup sheet is shown:
             //  On the first use, only the ePowerSetup sheet is shown, the focus is on the ePowerSetup sheet.
             //  On the next use, both the ePowerSetup sheet and eDrive Setup sheet are shown together with focus on the eDriveSetup sheet.
@@ -485,7 +484,7 @@ namespace Perception.Sheets.eDrive
 
         #region IeDriveSheet Members
 
-        // PC-13361 - Modified for eDriveSetupSheet
+        // Modified for eDriveSetupSheet
         event EventHandler IeDriveSetup.DeploymentStarted { add { _deploymentStarted += value; } remove { _deploymentStarted -= value; } }
         /// <summary>
         /// Subscribers are kept privately behind the explicit interface. OnDisposed asserts that
@@ -799,7 +798,7 @@ namespace Perception.Sheets.eDrive
 
             CreateApplicationUserControl(_eDriveApplicationMode);
 
-            // PC-15393 Disable RMS Formulas Options
+            // Disable RMS Formulas Options
             ResetAllScalarInFieldbus();
         }
 
