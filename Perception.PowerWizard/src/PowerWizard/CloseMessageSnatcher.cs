@@ -86,7 +86,7 @@ namespace Perception.PowerWizard
                 // = 200.
                 if (m.WParam.ToInt64() == 0x0201) // WM_LBUTTONDOWN
                 {
-                    Point pt = new Point((int)m.LParam & 0xFFFF, (int)((int)m.LParam >> 16));
+                    Point pt = new Point((int)m.LParam & 0xFFFF, (int)m.LParam >> 16);
 
                     if (_dropDownControl.Bounds.Contains(pt) == false)
                     {

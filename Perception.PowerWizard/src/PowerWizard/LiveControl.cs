@@ -57,14 +57,14 @@ namespace Perception.PowerWizard
         private void OnDisposed(object sender, EventArgs e)
         {
             // Every source subscription is released, and the components are set up with nothing.
-            // The casts pick the data-slicer overload of SetupControl.
+            // The cast picks the data-slicer overload of SetupControl.
             UnhookSplitContainers();
             SetMeasurementPoint(null);
             SetMeasurementMethod(null);
             SetBlock(null);
             SetEfficiencyBlock(null);
             SetDiagram(null);
-            SetupControl((IPWDataSlicer)null, null, null, null, null, (string)null, null);
+            SetupControl((IPWDataSlicer)null, null, null, null, null, null, null);
 
             ((SheetComponent)meter).Enter -= ComponentEnter;
             display.Enter -= ComponentEnter;

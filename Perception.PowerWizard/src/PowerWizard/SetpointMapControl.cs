@@ -1069,7 +1069,7 @@ namespace Perception.PowerWizard
 
         private void HookSetpoints(ISetpoints setpoints)
         {
-            INotifyCollectionChanged collection = setpoints?.Setpoints as INotifyCollectionChanged;
+            INotifyCollectionChanged collection = setpoints?.Setpoints;
             
             if (collection != null)
             {
@@ -1084,7 +1084,7 @@ namespace Perception.PowerWizard
 
         private void UnhookSetpoints(ISetpoints setpoints)
         {
-            INotifyCollectionChanged collection = setpoints?.Setpoints as INotifyCollectionChanged;
+            INotifyCollectionChanged collection = setpoints?.Setpoints;
             
             if (collection != null)
             {
@@ -1099,7 +1099,7 @@ namespace Perception.PowerWizard
 
         private void HookDiffSetpoints(ISetpoints setpoints)
         {
-            INotifyCollectionChanged collection = setpoints?.Setpoints as INotifyCollectionChanged;
+            INotifyCollectionChanged collection = setpoints?.Setpoints;
             if (collection != null)
             {
                 collection.CollectionChanged += OnDiffSetpointsChanged;
@@ -1108,7 +1108,7 @@ namespace Perception.PowerWizard
 
         private void UnhookDiffSetpoints(ISetpoints setpoints)
         {
-            INotifyCollectionChanged collection = setpoints?.Setpoints as INotifyCollectionChanged;
+            INotifyCollectionChanged collection = setpoints?.Setpoints;
             if (collection != null)
             {
                 collection.CollectionChanged -= OnDiffSetpointsChanged;

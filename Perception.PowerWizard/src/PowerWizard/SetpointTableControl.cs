@@ -1170,7 +1170,7 @@ namespace Perception.PowerWizard
                     // offset. With no callback, or a negative ID from it, nBaseID is 0 and the
                     // offset is used as it stands. The Tag must unbox to int, so it must be an int
                     // or an int-backed enum.
-                    bool bAvailable = localRestrictionsManager.GetRestriction((int)(nBaseID + (int)toolStripItem.Tag)) == RestrictionsType.None;
+                    bool bAvailable = localRestrictionsManager.GetRestriction(nBaseID + (int)toolStripItem.Tag) == RestrictionsType.None;
 
                     // In definer mode a restricted item stays visible but is greyed out, so
                     // restrictions can be edited. Otherwise it is hidden.
