@@ -466,9 +466,7 @@ namespace Perception.PowerWizard
                 return string.Empty;
             }
 
-            var identifier = dataProvider.Name;
-
-            return identifier;
+            return dataProvider.Name;
         }
 
         #endregion

@@ -2083,8 +2083,7 @@ namespace Perception.PowerWizard
 
         public static string GetDefaultUserName()
         {
-            string defaultUserName = Resources.IDS_DEFAULT_SETPOINTMAP_NAME;
-            return defaultUserName;
+            return Resources.IDS_DEFAULT_SETPOINTMAP_NAME;
         }
 
         #endregion public methods

@@ -1082,8 +1082,6 @@ namespace Perception.PowerWizard
 
         private static IPWCycleDetector CreateCurrentCycleDetect(IPWSetup powerWizardSetup)
         {
-            IPWCycleDetector cycleDetect = null;
-
             // Each factory below creates a provider from the first available info of the wanted
             // kind. It returns null when the manager or a matching info is missing.
             IReadOnlyList<IPWCycleProviderInfo> availableProviders = powerWizardSetup?.CycleDetectorManager?.AvailableProviders;
@@ -1096,8 +1094,7 @@ namespace Perception.PowerWizard
             {
                 if (providerInfo is IPWCycleDetectorConfigSetupCurrentInfo)
                 {
-                    cycleDetect = powerWizardSetup?.CycleDetectorManager?.CreateCycleProvider(providerInfo) as IPWCycleDetector;
-                    return cycleDetect;
+                    return powerWizardSetup?.CycleDetectorManager?.CreateCycleProvider(providerInfo) as IPWCycleDetector;
                 }
             }
 
@@ -1106,8 +1103,6 @@ namespace Perception.PowerWizard
 
         private static IPWCycleDetector CreateVoltageCycleDetect(IPWSetup powerWizardSetup)
         {
-            IPWCycleDetector cycleDetect = null;
-
             IReadOnlyList<IPWCycleProviderInfo> availableProviders = powerWizardSetup?.CycleDetectorManager?.AvailableProviders;
             if (availableProviders == null)
             {
@@ -1118,8 +1113,7 @@ namespace Perception.PowerWizard
             {
                 if (providerInfo is IPWCycleDetectorConfigSetupVoltageInfo)
                 {
-                    cycleDetect = powerWizardSetup?.CycleDetectorManager?.CreateCycleProvider(providerInfo) as IPWCycleDetector;
-                    return cycleDetect;
+                    return powerWizardSetup?.CycleDetectorManager?.CreateCycleProvider(providerInfo) as IPWCycleDetector;
                 }
             }
 
@@ -1128,8 +1122,6 @@ namespace Perception.PowerWizard
 
         private static IPWCycleProviderLink CreateCycleLink(IPWSetup powerWizardSetup)
         {
-            IPWCycleProviderLink cycleLink = null;
-
             IReadOnlyList<IPWCycleProviderInfo> availableProviders = powerWizardSetup?.CycleDetectorManager?.AvailableProviders;
             if (availableProviders == null)
             {
@@ -1140,8 +1132,7 @@ namespace Perception.PowerWizard
             {
                 if (providerInfo is IPWCycleProviderLinkInfo)
                 {
-                    cycleLink = powerWizardSetup?.CycleDetectorManager?.CreateCycleProvider(providerInfo) as IPWCycleProviderLink;
-                    return cycleLink;
+                    return powerWizardSetup?.CycleDetectorManager?.CreateCycleProvider(providerInfo) as IPWCycleProviderLink;
                 }
             }
 
@@ -2478,8 +2469,7 @@ namespace Perception.PowerWizard
 
         private static IPWCurrentChannel GetCurrentChannel(IPWSetup powerWizardSetup, int recorderIndex, int channelIndex)
         {
-            IPWCurrentChannel channel = GetChannel<IPWCurrentChannel>(powerWizardSetup, recorderIndex, channelIndex);
-            return channel;
+            return GetChannel<IPWCurrentChannel>(powerWizardSetup, recorderIndex, channelIndex);
         }
 
         private static bool AssignVoltageChannel(IPWSetup powerWizardSetup, IPWConfigSetupInfo info, int recorderIndex, int channelIndex, int phase)
@@ -2502,8 +2492,7 @@ namespace Perception.PowerWizard
 
         private static IPWVoltageChannel GetVoltageChannel(IPWSetup powerWizardSetup, int recorderIndex, int channelIndex)
         {
-            IPWVoltageChannel channel = GetChannel<IPWVoltageChannel>(powerWizardSetup, recorderIndex, channelIndex);
-            return channel;
+            return GetChannel<IPWVoltageChannel>(powerWizardSetup, recorderIndex, channelIndex);
         }
 
         private static bool AssignDigitalSpeedChannel(IPWSetup powerWizardSetup, IPWConfigSetupInfo info, int recorderIndex, int channelIndex, int phase)
@@ -2526,8 +2515,7 @@ namespace Perception.PowerWizard
 
         private static IPWDigitalSpeedChannel GetDigitalSpeedChannel(IPWSetup powerWizardSetup, int recorderIndex, int channelIndex)
         {
-            IPWDigitalSpeedChannel channel = GetChannel<IPWDigitalSpeedChannel>(powerWizardSetup, recorderIndex, channelIndex);
-            return channel;
+            return GetChannel<IPWDigitalSpeedChannel>(powerWizardSetup, recorderIndex, channelIndex);
         }
 
         private static bool AssignDigitalTorqueChannel(IPWSetup powerWizardSetup, IPWConfigSetupInfo info, int recorderIndex, int channelIndex, int phase)
@@ -2550,8 +2538,7 @@ namespace Perception.PowerWizard
 
         private static IPWDigitalTorqueChannel GetDigitalTorqueChannel(IPWSetup powerWizardSetup, int recorderIndex, int channelIndex)
         {
-            IPWDigitalTorqueChannel channel = GetChannel<IPWDigitalTorqueChannel>(powerWizardSetup, recorderIndex, channelIndex);
-            return channel;
+            return GetChannel<IPWDigitalTorqueChannel>(powerWizardSetup, recorderIndex, channelIndex);
         }
 
         private static bool AssignAnalogTorqueChannel(IPWSetup powerWizardSetup, IPWConfigSetupInfo info, int recorderIndex, int channelIndex, int phase)
@@ -2574,8 +2561,7 @@ namespace Perception.PowerWizard
 
         private static IPWAnalogTorqueChannel GetAnalogTorqueChannel(IPWSetup powerWizardSetup, int recorderIndex, int channelIndex)
         {
-            IPWAnalogTorqueChannel channel = GetChannel<IPWAnalogTorqueChannel>(powerWizardSetup, recorderIndex, channelIndex);
-            return channel;
+            return GetChannel<IPWAnalogTorqueChannel>(powerWizardSetup, recorderIndex, channelIndex);
         }
 
         private static T GetChannel<T>(IPWSetup powerWizardSetup, int recorderIndex, int channelIndex)
