@@ -153,14 +153,14 @@ namespace Perception.Sheets.TALNOREN.Formulas
             }
         }
 
-        internal bool SaveToFile(string userKeyFileName, out string errorMsg)
+        internal bool SaveToFile(string tableFileName, out string errorMsg)
         {
             errorMsg = string.Empty;
             XmlDocument xmlDoc = new XmlDocument();
             // The root name "TableRoot" is the node LoadFromFile looks for. Both must change
             // together, or saved files will no longer load.
             XmlNode nodeMainMenu = PersistencyHelperFunctions.AddTableToXmlDoc("TableRoot", this.table1, xmlDoc, xmlDoc);
-            string tempFileName = userKeyFileName + ".tmp";
+            string tempFileName = tableFileName + ".tmp";
             try
             {
                 xmlDoc.Save(tempFileName);
@@ -170,11 +170,11 @@ namespace Perception.Sheets.TALNOREN.Formulas
                 errorMsg = ex.Message;
                 return false;
             }
-            if (File.Exists(userKeyFileName))
+            if (File.Exists(tableFileName))
             {
                 try
                 {
-                    File.Delete(userKeyFileName);
+                    File.Delete(tableFileName);
                 }
                 catch (Exception ex)
                 {
@@ -184,7 +184,7 @@ namespace Perception.Sheets.TALNOREN.Formulas
             }
             try
             {
-                File.Move(tempFileName, userKeyFileName);
+                File.Move(tempFileName, tableFileName);
             }
             catch (Exception ex)
             {
