@@ -301,16 +301,16 @@ namespace Perception.PowerWizard
 
         private void SetDataProvidersSource(IPWDataProvidersSource dataProvidersSource)
         {
-            if (_dataProvidersSource is IPWDisposing pqm)
+            if (_dataProvidersSource is IPWDisposing oldSource)
             {
-                pqm.Disposing -= DataProvidersSource_Disposing;
+                oldSource.Disposing -= DataProvidersSource_Disposing;
             }
 
             _dataProvidersSource = dataProvidersSource;
 
-            if (_dataProvidersSource is IPWDisposing pqm2)
+            if (_dataProvidersSource is IPWDisposing newSource)
             {
-                pqm2.Disposing += DataProvidersSource_Disposing;
+                newSource.Disposing += DataProvidersSource_Disposing;
             }
         }
 

@@ -186,9 +186,9 @@ namespace Perception.PowerWizard
                     }
                     if(!TimerCounterModeIsOK())
                     {
-                        string message6 = Resources.IDS_OFFSET_ANGLE_WRONG_TIMERCOUNTER_MODE_1 + Environment.NewLine +
+                        string timerCounterModeMessage = Resources.IDS_OFFSET_ANGLE_WRONG_TIMERCOUNTER_MODE_1 + Environment.NewLine +
                                           Resources.IDS_OFFSET_ANGLE_WRONG_TIMERCOUNTER_MODE_2;
-                        PerceptionMessageBox.Show(this, message6, Resources.IDS_OFFSET_ANGLE_CAPTION, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        PerceptionMessageBox.Show(this, timerCounterModeMessage, Resources.IDS_OFFSET_ANGLE_CAPTION, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
                     NotifyPolePairsChange(offsetAngleSetupControl.PolePairs);
