@@ -104,9 +104,8 @@ namespace Perception.Sheets.TALNOREN.Formulas
                 return false;
             }
 
-            string errorMsg = string.Empty;
             // The error text is dropped, so callers only see success or failure.
-            return LoadFromFile(tableFileName, out errorMsg);
+            return LoadFromFile(tableFileName, out _);
         }
 
         private void loadFromToolStripMenuItem_Click(object sender, EventArgs e)
@@ -159,7 +158,7 @@ namespace Perception.Sheets.TALNOREN.Formulas
             XmlDocument xmlDoc = new XmlDocument();
             // The root name "TableRoot" is the node LoadFromFile looks for. Both must change
             // together, or saved files will no longer load.
-            XmlNode nodeMainMenu = PersistencyHelperFunctions.AddTableToXmlDoc("TableRoot", this.table1, xmlDoc, xmlDoc);
+            _ = PersistencyHelperFunctions.AddTableToXmlDoc("TableRoot", this.table1, xmlDoc, xmlDoc);
             string tempFileName = tableFileName + ".tmp";
             try
             {
