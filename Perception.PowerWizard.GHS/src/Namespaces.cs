@@ -1,4 +1,4 @@
-// The first commit's files name these namespaces in using lines but take no type from them;
+// This project's files name these namespaces in using lines but take no type from them;
 // declared here so the usings resolve.
 namespace Perception.ILO.Interops.Engine { }
 namespace Perception.ILO.ValueObjects { }

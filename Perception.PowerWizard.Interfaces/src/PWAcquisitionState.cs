@@ -32,7 +32,7 @@ namespace Perception.PowerWizard.Interfaces
         Running = Record,
         DCS_Up = Idle,
         TriggerArmed = 18,
-        // The setup editor's names (031)
+        // The setup editor's names
         NotAcquiring = Idle,
         Off = Idle,
         Arming = TriggerArmed,

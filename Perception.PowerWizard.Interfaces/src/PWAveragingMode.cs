@@ -82,7 +82,7 @@ namespace Perception.PowerWizard.Interfaces
         MeanPowerAverageSpecified = Cycles,
         AveragingOnCycleTorqueMeasurementMethodSignalBase = Cycles,
         BEFORE_MULTICHANNEL = Cycles,
-        // The setup editor's names (031)
+        // The setup editor's names
         RTFDB = RTFDBInterval,
         RTFDBCycles = RTFDBSamples,
         Instant = None,

@@ -19,7 +19,7 @@ namespace Perception.PowerWizard.Interfaces
         SupportsDigitalSignalSynchronization = 14,
         s_CapSupportsPostProcessing = 15,
         s_UseReferencePulseSupported = 16,
-        // The setup editor's names (031)
+        // The setup editor's names
         ReferenceInstalled = UseDigitalSpeedPosition, // reference pulse and position come with digital speed
         CanSimultaneousSampling = 17,
     }

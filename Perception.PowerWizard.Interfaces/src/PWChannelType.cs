@@ -51,7 +51,7 @@ namespace Perception.PowerWizard.Interfaces
         RPM = 12, // a kind of its own: the GHS plug-in checks RPM channels as timer-counters in frequency mode
         FrequencyDrive = DigitalSpeed, // eAxle: speed when FREQUENCY_DRIVE is set, else the tachometer interface
         TachometerInterfaceDrive = AnalogSpeed,
-        // The setup editor's names (031): the same channels, and the amplifier kinds a zero balance acts on
+        // The setup editor's names: the same channels, and the amplifier kinds a zero balance acts on
         AnalogTorqueVoltage = AnalogTorque,
         DigitalSpeedFrequency = DigitalSpeed,
         DigitalTorqueFrequency = DigitalTorque,

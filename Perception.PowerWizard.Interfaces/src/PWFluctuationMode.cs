@@ -13,7 +13,7 @@ namespace Perception.PowerWizard.Interfaces
         NoFluctuation = None,
         Time = Interval,
         Standard = 3,
-        // The setup editor's names (031)
+        // The setup editor's names
         Off = None,
         Cycles = Samples,
         Custom = 4,

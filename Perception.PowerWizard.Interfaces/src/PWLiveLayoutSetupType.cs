@@ -11,7 +11,7 @@ namespace Perception.PowerWizard.Interfaces
         /// </summary>
         METER = 4,
         Both = SCOPE | METER,
-        // The setup editor's names (031): its live panes in the order they sit (the scope display,
+        // The setup editor's names: its live panes in the order they sit (the scope display,
         // the spectral display, the meters); Default is no layout applied yet, CanvasOnly no pane.
         Default = NONE,
         CanvasOnly = NONE,

@@ -15,7 +15,7 @@ namespace Perception.PowerWizard.Interfaces
         Live_Expanded = 1 << 1,
         Live_Table = 1 << 2,
         Live_Full = 1 << 3,
-        // The meter's names (031): bit 0 set is an analog meter
+        // The meter's names: bit 0 set is an analog meter
         MeterStyleAnalog = 1,
         Style1 = Large,
         ColorMask = Colored,

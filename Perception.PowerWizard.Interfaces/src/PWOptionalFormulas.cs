@@ -92,7 +92,7 @@ namespace Perception.PowerWizard.Interfaces
         GroupFluctuation = 47,
         VoltageFluctuation = 48,
         VoltageFactor = 49,
-        // The setup editor's names (031)
+        // The setup editor's names
         MU = MeasurementUncertainty,
         HarmonicPowerAndRMS = HarmonicsPowerAndRMS,
         dqtransforms = DQ0,

@@ -208,7 +208,7 @@ namespace Perception.PowerWizard.Interfaces
         Electric = 0x10000000,
         Frequency = 0x20000000,
         ILO = 0x40000000,
-        // The setup editor's names (031)
+        // The setup editor's names
         Volt = Voltage,
         Curr = Current,
         GeneralPurpose = General,

@@ -10,7 +10,7 @@ namespace Perception.PowerWizard.Interfaces
         UTCAbsolute = 2,
         Instantaneous = 3,
         NormalizedCyclePct = 4,
-        // The setup editor's names (031)
+        // The setup editor's names
         Relative = relative,
         AbsoluteUTC = UTCAbsolute,
         SecondsSinceTestStart = 5,
