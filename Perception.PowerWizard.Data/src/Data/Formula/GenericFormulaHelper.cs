@@ -60,8 +60,7 @@ namespace Perception.PowerWizard.Data.Formula
         {
             // This is created but not registered, so it can only be used as an input to other
             // operations.
-            IPWFormulaInput res = _factory.CreateOperation(PWFormulas.PI) as IPWFormulaInput;
-            return res;
+            return _factory.CreateOperation(PWFormulas.PI) as IPWFormulaInput;
         }
 
         internal IPWFormulaInput AddCommentSeperator(Seperators sepchar)
@@ -118,8 +117,7 @@ namespace Perception.PowerWizard.Data.Formula
         /// </summary>
         private IPWFormulaOperation CreateAddAliasInternal(IPWFormulaInput input)
         {
-            var res = _factory.CreateOperation(PWFormulas.Alias, input);
-            return res;
+            return _factory.CreateOperation(PWFormulas.Alias, input);
         }
 
         /// <summary>
@@ -198,8 +196,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateCycleRPMInternal(IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.AnalyzeCycleRPM, inputWave, cycleInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.AnalyzeCycleRPM, inputWave, cycleInput);
         }
 
         internal IPWFormulaInput AddCycleRPM(string name, string groupName, IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
@@ -230,8 +227,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateCycleMeanInternal(IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.AnalyzeCycleMean, inputWave, cycleInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.AnalyzeCycleMean, inputWave, cycleInput);
         }
 
         internal IPWFormulaInput AddCycleMean(string name, string groupName, IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
@@ -250,8 +246,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateCycleTCAverageInternal(IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.StatisticsCycleTCAverage, inputWave, cycleInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.StatisticsCycleTCAverage, inputWave, cycleInput);
         }
 
         internal IPWFormulaInput AddCycleTCAverage(string name, string groupName, IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
@@ -271,8 +266,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateCycleMaxInternal(IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.AnalyzeCycleMax, inputWave, cycleInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.AnalyzeCycleMax, inputWave, cycleInput);
         }
 
         internal IPWFormulaInput AddCycleMax(string name, string groupName, IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
@@ -292,8 +286,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateCycleMinInternal(IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.AnalyzeCycleMin, inputWave, cycleInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.AnalyzeCycleMin, inputWave, cycleInput);
         }
 
         internal IPWFormulaInput AddCycleMin(string name, string groupName, IPWFormulaInput inputWave, IPWFormulaInput cycleInput)
@@ -314,8 +307,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateTimedMeanInternal(IPWFormulaInput input, IPWFormulaInput timeInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.StatisticsTimedMean, input, timeInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.StatisticsTimedMean, input, timeInput);
         }
 
         internal IPWFormulaInput AddTimedMean(string name, string groupName, IPWFormulaInput input, IPWFormulaInput timeInput)
@@ -342,8 +334,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateNumSamplesMeanInternal(IPWFormulaInput input, IPWFormulaInput samplesInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.StatisticsNumSamplesMean, input, samplesInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.StatisticsNumSamplesMean, input, samplesInput);
         }
 
         internal IPWFormulaInput AddNumSamplesMean(string name, string groupName, IPWFormulaInput input, IPWFormulaInput samplesInput)
@@ -369,8 +360,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateTimedStdDevInternal(IPWFormulaInput input, IPWFormulaInput timeInput, IPWFormulaInput besselCompensationInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.StatisticsTimedStdDev, input, timeInput, besselCompensationInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.StatisticsTimedStdDev, input, timeInput, besselCompensationInput);
         }
 
         internal IPWFormulaInput AddTimedStdDev(string name, string groupName, IPWFormulaInput input, IPWFormulaInput timeInput, IPWFormulaInput besselCompensationInput)
@@ -396,8 +386,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateNumSamplesStdDevInternal(IPWFormulaInput input, IPWFormulaInput samplesInput, IPWFormulaInput besselCompensationInput)
         {
-            var res = _factory.CreateOperation(PWFormulas.StatisticsNumSamplesStdDev, input, samplesInput, besselCompensationInput);
-            return res;
+            return _factory.CreateOperation(PWFormulas.StatisticsNumSamplesStdDev, input, samplesInput, besselCompensationInput);
         }
 
         internal IPWFormulaInput AddNumSamplesStdDev(string name, string groupName, IPWFormulaInput input, IPWFormulaInput samplesInput, IPWFormulaInput besselCompensationInput)
@@ -433,8 +422,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateCycleFundamentalPhaseInternal(IPWFormulaInput voltage, IPWFormulaInput current, IPWFormulaInput cycles, IPWFormulaInput minFundamentalFrequency)
         {
-            var res = _factory.CreateOperation(PWFormulas.AnalyzeCycleFundamentalPhase, voltage, current, cycles, minFundamentalFrequency);
-            return res;
+            return _factory.CreateOperation(PWFormulas.AnalyzeCycleFundamentalPhase, voltage, current, cycles, minFundamentalFrequency);
         }
 
         internal IPWFormulaInput AddCycleFundamentalPhase(string name, string groupName, IPWFormulaInput voltage, IPWFormulaInput current, IPWFormulaInput cycles, IPWFormulaInput minFundamentalFrequency)
@@ -493,8 +481,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateAbsInternal(params IPWFormulaInput[] inputs)
         {
-            var res = _factory.CreateOperation(PWFormulas.Abs, inputs);
-            return res;
+            return _factory.CreateOperation(PWFormulas.Abs, inputs);
         }
 
         internal IPWFormulaInput AddDivide(string name, string groupName, IPWFormulaInput input, IPWFormulaInput divider)
@@ -510,8 +497,7 @@ namespace Perception.PowerWizard.Data.Formula
         {
             // The constant divider is wrapped as a numerical input and then goes through the main
             // overload, which registers the operation once.
-            var operation = AddDivide(name, groupName, input, new FormulaNumericalInput(divider));
-            return operation;
+            return AddDivide(name, groupName, input, new FormulaNumericalInput(divider));
         }
 
         internal IPWFormulaInput CreateDivide(IPWFormulaInput input, double divider)
@@ -527,14 +513,12 @@ namespace Perception.PowerWizard.Data.Formula
         }
         private IPWFormulaOperation CreateDivideInternal(params IPWFormulaInput[] inputs)
         {
-            var res = _factory.CreateOperation(PWFormulas.Divide, inputs);
-            return res;
+            return _factory.CreateOperation(PWFormulas.Divide, inputs);
         }
 
         private IPWFormulaOperation CreateSumInternal(params IPWFormulaInput[] inputs)
         {
-            var res = _factory.CreateOperation(PWFormulas.Sum, inputs);
-            return res;
+            return _factory.CreateOperation(PWFormulas.Sum, inputs);
         }
 
         internal IPWFormulaInput CreateSum(params IPWFormulaInput[] inputs)
@@ -555,8 +539,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateSubtractInternal(params IPWFormulaInput[] inputs)
         {
-            var res = _factory.CreateOperation(PWFormulas.Subtraction, inputs);
-            return res;
+            return _factory.CreateOperation(PWFormulas.Subtraction, inputs);
         }
 
         internal IPWFormulaInput CreateSubtract(params IPWFormulaInput[] inputs)
@@ -576,8 +559,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateSqrtInternal(IPWFormulaInput input)
         {
-            var res = _factory.CreateOperation(PWFormulas.SquareRoot, input);
-            return res;
+            return _factory.CreateOperation(PWFormulas.SquareRoot, input);
         }
 
         internal IPWFormulaInput CreateSqrt(IPWFormulaInput input)
@@ -598,8 +580,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateMultiplicationInternal(params IPWFormulaInput[] inputs)
         {
-            var res = _factory.CreateOperation(PWFormulas.Multiplication, inputs);
-            return res;
+            return _factory.CreateOperation(PWFormulas.Multiplication, inputs);
         }
 
         internal IPWFormulaInput CreateMultiplication(params IPWFormulaInput[] inputs)
@@ -684,8 +665,7 @@ namespace Perception.PowerWizard.Data.Formula
         {
             // The fixed interval is wrapped as a numerical input and then registered through the
             // input overload, so the name and group are set only once.
-            var res = AddCycleInterval(name, groupName, new FormulaNumericalInput(interval), reference);
-            return res;
+            return AddCycleInterval(name, groupName, new FormulaNumericalInput(interval), reference);
         }
 
         internal IPWFormulaInput AddCycleInterval(string name, string groupName, IPWFormulaInput interval, IPWFormulaInput reference)
@@ -735,8 +715,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateCycleFrequencyInternal(IPWFormulaInput cycleSource)
         {
-            IPWFormulaOperation operation = _factory.CreateOperation(PWFormulas.CycleFrequency, cycleSource);
-            return operation;
+            return _factory.CreateOperation(PWFormulas.CycleFrequency, cycleSource);
         }
 
         internal IPWFormulaInput AddCosine(string name, string groupName, IPWFormulaInput input)
@@ -786,8 +765,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateRadiansToDegreesInternal(IPWFormulaInput input)
         {
-            var res = _factory.CreateOperation(PWFormulas.RadiansToDegrees, input);
-            return res;
+            return _factory.CreateOperation(PWFormulas.RadiansToDegrees, input);
         }
 
         internal IPWFormulaInput AddRadiansToDegrees(string name, string groupName, IPWFormulaInput input)
@@ -807,8 +785,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateDegreesToRadiansInternal(IPWFormulaInput input)
         {
-            var res = _factory.CreateOperation(PWFormulas.DegreesToRadians, input);
-            return res;
+            return _factory.CreateOperation(PWFormulas.DegreesToRadians, input);
         }
 
         internal IPWFormulaInput AddDegreesToRadians(string name, string groupName, IPWFormulaInput input)
@@ -822,8 +799,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateUnaryMinusInternal(IPWFormulaInput input)
         {
-            var res = _factory.CreateOperation(PWFormulas.UnaryMinus, input);
-            return res;
+            return _factory.CreateOperation(PWFormulas.UnaryMinus, input);
         }
 
         internal IPWFormulaInput CreateUnaryMinus(IPWFormulaInput input)
@@ -843,8 +819,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateEfficiencyModeInternal(IPWFormulaInput powerIn, IPWFormulaInput powerOut)
         {
-            var res = _factory.CreateOperation(PWFormulas.EfficiencyMode, powerIn, powerOut);
-            return res;
+            return _factory.CreateOperation(PWFormulas.EfficiencyMode, powerIn, powerOut);
         }
 
         internal IPWFormulaInput CreateEfficiencyMode(IPWFormulaInput powerIn, IPWFormulaInput powerOut)
@@ -864,8 +839,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateEfficiencyValueInternal(IPWFormulaInput powerIn, IPWFormulaInput powerOut, IPWFormulaInput efficiencyMode)
         {
-            var res = _factory.CreateOperation(PWFormulas.Efficiency, powerIn, powerOut, efficiencyMode);
-            return res;
+            return _factory.CreateOperation(PWFormulas.Efficiency, powerIn, powerOut, efficiencyMode);
         }
 
         internal IPWFormulaInput CreateEfficiencyValue(IPWFormulaInput powerIn, IPWFormulaInput powerOut, IPWFormulaInput efficiencyMode)
@@ -885,8 +859,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreatePowerLossInternal(IPWFormulaInput powerIn, IPWFormulaInput powerOut, IPWFormulaInput efficiencyMode)
         {
-            var res = _factory.CreateOperation(PWFormulas.PowerLoss, powerIn, powerOut, efficiencyMode);
-            return res;
+            return _factory.CreateOperation(PWFormulas.PowerLoss, powerIn, powerOut, efficiencyMode);
         }
 
         internal IPWFormulaInput CreatePowerLoss(IPWFormulaInput powerIn, IPWFormulaInput powerOut, IPWFormulaInput efficiencyMode)
@@ -944,8 +917,7 @@ namespace Perception.PowerWizard.Data.Formula
         /// </summary>
         internal IPWFormulaOperation AddIFInternal(IPWFormulaInput input, IPWFormulaInput trueValue, IPWFormulaInput falseValue)
         {
-            var res = _factory.CreateOperation(PWFormulas.IF, input, trueValue, falseValue);
-            return res;
+            return _factory.CreateOperation(PWFormulas.IF, input, trueValue, falseValue);
         }
 
 
@@ -1398,8 +1370,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateAsyncBoolInternal(IPWFormulaInput input)
         {
-            var res = _factory.CreateOperation(PWFormulas.AsyncConvert, input);
-            return res;
+            return _factory.CreateOperation(PWFormulas.AsyncConvert, input);
         }
 
         internal IPWFormulaInput AddAsyncBool(string name, string groupName, IPWFormulaInput input)
@@ -1413,8 +1384,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateStartStopTriggerOnBooleanChangeInternal(params IPWFormulaInput[] inputs)
         {
-            var res = _factory.CreateOperation(PWFormulas.StartStopTriggerOnBooleanChange, inputs);
-            return res;
+            return _factory.CreateOperation(PWFormulas.StartStopTriggerOnBooleanChange, inputs);
         }
 
         internal IPWFormulaInput CreateStartStopTriggerOnBooleanChange(params IPWFormulaInput[] inputs)
@@ -1434,8 +1404,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         private IPWFormulaOperation CreateSetScalarFromFieldbusInternal(params IPWFormulaInput[] inputs)
         {
-            var res = _factory.CreateOperation(PWFormulas.SetScalarFromFieldbusOrDefault, inputs);
-            return res;
+            return _factory.CreateOperation(PWFormulas.SetScalarFromFieldbusOrDefault, inputs);
         }
 
         internal IPWFormulaInput CreateSetScalarFromFieldbus(params IPWFormulaInput[] inputs)
