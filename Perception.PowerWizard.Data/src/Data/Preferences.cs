@@ -840,8 +840,7 @@ namespace Perception.PowerWizard.Data
                     double interval = SetpointManagerAveragerSettings_IntervalFactoryDefault;
                     int samples = SetpointManagerAveragerSettings_SamplesFactoryDefault;
 
-                    var averagerSettings = new AveragerSettings((PWAveragingMode)mode, interval, samples);
-                    return averagerSettings;
+                    return new AveragerSettings((PWAveragingMode)mode, interval, samples);
                 }
                 catch (Exception e)
                 {
@@ -939,8 +938,7 @@ namespace Perception.PowerWizard.Data
                     double interval = FluctuationSettings_IntervalFactoryDefault;
                     int samples = FluctuationSettings_SamplesFactoryDefault;
 
-                    var fluctuationSettings = new FluctuationSettings((PWFluctuationMode)mode, interval, samples);
-                    return fluctuationSettings;
+                    return new FluctuationSettings((PWFluctuationMode)mode, interval, samples);
                 }
                 catch (Exception e)
                 {

@@ -166,8 +166,7 @@ namespace Perception.PowerWizard.Data
                 {
                     // RecordingName "Run" with SequenceNumber 7 gives "Run007.nss". "000" pads to
                     // at least three digits, and 1234 stays "1234".
-                    string name = acquisitionRecordingSetup.RecordingName + acquisitionRecordingSetup.SequenceNumber.ToString("000") + "." + extension;
-                    return name;
+                    return acquisitionRecordingSetup.RecordingName + acquisitionRecordingSetup.SequenceNumber.ToString("000") + "." + extension;
                 }
             }
 

@@ -305,8 +305,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
 			{
 				// A fixed interval has no failure conditions, so the list is always empty,
 				// matching Valid.
-				List<string> lst = new List<string>();
-				return lst;
+				return new List<string>();
 			}
 		}
 		#endregion

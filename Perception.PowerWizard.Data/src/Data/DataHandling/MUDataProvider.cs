@@ -39,8 +39,7 @@ namespace Perception.PowerWizard.Data.DataHandling
                     var providerId = InsertMU( _provider.ID, _provider.GroupName );
                     // For example, provider ID "Dev.Torque" with group "Dev" and suffix "Rel"
                     // gives "Dev.MeasurementUncertainty.Torque_MURel".
-                    var id = providerId + "_MU" + Suffix;
-                    return id;
+                    return providerId + "_MU" + Suffix;
                 }
                 else
                     return string.Empty;
@@ -68,8 +67,7 @@ namespace Perception.PowerWizard.Data.DataHandling
                 {
                     //we need to make sure that Measurement Uncertainty gets inserted in the middle of the name:
                     var providerName = InsertMU( _provider.Name, _provider.GroupName );
-                    var name = providerName + "_MU" + Suffix;
-                    return name;
+                    return providerName + "_MU" + Suffix;
                 }
                 else
                     return string.Empty;
@@ -735,8 +733,7 @@ namespace Perception.PowerWizard.Data.DataHandling
                     //we need to make sure that Measurement Uncertainty gets inserted in the middle of the ID:
                     IPWRenameIdProvider renameId = _provider as IPWRenameIdProvider;
                     var providerId = InsertMU( renameId.ID, _provider.GroupName );
-                    var id = providerId + "_MU" + Suffix;
-                    return id;
+                    return providerId + "_MU" + Suffix;
                 }
                 else
                     return string.Empty;

@@ -438,8 +438,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 possibleMainMeterConfigSetupInfos = possibleMainMeterConfigSetupInfoList;
 
                 //copy the reference to return it
-                var copy = new List<IPWFormulaOperation>(helper.Operations);
-                return copy;
+                return new List<IPWFormulaOperation>(helper.Operations);
             }
         }
     }

@@ -255,8 +255,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             {
                 if( this.SetupRequirements != null )
                 {
-                    int iPhaseCount = this.SetupRequirements.GetCapability( PWCapsInt.NumberOfPhases );
-                    return iPhaseCount;
+                    return this.SetupRequirements.GetCapability( PWCapsInt.NumberOfPhases );
                 }
                 else
                 {

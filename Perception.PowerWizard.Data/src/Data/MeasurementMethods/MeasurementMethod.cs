@@ -432,8 +432,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		{
 			get
 			{
-				IReadOnlyList<IPWConfigSetupInfo> allConfigSetups = _powerWizardHardwareManager?.GetPossibleConfigurations(_setupRequirements);
-				return allConfigSetups;
+				return _powerWizardHardwareManager?.GetPossibleConfigurations(_setupRequirements);
 			}
 		}
 

@@ -204,8 +204,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             {
                 Image img = Resources.IMG_MECH_DIFFERENTIAL;
                 int width = this.Width;
-                int imageLeft = width / 2 - img.Width / 2;
-                return imageLeft;
+                return width / 2 - img.Width / 2;
             }
         }
 
@@ -215,8 +214,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             {
                 Image img = Resources.IMG_MECH_DIFFERENTIAL;
                 int width = this.Width;
-                int imageRight = width / 2 + img.Width / 2;
-                return imageRight;
+                return width / 2 + img.Width / 2;
             }
         }
 
