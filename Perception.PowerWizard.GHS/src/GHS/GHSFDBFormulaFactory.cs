@@ -240,9 +240,7 @@ namespace Perception.PowerWizard.GHS
         {
             get
             {
-                string cycleCount = GetInputName(Inputs[1]);
-
-                return cycleCount;
+                return GetInputName(Inputs[1]);
             }
         }
 

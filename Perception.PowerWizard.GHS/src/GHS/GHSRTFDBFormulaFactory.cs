@@ -113,8 +113,7 @@ namespace Perception.PowerWizard.GHS
             {
                 // Uses only the first two inputs; any further inputs are ignored, and fewer than
                 // two throws.
-                string expr = GetInputName(Inputs[0]) + " * " + GetInputName(Inputs[1]);
-                return expr;
+                return GetInputName(Inputs[0]) + " * " + GetInputName(Inputs[1]);
             }
         }
     }
@@ -132,8 +131,7 @@ namespace Perception.PowerWizard.GHS
                 // Expects six inputs taken as three pairs, multiplied within each pair and summed:
                 // the pairs are (0,1), (2,3) and (4,5). Fewer than six throws; inputs beyond the
                 // sixth are ignored.
-                string expr = GetInputName(Inputs[0]) + " * " + GetInputName(Inputs[1]) + " + " + GetInputName(Inputs[2]) + " * " + GetInputName(Inputs[3]) + " + " + GetInputName(Inputs[4]) + " * " + GetInputName(Inputs[5]);
-                return expr;
+                return GetInputName(Inputs[0]) + " * " + GetInputName(Inputs[1]) + " + " + GetInputName(Inputs[2]) + " * " + GetInputName(Inputs[3]) + " + " + GetInputName(Inputs[4]) + " * " + GetInputName(Inputs[5]);
             }
         }
     }
@@ -158,8 +156,7 @@ namespace Perception.PowerWizard.GHS
                 // Built as an inline call to the function named by
                 // RTRadiansToDegreesFunctionInfo.Name, using the "@name( input )" form, rather
                 // than through the RTFDBFunction base that the other named functions use.
-                string expr = "@" + RTRadiansToDegreesFunctionInfo.Name + "( " + GetInputName(Inputs[0]) + " )";
-                return expr;
+                return "@" + RTRadiansToDegreesFunctionInfo.Name + "( " + GetInputName(Inputs[0]) + " )";
             }
         }
     }
@@ -190,8 +187,7 @@ namespace Perception.PowerWizard.GHS
             {
                 // Same "@name ( input )" inline call form, with a space before the opening
                 // parenthesis; only the first input is used.
-                string expr = "@" + RTSqrtFunctionInfo.Name + " ( " + GetInputName(Inputs[0]) + " )";
-                return expr;
+                return "@" + RTSqrtFunctionInfo.Name + " ( " + GetInputName(Inputs[0]) + " )";
             }
         }
     }
@@ -251,8 +247,7 @@ namespace Perception.PowerWizard.GHS
             {
                 // Only the first input is negated. The result has no surrounding parentheses, so
                 // the text is "- a" as written.
-                string expr = "- " + GetInputName(Inputs[0]);
-                return expr;
+                return "- " + GetInputName(Inputs[0]);
             }
         }
     }

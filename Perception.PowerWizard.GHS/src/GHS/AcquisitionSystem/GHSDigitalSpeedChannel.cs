@@ -1317,9 +1317,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 return double.NaN;
             }
 
-            double pulsesPerRotation = pulsestotal / RPS;
-
-                return pulsesPerRotation;
+            return pulsestotal / RPS;
         }
 
         private static double ConvertValueToBase(double value, string units)

@@ -1005,9 +1005,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 		{
 			_channel.GetCapabilities(CtrlTCCapabilities.SensorSettingsCapabilities, out var capabilities);
 			
-			var sensorNames = GHSChannelHelper.GetAvailableSensors(capabilities, channelType, sensorRequirement);
-
-			return sensorNames;
+			return GHSChannelHelper.GetAvailableSensors(capabilities, channelType, sensorRequirement);
 		}
 
 		private static void SetTorqueSensorAtChannel(CtrlTimerCounterChannel channel, string sensorName, string units, double span)
