@@ -679,8 +679,7 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                         if (sRate is double hRate && (CtrlEntryEnabled)availableSampleRates.ValueListItemsEnabled.GetValue(i)
                             != CtrlEntryEnabled.eentNotEnabled)
                         {
-                            var rate = (double)hRate;
-                            returnList.Add(rate);
+                            returnList.Add(hRate);
                         }
                     }
                 }
