@@ -1341,14 +1341,14 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                 // as unknown.
                 if (linearizationData.Length >= 2)
                 {
-                    if (linearizationData.GetValue(0) is double value)
+                    if (linearizationData.GetValue(0) is double absolute)
                     {
-                        dAbs = value;
+                        dAbs = absolute;
                     }
 
-                    if (linearizationData.GetValue(1) is double amount)
+                    if (linearizationData.GetValue(1) is double step)
                     {
-                        dStep = amount;
+                        dStep = step;
                     }
                 }
             }
@@ -1366,24 +1366,24 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                     double d3 = double.NaN;
                     double d4 = double.NaN;
 
-                    if (linearizationData.GetValue(0) is double amount)
+                    if (linearizationData.GetValue(0) is double x1)
                     {
-                        d1 = amount;
+                        d1 = x1;
                     }
 
-                    if (linearizationData.GetValue(1) is double value)
+                    if (linearizationData.GetValue(1) is double y1)
                     {
-                        d2 = value;
+                        d2 = y1;
                     }
 
-                    if (linearizationData.GetValue(2) is double amount1)
+                    if (linearizationData.GetValue(2) is double x2)
                     {
-                        d3 = amount1;
+                        d3 = x2;
                     }
 
-                    if (linearizationData.GetValue(3) is double value1)
+                    if (linearizationData.GetValue(3) is double y2)
                     {
-                        d4 = value1;
+                        d4 = y2;
                     }
 
                     if (!double.IsNaN(d1) && !double.IsNaN(d2) && !double.IsNaN(d3) && !double.IsNaN(d4) && d3 - d1 != 0.0)
