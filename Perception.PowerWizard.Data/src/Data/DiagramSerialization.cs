@@ -126,8 +126,8 @@ namespace Perception.PowerWizard.Data
                     if (block != null)
                     {
                         // Assumes each non-null block has a Location; a null Location throws here.
-                        int temp = block.Location.Item2 + GetBlockHeight(block);
-                        maxY = Math.Max(maxY, temp);
+                        int blockBottom = block.Location.Item2 + GetBlockHeight(block);
+                        maxY = Math.Max(maxY, blockBottom);
                     }
                 }
             }

@@ -375,25 +375,25 @@ namespace Perception.PowerWizard.Data
                         errorMessages.Add(string.Format("{0}, Values: {1}, Times: {2}, Triggers: {3}", registeredDataProvider.Name,values?.Length,times?.Length,triggerTimes?.Length));
                     }
                     
-                    double temp;
+                    double signalLastValidTriggerTime;
 
                     // If any signal cannot yet give a value for a new trigger, the whole slice is
                     // dropped and retried later, since a partial setpoint would be discarded
                     // anyway.
-                    if (!this.SetpointDataPresent(values, times, triggerTimes, averagerSettings,out temp))
+                    if (!this.SetpointDataPresent(values, times, triggerTimes, averagerSettings,out signalLastValidTriggerTime))
                     {
                         return;
                     }
 
                     if (double.IsNaN(lastValidTriggerTime))
                     {
-                        lastValidTriggerTime = temp;
+                        lastValidTriggerTime = signalLastValidTriggerTime;
                     }
                     else
                     {
                         // The smallest of each signal's last usable trigger is the newest trigger
                         // that all signals can serve.
-                        lastValidTriggerTime = Math.Min(lastValidTriggerTime, temp);
+                        lastValidTriggerTime = Math.Min(lastValidTriggerTime, signalLastValidTriggerTime);
                     }
                     
                     this.CollectSetpoints(signalType, registeredDataProvider.Name, values, registeredDataProvider.Units, times, triggerTimes, averagerSettings, setpoints, _lastHandledSetpoint);

@@ -412,14 +412,14 @@ internal abstract partial class ElectricalMeasurementMethod : MeasurementMethod,
                 serDQ0Settings_IsMechanicalReferenceAngle, _isMechanicalReferenceSignal);
             _selectedMechanicalConnectorProperties = SerializationHelper.GetValue(info,
                 serDQ0Settings_SelectedMechanicalConnector, _selectedMechanicalConnectorProperties);
-            object temp = null;
-            temp = SerializationHelper.GetValue(info, serDQ0Settings_SelectedOtherFormula, temp);
-            if (temp != null)
+            object savedOtherFormula = null;
+            savedOtherFormula = SerializationHelper.GetValue(info, serDQ0Settings_SelectedOtherFormula, savedOtherFormula);
+            if (savedOtherFormula != null)
             {
                 // An RTFormula gets a scope only when its name equals its channel entry name, e.g.
                 // name "P1" with entry "P1" gives scope "RTFormulas.P1"; otherwise the scope stays
                 // empty.
-                if (temp is RTFormula formula)
+                if (savedOtherFormula is RTFormula formula)
                 {
                     string scope = "";
                     if (string.Equals(formula.Name, formula.ChannelEntryName))
@@ -433,7 +433,7 @@ internal abstract partial class ElectricalMeasurementMethod : MeasurementMethod,
                 {
                     // Any stored value that is not an RTFormula must be a two-string tuple; any
                     // other type makes this cast throw InvalidCastException.
-                    _savedOtherFormula = ((string, string))temp;
+                    _savedOtherFormula = ((string, string))savedOtherFormula;
                 }
             }
 
