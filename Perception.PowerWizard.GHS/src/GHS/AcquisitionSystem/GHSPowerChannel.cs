@@ -1393,21 +1393,21 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
 
             if (_channel.SensorDataSource == CtrlChannelSensorDataSource.CSDS_Spreadsheet)
             {
-                var mlanager = SensorManager.Instance;
-                if (mlanager != null)
+                var sensorManager = SensorManager.Instance;
+                if (sensorManager != null)
                 {
-                    Sensor sensor = mlanager.GetSensorByUniqueName(this._sensorName) as Sensor;
+                    Sensor sensor = sensorManager.GetSensorByUniqueName(this._sensorName) as Sensor;
 
                     if (sensor != null)
                     {
-                        object osetvalue11 = null;
-                        sensor.GetSetting(SensorSettingType.SST_VoltageUpper, out osetvalue11);
-                        object oMaxSetValue11 = null;
-                        sensor.GetSetting(SensorSettingType.SST_VoltageLower, out oMaxSetValue11);
+                        object upperVoltage = null;
+                        sensor.GetSetting(SensorSettingType.SST_VoltageUpper, out upperVoltage);
+                        object lowerVoltage = null;
+                        sensor.GetSetting(SensorSettingType.SST_VoltageLower, out lowerVoltage);
 
-                        if (osetvalue11 is double && oMaxSetValue11 is double)
+                        if (upperVoltage is double && lowerVoltage is double)
                         {
-                            _channel.SetSignalConditionerInputRangeSettings(CtrlInputRangeSettingItem.IRSI_UpperValue, (double)osetvalue11, (double)oMaxSetValue11,
+                            _channel.SetSignalConditionerInputRangeSettings(CtrlInputRangeSettingItem.IRSI_UpperValue, (double)upperVoltage, (double)lowerVoltage,
                                  double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, false, false, double.NaN, false);
                         }
                     }
