@@ -157,28 +157,26 @@ namespace Perception.PowerWizard.GHS.AcquisitionSystem
                     ISensor sensor = sensorMgr.GetSensorByUniqueName(Sensor);
                     if (sensor != null)
                     {
-                        object o1 = null;
-                        sensor.GetSetting(SensorSettingType.OutputMax, out o1);
-                        object o2 = null;
-                        sensor.GetSetting(SensorSettingType.OutputMin, out o2);
-                        object o3 = null;
-                        sensor.GetSetting(SensorSettingType.OutputUnit, out o3);
+                        object outputMax = null;
+                        sensor.GetSetting(SensorSettingType.OutputMax, out outputMax);
+                        object outputMin = null;
+                        sensor.GetSetting(SensorSettingType.OutputMin, out outputMin);
+                        object outputUnit = null;
+                        sensor.GetSetting(SensorSettingType.OutputUnit, out outputUnit);
 
                         // Defaults to 1 so a sensor whose unit setting is not a string yields the
                         // raw output range unchanged.
                         double multiplier = 1;
-                        if (o3 is string)
+                        if (outputUnit is string)
                         {
                             // The range is divided by the unit's multiplier to express it in the
                             // base unit.
-                            var unitstring = Perception.Core.TechnicalUnits.UnitStrings.Instance[(string)o3];
+                            var unitstring = Perception.Core.TechnicalUnits.UnitStrings.Instance[(string)outputUnit];
                             multiplier = unitstring.Multiplier;
                         }
 
-                        // The OutputMax setting is read into min and OutputMin into max; the names
-                        // are swapped, but the result does not depend on which is which because
-                        // only the larger absolute value is used.
-                        if (o1 is double min && o2 is double max && !double.IsNaN(min) && !double.IsNaN(max))
+                        // Only the larger absolute value of the output range is used.
+                        if (outputMax is double max && outputMin is double min && !double.IsNaN(min) && !double.IsNaN(max))
                             return Math.Max(Math.Abs(min), Math.Abs(max)) / multiplier;
                     }
                 }
