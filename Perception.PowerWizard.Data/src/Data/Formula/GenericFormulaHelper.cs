@@ -881,7 +881,7 @@ namespace Perception.PowerWizard.Data.Formula
         {
             // The true value is a numeric constant, while the false branch can be any formula
             // input. The operation is registered under the given name and group.
-            var operation = AddIFInternal(input, new FormulaNumericalInput(trueValue), falseValue);
+            var operation = CreateIFInternal(input, new FormulaNumericalInput(trueValue), falseValue);
             operation.Name = name;
             operation.GroupName = groupName;
             _alloperations.Add(operation);
@@ -891,7 +891,7 @@ namespace Perception.PowerWizard.Data.Formula
 
         internal IPWFormulaInput AddIF(string name, string groupName, IPWFormulaInput input, double trueValue, double falseValue)
         {
-            var operation = AddIFInternal(input, new FormulaNumericalInput(trueValue), new FormulaNumericalInput(falseValue));
+            var operation = CreateIFInternal(input, new FormulaNumericalInput(trueValue), new FormulaNumericalInput(falseValue));
             operation.Name = name;
             operation.GroupName = groupName;
             _alloperations.Add(operation);
@@ -902,7 +902,7 @@ namespace Perception.PowerWizard.Data.Formula
         internal IPWFormulaInput AddIF(string name, string groupName, IPWFormulaInput input, string trueValue, IPWFormulaInput falseValue)
         {
             // The true value is passed as a string input.
-            var operation = AddIFInternal(input, new FormulaStringInput(trueValue), falseValue);
+            var operation = CreateIFInternal(input, new FormulaStringInput(trueValue), falseValue);
             operation.Name = name;
             operation.GroupName = groupName;
             _alloperations.Add(operation);
@@ -912,10 +912,10 @@ namespace Perception.PowerWizard.Data.Formula
 
 
         /// <summary>
-        /// Despite its name, this only creates the IF operation. The caller has to register it in
+        /// This only creates the IF operation. The caller has to register it in
         /// the operation list.
         /// </summary>
-        internal IPWFormulaOperation AddIFInternal(IPWFormulaInput input, IPWFormulaInput trueValue, IPWFormulaInput falseValue)
+        internal IPWFormulaOperation CreateIFInternal(IPWFormulaInput input, IPWFormulaInput trueValue, IPWFormulaInput falseValue)
         {
             return _factory.CreateOperation(PWFormulas.IF, input, trueValue, falseValue);
         }
