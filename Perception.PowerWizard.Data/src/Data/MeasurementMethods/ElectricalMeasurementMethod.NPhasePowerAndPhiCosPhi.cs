@@ -41,7 +41,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             List<IPWFormulaInput> powers_p = new List<IPWFormulaInput>();
 
             int phaseNumber = currents.Count;
-            IPWFormulaInput avg_I1;
+            IPWFormulaInput currents_sum_squares;
             IPWFormulaInput avg_U1;
             IPWFormulaInput avg_P;
             IPWFormulaInput avg_S;
@@ -124,16 +124,15 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 var U_square = formulaHelper.CreateMultiplication(voltages_rms[i], voltages_rms[i]);
                 Us_squares.Add(U_square);
             }
-            // Despite its name, avg_I1 holds the sum of the squared RMS currents of all phases,
-            // not the current of phase 1. It is factored out once and reused by every phase term
-            // below.
-            avg_I1 = formulaHelper.AddSum(Identifier + ".SumSquares_I", Identifier, Is_squares.ToArray());
+            // currents_sum_squares holds the sum of the squared RMS currents of all phases. It is
+            // factored out once and reused by every phase term below.
+            currents_sum_squares = formulaHelper.AddSum(Identifier + ".SumSquares_I", Identifier, Is_squares.ToArray());
             List<IPWFormulaInput> intermediates_current_squares_mulitpled = new List<IPWFormulaInput>(phaseNumber);
             for (int i = 0; i < phaseNumber; i++)
             {
                 // Each voltage square is multiplied by the same current sum of squares. Summing
                 // these terms gives ΣU² × ΣI² without building N × N products.
-                var I_square_sumsquare = formulaHelper.CreateMultiplication(Us_squares[i], avg_I1);
+                var I_square_sumsquare = formulaHelper.CreateMultiplication(Us_squares[i], currents_sum_squares);
                 intermediates_current_squares_mulitpled.Add(I_square_sumsquare);
             }
             var avg_S_sub = formulaHelper.CreateSum(intermediates_current_squares_mulitpled.ToArray());
@@ -182,14 +181,14 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             StoreFormula(ref _powers_apparent_sum_mean, avg_S_mean, formulaHelper);
             StoreFormula(ref _powers_reactive_sum, avg_Q, formulaHelper);
             StoreFormula(ref _powers_reactive_sum_mean, avg_Q_mean, formulaHelper);
-            StoreFormula(ref _current_Sum_Squares, avg_I1, formulaHelper);
+            StoreFormula(ref _current_Sum_Squares, currents_sum_squares, formulaHelper);
 
             // Arguments passed as null here have no counterpart in the N-phase chain. _store_p is
             // the field, not the local powers_p list.
             UpdateOperationPropertiesPower(ConfigSetup as IPWElectricalConfigSetup,
                                            currents_rms: currents_rms,
                                            currents_mean: null,
-                                           current_Sum_Squares: avg_I1,
+                                           current_Sum_Squares: currents_sum_squares,
                                            currents_sum: null,
                                            voltages_rms: voltages_rms,
                                            voltages_mean: null,
