@@ -58,7 +58,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
             // The check compares with false, so a null OptionalFormulas list does not stop the
             // build. Only a list that exists and lacks the entry does.
-            if (((IPWMeasurementMethod)mMethod).OptionalFormulas?.Contains(PWOptionalFormulas.DQ_0_Transformation) == false)
+            if (mMethod.OptionalFormulas?.Contains(PWOptionalFormulas.DQ_0_Transformation) == false)
             {
                 return;
             }
@@ -305,7 +305,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 return;
             }
 
-            if (((IPWMeasurementMethod)mMethod).OptionalFormulas?.Contains(PWOptionalFormulas.Harmonic_Analysis) == false)
+            if (mMethod.OptionalFormulas?.Contains(PWOptionalFormulas.Harmonic_Analysis) == false)
             {
                 return;
             }
@@ -372,7 +372,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 return;
             }
 
-            if (((IPWMeasurementMethod)mMethod).OptionalFormulas?.Contains(PWOptionalFormulas.Harmonic_Analysis) == false)
+            if (mMethod.OptionalFormulas?.Contains(PWOptionalFormulas.Harmonic_Analysis) == false)
             {
                 return;
             }
@@ -453,7 +453,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 return;
             }
 
-            if (((IPWMeasurementMethod)mMethod).OptionalFormulas?.Contains(PWOptionalFormulas.Harmonic_Power_Rms_Full) == false)
+            if (mMethod.OptionalFormulas?.Contains(PWOptionalFormulas.Harmonic_Power_Rms_Full) == false)
             {
                 return;
             }
