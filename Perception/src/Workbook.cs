@@ -3690,7 +3690,7 @@ namespace Perception
 
             info.AddValue("PaneTypes", m_lstSerializedPanes);
 
-            // Each user key pane's name and keys (as 036's key controls write them), by its number.
+            // Each user key pane's name and keys (as the user keys' key controls write them), by its number.
             var userKeys = new Dictionary<string, string[]>();
             foreach (DockPanelPlus panel in m_DXperience.DockingPanes.Panels)
             {
