@@ -69,7 +69,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.chkShowAdvancedRecordingActions.Checked = (bool)value;
+				this.chkShowAdvancedRecordingActions.Checked = value;
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.rdbSingleFile.Checked = (bool)value;
+				this.rdbSingleFile.Checked = value;
 			}
 		}
 
@@ -93,7 +93,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.chkSplitRecording.Checked = (bool)value;
+				this.chkSplitRecording.Checked = value;
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.chkSuspendAtStart.Checked = (bool)value;
+				this.chkSuspendAtStart.Checked = value;
 			}
 		}
 
@@ -117,7 +117,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.chkSplitRollover.Checked = (bool)value;
+				this.chkSplitRollover.Checked = value;
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.chkStoreSettings.Checked = (bool)value;
+				this.chkStoreSettings.Checked = value;
 			}
 		}
 
@@ -176,7 +176,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.lbPerceptionStorageLocation.Text = (string)value;
+				this.lbPerceptionStorageLocation.Text = value;
 			}
 		}
 
@@ -191,7 +191,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.tbAnotherStorageLocation.Text = (string)value;
+				this.tbAnotherStorageLocation.Text = value;
 			}
 		}
 
@@ -206,7 +206,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.chkAutoMergeEnable.Checked = (bool)value;
+				this.chkAutoMergeEnable.Checked = value;
 			}
 		}
 
@@ -221,7 +221,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.rdbUseCurrentStorageLocation.Checked = (bool)value;
+				this.rdbUseCurrentStorageLocation.Checked = value;
 			}
 		}
 
@@ -236,7 +236,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.rdbUseUserSelectedStorageLocation.Checked = (bool)value;
+				this.rdbUseUserSelectedStorageLocation.Checked = value;
 			}
 		}
 
@@ -251,7 +251,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.chkDeleteAfterMerge.Checked = (bool)value;
+				this.chkDeleteAfterMerge.Checked = value;
 			}
 		}
 
@@ -266,7 +266,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.rdbImmediate.Checked = (bool)value;
+				this.rdbImmediate.Checked = value;
 			}
 		}
 
@@ -281,7 +281,7 @@ namespace Perception.Settings.Controls
 			}
 			set
 			{
-				this.rdbAfterClose.Checked = (bool)value;
+				this.rdbAfterClose.Checked = value;
 			}
 		}
 
