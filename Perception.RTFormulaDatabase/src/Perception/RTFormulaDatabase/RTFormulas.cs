@@ -2743,7 +2743,7 @@ namespace Perception.RTFormulaDatabase
             if (String.IsNullOrEmpty(name))
                 return null;
 
-            var rtFormula = parent[name] as RTFormula;
+            var rtFormula = parent[name];
 
             if (rtFormula == null)
                 return null;

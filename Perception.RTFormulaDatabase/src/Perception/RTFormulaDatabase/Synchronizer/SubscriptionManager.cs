@@ -220,7 +220,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
                 if (s == null)
                     throw new InputNotAvailableException(sourceName);
 
-                m_Subscriptions.Add(sourceName, (ISubscriptionBase)s);
+                m_Subscriptions.Add(sourceName, s);
                 if (exclude)
                     m_ExcludedSubscriptions.Add(sourceName);
 

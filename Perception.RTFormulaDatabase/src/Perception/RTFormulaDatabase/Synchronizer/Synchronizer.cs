@@ -82,7 +82,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
                         if (input.CreateDataSource == false)
                         {
                             m_OutputVariables.Add(input.Name, 
-                                (OutputVariableBase)m_VariableStore.CreateNumericalVariable(m_BlockName, name));
+                                m_VariableStore.CreateNumericalVariable(m_BlockName, name));
                         }
                     }
                 }
