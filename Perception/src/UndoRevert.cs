@@ -319,8 +319,7 @@ namespace Perception
 					if (!bOpen)
 						return false;
 					// make sense to check ReportTemplateInfoData so that Workbench constructor doesn't crash with exceptions due to corrupt file
-					bool IsValidReportTemplateInfoData = IsValidXMLStream(ReportTemplateInfoData);
-					return IsValidReportTemplateInfoData;
+					return IsValidXMLStream(ReportTemplateInfoData);
 				}
 				catch (Exception ex)
 				{

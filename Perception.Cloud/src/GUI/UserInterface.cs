@@ -70,8 +70,7 @@ namespace Perception.Cloud.GUI
         internal static string BuildTitle()
         {
             var versionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            string result = $"Cloud Upload Tool {versionInfo.FileMajorPart}.{versionInfo.FileMinorPart,0}.{versionInfo.FileBuildPart,0}";
-            return result;
+            return $"Cloud Upload Tool {versionInfo.FileMajorPart}.{versionInfo.FileMinorPart,0}.{versionInfo.FileBuildPart,0}";
         }
         public UserInterface(ToolArguments arguments)
         {            

@@ -18,9 +18,7 @@ namespace Perception.Helpers
             if (!IsAdministrator())
             {
                 // Restart program and run as admin
-                var result = RunElevated(args);
-
-                return result;
+                return RunElevated(args);
             }
 
             // Running as administrator, run /grant from this instance

@@ -11,8 +11,7 @@ namespace Perception.Helpers
             if (!IsAdministrator())
             {
                 // Restart program and run as admin
-                var result = RunElevated(System.Environment.GetCommandLineArgs());
-                return result;
+                return RunElevated(System.Environment.GetCommandLineArgs());
             }
 
             if (System.Environment.CommandLine.ToUpperInvariant().Contains("/DEBUG"))

@@ -545,16 +545,12 @@ namespace Perception.RTFormulaDatabase
 
         private string FormatCPULoad(double cpuLoad)
         {
-            string ret = FloatingPoint.ConvertDoubleToStringDecAccTrimmed(cpuLoad, 2, "%") + "%";
-
-            return ret;
+            return FloatingPoint.ConvertDoubleToStringDecAccTrimmed(cpuLoad, 2, "%") + "%";
         }
 
         private string FormatMemLoad(double memLoad)
         {
-            string ret = "Mem:" + FloatingPoint.ConvertDoubleToStringDecAccTrimmed(memLoad, 2, "%") + "%";
-
-            return ret;
+            return "Mem:" + FloatingPoint.ConvertDoubleToStringDecAccTrimmed(memLoad, 2, "%") + "%";
         }
 
         private string FormatLocation(int location)

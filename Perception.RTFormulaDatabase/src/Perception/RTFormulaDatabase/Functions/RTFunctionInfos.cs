@@ -86,8 +86,7 @@ namespace Perception.RTFormulaDatabase.Functions
                 if (assembly != null)
                 {
                     AssemblyName assemblyName = assembly.GetName();
-                    bool inWhiteList = AssemblyWhiteList.Contains(assemblyName.Name.ToLowerInvariant());
-                    return inWhiteList;
+                    return AssemblyWhiteList.Contains(assemblyName.Name.ToLowerInvariant());
                 }
                 return false;
             }
@@ -392,8 +391,7 @@ namespace Perception.RTFormulaDatabase.Functions
             List<Type> lstCurrentTypes = GetInspectedFunctionTypes();
             // Only types not yet registered, unlicensed or refused are created, so repeated Add
             // calls do not report old duplicates again.
-            ReadOnlyCollection<IRTFunctionInfo> lstFunctionInfos = m_PluginManager.CreateAll((type) => !lstCurrentTypes.Contains(type));
-            return lstFunctionInfos;
+            return m_PluginManager.CreateAll((type) => !lstCurrentTypes.Contains(type));
         }
 
         private List<Type> GetInspectedFunctionTypes()

@@ -41,8 +41,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         /// </summary>
         public override CtrlRTFormulaDBResult AddNodesToMainframe(bool topOfStack)
         {
-            CtrlRTFormulaDBResult res = CtrlRTFormulaDBResult.CRTFD_INCONSISTENT_DATA;
-            return res;
+            return CtrlRTFormulaDBResult.CRTFD_INCONSISTENT_DATA;
         }
 
         protected override List<RTParseStackItem> GetFunctionOperands()

@@ -83,8 +83,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
             int rightNodeId = m_RightOperand.NodeId;
             // The input order [left, right] matters for operations that are not commutative, such
             // as a - b.
-            CtrlRTFormulaDBResult res = MainFrame.RTFDBAddFunctionNode(formulaId, nodeId, BinaryOper, new List<int> { leftNodeId, rightNodeId });
-            return res;
+            return MainFrame.RTFDBAddFunctionNode(formulaId, nodeId, BinaryOper, new List<int> { leftNodeId, rightNodeId });
         }
 
         public override ErrorInfos CheckFunctionParameterDeployment()

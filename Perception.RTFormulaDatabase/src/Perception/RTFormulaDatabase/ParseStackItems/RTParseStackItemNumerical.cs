@@ -61,8 +61,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
             // The virtual Value is read here, so subclasses such as the negative numerical deploy
             // their adjusted value.
             double value = Value;
-            CtrlRTFormulaDBResult res = MainFrame.RTFDBAddScalarNode(formulaID, nodeId, value);
-            return res;
+            return MainFrame.RTFDBAddScalarNode(formulaID, nodeId, value);
         }
     }
 

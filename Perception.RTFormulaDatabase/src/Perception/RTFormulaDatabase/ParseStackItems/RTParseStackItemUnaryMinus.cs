@@ -62,8 +62,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
             int formulaId = FormulaID;
             int nodeId = NodeId;
             int operandNodeId = m_Operand.NodeId;
-            CtrlRTFormulaDBResult res = MainFrame.RTFDBAddFunctionNode(formulaId, nodeId, CtrlRTFormulaDBOperation.CRF_OPERATION_NEGATION, new List<int> { operandNodeId });
-            return res;
+            return MainFrame.RTFDBAddFunctionNode(formulaId, nodeId, CtrlRTFormulaDBOperation.CRF_OPERATION_NEGATION, new List<int> { operandNodeId });
         }
 
         public override ErrorInfos CheckFunctionParameterDeployment()

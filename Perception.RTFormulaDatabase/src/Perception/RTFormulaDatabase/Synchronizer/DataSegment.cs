@@ -246,8 +246,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
             double timeDif = Math.Max(0,m_Data.Last().Section.End + m_XStep - startOfNewSection);
             // The cast truncates toward zero, so a partial step of overlap is not counted as a
             // skipped sample.
-            int retVal  = (int)(timeDif / m_XStep);
-            return retVal;
+            return (int)(timeDif / m_XStep);
         }
     }
 }
