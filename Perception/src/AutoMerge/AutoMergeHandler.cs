@@ -752,10 +752,10 @@ namespace Perception.AutoMerge
 
             // The list is taken first so that entries are not removed from the dictionary being
             // enumerated.
-            var list2 = _recordingsToMerge.Where(x => x.Key.Item2 == recordingName).ToList();
-            foreach (KeyValuePair<(string MainFrameName, string RecordingName), ConcurrentDictionary<string, (RmRecording Recording, CopyStatus Status, int RetryCount)>> entry in list2)
+            var entriesOfRecording = _recordingsToMerge.Where(x => x.Key.Item2 == recordingName).ToList();
+            foreach (KeyValuePair<(string MainFrameName, string RecordingName), ConcurrentDictionary<string, (RmRecording Recording, CopyStatus Status, int RetryCount)>> entry in entriesOfRecording)
             {
-                _recordingsToMerge.TryRemove(entry.Key, out ConcurrentDictionary<string, (RmRecording Recording, CopyStatus Status, int RetryCount)> stuff);
+                _recordingsToMerge.TryRemove(entry.Key, out ConcurrentDictionary<string, (RmRecording Recording, CopyStatus Status, int RetryCount)> removed);
             }
 
             try

@@ -103,8 +103,8 @@ namespace Perception.Scripting
         void InitOpenRecordingsHistoryList()
         {
             // Split keeps empty entries, so an empty setting yields a list with one empty entry.
-            string[] arringList = Perception.Properties.Settings.Default.RecordingOpenHistoryList.Split(';');
-            _openHistoyRecordingsList = new List<string>(arringList);
+            string[] historyEntries = Perception.Properties.Settings.Default.RecordingOpenHistoryList.Split(';');
+            _openHistoyRecordingsList = new List<string>(historyEntries);
         }
 
         private void HookToRecordingsOpenEvent()

@@ -181,7 +181,7 @@ namespace Perception.RTFormulaDatabase
 
         internal bool SetNodeDeploymentStatus(int nodeId, CtrlRTFormulaDBResult status, double latencyPenalty, int deploymentLocation, double cpuLoad, double syncStorageLoad, CtrlRTFormulaDBResultType resultType)
         {
-            bool hackStatus = false;
+            bool changed = false;
             lock (this.m_dicNodesDeploymentStatus)
             {
                 CtrlRTFormulaDBResult oldStatus = GetDeploymentStatus(nodeId);
@@ -217,17 +217,17 @@ namespace Perception.RTFormulaDatabase
                 // or the summed sync storage changed. Callers can use it to decide whether to
                 // refresh. Old and new values are both read under the same lock, so the comparison
                 // sees a consistent table.
-                hackStatus |= !(oldStatus == newDepStatus);
-                hackStatus |= !(oldLatency == newLatency);
-                hackStatus |= oldResourceUsage != newResourceUsage;
-                hackStatus |= !(oldSyncStorageLoad == newSyncStorageLoad);
+                changed |= !(oldStatus == newDepStatus);
+                changed |= !(oldLatency == newLatency);
+                changed |= oldResourceUsage != newResourceUsage;
+                changed |= !(oldSyncStorageLoad == newSyncStorageLoad);
             }
 
             // This is called outside the lock because SetErrorInfo takes the lock itself and may
             // raise the error-status event.
             SetErrorInfo();
 
-            return hackStatus;
+            return changed;
         }
 
         internal void DeploymentFinished(CtrlRTFormulaDBDeploymentReason reason, CtrlRTFormulaDBResult status)

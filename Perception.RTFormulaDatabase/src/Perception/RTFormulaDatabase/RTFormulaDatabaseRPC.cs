@@ -189,13 +189,13 @@ namespace Perception.RTFormulaDatabase
             // Get All RTFormulas Names Listed with current RTFDB Recorder
             ReadOnlyCollection<RTFormulas> rtFormulas = RTFormulasManager.Instance.GetFormulas();
             List<Variable> variables = new List<Variable>();
-            foreach (RTFormulas temp in rtFormulas)
+            foreach (RTFormulas formulas in rtFormulas)
             {
-                if (temp == null) continue;
+                if (formulas == null) continue;
 
-                ILO.Engine.CtrlMainFrame mainframe = RTFormulasManager.Instance.GetMainframe(temp);
+                ILO.Engine.CtrlMainFrame mainframe = RTFormulasManager.Instance.GetMainframe(formulas);
                 string recorderName = mainframe?.FormulaRecorderName;
-                ReadOnlyCollection<RTFormula> rtFormulaCollection = temp.GetRTFormulas();
+                ReadOnlyCollection<RTFormula> rtFormulaCollection = formulas.GetRTFormulas();
                 foreach (RTFormula rtFormula in rtFormulaCollection)
                 {
                     if (rtFormula == null) continue;
