@@ -1,6 +1,6 @@
 namespace Perception.UserKeys
 {
-    /// <summary>A user key by name. (Interim piece of part 036 for the main program.)</summary>
+    /// <summary>A user key by name.</summary>
     public class UserKey : IUserKey
     {
         public UserKey(string name)

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace Perception.UserKeys
 {
-    /// <summary>A group of user keys. (Interim piece of part 036 for the main program.)</summary>
+    /// <summary>A group of user keys.</summary>
     public class UserKeyGroup : IUserKeyGroup
     {
         private readonly List<IUserKey> _keys = new List<IUserKey>();
