@@ -11,7 +11,7 @@ using TimeView;
 namespace Perception.Spectrogram.Data.Model
 {
     /// <summary>
-    /// A recorded signal shown as a spectrogram: the spectral trace of 034 that also computes, caches
+    /// A recorded signal shown as a spectrogram: the spectral display's trace that also computes, caches
     /// and hands out the frames of a whole span, their starts snapped to the frame grid of the signal.
     /// </summary>
     [Serializable]
