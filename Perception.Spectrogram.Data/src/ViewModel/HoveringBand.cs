@@ -209,8 +209,8 @@ namespace Perception.Spectrogram.Data.ViewModel
                 // TimeAxisLimits with an absolute start - use its start and stop values
                 if (timeAxisLimits.AbsoluteStart != DateTime.MinValue)
                 {
-                    actualStartTime = (float)timeAxisLimits.StartValue;
-                    actualEndTime = (float)timeAxisLimits.StopValue;
+                    actualStartTime = timeAxisLimits.StartValue;
+                    actualEndTime = timeAxisLimits.StopValue;
                     return true;
                 }
             }
@@ -219,8 +219,8 @@ namespace Perception.Spectrogram.Data.ViewModel
                 // A relative axis stores offsets from ActualStart, so ActualStart is added to get
                 // frame-comparable times. With ActualStart 100 and StartValue 5, the display
                 // starts at 105.
-                var displayStartTime = relativeTimeAxis.StartValue + (float)relativeTimeAxis.ActualStart;
-                var displayEndTime = relativeTimeAxis.StopValue + (float)relativeTimeAxis.ActualStart;
+                var displayStartTime = relativeTimeAxis.StartValue + relativeTimeAxis.ActualStart;
+                var displayEndTime = relativeTimeAxis.StopValue + relativeTimeAxis.ActualStart;
 
                 float firstFrameStart = (float)framesList.First().XStart;
                 float lastFrameEnd = (float)framesList.Last().XEnd;

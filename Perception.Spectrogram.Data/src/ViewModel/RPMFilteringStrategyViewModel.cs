@@ -233,7 +233,7 @@ namespace Perception.Spectrogram.Data.ViewModel
                     {
                         if (signal != null && !double.IsNaN(signal.SignalEndTime) && signal.SignalEndTime > 0)
                         {
-                            var time = (double)signal.SignalEndTime;
+                            var time = signal.SignalEndTime;
                             tmptime = Math.Max(tmptime, time);
                             isMaxTimeSet = true;
                         }

@@ -348,7 +348,7 @@ namespace Perception.Spectrogram.Data.ViewModel
                 double ampAct, ampOth, ampDiff1, ampDiff2;
                 cursorsInteractor.GetZValues(act.FFTFrame, oth.FFTFrame, uncertainAct, uncertainOth, out ampAct, out ampOth, out ampDiff1, out ampDiff2);
                 // An empty unit is used when there is no active trace or the trace has no units.
-                string eu = (string)(traceProvider.ActiveTrace)?.Units ?? "";
+                string eu = traceProvider.ActiveTrace?.Units ?? "";
                 info[6] = Core.Conversion.FloatingPoint.ConvertDoubleToString(ampAct, 3, eu) + eu;
                 info[7] = Core.Conversion.FloatingPoint.ConvertDoubleToString(ampDiff2, 3, eu) + eu;
                 info[8] = Core.Conversion.FloatingPoint.ConvertDoubleToString(System.Math.Abs(ampDiff2 - ampAct), 3, eu) + eu;
