@@ -790,7 +790,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 var compareLimit = 1 / _displayLayout.SampleRate;
                 // One sample interval of slack stops rounding at the last frame from forcing a
                 // jump to the end.
-                var result = FloatCompare.Compare(((double)(displayScope + duration - compareLimit)), lastReviewFrame);
+                var result = FloatCompare.Compare(displayScope + duration - compareLimit, lastReviewFrame);
 
                 if (result > 0)
                 {
