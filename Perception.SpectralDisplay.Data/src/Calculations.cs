@@ -72,8 +72,7 @@ namespace Perception.SpectralDisplay.Data
                 frequency = Math.Log10(frequency);
             }
 
-            double res = ((frequency - _minFrequency) * _horizontalScreenResolution);
-            return res;
+            return (frequency - _minFrequency) * _horizontalScreenResolution;
         }
         #endregion
 
@@ -157,8 +156,7 @@ namespace Perception.SpectralDisplay.Data
         #region ConvertPositionToFrequency
         internal static double ConvertPositionToPercentage(double position, double maximum)
         {
-             double value = position / maximum;
-             return value;
+             return position / maximum;
         }
         internal static double ConvertPositionToFrequency(double position, double width, double minFrequency, double maxFrequency, SpectralDisplayXAxisStyle scaleMethod)
         {
@@ -213,8 +211,7 @@ namespace Perception.SpectralDisplay.Data
             double frequencyDiff = (newFreq - minFreq) * (width / (maxFreq - minFreq));
             // Mirrors the result so higher frequencies sit nearer 0, the inverse of
             // ConvertPositionToFrequencyYAxis.
-            double newPos = width - frequencyDiff;
-            return newPos;
+            return width - frequencyDiff;
         }
         #endregion
 
@@ -268,8 +265,7 @@ namespace Perception.SpectralDisplay.Data
             { minFreq = Math.Log10(minFreq); maxFreq = Math.Log10(maxFreq); newFreq = Math.Log10(newFreq); }
 
             double frequencyDiff = (newFreq - minFreq) * (width / (maxFreq - minFreq));
-            double newPos = (frequencyDiff);
-            return newPos;
+            return frequencyDiff;
         }
         #endregion
 
@@ -309,8 +305,7 @@ namespace Perception.SpectralDisplay.Data
             }
 
             double amplitudeDiff = (newAmp - minAmp) * (height / (maxAmp - minAmp));
-            double newPos = (height - amplitudeDiff);
-            return newPos;
+            return height - amplitudeDiff;
         }
         #endregion
 

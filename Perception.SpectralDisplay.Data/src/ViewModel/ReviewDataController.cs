@@ -161,8 +161,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 double dataStartTime = 0, averageStartTime = 0;
                 double overlap = this._displayLayout.GetOverlap();
                 trace.ManualFrameStart(ref dataStartTime, ref averageStartTime, this._displayLayout.FrameDuration, out displayedStart, overlap);
-                var end = this._displayLayout.EndTimeLimit - displayedStart;
-                return end;
+                return this._displayLayout.EndTimeLimit - displayedStart;
             }
         }
 
@@ -185,8 +184,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 double dataStartTime = 0, averageStartTime = 0;
                 double overlap = this._displayLayout.GetOverlap();
                 trace.ReplayPreviousStartTime(ref dataStartTime, ref averageStartTime, this._displayLayout.FrameDuration, out displayedStart, overlap);
-                var end = this._displayLayout.StartTimeLimit + displayedStart;
-                return end;
+                return this._displayLayout.StartTimeLimit + displayedStart;
             }
         }
 
@@ -380,8 +378,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 {
                     // If the averaging start lies before the first recorded sample, the frame is
                     // snapped to home instead, and SetFrameHome issues its own request.
-                    var temp = FloatCompare.Compare(averageStart, DataStartTime);
-                    if (temp < 0)
+                    if (FloatCompare.Compare(averageStart, DataStartTime) < 0)
                     {
                         this.SetFrameHome();
                         return;
@@ -688,8 +685,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 //If start time is out of bound return on initial condition
                 if (!Double.IsNaN(this.DataStartTime))
                 {
-                    var temp = FloatCompare.Compare(averageStart, DataStartTime);
-                    if (temp < 0)
+                    if (FloatCompare.Compare(averageStart, DataStartTime) < 0)
                     {
                         this.SetFrameHome();
                         return;
@@ -759,8 +755,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 }
 
                 //If start time is out of bound return on initial condition
-                var temp1 = FloatCompare.Compare(averageStart, DataStartTime);
-                if (temp1 < 0)
+                if (FloatCompare.Compare(averageStart, DataStartTime) < 0)
                 {
                     this.SetFrameHome();
                     return;
@@ -837,8 +832,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 trace.ReplayPreviousStartTime(ref startTime, ref averageStart, duration, out displayedStart, overlap);
 
                 //If start time is out of bound return on initial condition
-                var temp = FloatCompare.Compare(averageStart, DataStartTime);
-                if (temp < 0)
+                if (FloatCompare.Compare(averageStart, DataStartTime) < 0)
                 {
                     this.SetFrameHome();
                     return;
@@ -900,8 +894,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 trace.ReplayPreviousStartTime(ref startTime, ref averageStart, duration, out displayedStart, overlap);
 
                 //If start time is out of bound return on initial condition
-                var temp = FloatCompare.Compare(averageStart, DataStartTime);
-                if (temp < 0)
+                if (FloatCompare.Compare(averageStart, DataStartTime) < 0)
                 {
                     this.SetFrameHome();
                     return;

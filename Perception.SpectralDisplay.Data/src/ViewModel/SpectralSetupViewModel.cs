@@ -227,8 +227,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 {
                     // The span comes from the setup, but it is still gated on the layout's sample
                     // rate so all derived fields go invalid together.
-                    var tmp = FloatingPoint.ConvertDoubleToString(_spectralSetup.FrequencySpan, 4, Units) + Units;
-                    return tmp;
+                    return FloatingPoint.ConvertDoubleToString(_spectralSetup.FrequencySpan, 4, Units) + Units;
                 }
             }
         }

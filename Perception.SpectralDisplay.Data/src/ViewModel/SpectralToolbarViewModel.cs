@@ -130,8 +130,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             get
             {
                 // Returns -1 until SpectrumTypes has been read and has filled the list.
-                var id =  _spectrumTypes.IndexOf(x => x == SpectralConstants.SpectrumTypes[_spectralSetup.SpectrumType]);
-                return id;
+                return _spectrumTypes.IndexOf(x => x == SpectralConstants.SpectrumTypes[_spectralSetup.SpectrumType]);
             }
             set
             {
@@ -184,8 +183,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             {
                 // Matched by exact double equality, so a resolution not in the allowed list gives
                 // -1.
-                var idx = _spectralSetup.AllowedResolutions.ToList().IndexOf(x => Object.Equals(x, _spectralSetup.Resolution));
-                return idx;
+                return _spectralSetup.AllowedResolutions.ToList().IndexOf(x => Object.Equals(x, _spectralSetup.Resolution));
             
             }
             set

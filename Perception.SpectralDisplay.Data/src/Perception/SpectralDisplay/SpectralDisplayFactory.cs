@@ -50,9 +50,8 @@ namespace Perception.SpectralDisplay
         {
             // The frame count comes first here although it is the second parameter of this method,
             // so the order must match the averager constructor and not this signature.
-            IFFTAverager averager = new FFTAverager(frameCount, eAverage, specType, yAxisStyle, framesize, timeDataSource,
+            return new FFTAverager(frameCount, eAverage, specType, yAxisStyle, framesize, timeDataSource,
                 sweepID, windowType, dataTrace, this);
-            return averager;
         }
 
         IBaseFFTAverager ISpectralFactory.CreateBaseAverager(int MaxNumberOfFrames, AverageMethod averageType,
