@@ -549,8 +549,7 @@ namespace Perception.Spectrogram.Data.ViewModel
             {
                 // The user name is inserted into a localized format string, and the text is
                 // refreshed through OnComponentChanged when the name changes.
-                var text = string.Format(Resources.IDS_DELETEME, _component.UserName);
-                return text;
+                return string.Format(Resources.IDS_DELETEME, _component.UserName);
             }
         }
 

@@ -120,8 +120,7 @@ namespace Perception.Spectrogram.Data.ViewModel
         {
             get
             {
-                var value = new SpectrogramZoomRange(_horizontalAxis.Limits, _verticalAxis.Limits, _compositePlotData.IsTransposed);
-                return value;
+                return new SpectrogramZoomRange(_horizontalAxis.Limits, _verticalAxis.Limits, _compositePlotData.IsTransposed);
             }
         }
 
