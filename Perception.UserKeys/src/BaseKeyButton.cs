@@ -285,8 +285,7 @@ namespace Perception.UserKeys
             }
 
             //Wav File
-            IDataSrc cpDataSrc = ((IDTrace)cpDisplay.TimeDisplay.ActiveTrace).TraceProp.DataSrc;
-            return cpDataSrc;
+            return ((IDTrace)cpDisplay.TimeDisplay.ActiveTrace).TraceProp.DataSrc;
         }
 
         protected double GetCorrectTime( double dTime )

@@ -198,8 +198,7 @@ namespace Perception.UserKeys
             {
                 if (m_CustomKeyActionsInformation[i].Name.Equals(aActionName, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    ICustomKeyAction pImporter = m_pManager.Create(m_CustomKeyActionsInformation[i].ImporterType);
-                    return pImporter;
+                    return m_pManager.Create(m_CustomKeyActionsInformation[i].ImporterType);
                 }
             }
             return null;
