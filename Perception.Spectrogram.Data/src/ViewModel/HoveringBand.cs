@@ -523,8 +523,7 @@ namespace Perception.Spectrogram.Data.ViewModel
                 // selection candidates.
                 if (isZoomed)
                 {
-                    var renderedFramesList = new List<ISpectrogramFrame>(renderedFramesObj.Cast<ISpectrogramFrame>());
-                    visibleFramesForSelection = renderedFramesList;
+                    visibleFramesForSelection = new List<ISpectrogramFrame>(renderedFramesObj.Cast<ISpectrogramFrame>());
                 }
 
                 ISpectrogramFrame bestFrame = null;

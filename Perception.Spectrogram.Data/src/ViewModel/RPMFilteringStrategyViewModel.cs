@@ -324,8 +324,7 @@ namespace Perception.Spectrogram.Data.ViewModel
                 if (value == null)
                     return;
 
-                var poolEntry = (DataSrc.Core.Interfaces.IPoolEntryEx)DataSrc.Core.PoolEntryEx.GetPoolEntry(value.Channel.PoolEntry);
-                _rpmFilteringProperties.ReferencePoolEntry = poolEntry;
+                _rpmFilteringProperties.ReferencePoolEntry = (DataSrc.Core.Interfaces.IPoolEntryEx)DataSrc.Core.PoolEntryEx.GetPoolEntry(value.Channel.PoolEntry);
             }
         }
     }

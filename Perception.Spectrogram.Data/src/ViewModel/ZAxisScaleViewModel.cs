@@ -103,8 +103,7 @@ public class ZAxisScaleViewModel : PropertyChanged, IZAxisScaleViewModel
 
             // The colour bar is rebuilt from the new stops before Colorbar is assigned, and a null
             // or empty list gives a null bar.
-            var bar = OnGradientStopsListChanged();
-            Colorbar = bar;
+            Colorbar = OnGradientStopsListChanged();
 
             // A copy of the list is handed to the setup, so changes the caller makes to its own
             // list later do not reach it.
