@@ -144,8 +144,7 @@ namespace Perception.UserKeys
                 // The column count is derived by integer division, so 40 buttons over 4 rows shows
                 // 10 columns, while 41 buttons would also show 10; MaxButtonsVertical must be
                 // nonzero here.
-                int cols = m_KeyContainer.NumberOfButtons/m_KeyContainer.MaxButtonsVertical;
-                nupNumberOfColumns.Value = cols;
+                nupNumberOfColumns.Value = m_KeyContainer.NumberOfButtons/m_KeyContainer.MaxButtonsVertical;
                 numButtonWidth.Value = m_KeyContainer.ButtonWidth;
                 nupButtonHeight.Value = m_KeyContainer.ButtonHeight;
                 nupHelpInfoHeight.Value = m_KeyContainer.HelpInfoHeight;

@@ -124,8 +124,7 @@ namespace Perception.UserKeys.Usercontrols
                 m_Script = script;
                 HookScript(m_Script);
 
-                string name = m_Script != null ? m_Script.Name : string.Empty;
-                this.tbScriptName.Text = name;
+                this.tbScriptName.Text = m_Script != null ? m_Script.Name : string.Empty;
                 UpdateUsedBy(GetScript());
                 bNeedRefresh = true;
             }
