@@ -137,7 +137,6 @@ namespace Perception.SpectralDisplay
         public static ObservableCollection<ISpectralDisplayCursor> CreateHorizontalCursors(Bitmap eventIcons,
             double startValue1 = 0.0, double startValue2 = 0.0)
         {
-            var cursors = new ObservableCollection<ISpectralDisplayCursor>();
             // A 32-bit colour depth keeps the alpha of the strip icons when they are split into
             // images.
             var imageList = new ImageList()
@@ -180,7 +179,6 @@ namespace Perception.SpectralDisplay
         public static ObservableCollection<ISpectralDisplayCursor> CreateVerticalCursors(Bitmap eventIcons,
             double startValue1 = 100.0, double startValue2 = 1000.0)
         {
-            var cursors = new ObservableCollection<ISpectralDisplayCursor>();
             var imageList = new ImageList()
             {
                 ColorDepth = ColorDepth.Depth32Bit,
