@@ -795,12 +795,12 @@ namespace Perception.SpectralDisplay.Data.Model
         {
             UnSyncAbstract();
 
-            List<IWPFBasePage> bs = null;
+            List<IWPFBasePage> pages = null;
             lock (m_Lock)
             {
-                bs = new List<IWPFBasePage>(m_lstPages);
+                pages = new List<IWPFBasePage>(m_lstPages);
             }
-            foreach (BasePage basePage in bs)
+            foreach (BasePage basePage in pages)
             {
                 basePage.UnSync();
             }
