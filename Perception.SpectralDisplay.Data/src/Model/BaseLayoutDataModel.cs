@@ -208,8 +208,7 @@ namespace Perception.SpectralDisplay.Data.Model
             info.AddValue(c_GridColor, m_GridColor.ToString());
             info.AddValue(c_LayoutID, m_layoutID);
             info.AddValue(c_LayoutProcessProgress, m_dLayoutProcessProgress);
-            List<IWPFBasePage> L = new List<IWPFBasePage>(m_lstPages);
-            info.AddValue(c_Pages, L);
+            info.AddValue(c_Pages, new List<IWPFBasePage>(m_lstPages));
             info.AddValue(c_FrameSize, m_nFrameSize);
             // Saves the effective rate, which may come from the active trace rather than the
             // loaded value.
