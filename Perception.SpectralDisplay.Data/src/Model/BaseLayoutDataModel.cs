@@ -154,11 +154,11 @@ namespace Perception.SpectralDisplay.Data.Model
             m_GridColor = Converters.ColorFromString(SerializationHelper.GetValue(info, c_GridColor, m_GridColor.ToString()));
             m_layoutID = SerializationHelper.GetValue(info, c_LayoutID, m_layoutID);
             m_dLayoutProcessProgress = SerializationHelper.GetValue(info, c_LayoutProcessProgress, m_dLayoutProcessProgress);
-            List<IWPFBasePage> L = new List<IWPFBasePage>();
-            L = SerializationHelper.GetValue(info, c_Pages, L);
+            List<IWPFBasePage> pages = new List<IWPFBasePage>();
+            pages = SerializationHelper.GetValue(info, c_Pages, pages);
             // The pages are wrapped in a new collection; m_readPages is still null, so Pages
             // builds its read-only view lazily over this list.
-            m_lstPages = new ConcurrentObservableCollection<IWPFBasePage>(L);
+            m_lstPages = new ConcurrentObservableCollection<IWPFBasePage>(pages);
 
             m_nFrameSize = SerializationHelper.GetValue(info, c_FrameSize, m_nFrameSize);
             m_dLoadedSampleRate = SerializationHelper.GetValue(info, c_SampleRate, m_dLoadedSampleRate);
