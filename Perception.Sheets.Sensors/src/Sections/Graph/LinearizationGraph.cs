@@ -146,17 +146,17 @@ internal class LinearizationGraph : UserControl
   /// </summary>
   private double ReCalculateElectricalValue(double dElectricalValue)
   {
-    double num = dElectricalValue;
+    double dScaledValue = dElectricalValue;
     if (this.UseExcitation)
     {
-      double? nullable = new double?();
+      double? dExcitation = new double?();
       if (this.m_Excitation_settings != null && string.Compare(this.m_Excitation_settings.ExcitationUnits, Resources.EXCITATION_VOLT_UNIT) == 0)
-        nullable = new double?(this.m_Excitation_settings.ExcitationValue);
-      if (!nullable.HasValue || double.IsNaN(nullable.Value) || nullable.Value <= 0.0)
-        nullable = new double?(1.0);
-      num *= nullable.Value;
+        dExcitation = new double?(this.m_Excitation_settings.ExcitationValue);
+      if (!dExcitation.HasValue || double.IsNaN(dExcitation.Value) || dExcitation.Value <= 0.0)
+        dExcitation = new double?(1.0);
+      dScaledValue *= dExcitation.Value;
     }
-    return num;
+    return dScaledValue;
   }
 
   /// <summary>
@@ -167,18 +167,18 @@ internal class LinearizationGraph : UserControl
   {
     if (lstValues == null || lstValues.Count < 2)
       return;
-    int num1 = 100;
-    double num2 = (this.m_dElectricalRangeMax - this.m_dElectricalRangeMin) / (double) (num1 - 1);
+    int nSamples = 100;
+    double dStep = (this.m_dElectricalRangeMax - this.m_dElectricalRangeMin) / (double) (nSamples - 1);
     this.m_dTechnicalRangeMin = double.MaxValue;
     this.m_dTechnicalRangeMax = double.MinValue;
-    for (int index = 0; index < num1; ++index)
+    for (int index = 0; index < nSamples; ++index)
     {
-      double xVal = this.m_dElectricalRangeMin + (double) index * num2;
+      double xVal = this.m_dElectricalRangeMin + (double) index * dStep;
       double val = this.CalculatePolynomialYVal(xVal, lstValues);
       if (!double.IsNaN(xVal) && !double.IsNaN(val))
       {
-        double num3 = this.ReCalculateElectricalValue(xVal);
-        this.m_lstLinePoints.Add(new PointD(num3, val));
+        double dScaledX = this.ReCalculateElectricalValue(xVal);
+        this.m_lstLinePoints.Add(new PointD(dScaledX, val));
       }
       // NaN samples do not move the limits, since comparisons with NaN are false.
       if (val < this.m_dTechnicalRangeMin)
@@ -207,15 +207,15 @@ internal class LinearizationGraph : UserControl
     this.m_dElectricalRangeMax = double.NaN;
     if (lstValues == null || lstValues.Count != 2 || double.IsNaN(this.m_dTechnicalRangeMin) || double.IsNaN(this.m_dTechnicalRangeMax))
       return;
-    double num1 = lstValues[0];
-    double num2 = lstValues[1];
-    if (double.IsNaN(num1) || double.IsNaN(num2))
+    double dOffset = lstValues[0];
+    double dGain = lstValues[1];
+    if (double.IsNaN(dOffset) || double.IsNaN(dGain))
       return;
     // lstValues is [offset, gain] with technical = offset + gain * electrical, solved here for the
     // electrical ends. Offset 0, gain 2 and technical 0..100 give 0..50. This overwrites the
     // electrical range passed in.
-    this.m_dElectricalRangeMin = (this.m_dTechnicalRangeMin - num1) / num2;
-    this.m_dElectricalRangeMax = (this.m_dTechnicalRangeMax - num1) / num2;
+    this.m_dElectricalRangeMin = (this.m_dTechnicalRangeMin - dOffset) / dGain;
+    this.m_dElectricalRangeMax = (this.m_dTechnicalRangeMax - dOffset) / dGain;
     this.m_dElectricalRangeMin = this.ReCalculateElectricalValue(this.m_dElectricalRangeMin);
     this.m_dElectricalRangeMax = this.ReCalculateElectricalValue(this.m_dElectricalRangeMax);
     this.m_lstLinePoints.Add(new PointD(this.m_dElectricalRangeMin, this.m_dTechnicalRangeMin));
@@ -239,30 +239,30 @@ internal class LinearizationGraph : UserControl
       double y = lstValues[index];
       if (!double.IsNaN(x) && !double.IsNaN(y))
       {
-        double x1 = this.ReCalculateElectricalValue(x);
+        double xScaled = this.ReCalculateElectricalValue(x);
         lstRawPoints.Add(new PointD(x, y));
-        this.m_lstPoints.Add(new PointD(x1, y));
+        this.m_lstPoints.Add(new PointD(xScaled, y));
         // In tabular mode the table points are only markers, and the line comes from the
         // polynomial fitted below.
         if (!this.m_bPolynomialTabular)
-          this.m_lstLinePoints.Add(new PointD(x1, y));
+          this.m_lstLinePoints.Add(new PointD(xScaled, y));
       }
     }
     // The electrical range becomes the widest span of X where the segment line crosses the
     // technical minimum or maximum, taken before the excitation factor below.
-    foreach (double num in LinearizationGraph.GetXValuesAtY(lstRawPoints, this.m_dTechnicalRangeMin))
+    foreach (double xCrossing in LinearizationGraph.GetXValuesAtY(lstRawPoints, this.m_dTechnicalRangeMin))
     {
-      if (double.IsNaN(this.m_dElectricalRangeMin) || num < this.m_dElectricalRangeMin)
-        this.m_dElectricalRangeMin = num;
-      if (double.IsNaN(this.m_dElectricalRangeMax) || num > this.m_dElectricalRangeMax)
-        this.m_dElectricalRangeMax = num;
+      if (double.IsNaN(this.m_dElectricalRangeMin) || xCrossing < this.m_dElectricalRangeMin)
+        this.m_dElectricalRangeMin = xCrossing;
+      if (double.IsNaN(this.m_dElectricalRangeMax) || xCrossing > this.m_dElectricalRangeMax)
+        this.m_dElectricalRangeMax = xCrossing;
     }
-    foreach (double num in LinearizationGraph.GetXValuesAtY(lstRawPoints, this.m_dTechnicalRangeMax))
+    foreach (double xCrossing in LinearizationGraph.GetXValuesAtY(lstRawPoints, this.m_dTechnicalRangeMax))
     {
-      if (double.IsNaN(this.m_dElectricalRangeMin) || num < this.m_dElectricalRangeMin)
-        this.m_dElectricalRangeMin = num;
-      if (double.IsNaN(this.m_dElectricalRangeMax) || num > this.m_dElectricalRangeMax)
-        this.m_dElectricalRangeMax = num;
+      if (double.IsNaN(this.m_dElectricalRangeMin) || xCrossing < this.m_dElectricalRangeMin)
+        this.m_dElectricalRangeMin = xCrossing;
+      if (double.IsNaN(this.m_dElectricalRangeMax) || xCrossing > this.m_dElectricalRangeMax)
+        this.m_dElectricalRangeMax = xCrossing;
     }
     // When no segment crosses either limit, fall back to -10..10 before the excitation factor
     // below.
@@ -310,9 +310,9 @@ internal class LinearizationGraph : UserControl
       return double.NaN;
     if (pt2.X - pt1.X == 0.0)
       return pt1.X;
-    double num = (pt2.Y - pt1.Y) / (pt2.X - pt1.X);
+    double dSlope = (pt2.Y - pt1.Y) / (pt2.X - pt1.X);
     // A flat segment never reaches another Y, so it gives NaN and no crossing.
-    return double.IsNaN(num) || num == 0.0 ? double.NaN : pt1.X + (dYValue - pt1.Y) / num;
+    return double.IsNaN(dSlope) || dSlope == 0.0 ? double.NaN : pt1.X + (dYValue - pt1.Y) / dSlope;
   }
 
   private static double GetYValueAtX(PointD pt1, PointD pt2, double dXValue)
@@ -321,8 +321,8 @@ internal class LinearizationGraph : UserControl
       return double.NaN;
     if (pt2.X - pt1.X == 0.0)
       return double.NaN;
-    double num = (pt2.Y - pt1.Y) / (pt2.X - pt1.X);
-    return double.IsNaN(num) || num == 0.0 ? double.NaN : num * dXValue + pt1.Y;
+    double dSlope = (pt2.Y - pt1.Y) / (pt2.X - pt1.X);
+    return double.IsNaN(dSlope) || dSlope == 0.0 ? double.NaN : dSlope * dXValue + pt1.Y;
   }
 
   private void FitCurveOnPointsMTA(List<double> lstValues)
@@ -337,9 +337,9 @@ internal class LinearizationGraph : UserControl
   /// </summary>
   private double CalculatePolynomialYVal(double xVal, List<double> lstValues)
   {
-    int num1 = lstValues.Count - 1;
+    int nHighestPower = lstValues.Count - 1;
     double yVal = lstValues[0];
-    for (int index = 1; index <= num1; ++index)
+    for (int index = 1; index <= nHighestPower; ++index)
       yVal += lstValues[index] * Math.Pow(xVal, (double) index);
     return yVal;
   }
@@ -351,163 +351,164 @@ internal class LinearizationGraph : UserControl
     if (double.IsNaN(this.m_dTechnicalRangeMin) || double.IsNaN(this.m_dTechnicalRangeMax) || double.IsNaN(this.m_dElectricalRangeMin) || double.IsNaN(this.m_dElectricalRangeMax))
       return;
     SolidBrush solidBrush = new SolidBrush(this.ForeColor);
-    Pen pen1 = new Pen(ColorHelper.SELDAVIK_MACHINE_BLUE);
-    Pen pen2 = new Pen(this.ForeColor);
+    Pen penGrid = new Pen(ColorHelper.SELDAVIK_MACHINE_BLUE);
+    Pen penTick = new Pen(this.ForeColor);
     StringFormat format = new StringFormat(StringFormat.GenericTypographic);
     double dElectricalRangeMin = this.m_dElectricalRangeMin;
     double dElectricalRangeMax = this.m_dElectricalRangeMax;
-    double num1 = this.m_dTechnicalRangeMin;
-    double num2 = this.m_dTechnicalRangeMax;
-    double num3 = double.NaN;
-    double num4 = double.NaN;
+    double dTechnicalRangeMin = this.m_dTechnicalRangeMin;
+    double dTechnicalRangeMax = this.m_dTechnicalRangeMax;
+    double dDeviationSlope = double.NaN;
+    double dDeviationOffset = double.NaN;
     // Deviation mode subtracts the straight line through the first and last line points (slope
-    // num3, intercept num4), so the Y axis shows how far the curve bends. A non-NaN num3 marks
-    // this mode for the code below.
+    // dDeviationSlope, intercept dDeviationOffset), so the Y axis shows how far the curve bends. A
+    // non-NaN dDeviationSlope marks this mode for the code below.
     if (this.RelativeDeviation && (this.m_LinConversionType == SensorLinConversionType.slctMultiLinearSegment || this.m_LinConversionType == SensorLinConversionType.slctPolynomial) && this.m_lstLinePoints.Count >= 2)
     {
-      num3 = (this.m_lstLinePoints[0].Y - this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].Y) / (this.m_lstLinePoints[0].X - this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].X);
-      double num5 = this.m_lstLinePoints[0].X * num3;
-      num4 = -(num5 - this.m_lstLinePoints[0].Y);
-      num1 = double.MaxValue;
-      num2 = double.MinValue;
+      dDeviationSlope = (this.m_lstLinePoints[0].Y - this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].Y) / (this.m_lstLinePoints[0].X - this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].X);
+      double dFirstLineValue = this.m_lstLinePoints[0].X * dDeviationSlope;
+      dDeviationOffset = -(dFirstLineValue - this.m_lstLinePoints[0].Y);
+      dTechnicalRangeMin = double.MaxValue;
+      dTechnicalRangeMax = double.MinValue;
       foreach (PointD lstLinePoint in this.m_lstLinePoints)
       {
-        double num6 = lstLinePoint.Y - lstLinePoint.X * num3 - num4;
-        if (num6 < num1)
-          num1 = num6;
-        if (num6 > num2)
-          num2 = num6;
+        double dDeviation = lstLinePoint.Y - lstLinePoint.X * dDeviationSlope - dDeviationOffset;
+        if (dDeviation < dTechnicalRangeMin)
+          dTechnicalRangeMin = dDeviation;
+        if (dDeviation > dTechnicalRangeMax)
+          dTechnicalRangeMax = dDeviation;
       }
       // A spread under 0.1% of the technical range is treated as a straight line. Collapsing it to
       // zero lets RoundLinearScale build a -5..5 scale instead of magnifying rounding noise.
-      if ((num2 - num1) / (this.m_dTechnicalRangeMax - this.m_dTechnicalRangeMin) < 0.001)
-        num2 = num1 = 0.0;
-      this.RoundLinearScale(ref num1, ref num2, 10);
+      if ((dTechnicalRangeMax - dTechnicalRangeMin) / (this.m_dTechnicalRangeMax - this.m_dTechnicalRangeMin) < 0.001)
+        dTechnicalRangeMax = dTechnicalRangeMin = 0.0;
+      this.RoundLinearScale(ref dTechnicalRangeMin, ref dTechnicalRangeMax, 10);
     }
-    int b1 = 0;
-    double num7 = (dElectricalRangeMax - dElectricalRangeMin) / 10.0;
+    int nXLabelHeight = 0;
+    double dElectricalLabelStep = (dElectricalRangeMax - dElectricalRangeMin) / 10.0;
     // The tallest X label and widest Y label size the label row and column. These strings must
     // match the ones drawn below.
     for (int index = 0; index <= 10; ++index)
     {
-      double num8 = dElectricalRangeMin + (double) index * num7;
-      string str = FloatingPoint.ConvertDoubleToStringTrimmed(num8, 4, this.m_strElectricalUnits).Trim();
-      int b2 = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Height);
-      if (b2 > b1)
-        b1 = b2;
+      double dElectricalValue = dElectricalRangeMin + (double) index * dElectricalLabelStep;
+      string str = FloatingPoint.ConvertDoubleToStringTrimmed(dElectricalValue, 4, this.m_strElectricalUnits).Trim();
+      int nHeight = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Height);
+      if (nHeight > nXLabelHeight)
+        nXLabelHeight = nHeight;
     }
-    int b3 = 0;
-    double num9 = (num2 - num1) / 10.0;
+    int nYLabelWidth = 0;
+    double dTechnicalLabelStep = (dTechnicalRangeMax - dTechnicalRangeMin) / 10.0;
     for (int index = 0; index <= 10; ++index)
     {
-      double num10 = num1 + (double) index * num9;
-      string str = FloatingPoint.ConvertDoubleToStringTrimmed(num10, 4, this.m_strTechnicalUnits).Trim();
-      int b4 = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Width);
-      if (b4 > b3)
-        b3 = b4;
+      double dTechnicalValue = dTechnicalRangeMin + (double) index * dTechnicalLabelStep;
+      string str = FloatingPoint.ConvertDoubleToStringTrimmed(dTechnicalValue, 4, this.m_strTechnicalUnits).Trim();
+      int nWidth = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Width);
+      if (nWidth > nYLabelWidth)
+        nYLabelWidth = nWidth;
     }
     // Half an X label height separates the label column, the label row and the plot.
-    int num11 = b1 / 2;
-    // rectangle1 is the Y label column, rectangle2 the X label row and rectangle3 the plot. 22 and
+    int nGap = nXLabelHeight / 2;
+    // rectYLabels is the Y label column, rectXLabels the X label row and rectPlot the plot. 22 and
     // 10 leave room for the rotated unit label and the top margin.
-    Rectangle rectangle1 = new Rectangle(22, 10, b3, this.Height - num11 - 10 - 22 - b1);
-    Rectangle rectangle2 = new Rectangle(rectangle1.Right + num11, rectangle1.Bottom + num11, this.Width - rectangle1.Right - num11 - 20, b1);
-    Rectangle rectangle3 = new Rectangle(rectangle2.Left, rectangle1.Top, rectangle2.Width, rectangle1.Height);
-    Rectangle rectangle4 = new Rectangle(0, this.pictureBox2.Top, this.pictureBox2.Left - 1, this.pictureBox2.Height);
-    Rectangle rectangle5 = new Rectangle(this.pictureBox1.Left, this.pictureBox1.Bottom, this.pictureBox1.Width, this.Height - this.pictureBox1.Bottom);
+    Rectangle rectYLabels = new Rectangle(22, 10, nYLabelWidth, this.Height - nGap - 10 - 22 - nXLabelHeight);
+    Rectangle rectXLabels = new Rectangle(rectYLabels.Right + nGap, rectYLabels.Bottom + nGap, this.Width - rectYLabels.Right - nGap - 20, nXLabelHeight);
+    Rectangle rectPlot = new Rectangle(rectXLabels.Left, rectYLabels.Top, rectXLabels.Width, rectYLabels.Height);
+    Rectangle rectXUnits = new Rectangle(0, this.pictureBox2.Top, this.pictureBox2.Left - 1, this.pictureBox2.Height);
+    Rectangle rectYUnits = new Rectangle(this.pictureBox1.Left, this.pictureBox1.Bottom, this.pictureBox1.Width, this.Height - this.pictureBox1.Bottom);
     format.Alignment = StringAlignment.Far;
     format.LineAlignment = StringAlignment.Center;
-    e.Graphics.DrawString(this.m_strElectricalUnits, this.Font, (Brush) solidBrush, (RectangleF) rectangle4, format);
+    e.Graphics.DrawString(this.m_strElectricalUnits, this.Font, (Brush) solidBrush, (RectangleF) rectXUnits, format);
     format.Alignment = StringAlignment.Near;
     format.LineAlignment = StringAlignment.Center;
-    string s = this.m_strTechnicalUnits;
-    if (!double.IsNaN(num3))
-      s = string.Format(Resources.IDS_RELATIVE_DEVIATION, (object) this.m_strTechnicalUnits);
-    SizeF sizeF = e.Graphics.MeasureString(s, this.Font, rectangle5.Height, format);
+    string strYUnits = this.m_strTechnicalUnits;
+    if (!double.IsNaN(dDeviationSlope))
+      strYUnits = string.Format(Resources.IDS_RELATIVE_DEVIATION, (object) this.m_strTechnicalUnits);
+    SizeF sizeF = e.Graphics.MeasureString(strYUnits, this.Font, rectYUnits.Height, format);
     // The text is rotated to read upward, starting its own length below pictureBox1, so it ends
     // just under the arrow.
-    e.Graphics.TranslateTransform((float) (rectangle5.X + rectangle5.Width / 2), (float) this.pictureBox1.Bottom + sizeF.Width);
+    e.Graphics.TranslateTransform((float) (rectYUnits.X + rectYUnits.Width / 2), (float) this.pictureBox1.Bottom + sizeF.Width);
     e.Graphics.RotateTransform(270f);
-    e.Graphics.DrawString(s, this.Font, (Brush) solidBrush, 0.0f, 0.0f, format);
+    e.Graphics.DrawString(strYUnits, this.Font, (Brush) solidBrush, 0.0f, 0.0f, format);
     e.Graphics.ResetTransform();
-    e.Graphics.DrawRectangle(pen1, rectangle3);
-    int num12 = int.MinValue;
+    e.Graphics.DrawRectangle(penGrid, rectPlot);
+    int nLastLabelRight = int.MinValue;
     format.Alignment = StringAlignment.Center;
     format.LineAlignment = StringAlignment.Near;
-    double num13 = (double) rectangle2.Width / 10.0;
-    double num14 = (dElectricalRangeMax - dElectricalRangeMin) / 10.0;
+    double dXPixelsPerDivision = (double) rectXLabels.Width / 10.0;
+    double dElectricalGridStep = (dElectricalRangeMax - dElectricalRangeMin) / 10.0;
     for (int index = 0; index <= 10; ++index)
     {
-      double num15 = dElectricalRangeMin + (double) index * num14;
-      string str = FloatingPoint.ConvertDoubleToStringTrimmed(num15, 4, this.m_strElectricalUnits).Trim();
-      int b5 = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Width);
-      int num16 = (int) ((double) rectangle2.Left + (double) index * num13);
-      Rectangle rectangle6 = new Rectangle(num16 - b5 / 2, rectangle2.Top, b5, rectangle2.Height);
+      double dElectricalValue = dElectricalRangeMin + (double) index * dElectricalGridStep;
+      string str = FloatingPoint.ConvertDoubleToStringTrimmed(dElectricalValue, 4, this.m_strElectricalUnits).Trim();
+      int nWidth = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Width);
+      int nX = (int) ((double) rectXLabels.Left + (double) index * dXPixelsPerDivision);
+      Rectangle rectLabel = new Rectangle(nX - nWidth / 2, rectXLabels.Top, nWidth, rectXLabels.Height);
       // A label that would overlap the previous one is skipped; its grid line is still drawn.
-      if (rectangle6.Left > num12)
+      if (rectLabel.Left > nLastLabelRight)
       {
-        e.Graphics.DrawString(str, this.Font, (Brush) solidBrush, (RectangleF) rectangle6, format);
-        num12 = rectangle6.Right;
+        e.Graphics.DrawString(str, this.Font, (Brush) solidBrush, (RectangleF) rectLabel, format);
+        nLastLabelRight = rectLabel.Right;
       }
-      e.Graphics.DrawLine(pen1, num16, rectangle3.Top, num16, rectangle3.Bottom);
-      e.Graphics.DrawLine(pen2, num16, rectangle3.Bottom - 2, num16, rectangle3.Bottom + 2);
+      e.Graphics.DrawLine(penGrid, nX, rectPlot.Top, nX, rectPlot.Bottom);
+      e.Graphics.DrawLine(penTick, nX, rectPlot.Bottom - 2, nX, rectPlot.Bottom + 2);
     }
     format.Alignment = StringAlignment.Far;
     format.LineAlignment = StringAlignment.Center;
-    double num17 = (double) rectangle1.Height / 10.0;
-    double num18 = (num2 - num1) / 10.0;
+    double dYPixelsPerDivision = (double) rectYLabels.Height / 10.0;
+    double dTechnicalGridStep = (dTechnicalRangeMax - dTechnicalRangeMin) / 10.0;
     for (int index = 0; index <= 10; ++index)
     {
-      double num19 = num1 + (double) index * num18;
-      string str = FloatingPoint.ConvertDoubleToStringTrimmed(num19, 4, this.m_strTechnicalUnits).Trim();
-      int b6 = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Height);
-      int num20 = (int) ((double) rectangle1.Bottom - (double) index * num17);
-      Rectangle rectangle7 = new Rectangle(rectangle1.Left, num20 - b6 / 2, rectangle1.Width, b6);
-      e.Graphics.DrawString(str, this.Font, (Brush) solidBrush, (RectangleF) rectangle7, format);
-      e.Graphics.DrawLine(pen1, rectangle3.Left, num20, rectangle3.Right, num20);
-      e.Graphics.DrawLine(pen2, rectangle3.Left - 2, num20, rectangle3.Left + 2, num20);
+      double dTechnicalValue = dTechnicalRangeMin + (double) index * dTechnicalGridStep;
+      string str = FloatingPoint.ConvertDoubleToStringTrimmed(dTechnicalValue, 4, this.m_strTechnicalUnits).Trim();
+      int nHeight = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Height);
+      int nY = (int) ((double) rectYLabels.Bottom - (double) index * dYPixelsPerDivision);
+      Rectangle rectLabel = new Rectangle(rectYLabels.Left, nY - nHeight / 2, rectYLabels.Width, nHeight);
+      e.Graphics.DrawString(str, this.Font, (Brush) solidBrush, (RectangleF) rectLabel, format);
+      e.Graphics.DrawLine(penGrid, rectPlot.Left, nY, rectPlot.Right, nY);
+      e.Graphics.DrawLine(penTick, rectPlot.Left - 2, nY, rectPlot.Left + 2, nY);
     }
-    double num21 = (num2 - num1) / (double) Math.Max(1, rectangle3.Height);
-    double num22 = (dElectricalRangeMax - dElectricalRangeMin) / (double) Math.Max(1, rectangle3.Width);
-    int num23 = (int) (num1 / num21);
-    int num24 = (int) (dElectricalRangeMin / num22);
-    bool flag1 = true;
+    double dTechnicalPerPixel = (dTechnicalRangeMax - dTechnicalRangeMin) / (double) Math.Max(1, rectPlot.Height);
+    double dElectricalPerPixel = (dElectricalRangeMax - dElectricalRangeMin) / (double) Math.Max(1, rectPlot.Width);
+    int nTechnicalMinPixels = (int) (dTechnicalRangeMin / dTechnicalPerPixel);
+    int nElectricalMinPixels = (int) (dElectricalRangeMin / dElectricalPerPixel);
+    bool bValid = true;
     // Null until the first two points are seen, then true for a rising curve and false for a
     // falling one.
-    bool? nullable1 = new bool?();
-    List<System.Drawing.Point> pointList1 = new List<System.Drawing.Point>();
+    bool? bRising = new bool?();
+    List<System.Drawing.Point> lstLinePixels = new List<System.Drawing.Point>();
     foreach (PointD pointD in this.m_lstLinePoints)
     {
       System.Drawing.Point point = default (System.Drawing.Point);
       // Same mapping for X, pixel column = left + (value - minimum) / units per pixel. Each term
       // is truncated separately.
-      point.X = rectangle3.Left - num24 + (int) (pointD.X / num22);
-      double num25 = pointD.Y;
-      if (!double.IsNaN(num3))
+      point.X = rectPlot.Left - nElectricalMinPixels + (int) (pointD.X / dElectricalPerPixel);
+      double dY = pointD.Y;
+      if (!double.IsNaN(dDeviationSlope))
       {
-        double num26 = pointD.Y - pointD.X * num3 - num4;
-        num25 = num26;
+        double dDeviationY = pointD.Y - pointD.X * dDeviationSlope - dDeviationOffset;
+        dY = dDeviationY;
       }
       // Maps a technical value to a pixel row, with the high end at the top. With a range of
-      // 0..100 over 200 pixels, one pixel is 0.5, so 50 lands 100 pixels above the bottom. num23
-      // shifts by the range minimum: with -50..50 it is -100, so -50 lands on the bottom edge.
-      point.Y = rectangle3.Top + num23 + rectangle3.Height - (int) (num25 / num21);
-      pointList1.Add(point);
-      // This runs before nullable1 is set for the current pair, so the first comparison happens at
+      // 0..100 over 200 pixels, one pixel is 0.5, so 50 lands 100 pixels above the bottom.
+      // nTechnicalMinPixels shifts by the range minimum: with -50..50 it is -100, so -50 lands on
+      // the bottom edge.
+      point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dY / dTechnicalPerPixel);
+      lstLinePixels.Add(point);
+      // This runs before bRising is set for the current pair, so the first comparison happens at
       // the third point. The curve stays valid only while every later step keeps the direction of
       // the first step. An equal Y value also breaks it.
-      if (flag1 && nullable1.HasValue)
-        flag1 = nullable1.Value ? (double) this.m_lstLinePoints[pointList1.Count - 2].Y < (double) this.m_lstLinePoints[pointList1.Count - 1].Y : (double) this.m_lstLinePoints[pointList1.Count - 2].Y > (double) this.m_lstLinePoints[pointList1.Count - 1].Y;
+      if (bValid && bRising.HasValue)
+        bValid = bRising.Value ? (double) this.m_lstLinePoints[lstLinePixels.Count - 2].Y < (double) this.m_lstLinePoints[lstLinePixels.Count - 1].Y : (double) this.m_lstLinePoints[lstLinePixels.Count - 2].Y > (double) this.m_lstLinePoints[lstLinePixels.Count - 1].Y;
       // The direction of the first step is fixed from the first two points. With exactly two
       // points, only a flat line counts as invalid.
-      if (pointList1.Count == 2)
+      if (lstLinePixels.Count == 2)
       {
-        nullable1 = new bool?((double) this.m_lstLinePoints[0].Y < (double) this.m_lstLinePoints[1].Y);
+        bRising = new bool?((double) this.m_lstLinePoints[0].Y < (double) this.m_lstLinePoints[1].Y);
         if (this.m_lstLinePoints.Count == 2)
-          flag1 = (double) this.m_lstLinePoints[pointList1.Count - 2].Y != (double) this.m_lstLinePoints[pointList1.Count - 1].Y;
+          bValid = (double) this.m_lstLinePoints[lstLinePixels.Count - 2].Y != (double) this.m_lstLinePoints[lstLinePixels.Count - 1].Y;
       }
     }
-    if (pointList1.Count >= 2 && this.m_lstLinePoints.Count == pointList1.Count)
+    if (lstLinePixels.Count >= 2 && this.m_lstLinePoints.Count == lstLinePixels.Count)
     {
       if (!this.m_bPolynomialTabular)
       {
@@ -515,100 +516,100 @@ internal class LinearizationGraph : UserControl
         // segment, extended, meets the technical limit. That limit is the minimum if the segment
         // rises and the maximum if it falls, so the line spans the whole technical range. This
         // happens when the point lies outside the plot or strictly inside the technical range.
-        if (!rectangle3.Contains(pointList1[0]) || this.m_lstLinePoints[0].Y > this.m_dTechnicalRangeMin && this.m_lstLinePoints[0].Y < this.m_dTechnicalRangeMax)
+        if (!rectPlot.Contains(lstLinePixels[0]) || this.m_lstLinePoints[0].Y > this.m_dTechnicalRangeMin && this.m_lstLinePoints[0].Y < this.m_dTechnicalRangeMax)
         {
           PointD pt1 = this.m_lstLinePoints[0];
           PointD pt2 = this.m_lstLinePoints[1];
-          double num27 = this.m_dTechnicalRangeMin;
+          double dTechnicalLimit = this.m_dTechnicalRangeMin;
           if (pt2.Y < pt1.Y)
-            num27 = this.m_dTechnicalRangeMax;
-          double xvalueAtY1 = LinearizationGraph.GetXValueAtY(pt1, pt2, num27);
-          if (!double.IsNaN(num3))
+            dTechnicalLimit = this.m_dTechnicalRangeMax;
+          double dXAtLimit = LinearizationGraph.GetXValueAtY(pt1, pt2, dTechnicalLimit);
+          if (!double.IsNaN(dDeviationSlope))
           {
             // In deviation mode the new endpoint's Y must be converted like every other point.
-            double num28 = num27 - xvalueAtY1 * num3 - num4;
-            num27 = num28;
+            double dDeviationLimit = dTechnicalLimit - dXAtLimit * dDeviationSlope - dDeviationOffset;
+            dTechnicalLimit = dDeviationLimit;
           }
-          if (!double.IsNaN(xvalueAtY1))
+          if (!double.IsNaN(dXAtLimit))
           {
             System.Drawing.Point point = default (System.Drawing.Point);
-            point.X = rectangle3.Left - num24 + (int) (xvalueAtY1 / num22);
-            point.Y = rectangle3.Top + num23 + rectangle3.Height - (int) (num27 / num21);
+            point.X = rectPlot.Left - nElectricalMinPixels + (int) (dXAtLimit / dElectricalPerPixel);
+            point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dTechnicalLimit / dTechnicalPerPixel);
             // Keeps the extended endpoint within the 16-bit range that the marker points below are
             // also limited to.
             point.X = Math.Min(32767, point.X);
             point.X = Math.Max((int) short.MinValue, point.X);
             point.Y = Math.Min(32767, point.Y);
             point.Y = Math.Max((int) short.MinValue, point.Y);
-            pointList1[0] = point;
+            lstLinePixels[0] = point;
           }
         }
         // Same extension at the last segment, towards the maximum if it rises and the minimum if
         // it falls.
-        if (!rectangle3.Contains(pointList1[pointList1.Count - 1]) || this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].Y > this.m_dTechnicalRangeMin && this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].Y < this.m_dTechnicalRangeMax)
+        if (!rectPlot.Contains(lstLinePixels[lstLinePixels.Count - 1]) || this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].Y > this.m_dTechnicalRangeMin && this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].Y < this.m_dTechnicalRangeMax)
         {
           PointD pt1 = this.m_lstLinePoints[this.m_lstLinePoints.Count - 2];
           PointD pt2 = this.m_lstLinePoints[this.m_lstLinePoints.Count - 1];
-          double num29 = this.m_dTechnicalRangeMax;
+          double dTechnicalLimit = this.m_dTechnicalRangeMax;
           if (pt2.Y < pt1.Y)
-            num29 = this.m_dTechnicalRangeMin;
-          double xvalueAtY2 = LinearizationGraph.GetXValueAtY(pt1, pt2, num29);
-          if (!double.IsNaN(num3))
+            dTechnicalLimit = this.m_dTechnicalRangeMin;
+          double dXAtLimit = LinearizationGraph.GetXValueAtY(pt1, pt2, dTechnicalLimit);
+          if (!double.IsNaN(dDeviationSlope))
           {
-            double num30 = num29 - xvalueAtY2 * num3 - num4;
-            num29 = num30;
+            double dDeviationLimit = dTechnicalLimit - dXAtLimit * dDeviationSlope - dDeviationOffset;
+            dTechnicalLimit = dDeviationLimit;
           }
-          if (!double.IsNaN(xvalueAtY2))
+          if (!double.IsNaN(dXAtLimit))
           {
             System.Drawing.Point point = default (System.Drawing.Point);
-            point.X = rectangle3.Left - num24 + (int) (xvalueAtY2 / num22);
-            point.Y = rectangle3.Top + num23 + rectangle3.Height - (int) (num29 / num21);
+            point.X = rectPlot.Left - nElectricalMinPixels + (int) (dXAtLimit / dElectricalPerPixel);
+            point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dTechnicalLimit / dTechnicalPerPixel);
             point.X = Math.Min(32767, point.X);
             point.X = Math.Max((int) short.MinValue, point.X);
             point.Y = Math.Min(32767, point.Y);
             point.Y = Math.Max((int) short.MinValue, point.Y);
-            pointList1[pointList1.Count - 1] = point;
+            lstLinePixels[lstLinePixels.Count - 1] = point;
           }
         }
       }
-      Pen pen3;
-      if (flag1)
-        pen3 = new Pen(ColorHelper.SELDAVIK_LIGHT_BLUE, 1f);
+      Pen penLine;
+      if (bValid)
+        penLine = new Pen(ColorHelper.SELDAVIK_LIGHT_BLUE, 1f);
       else
-        pen3 = new Pen(Color.Red, 1f);
-      Rectangle rect = rectangle3;
-      rect.Inflate(1, 1);
-      e.Graphics.SetClip(rect);
-      e.Graphics.DrawLines(pen3, pointList1.ToArray());
+        penLine = new Pen(Color.Red, 1f);
+      Rectangle rectLineClip = rectPlot;
+      rectLineClip.Inflate(1, 1);
+      e.Graphics.SetClip(rectLineClip);
+      e.Graphics.DrawLines(penLine, lstLinePixels.ToArray());
       e.Graphics.ResetClip();
-      pen3.Dispose();
+      penLine.Dispose();
     }
     else
-      flag1 = false;
+      bValid = false;
     // Validity is only re-evaluated here, during paint. A paint that returns early above keeps the
     // previous state.
-    this.SensorLinearizationValid = flag1;
-    List<System.Drawing.Point> pointList2 = new List<System.Drawing.Point>();
+    this.SensorLinearizationValid = bValid;
+    List<System.Drawing.Point> lstMarkerPixels = new List<System.Drawing.Point>();
     foreach (PointD lstPoint in this.m_lstPoints)
     {
       System.Drawing.Point point = default (System.Drawing.Point);
-      point.X = rectangle3.Left - num24 + (int) (lstPoint.X / num22);
-      double num31 = lstPoint.Y;
-      if (!double.IsNaN(num3))
+      point.X = rectPlot.Left - nElectricalMinPixels + (int) (lstPoint.X / dElectricalPerPixel);
+      double dY = lstPoint.Y;
+      if (!double.IsNaN(dDeviationSlope))
       {
-        double num32 = lstPoint.Y - lstPoint.X * num3 - num4;
-        num31 = num32;
+        double dDeviationY = lstPoint.Y - lstPoint.X * dDeviationSlope - dDeviationOffset;
+        dY = dDeviationY;
       }
-      point.Y = rectangle3.Top + num23 + rectangle3.Height - (int) (num31 / num21);
+      point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dY / dTechnicalPerPixel);
       // Markers outside the 16-bit coordinate range are dropped.
       if (point.X <= (int) short.MaxValue && point.X >= (int) short.MinValue && point.Y <= (int) short.MaxValue && point.Y >= (int) short.MinValue)
-        pointList2.Add(point);
+        lstMarkerPixels.Add(point);
     }
-    Rectangle rect1 = rectangle3;
+    Rectangle rectMarkerClip = rectPlot;
     // The clip is 5 pixels wider than the plot, so a dot centered on the edge is not cut off.
-    rect1.Inflate(5, 5);
-    e.Graphics.SetClip(rect1);
-    foreach (System.Drawing.Point ptPoint in pointList2)
+    rectMarkerClip.Inflate(5, 5);
+    e.Graphics.SetClip(rectMarkerClip);
+    foreach (System.Drawing.Point ptPoint in lstMarkerPixels)
       this.DrawPoint(e.Graphics, ptPoint);
     e.Graphics.ResetClip();
   }
@@ -636,63 +637,63 @@ internal class LinearizationGraph : UserControl
   /// <param name="nDiv">Number of divisions</param>
   public void RoundLinearScale(ref double dStart, ref double dEnd, int nDiv)
   {
-    int num1 = 5;
-    double num2 = 0.0;
-    double num3 = 0.0;
-    double num4 = 0.0;
+    int nMaxTries = 5;
+    double dStep = 0.0;
+    double dScaleStart = 0.0;
+    double dScaleEnd = 0.0;
     if (nDiv < 2)
       return;
-    double num5 = dEnd - dStart;
+    double dRange = dEnd - dStart;
     // An empty or reversed range becomes nDiv wide, ending half of nDiv above dEnd: 0..0 with 10
     // divisions gives -5..5.
-    if (num5 <= 0.0)
+    if (dRange <= 0.0)
     {
       dEnd += (double) (nDiv / 2);
       dStart = dEnd - (double) nDiv;
-      num5 = dEnd - dStart;
+      dRange = dEnd - dStart;
     }
-    if (double.IsInfinity(num5))
+    if (double.IsInfinity(dRange))
     {
       dStart = 0.0;
       dEnd = (double) nDiv;
-      num5 = dEnd - dStart;
+      dRange = dEnd - dStart;
     }
     // The step is a whole number times a power of ten, tried up to 5 times. The whole number grows
     // by 1 (by 10 above 9.5) until nDiv steps from the rounded start reach dEnd. Example: 0.3..9.2
     // over 10 divisions tries 0.9 (reaching only 9.0), then 1.0, giving 0..10.
-    double num7 = num5 / (double) nDiv;
-    if (num7 <= 0.0)
+    double dRawStep = dRange / (double) nDiv;
+    if (dRawStep <= 0.0)
       return;
-    double a = Math.Floor(Math.Log10(num7));
-    double num8 = Math.Pow(10.0, a);
-    double num9 = Math.Ceiling(num7 / num8);
-    double num10 = 0.0;
-    double num11 = 1.0 * (double) nDiv;
+    double a = Math.Floor(Math.Log10(dRawStep));
+    double dPowerOfTen = Math.Pow(10.0, a);
+    double dMultiplier = Math.Ceiling(dRawStep / dPowerOfTen);
+    double dLeadDivisions = 0.0;
+    double dDivisions = 1.0 * (double) nDiv;
     int index;
-    for (index = 0; index < num1; ++index)
+    for (index = 0; index < nMaxTries; ++index)
     {
-      num2 = num8 * num9;
-      long num12 = (long) Math.Floor((dStart - num2 * num10) / num2);
-      num3 = (double) num12 * num2 + num10 * num2;
-      num4 = num3 + (num11 - num10) * num2;
-      a = num4 - dEnd;
+      dStep = dPowerOfTen * dMultiplier;
+      long nStartSteps = (long) Math.Floor((dStart - dStep * dLeadDivisions) / dStep);
+      dScaleStart = (double) nStartSteps * dStep + dLeadDivisions * dStep;
+      dScaleEnd = dScaleStart + (dDivisions - dLeadDivisions) * dStep;
+      a = dScaleEnd - dEnd;
       if (a >= 0.0)
         break;
-      num9 += num9 > 9.5 ? 10.0 : 1.0;
+      dMultiplier += dMultiplier > 9.5 ? 10.0 : 1.0;
     }
-    if (index < num1)
+    if (index < nMaxTries)
     {
       // Shifts down by whole steps to roughly center the spare room.
-      double num13 = num2 * Math.Floor(a / (2.0 * num2));
-      dStart = num3 - num13;
-      dEnd = num4 - num13;
+      double dShift = dStep * Math.Floor(a / (2.0 * dStep));
+      dStart = dScaleStart - dShift;
+      dEnd = dScaleEnd - dShift;
     }
     else
     {
       // No try reached dEnd, so both ends are padded evenly to nDiv of the first step.
-      num9 = Math.Ceiling(num7 / num8);
-      num2 = num8 * num9;
-      a = (num11 - num10) * num2 - (dEnd - dStart);
+      dMultiplier = Math.Ceiling(dRawStep / dPowerOfTen);
+      dStep = dPowerOfTen * dMultiplier;
+      a = (dDivisions - dLeadDivisions) * dStep - (dEnd - dStart);
       dStart -= a / 2.0;
       dEnd += a / 2.0;
     }
