@@ -68,8 +68,7 @@ namespace Perception.SensorImporter {
                         } else {
                             // Math.Round rounds halves to even: 2.5 gives 2 and 3.5 gives 4. Text
                             // that does not parse gives 0.
-                            int iVal = (int)Math.Round(dVal, 0);
-                            return iVal;
+                            return (int)Math.Round(dVal, 0);
                         }
                     }
                     catch (Exception ex) {

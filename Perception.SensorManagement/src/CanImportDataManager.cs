@@ -200,8 +200,7 @@ namespace Perception.SensorManagement
         /// </summary>
         private static string FullTrim(string inputStr)
         {
-            string trimmed = Regex.Replace(inputStr.Trim(), @"\s+", " ");
-            return trimmed;
+            return Regex.Replace(inputStr.Trim(), @"\s+", " ");
         }
 
         /// <summary>

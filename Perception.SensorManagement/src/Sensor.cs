@@ -1710,8 +1710,7 @@ namespace Perception.SensorManagement
 			try
 			{
 				var ms = new MemoryStream(byteArrayIn);
-				System.Drawing.Image returnImage = System.Drawing.Image.FromStream(ms);
-				return returnImage;
+				return System.Drawing.Image.FromStream(ms);
 			}
 			catch (Exception exc)
 			{

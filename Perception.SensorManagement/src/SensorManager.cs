@@ -278,8 +278,7 @@ namespace Perception.SensorManagement
             // After AddGroups has run, the first entry is the copy of readOnlyGroup itself.
             // First() throws when readOnlyGroup is null, because the dictionary is then empty.
             SensorGroup group = foundGroups.Values.First() as SensorGroup;
-            ISensorGroup newGroup = group.Groups.CreateGroup(string.Empty);
-            return newGroup;
+            return group.Groups.CreateGroup(string.Empty);
         }
 
         /// <summary>

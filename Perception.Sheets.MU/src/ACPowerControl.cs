@@ -299,8 +299,7 @@ namespace Perception.Sheets.MU
         {
             get
             {
-                BurdenResistor hbr = muSel_HBR.SelectedItem as BurdenResistor;
-                return hbr;
+                return muSel_HBR.SelectedItem as BurdenResistor;
             }
         }
         private Recorder SelectedGENRecorder

@@ -839,8 +839,7 @@ namespace Perception.Sheets.MU
       {
       get
         {
-        Perception.MU.Calculations.BurdenResistor hbr = this.muSel_HBR.SelectedItem as Perception.MU.Calculations.BurdenResistor;
-        return hbr;
+        return this.muSel_HBR.SelectedItem as Perception.MU.Calculations.BurdenResistor;
         }
       }//PRIVATE Perception.MU.Calculations.BurdenResistor SelectedBurdenResistor{get}
 

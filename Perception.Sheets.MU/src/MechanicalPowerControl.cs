@@ -1380,8 +1380,7 @@ namespace Perception.Sheets.MU
             {
                 return 0;
             }
-            int P_N = (int)value;
-            return (P_N);
+            return (int)value;
         }
 
         void ShowResults(Calculator calculator)

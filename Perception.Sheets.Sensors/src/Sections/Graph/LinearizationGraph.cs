@@ -366,8 +366,7 @@ internal class LinearizationGraph : UserControl
     if (this.RelativeDeviation && (this.m_LinConversionType == SensorLinConversionType.slctMultiLinearSegment || this.m_LinConversionType == SensorLinConversionType.slctPolynomial) && this.m_lstLinePoints.Count >= 2)
     {
       dDeviationSlope = (this.m_lstLinePoints[0].Y - this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].Y) / (this.m_lstLinePoints[0].X - this.m_lstLinePoints[this.m_lstLinePoints.Count - 1].X);
-      double dFirstLineValue = this.m_lstLinePoints[0].X * dDeviationSlope;
-      dDeviationOffset = -(dFirstLineValue - this.m_lstLinePoints[0].Y);
+      dDeviationOffset = -(this.m_lstLinePoints[0].X * dDeviationSlope - this.m_lstLinePoints[0].Y);
       dTechnicalRangeMin = double.MaxValue;
       dTechnicalRangeMax = double.MinValue;
       foreach (PointD lstLinePoint in this.m_lstLinePoints)
@@ -485,8 +484,7 @@ internal class LinearizationGraph : UserControl
       double dY = pointD.Y;
       if (!double.IsNaN(dDeviationSlope))
       {
-        double dDeviationY = pointD.Y - pointD.X * dDeviationSlope - dDeviationOffset;
-        dY = dDeviationY;
+        dY = pointD.Y - pointD.X * dDeviationSlope - dDeviationOffset;
       }
       // Maps a technical value to a pixel row, with the high end at the top. With a range of
       // 0..100 over 200 pixels, one pixel is 0.5, so 50 lands 100 pixels above the bottom.
@@ -527,8 +525,7 @@ internal class LinearizationGraph : UserControl
           if (!double.IsNaN(dDeviationSlope))
           {
             // In deviation mode the new endpoint's Y must be converted like every other point.
-            double dDeviationLimit = dTechnicalLimit - dXAtLimit * dDeviationSlope - dDeviationOffset;
-            dTechnicalLimit = dDeviationLimit;
+            dTechnicalLimit = dTechnicalLimit - dXAtLimit * dDeviationSlope - dDeviationOffset;
           }
           if (!double.IsNaN(dXAtLimit))
           {
@@ -556,8 +553,7 @@ internal class LinearizationGraph : UserControl
           double dXAtLimit = LinearizationGraph.GetXValueAtY(pt1, pt2, dTechnicalLimit);
           if (!double.IsNaN(dDeviationSlope))
           {
-            double dDeviationLimit = dTechnicalLimit - dXAtLimit * dDeviationSlope - dDeviationOffset;
-            dTechnicalLimit = dDeviationLimit;
+            dTechnicalLimit = dTechnicalLimit - dXAtLimit * dDeviationSlope - dDeviationOffset;
           }
           if (!double.IsNaN(dXAtLimit))
           {
@@ -597,8 +593,7 @@ internal class LinearizationGraph : UserControl
       double dY = lstPoint.Y;
       if (!double.IsNaN(dDeviationSlope))
       {
-        double dDeviationY = lstPoint.Y - lstPoint.X * dDeviationSlope - dDeviationOffset;
-        dY = dDeviationY;
+        dY = lstPoint.Y - lstPoint.X * dDeviationSlope - dDeviationOffset;
       }
       point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dY / dTechnicalPerPixel);
       // Markers outside the 16-bit coordinate range are dropped.
