@@ -413,7 +413,7 @@ namespace Perception.SensorImporter
             if ((iCollection < 0) || (iCollection > sensorManager.DatabaseCollections.Count))
                 return;
 
-            PerceptionCommon.ISensorDatabase sensorColl = (PerceptionCommon.ISensorDatabase)sensorManager.DatabaseCollections[iCollection];
+            PerceptionCommon.ISensorDatabase sensorColl = sensorManager.DatabaseCollections[iCollection];
             GetSensorGroupsList(sensorColl.Groups, ref SensorGroupList);
         }
 

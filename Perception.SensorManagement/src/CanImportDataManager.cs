@@ -597,7 +597,7 @@ namespace Perception.SensorManagement
 
             //Raw Value Format
             canSensor.SetSetting(SensorSettingType.CanSignalRawValFormat,
-                (int)ComputeRawValueFormat(factorySignalName, rawValueSubTokens, sigValTypes, messageData));
+                ComputeRawValueFormat(factorySignalName, rawValueSubTokens, sigValTypes, messageData));
 
 
             //Y = mX + b

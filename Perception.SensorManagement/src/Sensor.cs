@@ -492,7 +492,7 @@ namespace Perception.SensorManagement
                         {
                             if (LinearizationData[1] is double)
                             {
-                                double y = (double)LinearizationData[1];
+                                double y = LinearizationData[1];
                                 y = usElectrical.BaseToDerived(y);
                                 LinearizationData[1] = y;
                             }
@@ -502,14 +502,14 @@ namespace Perception.SensorManagement
                         {
                             if (LinearizationData[1] is double)
                             {
-                                double y = (double)LinearizationData[1];
+                                double y = LinearizationData[1];
                                 y = usScaling.DerivedToBase(y);
                                 LinearizationData[1] = y;
                             }
 
                             if (LinearizationData[0] is double)
                             {
-                                double y = (double)LinearizationData[0];
+                                double y = LinearizationData[0];
                                 y = usScaling.DerivedToBase(y);
                                 LinearizationData[0] = y;
                             }
@@ -550,7 +550,7 @@ namespace Perception.SensorManagement
                             // fMul
                             if (LinearizationData[1] is double)
                             {
-                                double y = (double)LinearizationData[1];
+                                double y = LinearizationData[1];
                                 y = usElectrical.BaseToDerived(y);
                                 LinearizationData[1] = y;
                             }
@@ -561,7 +561,7 @@ namespace Perception.SensorManagement
                             // fMul
                             if (LinearizationData[1] is double)
                             {
-                                double y = (double)LinearizationData[1];
+                                double y = LinearizationData[1];
                                 y = usScaling.DerivedToBase(y);
                                 LinearizationData[1] = y;
                             }
@@ -569,7 +569,7 @@ namespace Perception.SensorManagement
                             // fOfs
                             if (LinearizationData[0] is double)
                             {
-                                double y = (double)LinearizationData[0];
+                                double y = LinearizationData[0];
                                 y = usScaling.DerivedToBase(y);
                                 LinearizationData[0] = y;
                             }
@@ -638,7 +638,7 @@ namespace Perception.SensorManagement
 
 					// The rename event of the old group is unhooked here, and the event of the new
 					// group is hooked at the end.
-					UnhookGroup(m_group as SensorGroup);
+					UnhookGroup(m_group);
 
 					SensorGroup oldGroup = m_group;
 
@@ -669,7 +669,7 @@ namespace Perception.SensorManagement
 					Modified |= SensorModifiedMask.Parent;
 					// connect the group with all sensors under it
 					//
-					HookGroup(m_group as SensorGroup);
+					HookGroup(m_group);
 				}
 				catch (Exception exc)
 				{
@@ -2108,15 +2108,15 @@ namespace Perception.SensorManagement
 			// parsed counts as "no requirement".
 			if (newVal is int)
 			{
-				d = (double)(int)newVal;
+				d = (int)newVal;
 			}
 			if (newVal is short)
 			{
-				d = (double)(short)newVal;
+				d = (short)newVal;
 			}
 			else if (newVal is long)
 			{
-				d = (double)(long)newVal;
+				d = (long)newVal;
 			}
 			else if (newVal is double)
 			{

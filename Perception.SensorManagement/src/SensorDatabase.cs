@@ -141,7 +141,7 @@ namespace Perception.SensorManagement
 
     public ISensor GetSensorByUniqueName(String uniqueSensorName)
     {
-      return (ISensor)m_sensors[uniqueSensorName];
+      return m_sensors[uniqueSensorName];
     }
 
     public ReadOnlyCollection<ISensorGroup> GetAllGroups()

@@ -217,7 +217,7 @@ namespace Perception.SensorManagement
                         for (int i = 0; i < scalingPoints.Length; i++)
                         {
                             if (i > highestIndex)
-                                highestIndex = (double)i;
+                                highestIndex = i;
                         }
                         // Uses the same "count~c0~c1~...~unit" layout as the N-point case. The
                         // count comes first and the coefficients follow in index order.

@@ -401,7 +401,7 @@
                                 unitData = 0;
                             }
                         }
-                        this.SetSetting(SensorSettingType.ProbeUnitData, (object)unitData);
+                        this.SetSetting(SensorSettingType.ProbeUnitData, unitData);
 
                         #endregion Unit-data (if multiple variants of probe)
                     }

@@ -610,7 +610,7 @@ namespace Perception.Sheets.MU
                         {
                             if ( !error )
                             {
-                                msg = string.Format(Resources.IDS_DC_IncorrectPower, p_t, hbr.ContinuousPower, ((BaseSensor)hbr).Name);
+                                msg = string.Format(Resources.IDS_DC_IncorrectPower, p_t, hbr.ContinuousPower, hbr.Name);
                             }
                             error = true;
                         }

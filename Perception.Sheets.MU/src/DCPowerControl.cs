@@ -1383,7 +1383,7 @@ namespace Perception.Sheets.MU
               {
               if (error == false)
                 msg = String.Format(Perception.Sheets.MU.Properties.Resources.IDS_DC_IncorrectPower,
-                                    burden_power, hbr.ContinuousPower, ((Perception.MU.Calculations.BaseSensor)hbr).Name);
+                                    burden_power, hbr.ContinuousPower, hbr.Name);
               error = true;
               }
             }

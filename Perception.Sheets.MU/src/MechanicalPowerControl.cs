@@ -787,7 +787,7 @@ namespace Perception.Sheets.MU
 
                 // Only indices 1 to 3 pick a speed list (Speed1 to Speed3). Any other index,
                 // including 0 and -1, flags an error and leaves n_nom as NaN.
-                int pOption = ((int)muSel_SpeedOption.SelectedIndex);
+                int pOption = muSel_SpeedOption.SelectedIndex;
 
                 if (pOption == 1)
                 {

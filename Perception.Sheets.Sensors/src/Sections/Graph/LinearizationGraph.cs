@@ -168,12 +168,12 @@ internal class LinearizationGraph : UserControl
     if (lstValues == null || lstValues.Count < 2)
       return;
     int nSamples = 100;
-    double dStep = (this.m_dElectricalRangeMax - this.m_dElectricalRangeMin) / (double) (nSamples - 1);
+    double dStep = (this.m_dElectricalRangeMax - this.m_dElectricalRangeMin) / (nSamples - 1);
     this.m_dTechnicalRangeMin = double.MaxValue;
     this.m_dTechnicalRangeMax = double.MinValue;
     for (int index = 0; index < nSamples; ++index)
     {
-      double xVal = this.m_dElectricalRangeMin + (double) index * dStep;
+      double xVal = this.m_dElectricalRangeMin + index * dStep;
       double val = this.CalculatePolynomialYVal(xVal, lstValues);
       if (!double.IsNaN(xVal) && !double.IsNaN(val))
       {
@@ -340,7 +340,7 @@ internal class LinearizationGraph : UserControl
     int nHighestPower = lstValues.Count - 1;
     double yVal = lstValues[0];
     for (int index = 1; index <= nHighestPower; ++index)
-      yVal += lstValues[index] * Math.Pow(xVal, (double) index);
+      yVal += lstValues[index] * Math.Pow(xVal, index);
     return yVal;
   }
 
@@ -389,7 +389,7 @@ internal class LinearizationGraph : UserControl
     // match the ones drawn below.
     for (int index = 0; index <= 10; ++index)
     {
-      double dElectricalValue = dElectricalRangeMin + (double) index * dElectricalLabelStep;
+      double dElectricalValue = dElectricalRangeMin + index * dElectricalLabelStep;
       string str = FloatingPoint.ConvertDoubleToStringTrimmed(dElectricalValue, 4, this.m_strElectricalUnits).Trim();
       int nHeight = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Height);
       if (nHeight > nXLabelHeight)
@@ -399,7 +399,7 @@ internal class LinearizationGraph : UserControl
     double dTechnicalLabelStep = (dTechnicalRangeMax - dTechnicalRangeMin) / 10.0;
     for (int index = 0; index <= 10; ++index)
     {
-      double dTechnicalValue = dTechnicalRangeMin + (double) index * dTechnicalLabelStep;
+      double dTechnicalValue = dTechnicalRangeMin + index * dTechnicalLabelStep;
       string str = FloatingPoint.ConvertDoubleToStringTrimmed(dTechnicalValue, 4, this.m_strTechnicalUnits).Trim();
       int nWidth = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Width);
       if (nWidth > nYLabelWidth)
@@ -416,18 +416,18 @@ internal class LinearizationGraph : UserControl
     Rectangle rectYUnits = new Rectangle(this.pictureBox1.Left, this.pictureBox1.Bottom, this.pictureBox1.Width, this.Height - this.pictureBox1.Bottom);
     format.Alignment = StringAlignment.Far;
     format.LineAlignment = StringAlignment.Center;
-    e.Graphics.DrawString(this.m_strElectricalUnits, this.Font, (Brush) solidBrush, (RectangleF) rectXUnits, format);
+    e.Graphics.DrawString(this.m_strElectricalUnits, this.Font, solidBrush, (RectangleF) rectXUnits, format);
     format.Alignment = StringAlignment.Near;
     format.LineAlignment = StringAlignment.Center;
     string strYUnits = this.m_strTechnicalUnits;
     if (!double.IsNaN(dDeviationSlope))
-      strYUnits = string.Format(Resources.IDS_RELATIVE_DEVIATION, (object) this.m_strTechnicalUnits);
+      strYUnits = string.Format(Resources.IDS_RELATIVE_DEVIATION, this.m_strTechnicalUnits);
     SizeF sizeF = e.Graphics.MeasureString(strYUnits, this.Font, rectYUnits.Height, format);
     // The text is rotated to read upward, starting its own length below pictureBox1, so it ends
     // just under the arrow.
-    e.Graphics.TranslateTransform((float) (rectYUnits.X + rectYUnits.Width / 2), (float) this.pictureBox1.Bottom + sizeF.Width);
+    e.Graphics.TranslateTransform(rectYUnits.X + rectYUnits.Width / 2, this.pictureBox1.Bottom + sizeF.Width);
     e.Graphics.RotateTransform(270f);
-    e.Graphics.DrawString(strYUnits, this.Font, (Brush) solidBrush, 0.0f, 0.0f, format);
+    e.Graphics.DrawString(strYUnits, this.Font, solidBrush, 0.0f, 0.0f, format);
     e.Graphics.ResetTransform();
     e.Graphics.DrawRectangle(penGrid, rectPlot);
     int nLastLabelRight = int.MinValue;
@@ -437,15 +437,15 @@ internal class LinearizationGraph : UserControl
     double dElectricalGridStep = (dElectricalRangeMax - dElectricalRangeMin) / 10.0;
     for (int index = 0; index <= 10; ++index)
     {
-      double dElectricalValue = dElectricalRangeMin + (double) index * dElectricalGridStep;
+      double dElectricalValue = dElectricalRangeMin + index * dElectricalGridStep;
       string str = FloatingPoint.ConvertDoubleToStringTrimmed(dElectricalValue, 4, this.m_strElectricalUnits).Trim();
       int nWidth = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Width);
-      int nX = (int) ((double) rectXLabels.Left + (double) index * dXPixelsPerDivision);
+      int nX = (int) (rectXLabels.Left + index * dXPixelsPerDivision);
       Rectangle rectLabel = new Rectangle(nX - nWidth / 2, rectXLabels.Top, nWidth, rectXLabels.Height);
       // A label that would overlap the previous one is skipped; its grid line is still drawn.
       if (rectLabel.Left > nLastLabelRight)
       {
-        e.Graphics.DrawString(str, this.Font, (Brush) solidBrush, (RectangleF) rectLabel, format);
+        e.Graphics.DrawString(str, this.Font, solidBrush, (RectangleF) rectLabel, format);
         nLastLabelRight = rectLabel.Right;
       }
       e.Graphics.DrawLine(penGrid, nX, rectPlot.Top, nX, rectPlot.Bottom);
@@ -457,17 +457,17 @@ internal class LinearizationGraph : UserControl
     double dTechnicalGridStep = (dTechnicalRangeMax - dTechnicalRangeMin) / 10.0;
     for (int index = 0; index <= 10; ++index)
     {
-      double dTechnicalValue = dTechnicalRangeMin + (double) index * dTechnicalGridStep;
+      double dTechnicalValue = dTechnicalRangeMin + index * dTechnicalGridStep;
       string str = FloatingPoint.ConvertDoubleToStringTrimmed(dTechnicalValue, 4, this.m_strTechnicalUnits).Trim();
       int nHeight = (int) Math.Ceiling((double) e.Graphics.MeasureString(str, this.Font, this.Width, format).Height);
-      int nY = (int) ((double) rectYLabels.Bottom - (double) index * dYPixelsPerDivision);
+      int nY = (int) (rectYLabels.Bottom - index * dYPixelsPerDivision);
       Rectangle rectLabel = new Rectangle(rectYLabels.Left, nY - nHeight / 2, rectYLabels.Width, nHeight);
-      e.Graphics.DrawString(str, this.Font, (Brush) solidBrush, (RectangleF) rectLabel, format);
+      e.Graphics.DrawString(str, this.Font, solidBrush, (RectangleF) rectLabel, format);
       e.Graphics.DrawLine(penGrid, rectPlot.Left, nY, rectPlot.Right, nY);
       e.Graphics.DrawLine(penTick, rectPlot.Left - 2, nY, rectPlot.Left + 2, nY);
     }
-    double dTechnicalPerPixel = (dTechnicalRangeMax - dTechnicalRangeMin) / (double) Math.Max(1, rectPlot.Height);
-    double dElectricalPerPixel = (dElectricalRangeMax - dElectricalRangeMin) / (double) Math.Max(1, rectPlot.Width);
+    double dTechnicalPerPixel = (dTechnicalRangeMax - dTechnicalRangeMin) / Math.Max(1, rectPlot.Height);
+    double dElectricalPerPixel = (dElectricalRangeMax - dElectricalRangeMin) / Math.Max(1, rectPlot.Width);
     int nTechnicalMinPixels = (int) (dTechnicalRangeMin / dTechnicalPerPixel);
     int nElectricalMinPixels = (int) (dElectricalRangeMin / dElectricalPerPixel);
     bool bValid = true;
@@ -535,9 +535,9 @@ internal class LinearizationGraph : UserControl
             // Keeps the extended endpoint within the 16-bit range that the marker points below are
             // also limited to.
             point.X = Math.Min(32767, point.X);
-            point.X = Math.Max((int) short.MinValue, point.X);
+            point.X = Math.Max(short.MinValue, point.X);
             point.Y = Math.Min(32767, point.Y);
-            point.Y = Math.Max((int) short.MinValue, point.Y);
+            point.Y = Math.Max(short.MinValue, point.Y);
             lstLinePixels[0] = point;
           }
         }
@@ -561,9 +561,9 @@ internal class LinearizationGraph : UserControl
             point.X = rectPlot.Left - nElectricalMinPixels + (int) (dXAtLimit / dElectricalPerPixel);
             point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dTechnicalLimit / dTechnicalPerPixel);
             point.X = Math.Min(32767, point.X);
-            point.X = Math.Max((int) short.MinValue, point.X);
+            point.X = Math.Max(short.MinValue, point.X);
             point.Y = Math.Min(32767, point.Y);
-            point.Y = Math.Max((int) short.MinValue, point.Y);
+            point.Y = Math.Max(short.MinValue, point.Y);
             lstLinePixels[lstLinePixels.Count - 1] = point;
           }
         }
@@ -597,7 +597,7 @@ internal class LinearizationGraph : UserControl
       }
       point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dY / dTechnicalPerPixel);
       // Markers outside the 16-bit coordinate range are dropped.
-      if (point.X <= (int) short.MaxValue && point.X >= (int) short.MinValue && point.Y <= (int) short.MaxValue && point.Y >= (int) short.MinValue)
+      if (point.X <= short.MaxValue && point.X >= short.MinValue && point.Y <= short.MaxValue && point.Y >= short.MinValue)
         lstMarkerPixels.Add(point);
     }
     Rectangle rectMarkerClip = rectPlot;
@@ -611,7 +611,7 @@ internal class LinearizationGraph : UserControl
 
   private void DrawPoint(Graphics graphics, System.Drawing.Point ptPoint)
   {
-    Image image = (Image) Resources.balletje_9x9;
+    Image image = Resources.balletje_9x9;
     // The 4-pixel offset centers a 9-pixel dot on the point.
     Rectangle destRect = new Rectangle(ptPoint.X - 4, ptPoint.Y - 4, image.Width, image.Height);
     graphics.DrawImageUnscaledAndClipped(image, destRect);
@@ -643,33 +643,33 @@ internal class LinearizationGraph : UserControl
     // divisions gives -5..5.
     if (dRange <= 0.0)
     {
-      dEnd += (double) (nDiv / 2);
-      dStart = dEnd - (double) nDiv;
+      dEnd += nDiv / 2;
+      dStart = dEnd - nDiv;
       dRange = dEnd - dStart;
     }
     if (double.IsInfinity(dRange))
     {
       dStart = 0.0;
-      dEnd = (double) nDiv;
+      dEnd = nDiv;
       dRange = dEnd - dStart;
     }
     // The step is a whole number times a power of ten, tried up to 5 times. The whole number grows
     // by 1 (by 10 above 9.5) until nDiv steps from the rounded start reach dEnd. Example: 0.3..9.2
     // over 10 divisions tries 0.9 (reaching only 9.0), then 1.0, giving 0..10.
-    double dRawStep = dRange / (double) nDiv;
+    double dRawStep = dRange / nDiv;
     if (dRawStep <= 0.0)
       return;
     double a = Math.Floor(Math.Log10(dRawStep));
     double dPowerOfTen = Math.Pow(10.0, a);
     double dMultiplier = Math.Ceiling(dRawStep / dPowerOfTen);
     double dLeadDivisions = 0.0;
-    double dDivisions = 1.0 * (double) nDiv;
+    double dDivisions = 1.0 * nDiv;
     int index;
     for (index = 0; index < nMaxTries; ++index)
     {
       dStep = dPowerOfTen * dMultiplier;
       long nStartSteps = (long) Math.Floor((dStart - dStep * dLeadDivisions) / dStep);
-      dScaleStart = (double) nStartSteps * dStep + dLeadDivisions * dStep;
+      dScaleStart = nStartSteps * dStep + dLeadDivisions * dStep;
       dScaleEnd = dScaleStart + (dDivisions - dLeadDivisions) * dStep;
       a = dScaleEnd - dEnd;
       if (a >= 0.0)
@@ -773,26 +773,26 @@ internal class LinearizationGraph : UserControl
     ((ISupportInitialize) this.pictureBox2).BeginInit();
     ((ISupportInitialize) this.pbInvalid).BeginInit();
     this.SuspendLayout();
-    this.pictureBox1.Image = (Image) Resources.arrow_small_up_16x32;
-    componentResourceManager.ApplyResources((object) this.pictureBox1, "pictureBox1");
+    this.pictureBox1.Image = Resources.arrow_small_up_16x32;
+    componentResourceManager.ApplyResources(this.pictureBox1, "pictureBox1");
     this.pictureBox1.Name = "pictureBox1";
     this.pictureBox1.TabStop = false;
-    componentResourceManager.ApplyResources((object) this.pictureBox2, "pictureBox2");
-    this.pictureBox2.Image = (Image) Resources.arrow_small_right_32x16;
+    componentResourceManager.ApplyResources(this.pictureBox2, "pictureBox2");
+    this.pictureBox2.Image = Resources.arrow_small_right_32x16;
     this.pictureBox2.Name = "pictureBox2";
     this.pictureBox2.TabStop = false;
-    componentResourceManager.ApplyResources((object) this.pbInvalid, "pbInvalid");
-    this.pbInvalid.Image = (Image) Resources.InvalidWarning_icon_16x16;
+    componentResourceManager.ApplyResources(this.pbInvalid, "pbInvalid");
+    this.pbInvalid.Image = Resources.InvalidWarning_icon_16x16;
     this.pbInvalid.Name = "pbInvalid";
     this.pbInvalid.TabStop = false;
-    componentResourceManager.ApplyResources((object) this.lblConflict, "lblConflict");
+    componentResourceManager.ApplyResources(this.lblConflict, "lblConflict");
     this.lblConflict.Name = "lblConflict";
     this.AutoScaleMode = AutoScaleMode.None;
-    this.Controls.Add((Control) this.lblConflict);
-    this.Controls.Add((Control) this.pbInvalid);
-    this.Controls.Add((Control) this.pictureBox2);
-    this.Controls.Add((Control) this.pictureBox1);
-    componentResourceManager.ApplyResources((object) this, "$this");
+    this.Controls.Add(this.lblConflict);
+    this.Controls.Add(this.pbInvalid);
+    this.Controls.Add(this.pictureBox2);
+    this.Controls.Add(this.pictureBox1);
+    componentResourceManager.ApplyResources(this, "$this");
     this.Name = nameof (LinearizationGraph);
     ((ISupportInitialize) this.pictureBox1).EndInit();
     ((ISupportInitialize) this.pictureBox2).EndInit();

@@ -24,7 +24,7 @@ namespace Perception.Sheets.Sensors.Sections.Linearization
             lblLinearizationComment_Bold.Visible = true;
             // The order is capped at 1 and all editing controls are disabled, so the user cannot
             // change the polynomial.
-            nudOrder.Maximum = (decimal)1;
+            nudOrder.Maximum = 1;
             lblOrder.Enabled = nudOrder.Enabled = false;
             tlpPoly.Enabled = false;
 

@@ -147,7 +147,7 @@ namespace Perception.Sheets.Sensors.Sections.Transducersettings
                 m_itfSensor.GetSetting(PerceptionCommon.SensorSettingType.PERCEPTION_SENS_SETTING_CAN_CANID, out o);
                 // Maximum was raised to int.MaxValue in the constructor, so any stored int up to
                 // that limit is within range.
-                if (o is int) nudCanId.Value = (decimal)((int)o);
+                if (o is int) nudCanId.Value = (int)o;
 
                 // 2) ByteCount
                 m_itfSensor.GetSetting(PerceptionCommon.SensorSettingType.PERCEPTION_SENS_SETTING_CAN_BYTECOUNT, out o);
