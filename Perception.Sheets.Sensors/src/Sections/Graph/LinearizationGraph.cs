@@ -381,13 +381,13 @@ internal class LinearizationGraph : UserControl
       // zero lets RoundLinearScale build a -5..5 scale instead of magnifying rounding noise.
       if ((dTechnicalRangeMax - dTechnicalRangeMin) / (this.m_dTechnicalRangeMax - this.m_dTechnicalRangeMin) < 0.001)
         dTechnicalRangeMax = dTechnicalRangeMin = 0.0;
-      this.RoundLinearScale(ref dTechnicalRangeMin, ref dTechnicalRangeMax, 10);
+      this.RoundLinearScale(ref dTechnicalRangeMin, ref dTechnicalRangeMax, YDIVISIONS);
     }
     int nXLabelHeight = 0;
-    double dElectricalLabelStep = (dElectricalRangeMax - dElectricalRangeMin) / 10.0;
+    double dElectricalLabelStep = (dElectricalRangeMax - dElectricalRangeMin) / XDIVISIONS;
     // The tallest X label and widest Y label size the label row and column. These strings must
     // match the ones drawn below.
-    for (int index = 0; index <= 10; ++index)
+    for (int index = 0; index <= XDIVISIONS; ++index)
     {
       double dElectricalValue = dElectricalRangeMin + index * dElectricalLabelStep;
       string str = FloatingPoint.ConvertDoubleToStringTrimmed(dElectricalValue, 4, this.m_strElectricalUnits).Trim();
@@ -396,8 +396,8 @@ internal class LinearizationGraph : UserControl
         nXLabelHeight = nHeight;
     }
     int nYLabelWidth = 0;
-    double dTechnicalLabelStep = (dTechnicalRangeMax - dTechnicalRangeMin) / 10.0;
-    for (int index = 0; index <= 10; ++index)
+    double dTechnicalLabelStep = (dTechnicalRangeMax - dTechnicalRangeMin) / YDIVISIONS;
+    for (int index = 0; index <= YDIVISIONS; ++index)
     {
       double dTechnicalValue = dTechnicalRangeMin + index * dTechnicalLabelStep;
       string str = FloatingPoint.ConvertDoubleToStringTrimmed(dTechnicalValue, 4, this.m_strTechnicalUnits).Trim();
@@ -407,10 +407,10 @@ internal class LinearizationGraph : UserControl
     }
     // Half an X label height separates the label column, the label row and the plot.
     int nGap = nXLabelHeight / 2;
-    // rectYLabels is the Y label column, rectXLabels the X label row and rectPlot the plot. 22 and
-    // 10 leave room for the rotated unit label and the top margin.
-    Rectangle rectYLabels = new Rectangle(22, 10, nYLabelWidth, this.Height - nGap - 10 - 22 - nXLabelHeight);
-    Rectangle rectXLabels = new Rectangle(rectYLabels.Right + nGap, rectYLabels.Bottom + nGap, this.Width - rectYLabels.Right - nGap - 20, nXLabelHeight);
+    // rectYLabels is the Y label column, rectXLabels the X label row and rectPlot the plot.
+    // YANNOUNITWIDTH and TOPSPACING leave room for the rotated unit label and the top margin.
+    Rectangle rectYLabels = new Rectangle(YANNOUNITWIDTH, TOPSPACING, nYLabelWidth, this.Height - nGap - TOPSPACING - XANNOUNITHEIGHT - nXLabelHeight);
+    Rectangle rectXLabels = new Rectangle(rectYLabels.Right + nGap, rectYLabels.Bottom + nGap, this.Width - rectYLabels.Right - nGap - RIGHTSPACING, nXLabelHeight);
     Rectangle rectPlot = new Rectangle(rectXLabels.Left, rectYLabels.Top, rectXLabels.Width, rectYLabels.Height);
     Rectangle rectXUnits = new Rectangle(0, this.pictureBox2.Top, this.pictureBox2.Left - 1, this.pictureBox2.Height);
     Rectangle rectYUnits = new Rectangle(this.pictureBox1.Left, this.pictureBox1.Bottom, this.pictureBox1.Width, this.Height - this.pictureBox1.Bottom);
@@ -433,9 +433,9 @@ internal class LinearizationGraph : UserControl
     int nLastLabelRight = int.MinValue;
     format.Alignment = StringAlignment.Center;
     format.LineAlignment = StringAlignment.Near;
-    double dXPixelsPerDivision = (double) rectXLabels.Width / 10.0;
-    double dElectricalGridStep = (dElectricalRangeMax - dElectricalRangeMin) / 10.0;
-    for (int index = 0; index <= 10; ++index)
+    double dXPixelsPerDivision = (double) rectXLabels.Width / XDIVISIONS;
+    double dElectricalGridStep = (dElectricalRangeMax - dElectricalRangeMin) / XDIVISIONS;
+    for (int index = 0; index <= XDIVISIONS; ++index)
     {
       double dElectricalValue = dElectricalRangeMin + index * dElectricalGridStep;
       string str = FloatingPoint.ConvertDoubleToStringTrimmed(dElectricalValue, 4, this.m_strElectricalUnits).Trim();
@@ -453,9 +453,9 @@ internal class LinearizationGraph : UserControl
     }
     format.Alignment = StringAlignment.Far;
     format.LineAlignment = StringAlignment.Center;
-    double dYPixelsPerDivision = (double) rectYLabels.Height / 10.0;
-    double dTechnicalGridStep = (dTechnicalRangeMax - dTechnicalRangeMin) / 10.0;
-    for (int index = 0; index <= 10; ++index)
+    double dYPixelsPerDivision = (double) rectYLabels.Height / YDIVISIONS;
+    double dTechnicalGridStep = (dTechnicalRangeMax - dTechnicalRangeMin) / YDIVISIONS;
+    for (int index = 0; index <= YDIVISIONS; ++index)
     {
       double dTechnicalValue = dTechnicalRangeMin + index * dTechnicalGridStep;
       string str = FloatingPoint.ConvertDoubleToStringTrimmed(dTechnicalValue, 4, this.m_strTechnicalUnits).Trim();
@@ -534,9 +534,9 @@ internal class LinearizationGraph : UserControl
             point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dTechnicalLimit / dTechnicalPerPixel);
             // Keeps the extended endpoint within the 16-bit range that the marker points below are
             // also limited to.
-            point.X = Math.Min(32767, point.X);
+            point.X = Math.Min(short.MaxValue, point.X);
             point.X = Math.Max(short.MinValue, point.X);
-            point.Y = Math.Min(32767, point.Y);
+            point.Y = Math.Min(short.MaxValue, point.Y);
             point.Y = Math.Max(short.MinValue, point.Y);
             lstLinePixels[0] = point;
           }
@@ -560,9 +560,9 @@ internal class LinearizationGraph : UserControl
             System.Drawing.Point point = default (System.Drawing.Point);
             point.X = rectPlot.Left - nElectricalMinPixels + (int) (dXAtLimit / dElectricalPerPixel);
             point.Y = rectPlot.Top + nTechnicalMinPixels + rectPlot.Height - (int) (dTechnicalLimit / dTechnicalPerPixel);
-            point.X = Math.Min(32767, point.X);
+            point.X = Math.Min(short.MaxValue, point.X);
             point.X = Math.Max(short.MinValue, point.X);
-            point.Y = Math.Min(32767, point.Y);
+            point.Y = Math.Min(short.MaxValue, point.Y);
             point.Y = Math.Max(short.MinValue, point.Y);
             lstLinePixels[lstLinePixels.Count - 1] = point;
           }
