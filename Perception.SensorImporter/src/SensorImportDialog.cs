@@ -396,17 +396,17 @@ namespace Perception.SensorImporter
                     dDividerRatio = double.NaN;
                     var cLinearizationPolynomial = string.Empty;
                     var cLinearizationTabular = string.Empty;
-                    var cStr0 = string.Empty;
-                    var cStr3 = string.Empty;
-                    var cStr5 = string.Empty;
-                    var cStr6 = string.Empty;
-                    var cStr7 = string.Empty;
-                    var cStr8 = string.Empty;
-                    var cStr9 = string.Empty;
-                    var cStr10 = string.Empty;
-                    var cStr11 = string.Empty;
-                    var cStr12 = string.Empty;
-                    var cStr13 = string.Empty;
+                    var cID = string.Empty;
+                    var cSerialNumber = string.Empty;
+                    var cManufacturer = string.Empty;
+                    var cComment = string.Empty;
+                    var cStorageLocation = string.Empty;
+                    var cCalibratorName = string.Empty;
+                    var cBarcode = string.Empty;
+                    var cDescription = string.Empty;
+                    var cUserDefinedID = string.Empty;
+                    var cModel = string.Empty;
+                    var cTypeName = string.Empty;
                     double dBridgeFactorIn = double.NaN;
                     double dShuntResistanceIn = double.NaN;
                     bool bExcitationSet = false;
@@ -651,11 +651,11 @@ namespace Perception.SensorImporter
                                 }
                                 else if (sensorField.DatabaseFieldName == "ID")
                                 {
-                                    cStr0 = UpdateStringVal(cStr0, oValue);
+                                    cID = UpdateStringVal(cID, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "SerialNumber")
                                 {
-                                    cStr3 = UpdateStringVal(cStr3, oValue);
+                                    cSerialNumber = UpdateStringVal(cSerialNumber, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "CalibrationExpiration")
                                 {
@@ -677,39 +677,39 @@ namespace Perception.SensorImporter
                                 }
                                 else if (sensorField.DatabaseFieldName == "Manufacturer")
                                 {
-                                    cStr5 = UpdateStringVal(cStr5, oValue);
+                                    cManufacturer = UpdateStringVal(cManufacturer, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "Comment")
                                 {
-                                    cStr6 = UpdateStringVal(cStr6, oValue);
+                                    cComment = UpdateStringVal(cComment, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "StorageLocation")
                                 {
-                                    cStr7 = UpdateStringVal(cStr7, oValue);
+                                    cStorageLocation = UpdateStringVal(cStorageLocation, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "CalibratorName")
                                 {
-                                    cStr8 = UpdateStringVal(cStr8, oValue);
+                                    cCalibratorName = UpdateStringVal(cCalibratorName, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "Barcode")
                                 {
-                                    cStr9 = UpdateStringVal(cStr9, oValue);
+                                    cBarcode = UpdateStringVal(cBarcode, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "Description")
                                 {
-                                    cStr10 = UpdateStringVal(cStr10, oValue);
+                                    cDescription = UpdateStringVal(cDescription, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "UserDefinedID")
                                 {
-                                    cStr11 = UpdateStringVal(cStr11, oValue);
+                                    cUserDefinedID = UpdateStringVal(cUserDefinedID, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "Model")
                                 {
-                                    cStr12 = UpdateStringVal(cStr12, oValue);
+                                    cModel = UpdateStringVal(cModel, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "TypeName")
                                 {
-                                    cStr13 = UpdateStringVal(cStr13, oValue);
+                                    cTypeName = UpdateStringVal(cTypeName, oValue);
                                 }
                                 else if (sensorField.DatabaseFieldName == "UniqueSensor")
                                 {
@@ -723,61 +723,61 @@ namespace Perception.SensorImporter
                     }
 
                     // some of the string inputs which accumulates such as ID, serial number
-                    if (!string.IsNullOrEmpty(cStr0))
+                    if (!string.IsNullOrEmpty(cID))
                     {
                         // Text fields are written only when non-empty, so empty cells keep
                         // whatever an existing sensor already holds.
-                        itfSensor.ID = cStr0;
+                        itfSensor.ID = cID;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr3))
+                    if (!string.IsNullOrEmpty(cSerialNumber))
                     {
-                        itfSensor.SerialNumber = cStr3;
+                        itfSensor.SerialNumber = cSerialNumber;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr5))
+                    if (!string.IsNullOrEmpty(cManufacturer))
                     {
-                        itfSensor.Manufacturer = cStr5;
+                        itfSensor.Manufacturer = cManufacturer;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr6))
+                    if (!string.IsNullOrEmpty(cComment))
                     {
-                        itfSensor.Comment = cStr6;
+                        itfSensor.Comment = cComment;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr7))
+                    if (!string.IsNullOrEmpty(cStorageLocation))
                     {
-                        itfSensor.StorageLocation = cStr7;
+                        itfSensor.StorageLocation = cStorageLocation;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr8))
+                    if (!string.IsNullOrEmpty(cCalibratorName))
                     {
-                        itfSensor.CalibratorName = cStr8;
+                        itfSensor.CalibratorName = cCalibratorName;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr9))
+                    if (!string.IsNullOrEmpty(cBarcode))
                     {
-                        itfSensor.Barcode = cStr9;
+                        itfSensor.Barcode = cBarcode;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr10))
+                    if (!string.IsNullOrEmpty(cDescription))
                     {
-                        itfSensor.Description = cStr10;
+                        itfSensor.Description = cDescription;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr11))
+                    if (!string.IsNullOrEmpty(cUserDefinedID))
                     {
-                        itfSensor.ID = cStr11;
+                        itfSensor.ID = cUserDefinedID;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr12))
+                    if (!string.IsNullOrEmpty(cModel))
                     {
-                        itfSensor.Model = cStr12;
+                        itfSensor.Model = cModel;
                     }
 
-                    if (!string.IsNullOrEmpty(cStr13))
+                    if (!string.IsNullOrEmpty(cTypeName))
                     {
-                        itfSensor.Model = cStr13;
+                        itfSensor.Model = cTypeName;
                     }
 
                     // if we don't have the excitation setting then use the default setting
