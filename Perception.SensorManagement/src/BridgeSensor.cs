@@ -168,33 +168,33 @@ namespace Perception.SensorManagement
 			// we need to check for 1k-web-sensors!!!
 			switch (SensorType)
 			{
-				case 376:
+				case SELDAVIKSensorTypes.IDS_4L_VIERTEL_1000:
 					return 1000;
-				case 374:
+				case SELDAVIKSensorTypes.IDS_3L_VIERTEL_1000:
 					return (1000);
-				case 373:
+				case SELDAVIKSensorTypes.IDS_3L_VIERTEL_700:
 					return (700);
-				case 372:
+				case SELDAVIKSensorTypes.IDS_3L_VIERTEL_350:
 					return (350);
-				case 371:
+				case SELDAVIKSensorTypes.IDS_3L_VIERTEL_120:
 					return (120);
-				case 370:
+				case SELDAVIKSensorTypes.IDS_4L_VIERTEL_700:
 					return (700);
-				case 369:
+				case SELDAVIKSensorTypes.IDS_4L_VIERTEL_350:
 					return (350);
-				case 368:
+				case SELDAVIKSensorTypes.IDS_4L_VIERTEL_120:
 					return (120);
-				case 367:
+				case SELDAVIKSensorTypes.IDS_DMS_HALB_700:
 					return (700);
-				case 366:
+				case SELDAVIKSensorTypes.IDS_DMS_HALB_350:
 					return (350);
-				case 365:
+				case SELDAVIKSensorTypes.IDS_DMS_HALB_120:
 					return (120);
-				case 364:
+				case SELDAVIKSensorTypes.IDS_DMS_VOLL_700:
 					return (700);
-				case 363:
+				case SELDAVIKSensorTypes.IDS_DMS_VOLL_350:
 					return (350);
-				case 362:
+				case SELDAVIKSensorTypes.IDS_DMS_VOLL_120:
 					return (120);
 				default:
 					return (double.NaN);

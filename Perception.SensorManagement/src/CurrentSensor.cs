@@ -139,15 +139,15 @@ namespace Perception.SensorManagement
 
             // Record type 603 is AC coupled, 421 is DC coupled and 601 is a probe with no
             // coupling; other types leave the coupling as the base set it.
-            if (dbRow.SensorType == 603)
+            if (dbRow.SensorType == SELDAVIKSensorTypes.IDS_ACAm)
             {
                 this.SetSetting(SensorSettingType.SignalCoupling, Engine.CtrlChannelSignalCoupling.eDevSignalCoupling_AC);
             }
-            else if (dbRow.SensorType == 421)
+            else if (dbRow.SensorType == SELDAVIKSensorTypes.IDS_DCAm)
             {
                 this.SetSetting(SensorSettingType.SignalCoupling, Engine.CtrlChannelSignalCoupling.eDevSignalCoupling_DC);
             }
-            else if (dbRow.SensorType == 601) // Current_Probe
+            else if (dbRow.SensorType == SELDAVIKSensorTypes.IDS_CurrentProbe) // Current_Probe
             {
                 // only one mode is supported -> no signal coupling to be set
                 this.SetSetting(SensorSettingType.SignalCoupling, null);
@@ -161,9 +161,9 @@ namespace Perception.SensorManagement
             {
                 switch (dbRow.SensorType.Value)
                 {
-                    case 421: { newType = CurrentSensorType.DC; break; }
-                    case 601: { newType = CurrentSensorType.Probe; break; }
-                    case 603: { newType = CurrentSensorType.AC; break; }
+                    case SELDAVIKSensorTypes.IDS_DCAm: { newType = CurrentSensorType.DC; break; }
+                    case SELDAVIKSensorTypes.IDS_CurrentProbe: { newType = CurrentSensorType.Probe; break; }
+                    case SELDAVIKSensorTypes.IDS_ACAm: { newType = CurrentSensorType.AC; break; }
                     default: { break; }
                 }
             }

@@ -471,21 +471,21 @@ namespace Perception.SensorManagement
                             case PerceptionCommon.SensorType.SSIAbsAngleTimer:
                                 {
                                     if (B_Capture)
-                                        r.SensorType = 522;
+                                        r.SensorType = SELDAVIKSensorTypes.IDS_2P1F;
                                     else if (A_Capture)
-                                        r.SensorType = 521;
+                                        r.SensorType = SELDAVIKSensorTypes.IDS_FuD;
                                     else
-                                        r.SensorType = 525;
+                                        r.SensorType = SELDAVIKSensorTypes.IDS_Cnt;
                                 }
                                 break;
                             case PerceptionCommon.SensorType.AngleTimer:
                                 {
                                     if (B_Capture)
-                                        r.SensorType = 522;
+                                        r.SensorType = SELDAVIKSensorTypes.IDS_2P1F;
                                     else if (A_Capture)
-                                        r.SensorType = 521;
+                                        r.SensorType = SELDAVIKSensorTypes.IDS_FuD;
                                     else
-                                        r.SensorType = 520;
+                                        r.SensorType = SELDAVIKSensorTypes.IDS_Freq;
                                 }
                                 break;
                         }

@@ -261,46 +261,46 @@ namespace Perception.SensorManagement
             {
                 // Several ids share a resistance; only the id, not the part name, decides the
                 // result.
-                case 376: // ID of SELDAVIK 1-LY32-1000/350
+                case SELDAVIKSensorTypes.IDS_4L_VIERTEL_1000: // ID of SELDAVIK 1-LY32-1000/350
                     return 1000d;
 
-                case 374: // ID of SELDAVIK 1-LY31-1000/350
+                case SELDAVIKSensorTypes.IDS_3L_VIERTEL_1000: // ID of SELDAVIK 1-LY31-1000/350
                     return 1000d;    
 
-                case 373: // ID of SELDAVIK 1-LY32-700/350 (-700/+350)
+                case SELDAVIKSensorTypes.IDS_3L_VIERTEL_700: // ID of SELDAVIK 1-LY32-700/350 (-700/+350)
                     return 700d;
 
-                case 372: // ID of SELDAVIK 1-LY32-350
+                case SELDAVIKSensorTypes.IDS_3L_VIERTEL_350: // ID of SELDAVIK 1-LY32-350
                     return 350d;
 
-                case 371: // ID of SELDAVIK 1-LY43-120
+                case SELDAVIKSensorTypes.IDS_3L_VIERTEL_120: // ID of SELDAVIK 1-LY43-120
                     return 120d;
 
-                case 370: // ID of SELDAVIK 1-LY32-700/350
+                case SELDAVIKSensorTypes.IDS_4L_VIERTEL_700: // ID of SELDAVIK 1-LY32-700/350
                     return 700d;
 
-                case 369: // ID of SELDAVIK 1-LY32-350/350
+                case SELDAVIKSensorTypes.IDS_4L_VIERTEL_350: // ID of SELDAVIK 1-LY32-350/350
                     return 350d;
 
-                case 368: // ID of SELDAVIK 1-LY32-120/120
+                case SELDAVIKSensorTypes.IDS_4L_VIERTEL_120: // ID of SELDAVIK 1-LY32-120/120
                     return 120d;
 
-                case 367: // ID of SELDAVIK 1-LY30-700/350
+                case SELDAVIKSensorTypes.IDS_DMS_HALB_700: // ID of SELDAVIK 1-LY30-700/350
                     return 700d;
 
-                case 366: // ID of SELDAVIK 1-LY30-350/350
+                case SELDAVIKSensorTypes.IDS_DMS_HALB_350: // ID of SELDAVIK 1-LY30-350/350
                     return 350d;
 
-                case 365: // ID of SELDAVIK 1-LY30-120/120
+                case SELDAVIKSensorTypes.IDS_DMS_HALB_120: // ID of SELDAVIK 1-LY30-120/120
                     return 120d;
 
-                case 364: // ID of SELDAVIK 1-LY20-700/350
+                case SELDAVIKSensorTypes.IDS_DMS_VOLL_700: // ID of SELDAVIK 1-LY20-700/350
                     return 700d;
 
-                case 363: // ID of SELDAVIK 1-LY20-350/350
+                case SELDAVIKSensorTypes.IDS_DMS_VOLL_350: // ID of SELDAVIK 1-LY20-350/350
                     return 350d;
 
-                case 362: // ID of SELDAVIK 1-LY20-120/120
+                case SELDAVIKSensorTypes.IDS_DMS_VOLL_120: // ID of SELDAVIK 1-LY20-120/120
                     return 120d;
 
                 // NaN is the "no entry" marker tested by the caller with double.IsNaN.

@@ -317,7 +317,7 @@
 
             // Type code 602 gives AC coupling and 420 gives DC coupling. All other codes clear the
             // coupling so that the probe sub-types own it.
-            if (dbRow.SensorType == 602)
+            if (dbRow.SensorType == SELDAVIKSensorTypes.IDS_ACVo)
             {
                 #region AC-Generic
 
@@ -325,7 +325,7 @@
 
                 #endregion AC-Generic
             }
-            else if (dbRow.SensorType == 420)
+            else if (dbRow.SensorType == SELDAVIKSensorTypes.IDS_DCVo)
             {
                 #region DC-Generic
 
@@ -343,11 +343,11 @@
 
                 // Probe_Setting holds up to three '~'-separated fields: capacitance to ground in
                 // pF, capacitance across the pair in pF, and an integer unit-data value.
-                if (dbRow.SensorType == 600 ||
-                    dbRow.SensorType == 604 ||
-                    dbRow.SensorType == 606 ||
-                    dbRow.SensorType == 610 ||
-                    dbRow.SensorType == 611)
+                if (dbRow.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE ||
+                    dbRow.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE_ISO ||
+                    dbRow.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_DIFF ||
+                    dbRow.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_DIFF_SAFETY_EARTHED ||
+                    dbRow.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_FLOATING_DIFF)
                 {
                     if (!string.IsNullOrEmpty(dbRow.Probe_Setting))
                     {
@@ -409,7 +409,7 @@
 
                 // For code 608 the raw Probe_Setting string is stored unparsed as
                 // ProbeInputCapacitanceMoreSettings.
-                if (dbRow.SensorType == 608 && !string.IsNullOrEmpty(dbRow.Probe_Setting))
+                if (dbRow.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_Current && !string.IsNullOrEmpty(dbRow.Probe_Setting))
                 {
                     this.SetSetting(SensorSettingType.ProbeInputCapacitanceMoreSettings, dbRow.Probe_Setting);
                 }
@@ -421,52 +421,52 @@
             {
                 switch (dbRow.SensorType.Value)
                 {
-                    case 420:
+                    case SELDAVIKSensorTypes.IDS_DCVo:
                         {
                             type = VoltageSensor.VoltageSensorType.DC;
                             break;
                         }
-                    case 600:
+                    case SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE:
                         {
                             type = VoltageSensor.VoltageSensorType.Probe_PAS_SE;
                             break;
                         }
-                    case 604:
+                    case SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE_ISO:
                         {
                             type = VoltageSensor.VoltageSensorType.Probe_PAS_SE_ISO;
                             break;
                         }
-                    case 605:
+                    case SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE_ISO_XT:
                         {
                             type = VoltageSensor.VoltageSensorType.Probe_PAS_SE_ISO_XT;
                             break;
                         }
-                    case 606:
+                    case SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_DIFF:
                         {
                             type = VoltageSensor.VoltageSensorType.Probe_PAS_DIFF;
                             break;
                         }
-                    case 607:
+                    case SELDAVIKSensorTypes.IDS_VoltageProbe_ACT_DIFF:
                         {
                             type = VoltageSensor.VoltageSensorType.Probe_ACT_DIFF;
                             break;
                         }
-                    case 608:
+                    case SELDAVIKSensorTypes.IDS_VoltageProbe_Current:
                         {
                             type = VoltageSensor.VoltageSensorType.Probe_Current;
                             break;
                         }
-                    case 609:
+                    case SELDAVIKSensorTypes.IDS_Voltage_Transformer:
                         {
                             type = VoltageSensor.VoltageSensorType.Transformer;
                             break;
                         }
-                    case 610:
+                    case SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_DIFF_SAFETY_EARTHED:
                         {
                             type = VoltageSensor.VoltageSensorType.Probe_PAS_DIFF_SAFETY_EARTHED;
                             break;
                         }
-                    case 611:
+                    case SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_FLOATING_DIFF:
                         {
                             type = VoltageSensor.VoltageSensorType.Probe_PAS_FLOATING_DIFF;
                             break;

@@ -29,26 +29,26 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
 
         switch (GenericType.Value)
         {
-          case 1:
-          case 2:
-          case 3:
-          case 4:
-          case 5:
-          case 6:
-          case 7:
-          case 8:
-          case 9:
-          case 10:
-          case 11:
-          case 12:
-          case 13:
-          case 14:
-          case 15:
-          case 16:
-          case 30:
-          case 31:
-          case 32:
-          case 100:
+          case GenericTypes.STRAINGAGE_SENS:
+          case GenericTypes.BRIDGE_SENS:
+          case GenericTypes.LVDT_SENS:
+          case GenericTypes.V_SENS:
+          case GenericTypes.CUR_SENS:
+          case GenericTypes.FREQ_SENS:
+          case GenericTypes.RTD_SENS:
+          case GenericTypes.TC_SENS:
+          case GenericTypes.PIEZO_SENS:
+          case GenericTypes.RESISTOR_SENS:
+          case GenericTypes.INDBRIDGE_SENS:
+          case GenericTypes.INCREMENTAL_SENS:
+          case GenericTypes.CHARGE_SENS:
+          case GenericTypes.POTI_SENS:
+          case GenericTypes.PWM_SENS:
+          case GenericTypes.TIME_SENS:
+          case GenericTypes.SSI_SENS:
+          case GenericTypes.IEPE_SENS:
+          case GenericTypes.PRESSURE_SENS:
+          case GenericTypes.CAN_SENS:
             return true;
           default:
             return false;
@@ -67,54 +67,54 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
       switch (itfSensor.SensorType)
       {
         case PerceptionCommon.SensorType.Voltage:
-          this.GenericType = 4;
+          this.GenericType = GenericTypes.V_SENS;
 
           // Voltage variants are told apart only by the sensor's ToString text matching a SensorID
           // constant. If none matches, the assert fires, GenericType is already 4 and SensorType
           // keeps whatever it held before.
           if (itfSensor.ToString() == SensorID.VOLTAGE_AC)
           {
-            this.SensorType = 602;
+            this.SensorType = SELDAVIKSensorTypes.IDS_ACVo;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_DC)
           {
-            this.SensorType = 420;
+            this.SensorType = SELDAVIKSensorTypes.IDS_DCVo;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_SE)
           {
-            this.SensorType = 600;
+            this.SensorType = SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_SE_ISO)
           {
-            this.SensorType = 604;
+            this.SensorType = SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE_ISO;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_SE_ISO_XT)
           {
-            this.SensorType = 605;
+            this.SensorType = SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE_ISO_XT;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_DIFF)
           {
-            this.SensorType = 606;
+            this.SensorType = SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_DIFF;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_ACT_DIFF)
           {
-            this.SensorType = 607;
+            this.SensorType = SELDAVIKSensorTypes.IDS_VoltageProbe_ACT_DIFF;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_CURRENT)
           {
-            this.SensorType = 608;
+            this.SensorType = SELDAVIKSensorTypes.IDS_VoltageProbe_Current;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_TRANSFORMER)
           {
-            this.SensorType = 609;
+            this.SensorType = SELDAVIKSensorTypes.IDS_Voltage_Transformer;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_DIFF_SAFETY_EARTHED)
           {
-            this.SensorType = 610;
+            this.SensorType = SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_DIFF_SAFETY_EARTHED;
           }
           else if (itfSensor.ToString() == SensorID.VOLTAGE_PROBE_PAS_FLOATING_DIFF)
           {
-            this.SensorType = 611;
+            this.SensorType = SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_FLOATING_DIFF;
           }
           else
           {
@@ -130,11 +130,11 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
         case PerceptionCommon.SensorType.Bridge_InputOnly:
           if (itfSensor.SensorType == PerceptionCommon.SensorType.Bridge)
           {
-            this.GenericType = 2;
+            this.GenericType = GenericTypes.BRIDGE_SENS;
           }
           else if (itfSensor.SensorType == PerceptionCommon.SensorType.Bridge_InputOnly)
           {
-            this.GenericType = 11;
+            this.GenericType = GenericTypes.INDBRIDGE_SENS;
           }
 
           object oCompletion = null;
@@ -158,22 +158,22 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
             // recovered from the record.
             case CtrlChannelBridgeCompletionType.Quarter350:
             case CtrlChannelBridgeCompletionType.QuarterKyowa:
-              this.SensorType = 352;
+              this.SensorType = SELDAVIKSensorTypes.IDS_VIERTELBR;
               break;
 
             case CtrlChannelBridgeCompletionType.Half:
-              this.SensorType = 351;
+              this.SensorType = SELDAVIKSensorTypes.IDS_HaBr;
               break;
 
             default:
-              this.SensorType = 350;
+              this.SensorType = SELDAVIKSensorTypes.IDS_VoBr;
               break;
           }
           break;
 
         case PerceptionCommon.SensorType.Iepe:
-          this.GenericType = 31;
-          this.SensorType = 581;
+          this.GenericType = GenericTypes.IEPE_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_Time;
           break;
 
         case PerceptionCommon.SensorType.ThermoCouple:
@@ -195,63 +195,63 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
           switch (thermocoupleType)
           {
             case CtrlThermoCoupleType.TemperatureTypeE:
-              this.GenericType = 8;
-              this.SensorType = 455;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmE;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypeJ:
-              this.GenericType = 8;
-              this.SensorType = 450;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmJ;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypeK:
-              this.GenericType = 8;
-              this.SensorType = 451;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmK;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypeN:
-              this.GenericType = 8;
-              this.SensorType = 457;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmN;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypeR:
-              this.GenericType = 8;
-              this.SensorType = 456;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmR;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypeS:
-              this.GenericType = 8;
-              this.SensorType = 453;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmS;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypeT:
-              this.GenericType = 8;
-              this.SensorType = 452;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmT;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypeC:
-              this.GenericType = 8;
-              this.SensorType = 458;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmC;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypeB:
             default:
-              this.GenericType = 8;
-              this.SensorType = 454;
+              this.GenericType = GenericTypes.TC_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_ThmB;
               break;
           }
 
           break;
 
         case PerceptionCommon.SensorType.Temperature_InputOnly:
-          this.GenericType = 13;
-          this.SensorType = 570;
+          this.GenericType = GenericTypes.CHARGE_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_LADUNG;
           break;
 
         // Strain reuses the bridge completion setting but with its own codes 353 to 355.
         // GetBridgeType maps these back to Full, Half and Quarter.
         case PerceptionCommon.SensorType.Strain:
-          this.GenericType = 1;
+          this.GenericType = GenericTypes.STRAINGAGE_SENS;
 
           object oStrainCompletion = null;
           itfSensor.GetSetting(SensorSettingType.CompletionType, out oStrainCompletion);
@@ -270,33 +270,33 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
           {
             case CtrlChannelBridgeCompletionType.Quarter350:
             case CtrlChannelBridgeCompletionType.QuarterKyowa:
-              this.SensorType = 355;
+              this.SensorType = SELDAVIKSensorTypes.IDS_DMS_VIERTEL;
               break;
 
             case CtrlChannelBridgeCompletionType.Half:
-              this.SensorType = 354;
+              this.SensorType = SELDAVIKSensorTypes.IDS_DMS_HALB;
               break;
 
             default:
-              this.SensorType = 353;
+              this.SensorType = SELDAVIKSensorTypes.IDS_DMS_VOLL;
               break;
           }
           break;
 
         case PerceptionCommon.SensorType.Current:
-          this.GenericType = 5;
+          this.GenericType = GenericTypes.CUR_SENS;
 
           if (itfSensor.ToString() == SensorID.CURRENT_AC)
           {
-            this.SensorType = 603;
+            this.SensorType = SELDAVIKSensorTypes.IDS_ACAm;
           }
           else if (itfSensor.ToString() == SensorID.CURRENT_DC)
           {
-            this.SensorType = 421;
+            this.SensorType = SELDAVIKSensorTypes.IDS_DCAm;
           }
           else if (itfSensor.ToString() == SensorID.CURRENT_PROBE)
           {
-            this.SensorType = 601;
+            this.SensorType = SELDAVIKSensorTypes.IDS_CurrentProbe;
           }
           else
           {
@@ -309,13 +309,13 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
         // StrainStack stores the same SensorType as a full bridge (350). Only GenericType 100
         // separates the two.
         case PerceptionCommon.SensorType.StrainStack:
-          this.GenericType = 100;
-          this.SensorType = 350;
+          this.GenericType = GenericTypes.CAN_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_VoBr;
           break;
 
         case PerceptionCommon.SensorType.Force:
-          this.GenericType = 3;
-          this.SensorType = 380;
+          this.GenericType = GenericTypes.LVDT_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_LVDT;
           break;
 
         // Both RPM kinds store 525. GetPercSensorType later tells them apart only through
@@ -323,40 +323,40 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
         // RPM_Voltage.
         case PerceptionCommon.SensorType.RPM_Voltage:
         case PerceptionCommon.SensorType.RPM_NamurInputPullup:
-          this.GenericType = 12;
-          this.SensorType = 525;
+          this.GenericType = GenericTypes.INCREMENTAL_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_Cnt;
           break;
 
         case PerceptionCommon.SensorType.RPM_6pol:
-          this.GenericType = 12;
-          this.SensorType = 590;
+          this.GenericType = GenericTypes.INCREMENTAL_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_IND_INCREMENTAL;
           break;
 
         case PerceptionCommon.SensorType.CounterIndex:
-          this.GenericType = 6;
-          this.SensorType = 520;
+          this.GenericType = GenericTypes.FREQ_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_Freq;
           break;
 
         case PerceptionCommon.SensorType.CounterIndex_6pol:
-          this.GenericType = 6;
-          this.SensorType = 591;
+          this.GenericType = GenericTypes.FREQ_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_IND_FREQ;
           break;
 
         case PerceptionCommon.SensorType.PressureBar:
-          this.GenericType = 14;
-          this.SensorType = 385;
+          this.GenericType = GenericTypes.POTI_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_POTI;
           break;
         case PerceptionCommon.SensorType.Probe:
-          this.GenericType = 15;
-          this.SensorType = 527;
+          this.GenericType = GenericTypes.PWM_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_PWM;
           break;
         case PerceptionCommon.SensorType.PressureAir_10Bar:
-          this.GenericType = 10;
-          this.SensorType = 612;
+          this.GenericType = GenericTypes.RESISTOR_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_ResistanceSensor_RTD;
           break;
         case PerceptionCommon.SensorType.Angle:
-          this.GenericType = 30;
-          this.SensorType = 580;
+          this.GenericType = GenericTypes.SSI_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_SSI;
           break;
 
         // Resistance thermometers read the same ThermoCoupleType setting as thermocouples. PT10 is
@@ -378,29 +378,29 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
           switch (rtdType)
           {
             case CtrlThermoCoupleType.TemperatureTypePT100:
-              this.GenericType = 7;
-              this.SensorType = 501;
+              this.GenericType = GenericTypes.RTD_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_PT100;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypePT1000:
-              this.GenericType = 7;
-              this.SensorType = 503;
+              this.GenericType = GenericTypes.RTD_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_PT1000;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypePT500:
-              this.GenericType = 7;
-              this.SensorType = 502;
+              this.GenericType = GenericTypes.RTD_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_PT500;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypePT2000:
-              this.GenericType = 7;
-              this.SensorType = 504;
+              this.GenericType = GenericTypes.RTD_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_PT2000;
               break;
 
             case CtrlThermoCoupleType.TemperatureTypePT10:
             default:
-              this.GenericType = 7;
-              this.SensorType = 500;
+              this.GenericType = GenericTypes.RTD_SENS;
+              this.SensorType = SELDAVIKSensorTypes.IDS_PT10;
               break;
           }
 
@@ -409,8 +409,8 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
         // Current_Shunt shares GenericType 5 with Current. GetPercSensorType separates them only
         // by code 435.
         case PerceptionCommon.SensorType.Current_Shunt:
-          this.GenericType = 5;
-          this.SensorType = 435;
+          this.GenericType = GenericTypes.CUR_SENS;
+          this.SensorType = SELDAVIKSensorTypes.IDS_DC4_20MA;
           break;
 
         // Undefined resets both codes to 0. Any other type that is not listed falls to default and
@@ -439,33 +439,33 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
 
       switch (SensorType.Value)
       {
-        case 454:
+        case SELDAVIKSensorTypes.IDS_ThmB:
           return TemperatureType.B;
-        case 458:
+        case SELDAVIKSensorTypes.IDS_ThmC:
           return TemperatureType.C;
-        case 455:
+        case SELDAVIKSensorTypes.IDS_ThmE:
           return TemperatureType.E;
-        case 450:
+        case SELDAVIKSensorTypes.IDS_ThmJ:
           return TemperatureType.J;
-        case 451:
+        case SELDAVIKSensorTypes.IDS_ThmK:
           return TemperatureType.K;
-        case 457:
+        case SELDAVIKSensorTypes.IDS_ThmN:
           return TemperatureType.N;
-        case 456:
+        case SELDAVIKSensorTypes.IDS_ThmR:
           return TemperatureType.R;
-        case 453:
+        case SELDAVIKSensorTypes.IDS_ThmS:
           return TemperatureType.S;
-        case 452:
+        case SELDAVIKSensorTypes.IDS_ThmT:
           return TemperatureType.T;
-        case 500:
+        case SELDAVIKSensorTypes.IDS_PT10:
           return TemperatureType.PT10;
-        case 501:
+        case SELDAVIKSensorTypes.IDS_PT100:
           return TemperatureType.PT100;
-        case 502:
+        case SELDAVIKSensorTypes.IDS_PT500:
           return TemperatureType.PT500;
-        case 503:
+        case SELDAVIKSensorTypes.IDS_PT1000:
           return TemperatureType.PT1000;
-        case 504:
+        case SELDAVIKSensorTypes.IDS_PT2000:
           return TemperatureType.PT2000;
         default:
           return TemperatureType.Unknown;
@@ -486,38 +486,38 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
 
       switch (SensorType.Value)
       {
-        case 352:
-        case 355:
-        case 368:
-        case 369:
-        case 370:
-        case 371:
-        case 372:
-        case 373:
-        case 374:
-        case 375:
-        case 376:
-        case 377:
+        case SELDAVIKSensorTypes.IDS_VIERTELBR:
+        case SELDAVIKSensorTypes.IDS_DMS_VIERTEL:
+        case SELDAVIKSensorTypes.IDS_4L_VIERTEL_120:
+        case SELDAVIKSensorTypes.IDS_4L_VIERTEL_350:
+        case SELDAVIKSensorTypes.IDS_4L_VIERTEL_700:
+        case SELDAVIKSensorTypes.IDS_3L_VIERTEL_120:
+        case SELDAVIKSensorTypes.IDS_3L_VIERTEL_350:
+        case SELDAVIKSensorTypes.IDS_3L_VIERTEL_700:
+        case SELDAVIKSensorTypes.IDS_3L_VIERTEL_1000:
+        case SELDAVIKSensorTypes.IDS_3L_VIERTEL_USER:
+        case SELDAVIKSensorTypes.IDS_4L_VIERTEL_1000:
+        case SELDAVIKSensorTypes.IDS_4L_VIERTEL_USER:
           return BridgeType.Quarter;
 
-        case 351:
-        case 354:
-        case 357:
-        case 359:
-        case 361:
-        case 365:
-        case 366:
-        case 367:
+        case SELDAVIKSensorTypes.IDS_HaBr:
+        case SELDAVIKSensorTypes.IDS_DMS_HALB:
+        case SELDAVIKSensorTypes.IDS_IND_HALB:
+        case SELDAVIKSensorTypes.IDS_LOW_HALB:
+        case SELDAVIKSensorTypes.IDS_HIGH_HALB:
+        case SELDAVIKSensorTypes.IDS_DMS_HALB_120:
+        case SELDAVIKSensorTypes.IDS_DMS_HALB_350:
+        case SELDAVIKSensorTypes.IDS_DMS_HALB_700:
           return BridgeType.Half;
 
-        case 350:
-        case 353:
-        case 356:
-        case 358:
-        case 360:
-        case 362:
-        case 363:
-        case 364:
+        case SELDAVIKSensorTypes.IDS_VoBr:
+        case SELDAVIKSensorTypes.IDS_DMS_VOLL:
+        case SELDAVIKSensorTypes.IDS_IND_VOLL:
+        case SELDAVIKSensorTypes.IDS_LOW_VOLL:
+        case SELDAVIKSensorTypes.IDS_HIGH_VOLL:
+        case SELDAVIKSensorTypes.IDS_DMS_VOLL_120:
+        case SELDAVIKSensorTypes.IDS_DMS_VOLL_350:
+        case SELDAVIKSensorTypes.IDS_DMS_VOLL_700:
           return BridgeType.Full;
 
         default:
@@ -537,28 +537,28 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
       {
         switch (GenericType.Value)
         {
-          case 30:
+          case GenericTypes.SSI_SENS:
             retVal = PerceptionCommon.SensorType.Angle;
             break;
-          case 3:
+          case GenericTypes.LVDT_SENS:
             retVal = PerceptionCommon.SensorType.Force;
             break;
-          case 7:
+          case GenericTypes.RTD_SENS:
             retVal = PerceptionCommon.SensorType.Temperature;
             break;
-          case 13:
+          case GenericTypes.CHARGE_SENS:
             retVal = PerceptionCommon.SensorType.Temperature_InputOnly;
             break;
-          case 8:
+          case GenericTypes.TC_SENS:
             retVal = PerceptionCommon.SensorType.ThermoCouple;
             break;
-          case 4:
+          case GenericTypes.V_SENS:
             retVal = PerceptionCommon.SensorType.Voltage;
             break;
-          case 5:
+          case GenericTypes.CUR_SENS:
             switch (this.SensorType)
             {
-              case 435:
+              case SELDAVIKSensorTypes.IDS_DC4_20MA:
                 retVal = PerceptionCommon.SensorType.Current_Shunt;
                 break;
               default:
@@ -566,20 +566,20 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
                 break;
             }
             break;
-          case 1:
+          case GenericTypes.STRAINGAGE_SENS:
             retVal = PerceptionCommon.SensorType.Strain;
             break;
-          case 2:
+          case GenericTypes.BRIDGE_SENS:
           // Codes 2 and 32 both map to Bridge, so a Bridge written back by SetSensorAndGenericType
           // is stored with code 2.
-          case 32:
+          case GenericTypes.PRESSURE_SENS:
             retVal = PerceptionCommon.SensorType.Bridge;
             break;
-          case 100:
+          case GenericTypes.CAN_SENS:
             retVal = PerceptionCommon.SensorType.StrainStack;
             break;
-          case 12:
-            if (this.SensorType == 590)
+          case GenericTypes.INCREMENTAL_SENS:
+            if (this.SensorType == SELDAVIKSensorTypes.IDS_IND_INCREMENTAL)
             {
               retVal = PerceptionCommon.SensorType.RPM_6pol;
             }
@@ -592,15 +592,15 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
               retVal = PerceptionCommon.SensorType.RPM_Voltage;
             }
             break;
-          case 9:
+          case GenericTypes.PIEZO_SENS:
           // Codes 9 and 31 both read as Iepe, and an Iepe sensor is always written back as 31.
-          case 31:
+          case GenericTypes.IEPE_SENS:
             retVal = PerceptionCommon.SensorType.Iepe;
             break;
-          case 6:
+          case GenericTypes.FREQ_SENS:
             switch (this.SensorType)
             {
-              case 591:
+              case SELDAVIKSensorTypes.IDS_IND_FREQ:
                 retVal = PerceptionCommon.SensorType.CounterIndex_6pol;
                 break;
               default:
@@ -608,16 +608,16 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
                 break;
             }
             break;
-          case 14:
+          case GenericTypes.POTI_SENS:
             retVal = PerceptionCommon.SensorType.PressureBar;
             break;
-          case 11:
+          case GenericTypes.INDBRIDGE_SENS:
             retVal = PerceptionCommon.SensorType.Bridge_InputOnly;
             break;
-          case 15:
+          case GenericTypes.PWM_SENS:
             retVal = PerceptionCommon.SensorType.Probe;
             break;
-          case 10:
+          case GenericTypes.RESISTOR_SENS:
             retVal = PerceptionCommon.SensorType.PressureAir_10Bar;
             break;
           default:
@@ -654,7 +654,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
     {
       // StrainStack records carry no linearization, so ToISensor skips SetLinearizationSettings
       // for them.
-      if (this.GenericType == 100)
+      if (this.GenericType == GenericTypes.CAN_SENS)
       {
         return false;
       }
@@ -668,7 +668,7 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
             m_eLinearizationType = SensorLinearizationType.Linear;
             // Strain sensors (GenericType 1) convert voltage to percent; every other two-point
             // linear scale applies no conversion.
-            if (this.GenericType == 1)
+            if (this.GenericType == GenericTypes.STRAINGAGE_SENS)
             {
               m_eLinConversionType = SensorLinConversionType.VoltageToPercent;
             }
@@ -770,18 +770,18 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
                 // For current probe 601 and the voltage probe codes 600 and 604 to 611, the second
                 // value is replaced by Probe_Factor. A NaN factor becomes 1.0. A null Probe_Factor
                 // throws on the cast, so m_arLinData stays unassigned.
-                if (this.GenericType == 5 && this.SensorType == 601 ||
-                    this.GenericType == 4 &&
+                if (this.GenericType == GenericTypes.CUR_SENS && this.SensorType == SELDAVIKSensorTypes.IDS_CurrentProbe ||
+                    this.GenericType == GenericTypes.V_SENS &&
                     (
-                      this.SensorType == 600 ||
-                      this.SensorType == 604 ||
-                      this.SensorType == 605 ||
-                      this.SensorType == 606 ||
-                      this.SensorType == 610 ||
-                      this.SensorType == 611 ||
-                      this.SensorType == 607 ||
-                      this.SensorType == 608 ||
-                      this.SensorType == 609
+                      this.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE ||
+                      this.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE_ISO ||
+                      this.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_SE_ISO_XT ||
+                      this.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_DIFF ||
+                      this.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_DIFF_SAFETY_EARTHED ||
+                      this.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_PAS_FLOATING_DIFF ||
+                      this.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_ACT_DIFF ||
+                      this.SensorType == SELDAVIKSensorTypes.IDS_VoltageProbe_Current ||
+                      this.SensorType == SELDAVIKSensorTypes.IDS_Voltage_Transformer
                      )
                     )
                 {
@@ -894,16 +894,16 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
               // 2 or UNKNOWN.
               switch (this.SADPara)
               {
-                case 25:
+                case SELDAVIKSensorTypes.IDS_3Leiter:
                   nWire = 3;
                   break;
-                case 26:
+                case SELDAVIKSensorTypes.IDS_4Leiter:
                   nWire = 4;
                   break;
-                case 28:
+                case SELDAVIKSensorTypes.IDS_5Leiter:
                   nWire = 5;
                   break;
-                case 29:
+                case SELDAVIKSensorTypes.IDS_6Leiter:
                   nWire = 6;
                   break;
                 default:
@@ -934,19 +934,19 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
       {
         switch (SADPara)
         {
-          case 25:
+          case SELDAVIKSensorTypes.IDS_3Leiter:
             retVal = eWirings.WIRE_3;
             break;
-          case 26:
+          case SELDAVIKSensorTypes.IDS_4Leiter:
             retVal = eWirings.WIRE_4;
             break;
-          case 27:
+          case SELDAVIKSensorTypes.IDS_2Leiter:
             retVal = eWirings.WIRE_2;
             break;
-          case 28:
+          case SELDAVIKSensorTypes.IDS_5Leiter:
             retVal = eWirings.WIRE_5;
             break;
-          case 29:
+          case SELDAVIKSensorTypes.IDS_6Leiter:
             retVal = eWirings.WIRE_6;
             break;
         }
@@ -967,20 +967,20 @@ namespace Perception.SensorManagement.DatabaseSupport.HBMDB
       {
         switch (SensorType)
         {
-          case 368:
-          case 369:
-          case 370:
+          case SELDAVIKSensorTypes.IDS_4L_VIERTEL_120:
+          case SELDAVIKSensorTypes.IDS_4L_VIERTEL_350:
+          case SELDAVIKSensorTypes.IDS_4L_VIERTEL_700:
             wiring = eWirings.WIRE_4;
             break;
-          case 371:
-          case 372:
-          case 373:
-          case 374:
-          case 375:
+          case SELDAVIKSensorTypes.IDS_3L_VIERTEL_120:
+          case SELDAVIKSensorTypes.IDS_3L_VIERTEL_350:
+          case SELDAVIKSensorTypes.IDS_3L_VIERTEL_700:
+          case SELDAVIKSensorTypes.IDS_3L_VIERTEL_1000:
+          case SELDAVIKSensorTypes.IDS_3L_VIERTEL_USER:
             wiring = eWirings.WIRE_3;
             break;
-          case 376:
-          case 377:
+          case SELDAVIKSensorTypes.IDS_4L_VIERTEL_1000:
+          case SELDAVIKSensorTypes.IDS_4L_VIERTEL_USER:
             wiring = eWirings.WIRE_4;
             break;
           default:
