@@ -39,7 +39,6 @@ namespace Perception.SensorManagement
             //
             
             //
-            //  PERC-3133 
             //  The strain gage channel should not be filtered
             //
             SetSetting(SensorSettingType.SENSORSETTING_FILTER_ANALOG_MODE, CtrlChannelSignalConditionerMode.CONTROLCHANNEL_SC_MODE_AC_BR);
@@ -78,10 +77,10 @@ namespace Perception.SensorManagement
             //  Sampling Rate (Only in Fast Mode!)
             SetSetting(SensorSettingType.SENSORSETTING_DAQ_RATE, 212000);
 
-            //  Range Coupling.                  // PERC-3133 
+            //  Range Coupling.
             SetSetting(SensorSettingType.SENSORSETTING_RANGE_COUPLING, 0);
 
-            //  Transducer Type                  // PERC-3133 
+            //  Transducer Type
             SetSetting(SensorSettingType.SENSORSETTING_TRANSDUCER_TYPE, BSTransducerType.BS_Transducer_StrainGageSmallSignal);
 
             //

@@ -156,7 +156,7 @@ namespace Perception
             m_wbLocal = null;
             m_Sheetmgr = null;
 
-            // Fix for Defect 27893. These need to be off the "main" disposable list (see InitializeComponent()), 
+            // These need to be off the "main" disposable list (see InitializeComponent()), 
             // because disposing them here after disposing the instance they are owned by was causing problems.
 
             if (barAndDockingController != null)
@@ -696,7 +696,7 @@ namespace Perception
             }
 
             // Work on a copy of the children, so moving sheets does not disturb the enumeration.
-            // Fixed bug 28603: Closing a workbook while a graph is being dragged crashes Perception
+            // Fix: closing a workbook while a graph is being dragged crashes Perception
             Form[] children = new Form[this.MdiChildren.Length];
             this.MdiChildren.CopyTo(children, 0);
 

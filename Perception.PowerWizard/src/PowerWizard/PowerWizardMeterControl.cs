@@ -593,7 +593,7 @@ namespace Perception.PowerWizard
                 List<string> dataProviderIDs = fmt.Deserialize(ms) as List<string>;
 
                 // reload properties of the currently serlected list. 
-                // WARNING These objects serialize the list of signals passed to the ctor (see IPWDataProvider, Bug 8148) !!!
+                // WARNING These objects serialize the list of signals passed to the ctor (see IPWDataProvider) !!!
                 var selectedDataProviders = _meterSetup?.DataProvidersSetup?.SelectedDataProviders;
                 // Only provider IDs were saved, so the providers rebuilt from those IDs carry no
                 // settings. The properties are read from the providers selected now and copied

@@ -233,7 +233,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             RemoveProblem(ProblemType.InvalidCompoenentsSetup);
             RemoveProblem(ProblemType.InvalidAngleSetup);
 
-            // Add Validation DQ0 (SENB-593 / SENB-932)
+            // Add Validation DQ0
             if (_isInvalidSetup && ((IPWMeasurementMethod)this).OptionalFormulas.Contains(PWOptionalFormulas.DQ0))
             {
                 // The group name ties each reported problem to this method. For a method named
