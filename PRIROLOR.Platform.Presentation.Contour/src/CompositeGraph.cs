@@ -79,7 +79,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
         protected override bool GetBuildCompleted() => MainGraph != null;
 
-        protected override ICursorContainer GetCursorContainer() => MainGraph as ICursorContainer;
+        protected override ICursorContainer GetCursorContainer() => MainGraph;
 
         protected override IAxisMapping GetAxisMapping() => MainGraph as IAxisMapping;
     }

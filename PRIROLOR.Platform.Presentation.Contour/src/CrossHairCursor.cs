@@ -333,7 +333,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             // The box goes above and to the left of the crosshair. If it would leave the top or
             // left edge, it flips to the other side of the line.
             int textX = frameX - (textBoxWidth + 2);
-            int textY = frameY - (int)(textBoxHeight);
+            int textY = frameY - textBoxHeight;
             if (textY < 0)
             {
                 textY = frameY + 1;

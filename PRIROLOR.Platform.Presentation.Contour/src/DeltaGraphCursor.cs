@@ -96,8 +96,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
             // expand 100, so the cursor covers 300..500.
             if ((index1 < 0) && (index2 < 0))
             {
-                int mid = (int)(graphData.Length / 2);
-                int expand = (int)(graphData.Length / 8);
+                int mid = graphData.Length / 2;
+                int expand = graphData.Length / 8;
                 this.index1 = Math.Max(0, mid - expand);
                 this.index2 = Math.Min(graphData.Length - 1, mid + expand);
 
@@ -111,8 +111,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
             // Missing colours fall back to 0, which leaves the shade fully transparent because
             // only the alpha bits are forced below.
-            uint selectedColor = (uint)(colors != null && colors.Length > 0 ? colors[0] : 0);
-            uint deltaColor = (uint)(colors != null && colors.Length > 1 ? colors[1] : 0);
+            uint selectedColor = colors != null && colors.Length > 0 ? colors[0] : 0;
+            uint deltaColor = colors != null && colors.Length > 1 ? colors[1] : 0;
 
             byte deltaAlpha = 100;
             // The alpha is ORed in, so a colour that already has alpha bits set keeps the higher

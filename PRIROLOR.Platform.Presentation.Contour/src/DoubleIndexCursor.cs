@@ -167,7 +167,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
                     case CursorMoveDirection.Right://右クソル
                         newIndex2 = maximumIndex;
-                        newIndex1 = (int)(newIndex2 - width);
+                        newIndex1 = newIndex2 - width;
                         break;
 
                     default:

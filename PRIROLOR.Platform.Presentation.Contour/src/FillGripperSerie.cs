@@ -85,9 +85,9 @@ namespace PRIROLOR.Platform.Presentation.Contour
 			// The alpha byte is the opacity scaled to 0..255. For example, 0.4 * 255 gives 102. It
 			// goes in the top byte above the colour from ColorManager.
 			byte alpha = Convert.ToByte(Opasity * 255);
-			uint bgColor = (ColorManager.GetIntColor(color)) | (uint)((uint)alpha << 24);
+			uint bgColor = (ColorManager.GetIntColor(color)) | ((uint)alpha << 24);
 			alpha = Convert.ToByte(FillOpasity * 255);
-			uint fillColor = (ColorManager.GetIntColor(color)) | (uint)((uint)alpha << 24);
+			uint fillColor = (ColorManager.GetIntColor(color)) | ((uint)alpha << 24);
 
 			// The band is drawn only when both series give functions with the same point count.
 			// Points are paired by index, so differing counts would mismatch columns.

@@ -141,9 +141,9 @@ namespace PRIROLOR.Platform.Presentation.Contour
 			int bufferStride = source.BackBufferStride;
 			// Opacity drives the border alpha and FillOpasity drives the fill alpha.
 			byte alpha = Convert.ToByte(Opasity * 255);
-			uint borderColor = (ColorManager.GetIntColor(this.BorderColor)) | (uint)((uint)alpha << 24);
+			uint borderColor = (ColorManager.GetIntColor(this.BorderColor)) | ((uint)alpha << 24);
 			alpha = Convert.ToByte(FillOpasity * 255);
-			uint fillColor = (ColorManager.GetIntColor(this.FillColor)) | (uint)((uint)alpha << 24);
+			uint fillColor = (ColorManager.GetIntColor(this.FillColor)) | ((uint)alpha << 24);
 			PixelRect rect = GetBounds(pixelSize);
 			if( rect.IsEmpty )
 				return;

@@ -221,17 +221,17 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 else if (Math.Abs((double)source[k] - dataAxis.GetLowerValue(index)) < epsilon)
                 {
                     // Yep. Left most line
-                    source[k] = (float)((index * 2) / (float)space);
+                    source[k] = (index * 2) / (float)space;
                 }
                 else if (Math.Abs((double)source[k] - dataAxis.GetUpperValue(index)) < epsilon)
                 {
                     // Yep. Right most line.
-                    source[k] = (float)(((index + 1) * 2) / (float)space);
+                    source[k] = ((index + 1) * 2) / (float)space;
                 }
                 else if (Math.Abs((double)source[k] - dataAxis.GetCenterValue(index)) < epsilon)
                 {
                     //*** Yep, center line.
-                    source[k] = (float)(((index + 1) * 2 - 1) / (float)space);
+                    source[k] = ((index + 1) * 2 - 1) / (float)space;
                 }
                 else
                 {

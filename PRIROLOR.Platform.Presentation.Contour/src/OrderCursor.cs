@@ -403,7 +403,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
                         if (yRectStart - boxHeight <= 0)
                         {
                             int adjstRectStart = boxHeight - yRectStart + 1;
-                            yRectStart = yRectStart + (int)adjstRectStart / 2;
+                            yRectStart = yRectStart + adjstRectStart / 2;
                         }
 
                         if ((yRectStart + boxHeight) < (heightTransformed - 1))
@@ -423,8 +423,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
                             if (render)
                             {
                                 WriteableBitmapHelper.RenderTextBox(source, formattedText, xRectStart, yRectStart, textBoxWidth, Brushes.DarkCyan, null, 0.5d);
-                                recentHeight = (int)boxHeight;
-                                recentWidth = (int)boxWidth;
+                                recentHeight = boxHeight;
+                                recentWidth = boxWidth;
                                 initXpos = xRectStart;
                                 initYpos = yRectStart;
                             }

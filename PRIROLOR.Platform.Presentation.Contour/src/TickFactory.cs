@@ -339,7 +339,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             //
             // using steps, create the rasterpoints..
             //
-            int count = (int) (maxNodes * 2);
+            int count = maxNodes * 2;
             int c = 0;
             do
             {
