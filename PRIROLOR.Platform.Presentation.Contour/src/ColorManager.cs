@@ -250,9 +250,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
     public static uint GetIntColor(System.Windows.Media.Color color, byte alpha)
     {
       // Alpha goes into the top byte, so black at alpha 255 becomes 0xFF000000.
-      uint intColor = GetIntColor(color) | ((uint)alpha << 24);
-
-      return intColor;
+      return GetIntColor(color) | ((uint)alpha << 24);
     }
 
     /// <summary>
@@ -1015,8 +1013,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
         if (cgtable == null)
           return null;
 
-        GraphColors gtable = cgtable.GraphColors;
-        return gtable;
+        return cgtable.GraphColors;
       }
     }
 

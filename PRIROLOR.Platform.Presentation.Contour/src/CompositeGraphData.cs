@@ -684,9 +684,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 				absHold = float.NegativeInfinity;
 				scaleDownCount = 0;
 				scaleUpCount = 0;
-				AxisLimits newLimits = limits.Copy(limits.StopValue, AxisLimitOrigin.Hold);
-
-				return newLimits;
+				return limits.Copy(limits.StopValue, AxisLimitOrigin.Hold);
 			}
 
 			// Range required.

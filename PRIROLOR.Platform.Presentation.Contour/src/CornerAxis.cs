@@ -79,8 +79,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		{
             // Requests a square of the tick mark size in device pixels, which matches the ticks
             // drawn in OnRender.
-            Size size = Screen.GetWPFSize(Axis.tickmarkSize, Axis.tickmarkSize, this);
-			return size;
+			return Screen.GetWPFSize(Axis.tickmarkSize, Axis.tickmarkSize, this);
 		}
 	}
 }

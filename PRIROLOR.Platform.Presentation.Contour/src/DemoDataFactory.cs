@@ -347,8 +347,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             // Ordering by a new Guid per element shuffles the array, so First returns a random
             // name.
             var randomNames = names.OrderBy(i=> Guid.NewGuid());
-            string s = randomNames.First();
-            return s;
+            return randomNames.First();
         }
         #region IPlotData demo datasets
 

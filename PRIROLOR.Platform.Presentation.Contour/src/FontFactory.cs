@@ -255,8 +255,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 				formattedText.MaxTextWidth = maxTextWidth;
 				}
 
-			double result = formattedText.Height;
-			return result;
+			return formattedText.Height;
 			}
 
 		//==========================================================================================
@@ -266,8 +265,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 			// vertical extent of a line.
 			string sampleText = "8gq";
 			var formattedText = CreateFormattedText( sampleText, null );
-			double result = formattedText.Height;
-			return result;
+			return formattedText.Height;
 			}
 		}
 	}

@@ -37,8 +37,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 			Normalize.ArrayLog( fValues , fPicnicLevel , 3 );
 			// The log-normalized value scales the target maximum; a normalized 0.5 with a target
 			// of 200 gives 100.
-			double fRet = fValues[0] * fTargetMax;
-			return fRet;
+			return fValues[0] * fTargetMax;
 		}
 
 		Object[] IMultiValueConverter.ConvertBack( object value , Type[] targetTypes , object parameter , CultureInfo culture )

@@ -202,8 +202,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
       protected override ICursor OnClone()
       {
-         var c = new ResonanceGraphCursor();
-         return c;
+         return new ResonanceGraphCursor();
       }
       #region IResonanceCursor implementations
 

@@ -184,9 +184,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 absRoundedVal = -absRoundedVal;
             }
 
-            float roundedVal = Convert.ToSingle(absRoundedVal);
-
-            return roundedVal;
+            return Convert.ToSingle(absRoundedVal);
         }
 
         public static float MakeNiceLin(float f)

@@ -81,8 +81,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             var step = temp / 4f;
             var min = Math.Min(this.StartValue, this.StopValue);
             var max = Math.Max(this.StartValue, this.StopValue);
-            var array = new float[] { min, min + 1 * step, min + 2 * step, min + 3 * step, max };
-            return array;
+            return new float[] { min, min + 1 * step, min + 2 * step, min + 3 * step, max };
         }
 
 

@@ -484,8 +484,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
             {
                 if (float.IsNaN(pos)) return Height/2;
 
-                double n = (1 - pos) * availableHeight;
-                return n;
+                return (1 - pos) * availableHeight;
             }
 
             public Rect GetRect(double availableWidth, double availableHeight)
