@@ -112,13 +112,13 @@ namespace PRIROLOR.Platform.Presentation.Contour
             // instance behaves like the empty autoscale instance.
             var list = new AttributeCollection(attributes);
 
-            float temp1;
-            if (list.TryParse("max", out temp1))
-                this.maxValue = temp1;
+            float max;
+            if (list.TryParse("max", out max))
+                this.maxValue = max;
 
-            float temp2;
-            if (list.TryParse("dec", out temp2))
-                this.numberOfDecades = temp2;
+            float decades;
+            if (list.TryParse("dec", out decades))
+                this.numberOfDecades = decades;
         }
 
 

@@ -77,8 +77,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
                 return new float[] { float.NaN, float.NaN };
 
             // Split the distance from start to stop in four equal steps.
-            var temp = Math.Abs(this.StopValue - this.StartValue);
-            var step = temp / 4f;
+            var distance = Math.Abs(this.StopValue - this.StartValue);
+            var step = distance / 4f;
             var min = Math.Min(this.StartValue, this.StopValue);
             var max = Math.Max(this.StartValue, this.StopValue);
             return new float[] { min, min + 1 * step, min + 2 * step, min + 3 * step, max };

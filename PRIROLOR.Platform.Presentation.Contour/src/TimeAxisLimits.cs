@@ -46,13 +46,13 @@ namespace PRIROLOR.Platform.Presentation.Contour
         {
             var list = new AttributeCollection(attributes);
 
-            DateTime temp1;
-            if (list.TryParse("abs", out temp1))
-                this.absStart = temp1;
+            DateTime absoluteStart;
+            if (list.TryParse("abs", out absoluteStart))
+                this.absStart = absoluteStart;
 
-            string temp2;
-            if (list.TryParse("format", out temp2))
-                this.tickFormat = temp2;
+            string format;
+            if (list.TryParse("format", out format))
+                this.tickFormat = format;
         }
 
 
