@@ -336,7 +336,7 @@ namespace Perception.MATLAB
             if (Colorbar == null) Colorbar = new double[0,0];
 
 
-            return _plotter?.eDriveContourDiff(3, (int)(ShowMatlabWindow ? 1 : 0),
+            return _plotter?.eDriveContourDiff(3, ShowMatlabWindow ? 1 : 0,
                 "linear",
                 x1, y1, z1, x2, y2, z2,
                 width, height,
