@@ -34,8 +34,7 @@ namespace Perception.MATLAB
             {
                 // Creating the dispatch object is what forces the runtime DLLs to load. That
                 // happens once, through the static field initializer below.
-                object matlab = new MWDispatchDriverClass();
-                return matlab;
+                return new MWDispatchDriverClass();
             }
             catch (Exception ex)
             {
