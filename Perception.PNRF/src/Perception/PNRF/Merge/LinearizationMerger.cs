@@ -50,8 +50,7 @@ namespace Perception.PNRF.Merge
             {
                 LinearizationElement element = other as LinearizationElement;
 
-                int temp = LinearizationID.CompareTo(element.LinearizationID);
-                return temp;
+                return LinearizationID.CompareTo(element.LinearizationID);
             }
 
         }
