@@ -51,12 +51,12 @@ namespace Perception.PNRF.Merge
         public virtual int CompareTo(object other)
         {
             MergableElement element = other as MergableElement;
-            int temp = Data.Length.CompareTo(element.Data.Length);
-            for (int index = 0, count = Data.Length; temp == 0 && index < count; index++)
+            int comparison = Data.Length.CompareTo(element.Data.Length);
+            for (int index = 0, count = Data.Length; comparison == 0 && index < count; index++)
             {
-                temp = Data[index].CompareTo(element.Data[index]);
+                comparison = Data[index].CompareTo(element.Data[index]);
             }
-            return temp;
+            return comparison;
         }
 
     }
