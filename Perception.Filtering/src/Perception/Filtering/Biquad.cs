@@ -146,20 +146,20 @@ namespace Perception.Filtering
             // A single-pole section expands one root per polynomial, otherwise two.
             int polyLength = _isMonoQuad ? 1 : 2;
 
-            Complex[] rr  = new Complex[polyLength];
-            Complex[] rp  = new Complex[polyLength];
-            rr[0] = _pole0;
-            rp[0] = _zero0;
+            Complex[] poles = new Complex[polyLength];
+            Complex[] zeros = new Complex[polyLength];
+            poles[0] = _pole0;
+            zeros[0] = _zero0;
             if (!_isMonoQuad)
             {
-                rr[1] = _pole1;
-                rp[1] = _zero1;
+                poles[1] = _pole1;
+                zeros[1] = _zero1;
             }
 
 
             // Expandpoly receives zeros first and poles second, and fills _zeros and _poles along
             // with the three reference gains used below.
-            IIRFilter.Expandpoly(rp, rr, _rawAlpha1, _rawAlpha2, out _zeros, out _poles, out _DCgain, out _FCgain, out _HFgain);
+            IIRFilter.Expandpoly(zeros, poles, _rawAlpha1, _rawAlpha2, out _zeros, out _poles, out _DCgain, out _FCgain, out _HFgain);
 
             // Gain is the magnitude at the frequency the shape passes; BandStop takes the square
             // root of the DC and high-frequency gain product as its single reference value.
