@@ -284,47 +284,47 @@ namespace Perception.Filtering
         {
             int nzm1 = this._zeros.Length - 1;
             int npm1 = this._poles.Length - 1;
-            double[] against = new double[nzm1 + 1];
+            double[] aInputs = new double[nzm1 + 1];
 
-            double[] againpt = new double[npm1 + 1];
+            double[] aOutputs = new double[npm1 + 1];
 
             double dMaxValue;
             double dValue;
 
             for ( int nz1 = 0; nz1 <= nzm1; nz1++ )
             {
-                against[ nz1 ] = 0f;
+                aInputs[ nz1 ] = 0f;
             }
 
             for ( int np1 = 0; np1 <= npm1; np1++ )
             {
-                againpt[ np1 ] = 0f;
+                aOutputs[ np1 ] = 0f;
             }
 
             dMaxValue = 0f;
 
             for ( int n = 0; n <= nSteps; n++ )
             {
-                shiftdown( against, nzm1 );
+                shiftdown( aInputs, nzm1 );
 
                 // For a step response the input stays at 1 on every step. For an impulse response
                 // it is 1 only at n = 0.
                 if ( ( n == 0 ) || bStepResponse )
                 {
-                    against[ nzm1 ] = 1f;
+                    aInputs[ nzm1 ] = 1f;
                 }
                 else
                 {
-                    against[ nzm1 ] = 0f;
+                    aInputs[ nzm1 ] = 0f;
                 }
 
-                shiftdown( againpt, npm1 );
+                shiftdown( aOutputs, npm1 );
 
-                againpt[ npm1 ] = 0f;
+                aOutputs[ npm1 ] = 0f;
 
                 for ( int nz1 = 0; nz1 <= nzm1; nz1++ )
                 {
-                    againpt[ npm1 ] += ( this._zeros[ nz1 ] * against[ nz1 ] );
+                    aOutputs[ npm1 ] += ( this._zeros[ nz1 ] * aInputs[ nz1 ] );
                 }
 
 
@@ -333,10 +333,10 @@ namespace Perception.Filtering
                 // output.
                 for ( int np1 = 0; np1 < npm1; np1++ )
                 {
-                    againpt[ npm1 ] += ( ( -this._poles[ this._poles.Length - np1 - 1 ] ) * ( againpt[ np1 ] ) );
+                    aOutputs[ npm1 ] += ( ( -this._poles[ this._poles.Length - np1 - 1 ] ) * ( aOutputs[ np1 ] ) );
                 }
 
-                aImpRes[ n ] = againpt[ npm1 ];
+                aImpRes[ n ] = aOutputs[ npm1 ];
 
                 dValue = Math.Abs( aImpRes[ n ] );
 
@@ -601,7 +601,7 @@ namespace Perception.Filtering
             int arrayLen    = aZeros.Length;
             int irrArrayLen = aPoles.Length;
 
-            double dlines;
+            double inverseGain;
 
             // The first aZeros.Length outputs are overwritten with the mean of the first 10
             // inputs. They then act as settled past outputs for the recursive part, which reduces
@@ -612,7 +612,7 @@ namespace Perception.Filtering
             }
 
             // The numerator sum is divided by the gain, so a gain of 0 gives infinite outputs.
-            dlines = 1f / gain;
+            inverseGain = 1f / gain;
             
 
             // The loop starts at the pole count minus one, so that samples[i - j] never goes below
@@ -634,7 +634,7 @@ namespace Perception.Filtering
                     dsums += aZeros[ j ] * kernelState[ j ];
                 }
 
-                dsums *= dlines;
+                dsums *= inverseGain;
 
                 // IIR sums
                 double esums = 0f;
