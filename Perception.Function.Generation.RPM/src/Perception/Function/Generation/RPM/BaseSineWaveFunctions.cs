@@ -358,11 +358,11 @@ namespace Perception.Function.Generation.RPM
 
             // Now double values.
             myCacheObj.aDoubleInputValue[0] = fSampleFrequency;
-            myCacheObj.aDoubleInputValue[1] = A0;
-            myCacheObj.aDoubleInputValue[2] = A1;
-            myCacheObj.aDoubleInputValue[3] = A2;
-            myCacheObj.aDoubleInputValue[4] = A3;
-            myCacheObj.aDoubleInputValue[5] = A4;
+            myCacheObj.aDoubleInputValue[INX_A0] = A0;
+            myCacheObj.aDoubleInputValue[INX_A1] = A1;
+            myCacheObj.aDoubleInputValue[INX_A2] = A2;
+            myCacheObj.aDoubleInputValue[INX_A3] = A3;
+            myCacheObj.aDoubleInputValue[INX_A4] = A4;
 
             // Last we must split F into integer and double parts (3 decimal values are enough)
             int l = (int)F;
