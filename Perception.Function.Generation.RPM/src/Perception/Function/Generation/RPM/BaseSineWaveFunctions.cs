@@ -144,7 +144,7 @@ namespace Perception.Function.Generation.RPM
 
             public static double DemoRPMSineWaveSignal(double t, double a0, double a1, double a2, double a3, double a4, double Ar)
             {
-                double m_C = (2 * Math.PI);  // [ 1 ]
+                double twoPi = (2 * Math.PI);  // [ 1 ]
 
                 // resonanzdrehzahl 
                 double fn = 67.0;
@@ -153,11 +153,11 @@ namespace Perception.Function.Generation.RPM
                 double I = IntegralRPM(t);
 
                 // use (I,t)
-                double x = m_C * I / 60;   // mal (2*Pi) und durch 60 geteilt weil drehzahl x [1/minute]
+                double x = twoPi * I / 60;   // mal (2*Pi) und durch 60 geteilt weil drehzahl x [1/minute]
                 // The phase x comes from the integrated speed, not speed * t, so the frequency
                 // tracks the current speed. The harmonics use 1x to 5x that phase. The resonance
                 // term runs at a fixed 67 Hz; its strength peaks when RPM / 60 passes fn.
-                double y = a0 * Math.Sin(1 * x) + a1 * Math.Sin(2 * x) + a2 * Math.Sin(3 * x) + a3 * Math.Sin(4 * x) + a4 * Math.Sin(5 * x) + Ar * Resonance(fn, RPM(t) / 60) * Math.Sin(m_C * fn * t);
+                double y = a0 * Math.Sin(1 * x) + a1 * Math.Sin(2 * x) + a2 * Math.Sin(3 * x) + a3 * Math.Sin(4 * x) + a4 * Math.Sin(5 * x) + Ar * Resonance(fn, RPM(t) / 60) * Math.Sin(twoPi * fn * t);
 
                 return y;
             }
@@ -169,13 +169,13 @@ namespace Perception.Function.Generation.RPM
             /// </summary>
             public static double getAmplitude(double t, double F, int order)
             {
-                const double pi = 2 * Math.PI;
+                const double twoPi = 2 * Math.PI;
 
                 // frequency of FM.
                 double phiRPM = F * order / 1000;
 
                 // differentialquotient of the "speed" (the time the our sample is at if expressed in secs).
-                double num = pi * phiRPM * t;
+                double num = twoPi * phiRPM * t;
 
                 // oscillation of the "speed"
                 double amp = 1 + 0.4 * Math.Sin(num);
@@ -197,8 +197,8 @@ namespace Perception.Function.Generation.RPM
                 double A4 = a4 * getAmplitude(t, F, 5);
 
                 // differentialquotient of the "speed" (the time the our sample is at if expressed in secs).  
-                double pi = 2 * Math.PI;
-                double c = t * pi * F; // F is 50Hz
+                double twoPi = 2 * Math.PI;
+                double c = t * twoPi * F; // F is 50Hz
 
                 // Druckformel.
                 double y = A0 * Math.Sin(1 * c) + A1 * Math.Sin(2 * c) + A2 * Math.Sin((3 * c)) + A3 * Math.Sin((4 * c)) + A4 * Math.Sin((5 * c));
@@ -222,7 +222,7 @@ namespace Perception.Function.Generation.RPM
 
                 var dt = 1.0 / m_iSamplingFreq;
 
-                double t, Min = double.MinValue, Max = double.MaxValue;
+                double t, Max = double.MinValue, Min = double.MaxValue;
 
                 // The loop bound is shifted by the same amount as i, so exactly ResultCount values
                 // are written.
@@ -230,8 +230,8 @@ namespace Perception.Function.Generation.RPM
                 {
                     t = m_dStartTime + i * dt;
                     var ts = DemoSignal(_generationType, t, _A0, _A1, _A2, _A3, _A4, _F, _Ar);
-                    if (ts > Min) Min = ts;
-                    if (ts < Max) Max = ts;
+                    if (ts > Max) Max = ts;
+                    if (ts < Min) Min = ts;
 
                     SampleValues[i - FirstSample] = ts;
                 }
