@@ -101,8 +101,7 @@ namespace Perception.Function.Generation.RPM
                 double wr = 40.0;
                 double xn = (x - fn) / wr;  // abstand von der resonanz fn
                 xn *= xn;
-                double amp = 1.0 / (xn + (1.0 / w));
-                return amp;
+                return 1.0 / (xn + (1.0 / w));
             }
 
             /// <summary>
@@ -137,9 +136,7 @@ namespace Perception.Function.Generation.RPM
                 // partielle Integration
                 double phi_t = Math.Atan((t - Const_P) / Const_W);
                 double phi_s = Math.Atan((xs - Const_P) / Const_W);
-                double I = (c1) * (phi_t - phi_s) / Const_W;
-
-                return I;
+                return (c1) * (phi_t - phi_s) / Const_W;
             }
 
             public static double DemoRPMSineWaveSignal(double t, double a0, double a1, double a2, double a3, double a4, double Ar)
@@ -157,9 +154,7 @@ namespace Perception.Function.Generation.RPM
                 // The phase x comes from the integrated speed, not speed * t, so the frequency
                 // tracks the current speed. The harmonics use 1x to 5x that phase. The resonance
                 // term runs at a fixed 67 Hz; its strength peaks when RPM / 60 passes fn.
-                double y = a0 * Math.Sin(1 * x) + a1 * Math.Sin(2 * x) + a2 * Math.Sin(3 * x) + a3 * Math.Sin(4 * x) + a4 * Math.Sin(5 * x) + Ar * Resonance(fn, RPM(t) / 60) * Math.Sin(twoPi * fn * t);
-
-                return y;
+                return a0 * Math.Sin(1 * x) + a1 * Math.Sin(2 * x) + a2 * Math.Sin(3 * x) + a3 * Math.Sin(4 * x) + a4 * Math.Sin(5 * x) + Ar * Resonance(fn, RPM(t) / 60) * Math.Sin(twoPi * fn * t);
             }
 
 
@@ -178,9 +173,7 @@ namespace Perception.Function.Generation.RPM
                 double num = twoPi * phiRPM * t;
 
                 // oscillation of the "speed"
-                double amp = 1 + 0.4 * Math.Sin(num);
-
-                return amp;
+                return 1 + 0.4 * Math.Sin(num);
             }
 
             /// <summary>
@@ -201,9 +194,7 @@ namespace Perception.Function.Generation.RPM
                 double c = t * twoPi * F; // F is 50Hz
 
                 // Druckformel.
-                double y = A0 * Math.Sin(1 * c) + A1 * Math.Sin(2 * c) + A2 * Math.Sin((3 * c)) + A3 * Math.Sin((4 * c)) + A4 * Math.Sin((5 * c));
-
-                return y;
+                return A0 * Math.Sin(1 * c) + A1 * Math.Sin(2 * c) + A2 * Math.Sin((3 * c)) + A3 * Math.Sin((4 * c)) + A4 * Math.Sin((5 * c));
             }
 
 
@@ -397,9 +388,7 @@ namespace Perception.Function.Generation.RPM
             // Rebuilds F from the two integer parts written by InputDataOK.
             double F = l + k / 1000.0;
 
-            double dData = RPMSineDataSegment.DemoSignal(_generationType, Time, A0, A1, A2, A3, A4, F, _Ar);
-
-            return dData;
+            return RPMSineDataSegment.DemoSignal(_generationType, Time, A0, A1, A2, A3, A4, F, _Ar);
         }
 
         public override void Data(double StartTime, double EndTime, out Object Data)
