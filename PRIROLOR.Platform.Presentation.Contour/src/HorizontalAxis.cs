@@ -845,8 +845,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
       // Near the ends the handle hit areas are shifted so they straddle or sit just outside the
       // range edge; when the range is 10 units wide or less they move outward so the body stays
       // reachable.
-      double offset = (stop - start) > 10 ? space : 6;
-      rect = new Rect(start - offset, textTop, 6, FontFactory.GetTextHeight());
+      double offset = (stop - start) > 10 ? space : hitBorderWidth;
+      rect = new Rect(start - offset, textTop, hitBorderWidth, FontFactory.GetTextHeight());
       return !rect.IsEmpty;
     }
 
@@ -874,7 +874,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
       double y = top + Axis.tickmarkSize;
       double textTop = y + tickMarkRowHeight;
 
-      rect = new Rect(stop - offset, textTop, 6, ActualHeight);
+      rect = new Rect(stop - offset, textTop, hitBorderWidth, ActualHeight);
 
       return !rect.IsEmpty;
     }
