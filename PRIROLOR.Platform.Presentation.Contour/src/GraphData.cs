@@ -383,7 +383,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 			XDocument doc = new XDocument(
 				new XComment("Graph data in internal xml format"),
 				new XComment($"Created: {DateTime.Now}"),
-				new XElement("GraphData",
+				new XElement(xmlRoot,
 					new XAttribute("name", name),
 					new XAttribute("alignment", alignment),
 					new XAttribute("longLength", Interface.LongLength)));
