@@ -42,7 +42,7 @@ namespace PRIROLOR.Platform.Presentation.Contour {
 			const byte ALPHA2 = 80;
 			// Alpha 80 over the cursor color gives the translucent band; the shift is done on the
 			// int before the cast, unlike the main color.
-			uint argb11 = colorTable.CursorColor | ((uint)(ALPHA2 << 24));
+			uint argbBand = colorTable.CursorColor | ((uint)(ALPHA2 << 24));
 
 			// Drawn only when both ends are on the bitmap; a band partly scrolled out of view
 			// disappears entirely.
@@ -59,7 +59,7 @@ namespace PRIROLOR.Platform.Presentation.Contour {
 					for (int x = x1; x <= x2; x++) {
 						for (int y = 0; y < h; y++) {
 							unsafe {
-								*(uint*)(backBuffer + (y) * stride + (x) * 4) = argb11;
+								*(uint*)(backBuffer + (y) * stride + (x) * 4) = argbBand;
 							}
 						}
 					}
