@@ -114,20 +114,20 @@ namespace Perception.Filtering
         /// </summary>
         /// <param name="coeffs"></param>
         /// <returns></returns>
-        public FilterCoeffs ConvertCoefficients(FilterCoeffs coeffs, double  fp)
+        public FilterCoeffs ConvertCoefficients(FilterCoeffs coeffs, double  k)
         {
             // Order is taken from the highest nonzero term, matching GetOrder.
             if (coeffs.a2 != 0 || coeffs.b2 != 0)
             {
-                _coef_Zdomain = FilterBiquadHelper.biquad2(coeffs.a1, coeffs.a2, coeffs.b0, coeffs.b1, coeffs.b2, fp);
+                _coef_Zdomain = FilterBiquadHelper.biquad2(coeffs.a1, coeffs.a2, coeffs.b0, coeffs.b1, coeffs.b2, k);
             }
             else if (coeffs.a1 != 0 || coeffs.b1 != 0)
             {
-                _coef_Zdomain = FilterBiquadHelper.biquad1(coeffs.a1, coeffs.b0, coeffs.b1, fp);
+                _coef_Zdomain = FilterBiquadHelper.biquad1(coeffs.a1, coeffs.b0, coeffs.b1, k);
             }
             else
             {
-                _coef_Zdomain = FilterBiquadHelper.biquad0(coeffs.b0, fp);
+                _coef_Zdomain = FilterBiquadHelper.biquad0(coeffs.b0, k);
             }
 
             return _coef_Zdomain;
