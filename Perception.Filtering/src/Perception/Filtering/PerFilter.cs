@@ -262,12 +262,12 @@ namespace Perception.Filtering
                 for ( int q = 0 ; q < _biquads.Count ; q++ )
                 {
                     Biquad biquad = _biquads[ q ];
-                    FilterData1( samples, _filterPhaseless, biquad.Zeros, biquad.Poles, biquad.Gain );
+                    FilterDataWithSeededKernelState( samples, _filterPhaseless, biquad.Zeros, biquad.Poles, biquad.Gain );
                 }
             }
             else
             {
-                FilterData1( samples, _filterPhaseless, _zeros, _poles, _gain );
+                FilterDataWithSeededKernelState( samples, _filterPhaseless, _zeros, _poles, _gain );
             }
         }
 
@@ -558,7 +558,7 @@ namespace Perception.Filtering
         /// This seeds the kernel state from the leading samples in reverse order, before filtering.
         /// It needs samples.Length to be at least aZeros.Length minus 1.
         /// </summary>
-        private static void FilterData1( double[ ] samples, bool phaseless, double[ ] aZeros, double[ ] aPoles, double gain )
+        private static void FilterDataWithSeededKernelState( double[ ] samples, bool phaseless, double[ ] aZeros, double[ ] aPoles, double gain )
         {
             int arrayLen = aZeros.Length;
             // Create Kernel State
@@ -650,15 +650,15 @@ namespace Perception.Filtering
             }
 
 
-            // The reversed pass goes through FilterData1 with phaseless set to false, so the
-            // recursion stops after one backward pass. The result has zero net phase and squared
-            // magnitude.
+            // The reversed pass goes through FilterDataWithSeededKernelState with phaseless set to
+            // false, so the recursion stops after one backward pass. The result has zero net phase
+            // and squared magnitude.
             if ( phaseless )
             {
                 // Invert the data order and filter again backwards
                 Array.Reverse( samples );
 
-                FilterData1( samples, false, aZeros, aPoles, gain );
+                FilterDataWithSeededKernelState( samples, false, aZeros, aPoles, gain );
 
                 Array.Reverse( samples );
             }
