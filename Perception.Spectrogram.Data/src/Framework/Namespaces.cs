@@ -1,4 +1,4 @@
-// The first commit's files name these namespaces in using lines (SpectrogramPageDataModel.cs,
+// This project's files name these namespaces in using lines (SpectrogramPageDataModel.cs,
 // TimeFilteringStrategyViewModel.cs) but take no type from them; declared here so the usings resolve.
 namespace Perception.Interfaces.DataChannels { }
 namespace Perception.Interfaces.DataSource { }
