@@ -1,0 +1,45 @@
+namespace Perception.Interfaces.Help
+{
+    /// <summary>The context help documents (Help\&lt;Topic&gt;.pdf beside the program).</summary>
+    public enum ContextHelpTopicType
+    {
+        None = 0,
+        AcqModesOptions,
+        AutomergeOfMainframeRecordings,
+        DQ0TransformSettings,
+        MeasurementUncertaintySettingsEfficiencies,
+        MeasurementUncertaintySettingsElectricalPower,
+        MeasurementUncertaintySettingsMechanicalPower,
+        OffsetAngleEvaluationRoutine,
+        OptionalAnalysisSettings,
+        PostToExcel,
+        PostUserTableToExcel,
+        RecordingCreation,
+        RecordingFileSettings,
+        RosetteFormulaCreator,
+        SampleSelectionForDesignatedMeanStdDevSignals,
+        SetCycleDetectParametersFromFieldbuses,
+        SetpointAndMeterAveraging,
+        SetpointCollectionEditor,
+        SetpointMap,
+        SpectrogramDisplay,
+        StartSweep,
+        StopSweep,
+        StorageMode,
+        ePowerTorqueTransducerMeasuringTime,
+        RECORDINGPREFERENCES,
+        RECORDINGAUTOMERGE,
+        // The power wizard setup editor's topics
+        PowerWizard,
+        PowerWizardOptions,
+        PowerWizard_Settings,
+        PowerWizard_Setup_Page,
+        SetpointCollectionManager = SetpointCollectionEditor,
+        kTopicId_DQ0Settings = DQ0TransformSettings,
+        SETTINGS_ELECTRICAL_MU = MeasurementUncertaintySettingsElectricalPower,
+        OffsetAngleCorrectionUserCalibration = OffsetAngleEvaluationRoutine,
+        AvailableMeasurementMethods_UserDefinedColorMap,
+        Various_Public_Definitions,
+        BuiltIn,
+    }
+}
