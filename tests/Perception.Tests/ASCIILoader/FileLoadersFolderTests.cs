@@ -16,9 +16,7 @@ namespace Perception.Tests.ASCIILoader
         [Fact]
         public void TheBuildPutsEveryLoaderIntoTheMainProgramsFileLoadersFolder()
         {
-            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string root = output.Parent.Parent.Parent.Parent.FullName;
-            string folder = Path.Combine(root, "Perception", "bin", output.Name, "FileLoaders");
+            string folder = Path.Combine(Main.MainProgram.BuildFolder(), "FileLoaders");
 
             var loaders = Directory.GetFiles(folder, "*.dll")
                 .SelectMany(f => Assembly.LoadFrom(f).GetExportedTypes())

@@ -136,8 +136,7 @@ namespace Perception.Tests.CSVLoader
         public void TheRecordingManagerOpensACsvFileThroughTheRegisteredLoaders()
         {
             string file = WriteProgramCsv("run8.csv", 20);
-            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            var plugins = new PluginManager<IRecordingLoader>(Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Perception", "bin", output.Name, "FileLoaders"));
+            var plugins = new PluginManager<IRecordingLoader>(Path.Combine(Main.MainProgram.BuildFolder(), "FileLoaders"));
             plugins.UseAppDomain = false;
             plugins.Start();
             RecordingManager manager = RecordingManagerFactory.Create();

@@ -27,7 +27,7 @@ namespace Perception.Tests.DriverCommonAPI
         internal static string InstallDriverWithDevices(string devices)
         {
             var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string built = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Perception", "bin", output.Name, "Drivers", "Perception.Driver.CommonAPI.dll");
+            string built = Path.Combine(Main.MainProgram.BuildFolder(), "Drivers", "Perception.Driver.CommonAPI.dll");
             string drivers = Path.Combine(output.FullName, "Drivers");
             Directory.CreateDirectory(drivers);
             File.Copy(built, Path.Combine(drivers, Path.GetFileName(built)), true);

@@ -12,5 +12,12 @@ namespace Perception.Tests.Main
             Directory.CreateDirectory(folder);
             return folder;
         }
+
+        /// <summary>The main program's build folder (Perception/bin/&lt;configuration&gt;), where the build puts its plug-ins.</summary>
+        public static string BuildFolder()
+        {
+            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            return Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Perception", "bin", output.Name);
+        }
     }
 }
