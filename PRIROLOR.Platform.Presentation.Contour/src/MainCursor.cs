@@ -33,9 +33,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		/// </summary>
 		protected override ICursor OnClone()
 		{
-			// The clone is always named "Main", even when this cursor was created with another
-			// name.
-			return new MainCursor();
+			// The clone keeps this cursor's name.
+			return new MainCursor(this.Name);
 		}
 
 		#endregion
