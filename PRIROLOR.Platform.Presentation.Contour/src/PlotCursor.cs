@@ -45,7 +45,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
       bool IPlotCursor.IsAdornerVisible
       {
-         get { return isAdornerVisible; }
+         // Read through the virtual GetIsAdornerVisible, so an override can hide the adorner.
+         get { return GetIsAdornerVisible(); }
       }
 
       bool IPlotCursor.SetIsAdornerVisible(bool visible, ICursorContainer owner, bool notifyChange)
