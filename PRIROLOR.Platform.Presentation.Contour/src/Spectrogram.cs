@@ -186,9 +186,9 @@ namespace PRIROLOR.Platform.Presentation.Contour
                     double top = graph.OverlayMask.Top;
                     double width = graph.OverlayMask.Width;
                     double height = graph.OverlayMask.Height;
-                    // The vertical graph shows values along its horizontal extent, so the same
-                    // band is applied to left and width, with top and height kept.
-                    left = 1.0 - stop;
+                    // The vertical graph shows values along its horizontal extent, left to right,
+                    // so the band runs from left = start over width, with top and height kept.
+                    left = start;
                     width = stop - start;
 
                     if (!e.Table.IsClipped) { left = 0.0; width = 1.0; }
