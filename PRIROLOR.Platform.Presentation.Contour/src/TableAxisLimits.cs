@@ -13,8 +13,8 @@ namespace PRIROLOR.Platform.Presentation.Contour
     public class TableAxisLimits : AxisLimits
     {
         /// <summary>
-        /// This is null when created from XML or by the parameterless constructor, and every member
-        /// then dereferences it.
+        /// Limits read from XML get their table from the "table" attribute; without one, and from
+        /// the parameterless constructor, the table is empty.
         /// </summary>
         private readonly TableDataAxis internalAxis;
 
@@ -22,12 +22,17 @@ namespace PRIROLOR.Platform.Presentation.Contour
         // Supporting XML deserialisation on localised computers.
         public TableAxisLimits()
         {
+            this.internalAxis = new TableDataAxis(null, (string)null);
         }
 
 
         internal TableAxisLimits(IEnumerable<Attribute> attributes)
             : base(attributes)
         {
+            float[] values = null;
+            if (new AttributeCollection(attributes).TryParse("table", out string table))
+                values = BytesEncoder.FromBase64String(table);
+            this.internalAxis = new TableDataAxis(values, (string)null);
         }
 
 
@@ -172,11 +177,13 @@ namespace PRIROLOR.Platform.Presentation.Contour
 
 
         /// <summary>
-        /// The table values are not written, so limits reloaded from XML come back without an axis.
+        /// The table values are written as the Base64 text of the axis's own XML.
         /// </summary>
         protected override void AttachXmlAttributes(IList<Attribute> list)
         {
             base.AttachXmlAttributes(list);
+            if (BytesEncoder.FindBase64String(((IXmlPersist)internalAxis).ToXml(), out string table))
+                list.Add(Attribute.Create("table", table));
         }
     }
 

@@ -30,6 +30,20 @@ namespace Perception.Tests.Contour
         }
 
         [Fact]
+        public void TableLimitsRoundTripThroughXml()
+        {
+            var limits = new TableAxisLimits(new[] { 2f, 8f, 4f }, AxisLimitOrigin.Initial, null);
+
+            AxisLimits restored = AxisLimits.CreateFromXml(((IXmlPersist)limits).ToXml());
+
+            Assert.IsType<TableAxisLimits>(restored);
+            Assert.Equal(2f, restored.StartValue);
+            Assert.Equal(8f, restored.StopValue);
+            Assert.Equal(4f, restored.GetValueAt(2));
+            Assert.True(float.IsNaN(((AxisLimits)new TableAxisLimits().Clone()).StartValue));
+        }
+
+        [Fact]
         public void XmlOfAnotherKindGivesNoLimits()
         {
             Assert.Null(AxisLimits.CreateFromXml(null));
