@@ -135,6 +135,34 @@ namespace Perception.Tests.ASCIILoader
         }
 
         [Fact]
+        public void FixedLayoutWithOnlyTheTimeColumnLoadsWithoutChannels()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("File: clock.txt");
+            sb.AppendLine("Comment");
+            sb.AppendLine("2010-01-15");
+            sb.AppendLine("12:00:30.5");
+            sb.AppendLine("Variables: 1");
+            sb.AppendLine("Format: 59");
+            sb.AppendLine("Samples: 12");
+            sb.AppendLine("Dimension");
+            sb.AppendLine("Time");
+            sb.AppendLine("s");
+            sb.AppendLine("Low");
+            sb.AppendLine("High");
+            sb.AppendLine("Factor");
+            sb.AppendLine("Rate=100 Hz");
+            sb.AppendLine("");
+            for (int i = 0; i < 12; i++)
+                sb.AppendLine(F(i * 0.01));
+            var recorder = Load(Write("clock.txt", sb));
+
+            Assert.Empty(recorder.Channels);
+            Assert.Equal(0.01, recorder.Sweeps.Single().XStep, 9);
+            Assert.Equal(12, recorder.Sweeps.Single().SampleCount);
+        }
+
+        [Fact]
         public void TdgFilesNameChannelsByUnitAndScaleTheirColumns()
         {
             var sb = new StringBuilder();

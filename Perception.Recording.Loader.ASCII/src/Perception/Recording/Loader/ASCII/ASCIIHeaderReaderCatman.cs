@@ -71,14 +71,14 @@ namespace Perception.Recording.Loader.ASCII
             cRead = m_AsRe.ReadLine();
             /*these are the channel-settings for catman32, but we should not count them at all, just ignore those channels without info*/
             string[] aScaleFactors= cRead.Split(new char[] { cSeparator });
-            // The used-column flags are created only when the rate line has at least two fields.
+            // One used-column flag per field of the rate line; a line with the time field only
+            // has no rates to compare.
+            aUsedChannelIndexes = new bool[aScaleFactors.Length];
+            //first element is time - always use that
+            for(int i=0;i< aUsedChannelIndexes.Length;i++)
+                aUsedChannelIndexes[i] = true;
             if (aScaleFactors.Length > 1)
             {
-                aUsedChannelIndexes = new bool[aScaleFactors.Length];
-                //first element is time - always use that
-                for(int i=0;i< aUsedChannelIndexes.Length;i++)
-                    aUsedChannelIndexes[i] = true;
-
                 string cRef = aScaleFactors[0];
                 double dRef = StringToDoubleSampleRate(cRef);
                 //rest is not used if its not the main sample rate
