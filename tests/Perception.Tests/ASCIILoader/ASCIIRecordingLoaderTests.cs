@@ -135,6 +135,34 @@ namespace Perception.Tests.ASCIILoader
         }
 
         [Fact]
+        public void FixedLayoutSkipsALaterColumnOfAnotherRateWhenTheFirstMatches()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("File: bench.txt");
+            sb.AppendLine("Comment");
+            sb.AppendLine("2010-01-15");
+            sb.AppendLine("12:00:30.5");
+            sb.AppendLine("Variables: 4");
+            sb.AppendLine("Format: 59");
+            sb.AppendLine("Samples: 12");
+            sb.AppendLine("Dimension");
+            sb.AppendLine("Time;Force;Slow;Strain");
+            sb.AppendLine("s;N;bar;um/m");
+            sb.AppendLine("Low;0;0;0");
+            sb.AppendLine("High;1;1;1");
+            sb.AppendLine("Factor;1;1;1");
+            sb.AppendLine("Rate=100 Hz;Rate=100 Hz;Rate=1 Hz;Rate=100 Hz");
+            sb.AppendLine("");
+            for (int i = 0; i < 12; i++)
+                sb.AppendLine(F(i * 0.01) + ";" + F(i) + ";" + F(7) + ";" + F(-i));
+            var recorder = Load(Write("bench.txt", sb));
+
+            Assert.Equal(new[] { "Force", "Strain" }, recorder.Channels.Select(c => c.Name));
+            Assert.Equal(new[] { "N", "um/m" }, recorder.Channels.Select(c => c.YUnits));
+            Assert.Equal(new[] { -10.0, -11.0 }, Samples(recorder, 1, 11, 2));
+        }
+
+        [Fact]
         public void FixedLayoutWithOnlyTheTimeColumnLoadsWithoutChannels()
         {
             var sb = new StringBuilder();

@@ -83,18 +83,17 @@ namespace Perception.Recording.Loader.ASCII
                 double dRef = StringToDoubleSampleRate(cRef);
                 //rest is not used if its not the main sample rate
                 double d1 = StringToDoubleSampleRate(aScaleFactors[1]);
-                // Later columns are compared only when column 1 already differs from the reference
-                // rate; if column 1 matches, every column stays in use.
+                // Every column whose rate differs from the reference rate is left out.
                 if (!DoubleCompare(dRef, d1))
                 {
                     aUsedChannelIndexes[1] = false;
-                    for (int i = 2; i < aScaleFactors.Length; i++)
+                }
+                for (int i = 2; i < aScaleFactors.Length; i++)
+                {
+                    d1 = StringToDoubleSampleRate(aScaleFactors[i]);
+                    if (!DoubleCompare(dRef, d1))
                     {
-                        d1 = StringToDoubleSampleRate(aScaleFactors[i]);
-                        if (!DoubleCompare(dRef, d1))
-                        {
-                            aUsedChannelIndexes[i] = false;
-                        }
+                        aUsedChannelIndexes[i] = false;
                     }
                 }
             }
