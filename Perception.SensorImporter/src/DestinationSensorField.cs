@@ -182,8 +182,10 @@ namespace Perception.SensorImporter {
             XmlNode nodeValueConvertor = XmlHelper.GetNode(nodeDestinationField, "ValueConvertor");
             try {
                 if (nodeValueConvertor != null) {
-                    // The convertor must be assigned before loading; otherwise the exception is
-                    // caught and false is returned.
+                    // A field without a convertor gets a plain table to hold the saved pairs.
+                    if (m_ValueConvertor == null) {
+                        m_ValueConvertor = new ValueConvertor();
+                    }
                     m_ValueConvertor.LoadFromXml(nodeValueConvertor);
                 }
             }

@@ -51,6 +51,22 @@ namespace Perception.Tests.SensorImporter
         }
 
         [Fact]
+        public void AFieldWithoutATableGetsTheSavedTableBackFromXml()
+        {
+            var saved = new DestinationSensorField("Coupling", "Coupling", false, PerceptionCommon.SensorSettingType.Type_basic, SettingValueType.ValDouble);
+            saved.ValueConvertor = new ValueConvertor();
+            saved.ValueConvertor.ConversionPairs.Add(new ConversionPair("Wechsel", "2", "AC"));
+            var doc = new XmlDocument();
+            XmlNode node = doc.AppendChild(doc.CreateElement("Coupling"));
+            saved.SaveToXml(doc, node);
+
+            var loaded = new DestinationSensorField("Coupling", "Coupling", false, PerceptionCommon.SensorSettingType.Type_basic, SettingValueType.ValDouble);
+            Assert.True(loaded.LoadFromXml(node));
+            Assert.True(loaded.HasConversionTable);
+            Assert.Equal(2.0, loaded.GetConvertedValue(" wechsel "));
+        }
+
+        [Fact]
         public void ImportSetupIsSavedAsXmlAndLoadedBack()
         {
             string name = Field("Name").Name;
