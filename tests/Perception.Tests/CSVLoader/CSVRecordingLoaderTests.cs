@@ -81,6 +81,24 @@ namespace Perception.Tests.CSVLoader
         }
 
         [Fact]
+        public void AConstantZeroChannelGetsADisplayRangeAroundZero()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("Recording title:;flat");
+            sb.AppendLine("Recording path:;C:\\data");
+            sb.AppendLine("Time format:;Relative");
+            sb.AppendLine("Start time:;2010 15 12:00:30.5");
+            sb.AppendLine("Time;Offset;Current");
+            sb.AppendLine("s;V;A");
+            for (int i = 0; i < 12; i++)
+                sb.AppendLine(string.Format("{0};0;{1}", i, i));
+            var recorder = OnlyRecorder(new CSVRecording(Write("flat.csv", sb.ToString())));
+
+            Assert.Equal(10.0, recorder.Channels[0].VNorms[0].DisplayFrom, 9);
+            Assert.Equal(-10.0, recorder.Channels[0].VNorms[0].DisplayTo, 9);
+        }
+
+        [Fact]
         public void LoadsAHeaderlessTabFileWithDecimalCommas()
         {
             var sb = new StringBuilder();

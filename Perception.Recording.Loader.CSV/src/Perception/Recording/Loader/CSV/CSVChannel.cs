@@ -31,8 +31,11 @@ namespace Perception.Recording.Loader.CSV
             DataVNorm v = new DataVNorm(hdr.StartTime, 0, 1);
 
             // The display range is padded by a tenth of the span on each side, with the top first:
-            // minimum 0 and maximum 10 give 11 down to -1.
+            // minimum 0 and maximum 10 give 11 down to -1. A flat signal is padded as the binary
+            // loader pads it: zero shows from 10 down to -10, any other value widens by half its size.
             double dRange = (hdr.Maximum - hdr.Minimum);
+            if (dRange == 0)
+                dRange = hdr.Maximum == 0 ? 100 : System.Math.Abs(hdr.Maximum) * 5;
             v.DisplayFrom = hdr.Maximum + dRange * 0.1;
             v.DisplayTo = hdr.Minimum - dRange * 0.1;
             
