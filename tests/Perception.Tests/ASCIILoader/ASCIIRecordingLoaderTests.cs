@@ -86,6 +86,18 @@ namespace Perception.Tests.ASCIILoader
         }
 
         [Fact]
+        public void AFlatChannelGetsADisplayRangeAroundItsValue()
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < 12; i++)
+                sb.AppendLine(F(i) + ";" + F(4) + ";" + F(0));
+            var recorder = Load(Write("flat.txt", sb));
+
+            Assert.Equal(new[] { 6.0, 2.0 }, new[] { recorder.Channels[0].VNorms[0].DisplayFrom, recorder.Channels[0].VNorms[0].DisplayTo });
+            Assert.Equal(new[] { 10.0, -10.0 }, new[] { recorder.Channels[1].VNorms[0].DisplayFrom, recorder.Channels[1].VNorms[0].DisplayTo });
+        }
+
+        [Fact]
         public void LoadsAHeaderlessFileWithDecimalCommas()
         {
             var sb = new StringBuilder();

@@ -29,8 +29,11 @@ namespace Perception.Recording.Loader.ASCII
             //update Voltage-normalization info 
             Base.DataVNorm vn = new Base.DataVNorm (hdr.StartTime, 0, 1);  
             // Ten percent of the min/max span is added on each side, e.g. min 0 and max 10 give a
-            // display range from 11 down to -1.
+            // display range from 11 down to -1. A flat signal is padded as the binary loader pads
+            // it: zero shows from 10 down to -10, any other value widens by half its size.
             double dMargin = ((hdr.Maximum - hdr.Minimum) * 0.1);
+            if (dMargin == 0)
+                dMargin = hdr.Maximum == 0 ? 10 : System.Math.Abs(hdr.Maximum / 2);
             vn.DisplayFrom = hdr.Maximum + dMargin;  
             vn.DisplayTo = hdr.Minimum - dMargin;  
             AddVNorm(vn);
