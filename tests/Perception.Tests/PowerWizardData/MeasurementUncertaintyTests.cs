@@ -209,6 +209,16 @@ namespace Perception.Tests.PowerWizardData
         }
 
         [Fact]
+        public void TheShaftPowerUncertaintyHasThePowerUncertaintySignalTypeOfTheElectricalOne()
+        {
+            var power = new SetpointValueDataProvider("Shaft.P", "W");
+            IPWDataProvider shaft = new MechanicalMUDataProviderRel(power, null, null, null, null);
+            IPWDataProvider electrical = new ElectricalMUDataProviderRel(power, null, null, null, null, null, null);
+
+            Assert.Equal(electrical.SignalType, shaft.SignalType);
+        }
+
+        [Fact]
         public void AnUncertaintyWithNoStoredSamplesGivesNoDataUpToTheEnd()
         {
             IPWMUDataProvider mu = new OneWattUncertainty(new SampledPower());

@@ -187,6 +187,6 @@ namespace Perception.PowerWizard.Data.DataHandling
             acquisitionSampleRate = _MUSettings.AcquisitionSampleRateFast;
         }
 
-        internal override PWSignalType SignalType => PWSignalType.ShaftAngle;
+        internal override PWSignalType SignalType => PWSignalType.SpecPerDemand | PWSignalType.PowerPerDemand;
     }
 }
