@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Perception.Interfaces;
+using Perception.MU.Interfaces;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Data.MeasurementMethods;
 using Perception.PowerWizard.Data.PowerWizardChannels;
@@ -79,6 +81,23 @@ namespace Perception.Tests.PowerWizardData
             setup.SetConfig(ref config);
 
             Assert.Equal(new[] { "Block1.Output1!NoSuchSetting" }, config.Keys);
+        }
+
+        [Fact]
+        public void ACurrentTransducerWhoseBurdenResistorIsNotInTheCatalogueIsReportedAsASensorFailure()
+        {
+            IPWMeasurementMethod method = ((IPWMeasurementMethodInfo)new DC1PhaseMMInfo()).CreateMeasurementMethod(DemoHardwareManager(), null);
+            method.CreateConfigSetup(method.PossibleConfigSetups[0]);
+            var current = (IPWCurrentChannel)method.ConfigSetup.GetChannels(PWChannelType.Current).Single();
+            var settings = (IMUSettingsElectrical)method;
+
+            // The catalogue has the CTS200ID and the 1.0 Ohm burden resistor, not a 0.5 Ohm one.
+            current.Sensor = "CTS200ID HBR 1.0";
+            Assert.True(settings.ValidatePhaseSideMUSensor(PWSignalType.Current, 1, out ProblemType? reason));
+
+            current.Sensor = "CTS200ID HBR 0.5";
+            Assert.False(settings.ValidatePhaseSideMUSensor(PWSignalType.Current, 1, out reason));
+            Assert.Equal(ProblemType.RTFDBMUSensorFailure, reason);
         }
 
         [Fact]

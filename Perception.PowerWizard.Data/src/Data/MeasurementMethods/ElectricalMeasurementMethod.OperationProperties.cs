@@ -104,6 +104,13 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                     resistor = usersetting.Substring(burdenidx);
                     usersetting = usersetting.Substring(0, burdenidx);
                 }
+
+                // sensor present but not the one configured, or a burden resistor configured but
+                // not present (or present but not configured)
+                if (!string.IsNullOrEmpty(name) && (!usersetting.Contains(name) || string.IsNullOrEmpty(resistorname) != string.IsNullOrEmpty(resistor)))
+                {
+                    return MUSensorStatus.Failure;
+                }
             }
 
             // sensor configured by the user but not present
