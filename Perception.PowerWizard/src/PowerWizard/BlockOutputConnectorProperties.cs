@@ -31,6 +31,7 @@ namespace Perception.PowerWizard
             }
             IPWBlockConnectorLink link = new BlockConnectorLink();
             link.Source = blockConnector;
+            blockConnector.Connections.Add(link);
         }
 
         /// <summary>

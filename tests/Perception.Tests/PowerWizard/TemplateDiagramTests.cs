@@ -42,6 +42,29 @@ namespace Perception.Tests.PowerWizard
         }
 
         [Fact]
+        public void AddingAConnectionOnAConnectorsPageGivesTheConnectorANewLinkAtItsSide()
+        {
+            using (var powerWizardSetup = new PowerWizardSetup(PWTemplateType.Mains_Star))
+            using (var inputPage = new BlockInputConnectorProperties())
+            using (var outputPage = new BlockOutputConnectorProperties())
+            {
+                IPWSetup setup = powerWizardSetup;
+                TemplateHelper.CreateDiagram(PWTemplateType.Mains_Star, setup);
+                IPWBlockConnector input = setup.Diagram.Blocks[1].Inputs[0];
+                IPWBlockConnector output = setup.Diagram.Blocks[0].Outputs[0];
+                int inputLinks = input.Connections.Count, outputLinks = output.Connections.Count;
+
+                inputPage.AddConnection(input);
+                outputPage.AddConnection(output);
+
+                Assert.Equal(inputLinks + 1, input.Connections.Count);
+                Assert.Same(input, input.Connections.Last().Destination);
+                Assert.Equal(outputLinks + 1, output.Connections.Count);
+                Assert.Same(output, output.Connections.Last().Source);
+            }
+        }
+
+        [Fact]
         public void AClassicSetupBecomesTheDiagramOfTheTemplateWithItsLayout()
         {
             using (var converted = new PowerWizardSetup(PWTemplateType.Mains_Star))
