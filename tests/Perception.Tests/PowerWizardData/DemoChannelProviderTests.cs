@@ -1,4 +1,8 @@
+using System;
 using System.Linq;
+using Perception.PowerWizard.Data;
+using Perception.PowerWizard.Data.PowerWizardChannels;
+using Perception.PowerWizard.Interfaces;
 using Perception.Tests.SetpointData;
 using Xunit;
 
@@ -14,6 +18,20 @@ namespace Perception.Tests.PowerWizardData
             Assert.Equal(8, channels.Length);
             Assert.Equal(6, channels.Count(c => c == "DemoPowerWizardChannelVoltageAndCurrent"));
             Assert.Equal(2, channels.Count(c => c == "DemoPowerWizardChannelDigitalSpeedAndTorque"));
+        }
+
+        [Fact]
+        public void ADemoChannelMadeAfterAnotherIsDisposedIsNotNamedLikeALiveOne()
+        {
+            var owner = new DemoPowerWizardChannelOwner();
+            IPWChannel first = new DemoPowerWizardChannelVoltageAndCurrent(owner, null);
+            IPWChannel second = new DemoPowerWizardChannelVoltageAndCurrent(owner, null);
+            ((IDisposable)first).Dispose();
+
+            IPWChannel third = new DemoPowerWizardChannelVoltageAndCurrent(owner, null);
+
+            Assert.NotEqual(second.Name, third.Name);
+            Assert.False(second.Identification.Equals(third.Identification));
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
         {
             // The prefix increment means the first channel is "ChA1", not "ChA0".
             SetName($"ChA{++ChannelCounter}");
+            LiveChannels++;
             SetDescription("");
             Owner = owner;
             _provider = provider;
@@ -198,9 +199,11 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
 
         /// <summary>
         /// Shared by all channels and never thread-synchronized; concurrent creation or disposal
-        /// can skip or repeat names.
+        /// can skip or repeat names. It starts again from 0 only when no channel is left alive.
         /// </summary>
         private static int ChannelCounter = 0;
+
+        private static int LiveChannels = 0;
 
         internal void SetName(string value)
         {
@@ -222,10 +225,10 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
             {
                 _configSetup = null;
                 Owner = null;
-                // Disposal decrements the shared counter, so the next channel can reuse a number
-                // still held by a live channel. For example, after ChA1 and ChA2 exist and ChA1 is
-                // disposed, the next channel is named "ChA2" again.
-                ChannelCounter--;
+                // The names start again at "ChA1" once every channel is disposed, never while a
+                // channel still holds one.
+                if (--LiveChannels == 0)
+                    ChannelCounter = 0;
             }
             base.DisposeInternal(disposing);
         }
