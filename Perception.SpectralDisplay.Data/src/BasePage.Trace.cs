@@ -251,8 +251,8 @@ namespace Perception.SpectralDisplay.Data
 		}
 
 		/// <summary>
-		/// The active-trace test uses the layout's ActiveTrace. A replacement is chosen only if a
-		/// selected trace remains.
+		/// If the removed channel is this page's active trace, the first remaining selected trace
+		/// replaces it. A replacement is chosen only if a selected trace remains.
 		/// </summary>
 		public void RemoveChannel( IWPFBaseTrace channel )
 		{
@@ -260,7 +260,7 @@ namespace Perception.SpectralDisplay.Data
 			{
 				m_lstSelectedTraces.Remove( channel );
 
-				if ( m_model.ActiveTrace == channel && m_lstSelectedTraces.Count > 0 )
+				if ( this.ActiveTrace == channel && m_lstSelectedTraces.Count > 0 )
 					SetActiveTrace( m_lstSelectedTraces[0] );
 			}
 
