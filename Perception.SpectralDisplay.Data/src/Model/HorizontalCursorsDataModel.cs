@@ -56,9 +56,9 @@ public class HorizontalCursorsDataModel : PropertyChanged, Components.ISpectralD
     private Components.ISpectralDisplayCursor? _linkedCursor;
 
     /// <summary>
-    /// The marker image.
+    /// The marker image; a blank 16x16 image until one is assigned, so the cursor can be saved.
     /// </summary>
-    private System.Windows.Media.Imaging.BitmapSource? _marker;
+    private System.Windows.Media.Imaging.BitmapSource? _marker = Converters.ConvertBitmap(new System.Drawing.Bitmap(16, 16));
 
     /// <summary>
     /// The cached data for marker image.
@@ -205,8 +205,8 @@ public class HorizontalCursorsDataModel : PropertyChanged, Components.ISpectralD
         info.AddValue(c_LinkedCursor, _linkedCursor);
 
         var encoder = new System.Windows.Media.Imaging.PngBitmapEncoder();
-        // Marker must be set before saving; BitmapFrame.Create is given the current image as it
-        // is.
+        // Marker holds the blank image until one is assigned, so there is always an image to
+        // encode.
         encoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(Marker));
 
         using var memoryStream = new System.IO.MemoryStream();

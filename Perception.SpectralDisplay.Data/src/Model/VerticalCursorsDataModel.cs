@@ -26,7 +26,8 @@ namespace Perception.SpectralDisplay.Data.Model
     private double _value;
     private bool _linked;
     private ISpectralDisplayCursor _linkedCursor;
-    private BitmapSource _marker;
+    // A blank 16x16 image until a marker is assigned, so the cursor can be saved.
+    private BitmapSource _marker = Converters.ConvertBitmap(new System.Drawing.Bitmap(16, 16));
     private byte[] _markerData;
     private bool _isActive;
     private bool _visible = true;
