@@ -1,4 +1,5 @@
 using Perception.Core;
+using Perception.Core.Serialization;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
 using Perception.Interfaces.DataChannels;
@@ -15,6 +16,7 @@ namespace Perception.Spectrogram.Data.Model
     public class SpectrogramPageDataModel : SpectralPageDataModel
     {
         private ISpectrogramSetup _spectrogramSetup;
+        private const string c_SpectrogramSetup = "SpectrogramSetup";
 
         public SpectrogramPageDataModel(ISpectralDisplayLayout Layout, ISpectralDisplaySpectralSetup spectralSetup, ISpectralDisplaySetup displaySetup, ISpectralFactory factory, ISpectrogramSetup spectrogramSetup) : base(Layout, spectralSetup, displaySetup, factory)
         {
@@ -23,16 +25,17 @@ namespace Perception.Spectrogram.Data.Model
 
         protected SpectrogramPageDataModel(SerializationInfo info, StreamingContext context) : base(info, context)
         {
-
+            _spectrogramSetup = SerializationHelper.GetValue(info, c_SpectrogramSetup, (ISpectrogramSetup)null);
         }
 
         /// <summary>
-        /// Only the base page state is written; the spectrogram setup comes from the constructor,
-        /// not the stream.
+        /// The base page state is written with the spectrogram setup, which the traces created after
+        /// loading receive.
         /// </summary>
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
+            info.AddValue(c_SpectrogramSetup, _spectrogramSetup);
         }
 
         /// <summary>

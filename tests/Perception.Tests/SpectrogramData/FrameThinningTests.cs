@@ -1,5 +1,10 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using Perception.Core.Serialization;
 using Perception.Interfaces.Components;
 using Perception.Spectrogram.Data.Model;
 using Perception.Spectrogram.Data.ViewModel;
@@ -72,6 +77,34 @@ namespace Perception.Tests.SpectrogramData
             Assert.True(double.IsNaN(properties.MinTime));
             Assert.True(double.IsNaN(properties.MaxTime));
             Assert.Equal(0, rpm.StartTime);
+        }
+
+        [Fact]
+        public void ALoadedPageGetsBackItsSpectrogramSetup()
+        {
+            _setup.SpectrogramSetupMode = SpectrogramSetupMode.RPM;
+            _setup.IsTransposed = true;
+            _setup.Step = 30;
+
+            // The setup goes through the formatter a user sheet saves its display with; the page's
+            // own part is read by its loading constructor (writing a page needs the WPF trace
+            // types, which Mono lacks).
+            var formatter = new BinaryFormatter { SurrogateSelector = new SerializableSurrogateSelector() };
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, _setup);
+            stream.Position = 0;
+            var info = new SerializationInfo(typeof(SpectrogramPageDataModel), new FormatterConverter());
+            info.AddValue("SpectrogramSetup", formatter.Deserialize(stream));
+            var page = typeof(SpectrogramPageDataModel).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(SerializationInfo), typeof(StreamingContext) }, null)
+                .Invoke(new object[] { info, new StreamingContext() });
+
+            // The setup the page hands to each new trace.
+            var setup = typeof(SpectrogramPageDataModel).GetField("_spectrogramSetup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page) as SpectrogramSetupDataModel;
+            Assert.NotNull(setup);
+            Assert.NotSame(_setup, setup);
+            Assert.Equal(SpectrogramSetupMode.RPM, setup.SpectrogramSetupMode);
+            Assert.True(setup.IsTransposed);
+            Assert.Equal(30, setup.Step);
         }
     }
 }
