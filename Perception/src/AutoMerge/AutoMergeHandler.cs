@@ -480,14 +480,15 @@ namespace Perception.AutoMerge
             fileName = m_RecordingManager.GetSplitRecordingBaseName(fileName);
             string fileExt = Path.GetExtension(recording.Name);
             // A recording that matches neither the active name nor its split base name is parked
-            // in m_AddedRecordings. It is checked again when a recording is opened.
+            // in m_AddedRecordings, once. It is checked again when a recording is opened.
             if (activeRecordingName != recording.Name && activeRecordingName != fileName + fileExt)
             {
                 // This is not what we're looking
                 Trace.WriteLine("Recording added name doesn't match active recording " + recording.Name);
                 lock (m_Lock)
                 {
-                    m_AddedRecordings.Add(recording);
+                    if (!m_AddedRecordings.Contains(recording))
+                        m_AddedRecordings.Add(recording);
                 }
                 return false;
             }

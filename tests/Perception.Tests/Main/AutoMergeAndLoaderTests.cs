@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Perception.AutoMerge;
+using Perception.ILO.Engine;
 using Perception.PluginManager;
 using Perception.RPC_Callback;
 using PerceptionCommon;
@@ -39,6 +41,33 @@ namespace Perception.Tests.Main
                 Thread.Sleep(20);
                 Assert.Equal(1, finished);
             }
+        }
+
+        [Fact]
+        public void AFileThatIsNotTheActiveRecordingWaitsOnceHoweverManyRecordingsAreOpened()
+        {
+            var handler = new AutoMergeHandler(null);
+            try
+            {
+                var folder = new RmArchiveFolder("MF1_Data", Main.MainProgram.TempFolder(), RmArchiveFolderType.ftMainFrame);
+                var recording = new RmRecording(Path.Combine(folder.Path, "Other.pnrf"), folder);
+                Call(handler, "Folder_RecordingAdded", folder, recording);
+                // Each opened recording checks the waiting files again; none matches the active one.
+                for (int i = 0; i < 3; i++)
+                    Call(handler, "OpenRecordings_RecordingOpened", null, "Reference.pnrf", "Reference");
+
+                var waiting = (List<RmRecording>)typeof(AutoMergeHandler).GetField("m_AddedRecordings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(handler);
+                Assert.Equal(new[] { recording }, waiting);
+            }
+            finally
+            {
+                ((System.IDisposable)handler).Dispose();
+            }
+        }
+
+        private static void Call(AutoMergeHandler handler, string method, params object[] arguments)
+        {
+            typeof(AutoMergeHandler).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(handler, arguments);
         }
 
         [Fact]
