@@ -11,10 +11,11 @@ namespace Perception.SensorManagement
     {
         #region Ctors
         /// <summary>
-        /// Uses the IEPE amplifier type and sets no defaults of its own.
+        /// Uses the amplifier type of a bridge sensor, which excites the ratiometric (mV/V) potentiometer, and
+        /// sets no defaults of its own.
         /// </summary>
         public PotentiometerSensor()
-            : base(PerceptionCommon.SensorType.POTENTIOMETER_SENSOR, new PerceptionCommon.AmplifierType[]{PerceptionCommon.AmplifierType.IEPE})
+            : base(PerceptionCommon.SensorType.POTENTIOMETER_SENSOR, new PerceptionCommon.AmplifierType[]{PerceptionCommon.AmplifierType.Standard})
         {
         }
         #endregion

@@ -64,6 +64,16 @@ namespace Perception.Tests.SensorManagement
         }
 
         [Fact]
+        public void APotentiometerIsOfferedTheAmplifiersOfABridgeSensor()
+        {
+            // Both are ratiometric mV/V sensors that the amplifier excites.
+            var potentiometer = (PotentiometerSensor)SensorManager.Instance.CreateSensor(SensorType.POTENTIOMETER, "Travel", false);
+            var bridge = (BridgeSensor)SensorManager.Instance.CreateSensor(SensorType.BRIDGE, "Load cell", false);
+
+            Assert.Equal(bridge.SupportedAmplifierTypesList, potentiometer.SupportedAmplifierTypesList);
+        }
+
+        [Fact]
         public void AnRpmSensorWithoutATimerCounterFrequencyRequiresNone()
         {
             var sensor = (RPMSensor)SensorManager.Instance.CreateSensor(SensorType.RPM, "Shaft", false);
