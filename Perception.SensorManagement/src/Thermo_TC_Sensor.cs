@@ -141,8 +141,8 @@ namespace Perception.SensorManagement
             if (IsNull(Property)) return;
 
             // Unlike the database path, a value outside the listed types has no default case and
-            // leaves the current type unchanged. Here ModeRangeMin and ModeRangeMax are not
-            // recomputed for the new type.
+            // leaves the current type unchanged. As there, the range is then recomputed for the
+            // type in the current user unit.
             ThermoCoupleTypeTeds ThermoCoupleType = (ThermoCoupleTypeTeds)Convert.ToInt32(Property.Value);
             switch (ThermoCoupleType)
             {
@@ -174,6 +174,16 @@ namespace Perception.SensorManagement
                     SetSetting(PerceptionCommon.SensorSettingType.ThermoCouple_Type, CtrlThermoCoupleType.T);
                     break;
             }
+
+            object objUnit = null;
+            string strUnit = "°C";
+            GetSetting(PerceptionCommon.SensorSettingType.UserUnit, out objUnit);
+            if (objUnit != null) strUnit = objUnit.ToString();
+
+            double dRangeMin, dRangeMax;
+            GetTemperatureRanges(CurrentTemperatureType, strUnit, out dRangeMin, out dRangeMax);
+            SetSetting(PerceptionCommon.SensorSettingType.ModeRangeMin, dRangeMin);
+            SetSetting(PerceptionCommon.SensorSettingType.ModeRangeMax, dRangeMax);
         }
 
         internal override Boolean LinearizationDataNeeded

@@ -73,6 +73,33 @@ namespace Perception.Tests.SensorManagement
             Assert.Equal(bridge.SupportedAmplifierTypesList, potentiometer.SupportedAmplifierTypesList);
         }
 
+        private sealed class TedsProperty : Perception.ILO.Engine.ITedsProperty
+        {
+            public Perception.ILO.Engine.Teds_PropertyType PropertyType { get; set; }
+            public object Value { get; set; }
+        }
+
+        [Fact]
+        public void AThermocoupleTypeReadFromTheDataSheetBringsItsOwnRange()
+        {
+            var sensor = (Thermo_TC_Sensor)SensorManager.Instance.CreateSensor(SensorType.THERMOCOUPLE, "Exhaust", false);
+            var template = new Perception.ILO.Engine.CComTedsTemplate { TemplateID = 36 };
+            // Type K on the data sheet, where the sensor starts as type B (0 to 1820 °C).
+            template.Properties.Add(new TedsProperty { PropertyType = Perception.ILO.Engine.Teds_PropertyType.ThermocoupleType, Value = 3 });
+            var tedsSensor = new Perception.ILO.Engine.CComTedsSensor();
+            tedsSensor.Templates.Add(template);
+
+            typeof(Sensor).GetMethod("SetSensorSpecificSettings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance,
+                null, new[] { typeof(Perception.ILO.Engine.ITedsSensor) }, null).Invoke(sensor, new object[] { tedsSensor });
+
+            sensor.GetSetting(SensorSettingType.ThermoCouple_Type, out object type);
+            Assert.Equal((int)Perception.ILO.Engine.CtrlThermoCoupleType.K, Convert.ToInt32(type));
+            sensor.GetSetting(SensorSettingType.ModeRangeMin, out object min);
+            sensor.GetSetting(SensorSettingType.ModeRangeMax, out object max);
+            Assert.Equal(-270.0, min);
+            Assert.Equal(1372.0, max);
+        }
+
         [Fact]
         public void AnRpmSensorWithoutATimerCounterFrequencyRequiresNone()
         {
