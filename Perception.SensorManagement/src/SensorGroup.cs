@@ -443,13 +443,12 @@ namespace Perception.SensorManagement
         /// </summary>
         internal void MakeUniqueShortName(ISensorGroup sensorGroup)
         {
-            // The name is checked against the target parent's children. If the name is already
-            // free, only the full path is rebuilt under the new parent.
+            // The name is checked against the target parent's children. The full path is then
+            // rebuilt under the new parent, also after a rename (SetName builds it under the old one).
             String uniqueName = GetUniqueShortNameWithinGroup(sensorGroup, Name);
             if (!string.Equals(uniqueName, Name))
                 SetName(uniqueName);
-            else
-                CreateUniqueName(sensorGroup);
+            CreateUniqueName(sensorGroup);
         }
 
         /// <summary>

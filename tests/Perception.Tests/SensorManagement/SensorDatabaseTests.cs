@@ -138,6 +138,29 @@ namespace Perception.Tests.SensorManagement
         }
 
         [Fact]
+        public void AGroupRenamedOnItsMoveTakesThePathOfItsNewParent()
+        {
+            string path = Path.Combine(_folder, "UserSensors.sdf");
+            ISensorDatabase database = OpenAndWait(path, false);
+            ISensorGroup bench = database.Groups.CreateGroup("Bench");
+            ISensorGroup rig = database.Groups.CreateGroup("Rig");
+            ISensorGroup moved = bench.Groups.CreateGroup("Strain");
+            rig.Groups.CreateGroup("Strain");
+            string rigPath = rig.UniqueName;
+
+            // Not merged: the moved group keeps its own contents under a new name.
+            using (var driver = new Perception.Tests.Cloud.DialogDriver(Perception.Tests.Cloud.DialogDriver.MessageBox("Merge", System.Windows.Forms.DialogResult.No)))
+            {
+                moved.Parent = rig;
+                Assert.Equal(0, driver.Remaining);
+            }
+
+            Assert.Equal("Strain_001", moved.Name);
+            Assert.Same(rig, moved.Parent);
+            Assert.Equal(rigPath + SensorManager.SENSORNAMEPARTSPLITTER + "Strain_001", moved.UniqueName);
+        }
+
+        [Fact]
         public void ASensorWithoutGroupIsDuplicated()
         {
             string path = Path.Combine(_folder, "UserSensors.sdf");
