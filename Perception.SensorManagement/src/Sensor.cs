@@ -929,17 +929,14 @@ namespace Perception.SensorManagement
 		internal void MakeUniqueShortName(PerceptionCommon.ISensorGroup sensorGroup)
 		{
 			string proposedName = GetUniqueShortNameWithinGroup(sensorGroup, Name);
-			// If the name is already unique, only the combined unique name needs refreshing.
+			// The combined unique name is refreshed for the given group, also after a rename
+			// (SetName builds it under the sensor's current group).
 			if (string.Equals(proposedName, Name) == false)
 			{
 				// prevent recursion.
 				SetName(proposedName);
 			}
-			else
-			{
-				// prevent recursion.
-				CreateUniqueName(sensorGroup);
-			}
+			CreateUniqueName(sensorGroup);
 		}
 
 		/// <summary>

@@ -161,6 +161,31 @@ namespace Perception.Tests.SensorManagement
         }
 
         [Fact]
+        public void ASensorRenamedOnItsMoveTakesThePathOfItsNewGroup()
+        {
+            string path = Path.Combine(_folder, "UserSensors.sdf");
+            ISensorDatabase database = OpenAndWait(path, false);
+            ISensorGroup bench = database.Groups.CreateGroup("Bench");
+            ISensorGroup rig = database.Groups.CreateGroup("Rig");
+            ISensor moved = SensorManager.Instance.CreateSensor(SensorType.VOLTAGE, "Pressure P1");
+            moved.Group = bench;
+            SensorManager.Instance.CreateSensor(SensorType.VOLTAGE, "Pressure P1").Group = rig;
+            string rigPath = rig.UniqueName;
+
+            moved.Group = rig;
+
+            Assert.Equal("Pressure P1_001", moved.Name);
+            Assert.Equal(rigPath + SensorManager.SENSORNAMEPARTSPLITTER + "Pressure P1_001", moved.UniqueName);
+            // The unique name (as a configuration keeps it) finds the sensor after reopening.
+            string uniqueName = moved.UniqueName;
+            SensorManager.Instance.Close(path);
+            OpenAndWait(path, false);
+            ISensor found = SensorManager.Instance.GetSensorByUniqueName(uniqueName);
+            Assert.NotNull(found);
+            Assert.Equal("Rig", found.Group.Name);
+        }
+
+        [Fact]
         public void ASensorWithoutGroupIsDuplicated()
         {
             string path = Path.Combine(_folder, "UserSensors.sdf");
