@@ -228,7 +228,7 @@ namespace Perception.Sheets.Diagnostics.Status
 
 		[Category( "Levels" )]
 		[Description( "Low Alarm level" )]
-		[DefaultValue( 0 )]
+		[DefaultValue( -5 )]
 		public double LevelAlarmLow
 		{
 			get { return m_dLevelAlarmLow; }
@@ -241,7 +241,7 @@ namespace Perception.Sheets.Diagnostics.Status
 
 		[Category( "Levels" )]
 		[Description( "Low OK level" )]
-		[DefaultValue( -5 )]
+		[DefaultValue( 0 )]
 		public double LevelOKLow
 		{
 			get { return m_dLevelOkLow; }

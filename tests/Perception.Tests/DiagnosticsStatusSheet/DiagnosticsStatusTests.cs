@@ -100,6 +100,24 @@ namespace Perception.Tests.DiagnosticsStatusSheet
         }
 
         [Fact]
+        public void ResettingAMeterLevelInTheDesignerRestoresItsInitialLevel()
+        {
+            var meter = new NumericalMeter();
+            _controls.Add(meter);
+            double alarmLow = meter.LevelAlarmLow;
+            double okLow = meter.LevelOKLow;
+            System.ComponentModel.PropertyDescriptorCollection properties = System.ComponentModel.TypeDescriptor.GetProperties(meter);
+
+            meter.LevelAlarmLow = -50.0;
+            meter.LevelOKLow = 10.0;
+            properties["LevelAlarmLow"].ResetValue(meter);
+            properties["LevelOKLow"].ResetValue(meter);
+
+            Assert.Equal(alarmLow, meter.LevelAlarmLow);
+            Assert.Equal(okLow, meter.LevelOKLow);
+        }
+
+        [Fact]
         public void LimitsRateWarningsAndAlarmsAndTheWorstItemRatesTheMainframe()
         {
             CtrlMainFrame mainframe = Mainframe(_name);
