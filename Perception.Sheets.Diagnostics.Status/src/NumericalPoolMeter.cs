@@ -147,8 +147,9 @@ namespace Perception.Sheets.Diagnostics.Status
 					// Show the current value before hooking, so the meter is filled without
 					// waiting for the first change.
 					OnPoolEntryDataChanged();
-					HookPoolEntry();
 				}
+				// An entry without a source yet is hooked too, so its source is shown once it arrives.
+				HookPoolEntry();
 			}
 		}	
 		 // Converts a boxed variant to an int

@@ -100,6 +100,24 @@ namespace Perception.Tests.DiagnosticsStatusSheet
         }
 
         [Fact]
+        public void AMeterBoundBeforeItsEntryHasASourceShowsTheSourceOnceItArrives()
+        {
+            string name = "Hardware." + _name + ".System.Temperature";
+            PoolEntry entry = _pool.PoolEntries[name];
+            var meter = new NumericalPoolMeter();
+            _controls.Add(meter);
+            meter.DataPoolVariableName = name;
+
+            var temperature = new PoolValueSource(name, 42.0);
+            entry.DataSource = temperature;
+            Application.DoEvents();
+            Assert.Equal(42.0, meter.MeterValue);
+            temperature.Value = 43.0;
+            Application.DoEvents();
+            Assert.Equal(43.0, meter.MeterValue);
+        }
+
+        [Fact]
         public void ResettingAMeterLevelInTheDesignerRestoresItsInitialLevel()
         {
             var meter = new NumericalMeter();
