@@ -82,15 +82,10 @@ namespace Perception.Recording.Loader.ASCII
                 string cRef = aScaleFactors[0];
                 double dRef = StringToDoubleSampleRate(cRef);
                 //rest is not used if its not the main sample rate
-                double d1 = StringToDoubleSampleRate(aScaleFactors[1]);
                 // Every column whose rate differs from the reference rate is left out.
-                if (!DoubleCompare(dRef, d1))
+                for (int i = 1; i < aScaleFactors.Length; i++)
                 {
-                    aUsedChannelIndexes[1] = false;
-                }
-                for (int i = 2; i < aScaleFactors.Length; i++)
-                {
-                    d1 = StringToDoubleSampleRate(aScaleFactors[i]);
+                    double d1 = StringToDoubleSampleRate(aScaleFactors[i]);
                     if (!DoubleCompare(dRef, d1))
                     {
                         aUsedChannelIndexes[i] = false;
