@@ -316,7 +316,7 @@ namespace Perception.SensorImporter
                         {
                             DBField = dataGridView1.Rows[1].Cells[iCol].Value.ToString();
                             DestinationSensorField currDsf = destinationSensorFields.GetDestinationSensorField(DBField);
-                            if (currDsf.HasConversionTable)
+                            if (currDsf != null && currDsf.HasConversionTable)
                             {
                                 dsfs.Add(currDsf);
                             }
@@ -344,7 +344,7 @@ namespace Perception.SensorImporter
                     {
                         DBField = dataGridView1.Rows[1].Cells[iCol].Value.ToString();
                         DestinationSensorField currDsf = destinationSensorFields.GetDestinationSensorField(DBField);
-                        if (currDsf.DatabaseFieldName == cDatabaseFieldName)
+                        if (currDsf != null && currDsf.DatabaseFieldName == cDatabaseFieldName)
                         {
                             return true;
                         }

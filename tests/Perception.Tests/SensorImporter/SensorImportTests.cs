@@ -60,6 +60,44 @@ namespace Perception.Tests.SensorImporter
             reader.CloseSensorFile();
         }
 
+        private SourceGrid LoadIntoImportScreen(Form host, string csv)
+        {
+            // The import setup names the file; loading it reads the list into the grid with the columns mapped.
+            var setup = new XmlDocument();
+            XmlNode root = setup.AppendChild(setup.CreateElement("SensorSettings"));
+            XmlNode import = root.AppendChild(setup.CreateElement("SensorImport"));
+            import.AppendChild(setup.CreateElement("FileName")).InnerText = csv;
+            SensorImportManager.Instance.SaveToXml(setup, root);
+            string setupFile = Path.Combine(_folder, "setup.xml");
+            setup.Save(setupFile);
+
+            var form = new SensorImportForm();
+            form.Initialize(null);
+            host.Controls.Add(form);
+            host.Show();
+            Assert.True(form.LoadFromFile(setupFile, false));
+            return (SourceGrid)form.Controls.Find("sourceGrid1", true).Single();
+        }
+
+        [Fact]
+        public void AColumnWhoseDestinationIsSetBackToTheEmptyEntryIsSkipped()
+        {
+            string csv = Write("sensors.csv", "Unit\tSensor\tKind", "bar\tP1\tVoltage");
+            MapColumn("Unit", "EngUnit");
+            MapColumn("Sensor", "Name");
+            MapColumn("Kind", "SensorType");
+
+            using (var host = new Form())
+            {
+                SourceGrid grid = LoadIntoImportScreen(host, csv);
+                // The user picks the empty entry of the first column's destination list.
+                grid.dataGridView1.Rows[1].Cells[0].Value = "";
+
+                Assert.True(grid.IsDestinationFieldUsed("Name"));
+                Assert.Equal(new[] { "SensorType" }, grid.GetDestinationFieldsWithConversionTable().Select(f => f.DatabaseFieldName));
+            }
+        }
+
         [Fact]
         public void SensorListFromCsvImportsIntoTheUserDatabaseOpenedBeforeAReadOnlyOne()
         {
@@ -75,23 +113,9 @@ namespace Perception.Tests.SensorImporter
             MapColumn("Rig", "Group");
             MapColumn("S/N", "SerialNumber");
 
-            // The import setup names the file; loading it reads the list into the grid with the columns mapped.
-            var setup = new XmlDocument();
-            XmlNode root = setup.AppendChild(setup.CreateElement("SensorSettings"));
-            XmlNode import = root.AppendChild(setup.CreateElement("SensorImport"));
-            import.AppendChild(setup.CreateElement("FileName")).InnerText = csv;
-            SensorImportManager.Instance.SaveToXml(setup, root);
-            string setupFile = Path.Combine(_folder, "setup.xml");
-            setup.Save(setupFile);
-
             using (var host = new Form())
             {
-                var form = new SensorImportForm();
-                form.Initialize(null);
-                host.Controls.Add(form);
-                host.Show();
-                Assert.True(form.LoadFromFile(setupFile, false));
-                var grid = (SourceGrid)form.Controls.Find("sourceGrid1", true).Single();
+                SourceGrid grid = LoadIntoImportScreen(host, csv);
                 Assert.Equal(4, grid.dataGridView1.RowCount);
                 grid.ImportSensorData();
             }
