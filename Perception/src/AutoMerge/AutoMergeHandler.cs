@@ -242,6 +242,8 @@ namespace Perception.AutoMerge
                 if (enabled)
                 {
                     IRecording activeRecording = RecordingHelper.GetActiveRecording();
+                    if (activeRecording == null)
+                        return;
                     string recordingName = Path.GetFileName(activeRecording.Filename);
                     var prog = ProgramProvider.Program;
                     // The workbench is saved under the active recording's name in the current

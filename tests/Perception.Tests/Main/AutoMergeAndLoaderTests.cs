@@ -65,6 +65,30 @@ namespace Perception.Tests.Main
             }
         }
 
+        [Fact]
+        public void StorageStoppingWithoutAnActiveRecordingLeavesTheMergeAlone()
+        {
+            var handler = new AutoMergeHandler(null);
+            var recordingSetup = CtrlAcquisitionSystemFactory.Create().AcquisitionSetup.RecordingSetup;
+            CtrlDiskLocation location = recordingSetup.DiskLocation;
+            bool enabled = Perception.Properties.Settings.Default.AutoMergeStorageEnabled;
+            try
+            {
+                // Auto merge is on for a mainframe recording, and no recording is open as the active one.
+                recordingSetup.DiskLocation = CtrlDiskLocation.ltMainFrameServer;
+                Perception.Properties.Settings.Default.AutoMergeStorageEnabled = true;
+                Assert.Null(Perception.Common.RecordingHelper.GetActiveRecording());
+
+                Call(handler, "GroupAll_StorageActiveChanged", null, false);
+            }
+            finally
+            {
+                Perception.Properties.Settings.Default.AutoMergeStorageEnabled = enabled;
+                recordingSetup.DiskLocation = location;
+                ((System.IDisposable)handler).Dispose();
+            }
+        }
+
         private static void Call(AutoMergeHandler handler, string method, params object[] arguments)
         {
             typeof(AutoMergeHandler).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(handler, arguments);
