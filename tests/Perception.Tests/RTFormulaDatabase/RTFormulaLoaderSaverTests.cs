@@ -79,6 +79,29 @@ namespace Perception.Tests.RTFormulaDatabase
         }
 
         [Fact]
+        public void AWorkbookWithoutTheFormulaSheetOrNoWorkbookAtAllIsRefusedWithAMessage()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            try
+            {
+                var book = new libxl.XmlBook();
+                book.addSheet("Sheet1").writeStr(0, 0, "Line#");
+                book.save(file);
+                string error;
+                Assert.False(RTFormulaLoaderSaver.LoadRTFormulasFromExcelFile(file, out error));
+                Assert.StartsWith("Can not find the sheet", error);
+
+                File.WriteAllText(file, "Line#\tName\tExpression\tUnit");
+                Assert.False(RTFormulaLoaderSaver.LoadRTFormulasFromExcelFile(file, out error));
+                Assert.StartsWith("Can not read from Excel", error);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void BlocksOfUnknownMainframesGoToTheUnmatchedSheetAndAMissingFileIsRefused()
         {
             using (var fixture = new FormulaSheetFixture())

@@ -39,8 +39,21 @@ namespace Perception.RTFormulaDatabase
         {
             strFormulas = string.Empty;
             Book book = new XmlBook();
-            book.load(excelFileName);
+            try
+            {
+                book.load(excelFileName);
+            }
+            catch (Exception ex)
+            {
+                errorMsg = "Can not read from Excel: " + ex.Message;
+                return false;
+            }
             Sheet sheet = book.getSheet(SHEET_NAME);
+            if (sheet == null)
+            {
+                errorMsg = "Can not find the sheet '" + SHEET_NAME + "' in: " + excelFileName;
+                return false;
+            }
 
             int firstRow = sheet.firstRow();
             int lastRow = sheet.lastRow();
