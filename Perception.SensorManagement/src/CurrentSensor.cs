@@ -281,10 +281,10 @@ namespace Perception.SensorManagement
                 GetLinearizationSettings(out e1, out o, out e2);
                 if ((e1 == PerceptionCommon.SensorLinearizationType.Linear) && (e2 == PerceptionCommon.SensorLinConversionType.UseFactory) && (o != null) && (o.Length == 4))
                 {
-                    // Stored factors are per ampere, so multiplying by 1000 gives mA; 0.02 becomes
-                    // 20.
-                    dOUnderrange = (double)o.GetValue(0) * 1000.0; // DB slope factor is mA/A
-                    dOOverrange = (double)o.GetValue(2) * 1000.0; // DB slope factor is mA/A
+                    // The factors are already in mA, as this class writes them; for example 4.0
+                    // stays 4.0.
+                    dOUnderrange = (double)o.GetValue(0);
+                    dOOverrange = (double)o.GetValue(2);
                 }
                 else
                 {

@@ -101,6 +101,40 @@ namespace Perception.Tests.SensorManagement
         }
 
         [Fact]
+        public void ACurrentLoopDataSheetWithItsOwnLogicKeepsTheCurrentEndsInMilliamperes()
+        {
+            var sensor = (CurrentLoopSensor)SensorManager.Instance.CreateSensor(SensorType.CURRENTLOOP, "Pressure", false);
+            var template = new Perception.ILO.Engine.CComTedsTemplate { TemplateID = 36 };
+            // The data sheet is read by position: a logic other than 0, and the physical values at 4 and 20 mA.
+            for (int i = 0; i <= (int)Perception.ILO.Engine.Teds_PropertyType.VT_VSatPoint2; i++)
+            {
+                var type = Perception.ILO.Engine.Teds_PropertyType.VT_Logic;
+                object value = 1;
+                if (i == (int)Perception.ILO.Engine.Teds_PropertyType.VT_VOutLL)
+                {
+                    type = Perception.ILO.Engine.Teds_PropertyType.VT_VOutLL;
+                    value = 0.0;
+                }
+                else if (i == (int)Perception.ILO.Engine.Teds_PropertyType.VT_VSatPoint2)
+                {
+                    type = Perception.ILO.Engine.Teds_PropertyType.VT_VSatPoint2;
+                    value = 250.0;
+                }
+                template.Properties.Add(new TedsProperty { PropertyType = type, Value = value });
+            }
+            var tedsSensor = new Perception.ILO.Engine.CComTedsSensor();
+            tedsSensor.Templates.Add(template);
+
+            typeof(Sensor).GetMethod("SetSensorSpecificLinearization", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(sensor, new object[] { tedsSensor });
+
+            sensor.GetLinearizationSettings(out SensorLinearizationType linearization, out Array factors, out SensorLinConversionType conversion);
+            Assert.Equal(SensorLinearizationType.Linear, linearization);
+            Assert.Equal(SensorLinConversionType.UseFactory, conversion);
+            Assert.Equal(new[] { 4.0, 0.0, 20.0, 250.0 }, factors.Cast<double>());
+        }
+
+        [Fact]
         public void AnRpmSensorWithoutATimerCounterFrequencyRequiresNone()
         {
             var sensor = (RPMSensor)SensorManager.Instance.CreateSensor(SensorType.RPM, "Shaft", false);
