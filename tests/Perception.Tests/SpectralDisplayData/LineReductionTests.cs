@@ -27,6 +27,15 @@ namespace Perception.Tests.SpectralDisplayData
         }
 
         [Fact]
+        public void AReducedLineStartsWithItsFirstValueAndEndsWithItsLast()
+        {
+            // A flat run that ends in a step: nothing between the ends is kept.
+            var points = new[] { 0f, 0f, 0f, 0f, 0f, 1f };
+
+            Assert.Equal(new[] { 0f, 1f }, FilterUtils.DouglasPeuckerReduction(points, 0.5));
+        }
+
+        [Fact]
         public void TooFewPointsAreReturnedUnchanged()
         {
             var points = new[] { 1f, 9f };

@@ -44,7 +44,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
         {
             if (points == null || points.Length < 3)
                 return points;
-            var endSample = 0;
+            var endSample = points.Length - 1;
             var startSample = 0;
 
             var samples = new List<int>();
@@ -92,8 +92,8 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
             workerThreads = null;
             foreach(var pWorker in pWorkers)
             {
-                // The index 0 is listed twice, and duplicates found by the workers are not
-                // removed, so the same value can appear more than once in the output.
+                // Duplicates found by the workers are not removed, so the same value can appear
+                // more than once in the output.
                 samples = samples.Concat(pWorker.samplesToKeep).ToList();
             }
             pWorkers.Clear();
