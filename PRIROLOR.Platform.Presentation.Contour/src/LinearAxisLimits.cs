@@ -36,11 +36,11 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		/// <param name="context"></param>
 		protected LinearAxisLimits(SerializationInfo info, StreamingContext context)
 		{
-			// Each field keeps its initializer default when its tag is absent. The absolute flag
-			// is neither written nor read here.
+			// Each field keeps its initializer default when its tag is absent.
 			startValue = SerializationHelper.GetValue(info, c_StartValue, startValue);
 			stepValue = SerializationHelper.GetValue(info, c_StepValue, stepValue);
 			length = SerializationHelper.GetValue(info, c_Length, length);
+			absolute = SerializationHelper.GetValue(info, c_Absolute, absolute);
 		}
 
 		#region Serialization
@@ -49,6 +49,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 		private const string c_StartValue = "LinearStartValue";
 		private const string c_StepValue = "LinearStepValue";
 		private const string c_Length = "LinearLength";
+		private const string c_Absolute = "LinearAbsolute";
 
 		/// <summary>
 		/// Getter of the serialization info.
@@ -60,6 +61,7 @@ namespace PRIROLOR.Platform.Presentation.Contour
 			info.AddValue(c_StartValue, startValue);
 			info.AddValue(c_StepValue, stepValue);
 			info.AddValue(c_Length, length);
+			info.AddValue(c_Absolute, absolute);
 		}
 
 

@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using Perception.Core.Serialization;
 using PRIROLOR.Platform.Presentation.Contour;
 using Xunit;
 
@@ -62,6 +65,21 @@ namespace Perception.Tests.Contour
 
             Assert.True(limits.InverseNormalizedValues(values));
             Assert.Equal(new[] { 0.1f, 1f, 10f, 1000f }, values.Select(v => (float)Math.Round(v, 3)));
+        }
+
+        [Fact]
+        public void AnAbsoluteAxisStaysAbsoluteWhenSavedAndLoaded()
+        {
+            var limits = new LinearAxisLimits(0f, 1f, 11, true, AxisLimitOrigin.Initial, null, null);
+            var formatter = new BinaryFormatter { SurrogateSelector = new SerializableSurrogateSelector() };
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, limits);
+            stream.Position = 0;
+
+            var restored = (LinearAxisLimits)formatter.Deserialize(stream);
+
+            Assert.True(restored.IsAbsolute);
+            Assert.Equal(0f, restored.Scroll(ScrollOperation.Decrease, AxisBound.Lower).StartValue);
         }
 
         [Fact]
