@@ -42,6 +42,29 @@ namespace Perception.Tests.ASCIILoader
             return ((DataRecording)loader.LoadRecording(file)).Groups.Single().Recorders.Single();
         }
 
+        /// <summary>The fixed-layout header of 12 samples: one name, unit and rate per column, each column from 0 to 1.</summary>
+        private static StringBuilder FixedLayoutHeader(string file, string names, string units, string rates)
+        {
+            int columns = names.Split(';').Length;
+            var sb = new StringBuilder();
+            sb.AppendLine("File: " + file);
+            sb.AppendLine("Comment");
+            sb.AppendLine("2010-01-15");
+            sb.AppendLine("12:00:30.5");
+            sb.AppendLine("Variables: " + columns);
+            sb.AppendLine("Format: 59");
+            sb.AppendLine("Samples: 12");
+            sb.AppendLine("Dimension");
+            sb.AppendLine(names);
+            sb.AppendLine(units);
+            sb.AppendLine("Low" + string.Concat(Enumerable.Repeat(";0", columns - 1)));
+            sb.AppendLine("High" + string.Concat(Enumerable.Repeat(";1", columns - 1)));
+            sb.AppendLine("Factor" + string.Concat(Enumerable.Repeat(";1", columns - 1)));
+            sb.AppendLine(rates);
+            sb.AppendLine("");
+            return sb;
+        }
+
         private static double[] Samples(DataRecorder recorder, int channel, int first, int count)
         {
             recorder.Channels[channel].Waveform(recorder.Sweeps.Single(), first, count, out object data);
@@ -115,22 +138,7 @@ namespace Perception.Tests.ASCIILoader
         [Fact]
         public void FixedLayoutSkipsColumnsOfAnotherRateWithTheirUnits()
         {
-            var sb = new StringBuilder();
-            sb.AppendLine("File: bench.txt");
-            sb.AppendLine("Comment");
-            sb.AppendLine("2010-01-15");
-            sb.AppendLine("12:00:30.5");
-            sb.AppendLine("Variables: 4");
-            sb.AppendLine("Format: 59");
-            sb.AppendLine("Samples: 12");
-            sb.AppendLine("Dimension");
-            sb.AppendLine("Time;Slow;Force;Strain");
-            sb.AppendLine("s;bar;N;um/m");
-            sb.AppendLine("Low;0;0;0");
-            sb.AppendLine("High;1;1;1");
-            sb.AppendLine("Factor;1;1;1");
-            sb.AppendLine("Rate=100 Hz;Rate=1 Hz;Rate=100 Hz;Rate=100.0001 Hz");
-            sb.AppendLine("");
+            StringBuilder sb = FixedLayoutHeader("bench.txt", "Time;Slow;Force;Strain", "s;bar;N;um/m", "Rate=100 Hz;Rate=1 Hz;Rate=100 Hz;Rate=100.0001 Hz");
             for (int i = 0; i < 12; i++)
                 sb.AppendLine(F(i * 0.01) + ";" + F(7) + ";" + F(i) + ";" + F(-i));
             var recorder = Load(Write("bench.txt", sb));
@@ -149,22 +157,7 @@ namespace Perception.Tests.ASCIILoader
         [Fact]
         public void FixedLayoutSkipsALaterColumnOfAnotherRateWhenTheFirstMatches()
         {
-            var sb = new StringBuilder();
-            sb.AppendLine("File: bench.txt");
-            sb.AppendLine("Comment");
-            sb.AppendLine("2010-01-15");
-            sb.AppendLine("12:00:30.5");
-            sb.AppendLine("Variables: 4");
-            sb.AppendLine("Format: 59");
-            sb.AppendLine("Samples: 12");
-            sb.AppendLine("Dimension");
-            sb.AppendLine("Time;Force;Slow;Strain");
-            sb.AppendLine("s;N;bar;um/m");
-            sb.AppendLine("Low;0;0;0");
-            sb.AppendLine("High;1;1;1");
-            sb.AppendLine("Factor;1;1;1");
-            sb.AppendLine("Rate=100 Hz;Rate=100 Hz;Rate=1 Hz;Rate=100 Hz");
-            sb.AppendLine("");
+            StringBuilder sb = FixedLayoutHeader("bench.txt", "Time;Force;Slow;Strain", "s;N;bar;um/m", "Rate=100 Hz;Rate=100 Hz;Rate=1 Hz;Rate=100 Hz");
             for (int i = 0; i < 12; i++)
                 sb.AppendLine(F(i * 0.01) + ";" + F(i) + ";" + F(7) + ";" + F(-i));
             var recorder = Load(Write("bench.txt", sb));
@@ -177,22 +170,7 @@ namespace Perception.Tests.ASCIILoader
         [Fact]
         public void FixedLayoutWithOnlyTheTimeColumnLoadsWithoutChannels()
         {
-            var sb = new StringBuilder();
-            sb.AppendLine("File: clock.txt");
-            sb.AppendLine("Comment");
-            sb.AppendLine("2010-01-15");
-            sb.AppendLine("12:00:30.5");
-            sb.AppendLine("Variables: 1");
-            sb.AppendLine("Format: 59");
-            sb.AppendLine("Samples: 12");
-            sb.AppendLine("Dimension");
-            sb.AppendLine("Time");
-            sb.AppendLine("s");
-            sb.AppendLine("Low");
-            sb.AppendLine("High");
-            sb.AppendLine("Factor");
-            sb.AppendLine("Rate=100 Hz");
-            sb.AppendLine("");
+            StringBuilder sb = FixedLayoutHeader("clock.txt", "Time", "s", "Rate=100 Hz");
             for (int i = 0; i < 12; i++)
                 sb.AppendLine(F(i * 0.01));
             var recorder = Load(Write("clock.txt", sb));
